@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace PriviZo.Hyperlink
+{
+    public interface IHyperlinkNoneData :IHyperlinkData
+    {
+        string NoneStr { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace PriviZo.Hyperlink
+{
+    public interface IHyperlinkOpenFileData :IHyperlinkData
+    {
+        string FilePath { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace PriviZo.Hyperlink
+{
+    public interface IHyperlinkOpenURLData :IHyperlinkData
+    {
+        string Url { get; set; }
+    }
+}

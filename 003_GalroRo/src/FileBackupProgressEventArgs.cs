@@ -1,0 +1,38 @@
+using System;
+using PriviZo.PPTFile;
+
+namespace GalroRo
+{
+    /// <summary>
+    /// Event data for backup progress of one file.
+    /// </summary>
+    public class FileBackupProgressEventArgs : EventArgs
+    {
+        private string filePath = string.Empty;
+
+        public string FilePath
+        {
+            get { return filePath; }
+            set { filePath = value; }
+        }
+
+        private FileInstance file = null;
+
+        public FileInstance File
+        {
+            get { return file; }
+            set { file = value; }
+        }
+      
+        /// <summary>
+        /// Starts at zero; nothing here limits its range.
+        /// </summary>
+        private float progress = 0.0f;
+
+        public float Progress
+        {
+            get { return progress; }
+            set { progress = value; }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CanvasPlugin
+{
+    /// <summary>
+    /// Empty type; it holds no state or behaviour.
+    /// </summary>
+    public class CanvasPlugin
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace CharacterComponent
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class CharacterPlugin2_0 
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace GarreLor
+{
+    /// <summary>
+    /// Bundle loader typed to Shader, reporting the Shader type.
+    /// </summary>
+    internal class ShaderABLoader : TABLoader<UnityEngine.Shader>
+    {
+        public override LoaderResType GetResType()
+        {
+            return LoaderResType.Shader;
+        }
+
+
+    }
+}

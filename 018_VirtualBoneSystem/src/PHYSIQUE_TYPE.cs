@@ -1,0 +1,16 @@
+using UnityEngine;
+using MyLitJson;
+
+namespace VirtualBoneSystem
+{
+    /// <summary>
+    /// Body-shape kind; Origin is listed apart from the two gendered shapes.
+    /// </summary>
+    public enum PHYSIQUE_TYPE
+    {
+        Woman,
+        Man,
+        Origin
+    }
+
+}

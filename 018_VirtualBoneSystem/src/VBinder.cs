@@ -1,0 +1,13 @@
+using UnityEngine;
+using GameFramework;
+using MyLitJson;
+
+
+namespace VirtualBoneSystem
+{
+    public delegate void del_BindShoesFinish();
+    /// <summary>
+    /// Receives whether the role is taking shoes, so one handler covers both states.
+    /// </summary>
+    public delegate void del_RoleBindObjState(bool istakeshoes);
+}

@@ -1,0 +1,15 @@
+using GameFramework;
+using UnityEngine;
+using MyLitJson;
+
+namespace VirtualBoneSystem
+{
+    /// <summary>
+    /// Locates one vertex by which skin it belongs to and its index there.
+    /// </summary>
+    public struct VertexIndexInfo
+    {
+        public int skinIndex ;
+        public int VertexIndexInSkin;
+    }
+}

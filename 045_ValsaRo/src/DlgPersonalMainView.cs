@@ -1,0 +1,10 @@
+using UnityEngine;
+using GalroRo;
+
+namespace ValsaRo
+{
+    //我的菜单界面
+    class DlgPersonalMainView : DlgBase
+    {
+    }
+}

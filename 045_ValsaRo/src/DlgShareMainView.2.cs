@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ValsaRo
+{
+    class DlgShareMainView : DlgBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using GalroRo;
+
+namespace ValsaRo
+{
+    //分享菜单界面
+    class DlgShareMainView : DlgBase
+    {
+    }
+}

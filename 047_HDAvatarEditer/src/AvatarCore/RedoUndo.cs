@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace HDAvatarEditer.AvatarCore
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class RedoUndo
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using HDAvartarModule;
+
+namespace HDAvatarEditer
+{
+
+	public struct LoadSkinCompResult : IResIdInfo
+    {
+        public List<SkinCompensationInfo> skinCompList;
+        public List<ResId> GetRelativeIds()
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace PriviZo.Model
+{
+    partial class ModelUtility
+    {
+    }
+}

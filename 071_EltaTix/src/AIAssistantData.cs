@@ -1,0 +1,20 @@
+using AIAssistant;
+using SylaTec;
+using Newtonsoft.Json;
+using VLDataProvider.Interface;
+
+namespace EltaTix
+{
+    /// <summary>
+    /// Selectable loop entry for an assistant character. Data holds the character and the fields
+    /// hold how to show it.
+    /// </summary>
+    public class AIAssistantData : SelectedLoopData
+    {
+        public AIAssistant.CharacterDataEx Data { get; set; }
+
+        public bool local;
+        public string image;
+        public string gif;
+    }
+}

@@ -1,0 +1,54 @@
+using PriviZo.InputEvent;
+using UnityEngine;
+
+namespace EltaTix
+{
+	public class DlgColorEditChild : DlgModelBase, IModal
+    {
+        
+        private Transform _ignoreClickClose;
+
+		/// <summary>
+		/// Registration follows base entry and unregistration follows base exit, so the dialog is
+		/// modal only while it is shown.
+		/// </summary>
+		protected override void OnEnter()
+		{
+			base.OnEnter();
+			RegisterModal();
+		} 
+        protected override void OnExit()
+        {
+            base.OnExit();
+            UnregisterModal();
+        }
+        public void SetIgnoreClickColose(Transform ignore)
+        {
+			_ignoreClickClose = ignore;
+        }
+        /// <summary>
+        /// A click inside the ignored transform or any of its descendants keeps the dialog open. A
+        /// click with no target object still closes it.
+        /// </summary>
+        protected override void AutoCloseSelf(MouseManager.ResonseInfo eventinfo)
+        {
+            bool isAutoColose=true;
+            if (_ignoreClickClose != null && eventinfo.objTarget != null)
+            {
+                isAutoColose = !eventinfo.objTarget.transform.IsChildOf(_ignoreClickClose);
+            }
+            if (isAutoColose)
+                base.AutoCloseSelf(eventinfo);
+
+        }
+        public void RegisterModal()
+        {
+            ModalProxy.Instance.RegisterModal(this);
+        }
+
+        public void UnregisterModal()
+        {
+            ModalProxy.Instance.UnregisterModal(this);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// 模态对话框基类
+/// </summary>
+public class DlgModelBase : DlgFocusable
+{
+}

@@ -1,0 +1,31 @@
+using GalroRo;
+using SylaTec;
+using ND3DPPTPageModule;
+using ND3DPPTSceneModule;
+using ND3DPPTSceneModule.Common;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace EltaTix
+{
+    /// <summary>
+    /// 公式文本内容
+    /// </summary>
+    class MathEntryContent : MonoBehaviour
+    {
+        private Text _txtContent = null;
+        private Image _ImgBG = null;
+        
+        /// <summary>
+        /// References are fetched again each time the object is enabled, and both stay null if the
+        /// child is missing.
+        /// </summary>
+        void OnEnable()
+        {
+            _txtContent = transform.FindDeepChildComponent<Text>("TextContent");
+            _ImgBG = transform.FindDeepChildComponent<Image>("ImgMath");
+        }
+        void OnDestroy() { }
+        void OnDisable() { }
+    }
+}

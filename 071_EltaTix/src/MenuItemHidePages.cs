@@ -1,0 +1,97 @@
+using GalroRo;
+using SylaTec;
+using EltaTix.UndoRedoOperations;
+using Autofac;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using PriviZo.PPTPage;
+using System.IO;
+
+/// <summary>
+/// 菜单标签管理中 隐藏页面的Item
+/// </summary>
+namespace EltaTix
+{
+    /// <summary>
+    /// Context-menu entry that hides the selected pages. When created inactive, it shows a greyed
+    /// icon and grey text.
+    /// </summary>
+    class MenuItemHidePages : MenuItem
+    {
+        public MenuItemHidePages(bool isActive = true)
+        {
+            IsActive = isActive;
+        }
+        /// <summary>
+        /// The prefab and both icons come from the same context-menu asset bundle under
+        /// StreamingAssets.
+        /// </summary>
+        public override GameObject Create()
+        {
+            base.Create();
+            obj = LoadABResource(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"), "ContextMenuItemPrefabWithoutChildMenu");
+            if (obj != null)
+            {
+                Name = obj.transform.Find("Container/Name").GetComponent<Text>();
+                if (Name != null) { Name.text = MultiLanguageDef.MENU_HidePage; }
+                else if (Name == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Red); }
+
+                ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
+                if (ShortCutKey != null) { ShortCutKey.text = string.Empty; }
+                else if (Name == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Red); }
+
+                Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
+                if (Icon == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Red); }
+                BG = obj.transform.Find("BG").GetComponent<Image>();
+                if (BG == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Red); }
+                if (IsActive == false)
+                {
+                    // Grey colour is applied with rich-text tags that wrap the current label text.
+                    if (Name != null)
+                    {
+                        Icon.sprite = LoadAbresourceForSprite(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"), "MenuItem_HidePage_dis");
+                        Name.text = string.Format("<color=#BEBEBEFF>{0}</color>", Name.text);
+                        ShortCutKey.text = string.Format("<color=#BEBEBEFF>{0}</color>", ShortCutKey.text);
+                    }
+                }
+                else
+                {
+                    Icon.sprite = LoadAbresourceForSprite(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"), "MenuItem_HidePage_nor");
+                }
+            }
+            else if (obj == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error: obj为null  ##", LogHelper.LogType.Red); }
+            return obj;
+        }
+        protected override void DoDown()
+        {
+            base.DoDown();
+        }
+        /// <summary>
+        /// The selection is taken from the container at click time, so it reflects the pages
+        /// selected right then.
+        /// </summary>
+        protected override void DoClick()
+        {
+            base.DoClick();
+            var pageSelection = Autofac.DependencyInjection.Container.Resolve<PageSelection>();
+            List<PageInstance> targetPagesList = pageSelection.GetSelectedPages;
+            if (targetPagesList != null)
+            {
+                UndoRedoPageDisplayHideModify undoRedoPageDisplayHideModify = new UndoRedoPageDisplayHideModify();
+                // The state is recorded before the change and closed after it, so undo restores
+                // each page's prior visibility. The operation is registered only once it is
+                // complete.
+                undoRedoPageDisplayHideModify.StartRecord(targetPagesList);
+
+                // false is passed to hide the pages. MenuItemShowPages passes true.
+                FileManager.Instance.SetPageDisplayHide(targetPagesList, false);
+
+                undoRedoPageDisplayHideModify.EndRecord();
+                PriviZo.UndoRedo.UndoRedoManager.Instance.AddOperation(undoRedoPageDisplayHideModify);
+                PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.PlayEntrance_HidePage_Click));
+            }
+
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using PriviZo.Clipboard;
+using PriviZo.Statistic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace EltaTix
+{
+    /// <summary>
+    /// Paste entry for slides; its label, shortcut and icons match the item paste entry, and only
+    /// the click differs.
+    /// </summary>
+    class MenuItemPastePages : MenuItem
+    {
+        public MenuItemPastePages()
+        {
+        }
+
+        public override GameObject Create()
+        {
+            base.Create();
+
+            obj = LoadABResource(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"),
+                "ContextMenuItemPrefabWithoutChildMenu");
+
+            if (null != obj)
+            {
+                Name = obj.transform.Find("Container/Name").GetComponent<Text>();
+                if (null != Name)
+                {
+                    Name.text = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("RM_MENUCONST_PASTE");//"粘贴";
+                }
+                else if (null == Name)
+                {
+                    LogHelper.Log("##  Cs:MenuItemPaste ,func:Create() ,error:修改文本失败 obj中的Name为null  ##");
+                }
+
+                ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
+                if (null != ShortCutKey)
+                {
+                    ShortCutKey.text = "Ctrl+V";
+                }
+                else if (null == Name)
+                {
+                    LogHelper.Log("##  Cs:MenuItemPaste ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##");
+                }
+
+                Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
+                if (null == Icon)
+                {
+                    LogHelper.Log("##  Cs:MenuItemPaste ,func:Create() ,error:获取背景 obj中的Icon为null  ##");
+                }
+
+                BG = obj.transform.Find("BG").GetComponent<Image>();
+                if (null == BG)
+                {
+                    LogHelper.Log("##  Cs:MenuItemPaste ,func:Create() ,error:获取背景 obj中的BG为null  ##");
+                }
+
+                if (!IsActive)
+                {
+                    if (null != Name)
+                    {
+                        // The disabled look needs Icon and ShortCutKey to be present as well as
+                        // Name.
+                        Icon.sprite = LoadAbresourceForSprite(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"), "ContextMenu_Paste_dis");
+                        Name.text = string.Format("<color=#BEBEBEFF>{0}</color>", Name.text);
+                        ShortCutKey.text = string.Format("<color=#BEBEBEFF>{0}</color>", ShortCutKey.text);
+                    }
+
+                }
+                else
+                {
+                    Icon.sprite = LoadAbresourceForSprite(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"), "ContextMenu_Paste_nor");
+                }
+            }
+            else if (null == obj)
+            {
+                LogHelper.Log("##  Cs:MenuItemPaste ,func:Create() ,error: obj为null  ##");
+            }
+
+            return obj;
+        }
+
+        protected override void DoDown()
+        {
+            base.DoDown();
+        }
+
+        protected override void DoClick()
+        {
+            // The clipboard paste runs before the usage event is recorded.
+            base.DoClick();
+            // Unlike the item paste, this never passes the paste to a selected item.
+            ClipboardManager.Instance.InvokePaste();
+            //统计代码
+            StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ThumbnailsBar_PasteSlide]);
+        }
+    }
+}

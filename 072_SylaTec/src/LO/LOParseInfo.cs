@@ -1,0 +1,29 @@
+using DataProvider;
+using HTTPClient;
+using UnityEngine;
+using Common;
+using PPTObject.MainData;
+using PriviZo.PPTParse;
+
+
+using Formular;
+using PackSlide;
+using PriviZo.Media;
+using SylaTec.LO;
+using Debug = UnityEngine.Debug;
+
+
+namespace SylaTec.LO
+{
+    class LOParseInfo
+    {
+        public string fileId;
+        public string filePath;
+        /// <summary>
+        /// -1 means no page has been chosen yet; prevPageIndex uses the same marker.
+        /// </summary>
+        public int pageIndex = -1;
+        public int prevPageIndex = -1;
+        public bool isImportPPT = false;
+    }
+}

@@ -1,0 +1,29 @@
+using Microsoft.Win32;
+using System.Security.AccessControl;
+using UnityEngine;
+namespace SylaTec
+{
+    class RegistryManager
+    {
+        /// <summary>
+        /// Reads Unity's stored graphics quality entry through PlayerPrefs; a missing key returns
+        /// 0, which callers treat as "not set".
+        /// </summary>
+        public static int GetRegistData()
+        {
+            if (PlayerPrefs.HasKey("UnityGraphicsQuality" + "_h1669003810"))
+            {
+                int value = PlayerPrefs.GetInt("UnityGraphicsQuality" + "_h1669003810");
+                return value;
+            }
+            else
+            {
+                return 0;
+            }
+        }
+        public static void WriteRegeditData(int tovalue)
+        {
+            PlayerPrefs.SetInt("UnityGraphicsQuality" + "_h1669003810", tovalue);
+        }
+    }
+}

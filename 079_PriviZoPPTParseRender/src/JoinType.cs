@@ -1,0 +1,12 @@
+namespace PriviZo.PPTParseRender
+{
+    public enum JoinType
+    {
+        /// <summary>
+        /// Kinds of line join.
+        /// </summary>
+        Circular,
+        Prism,
+        Mitre
+    }
+}

@@ -1,0 +1,17 @@
+namespace PriviZo.PPTParseRender
+{
+    public enum PImageFormat
+    {
+        /// <summary>
+        /// Jpeg and Jpg are separate members.
+        /// </summary>
+        Unknown,
+        Png,
+        Jpeg,
+        Jpg,
+        Bmp,
+        Gif,
+        Emf,
+        Wmf
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriviZo.PPTParseRender
+{
+    public enum RepeatType
+    {
+        /// <summary>
+        /// How a texture covers its area.
+        /// </summary>
+        None,
+        Repeat,
+        Stretch,
+    }
+}

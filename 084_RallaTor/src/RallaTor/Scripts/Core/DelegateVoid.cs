@@ -1,0 +1,9 @@
+#region
+
+
+#endregion
+
+namespace RallaTor.Scripts.Core
+{
+    public delegate void DelegateVoid();
+}

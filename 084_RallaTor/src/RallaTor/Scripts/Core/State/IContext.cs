@@ -1,0 +1,9 @@
+namespace RallaTor.Scripts.Core.State
+{
+    public interface IContext
+    {
+        void NextState(IState nextState);
+        void PreviousState();
+        IState CurrentState { get; }
+    }
+}

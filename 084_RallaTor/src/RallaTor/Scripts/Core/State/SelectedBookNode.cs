@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+namespace RallaTor.Scripts.Core.State
+{
+    public class SelectedBookNode : IState
+    {
+        public void StateHandler(IContext context)
+        {
+            if (context == null)
+                throw new ArgumentNullException("context");
+            Debug.Log("进入课本选择");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RallaTor.Scripts
+{
+    public interface IShowLoginDialog
+    {
+        void Show(Action loginSuccessCallback);
+    }
+}

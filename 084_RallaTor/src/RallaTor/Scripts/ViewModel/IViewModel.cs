@@ -1,0 +1,8 @@
+namespace RallaTor.Scripts.ViewModel
+{
+    public interface IViewModel
+    {
+        void Initialize();
+        void BindingViewModel();
+    }
+}

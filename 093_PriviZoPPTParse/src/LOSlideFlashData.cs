@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+namespace PriviZo.PPTParse
+{
+    /// <summary>
+    /// Adds only a preview image path.
+    /// </summary>
+    public class LOSlideFlashData : LOSlideCEFData
+    {
+        public string imagePath;
+    }
+}

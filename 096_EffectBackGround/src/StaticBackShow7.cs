@@ -1,0 +1,11 @@
+using PriviZo.FlyingText3D;
+using UnityEngine;
+
+namespace EffectBackGround
+{
+    /// <summary>
+    /// 黄色水晶
+    /// </summary>
+    [EffectBackStyle(EffectBackTypeEnum.StaticType7)]
+    public class StaticBackShow7 : StaticBackShow{}
+}

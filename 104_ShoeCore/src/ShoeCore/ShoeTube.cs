@@ -1,0 +1,39 @@
+using UnityEngine;
+
+namespace ShoeCore
+{
+    /// <summary>
+    /// Shaft part with a single one-sided length slider.
+    /// </summary>
+    public class ShoeTube : ShoePart
+    {
+        [CanModify(LocalName = "鞋筒长度", index = 0)]
+        public float T_Length { set { SetHeightBlendShape(value, 0); } }
+        public override string LocalName
+        {
+            get
+            {
+                return "鞋筒";
+            }
+        }
+
+        /// <summary>
+        /// Weight is slider times 100, e.g. 0.6 gives 60; without a part or a matching shape it
+        /// only logs a warning.
+        /// </summary>
+        void SetHeightBlendShape(float val, int morphIndex)
+        {
+            if (partIns == null) {
+                Debug.LogWarningFormat("没有对应部件：{0}", LocalName);
+                return;
+            }
+            var name = JsonConfigManager.singleton.GetShoePartMorphNameByType(GetType(), morphIndex);
+            var id = partIns.sharedMesh.GetBlendShapeIndex(name);
+            if (id == -1) {
+                Debug.LogWarningFormat("The part:{0} has not This Type BlendShape:{1}", GetType().ToString(), name);
+                return;
+            }
+            partIns.SetBlendShapeWeight(id, val * 100);
+        }
+    }
+}

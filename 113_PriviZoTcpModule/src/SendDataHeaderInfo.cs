@@ -1,0 +1,13 @@
+namespace PriviZo.TcpModule
+{
+    public class SendDataHeaderInfo
+    {
+        public RoomServerCommand command;
+        public string pptID;
+        public uint pptShellType;
+        public string controllerID;
+        public uint controllerType;
+        public byte[] dataContent;
+        public uint msgSeqID;
+    }
+}

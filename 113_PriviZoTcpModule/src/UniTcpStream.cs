@@ -1,0 +1,44 @@
+using System.Net.Sockets;
+namespace PriviZo.TcpModule
+{
+    /// <summary>
+    /// Holds a client, its stream and read and write buffers sized to the socket buffer sizes.
+    /// </summary>
+    public class UniTcpStream
+    {
+        public TcpClient client;
+        public NetworkStream netStream;
+        public byte[] read;
+        public byte[] write;
+
+
+        public UniTcpStream(TcpClient client)
+        {
+            this.client = client;
+            // netStream stays null for a client that is not connected, and then no read is ever
+            // started.
+            if (client.Connected)
+            {
+                this.netStream = client.GetStream();
+            }
+
+            this.read = new byte[client.ReceiveBufferSize];
+            this.write = new byte[client.SendBufferSize];
+        }
+
+        public void InitReadArr()
+        {
+            if (client != null)
+            {
+                read = new byte[client.ReceiveBufferSize];
+            }
+        }
+        public void InitWriterArr()
+        {
+            if (client != null)
+            {
+                write = new byte[client.SendBufferSize];
+            }
+        }
+    }
+}
