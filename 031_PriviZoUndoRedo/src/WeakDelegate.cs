@@ -37,7 +37,7 @@ namespace PriviZo.UndoRedo
             }
 
             // The first param must be of type 'object'.  
-            if (invoke.GetParameters()[0].ParameterType != typeof(Object))
+            if (invoke.GetParameters()[0].ParameterType != typeof(object))
             {
                 throw new ArgumentException("The first delegate parameter must be of type 'object'");
             }

@@ -499,7 +499,7 @@ namespace ObnoBex
                         using (SqliteCommand cmd = dbCommand = dbConnection.CreateCommand())
                         {
                             dbCommand.Transaction = trans;
-                            var commands = command.Split(';');
+                            var commands = command.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                             if (commands.Length != 0)
                             {
                                 for (int i = 0; i < commands.Length; i++)
