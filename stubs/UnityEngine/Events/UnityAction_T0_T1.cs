@@ -1,0 +1,5 @@
+// Stands in for Unity's UnityEngine.Events.UnityAction<T0, T1>: a callback delegate for UnityEvent listeners.
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+}
