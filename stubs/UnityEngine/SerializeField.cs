@@ -1,0 +1,10 @@
+// Stands in for Unity's UnityEngine.SerializeField: marks a private field as serialized (JsonUtility and Instantiate copy it).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+}
