@@ -1,0 +1,10 @@
+// Stands in for Unity's UnityEngine.NetworkReachability: what Application.internetReachability reports.
+namespace UnityEngine
+{
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork,
+    }
+}
