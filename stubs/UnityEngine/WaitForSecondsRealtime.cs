@@ -1,0 +1,32 @@
+// Stands in for Unity's UnityEngine.WaitForSecondsRealtime: a coroutine resumes once that much real time has passed.
+namespace UnityEngine
+{
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private float m_WaitUntilTime = -1f;
+
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
+
+        public float waitTime { get; set; }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_WaitUntilTime < 0f)
+                {
+                    m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
+                }
+                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime;
+                if (!wait)
+                {
+                    m_WaitUntilTime = -1f;
+                }
+                return wait;
+            }
+        }
+    }
+}
