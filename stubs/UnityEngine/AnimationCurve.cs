@@ -1,61 +1,76 @@
-// Stands in for Unity's UnityEngine.AnimationCurve: keys joined by cubic Hermite segments, held at the end values outside them.
+// Stands in for Unity's UnityEngine.AnimationCurve: a curve through keyframes, evaluated as cubic Hermite segments.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] _keys;
+        [SerializeField] private Keyframe[] m_Keys;
 
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
         }
 
-        /// <summary>A copy of the keys in time order.</summary>
+        /// <summary>A copy of the keys, in time order.</summary>
         public Keyframe[] keys
         {
-            get { return (Keyframe[])_keys.Clone(); }
+            get { return (Keyframe[])m_Keys.Clone(); }
             set
             {
-                _keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time));
+                List<Keyframe> sorted = new List<Keyframe>(value ?? new Keyframe[0]);
+                sorted.Sort((a, b) => a.time.CompareTo(b.time));
+                m_Keys = sorted.ToArray();
             }
         }
 
+        /// <summary>
+        /// The curve's value at time: the first or last key's value outside the keys, else the Hermite segment between the
+        /// keys around it, whose end slopes are the first key's outTangent and the second's inTangent (an infinite slope
+        /// holds the first key's value until the second).
+        /// </summary>
         public float Evaluate(float time)
         {
-            if (_keys.Length == 0)
+            if (m_Keys.Length == 0)
             {
                 return 0f;
             }
-            if (time <= _keys[0].time)
+            Keyframe first = m_Keys[0];
+            Keyframe last = m_Keys[m_Keys.Length - 1];
+            if (time <= first.time)
             {
-                return _keys[0].value;
+                return first.value;
             }
-            int last = _keys.Length - 1;
-            if (time >= _keys[last].time)
+            if (time >= last.time)
             {
-                return _keys[last].value;
+                return last.value;
             }
-            int i = 0;
-            while (_keys[i + 1].time < time)
+            int next = 1;
+            while (m_Keys[next].time < time)
             {
-                i++;
+                next++;
             }
-            Keyframe k0 = _keys[i];
-            Keyframe k1 = _keys[i + 1];
-            float dt = k1.time - k0.time;
-            if (dt <= 0f || float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
+            Keyframe k0 = m_Keys[next - 1];
+            Keyframe k1 = m_Keys[next];
+            float span = k1.time - k0.time;
+            if (span <= 0f)
+            {
+                return k1.value;
+            }
+            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
             {
                 return k0.value;
             }
-            float s = (time - k0.time) / dt;
+            float s = (time - k0.time) / span;
             float s2 = s * s;
             float s3 = s2 * s;
-            return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * k0.outTangent * dt
-                + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * k1.inTangent * dt;
+            float h00 = 2f * s3 - 3f * s2 + 1f;
+            float h10 = s3 - 2f * s2 + s;
+            float h01 = -2f * s3 + 3f * s2;
+            float h11 = s3 - s2;
+            return h00 * k0.value + h10 * span * k0.outTangent + h01 * k1.value + h11 * span * k1.inTangent;
         }
     }
 }
