@@ -125,7 +125,7 @@ namespace CharacterComponent
                 try
                 {
                     _animator.SetInteger(AnimationManager.Instance.AnimatorParamName, -1);
-                    Common.Timing.RunCoroutine(Common.MyCoroutine.Instance.WaitFrame(2, () =>
+                    MovementEffects.Timing.RunCoroutine(Common.MyCoroutine.Instance.WaitFrame(2, () =>
                     {
                         if (_trackStatus == TrackStatus.trackPrepared || _trackStatus == TrackStatus.tracking)
                         {

@@ -5,7 +5,7 @@ using GalroRo;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
-using PriviZo.Painter.Vectrosity;
+using Vectrosity;
 using PRIRAVEXCommon;
 using EltaTix.CursorSystem;
 using SylaTec;

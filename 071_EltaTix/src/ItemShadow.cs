@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Vectrosity;
 using BasicOperation;
 using PRIRAVEXCommon;
 using SylaTec;

@@ -44,7 +44,7 @@ namespace AIAssistant
         {
             // Common.Timing drives this coroutine, so it yields Timing.WaitForOneFrame instead of
             // Unity yield instructions.
-            Common.Timing.RunCoroutine(_TestCharacterGenerate());
+            MovementEffects.Timing.RunCoroutine(_TestCharacterGenerate());
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace AIAssistant
             //create character
             while (CharacterModuleManager.Instance.CurCharacter == null || CharacterModuleManager.Instance.CurCharacter.CharacterObj == null)
             {
-                yield return Common.Timing.WaitForOneFrame;
+                yield return MovementEffects.Timing.WaitForOneFrame;
             }
             LogTimeSinceStart("Current Character GameObject is not null!");
             var animator = CharacterModuleManager.Instance.CurCharacter.CharacterObj.GetComponentInChildren<UnityEngine.Animator>();
@@ -64,7 +64,7 @@ namespace AIAssistant
             {
                 while (animator.runtimeAnimatorController == null)
                 {
-                    yield return Common.Timing.WaitForOneFrame;
+                    yield return MovementEffects.Timing.WaitForOneFrame;
                 }
             }
             LogTimeSinceStart("Current Character animCtrl init success!");
