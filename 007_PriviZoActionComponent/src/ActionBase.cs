@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Remoting;
 using UnityEngine;
+using LitJson;
 
 namespace PriviZo.ActionComponent
 {
@@ -313,7 +314,7 @@ namespace PriviZo.ActionComponent
         /// </summary>
         public static ActionBase ParseFromJsonData(JsonData jsondata)
         {
-            string actionName = jsondata["ActionName"].AsString;
+            string actionName = jsondata["ActionName"].AsString();
 
             ActionBase actionObj = ActionBase.CreateAction(actionName);
             if (actionObj != null)
@@ -382,7 +383,7 @@ namespace PriviZo.ActionComponent
 
                             if (jsonParamData.ContainsKey(fieldInfo.Name))
                             {
-                                string val = jsonParamData[fieldInfo.Name].AsString;
+                                string val = jsonParamData[fieldInfo.Name].AsString();
 
                                 //旋转
                                 object v = null;
@@ -553,7 +554,7 @@ namespace PriviZo.ActionComponent
         /// </summary>
         private void GetMemberName(JsonData objData, string strParentName, ref List<string> listMemberName)
         {
-            foreach (var item in objData.ObjectList)
+            foreach (var item in objData.ObjectList())
             {
                 string strNodePath = string.Empty;
                 if (string.IsNullOrEmpty(strParentName))

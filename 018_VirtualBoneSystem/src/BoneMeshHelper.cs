@@ -4,7 +4,7 @@ using System.Linq;
 using CommonUtility;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
-using UnityRx;
+using UniRx;
 
 namespace VirtualBoneSystem
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using GameFramework;
-using MyLitJson;
+using LitJson;
 
 
 namespace VirtualBoneSystem

@@ -1,6 +1,6 @@
 using GameFramework;
 using UnityEngine;
-using MyLitJson;
+using LitJson;
 
 namespace VirtualBoneSystem
 {

@@ -1,5 +1,5 @@
 using CommonUtility;
-using MyLitJson;
+using LitJson;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

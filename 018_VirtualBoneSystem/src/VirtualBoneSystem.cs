@@ -5,7 +5,7 @@ using CommonUtility;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Debug = UnityEngine.Debug;
-using UnityRx;
+using UniRx;
 using Random = UnityEngine.Random;
 
 namespace VirtualBoneSystem

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CustomTypeInterface;
-using AssemblyMgr;
 using AgentSystem;
 using ActionSystemShell;
 using ZipUtil = Scene.ZipUtil;

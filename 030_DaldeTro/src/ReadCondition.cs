@@ -49,27 +49,27 @@ namespace DaldeTro
                 LogMgr.ConditionAndCallBack objNewInfo = new LogMgr.ConditionAndCallBack();
                 if (objData.ContainsKey("LogKey"))
                 {
-                    objNewInfo.objCondition.strLogString = objData["LogKey"].AsString;
+                    objNewInfo.objCondition.strLogString = objData["LogKey"].AsString();
                 }
                 if (objData.ContainsKey("StackKey"))
                 {
-                    objNewInfo.objCondition.strStackTrace = objData["StackKey"].AsString;
+                    objNewInfo.objCondition.strStackTrace = objData["StackKey"].AsString();
                 }
                 if (objData.ContainsKey("LogType"))
                 {
-                    string strType = objData["LogType"].AsString;
+                    string strType = objData["LogType"].AsString();
                     // The name must match a LogType member exactly, e.g. "Error". An unknown name
                     // makes Enum.Parse throw, which stops all later entries from loading.
                     objNewInfo.objCondition.eType = (LogType)Enum.Parse(typeof(LogType), strType);
                 }
                 if (objData.ContainsKey("LogFile"))
                 {
-                    string strLogFile = objData["LogFile"].AsString;
+                    string strLogFile = objData["LogFile"].AsString();
                     objNewInfo.objCondition.strLogFile = strLogFile;
                 }
                 if (objData.ContainsKey("Method"))
                 {
-                    string strDelegateFullName = objData["Method"].AsString;
+                    string strDelegateFullName = objData["Method"].AsString();
                     // 反射生成delegate
                     int posNameSplit = strDelegateFullName.LastIndexOf('.');
                     string strClassName = strDelegateFullName.Substring(0, posNameSplit);

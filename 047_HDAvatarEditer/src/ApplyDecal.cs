@@ -1,11 +1,11 @@
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using HDAvatarEditer;
 using MultiLoad;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityRx;
+using UniRx;
 
 
 

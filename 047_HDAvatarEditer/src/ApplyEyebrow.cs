@@ -1,4 +1,4 @@
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using HDAvatarEditer;
 using MultiLoad;
 using System.Collections.Generic;

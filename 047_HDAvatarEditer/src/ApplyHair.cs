@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using HDAvatarEditer;
 using System.Collections.Generic;
 using UnityEngine;

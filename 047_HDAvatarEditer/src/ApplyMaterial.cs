@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using MultiLoader.Data;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using System.Xml.Serialization;
 using CommonUtility;
 using MultiLoad;

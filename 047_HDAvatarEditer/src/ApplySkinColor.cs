@@ -2,7 +2,6 @@ using UnityEngine;
 using MultiLoader.Data;
 using System.Collections.Generic;
 using System.Linq;
-using HDAvartarModule;
 using MultiLoad;
 using MyGame.DataDefine;
 using CommonUtility;

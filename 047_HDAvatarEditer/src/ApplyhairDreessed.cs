@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using HDAvatarEditer;
 using MultiLoad;
 using UnityEngine;

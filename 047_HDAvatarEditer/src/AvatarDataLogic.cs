@@ -4,7 +4,7 @@ using System.Xml;
 using System.Linq;
 using System;
 using Multiloader.HighDefinition;
-using MyLitJson;
+using LitJson;
 
 namespace HDAvatarEditer
 {

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using CommonUtility;
 using CSRes;
-using HDAvartarModule;
 using ResFramework;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using MyUtility;
 
 namespace HDAvatarEditer

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ResFramework;
 using CommonUtility;
-using HDAvartarModule;
 using TransferStructClass;
 
 

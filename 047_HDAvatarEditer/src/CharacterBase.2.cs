@@ -1,13 +1,12 @@
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
 using System;
-using ResFactory;
-using MyLitJson;
+using LitJson;
 using CommonUtility;
-using UnityRx;
+using UniRx;
 
 namespace HDAvatarEditer
 {

@@ -3,19 +3,17 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using GameEngine.BaseMono;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using MultiLoad;
 using MultiLoadData;
-using ResTransferCompontent;
 using HDAvatarTransform.AvatarConfig;
 using extend;
 using ArrayExtension;
 using MultiLoader.Data;
 using CommonUtility;
 using RSG;
-using UnityRx;
+using UniRx;
 using Object = UnityEngine.Object;
-using ResFactory;
 
 namespace HDAvatarEditer
 {
@@ -585,8 +583,8 @@ namespace HDAvatarEditer
         /// error. Any failure emits 0 and never completes, so subscribers must treat 0 as a
         /// failure.
         /// </summary>
-        UnityRx.IObservable<object> LoadPartInfos(List<ResId> ResIds, int layer = 0) {
-            return UnityRx.Observable.CreateSafe<object>(obs =>
+        UniRx.IObservable<object> LoadPartInfos(List<ResId> ResIds, int layer = 0) {
+            return UniRx.Observable.CreateSafe<object>(obs =>
             {
                 List<string> namesp = new List<string>();
                 List<BackUpData> backUpDatas = new List<BackUpData>();
@@ -664,8 +662,8 @@ namespace HDAvatarEditer
             });
         }
 
-        UnityRx.IObservable<object> TakeOffPartInfos(List<ResId> ResIds, int layer = 0) {
-            return UnityRx.Observable.CreateSafe<object>(obs =>
+        UniRx.IObservable<object> TakeOffPartInfos(List<ResId> ResIds, int layer = 0) {
+            return UniRx.Observable.CreateSafe<object>(obs =>
            {
 
                List<string> namesp = new List<string>();

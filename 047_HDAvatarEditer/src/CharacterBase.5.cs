@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using UnityRx;
+using UniRx;
 using System.Xml.Serialization;
 using System.Linq;
 using CommonUtility;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ResTransfer;
 using MultiLoader.Data;
-using ResTransferCompontent;
-using HDAvartarModule;  
 
 namespace HDAvatarEditer
 {

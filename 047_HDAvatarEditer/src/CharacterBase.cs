@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommonUtility;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using HDCharMake.BaseData;
 using HDCharMake.ModifierData;
 using UnityEngine;
-using LitJson = MyLitJson.JsonMapper;
 
 namespace HDAvatarEditer
 {
@@ -233,7 +232,7 @@ namespace HDAvatarEditer
                         //保存每个部件的颜色和区域id的信息
                         var rolematCInfo = new RoleMatColorInfo(item.PartName, i, MatcolorInfos, maptexturename);
                         RoleMatColorInfos.Add(rolematCInfo);
-                        var rolepartmatinfo = LitJson.ToJson(RoleMatColorInfos);
+                        var rolepartmatinfo = LitJson.JsonMapper.ToJson(RoleMatColorInfos);
                         // The whole list so far is re-serialized on every material, so the last
                         // write holds all materials of the part.
                         parts.ExtraRoleMatColorInfos = rolepartmatinfo;

@@ -4,9 +4,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using ResTransfer;
-using UnityRx;
-using ResTransferCompontent;
-using HDAvartarModule;
+using UniRx;
+using static HDAvatarEditer.HDAvartarModule;
 using MultiLoader.Data;
 
 namespace HDAvatarEditer

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 namespace HDAvatarEditer
 {
     /// <summary>
@@ -495,7 +495,7 @@ namespace HDAvatarEditer
 
             if (info != null && info.HasValue && !CommonUtility.CommonUtility.IsNullOrEmpty(info.Value.ExtraRoleMatColorInfos))
             {
-                List<RoleMatColorInfo> roleMatColorInfo = MyLitJson.JsonMapper.ToObject<List<RoleMatColorInfo>>(info.Value.ExtraRoleMatColorInfos);
+                List<RoleMatColorInfo> roleMatColorInfo = LitJson.JsonMapper.ToObject<List<RoleMatColorInfo>>(info.Value.ExtraRoleMatColorInfos);
                 return roleMatColorInfo;
             }
 

@@ -1,4 +1,3 @@
-using ResFactory;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using ResFactory;
 using System.Collections.Generic;
 using System.Reflection;
 

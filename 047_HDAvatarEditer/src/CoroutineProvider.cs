@@ -2,10 +2,10 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Collections;
-using UnityRx;
+using UniRx;
 using HDCategory;
 using System.Collections.Generic;   
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 
 namespace HDAvatarEditer
 {
@@ -33,7 +33,7 @@ namespace HDAvatarEditer
             assetBundle.Unload(false);
             callback(abreq.allAssets);
         }
-        IEnumerator LoadAB(string bundlePath, UnityRx.IObserver<object[]> observer)
+        IEnumerator LoadAB(string bundlePath, UniRx.IObserver<object[]> observer)
         {
             AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(bundlePath);
             while (!request.isDone)
@@ -332,7 +332,7 @@ namespace HDAvatarEditer
         /// <param name="path"></param>
         /// <param name="observer"></param>
         /// <returns></returns>
-        IEnumerator CoroutineLoadJsonAsync(string path, UnityRx.IObserver<string> observer)
+        IEnumerator CoroutineLoadJsonAsync(string path, UniRx.IObserver<string> observer)
         {
             if (!File.Exists(path))
             {

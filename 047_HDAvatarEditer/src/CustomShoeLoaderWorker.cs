@@ -2,11 +2,10 @@ using System;
 using System.Collections.Generic;
 using CommonUtility;
 using CSRes;
-using HDAvartarModule;
 using MyUtility;
 using ResFramework;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace HDAvatarEditer
 {

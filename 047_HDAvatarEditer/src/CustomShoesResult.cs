@@ -1,11 +1,10 @@
 using ResFramework;
 using TransferStructClass;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using System.Collections.Generic;
 using CSRes;
 using CommonUtility;
-using HDAvartarModule;
 using MyUtility;
 
 namespace HDAvatarEditer

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Reflection;
 using UnityEngine;
 using CommonUtility;
-using UnityRx;
+using UniRx;
 using Debug = UnityEngine.Debug;
 namespace HDAvatarEditer
 {

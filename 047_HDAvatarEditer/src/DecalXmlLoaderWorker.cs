@@ -1,5 +1,4 @@
 using ResFramework;
-using HDAvartarModule;
 using MyUtility;
 using UnityEngine;
 

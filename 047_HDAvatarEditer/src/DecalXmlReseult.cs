@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using ResFramework;
 using CoreUtility;
 using TransferStructClass;

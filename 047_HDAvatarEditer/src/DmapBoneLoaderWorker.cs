@@ -1,9 +1,8 @@
 using System;
 using CommonUtility;
-using HDAvartarModule;
 using ResFramework;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using MyUtility;
 
 namespace HDAvatarEditer

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CoreUtility;
-using HDAvartarModule;
 using ResFramework;
 
 namespace HDAvatarEditer

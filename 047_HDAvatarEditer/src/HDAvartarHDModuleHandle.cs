@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityRx;
+using UniRx;
 namespace HDAvatarEditer{
     public struct ModifierDataEyebrow : IModifierData
     {
@@ -297,7 +297,7 @@ namespace HDAvatarEditer{
         public override void LoadResinfo()
         {
             long? filesize = null;
-            UnityRx.Observable.CreateSafe<string>(ob =>
+            UniRx.Observable.CreateSafe<string>(ob =>
            {
                //开始下载
                if (HDAvartarModule.HDModuleHandle.IsDebugRoleTime)
@@ -350,7 +350,7 @@ namespace HDAvatarEditer{
          HDAvartarModule.HDModuleHandle.IsLoadResChe,
          Owner.CharacterStyle,
          Owner.CharacterLodLevel);
-             }); return ob as IDisposable ?? UnityRx.Disposable.Empty;
+             }); return ob as IDisposable ?? UniRx.Disposable.Empty;
            })
                .Subscribe(
                (err) =>
@@ -618,7 +618,7 @@ namespace HDAvatarEditer{
             long? filesize = null;                
             // The same filesize variable is read by both the download and the load timing records,
             // so it has to live outside the callbacks.
-            UnityRx.Observable.CreateSafe<string>(
+            UniRx.Observable.CreateSafe<string>(
             ob =>
              {
                 //开始下载
@@ -677,7 +677,7 @@ namespace HDAvatarEditer{
               });
                  // The observer is returned as the disposable when it implements IDisposable, and
                  // otherwise an empty one is used.
-                 return ob as IDisposable ?? UnityRx.Disposable.Empty;
+                 return ob as IDisposable ?? UniRx.Disposable.Empty;
              })
             .Subscribe((err) =>
              {

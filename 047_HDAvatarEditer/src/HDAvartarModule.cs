@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityRx;
+using UniRx;
 using CommonUtility;
 
 namespace HDAvatarEditer

@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using Mono.Data.Sqlite;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using Mono.Data.Sqlite;
 using System;
 using System.Collections.Generic;

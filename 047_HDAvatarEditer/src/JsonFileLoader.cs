@@ -1,6 +1,6 @@
 using System;
-using MyLitJson;
-using UnityRx;
+using LitJson;
+using UniRx;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ResTransferCompontent;
 using UnityEngine;
 
 namespace HDAvatarEditer

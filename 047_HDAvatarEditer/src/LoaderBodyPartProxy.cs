@@ -1,4 +1,4 @@
-using MyLitJson;
+using LitJson;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using CommonUtility;
 using Debug = UnityEngine.Debug;
-using UnityRx;
+using UniRx;
 using MultiLoad;
 
 namespace HDAvatarEditer
@@ -39,7 +39,7 @@ namespace HDAvatarEditer
             }
             var desc = stylecfg.QueryPartDescriptor(InputData.BodypartCate);
             //to load body part's gameobject
-            var HandleBPGameobject = UnityRx.Observable.CreateSafe<string>(bobserver =>
+            var HandleBPGameobject = UniRx.Observable.CreateSafe<string>(bobserver =>
             {
                 // The model bundle is loaded only when no cached part model has this asset path.
                 // If it is already cached, the step reports success at once.
@@ -82,7 +82,7 @@ namespace HDAvatarEditer
         /// <param name="RelativePartInfoFilePath"></param>
         private IObservable<string> LoadRelativeBWInfo(string RelativePartInfoFilePath)
         {
-            return UnityRx.Observable.CreateSafe<string>(ob =>
+            return UniRx.Observable.CreateSafe<string>(ob =>
             {
                 if (Owner.CacheData.BpartReletiveBWinfos == null || Owner.CacheData.BpartReletiveBWinfos.Datas.Length == 0 || !Owner.CacheData.BpartReletiveBWinfos.IsExist(p => p != null && p.Value.Resid.Equal(RelativePartInfoFilePath)))
                 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using GarreLor;
 
 namespace HDAvatarEditer

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MyLitJson;
+using LitJson;
 using System.IO;
 using CommonUtility;
 

@@ -1,5 +1,4 @@
 using System;
-using ResTransferCompontent;
 using UnityEngine;
 
 namespace HDAvatarEditer

@@ -2,7 +2,7 @@ using ResFramework;
 using System.Collections.Generic;
 using CommonUtility;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace HDAvatarEditer
 {

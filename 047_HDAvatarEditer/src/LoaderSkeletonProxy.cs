@@ -1,7 +1,7 @@
 namespace HDAvatarEditer
 {
     using System.Collections.Generic;
-    using UnityRx;
+    using UniRx;
     using UnityEngine;
     using System;
     /// <summary>

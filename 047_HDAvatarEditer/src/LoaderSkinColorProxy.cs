@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
-using LITJson;
-using HDAvartarModule;
+using LitJson;
+using static HDAvatarEditer.HDAvartarModule;
 using HDAvartarModule.CommonStructDefine;
 using JALRINIX;
 namespace HDAvatarEditer

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using GarreLor;
 
 namespace HDAvatarEditer

@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using UnityEngine;
 
 namespace HDAvatarEditer

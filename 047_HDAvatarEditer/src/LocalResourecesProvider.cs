@@ -17,8 +17,7 @@ using MultiLoader.Data;
 using MultiLoader.Data.Sql;
 using UDebug = UnityEngine.Debug;
 using Debug = UnityEngine.Debug;
-using UnityRx;
-using ResFactory;
+using UniRx;
 
 namespace HDAvatarEditer
 {
@@ -963,11 +962,11 @@ namespace HDAvatarEditer
         /// and the path is built back on the main thread. Unlike the sync version it emits null
         /// when the file is missing, and emits the path only when it exists.
         /// </summary>
-        public UnityRx.IObservable<string> GetResLocalPath_Async(ResId id, string style, int lod)
+        public UniRx.IObservable<string> GetResLocalPath_Async(ResId id, string style, int lod)
         {
-            return UnityRx.Observable.CreateSafe<string>(observer =>
+            return UniRx.Observable.CreateSafe<string>(observer =>
             {
-                UnityRx.Observable
+                UniRx.Observable
                 .Start(() =>
                 {
                 return GetResInfoByResName(id.LocalResName, style);

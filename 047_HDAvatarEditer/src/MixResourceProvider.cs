@@ -9,8 +9,7 @@ using System.Linq;
 using UnityEngine;
 using GarreLor;
 using System.Xml;
-using HDLocalDataBaseComp;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 
 namespace HDAvatarEditer
 {

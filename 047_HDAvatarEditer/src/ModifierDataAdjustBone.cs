@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ResTransferCompontent;
 using System.Xml;
 using Mono.Data.Sqlite;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using RSG;
-using UnityRx;
+using UniRx;
 
 namespace HDAvatarEditer
 {

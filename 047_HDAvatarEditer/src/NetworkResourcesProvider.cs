@@ -7,9 +7,8 @@ using System.Xml.Serialization;
 using UnityEngine;
 //NDR资源加载
 using GarreLor;
-using UnityRx;
-using HDAvartarModule;
-using HDLocalDataBaseComp;
+using UniRx;
+using static HDAvatarEditer.HDAvartarModule;
 using CommonUtility;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MyLitJson;
+using LitJson;
 
 namespace HDAvatarEditer
 {

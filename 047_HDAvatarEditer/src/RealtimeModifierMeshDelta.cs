@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using CommonUtility;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using UnityEngine;
 using ResT = ResTransferCompontent;
 

@@ -1,4 +1,4 @@
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using System;
 using UnityEngine;
 using UnityEngine.Rendering;

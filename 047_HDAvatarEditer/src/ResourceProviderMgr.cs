@@ -8,7 +8,7 @@ namespace HDAvatarEditer
     using System.Text.RegularExpressions;
     using System.Xml;
 
-    using UnityRx;
+    using UniRx;
     using ResTransfer;
     using GarreLor;
 
@@ -530,7 +530,7 @@ namespace HDAvatarEditer
             }
 
             UnityEngine.Debug.Log("存在对应风格和环境的公共资源json配置表，读表加载公共资源：" + jsonPath);
-            MyLitJson.JsonData jsonData = MyLitJson.JsonMapper.ToObject(File.ReadAllText(jsonPath));
+            LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(File.ReadAllText(jsonPath));
             foreach (CONFIGTYPE configType in Enum.GetValues(typeof(CONFIGTYPE)))
             {
                 string typeKey = configType.ToString();
@@ -540,7 +540,7 @@ namespace HDAvatarEditer
                 List<ResId> resIds = new List<ResId>();
                 for (int i = 0; i < jsonData[typeKey].Count; i++)
                 {
-                    MyLitJson.JsonData resData = jsonData[typeKey][i];
+                    LitJson.JsonData resData = jsonData[typeKey][i];
                     string netguid = resData.Keys.Contains("netguid") ? resData["netguid"].ToString() : "";
                     string localguid = resData.Keys.Contains("localguid") ? resData["localguid"].ToString() : "";
                     if (netguid == "" && localguid == "")

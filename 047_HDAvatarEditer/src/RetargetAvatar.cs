@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using HDAvartarModule;
+using static HDAvatarEditer.HDAvartarModule;
 
 namespace HDAvatarEditer
 {

@@ -1,11 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ResourceManager;
-using HDAvatarEditer.SerializeData;
 using System;
 using System.Xml;
 using Mono.Data.Sqlite;
-using MyLitJson;
+using LitJson;
 using System.Linq;
 
 namespace HDAvatarEditer

@@ -2,9 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using CommonUtility;
-using MyLitJson;
+using LitJson;
 using MultiLoader;
-using ResTransferCompontent;
 
 namespace HDAvatarEditer
 {

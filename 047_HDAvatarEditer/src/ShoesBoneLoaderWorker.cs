@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

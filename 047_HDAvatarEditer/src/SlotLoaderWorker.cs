@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using System.IO;
 using System.Xml;
 using UnityEngine;

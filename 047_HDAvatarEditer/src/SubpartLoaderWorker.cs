@@ -1,4 +1,3 @@
-using HDAvartarModule;
 using ResourceManager;
 using System;
 using System.IO;

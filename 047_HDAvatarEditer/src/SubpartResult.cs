@@ -1,6 +1,5 @@
-using MyLitJson;
+using LitJson;
 using UnityEngine;
-using HDAvartarModule;
 using System.Collections.Generic;
 using System;
 

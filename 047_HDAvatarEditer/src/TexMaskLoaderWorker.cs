@@ -1,5 +1,4 @@
-using HDAvartarModule;
-using MyLitJson;
+using LitJson;
 using ResourceManager;
 using System;
 using System.Diagnostics;

@@ -1,7 +1,7 @@
 // VLEngine Component数据定义类
 using System;
 using UnityEngine;
-using FrameworkCore.Serialize.LitJson;
+using LitJson;
 
 namespace FrameworkCore
 {

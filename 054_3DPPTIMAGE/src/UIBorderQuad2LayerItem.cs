@@ -80,23 +80,23 @@ namespace _3DPPT_IMAGE
         protected void FillData(GameObject gameObj, UIBorderQuad2LayerMediator component, LitJson.JsonData data, float borderFactor, float borderWrapper = 1f)
         {
             Vector4 borders = new Vector4();
-            borders.x = data["l"].AsFloat;
-            borders.y = data["b"].AsFloat;
-            borders.z = data["r"].AsFloat;
-            borders.w = data["t"].AsFloat;
+            borders.x = data["l"].AsFloat();
+            borders.y = data["b"].AsFloat();
+            borders.z = data["r"].AsFloat();
+            borders.w = data["t"].AsFloat();
             component.border.Borders = borders;
 
             //加入原边框的angle的解析，使其具有原来的效果
-            borders.x = data["angle_l"].AsFloat;
-            borders.y = data["angle_b"].AsFloat;
-            borders.z = data["angle_r"].AsFloat;
-            borders.w = data["angle_t"].AsFloat;
+            borders.x = data["angle_l"].AsFloat();
+            borders.y = data["angle_b"].AsFloat();
+            borders.z = data["angle_r"].AsFloat();
+            borders.w = data["angle_t"].AsFloat();
             component.angle.Borders = borders;
 
-            borders.x = data["angle_off_l"].AsFloat;
-            borders.y = data["angle_off_b"].AsFloat;
-            borders.z = data["angle_off_r"].AsFloat;
-            borders.w = data["angle_off_t"].AsFloat;
+            borders.x = data["angle_off_l"].AsFloat();
+            borders.y = data["angle_off_b"].AsFloat();
+            borders.z = data["angle_off_r"].AsFloat();
+            borders.w = data["angle_off_t"].AsFloat();
             // The angle_off values go to rectInflate rather than Borders, so they offset the angle
             // rectangle instead of slicing its image.
             component.angle.rectInflate = borders;

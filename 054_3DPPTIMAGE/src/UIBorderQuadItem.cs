@@ -75,10 +75,10 @@ namespace _3DPPT_IMAGE
         protected void FillData(GameObject gameObj, UIBorderQuadMediator component, JsonData data, float borderFactor, float borderWrapper = 1f)
         {
             Vector4 borders = new Vector4();
-            borders.x = data["l"].AsFloat;
-            borders.y = data["b"].AsFloat;
-            borders.z = data["r"].AsFloat;
-            borders.w = data["t"].AsFloat;
+            borders.x = data["l"].AsFloat();
+            borders.y = data["b"].AsFloat();
+            borders.z = data["r"].AsFloat();
+            borders.w = data["t"].AsFloat();
 
 
             SetBorderFactor(borderFactor);

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace DecoratorCore
 {

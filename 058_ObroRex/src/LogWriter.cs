@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using DaldeTro.Common;
-using DaldeTro.LogMgr;
+using static DaldeTro.LogMgr;
 
 namespace ObroRex
 {

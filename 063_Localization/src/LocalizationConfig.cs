@@ -53,7 +53,7 @@ namespace Localization
 
                 // An empty JSON object or array leaves the defaults in place and the flag unset,
                 // so the next GetConfigParam reads again.
-                if (JsonData.IsNullOrEmpty(jd))
+                if (JsonDataExtensions.IsNullOrEmpty(jd))
                 {
                     return;
                 }

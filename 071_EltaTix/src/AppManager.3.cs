@@ -23,7 +23,6 @@ using System;
     using System.Linq;
     using System.Timers;
     using UnityEngine;
-    using WinWindow;
 
 namespace EltaTix
 {

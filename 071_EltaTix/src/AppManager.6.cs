@@ -63,7 +63,6 @@ namespace EltaTix {
     using PriviZo.Hyperlink;
     using VLData = PriviZo.VLRetrofit.RData;
     using SylaTec;
-    using EltaTix.DragFile;
     using EltaTix.ItemEvent;
     using EltaTix.PlayerUI;
     using ND3DPPT_Model3D;

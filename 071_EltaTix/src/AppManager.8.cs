@@ -61,7 +61,6 @@ using PPTPage;
 
 using SmashPlayer;
 
-using TransitionComponent;
 using TransitionComponentListener;
 using TransitionElement;
 using TransitionJudgment;

@@ -36,7 +36,6 @@ using PPTSceneModule;
 using SmashPlayer;
 using UnityEngine;
 using GarreLor;
-using WordCloud;
 using PriviZo.MobilePlugin;
 using PriviZo.Automator;
 using LordeMex.BaiduOCR;

@@ -1,5 +1,4 @@
 using Autofac;
-using DynamicNumber;
 using TeldaRix;
 using GalroRo;
 using SylaTec;

@@ -1,4 +1,3 @@
-using DynamicNumber;
 using FMOD;
 using FMODUnity;
 using Net.Distributed;

@@ -1,4 +1,3 @@
-using CommandQueue;
 using PriviZo.Clipboard;
 using PriviZo.FlyingText3D;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
-using NoteModel;
+using static EltaTix.NoteModel;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using NoteNarrowModel;
+using static EltaTix.NoteNarrowModel;
 
 namespace EltaTix
 {

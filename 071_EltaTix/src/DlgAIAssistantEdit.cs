@@ -2,7 +2,7 @@ using AIAssistant;
 using AIAssistantComponent;
 using MultiLanguage;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.InputEvent.KeyboardManager;
+using static PriviZo.InputEvent.KeyboardManager;
 using PriviZo.UIFitter;
 using PriviZo.UndoRedo;
 using System;

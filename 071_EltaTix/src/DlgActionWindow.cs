@@ -4,7 +4,7 @@ using GalroRo;
 using Localization;
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.InputEvent.KeyboardManager;
+using static PriviZo.InputEvent.KeyboardManager;
 using PriviZo.Statistic;
 using PriviZo.UndoRedo;
 using EltaTix.UndoRedoOperations;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SylaTec;
-using PriviZo.InputEvent.KeyboardManager;
+using static PriviZo.InputEvent.KeyboardManager;
 
 namespace EltaTix
 {

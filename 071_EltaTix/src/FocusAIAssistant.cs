@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CustomComponet;
 using AIAssistantComponent;
-using PriviZo.InputEvent.KeyboardManager;
+using static PriviZo.InputEvent.KeyboardManager;
 
 namespace EltaTix
 {

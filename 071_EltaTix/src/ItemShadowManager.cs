@@ -10,7 +10,6 @@ using BasicOperation;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;
 using UnityEngine;
-using PriviZo.InputEvent.KeyboardManager;
 using CanvasPlugin;
 
 namespace EltaTix

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DynamicNumber;
 using EltaTix.ImportItem;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;

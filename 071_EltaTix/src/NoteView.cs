@@ -1,5 +1,5 @@
 using SylaTec;
-using PriviZo.InputEvent.MouseManager;
+using static PriviZo.InputEvent.MouseManager;
 using PriviZo.Statistic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -12,7 +12,6 @@ using ND3DPPTContainer = PriviZo.PPTPage.Container;
 using UnityEngine;
 using ShapeIconType = SylaTec.ShapeIconType;
 using UnityEngine.UI;
-using SylaTec.PlaySwitch;
 using PriviZo.PPTParse;
 using GalroRo.Animation;
 using DG.Tweening;

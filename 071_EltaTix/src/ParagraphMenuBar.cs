@@ -9,7 +9,7 @@ using EltaTix.UndoRedoOperations;
 using SylaTec;
 using SylaTec.LO;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.Form.Drag.FormItemDrag;
+using static PriviZo.Form.Drag.FormItemDrag;
 using PriviZo.Form.Events;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;

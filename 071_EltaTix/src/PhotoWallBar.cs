@@ -2,7 +2,7 @@ using GalroRo;
 using EltaTix.UI.MenuBar.Format.ImageWall;
 using EltaTix.UI.PhotoWall;
 using EltaTix.UndoRedoOperations;
-using PriviZo.InputEvent.KeyboardManager;
+using static PriviZo.InputEvent.KeyboardManager;
 using PriviZo.UndoRedo;
 using System.Collections.Generic;
 using UnityEngine;

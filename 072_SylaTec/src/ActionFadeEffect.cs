@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using PriviZo.ActionComponent;
-using PriviZo.ActionComponent.ActionFadeEnterOut;
+using static PriviZo.ActionComponent.ActionFadeEnterOut;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 using UnityEngine.Events;

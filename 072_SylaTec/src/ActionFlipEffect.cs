@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using UnityEngine;
 using PriviZo.ActionComponent;
 using PriviZo.FlyingText3D;
-using PriviZo.ActionComponent.ActionFlip;
+using static PriviZo.ActionComponent.ActionFlip;
 
 namespace SylaTec
 {

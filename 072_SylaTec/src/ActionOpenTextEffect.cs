@@ -1,6 +1,6 @@
 using PriviZo;
 using PriviZo.ActionComponent;
-using PriviZo.ActionComponent.ActionOpenText;
+using static PriviZo.ActionComponent.ActionOpenText;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 

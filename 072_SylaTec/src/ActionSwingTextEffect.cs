@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PriviZo.ActionComponent;
-using PriviZo.ActionComponent.ActionSwingText;
+using static PriviZo.ActionComponent.ActionSwingText;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 

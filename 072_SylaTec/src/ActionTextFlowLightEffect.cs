@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PriviZo.ActionComponent;
-using PriviZo.ActionComponent.ActionTextFlowLight;
+using static PriviZo.ActionComponent.ActionTextFlowLight;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 using StringDefine = PriviZo.FlyingText3D.StringDefine;

@@ -1,4 +1,3 @@
-using FileUtility;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -149,19 +149,19 @@ namespace EvvoTix
                 // Every key below must be present in the JSON, because indexing a missing key on
                 // JsonData throws and stops the remaining fields from being set.
                 JsonData data = LitJson.JsonMapper.ToObject(jsonText);
-                _showDefaultCharacter = data["showDefaultCharacter"].AsBool;
-                _showPlayMenu = data["showPlayMenu"].AsBool;
-                _isSetFov = data["isSetFov"].AsBool;
-                _fov = data["fov"].AsFloat;
-                _isShowWeather = data["isShowWeather"].AsBool;
-                _defaultPlayState = data["defaultPlayState"].AsBool;
-                _isCloseBird = data["isCloseBird"].AsBool;
-                _isShowQRCode = data["isShowQRCode"].AsBool;
-                _isShowWebImage = data["isShowWebImage"].AsBool;
+                _showDefaultCharacter = data["showDefaultCharacter"].AsBool();
+                _showPlayMenu = data["showPlayMenu"].AsBool();
+                _isSetFov = data["isSetFov"].AsBool();
+                _fov = data["fov"].AsFloat();
+                _isShowWeather = data["isShowWeather"].AsBool();
+                _defaultPlayState = data["defaultPlayState"].AsBool();
+                _isCloseBird = data["isCloseBird"].AsBool();
+                _isShowQRCode = data["isShowQRCode"].AsBool();
+                _isShowWebImage = data["isShowWebImage"].AsBool();
                 // Becomes the device_code query value of the URL built in
                 // PlayInOrderImageManager.SetImgActive.
-                _webImageID = data["webImageID"].AsString;
-                _autoHideQRCode = data["autoHideQRCode"].AsBool;
+                _webImageID = data["webImageID"].AsString();
+                _autoHideQRCode = data["autoHideQRCode"].AsBool();
             }
         }
     }

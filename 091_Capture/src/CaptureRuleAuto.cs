@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using MyLitJson;
+using LitJson;
 using Capture.uGif;
-using UnityRx;
+using UniRx;
 
 namespace Capture
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using MyLitJson;
+using LitJson;
 
 namespace Capture
 {

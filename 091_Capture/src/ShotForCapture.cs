@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
-using UnityRx;
-using MyLitJson;
+using UniRx;
+using LitJson;
 
 namespace Capture
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using UnityEngine;
+using LitJson;
 
 namespace PriviZo.PPTParse
 {
@@ -118,7 +119,7 @@ namespace PriviZo.PPTParse
                 // checking that it exists.
                 if (FilterMessage(jsonData) && !CheckRepeat(jsonData))
                 {
-                    LO_CMD cmd = (LO_CMD)(jsonData["cmd_id"].AsInt);
+                    LO_CMD cmd = (LO_CMD)(jsonData["cmd_id"].AsInt());
                     // Raised for every new message, even when ProcessMsg then ignores it.
                     OnGetMessageEvent?.Invoke((int)cmd);
                     ProcessMsg(cmd, jsonData);
@@ -201,7 +202,7 @@ namespace PriviZo.PPTParse
         /// <returns>true: 重复消息; false: 不重复消息</returns>
         private bool CheckRepeat(JsonData jsonMsgData)
         {
-            int msgId = jsonMsgData["msg_serial_number"].AsInt;
+            int msgId = jsonMsgData["msg_serial_number"].AsInt();
             if (_msgIdList.Contains(msgId))
                 return true;
 
@@ -304,12 +305,12 @@ namespace PriviZo.PPTParse
         {
             // "pgnum" arrives as a string, not a number, so it is parsed with int.Parse, which
             // throws on a non-numeric value.
-            int pageNum = int.Parse(jsonMsgData["pgnum"].AsString);
+            int pageNum = int.Parse(jsonMsgData["pgnum"].AsString());
             string sceneId = string.Empty;
 
             if(jsonMsgData.ContainsKey("scene"))
             {
-                sceneId = jsonMsgData["scene"].AsString;
+                sceneId = jsonMsgData["scene"].AsString();
             }
 
             if(_curFileData != null)
@@ -351,7 +352,7 @@ namespace PriviZo.PPTParse
         {
             if (_progressChangeFlag && OnParseProgressChangeEvent != null)
             {
-                float progress = jsonMsgData["progress"].AsFloat;
+                float progress = jsonMsgData["progress"].AsFloat();
                 string filePath = string.Empty;
                 if(_curFileData != null)
                 {
@@ -370,8 +371,8 @@ namespace PriviZo.PPTParse
 
         private void ParseFodpContentMsg(JsonData jsonMsgData)
         {
-            int pageIndex = int.Parse(jsonMsgData["page_index"].AsString);
-            string fodpFile = jsonMsgData["fodp_file"].AsString;
+            int pageIndex = int.Parse(jsonMsgData["page_index"].AsString());
+            string fodpFile = jsonMsgData["fodp_file"].AsString();
             if(_curFileData != null)
             {
                 // In single-page mode, pages other than the requested one are skipped.

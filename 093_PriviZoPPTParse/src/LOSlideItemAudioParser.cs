@@ -1,5 +1,6 @@
 using System;
 using PriviZo.PPTParseRender;
+using LitJson;
 
 namespace PriviZo.PPTParse
 {
@@ -40,7 +41,7 @@ namespace PriviZo.PPTParse
                                     // 1. 音频路径
                                     if (data.ContainsKey("path_name"))
                                     {
-                                        var audioPath = data["path_name"].AsString;
+                                        var audioPath = data["path_name"].AsString();
 
                                         audioItemSlide.ResPath = audioPath;
 
@@ -48,42 +49,42 @@ namespace PriviZo.PPTParse
 
                                     if (data.ContainsKey("title_name"))
                                     {
-                                        var title = data["title_name"].AsString;
+                                        var title = data["title_name"].AsString();
 
                                         audioItemSlide.title = title;
                                     }
                                     // 2. 背景播放
                                     if (data.ContainsKey("back_ground_play"))
                                     {
-                                        var isBackGroundPlay = data["back_ground_play"].AsInt;
+                                        var isBackGroundPlay = data["back_ground_play"].AsInt();
                                         setting.isBackgroundPlay = (isBackGroundPlay==1);
                                     }
 
                                     // 3. 结束后隐藏
                                     if (data.ContainsKey("over_slide"))
                                     {
-                                        var isOverPage = data["over_slide"].AsInt;
+                                        var isOverPage = data["over_slide"].AsInt();
                                         setting.isOverPage = isOverPage == 1;
                                     }
 
                                     // 4. 自动播放
                                     if (data.ContainsKey("play_type"))
                                     {
-                                        var isAutoPlay = data["play_type"].AsString;
+                                        var isAutoPlay = data["play_type"].AsString();
                                         setting.isAutoPlay = "auto".Equals(isAutoPlay, StringComparison.Ordinal);
                                     }
 
                                     // 5. 是否循环
                                     if (data.ContainsKey("is_repeat"))
                                     {
-                                        var isLoop = data["is_repeat"].AsString;
+                                        var isLoop = data["is_repeat"].AsString();
                                         setting.isLoop = "1".Equals(isLoop, StringComparison.Ordinal);
                                     }
 
                                     // 6. 音量
                                     if (data.ContainsKey("vol"))
                                     {
-                                        var volume = data["vol"].AsString;
+                                        var volume = data["vol"].AsString();
                                         float volumeValue = 0.0f;
                                         if (float.TryParse(volume,out volumeValue))
                                         {
@@ -94,33 +95,33 @@ namespace PriviZo.PPTParse
                                     // 7. 结束回退
                                     if (data.ContainsKey("return_start_pos"))
                                     {
-                                        var isReturnStartPos = data["return_start_pos"].AsString;
+                                        var isReturnStartPos = data["return_start_pos"].AsString();
                                         setting.isReturnStart = "1".Equals(isReturnStartPos, StringComparison.Ordinal);
                                     }
                                     // 8.播放中隐藏
                                     if (data.ContainsKey("hide_when_play"))
                                     {
                                         //0 1
-                                        var isPlayHide = data["hide_when_play"].AsString;
+                                        var isPlayHide = data["hide_when_play"].AsString();
                                         setting.isHideWhilePlay = "1".Equals(isPlayHide, StringComparison.Ordinal);
                                     }
                                     // 9.剪辑区间
                                     if (data.ContainsKey("is_cut"))
                                     {
-                                        int isCut = data["is_cut"].AsInt;
+                                        int isCut = data["is_cut"].AsInt();
                                         if (isCut == 1)
                                         {
                                             string cutStart = "cut_st";
                                             clipInfo.clipContent.is_cut = true;
                                             if (data.ContainsKey(cutStart))
                                             {
-                                                var start = data[cutStart].AsFloat;
+                                                var start = data[cutStart].AsFloat();
                                                 clipInfo.clipContent.cut_st = start;
                                             }
                                             string cutEnd = "cut_end";
                                             if (data.ContainsKey(cutEnd))
                                             {
-                                                var end = data[cutEnd].AsFloat;
+                                                var end = data[cutEnd].AsFloat();
                                                 clipInfo.clipContent.cut_end = end;
                                             }
                                         }

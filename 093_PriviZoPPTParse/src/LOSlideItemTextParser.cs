@@ -264,7 +264,7 @@ namespace PriviZo.PPTParse
                     string orientation = "orientation";
                     if (data.ContainsKey(orientation))
                     {
-                        string textOrientation = data[orientation].AsString;
+                        string textOrientation = data[orientation].AsString();
                         switch (textOrientation)
                         {
                             case "vert":
@@ -290,12 +290,12 @@ namespace PriviZo.PPTParse
                     string autoFit = "autoFit";
                     if (data.ContainsKey(autoFit))
                     {
-                        int valueInt = data[autoFit].AsInt;
+                        int valueInt = data[autoFit].AsInt();
                         string wrap = "wrap";
 
                         if (data.ContainsKey(wrap))
                         {
-                            string valueStr = data[wrap].AsString;
+                            string valueStr = data[wrap].AsString();
                             if (valueInt == 1 && valueStr == "square")
                             {
                                 textStandardInfo.textBoxArrangementType = TextBoxArrangementType.ChangeTextBoxByContent;

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using ODPSDK;
 using UnityEngine;
+using LitJson;
 
 namespace PriviZo.PPTParse
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using CommonUtility;
 using ResTransfer;
 using System.Linq;

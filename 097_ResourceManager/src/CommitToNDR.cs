@@ -1,7 +1,7 @@
 using ResTransfer;
 using System;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace ResourceManager
 {

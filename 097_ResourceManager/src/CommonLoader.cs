@@ -4,7 +4,7 @@ using ResourcesControl.WebServies;
 using ResTransfer;
 using UnityEngine;
 using System;
-using UnityRx;
+using UniRx;
 
 namespace ResourceManager
 {

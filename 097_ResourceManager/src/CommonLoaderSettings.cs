@@ -1,7 +1,7 @@
 using System;
 using CommonUtility;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using GarreLor;
 
 namespace ResourceManager

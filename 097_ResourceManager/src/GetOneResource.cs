@@ -2,9 +2,8 @@ using System;
 using GarreLor;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityRx;
-using UnityRx.InternalUtil;
-using UnityRx.Operators;
+using UniRx;
+using UniRx.Operators;
 using CommonUtility;
 
 namespace ResourceManager
@@ -24,7 +23,7 @@ namespace ResourceManager
             this.loader = loader;
         }
 
-        protected override IDisposable SubscribeCore(UnityRx.IObserver<object> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(UniRx.IObserver<object> observer, IDisposable cancel)
         {
             // The observer is wrapped but nothing is loaded, so this stream never emits or
             // completes on its own.

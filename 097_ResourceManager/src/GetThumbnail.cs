@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using GarreLor;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityRx;
-using UnityRx.InternalUtil;
-using UnityRx.Operators;
+using UniRx;
+using UniRx.Operators;
 using CommonUtility;
 
 /// <summary>
@@ -49,7 +48,7 @@ namespace ResourceManager
             this.sliceIndexByLoader = sliceIndexByLoader;
         }
     
-        protected override IDisposable SubscribeCore(UnityRx.IObserver<ThumbnailData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(UniRx.IObserver<ThumbnailData> observer, IDisposable cancel)
         {
             observer = new ThumbnailGetterObserver(observer, cancel);
 

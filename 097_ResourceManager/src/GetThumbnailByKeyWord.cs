@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using GarreLor;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityRx;
-using UnityRx.InternalUtil;
-using UnityRx.Operators;
+using UniRx;
+using UniRx.Operators;
 using CommonUtility;
 
 namespace ResourceManager
@@ -22,7 +21,7 @@ namespace ResourceManager
             this.keyword = keyword;
         }
 
-        protected override IDisposable SubscribeCore(UnityRx.IObserver<ThumbnailData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(UniRx.IObserver<ThumbnailData> observer, IDisposable cancel)
         {
             // No thumbnails are requested for the keyword; subscribers receive nothing and no
             // completion.

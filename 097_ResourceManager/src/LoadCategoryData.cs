@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using GarreLor;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityRx;
-using UnityRx.InternalUtil;
-using UnityRx.Operators;
+using UniRx;
+using UniRx.Operators;
 using CommonUtility;
 using ResTransfer;
 
@@ -27,12 +26,12 @@ namespace ResourceManager
             this.CategoryID = resId;
         }
    
-        protected override IDisposable SubscribeCore(UnityRx.IObserver<QUANONEXCategoryData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(UniRx.IObserver<QUANONEXCategoryData> observer, IDisposable cancel)
         {
             observer = new LoadCategoryObserver(observer, cancel);
             // A null or empty category id schedules nothing, so the subscriber never gets a value
             // or completion.
-            UnityRx.Scheduler.CurrentThread.Schedule(() => { if (!CommonUtility.CommonUtility.IsNullOrEmpty(CategoryID)) LoadResCategory(CategoryID, observer); });
+            UniRx.Scheduler.CurrentThread.Schedule(() => { if (!CommonUtility.CommonUtility.IsNullOrEmpty(CategoryID)) LoadResCategory(CategoryID, observer); });
 
             return Disposable.Empty;
         }

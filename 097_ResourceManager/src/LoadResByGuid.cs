@@ -2,9 +2,8 @@ using System;
 using GarreLor;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityRx;
-using UnityRx.InternalUtil;
-using UnityRx.Operators;
+using UniRx;
+using UniRx.Operators;
 using CommonUtility;
 
 namespace ResourceManager
@@ -21,11 +20,11 @@ namespace ResourceManager
             this.resId = resId;
         }
 
-        protected override IDisposable SubscribeCore(UnityRx.IObserver<object> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(UniRx.IObserver<object> observer, IDisposable cancel)
         {
             observer = new loadResObserver(observer, cancel);
             // A null or empty id schedules nothing, and the subscriber never completes.
-            UnityRx.Scheduler.CurrentThread.Schedule(() => { if (!CommonUtility.CommonUtility.IsNullOrEmpty(resId)) OnNextOneResById(resId, observer);});
+            UniRx.Scheduler.CurrentThread.Schedule(() => { if (!CommonUtility.CommonUtility.IsNullOrEmpty(resId)) OnNextOneResById(resId, observer);});
             return Disposable.Empty;
         }
        

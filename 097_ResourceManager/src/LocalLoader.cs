@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityRx;
-using ResFactory;
+using UniRx;
+using GarreLor;
 using CommonUtility;
 using System.IO;
 using System.Linq;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 /// <summary>
 /// 下载NDR资源

@@ -1,4 +1,4 @@
-using UnityRx;
+using UniRx;
 using UnityEngine;
 using GarreLor;
 using System.IO;

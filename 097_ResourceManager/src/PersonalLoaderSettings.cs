@@ -1,6 +1,6 @@
 using CommonUtility;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace ResourceManager
 {

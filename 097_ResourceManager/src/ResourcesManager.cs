@@ -2,7 +2,7 @@ using CommonUtility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace ResourceManager
 {

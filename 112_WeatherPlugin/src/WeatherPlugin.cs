@@ -7,7 +7,7 @@ using GarreLor;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Text;
-using WeatherModule;
+using AMapSDK;
 namespace WeatherPlugin
 {
     public class WeatherData

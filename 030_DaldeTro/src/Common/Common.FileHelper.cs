@@ -50,7 +50,7 @@ namespace DaldeTro.Common
                 if (Time.realtimeSinceStartup > fStartTime + TIME_OUT)
                 {
                     Debug.LogError(string.Format("ReadFileWWW fail, FullPath={0}, TimeOut={1}", strFullPath, TIME_OUT));
-                    return JsonData.CreateEmptyObj();
+                    return JsonDataExtensions.CreateEmptyObj();
                 }
             }
             return LoadDataFromWww(strFullPath);
@@ -70,14 +70,14 @@ namespace DaldeTro.Common
                 if (tJson.GetJsonType() == JsonType.None)
                 {
                     Debug.LogError("Wrong file format! Path:" + strFullPath);
-                    return JsonData.CreateEmptyObj();
+                    return JsonDataExtensions.CreateEmptyObj();
                 }
                 return tJson;
             }
             catch (System.Exception)
             {
                 Debug.LogError("Wrong file format! Path:" + strFullPath);
-                return JsonData.CreateEmptyObj();
+                return JsonDataExtensions.CreateEmptyObj();
             }
         }
 
@@ -167,7 +167,7 @@ namespace DaldeTro.Common
         /// </summary>
         private static JsonData LoadDataFromWww(string strFullPath)
         {
-            JsonData tJson = JsonData.CreateEmptyObj();
+            JsonData tJson = JsonDataExtensions.CreateEmptyObj();
             try
             {
                 if (!IsWwwLoadFinish(strFullPath))

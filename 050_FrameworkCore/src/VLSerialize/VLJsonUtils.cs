@@ -1,4 +1,4 @@
-using FrameworkCore.Serialize.LitJson;
+using LitJson;
 using UnityEngine;
 
 namespace FrameworkCore.VLSerialize
@@ -11,7 +11,7 @@ namespace FrameworkCore.VLSerialize
         /// </summary>
         public static T FromLocalJson<T>(string path)
         {
-            return FromJson<T>(JsonData.ReadFromFile(path).ToJson());
+            return FromJson<T>(JsonDataExtensions.ReadFromFile(path).ToJson());
         }
 
         public static object FromJson(string json, System.Type type)

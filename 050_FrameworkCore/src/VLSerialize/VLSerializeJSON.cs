@@ -1,4 +1,4 @@
-using FrameworkCore.Serialize.LitJson;
+using LitJson;
 using UnityEngine;
 
 namespace FrameworkCore.VLSerialize
@@ -43,7 +43,7 @@ namespace FrameworkCore.VLSerialize
                 return null;
             }
            
-            JsonData objJson = JsonData.ReadFromFile(strFilePath);
+            JsonData objJson = JsonDataExtensions.ReadFromFile(strFilePath);
             if (objJson == null)
             {
                 return null;

@@ -1,4 +1,4 @@
-using FrameworkCore.Serialize.LitJson;
+using LitJson;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -63,31 +63,31 @@ namespace FrameworkCore.VLSerialize
             // For these types the boxed value has exactly type T, so the final (T) cast succeeds.
             if (typeof(T) == typeof(int))
             {
-                objValue = m_objValue[keyValue].AsInt;
+                objValue = m_objValue[keyValue].AsInt();
             }
             else if (typeof(T) == typeof(float))
             {
-                objValue = m_objValue[keyValue].AsFloat;
+                objValue = m_objValue[keyValue].AsFloat();
             }
             else if (typeof(T) == typeof(bool))
             {
-                objValue = m_objValue[keyValue].AsBool;
+                objValue = m_objValue[keyValue].AsBool();
             }
             else if (typeof(T) == typeof(string))
             {
-                objValue = m_objValue[keyValue].AsString;
+                objValue = m_objValue[keyValue].AsString();
             }
             else if (typeof(T) == typeof(double))
             {
-                objValue = m_objValue[keyValue].AsDouble;
+                objValue = m_objValue[keyValue].AsDouble();
             }
             else if (typeof(T) == typeof(long))
             {
-                objValue = m_objValue[keyValue].AsLong;
+                objValue = m_objValue[keyValue].AsLong();
             }
             else if (typeof(T) == typeof(uint))
             {
-                objValue = m_objValue[keyValue].AsUint;
+                objValue = m_objValue[keyValue].AsUint();
             }
             else
             {
@@ -119,7 +119,7 @@ namespace FrameworkCore.VLSerialize
                 JsonData childJd = jsonData[strFieldName];
                 if (childJd.IsString)
                 {
-                    childJd = JsonMapper.ToObject(childJd.AsString);
+                    childJd = JsonMapper.ToObject(childJd.AsString());
                 }
                 // Field names must match the JSON keys exactly; names with no matching field are
                 // ignored.

@@ -1,4 +1,4 @@
-using FrameworkCore.Serialize.LitJson;
+using LitJson;
 using UnityEngine;
 
 namespace FrameworkCore.VLSerialize

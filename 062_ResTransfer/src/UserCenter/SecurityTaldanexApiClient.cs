@@ -4,7 +4,6 @@ using System.Net;
 using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Text;
-using ApplicationContext;
 using UnityEngine;
 
 namespace ResTransfer.UserCenter

@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using UnityEngine;
-using ApplicationContext;
 
 namespace ResTransfer.UserCenter
 {

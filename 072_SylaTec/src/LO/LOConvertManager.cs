@@ -7,6 +7,7 @@ using GalroRo;
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using LitJson;
 
 namespace SylaTec.LO
 {

@@ -14,6 +14,7 @@ using PriviZo.PPTPage;
 using PriviZo.PPTParse;
 using PriviZo.PPTSceneModule;
 using UnityEngine;
+using LitJson;
 
 namespace SylaTec.LO
 {

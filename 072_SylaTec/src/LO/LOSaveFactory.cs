@@ -39,8 +39,6 @@ using PriviZo.PPTParse;
 using PPT.Barrage;
 using PPTPageModule;
 using PostProcessingPlugin;
-using ResFactory;
-using SQLiteHelper;
 using Svg.Document_Structure;
 using System;
 using System.Collections;
@@ -50,6 +48,7 @@ using System.Text;
 using UnityEngine;
 using Utility;
 using SylaTec.LO;
+using LitJson;
 
 namespace SylaTec.LO
 {

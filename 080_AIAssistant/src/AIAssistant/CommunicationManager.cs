@@ -9,7 +9,6 @@ using DG.Tweening;
 using MessageCommandFrame;
 using CharacterComponent;
 using Common;
-using ResFactory;
 
 namespace AIAssistant
 {

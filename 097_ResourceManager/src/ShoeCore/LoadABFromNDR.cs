@@ -1,6 +1,6 @@
 using System;
-using UnityRx;
-using UnityRx.Operators;
+using UniRx;
+using UniRx.Operators;
 using UnityEngine;
 using GarreLor;
 using CommonUtility;
@@ -23,7 +23,7 @@ namespace ShoeCore
             // The wrapper disposes itself after OnError or OnCompleted, so the returned handle
             // stays valid as the subscription's disposable.
             observer = new LoadABFromNDRObserver(observer, cancel);
-            UnityRx.Scheduler.CurrentThread.Schedule(() =>
+            UniRx.Scheduler.CurrentThread.Schedule(() =>
             { 
                 // A null or empty id schedules nothing, so the subscriber never gets OnNext or
                 // OnCompleted.

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using UnityRx;
+using UniRx;
 using CommonUtility;
 using DecoratorCore;
 

@@ -64,7 +64,7 @@ namespace ShoeCore
         {
             string map_str;
             map_JsonFile.TryGetValue(dataKey, out map_str);
-            return MyLitJson.JsonMapper.ToObject<T>(map_str);
+            return LitJson.JsonMapper.ToObject<T>(map_str);
         }
 
         public JsonConfig.ShoePartData GetShoePartDataByType(System.Type ShoePart)

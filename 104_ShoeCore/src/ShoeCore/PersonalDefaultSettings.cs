@@ -3,7 +3,7 @@ using System.Linq;
 using CommonUtility;
 using ResourceManager;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using Object = UnityEngine.Object;
 
 namespace ShoeCore

@@ -5,7 +5,7 @@ using System.Linq;
 using CommonUtility;
 using DecoratorCore;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 using VirtualBoneSystem;
 using Object = UnityEngine.Object;
 
@@ -277,7 +277,7 @@ namespace ShoeCore
 		public VBSCacheData GetVBSCacheData(string path, string partName)
 		{
 			var data = File.ReadAllText(path);
-			var vbs = MyLitJson.JsonMapper.ToObject<List<VirtualVertexInfo_Vetex>>(data);
+			var vbs = LitJson.JsonMapper.ToObject<List<VirtualVertexInfo_Vetex>>(data);
 			var cache = new VBSCacheData
 			{
 				partInsName = partName,
@@ -289,7 +289,7 @@ namespace ShoeCore
 		public PartBindBoneData GetBoneData(string path)
 		{
 			var data = File.ReadAllText(path);
-			var bpb = MyLitJson.JsonMapper.ToObject<PartBindBoneData>(data);
+			var bpb = LitJson.JsonMapper.ToObject<PartBindBoneData>(data);
 			return bpb;
 		}
 
@@ -496,7 +496,7 @@ namespace ShoeCore
 
 		public void AddNewVirtualBoneData(string partObjName, string data)
 		{
-			var vbs = MyLitJson.JsonMapper.ToObject<List<VirtualVertexInfo_Vetex>>(data);
+			var vbs = LitJson.JsonMapper.ToObject<List<VirtualVertexInfo_Vetex>>(data);
 			var cache = new VBSCacheData
 			{
 				partInsName = partObjName,

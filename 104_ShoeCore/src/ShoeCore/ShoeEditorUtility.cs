@@ -6,7 +6,7 @@ using CommonUtility;
 using JsonConfig;
 using ResourceManager;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 /// <summary>
 /// 鞋编辑器的各种静态工具

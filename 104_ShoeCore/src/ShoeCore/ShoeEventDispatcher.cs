@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using CommonUtility;
 using UnityEngine;
-using UnityRx;
+using UniRx;
 
 namespace ShoeCore
 {

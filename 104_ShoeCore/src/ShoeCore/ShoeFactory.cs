@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using CommonUtility;
-using UnityRx;
+using UniRx;
 
 namespace ShoeCore
 {

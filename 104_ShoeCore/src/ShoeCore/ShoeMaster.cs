@@ -6,7 +6,7 @@ namespace ShoeCore
 {
     //UnityRx
     using System;
-    using UnityRx;
+    using UniRx;
 
     public class ShoeMaster
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityRx;
+using UniRx;
 using UnityEngine;
 using CommonUtility;
 using ResourceManagement;
@@ -9,9 +9,9 @@ using ResourceManagement;
 
 namespace ShoeCore
 {
-    using ShoeSerializer;
+    using static ShoeCore.ShoeSerializer;
     using DecoratorCore;
-    using MyLitJson;
+    using LitJson;
 
     /// <summary>
     /// Loads a shoe's bundle by id and reads its preload list. The bundle is cached in CacheAB
@@ -21,7 +21,7 @@ namespace ShoeCore
     {
         public ShoeResNDRLoader(string id) : base(id) { }
 
-        public override UnityRx.IObservable<GameObject> LoadShoeProduct()
+        public override UniRx.IObservable<GameObject> LoadShoeProduct()
         {
             return Observable.CreateSafe<GameObject>(observer =>
             {
@@ -51,7 +51,7 @@ namespace ShoeCore
             });
         }
 
-        protected override UnityRx.IObservable<Unit> LoadAssetbundle()
+        protected override UniRx.IObservable<Unit> LoadAssetbundle()
         {
             return Observable.CreateSafe<Unit>( observer =>
             {

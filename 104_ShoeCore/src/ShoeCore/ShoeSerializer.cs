@@ -6,11 +6,11 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Assertions;
-using UnityRx;
+using UniRx;
 using DecoratorCore;
 using CommonUtility;
 using DecoratorCore.Editor;
-using MyLitJson;
+using LitJson;
 using Object = UnityEngine.Object;
 
 namespace ShoeCore

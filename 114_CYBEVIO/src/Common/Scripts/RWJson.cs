@@ -54,7 +54,7 @@ namespace  Common.Scripts
         /// </summary>
         public static JsonData ReadFromFile(string strPath)
         {
-            JsonData emptyObj = JsonData.CreateEmptyObj(); ;
+            JsonData emptyObj = JsonDataExtensions.CreateEmptyObj(); ;
             try
             {
                 if (!File.Exists(strPath))

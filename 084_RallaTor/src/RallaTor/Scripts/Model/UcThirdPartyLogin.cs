@@ -2,7 +2,7 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using Autofac;
 using QUADARIO;
-using RallaTor.Json;
+using LitJson;
 using RallaTor.Scripts.Core.Coder;
 using RallaTor.Scripts.Data;
 using PriviZo.Network.Login;

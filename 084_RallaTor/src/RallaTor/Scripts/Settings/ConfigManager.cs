@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Autofac;
-using RallaTor.Json;
+using LitJson;
 using RallaTor.Scripts.Data;
 using RallaTor.Scripts.Location;
 using RallaTor.Scripts.Model;
