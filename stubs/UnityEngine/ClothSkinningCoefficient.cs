@@ -1,0 +1,7 @@
+// Stands in for Unity's UnityEngine.ClothSkinningCoefficient: one cloth vertex's constraint.
+namespace UnityEngine
+{
+    public struct ClothSkinningCoefficient
+    {
+    }
+}
