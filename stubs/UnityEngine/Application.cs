@@ -1,6 +1,7 @@
 // Stands in for Unity's UnityEngine.Application: a Linux player whose data folder is the project's Assets/ (the Player may set another).
 using System;
 using System.IO;
+using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
@@ -8,9 +9,54 @@ namespace UnityEngine
     {
         private static string _dataPath;
 
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static event LogCallback logMessageReceivedThreaded;
+
+        internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
+        {
+            LogCallback threaded = logMessageReceivedThreaded;
+            if (threaded != null)
+            {
+                threaded(condition, stackTrace, type);
+            }
+            LogCallback handler = logMessageReceived;
+            if (handler != null)
+            {
+                handler(condition, stackTrace, type);
+            }
+        }
+
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         public static bool isEditor { get { return false; } }
+
+        public static bool isPlaying { get { return true; } }
+
+        public static bool isMobilePlatform { get { return false; } }
+
+        public static bool isFocused { get { return true; } }
+
+        public static bool runInBackground { get; set; }
+
+        /// <summary>Kept as set; the frame loop does not wait for it (see PlayerLoopHost.RunFrame).</summary>
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static string unityVersion { get { return "2019.4.40f1"; } }
+
+        /// <summary>UNITY_COMPANY_NAME when set, else Unity's default.</summary>
+        public static string companyName
+        {
+            get { return Environment.GetEnvironmentVariable("UNITY_COMPANY_NAME") ?? "DefaultCompany"; }
+        }
+
+        /// <summary>UNITY_PRODUCT_NAME when set, else the framework's name (its StreamingAssets folder).</summary>
+        public static string productName
+        {
+            get { return Environment.GetEnvironmentVariable("UNITY_PRODUCT_NAME") ?? "3DFramework"; }
+        }
 
         /// <summary>The Assets/ folder: UNITY_DATA_PATH when set, else the nearest Assets/ above the working folder or the program.</summary>
         public static string dataPath
@@ -20,6 +66,54 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
+
+        /// <summary>As a Linux player: UNITY_PERSISTENT_DATA_PATH when set, else ~/.config/unity3d/company/product (made if missing).</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+                    if (string.IsNullOrEmpty(config))
+                    {
+                        config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config");
+                    }
+                    path = Path.Combine(Path.Combine(Path.Combine(config, "unity3d"), companyName), productName);
+                }
+                Directory.CreateDirectory(path);
+                return Path.GetFullPath(path).Replace('\\', '/');
+            }
+        }
+
+        /// <summary>As a Linux player: the temp folder's company/product folder (made if missing).</summary>
+        public static string temporaryCachePath
+        {
+            get
+            {
+                string path = Path.Combine(Path.Combine(Path.GetTempPath(), companyName), productName);
+                Directory.CreateDirectory(path);
+                return path.Replace('\\', '/');
+            }
+        }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+        }
+
+        /// <summary>Asks the player to quit at the end of the frame (OnApplicationQuit, then every object destroyed).</summary>
+        public static void Quit()
+        {
+            PlayerLoopHost.quitRequested = true;
+        }
+
+        /// <summary>Logged, not opened: this player starts no browser.</summary>
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL: " + url);
+        }
 
         private static string FindDataPath()
         {

@@ -194,12 +194,12 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>OnApplicationQuit or OnApplicationFocus to every live script.</summary>
+        /// <summary>OnApplicationQuit or OnApplicationFocus to every script on an active GameObject.</summary>
         internal static void Broadcast(string name, params object[] args)
         {
             foreach (MonoBehaviour mb in s_Live.ToArray())
             {
-                if (!mb.destroyed)
+                if (!mb.destroyed && mb.m_Awoken && mb.gameObject.activeInHierarchy)
                 {
                     mb.Call(name, args);
                 }

@@ -1,0 +1,12 @@
+// Stands in for Unity's UnityEngine.Touch: one finger on a touch screen (this desktop player reports none).
+namespace UnityEngine
+{
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public float radius { get; set; }
+    }
+}
