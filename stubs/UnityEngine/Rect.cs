@@ -48,25 +48,25 @@ namespace UnityEngine
         /// <summary>Moving an edge keeps the opposite edge where it is.</summary>
         public float xMin
         {
-            get { return Math.Min(m_XMin, m_XMin + m_Width); }
+            get { return m_XMin; }
             set { float right = xMax; m_XMin = value; m_Width = right - m_XMin; }
         }
 
         public float yMin
         {
-            get { return Math.Min(m_YMin, m_YMin + m_Height); }
+            get { return m_YMin; }
             set { float top = yMax; m_YMin = value; m_Height = top - m_YMin; }
         }
 
         public float xMax
         {
-            get { return Math.Max(m_XMin, m_XMin + m_Width); }
+            get { return m_XMin + m_Width; }
             set { m_Width = value - m_XMin; }
         }
 
         public float yMax
         {
-            get { return Math.Max(m_YMin, m_YMin + m_Height); }
+            get { return m_YMin + m_Height; }
             set { m_Height = value - m_YMin; }
         }
 
@@ -89,6 +89,16 @@ namespace UnityEngine
         }
 
         public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
+
+        /// <summary>As Contains(point), and with allowInverse a negative width or height counts as its mirror image.</summary>
+        public bool Contains(Vector3 point, bool allowInverse)
+        {
+            if (!allowInverse)
+            {
+                return Contains(point);
+            }
+            return point.x >= Math.Min(xMin, xMax) && point.x < Math.Max(xMin, xMax) && point.y >= Math.Min(yMin, yMax) && point.y < Math.Max(yMin, yMax);
+        }
 
         /// <summary>True when the two rectangles share some area.</summary>
         public bool Overlaps(Rect other)
