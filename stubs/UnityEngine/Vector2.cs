@@ -48,12 +48,17 @@ namespace UnityEngine
         public float sqrMagnitude { get { return x * x + y * y; } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
-        /// <summary>Scales this vector to length 1, or to zero when it is too short to have a direction.</summary>
-        public void Normalize()
+        /// <summary>This vector scaled to length 1, or zero when it is too short to have a direction.</summary>
+        public Vector2 normalized
         {
-            float length = magnitude;
-            this = length > 1e-5f ? this / length : zero;
+            get
+            {
+                float length = magnitude;
+                return length > 1e-5f ? this / length : zero;
+            }
         }
+
+        public void Normalize() { this = normalized; }
 
         public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
