@@ -1,6 +1,5 @@
 // Stands in for Unity's UnityEngine.Component: a part of a GameObject; lookups and messages go through its GameObject.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -51,24 +50,9 @@ namespace UnityEngine
             return gameObject.GetComponent(type);
         }
 
-        public Component GetComponent(string type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObject.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            gameObject.GetComponents(results);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return gameObject.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -86,11 +70,6 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren(t);
         }
 
-        public Component GetComponentInChildren(Type t, bool includeInactive)
-        {
-            return gameObject.GetComponentInChildren(t, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObject.GetComponentsInChildren<T>();
@@ -101,54 +80,14 @@ namespace UnityEngine
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            gameObject.GetComponentsInChildren(includeInactive, result);
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            gameObject.GetComponentsInChildren(results);
-        }
-
-        public Component[] GetComponentsInChildren(Type t)
-        {
-            return gameObject.GetComponentsInChildren(t);
-        }
-
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive)
-        {
-            return gameObject.GetComponentsInChildren(t, includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObject.GetComponentInParent<T>();
         }
 
-        public Component GetComponentInParent(Type t)
-        {
-            return gameObject.GetComponentInParent(t);
-        }
-
         public void SendMessage(string methodName)
         {
             gameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObject.SendMessage(methodName, options);
         }
 
         public void SendMessageUpwards(string methodName, SendMessageOptions options)

@@ -262,32 +262,9 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>The first component whose class is named so (simple or full name).</summary>
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                for (Type t = c.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-                {
-                    if (t.Name == type || t.FullName == type)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> results = new List<T>();
-            GetComponents(results);
-            return results.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
             foreach (Component c in components)
             {
                 if (c is T)
@@ -295,11 +272,7 @@ namespace UnityEngine
                     results.Add((T)(object)c);
                 }
             }
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return (Component[])ToTypedArray(CollectInChildren(type, true, false), type);
+            return results.ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -318,7 +291,7 @@ namespace UnityEngine
         }
 
         /// <summary>Depth first over this object and its children; without includeInactive only active objects count.</summary>
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        private Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy)
             {
@@ -353,45 +326,24 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> results = new List<T>();
-            GetComponentsInChildren(includeInactive, results);
-            return results.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in CollectInChildren(typeof(T), false, includeInactive))
+            foreach (Component c in CollectInChildren(typeof(T), includeInactive))
             {
                 results.Add((T)(object)c);
             }
+            return results.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return (Component[])ToTypedArray(CollectInChildren(type, false, includeInactive), type);
-        }
-
-        private List<Component> CollectInChildren(Type type, bool selfOnly, bool includeInactive)
+        private List<Component> CollectInChildren(Type type, bool includeInactive)
         {
             List<Component> results = new List<Component>();
-            if (selfOnly || includeInactive || activeInHierarchy)
+            if (includeInactive || activeInHierarchy)
             {
-                Collect(this, type, selfOnly, includeInactive, results);
+                Collect(this, type, includeInactive, results);
             }
             return results;
         }
 
-        private static void Collect(GameObject go, Type type, bool selfOnly, bool includeInactive, List<Component> results)
+        private static void Collect(GameObject go, Type type, bool includeInactive, List<Component> results)
         {
             foreach (Component c in go.components)
             {
@@ -400,31 +352,15 @@ namespace UnityEngine
                     results.Add(c);
                 }
             }
-            if (selfOnly)
-            {
-                return;
-            }
             Transform t = go.transform;
             for (int i = 0; i < t.childCount; i++)
             {
                 GameObject child = t.GetChild(i).gameObject;
                 if (includeInactive || child.m_ActiveSelf)
                 {
-                    Collect(child, type, false, includeInactive, results);
+                    Collect(child, type, includeInactive, results);
                 }
             }
-        }
-
-        /// <summary>An array whose element type is the asked type when that is a component type (as Unity's arrays are).</summary>
-        private static Array ToTypedArray(List<Component> items, Type type)
-        {
-            Type elementType = typeof(Component).IsAssignableFrom(type) ? type : typeof(Component);
-            Array result = Array.CreateInstance(elementType, items.Count);
-            for (int i = 0; i < items.Count; i++)
-            {
-                result.SetValue(items[i], i);
-            }
-            return result;
         }
 
         public T GetComponentInParent<T>()
@@ -433,7 +369,7 @@ namespace UnityEngine
         }
 
         /// <summary>This object or the nearest parent with the component; only active objects count.</summary>
-        public Component GetComponentInParent(Type type)
+        private Component GetComponentInParent(Type type)
         {
             for (Transform t = transform; t != null; t = t.parentInternal)
             {
@@ -469,16 +405,6 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object and of its parents.</summary>

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Object
     {
         private static int s_NextInstanceId;
-        private static readonly List<KeyValuePair<Object, float>> s_TimedDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Object> s_PendingDestroys = new List<Object>();
 
         private readonly int m_InstanceId = ++s_NextInstanceId;
@@ -85,26 +84,13 @@ namespace UnityEngine
             return !(x == y);
         }
 
-        /// <summary>Destroys the object after the current frame's updates (or t seconds later); a GameObject takes its children.</summary>
-        public static void Destroy(Object obj, float t)
+        /// <summary>Destroys the object after the current frame's updates; a GameObject takes its children.</summary>
+        public static void Destroy(Object obj)
         {
-            if (IsNull(obj))
-            {
-                return;
-            }
-            if (t > 0f)
-            {
-                s_TimedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-            }
-            else if (!s_PendingDestroys.Contains(obj))
+            if (!IsNull(obj) && !s_PendingDestroys.Contains(obj))
             {
                 s_PendingDestroys.Add(obj);
             }
-        }
-
-        public static void Destroy(Object obj)
-        {
-            Destroy(obj, 0f);
         }
 
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
@@ -127,21 +113,9 @@ namespace UnityEngine
             destroyed = true;
         }
 
-        /// <summary>Called by the frame loop: destroys what Destroy queued and what is due.</summary>
+        /// <summary>Called by the frame loop: destroys what Destroy queued.</summary>
         internal static void ProcessDestroys()
         {
-            for (int i = s_TimedDestroys.Count - 1; i >= 0; i--)
-            {
-                if (s_TimedDestroys[i].Value <= Time.time)
-                {
-                    Object due = s_TimedDestroys[i].Key;
-                    s_TimedDestroys.RemoveAt(i);
-                    if (!s_PendingDestroys.Contains(due))
-                    {
-                        s_PendingDestroys.Add(due);
-                    }
-                }
-            }
             while (s_PendingDestroys.Count > 0)
             {
                 Object next = s_PendingDestroys[0];
@@ -189,11 +163,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             if (!(original is GameObject || original is Component))
@@ -201,11 +170,6 @@ namespace UnityEngine
                 return Instantiate(original);
             }
             return ObjectCloner.Clone(original, parent, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object

@@ -216,6 +216,12 @@ namespace UnityEngine
             return Find(n);
         }
 
+        [System.Obsolete("warning use Transform.childCount instead.")]
+        public int GetChildCount()
+        {
+            return children.Count;
+        }
+
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.parentInternal)
@@ -364,11 +370,6 @@ namespace UnityEngine
             return localToWorldMatrix.MultiplyPoint3x4(position);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             return worldToLocalMatrix.MultiplyPoint3x4(position);
@@ -392,11 +393,6 @@ namespace UnityEngine
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             return worldToLocalMatrix.MultiplyVector(vector);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
@@ -439,11 +435,6 @@ namespace UnityEngine
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
         }
 
         public void LookAt(Vector3 worldPosition)
