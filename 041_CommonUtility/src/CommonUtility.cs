@@ -1278,14 +1278,14 @@ namespace CommonUtility
         /// <param name="source"></param>
         /// <param name="ac"></param>
         /// <returns></returns>
-        public static UniRx.IObservable<Unit> ForEachAsync<T>(this List<T> source, Action<T> ac)
+        public static IObservable<Unit> ForEachAsync<T>(this List<T> source, Action<T> ac)
         {
             // Each item runs in its own Observable.Start, so actions may run concurrently and in
             // any order. The observer gets a single Unit followed by completion after all of them
             // finish.
             return Observable.CreateSafe<Unit>(observer =>
             {
-                List<UniRx.IObservable<Unit>> observables = new List<UniRx.IObservable<Unit>>();
+                List<IObservable<Unit>> observables = new List<IObservable<Unit>>();
                 foreach (var item in source)
                 {
                     observables.Add(Observable.Start(() => ac?.Invoke(item)));
@@ -1440,7 +1440,7 @@ namespace CommonUtility
             return vertexInWorlds.ToArray();
         }
         //异步转换计算方案
-        public static UniRx.IObservable<Vector3[]> ChangeMeshVertextoWorld_Async(this SkinnedMeshRenderer skin)
+        public static IObservable<Vector3[]> ChangeMeshVertextoWorld_Async(this SkinnedMeshRenderer skin)
         {
             return Observable.CreateSafe<Vector3[]>(observer =>
             {

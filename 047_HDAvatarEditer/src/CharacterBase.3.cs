@@ -583,7 +583,7 @@ namespace HDAvatarEditer
         /// error. Any failure emits 0 and never completes, so subscribers must treat 0 as a
         /// failure.
         /// </summary>
-        UniRx.IObservable<object> LoadPartInfos(List<ResId> ResIds, int layer = 0) {
+        IObservable<object> LoadPartInfos(List<ResId> ResIds, int layer = 0) {
             return UniRx.Observable.CreateSafe<object>(obs =>
             {
                 List<string> namesp = new List<string>();
@@ -662,7 +662,7 @@ namespace HDAvatarEditer
             });
         }
 
-        UniRx.IObservable<object> TakeOffPartInfos(List<ResId> ResIds, int layer = 0) {
+        IObservable<object> TakeOffPartInfos(List<ResId> ResIds, int layer = 0) {
             return UniRx.Observable.CreateSafe<object>(obs =>
            {
 

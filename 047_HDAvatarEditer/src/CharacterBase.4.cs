@@ -393,7 +393,7 @@ namespace HDAvatarEditer
 
 		private void DownLoadClothChangeColor(List<string> PartNames, Action<string> finished)
 		{
-			List<UniRx.IObservable<string>> tasks = new List<UniRx.IObservable<string>>();
+			List<IObservable<string>> tasks = new List<IObservable<string>>();
 
 			PartNames.ForEach(pname => tasks.Add(DownLoadColorMaskTexByPartName(pname)));
 
@@ -414,7 +414,7 @@ namespace HDAvatarEditer
 
 		public void GetClothChangeColor(List<string> PartNames, Action<List<PartColorMaskInfo>> finished)
 		{
-			List<UniRx.IObservable<string>> tasks = new List<UniRx.IObservable<string>>();
+			List<IObservable<string>> tasks = new List<IObservable<string>>();
 
 			PartNames.ForEach(pname => tasks.Add(DownLoadColorMaskTexByPartName(pname)));
 
@@ -487,13 +487,13 @@ namespace HDAvatarEditer
 
 		}
 
-		private UniRx.IObservable<string> DownLoadColorMaskTexByPartName(string PartName)
+		private IObservable<string> DownLoadColorMaskTexByPartName(string PartName)
 		{
 			ResId[] resids;
 			//将该物体部分下所有shader上所需遮罩图放进一个集合内
 			List<ResId> ColorMaskid = new List<ResId>();
 
-			UniRx.IObservable<string> obs = Observable.CreateSafe<string>(observer =>
+			IObservable<string> obs = Observable.CreateSafe<string>(observer =>
 			{
 				int DownLoadColorMaskNum = 0;
 				HDAvartarModule.HDModuleHandle.ModuleTime.StartRecord(CharacterSerializedata.RoleName, "download_colorpart", DebugModuleTime.RECORD_TYPE.DOWNLOAD);

@@ -33,7 +33,7 @@ namespace HDAvatarEditer
             assetBundle.Unload(false);
             callback(abreq.allAssets);
         }
-        IEnumerator LoadAB(string bundlePath, UniRx.IObserver<object[]> observer)
+        IEnumerator LoadAB(string bundlePath, IObserver<object[]> observer)
         {
             AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(bundlePath);
             while (!request.isDone)
@@ -332,7 +332,7 @@ namespace HDAvatarEditer
         /// <param name="path"></param>
         /// <param name="observer"></param>
         /// <returns></returns>
-        IEnumerator CoroutineLoadJsonAsync(string path, UniRx.IObserver<string> observer)
+        IEnumerator CoroutineLoadJsonAsync(string path, IObserver<string> observer)
         {
             if (!File.Exists(path))
             {

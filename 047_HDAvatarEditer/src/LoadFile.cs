@@ -23,7 +23,7 @@ namespace HDAvatarEditer
             this.path = path;
         }
 
-        protected override IDisposable SubscribeCore(UniRx.IObserver<string> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<string> observer, IDisposable cancel)
         {
             observer = new FileLoaderObserver(observer, cancel);
 
@@ -55,7 +55,7 @@ namespace HDAvatarEditer
         /// </summary>
         class FileLoaderObserver : OperatorObserverBase<string, string>
         {
-            public FileLoaderObserver(UniRx.IObserver<string> observer, IDisposable cancel)
+            public FileLoaderObserver(IObserver<string> observer, IDisposable cancel)
                 : base(observer, cancel)
             {
             }

@@ -25,7 +25,7 @@ namespace HDAvatarEditer
         /// holds an entry whose Resid matches the GUID; otherwise it is the error string reported
         /// by the skeleton info loader.
         /// </summary>
-        IObservable<string> LoadRelativeSkeletonInfo()
+        System.IObservable<string> LoadRelativeSkeletonInfo()
         {
             return Observable.CreateSafe<string>((ob) =>
             {

@@ -71,7 +71,7 @@ namespace HDAvatarEditer
         /// The load is skipped when the cached skeleton already matches InputData.SkeletonPath. A
         /// cached skeleton with a different path triggers a reload.
         /// </summary>
-        IObservable<string> LoadSkeletonInfo()
+        System.IObservable<string> LoadSkeletonInfo()
         {
             return Observable.CreateSafe<string>(ob =>
             {
@@ -105,12 +105,12 @@ namespace HDAvatarEditer
         /// Starts one load for each role part whose descriptor names extra skeleton info. It
         /// completes once all of them finish, and completes straight away when there are none.
         /// </summary>
-        IObservable<string> LoadSkeletonModifyInfo()
+        System.IObservable<string> LoadSkeletonModifyInfo()
         {
             return Observable.CreateSafe<string>(ob =>
             {
 
-                List<IObservable<string>> r = new List<IObservable<string>>();
+                List<System.IObservable<string>> r = new List<System.IObservable<string>>();
                 for (int i = 0; i < Owner.CharacterSerializedata.RoleParts.Count; i++)
                 {
 
@@ -131,7 +131,7 @@ namespace HDAvatarEditer
             });
         }
 
-        IObservable<string> LoadRelativeSkeletonInfo(RolePartDescriptor desc)
+        System.IObservable<string> LoadRelativeSkeletonInfo(RolePartDescriptor desc)
         {
             return Observable.CreateSafe<string>(ob =>
             {

@@ -962,7 +962,7 @@ namespace HDAvatarEditer
         /// and the path is built back on the main thread. Unlike the sync version it emits null
         /// when the file is missing, and emits the path only when it exists.
         /// </summary>
-        public UniRx.IObservable<string> GetResLocalPath_Async(ResId id, string style, int lod)
+        public IObservable<string> GetResLocalPath_Async(ResId id, string style, int lod)
         {
             return UniRx.Observable.CreateSafe<string>(observer =>
             {

@@ -444,7 +444,7 @@ namespace HDAvatarEditer
         /// <param name="style"></param>
         /// <param name="lod"></param>
         /// <returns> 成功返回 空 否则 返回失败信息 </returns>
-        public IObservable<string> LoadHDAvatarCommonResMulti(string style, int lod)
+        public System.IObservable<string> LoadHDAvatarCommonResMulti(string style, int lod)
         {
             UnityEngine.Debug.LogFormat("LoadHDAvatarCommonRes !!!! {0} ", style);
 
@@ -1597,7 +1597,7 @@ namespace HDAvatarEditer
         /// </summary>
         /// <param name="style"></param>
         /// <param name="isUseLocalJson"></param>
-        public IObservable<Dictionary<CONFIGTYPE, List<ResId>>> InitCommonConfigResIDs(string style, bool isUseLocalJson)
+        public System.IObservable<Dictionary<CONFIGTYPE, List<ResId>>> InitCommonConfigResIDs(string style, bool isUseLocalJson)
         {
             return Observable.CreateSafe<Dictionary<CONFIGTYPE, List<ResId>>>(observer => {
 
@@ -1741,7 +1741,7 @@ namespace HDAvatarEditer
         /// <param name="resName"></param>
         /// <param name="resType"></param>
         /// <returns></returns>
-        private IObservable<ResId?> GetResIDByVersion(string styleName, string resName, CONFIGTYPE resType)
+        private System.IObservable<ResId?> GetResIDByVersion(string styleName, string resName, CONFIGTYPE resType)
         {
             return Observable.CreateSafe<ResId?>(observer => {
                 CheckResourceByVersionMulti(styleName, resName,resType).Subscribe(resInfo => {
@@ -1767,7 +1767,7 @@ namespace HDAvatarEditer
         /// <param name="resName"></param>
         /// <param name="resType"></param>
         /// <returns></returns>
-        public IObservable<ResId?> CheckResourceByVersionMulti(string styleName, string resName, CONFIGTYPE resType)
+        public System.IObservable<ResId?> CheckResourceByVersionMulti(string styleName, string resName, CONFIGTYPE resType)
         {
             return Observable.CreateSafe<ResId?>(observer => {
 
@@ -1935,7 +1935,7 @@ namespace HDAvatarEditer
         /// <param name="resDataInfos"></param>
         /// <param name="resName"></param>
         /// <returns></returns>
-        public static IObservable<List<ResVersionInfo>> GetAllResVersionInfoFinished(List<string> resDataInfos, string resName)
+        public static System.IObservable<List<ResVersionInfo>> GetAllResVersionInfoFinished(List<string> resDataInfos, string resName)
         {
             return Observable.CreateSafe<List<ResVersionInfo>>(observer => {
 
@@ -2074,7 +2074,7 @@ namespace HDAvatarEditer
         /// </summary>
         /// <param name="styleName"></param>
         /// <returns></returns>
-        public static IObservable<ResId?> CheckResInfoByCateIDMulti(string styleName)
+        public static System.IObservable<ResId?> CheckResInfoByCateIDMulti(string styleName)
         {
             return Observable.CreateSafe<ResId?>(observer => {
 
@@ -2156,7 +2156,7 @@ namespace HDAvatarEditer
         /// <param name="strCategoryID"></param>
         /// <param name="resName"></param>
         /// <returns></returns>
-        public static IObservable<List<ResVersionInfo>> GetAllResInfoByCategory(string sourcename, string strCategoryID, string resName)
+        public static System.IObservable<List<ResVersionInfo>> GetAllResInfoByCategory(string sourcename, string strCategoryID, string resName)
         {
             return Observable.CreateSafe<List<ResVersionInfo>>(allResobserver => {
 
@@ -2202,7 +2202,7 @@ namespace HDAvatarEditer
         /// <summary>
         /// 解析服务器返回的资源列表 取得与resName同名的资源版本信息
         /// </summary>
-        private static void GetAllResVersionInfoFinished(ResListInfoData resDatas, string sourcename, string resName, IObserver<List<ResVersionInfo>> observer)
+        private static void GetAllResVersionInfoFinished(ResListInfoData resDatas, string sourcename, string resName, System.IObserver<List<ResVersionInfo>> observer)
         {
             List<ResVersionInfo> resVersions = new List<ResVersionInfo>();
             if (!resDatas.IsSuccess || resDatas.listRes == null || resDatas.listRes.Count == 0)

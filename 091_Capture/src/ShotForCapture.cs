@@ -27,7 +27,7 @@ namespace Capture
 			
 		}
 
-        public IObservable<Texture2D> BeginCapture()
+        public System.IObservable<Texture2D> BeginCapture()
         {
             if (objforCapture == null)
             {
@@ -65,7 +65,7 @@ namespace Capture
         /// Same as BeginCapture but leaves the positions alone, because AutoSetCameraTrans has
         /// already placed the camera.
         /// </summary>
-        public IObservable<Texture2D> BeginCaptureAuto()
+        public System.IObservable<Texture2D> BeginCaptureAuto()
         {
             if (objforCapture == null)
             {
@@ -88,7 +88,7 @@ namespace Capture
             }
         }
 
-        IEnumerator Capture(IObserver<Texture2D> observer)
+        IEnumerator Capture(System.IObserver<Texture2D> observer)
         {
             GetComponent<Camera>().targetTexture = renderRT;
 

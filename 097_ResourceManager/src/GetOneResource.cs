@@ -23,7 +23,7 @@ namespace ResourceManager
             this.loader = loader;
         }
 
-        protected override IDisposable SubscribeCore(UniRx.IObserver<object> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<object> observer, IDisposable cancel)
         {
             // The observer is wrapped but nothing is loaded, so this stream never emits or
             // completes on its own.

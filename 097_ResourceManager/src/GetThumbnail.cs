@@ -48,7 +48,7 @@ namespace ResourceManager
             this.sliceIndexByLoader = sliceIndexByLoader;
         }
     
-        protected override IDisposable SubscribeCore(UniRx.IObserver<ThumbnailData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<ThumbnailData> observer, IDisposable cancel)
         {
             observer = new ThumbnailGetterObserver(observer, cancel);
 

@@ -21,7 +21,7 @@ namespace ResourceManager
             this.keyword = keyword;
         }
 
-        protected override IDisposable SubscribeCore(UniRx.IObserver<ThumbnailData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<ThumbnailData> observer, IDisposable cancel)
         {
             // No thumbnails are requested for the keyword; subscribers receive nothing and no
             // completion.

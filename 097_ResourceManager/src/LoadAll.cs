@@ -30,7 +30,7 @@ namespace ResourceManager
         /// Emits every int produced by the loaders' OnLoadAllRes streams once all of them have
         /// finished.
         /// </summary>
-        protected override IDisposable SubscribeCore(UniRx.IObserver<int> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<int> observer, IDisposable cancel)
         {
             observer = new LoadAllObserver(observer, cancel);
             //加载loaders内所有资源

@@ -26,7 +26,7 @@ namespace ResourceManager
             this.CategoryID = resId;
         }
    
-        protected override IDisposable SubscribeCore(UniRx.IObserver<QUANONEXCategoryData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<QUANONEXCategoryData> observer, IDisposable cancel)
         {
             observer = new LoadCategoryObserver(observer, cancel);
             // A null or empty category id schedules nothing, so the subscriber never gets a value

@@ -20,7 +20,7 @@ namespace ResourceManager
             this.resId = resId;
         }
 
-        protected override IDisposable SubscribeCore(UniRx.IObserver<object> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<object> observer, IDisposable cancel)
         {
             observer = new loadResObserver(observer, cancel);
             // A null or empty id schedules nothing, and the subscriber never completes.

@@ -101,7 +101,7 @@ namespace ResourceManager
                 }
             }
         }
-        protected virtual void LoadMaterials(IObserver<int> observer)
+        protected virtual void LoadMaterials(System.IObserver<int> observer)
         {
             var obs = AssetbundleManager.LoadAllAsync<Material>(m_setting.MaterialResPath);
             obs.Subscribe(x =>
@@ -112,7 +112,7 @@ namespace ResourceManager
                 observer.OnCompleted();
             });
         }
-        protected virtual void LoadTextures(IObserver<int> observer)
+        protected virtual void LoadTextures(System.IObserver<int> observer)
         {
             var obs = AssetbundleManager.LoadAllAsync<Texture2D>(m_setting.TextureResPath);
             obs.Subscribe(x =>
@@ -123,7 +123,7 @@ namespace ResourceManager
                 observer.OnCompleted();
             });
         }
-        private void LoadGameObjectRes(string categoryName, IObserver<int> observer)
+        private void LoadGameObjectRes(string categoryName, System.IObserver<int> observer)
         {
             var obs = LoadAllLocalPartResource();
             obs.Subscribe(xx =>
@@ -133,7 +133,7 @@ namespace ResourceManager
                 observer.OnCompleted();
             });
         }
-        protected virtual void LoadEditorProduct(IObserver<int> observer)
+        protected virtual void LoadEditorProduct(System.IObserver<int> observer)
         {
             listRes.Clear();
 
@@ -187,11 +187,11 @@ namespace ResourceManager
             observer.OnNext(listRes.Count);
             observer.OnCompleted();
         }
-        public IObservable<List<GameObject>> LoadAllLocalPartResource()
+        public System.IObservable<List<GameObject>> LoadAllLocalPartResource()
         {
 
             var res_ab_request = AssetbundleManager.LoadAssetbundle(m_setting.ObjectResPath).LoadAllAssetsAsync<GameObject>();
-            IObservable<List<GameObject>> obsCheckABLoaded =
+            System.IObservable<List<GameObject>> obsCheckABLoaded =
                 from res_ab in res_ab_request.AsAsyncOperationObservable()
                 select res_ab.allAssets.Cast<GameObject>().ToList();
             return obsCheckABLoaded;
@@ -204,7 +204,7 @@ namespace ResourceManager
         /// <param name="index">Index.</param>
         /// <param name="type">Type.</param>
         /// <param name="observer">Observer.</param>
-        public void OnNextOneRes(int index, LoaderResType type, IObserver<ResRecord> observer)
+        public void OnNextOneRes(int index, LoaderResType type, System.IObserver<ResRecord> observer)
         {
             if (listRes == null)
             {
@@ -247,7 +247,7 @@ namespace ResourceManager
         /// <param name="keyword">Keyword.</param>
         /// <param name="type">Type.</param>
         /// <param name="observer">Observer.</param>
-        public void OnNextOneRes(int index, string keyword, LoaderResType type, IObserver<ResRecord> observer)
+        public void OnNextOneRes(int index, string keyword, LoaderResType type, System.IObserver<ResRecord> observer)
         {
             // This reads records from the result of the last keyword search. Since the cache is
             // cleared on each search, only the most recent keyword resolves.
@@ -271,7 +271,7 @@ namespace ResourceManager
         /// <returns>纹理</returns>
         /// <param name="listShowIndex">索引</param>
         /// <param name="observer">Observer.</param>
-        public void OnNextResTexture(List<int> listShowIndex, IObserver<ThumbnailData> observer)
+        public void OnNextResTexture(List<int> listShowIndex, System.IObserver<ThumbnailData> observer)
         {
             if (listRes == null)
             {
@@ -301,7 +301,7 @@ namespace ResourceManager
             return listRes == null ? 0 : listRes.Count;
         }
 
-        public IObservable<ThumbnailData> OnNextResPreviewMatchKeyWord(string keyWord)
+        public System.IObservable<ThumbnailData> OnNextResPreviewMatchKeyWord(string keyWord)
         {
             return Observable.CreateSafe<ThumbnailData>(observer =>
             {
@@ -332,7 +332,7 @@ namespace ResourceManager
         /// </summary>
         /// <returns>The all resource preview.</returns>
         /// <param name="listShowIndex">List show index.</param>
-        public IObservable<ThumbnailData> OnNexAllResPreview(List<int> listShowIndex)
+        public System.IObservable<ThumbnailData> OnNexAllResPreview(List<int> listShowIndex)
         {
             return Observable.CreateSafe<ThumbnailData>(subOb =>
             {
@@ -391,7 +391,7 @@ namespace ResourceManager
         /// </summary>
         /// <returns>The one resource by identifier.</returns>
         /// <param name="resid">Resid.</param>
-        public IObservable<object> OnNextOneResById(string resid)
+        public System.IObservable<object> OnNextOneResById(string resid)
         {
             return Observable.CreateSafe<object>(observer =>
             {
@@ -408,7 +408,7 @@ namespace ResourceManager
         /// Loads the cache resource datas.
         /// </summary>
         /// <returns>The cache resource datas.</returns>
-        public IObservable<int> OnLoadAllRes()
+        public System.IObservable<int> OnLoadAllRes()
         {
             return Observable.CreateSafe<int>(observer =>
             {
@@ -440,7 +440,7 @@ namespace ResourceManager
         /// Loads the decorate thubnail.
         /// </summary>
         /// <returns>The decorate thubnail.</returns>
-        public IObservable<int> OnLoadDecorateThubnail()
+        public System.IObservable<int> OnLoadDecorateThubnail()
         {
             return Observable.CreateSafe<int>(observer =>
             {
@@ -539,7 +539,7 @@ namespace ResourceManager
         /// Shots for local object.
         /// </summary>
         /// <returns>The for local object.</returns>
-        public IObservable<int> ShotForLocalObj<T>() where T:class
+        public System.IObservable<int> ShotForLocalObj<T>() where T:class
         {
             // The observer gets no OnNext here, only OnCompleted once the capture finishes. The
             // camera object is destroyed at that same point.
@@ -565,7 +565,7 @@ namespace ResourceManager
                 return observer as System.IDisposable ?? Disposable.Empty;
             });
         }
-        void ShotForObjectFinished(GameObject shotCamObj,IObserver<int> observer)
+        void ShotForObjectFinished(GameObject shotCamObj,System.IObserver<int> observer)
         {
             GameObject.Destroy(shotCamObj);
             observer.OnCompleted();

@@ -116,7 +116,7 @@ namespace ShoeCore
         /// <returns>The asynchronous.</returns>
         /// <param name="path">Path.</param>
         /// <typeparam name="T">Asset Type</typeparam>
-        public IObservable<T> LoadAsync<T>(string path)where T :UnityEngine.Object
+        public System.IObservable<T> LoadAsync<T>(string path)where T :UnityEngine.Object
         {
             if(ShoeDataAssets == null)
             {

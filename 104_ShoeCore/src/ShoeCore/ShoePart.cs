@@ -74,7 +74,7 @@ namespace ShoeCore
 		/// </summary>
 		/// <returns>The part async.</returns>
 		/// <param name="Shoe">Shoe.</param>
-		public virtual IObservable<Unit> InitPart_Async(GameObject Shoe)
+		public virtual System.IObservable<Unit> InitPart_Async(GameObject Shoe)
 		{
 			Owner = Shoe;
 			// Here seInfo is created before the asset arrives, so the callback that scans the
@@ -201,7 +201,7 @@ namespace ShoeCore
 			return assetbundle.LoadAsset<GameObject> (resId);
 		}
 
-		protected IObservable<Unit> LoadDefaultPartResource_Async()
+		protected System.IObservable<Unit> LoadDefaultPartResource_Async()
 		{
 			return Observable.Create<Unit> (observer =>{
 				JsonConfig.ShoePartData config = JsonConfigManager.singleton.GetShoePartDataByType (GetType ());
@@ -380,13 +380,13 @@ namespace ShoeCore
 		/// 重构材质数据,重构顺序不能错,先setMaterial 再setTexture
 		/// </summary>
 		/// <param name="matDatas"></param>
-		public IObservable<Unit> OnApplyMaterials(List<ShoeSerializer.MaterialData> matDatas)
+		public System.IObservable<Unit> OnApplyMaterials(List<ShoeSerializer.MaterialData> matDatas)
 		{
 			// Materials must be applied before textures, because ChangeMaterial replaces the entry
 			// and empties its texture list.
 			return Observable.CreateSafe<Unit> (observer => {
 				List<Subject<Unit>> taskSubjects = new List<Subject<Unit>>();
-				List<IObservable<object>> taskObservers = new List<IObservable<object>>();
+				List<System.IObservable<object>> taskObservers = new List<System.IObservable<object>>();
 				if (CommonUtility.CommonUtility.IsNullOrEmpty (matDatas)) 
 				{
 					Debug.Log ("Not Change The Material");

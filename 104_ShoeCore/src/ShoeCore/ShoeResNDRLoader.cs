@@ -21,7 +21,7 @@ namespace ShoeCore
     {
         public ShoeResNDRLoader(string id) : base(id) { }
 
-        public override UniRx.IObservable<GameObject> LoadShoeProduct()
+        public override IObservable<GameObject> LoadShoeProduct()
         {
             return Observable.CreateSafe<GameObject>(observer =>
             {
@@ -51,7 +51,7 @@ namespace ShoeCore
             });
         }
 
-        protected override UniRx.IObservable<Unit> LoadAssetbundle()
+        protected override IObservable<Unit> LoadAssetbundle()
         {
             return Observable.CreateSafe<Unit>( observer =>
             {
