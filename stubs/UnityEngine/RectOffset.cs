@@ -6,6 +6,10 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
+        public RectOffset()
+        {
+        }
+
         public RectOffset(int left, int right, int top, int bottom)
         {
             this.left = left;
@@ -18,5 +22,8 @@ namespace UnityEngine
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
+
+        public int horizontal { get { return left + right; } }
+        public int vertical { get { return top + bottom; } }
     }
 }
