@@ -28,24 +28,27 @@ namespace UnityEngine
             get
             {
                 Quaternion q = Normalized(this);
-                // Rotation matrix entries (row, column) of R = Ry * Rx * Rz.
-                float m12 = 2f * (q.y * q.z - q.w * q.x);
-                float sinX = Mathf.Clamp(-m12, -1f, 1f);
-                float ex = (float)Math.Asin(sinX);
-                float ey;
-                float ez;
-                if (Math.Abs(sinX) < 0.9999f)
+                double x = q.x, y = q.y, z = q.z, w = q.w;
+                // Entries (row, column) of the rotation matrix R = Ry * Rx * Rz, in doubles for precision near the poles.
+                double m12 = 2.0 * (y * z - w * x);
+                double m02 = 2.0 * (x * z + w * y);
+                double m22 = 1.0 - 2.0 * (x * x + y * y);
+                double cosX = Math.Sqrt(m02 * m02 + m22 * m22);
+                double ex = Math.Atan2(-m12, cosX);
+                double ey;
+                double ez;
+                if (cosX > 1e-6)
                 {
-                    ey = (float)Math.Atan2(2f * (q.x * q.z + q.w * q.y), 1f - 2f * (q.x * q.x + q.y * q.y));
-                    ez = (float)Math.Atan2(2f * (q.x * q.y + q.w * q.z), 1f - 2f * (q.x * q.x + q.z * q.z));
+                    ey = Math.Atan2(m02, m22);
+                    ez = Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
                 }
                 else
                 {
                     // Looking straight up or down: z and y turn about the same axis, so all of it goes to y.
-                    ey = (float)Math.Atan2(-2f * (q.x * q.z - q.w * q.y), 1f - 2f * (q.y * q.y + q.z * q.z));
-                    ez = 0f;
+                    ey = Math.Atan2(-2.0 * (x * z - w * y), 1.0 - 2.0 * (y * y + z * z));
+                    ez = 0.0;
                 }
-                return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
+                return new Vector3(WrapDegrees((float)(ex * 180.0 / Math.PI)), WrapDegrees((float)(ey * 180.0 / Math.PI)), WrapDegrees((float)(ez * 180.0 / Math.PI)));
             }
             set
             {
