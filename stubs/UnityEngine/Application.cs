@@ -1,7 +1,9 @@
 // Stands in for Unity's UnityEngine.Application: a Linux player whose data folder is the project's Assets/ (the Player may set another).
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Net.NetworkInformation;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -15,17 +17,78 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceivedThreaded;
 
+        /// <summary>A log handler that logs does not start the handlers again.</summary>
+        [ThreadStatic]
+        private static bool s_InLogHandler;
+
+        private static readonly Queue<Action> s_MainThreadLogs = new Queue<Action>();
+
+        /// <summary>The thread that runs the frame loop (set when the player starts).</summary>
+        internal static int mainThreadId = Thread.CurrentThread.ManagedThreadId;
+
+        /// <summary>logMessageReceivedThreaded at once; logMessageReceived on the main thread (a message from another thread waits for the next frame).</summary>
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
         {
+            if (s_InLogHandler)
+            {
+                return;
+            }
             LogCallback threaded = logMessageReceivedThreaded;
             if (threaded != null)
             {
-                threaded(condition, stackTrace, type);
+                s_InLogHandler = true;
+                try
+                {
+                    threaded(condition, stackTrace, type);
+                }
+                finally
+                {
+                    s_InLogHandler = false;
+                }
             }
-            LogCallback handler = logMessageReceived;
-            if (handler != null)
+            if (Thread.CurrentThread.ManagedThreadId != mainThreadId)
             {
-                handler(condition, stackTrace, type);
+                lock (s_MainThreadLogs)
+                {
+                    s_MainThreadLogs.Enqueue(() => RaiseMainThreadLog(condition, stackTrace, type));
+                }
+                return;
+            }
+            RaiseMainThreadLog(condition, stackTrace, type);
+        }
+
+        private static void RaiseMainThreadLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback handler = logMessageReceived;
+            if (handler != null && !s_InLogHandler)
+            {
+                s_InLogHandler = true;
+                try
+                {
+                    handler(condition, stackTrace, type);
+                }
+                finally
+                {
+                    s_InLogHandler = false;
+                }
+            }
+        }
+
+        /// <summary>Called by the frame loop: logMessageReceived for the messages other threads logged.</summary>
+        internal static void FlushThreadLogs()
+        {
+            while (true)
+            {
+                Action next;
+                lock (s_MainThreadLogs)
+                {
+                    if (s_MainThreadLogs.Count == 0)
+                    {
+                        return;
+                    }
+                    next = s_MainThreadLogs.Dequeue();
+                }
+                next();
             }
         }
 

@@ -29,6 +29,7 @@ namespace UnityEngine
                 return;
             }
             s_Started = true;
+            Application.mainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
             s_LastFrameRealtime = Time.realtimeSinceStartup;
             List<KeyValuePair<MethodInfo, RuntimeInitializeLoadType>> methods = FindInitializeMethods();
             RunInitializeMethods(methods, RuntimeInitializeLoadType.BeforeSceneLoad);
@@ -111,6 +112,7 @@ namespace UnityEngine
             s_LastFrameRealtime = now;
             Time.BeginFrame(delta);
             Input.BeginFrame();
+            Application.FlushThreadLogs();
             MonoBehaviour.RunStarts();
             if (!s_FocusSent)
             {
