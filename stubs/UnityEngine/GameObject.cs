@@ -162,13 +162,11 @@ namespace UnityEngine
                     mb.Deactivate();
                 }
             }
-            Transform t = transform;
-            for (int i = 0; i < t.childCount; i++)
+            foreach (Transform child in transform.children.ToArray())
             {
-                GameObject child = t.GetChild(i).gameObject;
-                if (child.m_ActiveSelf)
+                if (child.gameObject.m_ActiveSelf && ReferenceEquals(child.parentInternal, transform))
                 {
-                    child.HierarchyActiveChanged(nowActive);
+                    child.gameObject.HierarchyActiveChanged(nowActive);
                 }
             }
         }
