@@ -1,6 +1,4 @@
 using System;
-using GARLETIAAdapter.Adapter;
-using PriviZo.Common;
 
 namespace GalroRo
 {

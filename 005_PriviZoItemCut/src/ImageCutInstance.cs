@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BasicOperation;
-using PriviZo.CutDataSave.Module;
 using PriviZo.CutModuleLog;
 using SVGImporter;
 using UnityEngine;

@@ -6,7 +6,6 @@ namespace PriviZo.ActionComponent
     using System;
     using DG.Tweening;
     using System.Linq;
-    using Common.Logger;
 
     /// <summary>
     /// Scales the target from its current scale times "from" to its current scale times "to";

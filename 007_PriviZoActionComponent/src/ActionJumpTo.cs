@@ -4,7 +4,6 @@ namespace PriviZo.ActionComponent
     using UnityEngine;
     using UnityEngine.UI;
     using DG.Tweening;
-    using Common.Logger;
 
     /// <summary>
     /// Moves along local X by xTo while doing numJumps up and down hops at the same time; it

@@ -4,7 +4,6 @@ namespace PriviZo.ActionComponent
     using UnityEngine;
     using UnityEngine.UI;
     using DG.Tweening;
-    using Common.Logger;
 
     /// <summary>
     /// Jumps to an offset start position and then tweens back to where the target was at Prepare.

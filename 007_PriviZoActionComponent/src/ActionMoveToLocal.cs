@@ -4,7 +4,6 @@ namespace PriviZo.ActionComponent
     using UnityEngine;
     using UnityEngine.UI;
     using DG.Tweening;
-    using Common.Logger;
 
     /// <summary>
     /// Moves by a scaled local offset. Note that Create here returns an ActionMoveToLocalPos and

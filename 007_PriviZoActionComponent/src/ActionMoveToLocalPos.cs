@@ -4,7 +4,6 @@ namespace PriviZo.ActionComponent
     using UnityEngine;
     using UnityEngine.UI;
     using DG.Tweening;
-    using Common.Logger;
 
     /// <summary>
     /// Moves by a local offset from the position captured in Prepare, using the same rule for

@@ -4,7 +4,6 @@ namespace PriviZo.ActionComponent
     using UnityEngine;
     using UnityEngine.UI;
     using DG.Tweening;
-    using Common.Logger;
 
     /// <summary>
     /// 渐开效果

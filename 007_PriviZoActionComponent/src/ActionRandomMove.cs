@@ -5,7 +5,6 @@ namespace PriviZo.ActionComponent
     using UnityEngine.UI;
     using System;
     using DG.Tweening;
-    using Common.Logger;
 
     /// <summary>
     /// Picks a random world-space offset inside the configured ranges once in Prepare and then

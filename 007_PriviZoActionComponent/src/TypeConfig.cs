@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using XClient.Common;
 
 namespace PriviZo.ActionComponent
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GarreLor;
 using ND3DPPTCommon;
-using CommonComponent;
 using System.IO;
 
 namespace CharacterComponent

@@ -9,7 +9,6 @@ using System.Net;
 using Asyn;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using VLDBTool.Sqlite_net_wp8;
 using GarreLor;
 using ObnoBex;
 

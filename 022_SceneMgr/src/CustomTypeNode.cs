@@ -4,7 +4,6 @@ using System.ComponentModel.Design.Serialization;
 using CustomTypeInterface;
 using UnityEngine;
 using GarreLor;
-using IVirtualLabPlugin;
 
 namespace SceneMgr
 {

@@ -1,5 +1,3 @@
-using CSharp.Public;
-using FrameWork;
 using ICSharpCode.SharpZipLib.Zip;
 using ResTransfer;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using FrameWork;
 using ResTransfer;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Xml;
 using CustomTypeInterface;
 using ResTransfer;
 using UnityEngine;
-using FactoryPublic;
 
 namespace SceneMgr
 {

@@ -3,7 +3,6 @@ using System;
 
 using PriviZo.DataProvider;
 using PriviZo.DataProvider.DataConvert;
-using PriviZo.DataProvider.Data;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.ActionComponent;
 

@@ -1,8 +1,6 @@
 namespace PriviZo.FlyingText3D
 {
     using PriviZo.FlyingText3D.Bend;
-    using PriviZo.FlyingText3D.Paragraph;
-    using PriviZo.FlyingText3D.Particles;
     using PriviZo.Hyperlink;
     using SharpFont;
     using System;

@@ -7,7 +7,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using PriviZo.Hyperlink;
-using PriviZo.Data;
 
 namespace PriviZo.FlyingText3D
 {

@@ -1,4 +1,3 @@
-using DPPT.Common;
 
 using System.Collections.Generic;
 using UnityEngine;

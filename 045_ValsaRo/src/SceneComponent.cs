@@ -2,8 +2,6 @@ using Autofac;
 using PRIRAVEXCommon;
 using GalroRo;
 using SylaTec;
-using SylaTec.SceneDataBase;
-using PriviZo.DataProvider.VOData;
 using PriviZo.PPTFile;
 using PriviZo.PPTSceneModule;
 using System;

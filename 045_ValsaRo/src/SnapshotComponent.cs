@@ -4,7 +4,6 @@ using GalroRo;
 using SylaTec;
 using ValsaRo;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.PPTX.Shape;
 using PriviZo.Snapshot;
 using PriviZo.WordCloud;
 using UnityEngine;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UniRx;
 using System.IO;
 using System;
-using DNAMasterCore;
 using System.Linq;
 using CommonUtility;
 

@@ -1,6 +1,5 @@
 using static HDAvatarEditer.HDAvartarModule;
 using HDAvatarEditer;
-using MultiLoad;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MultiLoader.Data;
 using static HDAvatarEditer.HDAvartarModule;
 using System.Xml.Serialization;
 using CommonUtility;
-using MultiLoad;
 
 namespace HDAvatarEditer
 {

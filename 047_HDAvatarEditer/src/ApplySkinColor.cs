@@ -1,9 +1,6 @@
 using UnityEngine;
-using MultiLoader.Data;
 using System.Collections.Generic;
 using System.Linq;
-using MultiLoad;
-using MyGame.DataDefine;
 using CommonUtility;
 namespace HDAvatarEditer
 { 

@@ -1,5 +1,4 @@
 using HDAvatarEditer;
-using MultiLoad;
 using UnityEngine;
 
 namespace HDAvatarEditer

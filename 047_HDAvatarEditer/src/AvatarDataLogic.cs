@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Linq;
 using System;
-using Multiloader.HighDefinition;
 using LitJson;
 
 namespace HDAvatarEditer

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using CommonUtility;
-using CSRes;
-using ResFramework;
 using UnityEngine;
 using UniRx;
-using MyUtility;
 
 namespace HDAvatarEditer
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ResFramework;
 using CommonUtility;
-using TransferStructClass;
 
 
 namespace HDAvatarEditer

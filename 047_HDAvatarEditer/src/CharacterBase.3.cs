@@ -2,16 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using GameEngine.BaseMono;
 using static HDAvatarEditer.HDAvartarModule;
 using MultiLoad;
 using MultiLoadData;
-using HDAvatarTransform.AvatarConfig;
-using extend;
-using ArrayExtension;
 using MultiLoader.Data;
 using CommonUtility;
-using RSG;
 using UniRx;
 using Object = UnityEngine.Object;
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using MultiLoad;
 using UniRx;
-using tRetarged;
 using System.Xml.Serialization;
 using CommonUtility;
 

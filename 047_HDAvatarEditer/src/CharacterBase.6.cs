@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ResTransfer;
-using MultiLoader.Data;
 
 namespace HDAvatarEditer
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System;
 using System.Collections;
 using UniRx;
-using HDCategory;
 using System.Collections.Generic;   
 using static HDAvatarEditer.HDAvartarModule;
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CommonUtility;
-using CSRes;
-using MyUtility;
-using ResFramework;
 using UnityEngine;
 using UniRx;
 

@@ -1,11 +1,7 @@
-using ResFramework;
-using TransferStructClass;
 using UnityEngine;
 using UniRx;
 using System.Collections.Generic;
-using CSRes;
 using CommonUtility;
-using MyUtility;
 
 namespace HDAvatarEditer
 {

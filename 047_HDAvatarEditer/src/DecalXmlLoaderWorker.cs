@@ -1,5 +1,3 @@
-using ResFramework;
-using MyUtility;
 using UnityEngine;
 
 namespace HDAvatarEditer

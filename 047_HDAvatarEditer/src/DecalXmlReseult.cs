@@ -1,6 +1,3 @@
-using ResFramework;
-using CoreUtility;
-using TransferStructClass;
 
 namespace HDAvatarEditer
 {

@@ -1,9 +1,7 @@
 using System;
 using CommonUtility;
-using ResFramework;
 using UnityEngine;
 using UniRx;
-using MyUtility;
 
 namespace HDAvatarEditer
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using CoreUtility;
-using ResFramework;
 
 namespace HDAvatarEditer
 {

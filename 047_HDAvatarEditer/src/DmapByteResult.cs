@@ -1,5 +1,4 @@
 using CommonUtility;
-using ResFramework;
 using UnityEngine;
 
 namespace HDAvatarEditer

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.IO;
-using MultiLoader.Data;
 
 namespace HDAvatarEditer
 {

@@ -7,7 +7,6 @@ using UnityEngine;
 using CommonUtility;
 using Debug = UnityEngine.Debug;
 using UniRx;
-using MultiLoad;
 
 namespace HDAvatarEditer
 {

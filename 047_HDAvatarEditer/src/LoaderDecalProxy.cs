@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using LitJson;
-using ResidUtility;
 using MultiLoader;
 using CommonUtility;
 using System.Runtime.Serialization.Formatters.Binary;
-using MultiLoader.SceneLoad;
-using MultiLoader.Data;
 
 namespace HDAvatarEditer
 {

@@ -1,4 +1,3 @@
-using ResFramework;
 using System.Collections.Generic;
 using CommonUtility;
 using UnityEngine;

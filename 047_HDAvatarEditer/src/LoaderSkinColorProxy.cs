@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using LitJson;
 using static HDAvatarEditer.HDAvartarModule;
-using HDAvartarModule.CommonStructDefine;
-using JALRINIX;
 namespace HDAvatarEditer
 {
     public class LoaderSkinColorProxy : LoaderProxyBase<ModifierDataSkinColor,SkinColorLoadResult>,ILoaderProxy

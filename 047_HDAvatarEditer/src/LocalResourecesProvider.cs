@@ -10,7 +10,6 @@ using Mono.Data.Sqlite;
 using CommonUtility;
 using ResTransfer;
 using System.Diagnostics;
-using Ns_Overmind_SDK;
 using MultiLoader.Data.Json;
 using MultiLoader.Data.Xml;
 using MultiLoader.Data;

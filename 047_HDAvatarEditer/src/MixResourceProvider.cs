@@ -1,7 +1,6 @@
 using CommonUtility;
 using LitJson;
 using MultiLoader;
-using MultiLoader.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;

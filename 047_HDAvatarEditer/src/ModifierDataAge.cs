@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
-using MultiLoader.Data;
 using System.Xml.Serialization;
 using Mono.Data.Sqlite;
 

@@ -4,8 +4,6 @@ using System.Diagnostics;
 using UnityEngine;
 using CommonUtility;
 using System.Xml;
-using MultiLoader.SceneLoad;
-using MultiLoader.Data;
 
 namespace HDAvatarEditer
 {

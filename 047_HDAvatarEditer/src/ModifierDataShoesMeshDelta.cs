@@ -1,7 +1,5 @@
-using CoreUtility;
 using System;
 using System.Xml;
-using TransferStructClass;
 
 namespace HDAvatarEditer
 {

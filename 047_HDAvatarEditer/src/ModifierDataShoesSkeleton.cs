@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using CoreUtility;
-using TransferStructClass;
 
 namespace HDAvatarEditer
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CommonUtility;
-using TransferStructClass;
 
 namespace HDAvatarEditer
 {

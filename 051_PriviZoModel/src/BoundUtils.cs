@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ND3DPPTCommon;
-using ND3DPPTCommon.zombie;
 
 namespace PriviZo.Model
 {

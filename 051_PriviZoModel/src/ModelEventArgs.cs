@@ -2,8 +2,6 @@ using PriviZo.DataProvider.BaseData;
 using System;
 
 using ND3DPPTCommon;
-using PriviZo.Model.Import;
-using ND3DPPTCommon.zombie;
 using UnityEngine;
 
 namespace PriviZo.Model

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TouchScript.Gestures;
-using DataModel;
 using DG.Tweening;
 
 namespace _3DPPT_IMAGE

@@ -2,12 +2,8 @@ using UnityEngine;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core;
 using SmashPlayer.Src.Core.Audio;
-using SmashPlayer.Src.Core.Common;
-using SmashPlayer.Src.Common.Event;
-using SmashPlayer.Src.Common.Packet;
 using SmashPlayer.Src.Core.FFmpeg;
 using SmashPlayer.Src.UnityComponent;
-using SmashPlayer.Src.Common;
 
 [ExecuteInEditMode]
 public class SmashPlayController : SmashMediaPlayer

@@ -6,12 +6,8 @@ using UnityEngine.UI;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core;
 using SmashPlayer.Src.Core.Video;
-using SmashPlayer.Src.Core.Common;
-using SmashPlayer.Src.Common.Event;
-using SmashPlayer.Src.Common.Packet;
 using SmashPlayer.Src.Core.FFmpeg;
 using SmashPlayer.Src.UnityComponent;
-using SmashPlayer.Src.Common;
 
 [ExecuteInEditMode]
 public class SmashVideoPlayer : SmashMediaPlayer

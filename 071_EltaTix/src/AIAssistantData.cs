@@ -1,7 +1,6 @@
 using AIAssistant;
 using SylaTec;
 using Newtonsoft.Json;
-using VLDataProvider.Interface;
 
 namespace EltaTix
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using dtx.feature.interactive;
 using UnityEngine.EventSystems;
 using GalroRo;
 using SylaTec;
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
-using Undo;
 using EventType = PriviZo.Statistic.EventType;
 using ActionData = PriviZo.ActionComponent.ActionData;
 using PriviZo.Statistic;

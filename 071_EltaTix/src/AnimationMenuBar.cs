@@ -17,8 +17,6 @@ using PriviZo.DataProvider.BaseData;
 using SylaTec;
 using PriviZo.Statistic;
 using PriviZo.UndoRedo;
-using ND3DPTT;
-using GalroRo.ToolChain;
 using UnityEngine;
 using UnityEngine.UI;
 using GarreLor;

@@ -1,10 +1,8 @@
 using Autofac;
-using com.ootii.Messages;
 using PRIRAVEXCommon;
 using SylaTec;
 using PriviZo.AssimpTriLib;
 using PriviZo.Clipboard;
-using PriviZo.Clipboard.Object;
 using PriviZo.DataProvider;
 using System;
 using System.Collections.Generic;

@@ -12,31 +12,17 @@ using UnityEngine.UI;
 using Newtonsoft.Json.Linq;
 using EltaTix;
 using EltaTix.CursorSystem;
-using PriviZo.UniSender;
 using PriviZo.UndoRedo;
 using Attribute = PriviZo.AIAssistant.Attribute;
 using Autofac;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.DynamicNumber;
-using PriviZo.FileActionCenter;
-using PriviZo.FlyingText3D.Log;
-using PriviZo.GifPlugin;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;
-using PriviZo.SQLiteHelper;
-using PriviZo.GalroRo;
-using EltaTix.LO;
-using EltaTix.TrackUndo;
 using SylaTec.LO;
-using SylaTec.VLiveDataException;
-using PriviZo.Cef;
-using VLRetrofit.Framework.User;
-using EltaTix.UI.AppUpdateUpgrade;
 #if !UNITY_ANDROID
-using ND3DPPT.EditCore.Program;
 #endif
-using PriviZo.UpdatePlugin;
 
 namespace EltaTix
 {

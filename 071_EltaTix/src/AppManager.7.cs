@@ -2,31 +2,20 @@ using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
 using ND3DPPTCommon;
-using PriviZo.API;
 using PriviZo.API.PlatformUpdate;
-using ND3DPPTCommon.ShareGame;
 using SylaTec;
 
 using PriviZo.DataProvider;
-using ND3DPPT_IMAGE;
 using System;
 using System.Text;
 using System.Collections.Concurrent;
-using PriviZo.LOAD;
-using PriviZo.Sync;
 using PriviZo.InputEvent;
-using PriviZo.SQLite;
 using PriviZo.Statistic;
-using ND3DPPT_Shape;
-using PriviZo.nd3dPPT3DChart;
 using AIAssistantComponent;
 using AIAssistant;
-using AIAssistantComponent.Config;
 using PriviZo.Update;
-using UIFitter;
 using Autofac;
 
-using MessageCommandCs;
 using SylaTec.LO;
 using Timer = System.Timers.Timer;
 namespace EltaTix

@@ -8,7 +8,6 @@ using DG.Tweening;
 
 using HyperlinkPlugin;
 
-using ItemCef;
 
 using LitJson;
 
@@ -28,53 +27,30 @@ using SylaTec;
 using SymeVanPlugin;
 
 using PriviZo.ActionComponent;
-using PriviZo.ActionComponentListener;
-using PriviZo.ActionJudgment;
-using PriviZo.ActionTransformer;
-using PriviZo.ActionWrapper;
-using PriviZo.BackgroundComponent;
 using PriviZo.Clipboard;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.ExtendFileData;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
 using PriviZo.Form;
 using PriviZo.Form.Events;
 using PriviZo.Hyperlink;
 using PriviZo.MediaComponent;
-using PriviZo.OperationComponentModel;
-using PriviZo.PPTDefines;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
-using PriviZo.PPTPlugin;
 using PriviZo.PPTSceneModule;
-using PriviZo.SmashPlayer;
 using PriviZo.Statistic;
-using PriviZo.Tomato;
-using PriviZo.Update;
 
 using Newtonsoft.Json;
 
-using PPTPage;
 
 
 
 using SmashPlayer;
 
-using TransitionComponentListener;
-using TransitionElement;
-using TransitionJudgment;
-using TransitionTransformer;
-using TransitionWrapper;
 
-using UndoRedo;
 
 using UnityEngine;
 using PriviZo.InputEvent;
-using PriviZo.Input;
-using Aquila;
-using PriviZo.Scale;
-using UniverseSimulator;
 using UnityEngine.UI;
 using DataProvider;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DigitalRuby.FastLineRenderer;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTFile;
@@ -15,11 +14,6 @@ using PRIRAVEXCommon;
 using GalroRo;
 using System.Timers;
 using System.Threading;
-using PRIRAVEX.Common;
-using PriviZo.UpdateUI;
-using PriviZo.PPTImageItem;
-using SylaTec.VideoPlayer;
-using GifLibrary;
 using Autofac;
 
 namespace EltaTix

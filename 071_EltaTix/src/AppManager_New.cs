@@ -1,8 +1,6 @@
 using _3DPPT_IMAGE;
 using DataProvider;
 using EffectBackGround;
-using PRIRAVEX_Action.MultiLanguageSupport;
-using PRIRAVEX_NETWORK;
 using PRIRAVEXCommon;
 using GalroRo;
 using SylaTec;

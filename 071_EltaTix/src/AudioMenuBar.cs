@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using SylaTec;
 using Autofac;
-using PPTSceneModule.Model;
 using DataProvider;
 using EltaTix.UndoRedoOperations;
 using PriviZo.UndoRedo;

@@ -1,13 +1,10 @@
 using Autofac;
-using TeldaRix;
 using GalroRo;
 using SylaTec;
 using PriviZo;
-using PriviZo.Data.CloudResource;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
-using PriviZo.PPTShape;
 using System;
 using System.Collections;
 using System.Collections.Generic;

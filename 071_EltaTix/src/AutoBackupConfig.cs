@@ -1,15 +1,9 @@
-using FMOD;
-using FMODUnity;
-using Net.Distributed;
-using TeldaRix;
 using GalroRo;
 using SylaTec;
 using PriviZo;
-using PriviZo.Data.CloudResource;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
-using PriviZo.PPTShape;
 using System;
 using UnityEngine;
 using UniRx;

@@ -1,4 +1,3 @@
-using M3DPPTCommon;
 using MultiLanguage;
 using SylaTec;
 using System;

@@ -1,7 +1,6 @@
 using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;
-using M3DPPTCommon;
 
 namespace EltaTix
 {

@@ -3,8 +3,6 @@ using PriviZo.PPTPage;
 using PriviZo.DataProvider.BaseData;
 using BasicOperation;
 using PriviZo.ThreeDChart;
-using PriviZo.ThreeDMedia;
-using PriviZo.ThreeDStyle;
 namespace EltaTix
 {
     /// <summary>

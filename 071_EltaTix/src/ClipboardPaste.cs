@@ -5,7 +5,6 @@ using _3DPPT_IMAGE;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
-using PPTFile;
 using UnityEngine;
 using GarreLor;
 using Autofac;

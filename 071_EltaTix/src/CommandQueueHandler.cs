@@ -1,5 +1,4 @@
 using System;
-using EltaTix.Shortcut;
 using BasicOperation;
 using SylaTec;
 

@@ -3,7 +3,6 @@ using PRIRAVEXCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.Statistic;
-using PriviZo.UniSender;
 using UnityEngine;
 
 namespace EltaTix

@@ -1,6 +1,5 @@
 using PriviZo.DataProvider.BaseData;
 using UnityEngine;
-using PriviZo.Log;
 
 namespace EltaTix {
 	public class ControlHelper {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DlgController;
 using ND3DPPTCommon;
 
 namespace EltaTix

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PriviZo.DataProvider;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.JsonClass;
 using PriviZo.Model;
 using PriviZo.Snapshot;
 using GalroRo;

@@ -6,7 +6,6 @@ using System;
 using PriviZo.Update;
 using PriviZo.InputEvent;
 using GalroRo;
-using VectorEditor;
 using System.IO;
 using PRIRAVEXCommon;
 using PriviZo.Clipboard;

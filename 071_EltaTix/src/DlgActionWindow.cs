@@ -9,15 +9,11 @@ using PriviZo.Statistic;
 using PriviZo.UndoRedo;
 using EltaTix.UndoRedoOperations;
 using SylaTec;
-using PlatformInterface;
 using System.Collections.Generic;
-using Track;
-using UIControl;
 using UnityEngine;
 using UnityEngine.UI;
 using BasicOperation;
 using Autofac;
-using PPT.MultiLanguage;
 
 namespace EltaTix
 {

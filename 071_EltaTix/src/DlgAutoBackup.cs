@@ -5,7 +5,6 @@ using Autofac;
 using LitJson;
 using PriviZo.Statistic;
 using PriviZo.UIFitter;
-using PRIRAVEX;
 using PRIRAVEXCommon.Extension;
 using GalroRo;
 using SylaTec;

@@ -1,10 +1,6 @@
-using PriviZo.Command;
-using PriviZo.Log;
 using PriviZo.UndoRedo;
-using PriviZo.VectorFont;
 using GalroRo;
 using EltaTix.UndoRedoOperations;
-using EltaTix.UserOperations;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider;
-using PriviZo.Localization;
 using PriviZo.ShapeComponent;
 using NSVGImporter.Data;
 using NSVGImporter.Shapes;
@@ -13,7 +12,6 @@ using System;
 using BasicOperation;
 using GalroRo;
 using SylaTec;
-using PPTCommon;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,11 +1,9 @@
-using HyperlinkPlugin;
 using PriviZo.Network.Login;
 using PriviZo.PPTPage;
 using System.Collections;
 using System.IO;
 using UnityEngine.SceneManagement;
 using Autofac;
-using ND.UserData;
 using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
@@ -14,11 +12,9 @@ using PriviZo.Painter;
 using PriviZo.Statistic;
 using BasicOperation;
 using EvvoTix;
-using EvvoTix.InternetSImage;
 using EvvoTix.MicroBlog;
 using UnityEngine;
 using UnityEngine.UI;
-using WD.WindowManager;
 
 namespace EltaTix
 {

@@ -4,7 +4,6 @@ using PriviZo.PPTFile;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Support.Ioc;
 
 namespace EltaTix
 {

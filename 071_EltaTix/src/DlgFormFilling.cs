@@ -1,7 +1,5 @@
 namespace EltaTix
 {
-    using ModCore;
-    using ModCore.Plugins.UMP;
     using SylaTec;
     using PriviZo.Form;
     using System;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GalroRo;
 using UnityEngine;
 using UnityEngine.UI;
-using UpdatePlugin;
 using PriviZo.ShapeComponent;
 
 namespace EltaTix

@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SylaTec;
 using DG.Tweening;
-using _3DPPT_3DCHART;
-using PriviZo.IframeWebView;
-using SymeVanPlugin;
 
 namespace EltaTix
 {

@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using SylaTec;
-using ItemAnimation;
-using Heluo.Flow;
-using HyperlinkPlugin;
 using System.IO;
 
 namespace EltaTix

@@ -1,6 +1,4 @@
-using HyperlinkPlugin;
 using SylaTec;
-using PriviZo.AIAssistant;
 using PriviZo.DataProvider;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.InputEvent;

@@ -1,4 +1,3 @@
-using PriviZo.Log;
 using GalroRo;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using ND3DPPTCommon;
 using SylaTec;
-using PPTSceneModule;
 using UnityEngine;
 using UnityEngine.UI;
 

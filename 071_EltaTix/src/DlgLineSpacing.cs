@@ -2,10 +2,8 @@ using LordeMex;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using AlteTia;
 using SylaTec;
 using UnityEngine.UI;
-using ZenraTra;
 using UnityEngine.EventSystems;
 
 namespace EltaTix

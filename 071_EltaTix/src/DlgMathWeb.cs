@@ -12,7 +12,6 @@ using UnityEngine.Rendering;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using ND3DPPTCommon.Extension;
-using ND3DPPTSceneModule.Common;
 using GalroRo;
 using UniRx;
 using SylaTec;

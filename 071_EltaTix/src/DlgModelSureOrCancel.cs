@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using SylaTec;
-using ItemAnimation;
 using PriviZo.Statistic;
 
 namespace EltaTix

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Autofac;
 using SylaTec;
-using PriviZo.UGUI;
 using PriviZo.Statistic;
 using GalroRo;
 using PriviZo.InputEvent;

@@ -12,7 +12,6 @@ using Autofac;
 using GarreLor;
 using GalroRo;
 using SylaTec;
-using PPTParsePlugin;
 
 namespace EltaTix
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using _3DPPT_Action;
-using _3DPPT_3DCHART;
 using SylaTec;
 
 namespace EltaTix

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using PriviZo.AB;
 using SylaTec;
 using LitJson;
 

@@ -1,16 +1,12 @@
-using CommonData;
 using PRIRAVEXCommon;
 using SylaTec;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
 using PriviZo.InputEvent;
-using PriviZo.Net;
-using PPTFile;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UndoRedo;
 
 namespace EltaTix
 {

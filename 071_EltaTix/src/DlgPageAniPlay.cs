@@ -1,4 +1,3 @@
-using _3DPPT_MEDIA;
 using Autofac;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.InputEvent;
@@ -9,11 +8,8 @@ using PriviZo.UndoRedo;
 using PriviZo.WordCloud;
 using QUASABEX.MediaPlayer;
 using GalroRo;
-using GalroRo.ExtendData;
-using EltaTix.PropertySetter;
 using EltaTix.UndoRedoOperations;
 using SylaTec;
-using SylaTec.ItemIntegration;
 using SmashPlayer.Src.UnityComponent;
 using System.Collections;
 using System.Collections.Generic;

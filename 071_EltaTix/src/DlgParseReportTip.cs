@@ -1,12 +1,9 @@
 using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;
-using SylaTec.Measurement;
 using System;
-using EltaTix.Landscape;
 using Autofac;
 using GalroRo;
-using EltaTix.PPTPage;
 using MultiLanguage;
 using EltaTix.UI;
 using PriviZo.DataProvider.BaseData;

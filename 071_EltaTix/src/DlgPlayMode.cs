@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using GalroRo;
 using DataProvider;
 using BasicOperation;
-using PriviZo.CodeSnippets;
 using PriviZo.MediaComponent;
 using PriviZo.InputEvent;
 using PriviZo.ActionComponent;

@@ -13,7 +13,6 @@ using System.Diagnostics;
 using SylaTec;
 using SylaTec.LO;
 using System.Threading;
-using DynamicLanguage;
 using EltaTix.ResourcesCenterData;
 
 namespace EltaTix

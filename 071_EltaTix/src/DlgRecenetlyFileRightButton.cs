@@ -4,7 +4,6 @@ using SylaTec;
 using PriviZo.Statistic;
 using System.Diagnostics;
 using System.IO;
-using UIExtension;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

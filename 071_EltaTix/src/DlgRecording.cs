@@ -1,7 +1,6 @@
 using DG.Tweening;
 using GalroRo;
 using SylaTec;
-using PriviZo.InputSystem;
 using System;
 using System.Collections;
 using System.Collections.Generic;

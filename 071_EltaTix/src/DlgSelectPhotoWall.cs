@@ -11,11 +11,8 @@ using _3DPPT_IMAGE;
 using GarreLor;
 using SylaTec;
 using GalroRo;
-using QuadaZo.BasicOperationModel;
 using PriviZo.ActionComponent;
-using PhotoFrame;
 using GifPlugin.FreeImage;
-using BelsaDex;
 using Autofac;
 
 namespace EltaTix

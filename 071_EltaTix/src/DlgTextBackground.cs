@@ -19,7 +19,6 @@ using EltaTix.UndoRedoOperations;
 using SylaTec;
 using GalroRo;
 using PriviZo.UndoRedo;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,6 +1,5 @@
 using LordeMex;
 using SylaTec;
-using VelleLor;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;

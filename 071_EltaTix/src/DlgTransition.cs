@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using UICtrl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Autofac;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.WindowSystem;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

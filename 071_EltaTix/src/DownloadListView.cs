@@ -16,7 +16,6 @@ using UnityEngine.EventSystems;
 using EltaTix;
 using SylaTec;
 using SylaTec.LO;
-using NdWebPlugin;
 
 namespace EltaTix
 {

@@ -8,7 +8,6 @@ using SylaTec;
 using EltaTix.UndoRedoOperations;
 using GalroRo;
 using PriviZo.UndoRedo;
-using NdUIComponent;
 
 namespace EltaTix
 {

@@ -28,12 +28,9 @@ using _3DPPT_IMAGE;
 using HeadFoot;
 using PriviZo.Hyperlink;
 using PriviZo.Form;
-using W.PriviZo.PPT.Model;
-using W.PriviZo.PPT.SubmitAssignment.Model;
 using PriviZo.MediaComponent;
 using System;
 using static BasicOperation.SelectionManager;
-using SylaTec.Backup;
 using System.Linq;
 using BasicOperation;
 

@@ -1,4 +1,3 @@
-using PriviZo.MultiLanguageText;
 using GalroRo;
 using EltaTix.UndoRedoOperations;
 using PriviZo.PPTFile;
@@ -7,7 +6,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.UndoRedo;
-using PriviZo.FreeCoder;
 
 namespace EltaTix
 {

@@ -5,7 +5,6 @@ using System.Text;
 using UnityEngine;
 using PRIRAVEXCommon;
 using System.Drawing;
-using PRIRAVEXCommon.OpenGLPPT;
 using SylaTec;
 namespace EltaTix
 {

@@ -4,15 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using GalroRo;
 using SylaTec;
-using ITLab.Managers;
-using PriviZo.CommonSystem;
-using Heluo.Data;
 using PriviZo.Statistic;
 using PriviZo.PPTFile;
-using HyperlinkPlugin;
-using ItemAnimation;
 using PRIRAVEXCommon;
-using PRIRAVEX_IMAGE;
 using PriviZo.PPTSceneModule;
 
 namespace EltaTix

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GalroRo;
-using PriviZo.IxriRio;
 using SylaTec;
 using PriviZo.Statistic;
 

@@ -1,8 +1,6 @@
 using SylaTec;
-using TelleNex;
 using UnityEngine;
 using UnityEngine.UI;
-using CustomComponet;
 using AIAssistantComponent;
 using static PriviZo.InputEvent.KeyboardManager;
 

@@ -10,7 +10,6 @@ using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using PRIRAVEXCommon;
 using GalroRo;
-using PRIRAVEXDataMnanager;
 using UnityEngine;
 using UnityEngine.Events;
 using SylaTec;

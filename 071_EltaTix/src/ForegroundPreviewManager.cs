@@ -8,7 +8,6 @@ using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 
 using UnityEngine;
-using Support.Ioc;
 using Autofac;
 using BasicOperation;
 using CanvasPlugin;

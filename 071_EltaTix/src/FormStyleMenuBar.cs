@@ -10,7 +10,6 @@ using PriviZo.Form.Drag;
 using PriviZo.Form.Events;
 using PriviZo.PPTPage;
 using Newtonsoft.Json;
-using Tookit;
 using UnityEngine;
 using UnityEngine.UI;
 

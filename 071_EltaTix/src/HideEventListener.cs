@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
 using SylaTec;
-using VLRetrofit;
 
 namespace EltaTix
 {

@@ -1,4 +1,3 @@
-using PriviZo.PPTPluginInterface;
 using PriviZo.Hyperlink;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using SylaTec;
-using PPTPage;
 using UnityEngine;
 using UnityEngine.UI;
 using Text = UnityEngine.UI.Text;

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using PriviZo.ConfigurationManager;
 using PriviZo.DataProvider;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTPage;

@@ -1,4 +1,3 @@
-using PriviZo.ConfigurationManager;
 using PriviZo.DataProvider;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.InputEvent;

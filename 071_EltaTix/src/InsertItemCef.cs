@@ -4,7 +4,6 @@ using GalroRo;
 using PriviZo.DataProvider.BaseData;
 using EvvoTix;
 using SylaTec;
-using PPTResourceDataComp;
 using System.Collections.Generic;
 using GarreLor;
 using UnityEngine;

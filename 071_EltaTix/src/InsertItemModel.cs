@@ -8,15 +8,10 @@ using PriviZo.Model;
 using GalroRo;
 using ND3DPPTCommon;
 using SylaTec;
-using PRILEDEX;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.PPTPenHandwritingComponent;
 using PriviZo.PPTPage;
 using PriviZo.PPTFile;
-using PriviZo.PPTText;
-using UniSender;
 using UnityEngine;
-using VLVR;
 using GarreLor;
 using PriviZo.ActionComponent;
 using UnityEngine.SceneManagement;
@@ -24,16 +19,8 @@ using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 using System.Runtime.InteropServices;
 using PriviZo.PPTSceneModule;
-using PRILEDEXBridge;
 using Version = DataProvider.Version;
-using PriviZo.NetWork;
-using PriviZo.Web.Data;
-using PriviZo.Util;
 using AIAssistantComponent;
-using PriviZoWPManaged.Common;
-using PPTSelectResComponent;
-using PRILEDEXManaged;
-using GarreLor.Utils;
 
 namespace EltaTix
 {

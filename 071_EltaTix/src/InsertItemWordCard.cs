@@ -1,6 +1,5 @@
 using System;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.Parser;
 using GalroRo;
 using SylaTec;
 using UnityEngine;

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using CanvasPlugin;
 using PriviZo.ShapeComponent;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.ItemText;
 using SylaTec;
-using _3DPPT_WordCloud;
 
 namespace EltaTix
 {

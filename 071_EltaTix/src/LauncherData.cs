@@ -6,7 +6,6 @@ using System.Text;
 using PRIRAVEXCommon;
 using GalroRo;
 using PriviZo.Statistic;
-using PriviZo.UniSender;
 
 using SylaTec;
 using UnityEngine;

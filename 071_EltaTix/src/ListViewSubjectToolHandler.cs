@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;
-using DataProvider.Net3DPPT.Media;
 using PriviZo;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.Network.ContentManager;

@@ -8,7 +8,6 @@ using GalroRo;
 using PriviZo.Model;
 using PriviZo.Network.ContentManager;
 using SylaTec;
-using PPTPage;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

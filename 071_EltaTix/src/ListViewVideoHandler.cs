@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;
-using DataProvider.Net3DPPT.Media;
-using Media.Net3DPPT;
 using PriviZo.Network.ContentManager;
 using GalroRo;
 using SylaTec;

@@ -1,6 +1,5 @@
 using GalroRo;
 using System;
-using ND3DPPTSceneModule;
 using UnityEngine;
 using System.IO;
 using SylaTec;

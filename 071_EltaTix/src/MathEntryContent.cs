@@ -1,8 +1,5 @@
 using GalroRo;
 using SylaTec;
-using ND3DPPTPageModule;
-using ND3DPPTSceneModule;
-using ND3DPPTSceneModule.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using PriviZo.ShapeComponent;
-using PriviZo.UIComponent;
 using UnityEngine;
 using System.Collections.Generic;
 using PriviZo.PPTPage;

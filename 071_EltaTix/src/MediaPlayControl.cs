@@ -3,7 +3,6 @@ using LordeMex;
 using GalroRo;
 using EltaTix.CursorSystem;
 using SylaTec;
-using SylaTec.UI;
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;

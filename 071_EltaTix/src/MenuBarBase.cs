@@ -1,9 +1,7 @@
 using Autofac;
 using MultiLanguage;
 using SylaTec;
-using PriviZo.CanvasPlugin;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.SceneSystem;
 using PriviZo.UndoRedo;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using PriviZo.Graphic;
 using System.Collections;
 using SylaTec;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BrabeVia;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using SylaTec;
 using PriviZo;
 using UnityEngine.SceneManagement;
-using PriviZo.ItemCutPlugin;
 using GalroRo;
 using PriviZo.Statistic;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Autofac;
 using GalroRo;
-using PriviZo.Config;
 using PriviZo.ActionComponent;
 using PriviZo.UndoRedo;
 using PriviZo.DataProvider.BaseData;

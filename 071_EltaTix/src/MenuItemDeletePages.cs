@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.PPTPage;
 using PriviZo.UndoRedo;
-using PriviZo.Utils;
 using UnityEngine.SceneManagement;
 using PriviZo.Statistic;
 using SylaTec.UndoRedoOperations;

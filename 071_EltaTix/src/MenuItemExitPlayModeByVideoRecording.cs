@@ -1,5 +1,4 @@
 using SylaTec;
-using UI;
 using UnityEngine;
 
 namespace EltaTix

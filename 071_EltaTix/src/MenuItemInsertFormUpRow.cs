@@ -4,7 +4,6 @@ using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
-using Mars.BobcatPlugin;
 
 namespace EltaTix
 {

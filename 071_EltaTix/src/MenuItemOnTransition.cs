@@ -7,7 +7,6 @@ using MultiLanguage;
 using PriviZo.PPTPage;
 using PriviZo.UndoRedo;
 using GalroRo;
-using PriviZo.ShotScreen;
 using PriviZo.Statistic;
 
 namespace EltaTix

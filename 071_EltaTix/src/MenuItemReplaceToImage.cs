@@ -1,7 +1,6 @@
 using System.Collections;
 using System.IO;
 using Autofac;
-using _3DPPT_Network;
 using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.UndoRedo;

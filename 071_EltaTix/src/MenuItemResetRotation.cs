@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using Autofac;
-using _3DPPT_Model3D;
-using _3DPPT_Shape;
 using GalroRo;
 using PriviZo.WordCloud;
 using PriviZo.DataProvider.BaseData;

@@ -1,7 +1,6 @@
 using Autofac;
 using SylaTec;
 using PriviZo.ItemCut;
-using PriviZo.PPTSceneModule.ItemBase;
 using PriviZo.ShapeComponent;
 using PriviZo.Statistic;
 using NSVGImporter.Data;

@@ -1,6 +1,5 @@
 using System;
 using GalroRo;
-using EltaTix.MobileWeaktips;
 using Newtonsoft.Json.Linq;
 using SceneMgr;
 using UnityEngine;

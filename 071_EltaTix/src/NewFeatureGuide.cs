@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using Heluo.Flow;
 using SylaTec;
 using QUASABEX.MediaPlayer;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using ItemAnimation;
 
 namespace EltaTix
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PriviZo.Common;
 using PriviZo.DataProvider.BaseData;
 using SylaTec;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using PriviZo.InputEvent;
-using PriviZo.UniSender;
 using UnityEngine;
 
 namespace EltaTix

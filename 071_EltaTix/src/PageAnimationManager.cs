@@ -5,7 +5,6 @@ using Autofac;
 using GalroRo;
 using SylaTec;
 using SylaTec.LO;
-using EltaTix.Media;
 using ND3DPPTCommon;
 using PriviZo.PPTPage;
 using ND3DPPTContainer = PriviZo.PPTPage.Container;
@@ -13,12 +12,10 @@ using UnityEngine;
 using ShapeIconType = SylaTec.ShapeIconType;
 using UnityEngine.UI;
 using PriviZo.PPTParse;
-using GalroRo.Animation;
 using DG.Tweening;
 using PriviZo.PPTFile;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.InputEvent;
-using SylaTec.Animation.Entry;
 
 namespace EltaTix
 {

@@ -10,7 +10,6 @@ using PriviZo.PPTPage;
 using PriviZo.Snapshot;
 using UnityEngine;
 using UnityEngine.UI;
-using PriviZo.BasicOperation;
 namespace EltaTix
 {
     public class PageViewShowControl

@@ -4,7 +4,6 @@ using System.Linq;
 using Autofac;
 using PRIRAVEXCommon;
 using GalroRo;
-using EltaTix.AssetEventHandler;
 using EltaTix.UndoRedoOperations;
 using SylaTec;
 using SylaTec.LO;

@@ -7,7 +7,6 @@ using PriviZo.PPTPage;
 using UnityEngine;
 using PriviZo.PPTParse;
 using MultiLanguage;
-using PriviZo.PPTLoadError;
 
 namespace EltaTix
 {

@@ -1,18 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using EasyTouchComponent;
 using HedgehogTeam.EasyTouch;
 using UnityEngine.EventSystems;
 using SylaTec;
-using PriviZo.Log;
 using BasicOperation;
 using PriviZo.DataProvider.BaseData;
-using PPTSceneComponent;
 using PriviZo.InputEvent;
 using _3DPPT_IMAGE;
 using Autofac;
-using Autofac.Integration.Mef;
 using EltaTix;
 using PRIRAVEXCommon;
 

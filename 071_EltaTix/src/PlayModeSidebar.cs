@@ -9,24 +9,12 @@ namespace EltaTix
     using UnityEngine.UI;
     using UnityEngine.UI.Extensions;
     using PriviZo.DataProvider.BaseData;
-    using PriviZo.String;
-    using PriviZo.DataProvider.Remote;
-    using PriviZo.DataProvider.Interface;
-    using PriviZo.DataProvider.Factory;
-    using PriviZo.DataProvider.Manager;
-    using PriviZo.Utility.Config;
-    using PriviZo.Utility;
-    using PriviZo.Download;
     using PriviZo.Statistic;
-    using LorveRex;
-    using PRIRAVEX_3DCHART;
     using GestureFX;
     using BasicOperation;
     using MultiLanguage;
-    using PPTEditorWindow.Network;
     using PRIRAVEXCommon;
     using GalroRo;
-    using PRIRAVEXPlugin;
     using SylaTec;
 
     /// <summary>

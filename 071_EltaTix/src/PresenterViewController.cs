@@ -2,11 +2,8 @@ using BasicOperation;
 using DG.Tweening;
 using PriviZo.ActionComponent;
 using PriviZo.FlyingText3D;
-using PriviZo.LaserPointerDragon;
 using PriviZo.MediaComponent;
 using PriviZo.MobileControl;
-using PriviZo.Plugins.CefClient;
-using PriviZo.ResFactory;
 using PriviZo.Statistic;
 using PriviZo.TransitionEffect;
 using Newtonsoft.Json;
@@ -31,9 +28,7 @@ using DataProvider;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;
-using FlyingText3D;
 using LitJson;
-using Unity.VectorGraphics;
 
 namespace EltaTix
 {

@@ -1,10 +1,7 @@
 using SylaTec;
-using EltaTixDataProvider;
-using MilaLix;
 using UnityEngine;
 using PriviZo;
 using PriviZo.Components.RecentFileList;
-using LordeMex.Editor;
 using LordeMex.Extension;
 
 namespace EltaTix

@@ -1,5 +1,4 @@
 using LordeMex.Extension;
-using LordeMex.Utility;
 using PriviZo.Components.RecentFileList;
 using System;
 

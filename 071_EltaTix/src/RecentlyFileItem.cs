@@ -1,7 +1,6 @@
 using Autofac;
 using Microsoft.Win32.SafeHandles;
 using SylaTec;
-using PptPlatform3DPlugin;
 using System;
 using System.IO;
 using UniRx;

@@ -1,6 +1,5 @@
 using SylaTec;
 using Newtonsoft.Json;
-using Support.Ioc;
 
 namespace EltaTix
 {

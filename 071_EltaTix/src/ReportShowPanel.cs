@@ -3,12 +3,10 @@ using Autofac;
 using GalroRo;
 using EltaTix.UI;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.SceneData;
 using PriviZo.FlyingText3D.ItemText;
 using UnityEngine;
 using UnityEngine.UI;
 using SylaTec;
-using EltaTix.PPTPage.PPTNameDefine;
 using MultiLanguage;
 using System;
 

@@ -9,7 +9,6 @@ using System.Collections;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using PriviZo.UDRest;
 using SylaTec;
 using UnityEngine.EventSystems;
 

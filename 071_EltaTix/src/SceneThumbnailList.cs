@@ -1,4 +1,3 @@
-using Assets.Scripts.Editor.UndoRedo;
 using PRIRAVEXCommon;
 using SylaTec;
 using PriviZo.Statistic;

@@ -3,7 +3,6 @@ using EltaTix;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;
 using SylaTec;
-using SylaTec.Util;
 using MultiLanguage;
 using System;
 using System.Collections.Generic;

@@ -11,8 +11,6 @@ using GalroRo;
 using PriviZo;
 using PriviZo.UndoRedo;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.Entity;
-using PriviZo.AIAssistantComponent;
 using PriviZo.Statistic;
 using PriviZo.ShapeComponent;
 using SVGImporter;

@@ -1,10 +1,8 @@
 using Autofac;
 using DG.Tweening;
-using NDCommon.Interface;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.FlyingText3D;
 using PriviZo.MediaComponent;
-using PriviZo.ND3DPPT;
 using PriviZo.ShapeComponent;
 using PriviZo.Statistic;
 using ND3DPPTCommon;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using PRIRAVEXCommon;
-using PriviZo.PPTScene;
 using UniRx;
 using PriviZo.DataProvider.BaseData;
 using PRIRAVEXCommon.Extension;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Autofac;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.ItemData;
 using PriviZo.FlyingText3D.ItemText;
 using PriviZo.Form;
 using PriviZo.UndoRedo;

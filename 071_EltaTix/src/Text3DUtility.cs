@@ -14,10 +14,7 @@ using PriviZo.FlyingText3D.ItemText;
 using LitJson;
 using GalroRo;
 using SylaTec;
-using NewPptParser;
-using UIFitter;
 using UnityEngine;
-using Video;
 using Random = UnityEngine.Random;
 
 namespace EltaTix

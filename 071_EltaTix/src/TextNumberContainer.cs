@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SylaTec;
-using PriviZo.DataProvider.SPPTData;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,7 +7,6 @@ using EffectBackGround;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
 using GalroRo;
-using Snapshot;
 
 
 namespace EltaTix

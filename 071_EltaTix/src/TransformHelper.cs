@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
-using PriviZo.Log;
 
 namespace EltaTix {
 	/// <summary>

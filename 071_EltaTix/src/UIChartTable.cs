@@ -1,4 +1,3 @@
-using Cef3InternetPlugin.CefHelper;
 using PRIRAVEXCommon;
 using SylaTec;
 using PriviZo.Statistic;
@@ -9,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using VL.Runtime.Common;
 
 namespace EltaTix
 {

@@ -1,8 +1,6 @@
 using System;
 using PRIRAVEXCommon;
 using PriviZo.ThreeDChart;
-using PPTFile.Chart;
-using PPTFile.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

@@ -7,11 +7,8 @@ using Autofac;
 using AIAssistant;
 using System;
 using SylaTec;
-using UndoRedo;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.ThreeDChart;
-using PriviZo.MultiLanguage;
-using PriviZo.VLUI;
 using PriviZo.Statistic;
 
 namespace EltaTix

@@ -1,5 +1,4 @@
 using PRIRAVEXCommon;
-using PRIRAVEXCommon.Effect;
 using EltaTix;
 using System;
 using UnityEngine;

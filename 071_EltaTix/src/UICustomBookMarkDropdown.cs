@@ -2,7 +2,6 @@ using BasicOperation;
 using DG.Tweening;
 using SylaTec;
 using PriviZo.PPTPage;
-using PriviZo.VSTO3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Linq;
 using GalroRo;
 using SylaTec;
 using PriviZo.Statistic;
-using Support.Ioc;
 using Autofac;
 using System.Collections.Generic;
 using PriviZo.NetMonitor;

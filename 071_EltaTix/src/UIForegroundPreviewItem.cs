@@ -9,10 +9,8 @@ using ForegroundComponent;
 using GalroRo;
 using SylaTec;
 using PriviZo.Statistic;
-using Support.Ioc;
 using Autofac;
 using GarreLor;
-using VLTomato;
 
 namespace EltaTix
 {

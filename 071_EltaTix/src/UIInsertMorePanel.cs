@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EltaTix.UI;
 using EltaTix.UI.ScreenAdapt;
 using SylaTec;
-using SyteNia;
 using UnityEngine;
 using UnityEngine.UI;
 using static EltaTix.UI.ScreenAdapt.HoriAdaptShortcutInsert;

@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using EltaTix;
 using PriviZo.DataProvider.BaseData;
-using PPTSceneComponent;
-using PriviZo.Log;
 
 namespace EltaTix
 {

@@ -1,4 +1,3 @@
-using PriviZo.Update;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.PPTPage;
-using PriviZo.VSTO3DPPTCommon;
 using SylaTec;
 using GalroRo;
-using PriviZo.VSTO3DPPTControl;
 using BasicOperation;
 namespace EltaTix
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using EltaTix.ResourcesCenterData.DataModel;
 using EltaTix.ResourcesCenterData;
-using VLC;
 
 namespace EltaTix
 {

@@ -4,7 +4,6 @@ using PriviZo.WordCloud;
 using GalroRo;
 using SylaTec;
 using UnityEngine;
-using WidgetComponent;
 
 namespace EltaTix {
     /// <summary>

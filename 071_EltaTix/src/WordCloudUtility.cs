@@ -1,6 +1,5 @@
 using PriviZo.WordCloud;
 using UnityEngine;
-using WidgetComponent;
 
 namespace EltaTix {
     /// <summary>

@@ -3,7 +3,6 @@ namespace SylaTec
     using PriviZo.ActionComponent;
     using System.Collections.Generic;
     using System.Linq;
-    using Tomato.DataBind.Core.Utils;
 
     /// <summary>
     /// Maps each action effect type to the option kinds the editor offers for it. InitEffectDict

@@ -1,4 +1,3 @@
-using DataConvert;
 using DataProvider.BaseData;
 using PriviZo.FlyingText3D.ItemText;
 using PriviZo.MediaComponent;
@@ -12,17 +11,13 @@ using UnityEngine.UI;
 using System.IO;
 using _3DPPT_IMAGE;
 using PriviZo.ActionComponent;
-using PriviZo.ActionComponent.ActionEffect;
-using UndoRedo;
 using System;
 using Autofac;
-using ThirdPlugins.CommonComponent;
 
 using PriviZo.WordCloud;
 using PriviZo.ThreeDChart;
 using PriviZo.DynamicNumber;
 using SVGImporter;
-using PriviZo.ActionComponent.Common;
 
 namespace SylaTec
 {

@@ -1,8 +1,5 @@
 using System;
 using ND3DPPTCommon;
-using SylaTec.NDFileManager;
-using SylaTec.NDFileManager.Model;
-using PriviZo.AssetComponent;
 using UnityEngine;
 using GarreLor;
 using Random = System.Random;

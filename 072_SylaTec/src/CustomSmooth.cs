@@ -13,7 +13,6 @@ using System;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTSceneModule;
 using PriviZo.PPTPage;
-using PRIRAVEXProject;
 
 namespace SylaTec
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ND3DPPTCommon;
-using PriviZo.AssetComponent;
 
 namespace SylaTec
 {

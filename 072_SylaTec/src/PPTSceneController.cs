@@ -7,7 +7,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using GalroRo;
 using PRIRAVEXCommon;
 using PriviZo.PPTSceneModule;
-using PriviZo.PPTSceneModule.Code;
 using SceneMgr;
 using UnityEngine;
 using Debug = UnityEngine.Debug;

@@ -1,15 +1,12 @@
 using DataProvider;
-using ExtendFileData;
 using HTTPClient;
 using PriviZo.PPTFile;
 using Newtonsoft.Json.Linq;
 using PriviZo.PPTPage;
-using PPTParsePlugin;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using UndoRedo;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using CYBEVIO.VREditor.Paint;

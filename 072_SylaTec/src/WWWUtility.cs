@@ -1,4 +1,3 @@
-using DllShell;
 using System;
 using System.Collections;
 using System.IO;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using ND3DPPTCommon;
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.DataProvider.ConfigDataProvider;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
-using SQLitePlugin;
 using System.Diagnostics;
 
 namespace GifPlugin

@@ -1,5 +1,4 @@
 using PriviZo.Form;
-using PriviZo.Form.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

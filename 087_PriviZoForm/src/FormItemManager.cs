@@ -1,5 +1,4 @@
 using PriviZo.Form;
-using PriviZo.Form.Data;
 using PriviZo.Form.Drag;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PriviZo.Form.Events;
-using PriviZo.DataProvider.Module;
-using PriviZo.Form.UI;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
 

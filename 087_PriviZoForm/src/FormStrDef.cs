@@ -1,4 +1,3 @@
-using PriviZo.Canvas;
 using System.Collections.Generic;
 using UnityEngine;
 namespace PriviZo.Form

@@ -1,5 +1,4 @@
 using System;
-using PriviZo.SelectComponent;
 using UnityEngine;
 using UnityEngine.UI;
 using SVGImporter;
@@ -10,7 +9,6 @@ using SVGImporter.Utils;
 using Newtonsoft.Json;
 using SVGImporter.Document;
 using NSVGImporter.Data;
-using HyperlinkPlugin;
 using Debug = UnityEngine.Debug;
 using DataProvider;
 using SVGImporter.Serialization;

@@ -1,4 +1,3 @@
-using PriviZo.WorkSpace;
 using SVGImporter;
 using System;
 using System.Collections.Generic;

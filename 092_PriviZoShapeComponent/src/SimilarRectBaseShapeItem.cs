@@ -4,7 +4,6 @@ using SVGImporter.Utils;
 using DataProvider;
 using SVGImporter.Rendering;
 using SVGImporter.Document;
-using HyperlinkPlugin;
 using SVGImporter.Data;
 
 namespace PriviZo.ShapeComponent

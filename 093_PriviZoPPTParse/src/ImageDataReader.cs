@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CloudTinyOdp;
 using PriviZo.PPTParseRender;
 using UnityEngine;
 

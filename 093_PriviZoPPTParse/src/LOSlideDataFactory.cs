@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 
 using PriviZo.PPTParseRender;
-using PriviZo.PPTParseRender.Utility;
 using UnityEngine;
 
 namespace PriviZo.PPTParse

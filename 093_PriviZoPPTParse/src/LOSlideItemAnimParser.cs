@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 using PriviZo.PPTParseRender;
-using PriviZo.FormulaParser;
 using UnityEngine;
 using System.Linq;
 namespace PriviZo.PPTParse

@@ -1,5 +1,4 @@
 using PriviZo.PPTParseRender;
-using PriviZo.FormulaParser;
 using UnityEngine;
 
 namespace PriviZo.PPTParse

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using PriviZo.FormulaParser;
 using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse

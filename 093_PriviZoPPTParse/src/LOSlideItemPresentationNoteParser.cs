@@ -1,6 +1,5 @@
 using System.Text;
 using PriviZo.PPTParseRender;
-using PriviZo.FormulaParser;
 using UnityEngine;
 
 namespace PriviZo.PPTParse

@@ -5,10 +5,7 @@ using System.IO;
 using System.Globalization;
 
 using LitJson;
-using ODPSDK;
-using PPTUnifySDK;
 using PriviZo.PPTParseRender;
-using PriviZo.PPTParse.PPTEntity;
 
 
 namespace PriviZo.PPTParse

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO.Compression;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using ODPSDK;
 using UnityEngine;
 using LitJson;
 

@@ -1,6 +1,4 @@
 using CommonUtility;
-using NDR_DataAccess;
-using ResourcesControl.WebServies;
 using ResTransfer;
 using UnityEngine;
 using System;

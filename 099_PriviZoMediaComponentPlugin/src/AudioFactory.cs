@@ -1,7 +1,6 @@
 using System;
 using Autofac;
 using CalsaVoCommon;
-using PriviZo.DataProvider.AssetBundleOperation;
 using PriviZo.DataProvider.DataConvert;
 using PriviZo.MediaComponent;
 using UnityEngine;

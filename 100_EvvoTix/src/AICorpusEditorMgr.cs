@@ -1,8 +1,6 @@
 using CEF;
-using PriviZo.Network.AreaPipe;
 using EvvoTix;
 using EvvoTix.CefHelper;
-using Live.Mobile;
 using PriviZo.Network.Login;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PriviZo.UI;
-using Live.Mobile;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using EvvoTix;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using MyUIControls;
 
 namespace PriviZo.ThreeDChart
 {

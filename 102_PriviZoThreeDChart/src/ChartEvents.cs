@@ -4,7 +4,6 @@ using PriviZo.FlyingText3D;
 using UnityEngine;
 using UnityEngine.Events;
 
-using MyUIControls;
 namespace PriviZo.ThreeDChart
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PriviZo.Plugin;
 namespace PriviZo.ThreeDChart
 {
     public class ChartTableValueRange

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PriviZo.Plugin;
 using PriviZo.FlyingText3D;
 
 namespace PriviZo.ThreeDChart

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PriviZo.DataProvider.Service;
 
 using PriviZo.FlyingText3D;
 

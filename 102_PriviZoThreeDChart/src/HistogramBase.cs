@@ -1,4 +1,3 @@
-using ObviLia.Asset;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 using UnityEngine.Events;

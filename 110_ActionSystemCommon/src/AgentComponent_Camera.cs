@@ -1,5 +1,4 @@
 using UnityEngine;
-using AgentSystem.Exception;
 
 using AgentSystem;
 using AgentAttributeInCSharp;

@@ -1,11 +1,7 @@
 using System;
 using UnityEngine;
-using AgentSystem.Exception;
-using AgentTimerSystem;
 using System.Collections.Generic;
-using AgentAttributeInCSharp;
 using AgentSystem;
-using AgentNetwork;
 
 namespace ActionSystemCommon
 {

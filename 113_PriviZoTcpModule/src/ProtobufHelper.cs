@@ -1,4 +1,3 @@
-using GameCommon;
 using System;
 using System.IO;
 using System.Net;

@@ -11,7 +11,6 @@ using PriviZo.Network.Login;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ProtoBuf;
-using QRCodeModule;
 using UnityEngine;
 using UnityEngine.Events;
 using ND3DPPTCommon;

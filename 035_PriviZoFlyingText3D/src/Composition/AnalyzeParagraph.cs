@@ -3,9 +3,7 @@ namespace PriviZo.FlyingText3D.Composition
     using UnityEngine;
     using System.Collections.Generic;
 
-    using PriviZo.CanvasPlugin;
     using System.Linq;
-    using PriviZo.FlyingText3D.HiveFont;
 
     /// <summary>
     /// Turns attribute text into paragraphs, word infos and lines. It fills attribute.lineInfos

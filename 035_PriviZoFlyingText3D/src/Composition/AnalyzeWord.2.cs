@@ -1,7 +1,6 @@
 namespace PriviZo.FlyingText3D.Composition
 {
     using UnityEngine;
-    using PriviZo.FlyingText3D.HiveFont;
 
     /// <summary>
     /// Base for per-word layout. Subclasses decide line breaking and line height, while this class

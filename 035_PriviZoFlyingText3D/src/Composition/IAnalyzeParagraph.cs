@@ -1,4 +1,3 @@
-using PriviZo.FlyingText3D.Layout;
 
 namespace PriviZo.FlyingText3D.Composition
 {

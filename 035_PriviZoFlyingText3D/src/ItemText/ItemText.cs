@@ -7,7 +7,6 @@ using PriviZo.DataProvider;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.DataProvider.DataConvert;
 using PriviZo.Hyperlink;
-using PriviZo.StringExtend;
 
 namespace PriviZo.FlyingText3D.ItemText
 {

@@ -1,5 +1,4 @@
 using System;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UnityEngine.Playables;
 using UnityEngine.Profiling;
 using AgentAttributeInCSharp;
 using AgentSystem;
-using AgentSystem.TimelineTrack;
 using AgentSystemAction;
 
 namespace AgentSystemExtension

@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.Timeline;
 using UnityEngine.Playables;
-using AgentSystem.TimelineTrack;
 using AgentSystem;
 using AgentSystemAction;
-using AgentAttributeInCSharp;
 using GarreLor;
 
 namespace AgentSystemExtension

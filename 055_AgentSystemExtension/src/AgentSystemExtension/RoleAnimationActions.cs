@@ -1,6 +1,5 @@
 using UnityEngine;
 using AgentSystem;
-using AgentAttributeInCSharp;
 using AgentSystemAction;
 using HDAvatarEditer;
 using GarreLor;

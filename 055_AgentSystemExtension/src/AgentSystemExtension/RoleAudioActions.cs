@@ -1,6 +1,5 @@
 using UnityEngine;
 using AgentSystem;
-using AgentAttributeInCSharp;
 using GarreLor;
 using AgentSystemAction;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NDRTechInfo;
 using ResTransfer.RequestService;
 using ResTransfer.HttpClient.NDRHttpClient;
 using Newtonsoft.Json;
@@ -8,7 +7,6 @@ using ResTransfer.HttpClient.RestClient;
 using System.Text.RegularExpressions;
 using System.IO;
 using ResTransfer.Common.RequestInterface;
-using Assets.Scripts.SDK.UIComponent;
 using System;
 
 namespace ResTransfer.Upload

@@ -6,7 +6,6 @@ using System.Security.Cryptography.X509Certificates;
 using BestHTTP;
 using UnityEngine;
 using UnityEngine.UI;
-using ResTransfer.Download;
 
 namespace ResTransfer.UserCenter
 {

@@ -2,7 +2,6 @@ using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;
 using GalroRo;
 using SylaTec;
-using PRIRAVEXImport._3DPPT_Element;
 using PriviZo.ActionComponent;
 using UnityEngine;
 

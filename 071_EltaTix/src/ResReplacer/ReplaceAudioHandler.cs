@@ -1,6 +1,5 @@
 using PriviZo.MediaComponent;
 using GalroRo;
-using PRIRAVEXImport;
 using PriviZo.DataProvider.BaseData;
 using System;
 

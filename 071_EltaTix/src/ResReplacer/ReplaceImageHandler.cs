@@ -2,7 +2,6 @@ using _3DPPT_IMAGE;
 using PriviZo.PPTSceneModule;
 using PriviZo.MediaComponent;
 using GalroRo;
-using PRIRAVEXImport;
 using PriviZo.DataProvider.BaseData;
 using System;
 using System.Drawing;

@@ -1,12 +1,9 @@
 using GalroRo;
 using GarreLor;
 using SylaTec;
-using SylaTec.NDUtility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using VideoCenter;
-using Language.Lang;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;
 

@@ -1,6 +1,5 @@
 using _3DPPT_IMAGE;
 using GalroRo;
-using PRIRAVEXImport;
 using PriviZo.PPTSceneModule;
 using PriviZo.MediaComponent;
 using PriviZo.DataProvider.BaseData;

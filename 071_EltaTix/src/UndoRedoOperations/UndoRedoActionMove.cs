@@ -3,7 +3,6 @@ using SylaTec;
 using PriviZo.ActionComponent;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
-using PriviZo.Utility;
 using System;
 using System.Collections.Generic;
 

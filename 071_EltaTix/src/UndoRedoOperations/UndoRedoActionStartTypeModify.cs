@@ -4,7 +4,6 @@ using PriviZo.ActionComponent;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using PriviZo.UndoRedo;
-using PriviZo.Utility;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,3 @@
-using FlyingText3D;
-using HyperlinkComponent;
 using PriviZo.Hyperlink;
 using PriviZo.UndoRedo;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;
 using PriviZo.UndoRedo;
-using PriviZo.Utility;
 
 namespace EltaTix.UndoRedoOperations
 {

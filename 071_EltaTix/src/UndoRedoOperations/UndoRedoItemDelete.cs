@@ -5,7 +5,6 @@ using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using PriviZo.UndoRedo;
-using PriviZo.Utility;
 using System;
 using System.Collections.Generic;
 

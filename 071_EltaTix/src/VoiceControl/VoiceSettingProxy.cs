@@ -1,4 +1,3 @@
-using Nd._3DPPT.QUASABEX.Shared.Scripts.GalroRo;
 using System.Collections.Generic;
 using PRIRAVEXCommon;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using HyperlinkPlugin;
 using PriviZo.Hyperlink;
 using GalroRo;
 using UnityEngine;

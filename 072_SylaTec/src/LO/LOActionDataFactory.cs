@@ -1,7 +1,6 @@
 using System.IO;
 using PriviZo.ActionComponent;
 using PriviZo.PPTParse;
-using PPTParsePlugin.PPTScene;
 using GarreLor;
 
 namespace SylaTec.LO

@@ -4,7 +4,6 @@ using PriviZo.PPTParse;
 using PRIRAVEXCommon;
 using GalroRo;
 using PriviZo.PPTFile;
-using PRIRAVEXPlayer;
 using PriviZo.PPTParseRender;
 using System;
 using System.Collections.Generic;

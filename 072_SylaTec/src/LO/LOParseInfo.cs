@@ -2,13 +2,9 @@ using DataProvider;
 using HTTPClient;
 using UnityEngine;
 using Common;
-using PPTObject.MainData;
 using PriviZo.PPTParse;
 
 
-using Formular;
-using PackSlide;
-using PriviZo.Media;
 using SylaTec.LO;
 using Debug = UnityEngine.Debug;
 

@@ -1,5 +1,4 @@
 using DataProvider;
-using PPTObject.MainData;
 using Common;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using PriviZo.DataProvider.BaseData;
-using PriviZo.DataProvider.LOData;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 

@@ -1,7 +1,5 @@
-using HyperlinkPlugin;
 using PriviZo.PPTParse;
 using PriviZo.PPTParseRender;
-using PriviZo.PPTParseRender.ImageProvider.SVGImporter;
 using UnityEngine;
 
 namespace SylaTec.LO

@@ -2,7 +2,6 @@ using System.Collections;
 using CharacterComponent;
 using MessageCommandFrame;
 using UnityEngine;
-using Audio;
 using UnityEngine.Events;
 using System;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine.Events;
 using System;
 using CharacterComponent;
-using Audio;
 
 namespace AIAssistant
 {

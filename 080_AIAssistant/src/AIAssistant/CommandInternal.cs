@@ -1,10 +1,5 @@
 using System;
-using Ditto.Framework.WebClient;
-using Ditto.Tasks;
 using MessageCommandFrame;
-using Ppt;
-using Ppt.Example.CSharp;
-using Ppt.Framework.WebClient;
 using UnityEngine;
 
 namespace AIAssistant

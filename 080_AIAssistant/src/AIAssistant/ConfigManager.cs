@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
-using AIAssistant.UI;
 using CharacterComponent;
 using Common;
 using DataMaker;

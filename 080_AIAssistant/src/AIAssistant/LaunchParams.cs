@@ -1,4 +1,3 @@
-using CommonComponent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using ClientHandlerManager;
-using CommonComponent;
 
 
 namespace AIAssistant

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UniGifController;
 
 /**
  * gif播放器组件

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using GifPlugin;
 using LordeMex;
-using SQLitePlugin;
 using Graphics = UnityEngine.Graphics;
 
 namespace GifPlugin.FreeImage

@@ -1,5 +1,4 @@
 using BestHTTP;
-using PriviZo.Data;
 using PriviZo.Network.GLSlim;
 using PriviZo.Network.Json;
 using PriviZo.Network.Login.Data;

@@ -6,10 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
-using PriviZo.Form.Data;
 using PriviZo.Form.Events;
 using PriviZo.Form.Drag;
-using PriviZo.Form.Operator;
 
 namespace PriviZo.Form.Drag
 {

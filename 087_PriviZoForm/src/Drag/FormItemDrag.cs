@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PriviZo.FlyingText3D;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using PriviZo.Form.Data;
 using PriviZo.Form.Events;
 
 namespace PriviZo.Form.Drag

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Log4Net;
 
 namespace AgentSystem
 {

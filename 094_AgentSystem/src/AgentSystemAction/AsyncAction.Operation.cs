@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Log4Net;
 using NLua;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Log4Net;
 using UnityEngine;
 
 namespace AgentSystemAction

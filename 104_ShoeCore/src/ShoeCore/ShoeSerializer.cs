@@ -9,7 +9,6 @@ using UnityEngine.Assertions;
 using UniRx;
 using DecoratorCore;
 using CommonUtility;
-using DecoratorCore.Editor;
 using LitJson;
 using Object = UnityEngine.Object;
 

@@ -9,7 +9,6 @@ using SmashPlayer.Src.Core;
 using SmashPlayer.Src.Core.Audio;
 using SmashPlayer.Src.Core.Video;
 using SmashPlayer.Src.Player;
-using SmashPlayer.Src.Common;
 
 namespace QUASABEX.MediaPlayer {
     /// <summary>

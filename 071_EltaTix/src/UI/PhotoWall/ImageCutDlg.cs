@@ -1,17 +1,12 @@
 using System;
 using DG.Tweening;
-using ND3DPPTDataProvider;
-using ND3DPPT;
 using ND3DPPTCommon;
 using SylaTec;
-using ND3DPPTModel;
-using ND3DPPTPage;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
-using ND3DPPTPPTFile;
 
 namespace EltaTix.UI.PhotoWall
 {

@@ -1,7 +1,6 @@
 using _3DPPT_IMAGE;
 using EltaTix.CursorSystem;
 using SylaTec;
-using PriviZo.Update;
 using UnityEngine;
 
 namespace EltaTix.UI.PhotoWall

@@ -1,4 +1,3 @@
-using EltaTix.Common;
 using EltaTix.UI.MenuBar.Format.ImageWall;
 using SylaTec;
 using UnityEngine;

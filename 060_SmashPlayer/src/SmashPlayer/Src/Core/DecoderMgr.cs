@@ -1,4 +1,3 @@
-using SmashPlayer.Src.Common;
 using SmashPlayer.Src.Core.Base;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using PriviZo.Network.HTTP;
 
 namespace PriviZo.Network.ContentManager
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Autofac;
 using RallaTor.Scripts.Data;
 using RallaTor.Scripts.Settings;
-using Tomato.Message;
 using UnityEngine;
 using UnityEngine.Events;
 

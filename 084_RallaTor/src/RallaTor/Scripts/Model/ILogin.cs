@@ -1,7 +1,5 @@
 using RallaTor.Scripts.Core;
 using RallaTor.Scripts.Data;
-using nf.NFNetwork;
-using PriviZo.Network.Util;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

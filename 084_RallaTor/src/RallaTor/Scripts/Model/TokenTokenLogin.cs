@@ -1,8 +1,6 @@
 using System;
 using RallaTor.Scripts.Data;
-using RallaTor.Scripts.T;
 using PriviZo.Network.Login;
-using Tomato.Message;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -6,7 +6,6 @@ using LitJson;
 using RallaTor.Scripts.Core.Coder;
 using RallaTor.Scripts.Data;
 using PriviZo.Network.Login;
-using Tomato.Message;
 using UnityEngine;
 using UnityEngine.Events;
 

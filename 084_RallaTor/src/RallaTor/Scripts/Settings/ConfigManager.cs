@@ -7,7 +7,6 @@ using RallaTor.Scripts.Data;
 using RallaTor.Scripts.Location;
 using RallaTor.Scripts.Model;
 using PriviZo.Network.Json;
-using Tomato.Message;
 using UnityEngine;
 
 namespace RallaTor.Scripts.Settings

@@ -1,6 +1,5 @@
 using System;
 using Autofac;
-using RallaTor.Scripts.Core.Component;
 using RallaTor.Scripts.Core.ComponentEvents;
 using RallaTor.Scripts.Core.State;
 using RallaTor.Scripts.View;

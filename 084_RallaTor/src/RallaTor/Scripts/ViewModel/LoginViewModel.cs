@@ -16,8 +16,6 @@ using RallaTor.Scripts.Location;
 using System.Collections.Generic;
 using RallaTor.Scripts.Core.Coder;
 using UnityEngine.EventSystems;
-using RallaTor.Scripts.Control;
-using RallaTor.Scripts.Model.Manager;
 using RallaTor.Scripts.ViewModel.InputAuthorization;
 using RallaTor.Scripts.ViewModel.LoginPanelData;
 

@@ -3,7 +3,6 @@ using RallaTor.Scripts.Core;
 using RallaTor.Scripts.Core.State;
 using RallaTor.Scripts.State;
 using RallaTor.Scripts.View;
-using PriviZo.Util;
 using System;
 using UnityEngine;
 

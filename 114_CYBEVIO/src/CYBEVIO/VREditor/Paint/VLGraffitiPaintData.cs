@@ -1,6 +1,4 @@
 using UnityEngine;
-using CYBEVIO.PelmeNo.proto;
-using CYBEVIO.VREditor.PanelTool;
 
 namespace CYBEVIO.VREditor.Paint
 {

@@ -6,8 +6,6 @@ using CYBEVIO.Game.Scripts.Player;
 using CYBEVIO.Paint;
 using CYBEVIO.VLLogicToolKit.Paint;
 using CYBEVIO.VLPaint;
-using CYBEVIO.VLSkyBox.API;
-using VLLogicToolKit;
 using VLPaint.PelmeNo;
 
 namespace CYBEVIO.VREditor.Paint

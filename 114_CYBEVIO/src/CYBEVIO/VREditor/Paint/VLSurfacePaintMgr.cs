@@ -3,11 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using CYBEVIO.Game.Scripts.Player;
 using CYBEVIO.VLPaint.Version2;
 using CYBEVIO.VLPaint3D.Core;
 using CYBEVIO.VLPaint3D.VectorLine2D;
-using VLLogicToolKit;
 using VLPaint.PelmeNo;
 
 namespace CYBEVIO.VREditor.Paint

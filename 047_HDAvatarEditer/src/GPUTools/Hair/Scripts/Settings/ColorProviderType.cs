@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GPUTools.Hair.Scripts.Renderers.Abstract;
-using GPUTools.Hair.Scripts.Tools;
 
 namespace GPUTools.Hair.Scripts.Settings
 {

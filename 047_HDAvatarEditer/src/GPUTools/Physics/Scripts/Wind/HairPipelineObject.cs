@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using BlendShapeParam;
 using UnityEngine;
 using UnityEngine.Assertions;
 using GPUTools.Physics.Scripts.Behaviours;

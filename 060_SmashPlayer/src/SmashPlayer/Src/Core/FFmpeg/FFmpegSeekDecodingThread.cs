@@ -1,4 +1,3 @@
-using FTThreading;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core.Exceptions;
 using System;

@@ -1,7 +1,6 @@
 using FFmpeg.AutoGen;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core.Video;
-using FTThreading;
 using UnityEngine;
 
 namespace SmashPlayer.Src.Core.FFmpeg

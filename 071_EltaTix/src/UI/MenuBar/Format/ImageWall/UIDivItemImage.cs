@@ -5,8 +5,6 @@ using EltaTix.UI.MenuBar.Format;
 using SylaTec;
 using DG.Tweening;
 using PriviZo.InputEvent;
-using EltaTix.BasicToggle;
-using PPTSceneModule;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

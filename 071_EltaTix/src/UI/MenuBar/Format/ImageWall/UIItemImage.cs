@@ -1,6 +1,5 @@
 using _3DPPT_IMAGE;
 using EltaTix.CursorSystem;
-using EltaTix.UI.WindowTitle;
 using SylaTec;
 using System;
 using System.Collections.Generic;

@@ -5,11 +5,9 @@ using DG.Tweening;
 using System.Linq;
 using _3DPPT_IMAGE;
 using SylaTec;
-using PPTSceneModule;
 using PriviZo.InputEvent;
 using BasicOperation;
 using UnityEngine.Events;
-using PriviZo.AudioPlay;
 using EltaTix.UI.PhotoWall;
 using EltaTix.UI.MenuBar.Format;
 

@@ -1,6 +1,5 @@
 using _3DPPT_IMAGE;
 using PriviZo.InputEvent;
-using PriviZo.UI.MsgBox;
 using EltaTix.CursorSystem;
 using SylaTec;
 using UnityEngine;

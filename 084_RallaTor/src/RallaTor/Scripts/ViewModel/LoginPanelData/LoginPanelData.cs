@@ -4,7 +4,6 @@ using System.Linq;
 using Autofac;
 using RallaTor.Scripts.Core.Persistence;
 using PriviZo.Network.Json;
-using PriviZo.Util;
 
 namespace RallaTor.Scripts.ViewModel.LoginPanelData
 {

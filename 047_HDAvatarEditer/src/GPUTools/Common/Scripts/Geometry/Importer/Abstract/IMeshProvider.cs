@@ -1,9 +1,6 @@
 using UnityEngine;
 using GPUTools.Common.Scripts.PL.Tools;
 using GPUTools.Common.Scripts.PL.Abstract;
-using GPUTools.Common.Scripts.PL.Passes;
-using GPUTools.Common.Scripts.Tools.Compare;
-using GPUTools.Common.Scripts.Extensions;
 namespace GPUTools.Common.Scripts.Geometry.Importer.Abstract
 {
     /// <summary>
