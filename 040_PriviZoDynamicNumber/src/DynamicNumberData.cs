@@ -1,6 +1,5 @@
 using PriviZo.FlyingText3D;
 using System;
-using Attribute = PriviZo.FlyingText3D.Attribute;
 using UnityEngine;
 
 namespace PriviZo.DynamicNumber

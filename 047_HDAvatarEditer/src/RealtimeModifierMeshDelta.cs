@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using CommonUtility;
 using static HDAvatarEditer.HDAvartarModule;
 using UnityEngine;
-using ResT = ResTransferCompontent;
 
 namespace HDAvatarEditer
 {

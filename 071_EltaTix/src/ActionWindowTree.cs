@@ -6,7 +6,6 @@ using GalroRo;
 using SylaTec;
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
-using EventType = PriviZo.Statistic.EventType;
 using ActionData = PriviZo.ActionComponent.ActionData;
 using PriviZo.Statistic;
 

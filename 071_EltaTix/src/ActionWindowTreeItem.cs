@@ -12,8 +12,6 @@ using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
 using MultiLanguage;
 using PriviZo.Model;
-using EventType = PriviZo.Statistic.EventType;
-using Animation = PriviZo.Unity.Animation;
 using ActionData = PriviZo.ActionComponent.ActionData;
 using PriviZo.Statistic;
 

@@ -14,7 +14,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
-using CommandParseCallback = EltaTix.common.CommandParseCallback;
 
 namespace EltaTix
 {

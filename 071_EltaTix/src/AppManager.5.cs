@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using EltaTix;
 using EltaTix.CursorSystem;
 using PriviZo.UndoRedo;
-using Attribute = PriviZo.AIAssistant.Attribute;
 using Autofac;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.DynamicNumber;

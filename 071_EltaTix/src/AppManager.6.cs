@@ -29,7 +29,6 @@ namespace EltaTix {
     using PriviZo.DataProvider.BaseData;
     using PriviZo.Model;
     using PriviZo.Hyperlink;
-    using VLData = PriviZo.VLRetrofit.RData;
     using SylaTec;
     using EltaTix.ItemEvent;
     using EltaTix.PlayerUI;

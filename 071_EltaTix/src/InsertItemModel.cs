@@ -19,7 +19,6 @@ using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 using System.Runtime.InteropServices;
 using PriviZo.PPTSceneModule;
-using Version = DataProvider.Version;
 using AIAssistantComponent;
 
 namespace EltaTix

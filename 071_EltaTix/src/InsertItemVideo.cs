@@ -18,8 +18,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
-using ManageEvent = DesktopSmasher.ManageEvent;
-using MenuItem = PluginItem.MenuItem;
 using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
 using UnityEngine.Events;

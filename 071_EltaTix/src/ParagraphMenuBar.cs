@@ -17,8 +17,6 @@ using PriviZo.UndoRedo;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TextEffectData = PriviZo.FlyingText3D.TextEffect.TextEffectData;
-using TextEffectType = PriviZo.FlyingText3D.TextEffect.TextEffectType;
 
 namespace EltaTix
 {

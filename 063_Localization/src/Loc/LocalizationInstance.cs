@@ -1,6 +1,5 @@
 using LitJson;
 using System;
-using Logger = MessageHelper.Logger;
 
 namespace Localization.Loc
 {

@@ -13,10 +13,6 @@ using PriviZo.DataProvider.BaseData;
 using PriviZo.Form;
 using PriviZo.ShapeComponent;
 using PriviZo.ThreeDChart;
-using Mesh = LOParser.RenderModel.Mesh;
-using MeshRenderer = LOParser.RenderModel.MeshRenderer;
-using RenderTexture = LOParser.RenderModel.RenderTexture;
-using Texture = LOParser.RenderModel.Texture;
 using _3DPPT_IMAGE;
 
 namespace SylaTec.LO
