@@ -93,6 +93,15 @@ namespace UnityEngine
             return m_Pixels[y * m_Width + x];
         }
 
+        internal void Fill(Color32 colour)
+        {
+            m_Pixels = new Color32[m_Width * m_Height];
+            for (int i = 0; i < m_Pixels.Length; i++)
+            {
+                m_Pixels[i] = colour;
+            }
+        }
+
         /// <summary>Fills this texture from another texture's pixels, stretched to fit (nearest pixel).</summary>
         internal void CopyFrom(Texture source)
         {
