@@ -2,7 +2,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening.Plugins.Options;
 
 namespace PriviZo.ActionComponent
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using DG.Tweening.Plugins.Options;
 
 namespace PriviZo.ActionComponent
 {

@@ -5,7 +5,6 @@ using SylaTec;
 using PriviZo.MediaComponent;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using UnityEngine.EventSystems;
 
 namespace EltaTix

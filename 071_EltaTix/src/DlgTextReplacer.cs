@@ -1,5 +1,4 @@
 using System;
-using DG.Tweening.Plugins.Core.PathCore;
 using GalroRo;
 using SylaTec;
 using UnityEngine;
