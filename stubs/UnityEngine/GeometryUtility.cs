@@ -4,6 +4,26 @@ namespace UnityEngine
     public static class GeometryUtility
     {
         /// <summary>
+        /// The six planes of the camera's view volume, normals pointing inwards, in Unity's order: left, right, bottom,
+        /// top, near, far. Each is a sum or difference of rows of projection * view (a point is inside when
+        /// -w &lt;= x, y, z &lt;= w in clip space).
+        /// </summary>
+        public static Plane[] CalculateFrustumPlanes(Camera camera)
+        {
+            Matrix4x4 m = camera.projectionMatrix * camera.worldToCameraMatrix;
+            Plane[] planes = new Plane[6];
+            for (int i = 0; i < 6; i++)
+            {
+                int row = i / 2;
+                float sign = i % 2 == 0 ? 1f : -1f;
+                Vector3 normal = new Vector3(m[3, 0] + sign * m[row, 0], m[3, 1] + sign * m[row, 1], m[3, 2] + sign * m[row, 2]);
+                float length = normal.magnitude;
+                planes[i] = new Plane(normal / length, (m[3, 3] + sign * m[row, 3]) / length);
+            }
+            return planes;
+        }
+
+        /// <summary>
         /// True when the box is at least partly on the inner (normal) side of every plane: an exact answer for each plane,
         /// so a box just outside a frustum's corner may still count as inside, as in Unity.
         /// </summary>
