@@ -20,11 +20,6 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-            : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
         public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
 
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
@@ -88,14 +83,12 @@ namespace UnityEngine
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         }
 
-        public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
-
         /// <summary>As Contains(point), and with allowInverse a negative width or height counts as its mirror image.</summary>
         public bool Contains(Vector3 point, bool allowInverse)
         {
             if (!allowInverse)
             {
-                return Contains(point);
+                return Contains(new Vector2(point.x, point.y));
             }
             return point.x >= Math.Min(xMin, xMax) && point.x < Math.Max(xMin, xMax) && point.y >= Math.Min(yMin, yMax) && point.y < Math.Max(yMin, yMax);
         }
