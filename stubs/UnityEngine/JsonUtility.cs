@@ -293,7 +293,7 @@ namespace UnityEngine
         }
 
         /// <summary>A JSON reader: objects as dictionaries, arrays as lists, integers as long, other numbers as double.</summary>
-        private sealed class Parser
+        internal sealed class Parser
         {
             private readonly string m_Text;
             private int m_Pos;
