@@ -195,20 +195,28 @@ namespace UnityEngine
             foreach (KeyValuePair<string, object> field in fields)
             {
                 bool set = false;
-                for (Type t = target.GetType(); t != null && !set; t = t.BaseType)
+                try
                 {
-                    FieldInfo f = t.GetField(field.Key, AnyInstance);
-                    PropertyInfo p = f == null ? t.GetProperty(field.Key, AnyInstance) : null;
-                    if (f != null)
+                    for (Type t = target.GetType(); t != null && !set; t = t.BaseType)
                     {
-                        f.SetValue(target, ToValue(field.Value, f.FieldType, root));
-                        set = true;
+                        FieldInfo f = t.GetField(field.Key, AnyInstance);
+                        PropertyInfo p = f == null ? t.GetProperty(field.Key, AnyInstance) : null;
+                        if (f != null)
+                        {
+                            f.SetValue(target, ToValue(field.Value, f.FieldType, root));
+                            set = true;
+                        }
+                        else if (p != null && p.CanWrite)
+                        {
+                            p.SetValue(target, ToValue(field.Value, p.PropertyType, root), null);
+                            set = true;
+                        }
                     }
-                    else if (p != null && p.CanWrite)
-                    {
-                        p.SetValue(target, ToValue(field.Value, p.PropertyType, root), null);
-                        set = true;
-                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError("Cannot set " + target.GetType().FullName + "." + field.Key + ": " + (e.InnerException ?? e).Message);
+                    continue;
                 }
                 if (!set)
                 {
