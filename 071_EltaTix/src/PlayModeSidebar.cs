@@ -7,7 +7,6 @@ namespace EltaTix
     using UnityEngine.EventSystems;
     using UnityEngine.Events;
     using UnityEngine.UI;
-    using UnityEngine.UI.Extensions;
     using PriviZo.DataProvider.BaseData;
     using PriviZo.Statistic;
     using GestureFX;

@@ -4,7 +4,6 @@ using SylaTec;
 using PriviZo.Statistic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 

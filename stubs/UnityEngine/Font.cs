@@ -7,6 +7,9 @@ namespace UnityEngine
 {
     public sealed class Font : Object
     {
+        /// <summary>The size a character is measured at when none is asked for.</summary>
+        private int m_FontSize = 16;
+
         public Font()
         {
         }
@@ -23,24 +26,19 @@ namespace UnityEngine
             return wide ? fontSize : fontSize * 0.5f;
         }
 
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style)
+        public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal)
         {
         }
 
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size)
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
         {
-            return GetCharacterInfo(ch, out info, size, FontStyle.Normal);
-        }
-
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
-        {
-            info = new CharacterInfo { advance = Mathf.RoundToInt(Advance(ch, size)) };
+            info = new CharacterInfo { advance = Mathf.RoundToInt(Advance(ch, size > 0 ? size : m_FontSize)) };
             return true;
         }
 
         public static Font CreateDynamicFontFromOSFont(string fontname, int size)
         {
-            return new Font(fontname);
+            return new Font(fontname) { m_FontSize = size };
         }
 
         /// <summary>The font files found in the system's font folders, by file name.</summary>
