@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.LayerMask: layer names to numbers. Unity's built-in layers, and the project's own layers
+// Stands in for Unity's UnityEngine.LayerMask: a mask of layers (an int), and layer names to numbers. Unity's built-in layers, and the project's own layers
 // (which Unity reads from the project's tag manager, not in this tree) numbered from 8 in the order they are first asked for.
 using System.Collections.Generic;
 
@@ -7,6 +7,21 @@ namespace UnityEngine
     public struct LayerMask
     {
         private static readonly List<string> s_Layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+
+        /// <summary>The mask's bits, one a layer.</summary>
+        private int m_Mask;
+
+        public static implicit operator int(LayerMask mask)
+        {
+            return mask.m_Mask;
+        }
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask mask;
+            mask.m_Mask = intVal;
+            return mask;
+        }
 
         public static int NameToLayer(string layerName)
         {
