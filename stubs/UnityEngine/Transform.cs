@@ -248,7 +248,11 @@ namespace UnityEngine
             RectTransform rt = new RectTransform();
             rt.gameObject = gameObject;
             List<Transform> siblings = Siblings;
-            siblings[siblings.IndexOf(this)] = rt;
+            int index = siblings.IndexOf(this);
+            if (index >= 0)
+            {
+                siblings[index] = rt;
+            }
             rt.parentInternal = parentInternal;
             rt.children = children;
             foreach (Transform child in children)
