@@ -13,7 +13,7 @@ namespace UnityEngine
 
         /// <summary>The serialized fields of a type, base classes first, up to the engine's own base classes.
         /// A field is serialized when it is public or [SerializeField], not static, readonly or [NonSerialized], and of a serializable type;
-        /// the stand-in's own classes (built-in components, UnityEvent, ...) keep all their fields that are not [NonSerialized].</summary>
+        /// the stand-in's own classes (built-in components, UnityEvent, ...) keep all such fields, private ones too (their readonly ones are runtime state).</summary>
         internal static List<FieldInfo> Of(Type type)
         {
             List<FieldInfo> fields;
@@ -32,11 +32,11 @@ namespace UnityEngine
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(AnyInstance))
                 {
-                    if (f.IsNotSerialized || f.IsLiteral || !IsSerializableType(f.FieldType, engineType))
+                    if (f.IsNotSerialized || f.IsLiteral || f.IsInitOnly || !IsSerializableType(f.FieldType, engineType))
                     {
                         continue;
                     }
-                    if (engineType || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly))
+                    if (engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                     {
                         fields.Add(f);
                     }
