@@ -1,10 +1,12 @@
-// Stands in for EasyTouch's HedgehogTeam.EasyTouch.EasyTouch: the static gesture events and the settings the code
-// switches. Gestures come from touch screens; the Linux player has none, so the events are only subscribed to.
+// Stands in for EasyTouch's HedgehogTeam.EasyTouch.EasyTouch: the gesture component, its static gesture events and
+// the settings the code switches. Gestures come from touch screens; the Linux player has none, so the events are
+// only subscribed to.
 using System;
+using UnityEngine;
 
 namespace HedgehogTeam.EasyTouch
 {
-    public class EasyTouch
+    public class EasyTouch : MonoBehaviour
     {
         public enum SwipeDirection
         {
@@ -26,6 +28,8 @@ namespace HedgehogTeam.EasyTouch
             Finger,
             Average
         }
+
+        public bool alwaysSendSwipe;
 
         private static bool enableTwist = true;
         private static bool enablePinch = true;

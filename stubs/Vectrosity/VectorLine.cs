@@ -13,7 +13,6 @@ namespace Vectrosity
         private readonly LineType lineType;
         private readonly Joins joins;
         private Material lineMaterial;
-        private Texture texture;
         private List<Vector2> points2;
         private Color color = Color.white;
         private Camera drawCamera;
@@ -21,6 +20,7 @@ namespace Vectrosity
 
         public List<Vector3> points3 { get; set; }
         public float textureScale { get; set; }
+        public Texture texture { get; set; }
 
         public VectorLine(string name, List<Vector3> points, Texture texture, float width, LineType lineType)
             : this(name, width, lineType, Joins.None)

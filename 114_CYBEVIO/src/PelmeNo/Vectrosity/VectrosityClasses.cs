@@ -1,4 +1,5 @@
 using UnityEngine;
+using Vectrosity;
 
 namespace PelmeNo.Vectrosity
 {
