@@ -1,6 +1,7 @@
 // Stands in for Unity's UnityEngine.Canvas: the root (or a nested sorting layer) of a UI; keeps its placement and sorting state and draws nothing.
 namespace UnityEngine
 {
+    [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         private float m_ScaleFactor = 1.0f;

@@ -54,6 +54,9 @@ namespace UnityEngine.UI
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
+        /// <summary>Raised with the text when Enter ends a one-line edit (before onEndEdit).</summary>
+        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
+
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
         public OnValidateInput onValidateInput { get; set; }
@@ -294,6 +297,10 @@ namespace UnityEngine.UI
             }
             if (finish)
             {
+                if (!m_WasCanceled)
+                {
+                    onSubmit.Invoke(m_Text);
+                }
                 DeactivateInputField();
             }
             eventData.used = true;

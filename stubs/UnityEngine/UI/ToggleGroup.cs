@@ -59,11 +59,6 @@ namespace UnityEngine.UI
             {
                 m_Toggles.Add(toggle);
             }
-            if (!allowSwitchOff && !AnyTogglesOn())
-            {
-                toggle.isOn = true;
-                NotifyToggleOn(toggle);
-            }
         }
 
         /// <summary>Without allowSwitchOff one toggle must be on; never more than one.</summary>
