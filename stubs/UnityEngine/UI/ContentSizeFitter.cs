@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.UI.ContentSizeFitter: sizes its own RectTransform to the min or preferred size of its layout elements (its text, its layout group).
+// Stands in for Unity's UnityEngine.UI.ContentSizeFitter: sizes its own RectTransform to the preferred size of its layout elements (its text, its layout group).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
