@@ -11,5 +11,10 @@ namespace FreeImageAPI
         {
             get { return data == IntPtr.Zero; }
         }
+
+        public void SetNull()
+        {
+            data = IntPtr.Zero;
+        }
     }
 }

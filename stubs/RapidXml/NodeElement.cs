@@ -51,6 +51,11 @@ public struct NodeElement
         return element == null ? 0 : element.Elements().Count();
     }
 
+    public int GetAttributeCount()
+    {
+        return element == null ? 0 : element.Attributes().Count();
+    }
+
     public NodeAttribute FirstAttribute(string name = null)
     {
         return new NodeAttribute(element?.Attributes().FirstOrDefault(a => name == null || NodeAttribute.NameOf(a) == name));
