@@ -37,7 +37,7 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
         public UnityAction onBtnAddImageClickEvent;
 
         Mask _showMask;
-        Image _showImg;
+        UnityEngine.UI.Image _showImg;
 
         Button _btnMore;
         Button _btnTurnUp;
@@ -80,7 +80,7 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
             _panelItemImage.onBtnAddImageClickEvent += OnBtnAddImageClick;
             _panelItemImage.onRefreshEvent += RefreshSelf;
             _showMask = _panelItemImage.transform.GetComponent<Mask>();
-            _showImg = _panelItemImage.transform.Find("GroupItemImage").GetComponent<Image>();
+            _showImg = _panelItemImage.transform.Find("GroupItemImage").GetComponent<UnityEngine.UI.Image>();
 
 
             _btnMore = transform.Find("DivTurnPage/BtnMore").GetComponent<Button>();

@@ -42,7 +42,7 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
         private int currenttogid = 0;
         private bool isopen = false;
         private Mask _showMask;
-        private Image _showImg;
+        private UnityEngine.UI.Image _showImg;
         private GameObject BtnGroup;
         public static UIPanelItemShowType AddComponentIn(Transform target, PhotoWallBar photoWallBar)
         {
@@ -69,7 +69,7 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
             // not an entry in photoWallTogEvents.
             itemPrefab.SetActive(false);
             _showMask = transform.Find("Left/Viewport").GetComponent<Mask>();
-            _showImg = contentRect.GetComponent<Image>();
+            _showImg = contentRect.GetComponent<UnityEngine.UI.Image>();
             BtnGroup = transform.Find("TurnPage").gameObject;
             _showImg.enabled = false;
             MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.LEFT, OnMouseEvent);
