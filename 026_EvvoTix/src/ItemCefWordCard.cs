@@ -9,7 +9,6 @@ using UnityEngine.UI;
 using CEF;
 using System.Threading;
 using EvvoTix.CefHelper;
-using DataProvider;
 namespace EvvoTix
 {
     /// <summary>

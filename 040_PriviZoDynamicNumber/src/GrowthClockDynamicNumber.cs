@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using PriviZo.FlyingText3D;
 using DG.Tweening;
-using DataProvider;
 using System;
 using System.Linq;
 

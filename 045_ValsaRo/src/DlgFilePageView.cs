@@ -1,4 +1,3 @@
-using DataProvider;
 using PriviZo.DataProvider.BaseData;
 using GalroRo;
 using SylaTec;

@@ -1,5 +1,4 @@
 using Autofac;
-using DataProvider;
 using System;
 using UnityEngine;
 

@@ -12,7 +12,6 @@ using PriviZo;
 using Autofac;
 using EltaTix.UI.ScreenAdapt;
 using PriviZo.ActionComponent;
-using DataProvider;
 using PriviZo.DataProvider.BaseData;
 using SylaTec;
 using PriviZo.Statistic;

@@ -1,7 +1,6 @@
 using Autofac;
 using BasicOperation;
 using Common;
-using DataProvider.BaseData;
 using EvvoTix;
 using LordeMex;
 using GalroRo;

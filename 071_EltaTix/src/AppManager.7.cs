@@ -5,7 +5,7 @@ using ND3DPPTCommon;
 using PriviZo.API.PlatformUpdate;
 using SylaTec;
 
-using PriviZo.DataProvider;
+using BaseData = PriviZo.DataProvider.BaseData;
 using System;
 using System.Text;
 using System.Collections.Concurrent;

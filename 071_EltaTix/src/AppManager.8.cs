@@ -2,7 +2,6 @@ using Autofac;
 
 using BasicOperation;
 
-using DataProvider.BaseData;
 
 using DG.Tweening;
 
@@ -52,7 +51,6 @@ using SmashPlayer;
 using UnityEngine;
 using PriviZo.InputEvent;
 using UnityEngine.UI;
-using DataProvider;
 using System.Linq;
 
 namespace EltaTix

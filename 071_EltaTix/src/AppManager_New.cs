@@ -1,5 +1,4 @@
 using _3DPPT_IMAGE;
-using DataProvider;
 using EffectBackGround;
 using PRIRAVEXCommon;
 using GalroRo;

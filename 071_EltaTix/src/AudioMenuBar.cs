@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using SylaTec;
 using Autofac;
-using DataProvider;
 using EltaTix.UndoRedoOperations;
 using PriviZo.UndoRedo;
 using PriviZo.DataProvider.BaseData;

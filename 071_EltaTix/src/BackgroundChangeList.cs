@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Autofac;
-using DataProvider;
 using GalroRo;
 using EltaTix.UndoRedoOperations;
 using SylaTec;

@@ -1,5 +1,4 @@
 using Common;
-using DataProvider;
 using GalroRo;
 using Localization;
 using PriviZo.ActionComponent;

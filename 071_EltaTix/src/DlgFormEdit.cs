@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using PriviZo.DataProvider;
+using BaseData = PriviZo.DataProvider.BaseData;
 using PriviZo.Form;
 using GalroRo;
 using SylaTec;

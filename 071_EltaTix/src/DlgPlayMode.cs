@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GalroRo;
-using DataProvider;
 using BasicOperation;
 using PriviZo.MediaComponent;
 using PriviZo.InputEvent;

@@ -10,7 +10,7 @@ using SylaTec;
 using PriviZo.Statistic;
 using LordeMex;
 using Autofac;
-using PriviZo.DataProvider;
+using PriviZo.DataProvider.BaseData;
 
 namespace EltaTix
 {

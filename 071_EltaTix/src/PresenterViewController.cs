@@ -24,7 +24,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using static PriviZo.FlyingText3D.CmdRichText;
 using static PriviZo.LaserPointerDragon.EpmGradientText;
-using DataProvider;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;

@@ -1,7 +1,6 @@
 using AIAssistant;
 using Autofac;
 using BasicOperation;
-using DataProvider;
 using PriviZo.Form;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.DataProvider.BaseData;
 using SylaTec;
-using DataProvider;
 using PriviZo.MediaComponent;
 
 namespace EltaTix

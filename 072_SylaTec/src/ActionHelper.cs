@@ -1,4 +1,3 @@
-using DataProvider.BaseData;
 using PriviZo.FlyingText3D.ItemText;
 using PriviZo.MediaComponent;
 using PriviZo.Model;
@@ -324,7 +323,7 @@ namespace SylaTec
             {
                 actionx.Target = null;
             });
-            return action.CopyTargetObject() as ActionData;
+            return DataConvertHelper.CopyTargetObject(action) as ActionData;
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using DataProvider;
 using HTTPClient;
 using PriviZo.PPTFile;
 using Newtonsoft.Json.Linq;

@@ -2,7 +2,6 @@ using Autofac;
 using UnityEngine;
 using PriviZo.DataProvider.BaseData;
 using GalroRo;
-using DataProvider;
 namespace SylaTec
 {
     /// <summary>

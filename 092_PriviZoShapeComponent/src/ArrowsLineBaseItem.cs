@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using SVGImporter.Document;
 using NSVGImporter.Data;
 using Debug = UnityEngine.Debug;
-using DataProvider;
 using SVGImporter.Serialization;
 
 namespace PriviZo.ShapeComponent

@@ -1,7 +1,6 @@
 using UnityEngine;
 using SVGImporter;
 using SVGImporter.Utils;
-using DataProvider;
 using SVGImporter.Rendering;
 using SVGImporter.Document;
 using SVGImporter.Data;

@@ -48,7 +48,7 @@ namespace EltaTix.UndoRedoOperations
                 for (int i = 0; i < _wordClouds.Count; i++)
                 {
                     // A duplicate item overwrites its earlier entry; it does not throw.
-                    record[_wordClouds[i]] = _wordClouds[i].Data.ConvertToInstance() as ItemDataWordCloud;
+                    record[_wordClouds[i]] = DataConvertUtility.ConvertToInstance(_wordClouds[i].Data) as ItemDataWordCloud;
                 }
             }
         }
@@ -75,7 +75,7 @@ namespace EltaTix.UndoRedoOperations
                     var val = recordInfo.ElementAt(i);
                     // Converts the snapshot again before copying, so the stored record is never
                     // changed and can be replayed many times.
-                    var old = val.Value.ConvertToInstance() as ItemDataWordCloud;
+                    var old = DataConvertUtility.ConvertToInstance(val.Value) as ItemDataWordCloud;
                     Tools.CopyField(old, val.Key.itemDataWordCloud);
                     val.Key.TempWordCloudText = val.Key.itemDataWordCloud.Texts;
                     // A text change triggers a full update and takes priority over a

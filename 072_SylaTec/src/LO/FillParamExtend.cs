@@ -132,31 +132,31 @@ namespace SylaTec.LO
             switch (fillInfo.align)
             {
                 case Align.A_Pt:
-                    imageFill.alignment = Alignment.A_Pt;
+                    imageFill.alignment = Alignment.RightTop;
                     break;
                 case Align.A_Bl:
-                    imageFill.alignment = Alignment.A_Bl;
+                    imageFill.alignment = Alignment.LeftBottom;
                     break;
                 case Align.A_Bm:
-                    imageFill.alignment = Alignment.A_Bm;
+                    imageFill.alignment = Alignment.CenterBottom;
                     break;
                 case Align.A_Br:
-                    imageFill.alignment = Alignment.A_Br;
+                    imageFill.alignment = Alignment.RightBottom;
                     break;
                 case Align.A_Ml:
-                    imageFill.alignment = Alignment.A_Ml;
+                    imageFill.alignment = Alignment.LeftCenter;
                     break;
                 case Align.A_Mm:
-                    imageFill.alignment = Alignment.A_Mm;
+                    imageFill.alignment = Alignment.CenterCenter;
                     break;
                 case Align.A_Mr:
-                    imageFill.alignment = Alignment.A_Mr;
+                    imageFill.alignment = Alignment.RightCenter;
                     break;
                 case Align.A_Tl:
-                    imageFill.alignment = Alignment.A_Tl;
+                    imageFill.alignment = Alignment.LeftTop;
                     break;
                 case Align.A_Tm:
-                    imageFill.alignment = Alignment.A_Tm;
+                    imageFill.alignment = Alignment.CenterTop;
                     break;
                 default:
                     break;

@@ -1,4 +1,3 @@
-using DataProvider;
 using HTTPClient;
 using UnityEngine;
 using Common;

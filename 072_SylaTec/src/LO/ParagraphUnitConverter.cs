@@ -1,4 +1,3 @@
-using DataProvider;
 using Common;
 using System;
 using UnityEngine;

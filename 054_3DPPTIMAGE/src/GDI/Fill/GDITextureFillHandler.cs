@@ -116,16 +116,16 @@ namespace _3DPPT_IMAGE.GDI.Fill
             WrapMode mode = WrapMode.Tile;
             switch (mirror)
             {
-                case MirrorType.Tile:
+                case MirrorType.None:
                     mode = WrapMode.Tile;
                     break;
-                case MirrorType.X:
+                case MirrorType.Horizontal:
                     mode = WrapMode.TileFlipX;
                     break;
-                case MirrorType.Y:
+                case MirrorType.Vertical:
                     mode = WrapMode.TileFlipY;
                     break;
-                case MirrorType.XY:
+                case MirrorType.Both:
                     mode = WrapMode.TileFlipXY;
                     break;
             }
