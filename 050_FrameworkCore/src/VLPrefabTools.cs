@@ -167,7 +167,7 @@ namespace FrameworkCore
             pVLComponentData.vlGameObject = strGameObjectGUID;
             // 序列化Component为json字符串，然后把json转换为JsonData
             string strParamJson = (string)VLUtils.VLSerializeUtils.Serialize(pVLComponent);
-            pVLComponentData.SetParamJson(Serialize.LitJson.JsonMapper.ToObject(strParamJson));
+            pVLComponentData.SetParamJson(LitJson.JsonMapper.ToObject(strParamJson));
             pVLComponentData.guid = pVLComponent.GUID;
             pVLComponentData.isEnable = pVLComponent.enabled;
             // For a VLMonoBehaviour, its own enabled value replaces the one read above.

@@ -64,7 +64,7 @@ namespace FrameworkCore.VLSerialize
         /// <summary>
         /// Always builds a JSON node, whatever type is passed.
         /// </summary>
-        public static IVLSerializeNode CreateSerializeNode(VLSerializeType eSerialzedType, object objValue)
+        public static IVLSerializeNode CreateSerializeNode(VLSerializeType eSerialzedType, object objValue = null)
         {
             IVLSerializeNode pNode = null;
             if (eSerialzedType == VLSerializeType.JSON)
