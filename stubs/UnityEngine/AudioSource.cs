@@ -17,10 +17,10 @@ namespace UnityEngine
 
         public bool playOnAwake { get; set; } = true;
 
-        /// <summary>True from Play until the clip's end (never ending while it loops), except while paused.</summary>
+        /// <summary>True from Play until the clip's end (never ending while it loops), except while paused; never without a clip.</summary>
         public bool isPlaying
         {
-            get { return _playing && !_paused && (loop || clip == null || Position() < clip.length); }
+            get { return _playing && !_paused && clip != null && (loop || Position() < clip.length); }
         }
 
         public void Play()
