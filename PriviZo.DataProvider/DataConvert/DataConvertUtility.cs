@@ -16,7 +16,6 @@ namespace PriviZo.DataProvider.DataConvert
         {
             TypeNameHandling = TypeNameHandling.Auto,
             ContractResolver = new DataContractResolver(),
-            SerializationBinder = new DataSerializationBinder(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
@@ -42,8 +41,8 @@ namespace PriviZo.DataProvider.DataConvert
         }
 
         /// <summary>
-        /// Reads a T from its JSON form. Empty text, broken JSON or a type name that is not known
-        /// gives null (logged).
+        /// Reads a T from its JSON form. Empty text, broken JSON or a type name that is not known or
+        /// not of the declared type gives null (logged).
         /// </summary>
         public static T ConvertJsonStringToInstance<T>(string json)
         {

@@ -74,7 +74,7 @@ namespace Tests.DataProvider
         }
 
         [Fact]
-        public void UnknownOrForeignTypeTagGivesNoData()
+        public void UnknownOrIncompatibleTypeTagGivesNoData()
         {
             string unknown = "{\"$type\":\"PriviZo.Plugin.ItemHologramData, Assembly-CSharp\",\"Id\":\"x\"}";
             Assert.Null(DataConvertUtility.ConvertJsonStringToInstance<BaseData>(unknown));
