@@ -20,7 +20,7 @@ namespace FrameworkShell
         /// <summary>
         /// The menu path string determines where the entry appears in the framework menu.
         /// </summary>
-        [FrameworkAttribute.FrameworkMenuItemAttribute("性能/配置白名单")]
+        [RenleNix.FrameworkAttribute.FrameworkMenuItemAttribute("性能/配置白名单")]
         private static void OnMenuResClassify()
         {
             ShowDlg();

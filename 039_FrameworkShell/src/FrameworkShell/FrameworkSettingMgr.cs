@@ -298,7 +298,8 @@ namespace FrameworkShell
             else if (Application.platform == RuntimePlatform.WindowsEditor
                      || Application.platform == RuntimePlatform.WindowsPlayer
                      || Application.platform == RuntimePlatform.OSXPlayer
-                     || Application.platform == RuntimePlatform.OSXEditor)
+                     || Application.platform == RuntimePlatform.OSXEditor
+                     || Application.platform == RuntimePlatform.LinuxPlayer)
             {
                 if (File.Exists(filePath))
                 {

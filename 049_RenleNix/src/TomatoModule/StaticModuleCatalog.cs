@@ -35,12 +35,11 @@ namespace RenleNix.TomatoModule
             }
             //扫描所有启动的模块 通过模块依赖添加加载模块的顺序
             foreach (var assembly in assemblies)
+            foreach (System.Type moduleType in GetLoadableTypes(assembly))
             {
-                ModuleAttribute moduleAttribute;
-                System.Type moduleType;
-                // Only the first type with ModuleAttribute in each assembly is registered, so one
-                // assembly yields at most one module.
-                if (this.GetModuleAttribute(assembly, out moduleAttribute, out moduleType))
+                // Every type with ModuleAttribute is registered: the parts are built as one assembly.
+                ModuleAttribute moduleAttribute = (ModuleAttribute)System.Attribute.GetCustomAttribute(moduleType, typeof(ModuleAttribute));
+                if (moduleAttribute != null)
                 {
                     //获取模块的依赖关系
                     var dependencies = this.GetDependencies(moduleType);
