@@ -37,7 +37,8 @@ namespace Tomato
 
         protected virtual IContainer CreateContainer()
         {
-            return new ContainerBuilder().Build();
+            // Holds the [Register] classes of the assemblies; DependencyInjection.Container gives it out.
+            return DependencyInjection.Build(mAssemblies);
         }
 
         protected virtual IModuleCatalog CreateModuleCatalog()

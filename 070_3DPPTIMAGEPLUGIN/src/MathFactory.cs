@@ -2,7 +2,7 @@ namespace _3DPPT_IMAGE_PLUGIN{
     using Autofac;
     using PriviZo.DataProvider.BaseData;
     using PriviZo.DataProvider.DataConvert;
-    using AlriRa;
+    using CalsaVoCommon;
     using System;
     using UnityEngine;
     using GarreLor;

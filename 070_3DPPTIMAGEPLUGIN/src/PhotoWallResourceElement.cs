@@ -1,7 +1,7 @@
 namespace _3DPPT_IMAGE_PLUGIN{
     using Autofac;
     using PriviZo.DataProvider.BaseData;
-    using AlriRa;
+    using CalsaVoCommon;
     using System;
     using System.Collections.Generic;
     using GarreLor;

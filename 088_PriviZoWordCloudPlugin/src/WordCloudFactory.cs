@@ -4,7 +4,7 @@ using PriviZo.DataProvider.DataConvert;
 using PriviZo.WordCloud;
 using System;
 using UnityEngine;
-using AlriRa;
+using CalsaVoCommon;
 
 namespace PriviZo.WordCloudPlugin
 {

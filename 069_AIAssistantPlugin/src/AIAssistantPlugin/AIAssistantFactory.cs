@@ -1,4 +1,4 @@
-using AlriRa;
+using CalsaVoCommon;
 using PriviZo.DataProvider.BaseData;
 using System;
 using UnityEngine;

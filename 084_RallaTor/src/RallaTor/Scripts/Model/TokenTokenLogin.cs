@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 namespace RallaTor.Scripts.Model
 {
-    [Register(Singleton = true)]
+    [Autofac.Register(Singleton = true)]
     public class TokenTokenLogin : ITokenLogin
     {
         public LoginSuccessEvent OnLoginSuccessEvent { get; set; } = new LoginSuccessEvent();
