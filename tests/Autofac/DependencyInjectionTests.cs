@@ -36,6 +36,25 @@ namespace Tests.Container
         {
         }
 
+        public interface IPersistence
+        {
+        }
+
+        public class Persistence : IPersistence
+        {
+        }
+
+        [Register(Singleton = true)]
+        public class PanelData
+        {
+            public readonly IPersistence Persistence;
+
+            public PanelData(IPersistence persistence)
+            {
+                Persistence = persistence;
+            }
+        }
+
         // The start without modules: the bootstrapper's container is all that is looked at.
         public class StartWithoutModules : FrameworkBootstrapper
         {
@@ -67,6 +86,17 @@ namespace Tests.Container
             Assert.Same(first, DependencyInjection.Container.Resolve<Selection>());
             Assert.True(DependencyInjection.Container.IsRegisteredWithKey<IElementFactory>("TestElement"));
             Assert.IsType<TestElementFactory>(DependencyInjection.Container.ResolveKeyed<IElementFactory>("TestElement"));
+        }
+
+        [Fact]
+        public void ObjectAddedAfterStartIsGivenToConstructors()
+        {
+            Start();
+            var persistence = new Persistence();
+
+            AutofacHelper.Update<IPersistence>(persistence);
+
+            Assert.Same(persistence, DependencyInjection.Container.Resolve<PanelData>().Persistence);
         }
 
         [Fact]
