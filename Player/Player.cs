@@ -111,6 +111,15 @@ namespace Player
                     case "key":
                         KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), argument, true);
                         PlayerLoopHost.SetKey(key, true);
+                        // The character the key types, as a keyboard sends it with the press.
+                        if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
+                        {
+                            PlayerLoopHost.TypeText("\n");
+                        }
+                        else if (key == KeyCode.Backspace)
+                        {
+                            PlayerLoopHost.TypeText("\b");
+                        }
                         RunFrames(1);
                         PlayerLoopHost.SetKey(key, false);
                         RunFrames(1);
