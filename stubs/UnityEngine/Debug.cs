@@ -22,11 +22,6 @@ namespace UnityEngine
             Write(LogType.Log, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Write(LogType.Log, string.Format(format, args));
@@ -69,11 +64,6 @@ namespace UnityEngine
             {
                 Console.WriteLine(exception.StackTrace);
             }
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
         }
 
         public static void LogAssertionFormat(string format, params object[] args)

@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public static Resolution[] resolutions
         {
-            get { return new[] { new Resolution { width = s_Width, height = s_Height, refreshRate = 60 } }; }
+            get { return new[] { new Resolution { width = s_Width, height = s_Height } }; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)
