@@ -69,6 +69,20 @@ namespace UnityEngine
             return result;
         }
 
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0)
+            {
+                return 0;
+            }
+            int result = values[0];
+            for (int i = 1; i < values.Length; i++)
+            {
+                result = Max(result, values[i]);
+            }
+            return result;
+        }
+
         // Unity rounds half to even, as System.Math.Round does.
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
