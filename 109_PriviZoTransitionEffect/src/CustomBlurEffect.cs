@@ -114,8 +114,8 @@ namespace PriviZo.TransitionEffect
 
             _bPlay = true;
             enabled = true;
-            h = back;
-            g = h ? Time.fixedDeltaTime * EffectManager.BackSpeedRate : Time.fixedDeltaTime;
+            _bBack = back;
+            fixedDeltaTime = _bBack ? Time.fixedDeltaTime * EffectManager.BackSpeedRate : Time.fixedDeltaTime;
             _delayTime = delayTime;
 
             if (_efctTask != null)
@@ -166,7 +166,7 @@ namespace PriviZo.TransitionEffect
                 }
                 // Each fixed step changes strength by fixedDeltaTime times speed, e.g. 0.02 × 40 =
                 // 0.8 per step.
-                _progress += (g * _effectSpeed) * dir;
+                _progress += (fixedDeltaTime * _effectSpeed) * dir;
                 _blurIterations = _progress;
                 yield return new WaitForFixedUpdate();
             }

@@ -60,6 +60,11 @@ namespace PriviZo.TransitionEffect
         protected bool _bBack;
 
         /// <summary>
+        /// Progress time of one fixed step, scaled by EffectManager.BackSpeedRate when played back.
+        /// </summary>
+        protected float fixedDeltaTime;
+
+        /// <summary>
         /// On hardware without image effect support the component disables itself, so Play will
         /// still set the flags, but the effect will not render.
         /// </summary>
