@@ -86,17 +86,24 @@ namespace UnityEngine
         /// <summary>As Contains(point), and with allowInverse a negative width or height counts as its mirror image.</summary>
         public bool Contains(Vector3 point, bool allowInverse)
         {
-            if (!allowInverse)
-            {
-                return Contains(new Vector2(point.x, point.y));
-            }
-            return point.x >= Math.Min(xMin, xMax) && point.x < Math.Max(xMin, xMax) && point.y >= Math.Min(yMin, yMax) && point.y < Math.Max(yMin, yMax);
+            return (allowInverse ? Upright(this) : this).Contains(new Vector2(point.x, point.y));
         }
 
         /// <summary>True when the two rectangles share some area.</summary>
         public bool Overlaps(Rect other)
         {
             return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+        }
+
+        /// <summary>As Overlaps(other), and with allowInverse a negative width or height counts as its mirror image.</summary>
+        public bool Overlaps(Rect other, bool allowInverse)
+        {
+            return allowInverse ? Upright(this).Overlaps(Upright(other)) : Overlaps(other);
+        }
+
+        private static Rect Upright(Rect r)
+        {
+            return MinMaxRect(Math.Min(r.xMin, r.xMax), Math.Min(r.yMin, r.yMax), Math.Max(r.xMin, r.xMax), Math.Max(r.yMin, r.yMax));
         }
 
         public static bool operator ==(Rect lhs, Rect rhs)
