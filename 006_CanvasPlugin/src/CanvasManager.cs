@@ -284,7 +284,7 @@ namespace CanvasPlugin
             if ((width <= 0) || (height <= 0))
                 return;
 
-            Task.CreateTask(SetViewRectAction(left, top, width, height, callback), true);
+            ND3DPPTCommon.Task.CreateTask(SetViewRectAction(left, top, width, height, callback), true);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using BestHTTP;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.Network;
 using PriviZo.Network.Login;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.FlyingText3D.Bend;
 using UnityEngine;
 

@@ -124,7 +124,7 @@ namespace ValsaRo
                                 {
                                     // An empty ManifestPath falls back to the default manifest
                                     // under streamingAssets.
-                                    GameObject dlgObj = PRIRAVEXCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(resPath, strResName, false, string.IsNullOrEmpty(resInfo.ManifestPath) ? Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTMobileEditor/3DPPTMobileEditor") : Path.Combine(Application.streamingAssetsPath, resInfo.ManifestPath));
+                                    GameObject dlgObj = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(resPath, strResName, false, string.IsNullOrEmpty(resInfo.ManifestPath) ? Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTMobileEditor/3DPPTMobileEditor") : Path.Combine(Application.streamingAssetsPath, resInfo.ManifestPath));
                                     if (dlgObj != null)
                                     {
                                         GameObject dlgGo = GameObject.Instantiate(dlgObj);

@@ -1,6 +1,6 @@
 using Autofac;
 using PriviZo.DataProvider.BaseData;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using SylaTec.LO;

@@ -4,7 +4,7 @@ using SylaTec;
 using System.Collections.Generic;
 using Autofac;
 using PriviZo.PPTSceneModule;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using System;
 using System.Linq;
 

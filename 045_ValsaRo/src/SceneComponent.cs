@@ -1,5 +1,5 @@
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.PPTFile;

@@ -322,7 +322,7 @@ namespace _3DPPT_IMAGE
 
 			if (isClear)
 			{
-				LordeMex.TaskQueue.GetTaskQueue(taskId).Clear();
+				ND3DPPTCommon.TaskQueue.GetTaskQueue(taskId).Clear();
 				OnClearTask?.Invoke();
 			}
 
@@ -331,7 +331,7 @@ namespace _3DPPT_IMAGE
 				if (string.IsNullOrEmpty(fileList[i]))
 					continue;
 				var coroutine = Instance.LoadImage(i, fileList.Count, fileList[i], OnSimpleImgLoadComplete, insertIndex, null);
-				LordeMex.TaskQueue.GetTaskQueue(taskId).Add(coroutine);
+				ND3DPPTCommon.TaskQueue.GetTaskQueue(taskId).Add(coroutine);
 			}
 		}
 

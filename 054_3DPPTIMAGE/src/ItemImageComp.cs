@@ -7,7 +7,7 @@ using PriviZo.DataProvider.DataConvert;
 using System.IO;
 using GifPlugin.FreeImage;
 using Autofac;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.Hyperlink;
 
 namespace _3DPPT_IMAGE

@@ -1,5 +1,5 @@
 using MultiLanguage;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,6 +1,6 @@
 using System;
 using BasicOperation;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.NetMonitor;

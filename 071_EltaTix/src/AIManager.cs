@@ -7,7 +7,7 @@ using DG.Tweening;
 using ItemCefPlugin;
 using MessageCommandFrame;
 using MultiLanguage;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix.UndoRedoOperations;
 using SylaTec;

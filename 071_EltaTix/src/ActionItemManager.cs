@@ -4,7 +4,7 @@ using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;
 using PriviZo.UndoRedo;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using SylaTec.UndoRedoOperations;
@@ -62,7 +62,7 @@ namespace EltaTix
                 szAssetBundlePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(szAssetBundlePath) + szFold, System.IO.Path.GetFileName(szAssetBundlePath));
             List<string> list = new List<string>() { "ActionNumList", "ActionNum" };
             List<GameObject> values = new List<GameObject>();
-            LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetListAndAutoUnload(szAssetBundlePath, list, ref values, false, string.IsNullOrEmpty(szManifestPath) ? string.Empty : System.IO.Path.Combine(UnityEngine.Application.streamingAssetsPath, szManifestPath));
+            ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetListAndAutoUnload(szAssetBundlePath, list, ref values, false, string.IsNullOrEmpty(szManifestPath) ? string.Empty : System.IO.Path.Combine(UnityEngine.Application.streamingAssetsPath, szManifestPath));
             // The assets are taken by position, so values[0] and values[1] must come back in the
             // same order as the names in the list: row prefab first, badge prefab second.
             if (values.Count == 2)

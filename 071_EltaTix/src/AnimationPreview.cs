@@ -1,5 +1,5 @@
 using DG.Tweening;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;
 using SylaTec;

@@ -1,5 +1,5 @@
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo.AssimpTriLib;
 using PriviZo.Clipboard;

@@ -2,7 +2,7 @@ using Autofac;
 using BasicOperation;
 using Common;
 using EvvoTix;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.Clipboard;

@@ -1,6 +1,6 @@
 using Autofac;
 using LitJson;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix.PostProcessing;
 using SylaTec;
@@ -345,7 +345,7 @@ namespace EltaTix
                 WindowsAPI.ShowWindow(MainWindowHandle, SHOW_WND_CMD.SW_HIDE);
             }
 
-            PRIRAVEXCommon.Task.CreateTask(LateRelease());
+            ND3DPPTCommon.Task.CreateTask(LateRelease());
         }
         private IEnumerator LateRelease()
         {

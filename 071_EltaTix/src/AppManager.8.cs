@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 
 using GalroRo;
 

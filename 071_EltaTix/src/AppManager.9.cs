@@ -10,7 +10,7 @@ using PriviZo.UndoRedo;
 using LitJson;
 using PriviZo.Clipboard;
 using UnityEngine.Profiling;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using System.Timers;
 using System.Threading;

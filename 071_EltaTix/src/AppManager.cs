@@ -8,7 +8,7 @@ using DeskToolsComponent;
 using LitJson;
 using GifPlugin;
 using HTTPClient;
-using LordeMex;
+using ND3DPPTCommon;
 using EltaTix.PlayerUI;
 using SylaTec;
 using SylaTec.LO;

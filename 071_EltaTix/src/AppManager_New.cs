@@ -1,6 +1,6 @@
 using _3DPPT_IMAGE;
 using EffectBackGround;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.ExtendFileData;

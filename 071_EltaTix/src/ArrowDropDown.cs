@@ -1,5 +1,5 @@
 using System.Collections;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

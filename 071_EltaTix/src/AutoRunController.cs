@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.MediaComponent;

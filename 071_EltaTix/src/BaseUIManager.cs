@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Reflection;
 using System.IO;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 
 namespace EltaTix
@@ -129,7 +129,7 @@ namespace EltaTix
                             }
                             if (getDlg)
                             {
-                                GameObject pptButtonDlg = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(path, resName, false,
+                                GameObject pptButtonDlg = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(path, resName, false,
                                     string.IsNullOrEmpty(objInfo.ManifestPath) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, objInfo.ManifestPath));
                                 if (pptButtonDlg != null)
                                 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using SylaTec;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -8,7 +8,7 @@ using PriviZo.FlyingText3D.ItemText;
 using UnityEngine;
 using GarreLor;
 using Autofac;
-using LordeMex;
+using ND3DPPTCommon;
 using Autofac.Core;
 using System.IO;
 using PriviZo.Hyperlink;
@@ -101,7 +101,7 @@ namespace EltaTix
         //临时目录
         private string tempDirctory = string.Empty;
         //页粘贴事件
-        private WeakEvent<EventHandler<PagePasteEventArgs>> weakEventOnPagePaste = new WeakEvent<EventHandler<PagePasteEventArgs>>();
+        private ND3DPPTCommon.WeakEvent<EventHandler<PagePasteEventArgs>> weakEventOnPagePaste = new ND3DPPTCommon.WeakEvent<EventHandler<PagePasteEventArgs>>();
         /// <summary> Initializes a new instance of the <see cref="ClipboardPaste" /> class. </summary>
         // 私有构造函数
         private ClipboardPaste()
@@ -284,7 +284,7 @@ namespace EltaTix
                                                 {
                                                     // The cache callback can arrive outside the Unity
                                                     // main thread, so the insert is queued through Loom.
-                                                    LordeMex.Loom.QueueOnMainThread(() =>
+                                                    ND3DPPTCommon.Loom.QueueOnMainThread(() =>
                                                     {
                                                         // This lambda reads the local dealTotalCount when it
                                                         // runs on the main thread, after the loop has

@@ -1,7 +1,7 @@
 using PriviZo.PPTFile;
 using SylaTec;
 using GalroRo;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using System.Collections.Generic;
 using System.Collections;
 using PriviZo.Statistic;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.ThreeDChart;
 using System.IO;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 
 namespace EltaTix

@@ -96,7 +96,7 @@ namespace EltaTix
 				// name. Example: "a/b/x.ab" with suffix "_2k" gives "a/b_2k/x.ab".
 				objPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(objPath) + strAddDirExtension, System.IO.Path.GetFileName(objPath));
 			}
-			obj = PRIRAVEXCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(objPath, objName, false, string.IsNullOrEmpty(strManifestPath) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, strManifestPath));
+			obj = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(objPath, objName, false, string.IsNullOrEmpty(strManifestPath) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, strManifestPath));
 			if (obj != null)
 			{
 				// The loaded prefab is cloned so that the asset itself is never parented or

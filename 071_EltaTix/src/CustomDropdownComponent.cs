@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.Events;
@@ -31,7 +31,7 @@ namespace EltaTix
         /// </summary>
         private int lastValue = 0;
 
-        private PRIRAVEXCommon.Task _task;
+        private ND3DPPTCommon.Task _task;
 
         protected override void Awake()
         {
@@ -95,7 +95,7 @@ namespace EltaTix
                         {
                             _task.Stop();
                         }
-                        _task = PRIRAVEXCommon.Task.CreateTask(SetToggle(toggleItems[i]), true);
+                        _task = ND3DPPTCommon.Task.CreateTask(SetToggle(toggleItems[i]), true);
 
                     }
                     PointerEnterEventListener.Get(toggleItems[i].gameObject).AddListener(OnMouseEnterItem);

@@ -7,7 +7,7 @@ using PriviZo.Update;
 using PriviZo.InputEvent;
 using GalroRo;
 using System.IO;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.Clipboard;
 using SylaTec;
 using PriviZo.Statistic;

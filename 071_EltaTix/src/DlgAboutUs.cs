@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.IO;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using System.Security.AccessControl;
 using PriviZo.Statistic;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix;
 using EltaTix.UndoRedoOperations;

@@ -5,7 +5,7 @@ using Autofac;
 using LitJson;
 using PriviZo.Statistic;
 using PriviZo.UIFitter;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using GalroRo;
 using SylaTec;
 using UniRx;

@@ -500,7 +500,7 @@ namespace EltaTix
             }
             var colorSelectorAssetPath = Path.Combine(Application.streamingAssetsPath, "/ThirdPlugins/Painter/2017/colorselector.assetbundle");
             var colorSelectorAssetName = "Assets/Res/Prefab/ColorSelector/_ColorSelector.prefab";
-            var colorSelectorPrefab = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(colorSelectorAssetPath, colorSelectorAssetName);
+            var colorSelectorPrefab = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(colorSelectorAssetPath, colorSelectorAssetName);
             if (colorSelectorPrefab != null)
             {
                 _colorSelectorGo = Object.Instantiate(colorSelectorPrefab, CameraManager.UICamera.transform);

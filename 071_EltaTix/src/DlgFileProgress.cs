@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LordeMex;
+using ND3DPPTCommon;
 using MultiLanguage;
 
 [UIResInfo(ResPath = "ThirdPlugins/3DPPTEditor/dlgfileprogress.ab")]

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using System;
 using System.Linq;
@@ -89,7 +89,7 @@ namespace EltaTix
         {
             // The asset name is taken from the file name without extension, so the bundle and its
             // prefab must share that name.
-            var assetBundle = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>
+            var assetBundle = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>
                 (contentABPath, System.IO.Path.GetFileNameWithoutExtension(contentABPath));
             if (assetBundle != null)
             {

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Text;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,7 @@
 using _3DPPT_IMAGE;
 using Autofac;
 using DG.Tweening;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix;
 using EltaTix.ImportItem;
@@ -2067,7 +2067,7 @@ namespace EltaTix
                 else
                 {
                     AppManager.Instance.Release();
-                    PRIRAVEXCommon.Task.CreateTask(DoLateInitialize(), true);
+                    ND3DPPTCommon.Task.CreateTask(DoLateInitialize(), true);
                 }
             }
         }
@@ -2109,7 +2109,7 @@ namespace EltaTix
                 else
                 {
                     AppManager.Instance.Release();
-                    PRIRAVEXCommon.Task.CreateTask(DoLateInitialize(), true);
+                    ND3DPPTCommon.Task.CreateTask(DoLateInitialize(), true);
                 }
             }
         }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using GalroRo;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using Newtonsoft.Json.Linq;
 using PriviZo;

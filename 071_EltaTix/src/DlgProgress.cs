@@ -1,5 +1,5 @@
 using DG.Tweening;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;

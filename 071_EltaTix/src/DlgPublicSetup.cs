@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.Statistic;
 using GalroRo;
 using Common;

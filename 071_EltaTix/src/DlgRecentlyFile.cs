@@ -1,7 +1,7 @@
 using Autofac;
 using DG.Tweening;
-using LordeMex;
-using LordeMex.Extension;
+using ND3DPPTCommon;
+using ND3DPPTCommon.Extension;
 using SylaTec;
 using PriviZo;
 using PriviZo.Components.RecentFileList;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MultiLanguage;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo.NetMonitor;
 using PriviZo.Statistic;

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix.UndoRedoOperations;
 using SylaTec;
@@ -137,7 +137,7 @@ namespace EltaTix
         /// </summary>
         private bool _selectItemPlayed = true;
         private int _previewPageIndex;
-        private PRIRAVEXCommon.Task taskDelayShowContainerTran = null;
+        private ND3DPPTCommon.Task taskDelayShowContainerTran = null;
         /// <summary>
         /// 搜索记录本地路径
         /// </summary>
@@ -1348,7 +1348,7 @@ namespace EltaTix
                 taskDelayShowContainerTran.Stop();
                 taskDelayShowContainerTran = null;
             }
-            taskDelayShowContainerTran = PRIRAVEXCommon.Task.CreateTask(DelayShowContainerTran(), true);
+            taskDelayShowContainerTran = ND3DPPTCommon.Task.CreateTask(DelayShowContainerTran(), true);
             taskDelayShowContainerTran.Finished += TaskDelayShowContainerTran_Finished;
         }
 
@@ -1373,7 +1373,7 @@ namespace EltaTix
                 taskDelayShowContainerTran.Stop();
                 taskDelayShowContainerTran = null;
             }
-            taskDelayShowContainerTran = PRIRAVEXCommon.Task.CreateTask(DelayShowContainerTran(), true);
+            taskDelayShowContainerTran = ND3DPPTCommon.Task.CreateTask(DelayShowContainerTran(), true);
             taskDelayShowContainerTran.Finished += TaskDelayShowContainerTran_Finished;
         }
 
@@ -1392,7 +1392,7 @@ namespace EltaTix
             _selectItemPlayed = true;
             LoadSelectTransitionVideo();
         }
-        private void TaskDelayShowContainerTran_Finished(PRIRAVEXCommon.Task task, bool manual)
+        private void TaskDelayShowContainerTran_Finished(ND3DPPTCommon.Task task, bool manual)
         {
             // The finished task releases its own reference. OnExit and a new preview therefore
             // only stop a task that is still live.

@@ -1,4 +1,4 @@
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using EltaTix.UndoRedoOperations;

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ResourcesCenterData;
 using PriviZo;
 using PriviZo.DataProvider.BaseData;

@@ -6,7 +6,7 @@ using PriviZo.DataProvider.BaseData;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
 using Vectrosity;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using EltaTix.CursorSystem;
 using SylaTec;
 using UnityEngine;

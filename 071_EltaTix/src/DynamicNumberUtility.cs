@@ -4,7 +4,7 @@ using System.IO;
 using Autofac;
 using PriviZo.DynamicNumber;
 using PriviZo.FlyingText3D.ItemText;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 

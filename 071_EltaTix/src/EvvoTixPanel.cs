@@ -2,7 +2,7 @@ using PriviZo.MobileControl;
 using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.PPTSceneModule;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 
 namespace EltaTix

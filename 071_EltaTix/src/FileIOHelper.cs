@@ -3,7 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using System.Drawing;
 using SylaTec;
 namespace EltaTix

@@ -1,7 +1,7 @@
 using System;
 using PriviZo.PPTFile;
 using UnityEngine;
-using LordeMex;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {

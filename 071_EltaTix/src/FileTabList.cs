@@ -6,7 +6,7 @@ using GalroRo;
 using SylaTec;
 using PriviZo.Statistic;
 using PriviZo.PPTFile;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.PPTSceneModule;
 
 namespace EltaTix

@@ -1,7 +1,7 @@
 using PriviZo.InputEvent;
 using UnityEngine;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using System;
 using Autofac;
 

@@ -8,7 +8,7 @@ using PriviZo.DataProvider.BaseData;
 using PriviZo.UndoRedo;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using UnityEngine;
 using UnityEngine.Events;

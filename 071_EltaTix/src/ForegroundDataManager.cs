@@ -1,6 +1,6 @@
 using Autofac;
 using ForegroundComponent;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using SylaTec.LO;
 using PriviZo.NetMonitor;
@@ -63,7 +63,7 @@ namespace EltaTix
         /// <summary>
         /// 前景装饰预览图封面搜索完成Event
         /// </summary>
-        private PRIRAVEXCommon.WeakAction<string/*请求走的id*/, List<Texture2D>> _onCoverListLoadCompleted = new PRIRAVEXCommon.WeakAction<string, List<Texture2D>>();
+        private ND3DPPTCommon.WeakAction<string/*请求走的id*/, List<Texture2D>> _onCoverListLoadCompleted = new ND3DPPTCommon.WeakAction<string, List<Texture2D>>();
 
         /// <summary>
         /// 前景装饰预览图封面搜索完成Event
@@ -574,7 +574,7 @@ namespace EltaTix
             }
             else if (File.Exists(path))
             {
-                PRIRAVEXCommon.Task.CreateTask(AsycLoadTexture2D(previewData.id, path), true);
+                ND3DPPTCommon.Task.CreateTask(AsycLoadTexture2D(previewData.id, path), true);
             }
             else
             {
@@ -620,7 +620,7 @@ namespace EltaTix
                     // Removed only when the request finished. An unfinished one keeps its entry
                     // and its id is not downloaded again.
                     _foregroundInfoDownloadingDict.Remove(args.identifier);
-                    PRIRAVEXCommon.Task.CreateTask(AsycLoadTexture2D(id, args.savePath), true);
+                    ND3DPPTCommon.Task.CreateTask(AsycLoadTexture2D(id, args.savePath), true);
                 }
             }
             catch (Exception ex)

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using PriviZo.Form;
 using PriviZo.Form.Events;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using EltaTix.UndoRedoOperations;
 using PriviZo.Form.Drag;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ResourcesCenterData;
 using PriviZo.Network.ContentManager;
 using UnityEngine;
@@ -146,7 +146,7 @@ namespace EltaTix
 
             // Fields marked with TransformBind are filled here, so no bound control may be used
             // before this call.
-            transform.AutoSetField();
+            this.AutoSetField(transform);
 
             // The prefab is loaded once and cloned per thumbnail in SetItemEntities.
             _thumImgAsset = RCUtil.LoadAsset<GameObject>("PreviewThumItem.prefab");

@@ -1,4 +1,4 @@
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using System;
 using System.Collections;
 using UniRx;

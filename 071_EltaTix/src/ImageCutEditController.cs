@@ -13,7 +13,7 @@ using SylaTec;
 using BasicOperation;
 using UnityEngine.UI;
 using GalroRo;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.InputEvent;
 using Autofac;
 using UndoRedo = PriviZo.UndoRedo;
@@ -1245,7 +1245,7 @@ namespace EltaTix
                     tShapeObj.gameObject.AddComponent<ImageCutEventHandler>();//添加剪裁物体事件
 
                     SelectionManager.Instance.Select(new List<GameObject>() { tShapeObj.gameObject });
-                    GameObject giz = PRIRAVEXCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ItemCutComponent/imagecutgizmohandles.ab"),
+                    GameObject giz = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ItemCutComponent/imagecutgizmohandles.ab"),
                         "imagecutgizmohandles", false);
                     if (giz != null)
                     {

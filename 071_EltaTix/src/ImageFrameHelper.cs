@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using UnityEngine;

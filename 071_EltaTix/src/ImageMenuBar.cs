@@ -1,6 +1,6 @@
 using _3DPPT_IMAGE;
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using EltaTix.UI.ScreenAdapt;
 using PriviZo.ItemCut;

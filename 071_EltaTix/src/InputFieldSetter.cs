@@ -24,7 +24,7 @@ namespace EltaTix
         public InputField input;
 
 
-        private PRIRAVEXCommon.Task _task = null;
+        private ND3DPPTCommon.Task _task = null;
         /// <summary>
         /// Registers listeners on the input, so each instance should be built once per InputField.
         /// </summary>
@@ -96,7 +96,7 @@ namespace EltaTix
             // Stops the previous check so only one runs per keystroke sequence.
             if (this._task != null)
                 this._task.Stop();
-            this._task = new PRIRAVEXCommon.Task(this._CheckValidValue(str), true);
+            this._task = new ND3DPPTCommon.Task(this._CheckValidValue(str), true);
         }
 
         public void DoStopCheckValueIsValid(string str)

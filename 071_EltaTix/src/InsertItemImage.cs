@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Common;
 using Autofac;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using UnityEngine;
 using UnityEngine.UI;

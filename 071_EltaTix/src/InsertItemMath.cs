@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using _3DPPT_IMAGE;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using EltaTix.UndoRedoOperations;

@@ -1,8 +1,8 @@
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 
 namespace EltaTix
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Vectrosity;
 using BasicOperation;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using CanvasPlugin;
 namespace EltaTix

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Autofac;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.PPTSceneModule;
 using GalroRo;
 using BasicOperation;

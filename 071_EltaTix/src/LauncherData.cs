@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using System.Text;
 
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.Statistic;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using LordeMex;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {

@@ -8,7 +8,7 @@ using PriviZo.UndoRedo;
 using GalroRo;
 using SylaTec;
 using PriviZo.Statistic;
-using LordeMex;
+using ND3DPPTCommon;
 using Autofac;
 using PriviZo.DataProvider.BaseData;
 

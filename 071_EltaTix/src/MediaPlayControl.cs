@@ -1,5 +1,5 @@
 using AIAssistantComponent;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix.CursorSystem;
 using SylaTec;

@@ -163,7 +163,7 @@ namespace EltaTix
                 }
                 // The asset name is the file name without extension; an empty manifest path passes
                 // an empty string rather than a streaming assets path.
-                gameObject = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(
+                gameObject = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(
                     path,Path.GetFileNameWithoutExtension(path), false,string.IsNullOrEmpty(manifestPath)?string.Empty:Path.Combine(Application.streamingAssetsPath,manifestPath));
                 if (gameObject != null)
                 {

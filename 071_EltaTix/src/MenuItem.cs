@@ -1,5 +1,5 @@
 using PriviZo.InputEvent;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.Form;
 using SylaTec;
 using UnityEngine;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.DataProvider.BaseData;
 using GalroRo;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.UndoRedo;
 using PriviZo.InputEvent;
 

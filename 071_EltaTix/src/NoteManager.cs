@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using PriviZo.PPTPage;
 using PriviZo.PPTFile;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using GalroRo;
 using UnityEngine.UI;

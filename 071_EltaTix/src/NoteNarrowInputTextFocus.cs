@@ -1,5 +1,5 @@
 using Autofac;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;

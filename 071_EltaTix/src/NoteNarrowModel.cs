@@ -11,7 +11,7 @@ using PriviZo.InputEvent;
 using PriviZo.FlyingText3D;
 using GalroRo;
 using PriviZo.Statistic;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.UndoRedo;
 using EltaTix.UndoRedoOperations;
 

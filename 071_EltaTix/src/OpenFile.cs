@@ -1,5 +1,5 @@
 using PriviZo.NetMonitor;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using SylaTec.LO;
@@ -201,7 +201,7 @@ namespace EltaTix
         {
             // Open runs after one yield step inside a task, and its return value is dropped.
             // Failures surface only through OpenFileIgnoreFeedback.
-            PRIRAVEXCommon.Task.CreateTask(DoOpenSync(filePath, beforeOpenCallBack, args), true);
+            ND3DPPTCommon.Task.CreateTask(DoOpenSync(filePath, beforeOpenCallBack, args), true);
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using SylaTec.LO;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using UnityEngine;
 using UnityEngine.UI;
 using EltaTix.ResourcesCenterData.DataModel;

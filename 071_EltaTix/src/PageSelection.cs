@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Autofac;
 using PriviZo.PPTPage;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {

@@ -16,7 +16,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using GalroRo;
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using SylaTec.LO;
 

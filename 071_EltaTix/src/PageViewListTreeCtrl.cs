@@ -8,7 +8,7 @@ using UnityEngine.Events;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using SylaTec;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec.LO;
 

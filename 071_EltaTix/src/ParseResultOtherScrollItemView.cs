@@ -266,7 +266,7 @@ namespace EltaTix
                 return;
             }
             string abPath = System.IO.Path.Combine(UnityEngine.Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/dlgparsereportdetail.ab");
-            Texture tex = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAsset<UnityEngine.Texture>(abPath, texName);
+            Texture tex = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAsset<UnityEngine.Texture>(abPath, texName);
             if (tex == null)
             {
                 return;

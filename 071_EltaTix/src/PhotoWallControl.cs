@@ -10,7 +10,7 @@ using PriviZo.InputEvent;
 using _3DPPT_IMAGE;
 using Autofac;
 using EltaTix;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {
@@ -240,7 +240,7 @@ public class PhotoWallControl : MonoBehaviour, IBaseControl
                     TransformHelper.AttachComponent<ItemHandler>(_curSelectedObj);
 
                     // Gizmo attachment waits for the end of the frame, after ItemHandler is added.
-                    PRIRAVEXCommon.Task.CreateTask(WaitOneFrameAttach(_curSelectedObj), true);
+                    ND3DPPTCommon.Task.CreateTask(WaitOneFrameAttach(_curSelectedObj), true);
                     _isSelectedImage = true;
                     if (Inst != null)
                     {

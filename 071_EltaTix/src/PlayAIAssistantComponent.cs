@@ -17,7 +17,7 @@ namespace EltaTix
     {
         public void OnEnterPlayState(int curPageIndex)
         {
-            PRIRAVEXCommon.Task.CreateTask(DoPerformAction(), true);
+            ND3DPPTCommon.Task.CreateTask(DoPerformAction(), true);
             PlayControl.Instance.OnSwitchTailPage += Instance_OnSwitchTailPage;
             PlayControl.Instance.SwitchLeaveTailPage += Instance_SwitchLeaveTailPage;
             ActionModuleEvent.OnActionStartEvent.AddListener(OnActionStart);

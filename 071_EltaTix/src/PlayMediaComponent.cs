@@ -1,6 +1,6 @@
 using SylaTec;
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {

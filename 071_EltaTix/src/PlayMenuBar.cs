@@ -15,7 +15,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 namespace EltaTix
 {
     /// <summary>

@@ -12,7 +12,7 @@ namespace EltaTix
     using GestureFX;
     using BasicOperation;
     using MultiLanguage;
-    using PRIRAVEXCommon;
+    using ND3DPPTCommon;
     using GalroRo;
     using SylaTec;
 
@@ -227,8 +227,8 @@ namespace EltaTix
 
             // The AI sprites are loaded here, in Awake, because OnEnable uses them straight away
             // when it refreshes the AI toggle.
-            this._ai = PRIRAVEXCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(AIManager.Instance.abPath, "AI");
-            this._aiDis = PRIRAVEXCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(AIManager.Instance.abPath, "AI_dis");
+            this._ai = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(AIManager.Instance.abPath, "AI");
+            this._aiDis = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(AIManager.Instance.abPath, "AI_dis");
             // In PlayModeType.Current, brush and tools are hidden and open-file and theme stay
             // visible. In any other mode it is the opposite, and tools also depend on a module
             // switch.

@@ -8,7 +8,7 @@ using PriviZo.Statistic;
 using PriviZo.TransitionEffect;
 using Newtonsoft.Json;
 using QUASABEX.MediaPlayer;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using SylaTec.LO;
@@ -477,7 +477,7 @@ namespace EltaTix
                     for (int i = 0; i < file.PageCount; i++)
                     {
                         PageInstance page = FileManager.Instance.GetPage(file, i);
-                        LordeMex.Task.CreateTask(WaitForOneFrameSnap(page));
+                        ND3DPPTCommon.Task.CreateTask(WaitForOneFrameSnap(page));
                     }
                 }
             }
@@ -803,7 +803,7 @@ namespace EltaTix
                         if(page != null)
                         {
                             Instance.AddCurPageMediaList();
-                            LordeMex.Task.CreateTask(Instance.WaitForOneFrameSnap(page));
+                            ND3DPPTCommon.Task.CreateTask(Instance.WaitForOneFrameSnap(page));
                         }
                         break;
                     case MsgType.MsgWindowClose:
@@ -1159,7 +1159,7 @@ namespace EltaTix
                 {
                     bool temp = IsUsePainter;
                     MobileControlMgr.Instance.SetPPTBrushHide();
-                    LordeMex.Task.CreateTask(DoRevertState(temp));
+                    ND3DPPTCommon.Task.CreateTask(DoRevertState(temp));
                 }
                 PresenterModeApi.Instance.SetBtnBrushSelect(Instance.hdcPresWnd, false);
                 PresenterModeApi.Instance.SetBtnBrushEnabled(Instance.hdcPresWnd, false);
@@ -1500,7 +1500,7 @@ namespace EltaTix
             ScreenEffectControl.Instance.SaveBlackScreenImage();
             ScreenEffectControl.Instance.PlayDieOutScreenEffect();
             ScreenEffectControl.Instance.SaveScreenEffectImage(false);
-            LordeMex.Task.CreateTask(Instance.StopDieoutScreenEffect());
+            ND3DPPTCommon.Task.CreateTask(Instance.StopDieoutScreenEffect());
         }
 
         private IEnumerator StopDieoutScreenEffect()

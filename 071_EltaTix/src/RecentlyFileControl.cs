@@ -2,7 +2,7 @@ using SylaTec;
 using UnityEngine;
 using PriviZo;
 using PriviZo.Components.RecentFileList;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 
 namespace EltaTix
 {

@@ -1,4 +1,4 @@
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using PriviZo.Components.RecentFileList;
 using System;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

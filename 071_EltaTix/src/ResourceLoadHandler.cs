@@ -1,6 +1,6 @@
 using System;
 using PriviZo.Network.ContentManager;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

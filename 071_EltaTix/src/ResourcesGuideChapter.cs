@@ -1,5 +1,5 @@
 using System;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
-using LordeMex;
-using LordeMex.Extension;
+using ND3DPPTCommon;
+using ND3DPPTCommon.Extension;
 using EltaTix.ChapterEditor;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;

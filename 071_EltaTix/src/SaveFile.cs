@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using SylaTec;
 using SylaTec.LO;
@@ -23,7 +23,7 @@ namespace EltaTix
         /// A weak event, so subscribers to BatchSaveCompeleted are held through WeakEvent rather
         /// than by a plain delegate reference.
         /// </summary>
-        private static PRIRAVEXCommon.WeakEvent<EventHandler<BatchSaveFileArgs>> onBatchSaveCompeleted = new PRIRAVEXCommon.WeakEvent<EventHandler<BatchSaveFileArgs>>();
+        private static ND3DPPTCommon.WeakEvent<EventHandler<BatchSaveFileArgs>> onBatchSaveCompeleted = new ND3DPPTCommon.WeakEvent<EventHandler<BatchSaveFileArgs>>();
         public static event EventHandler<BatchSaveFileArgs> BatchSaveCompeleted
         {
             add

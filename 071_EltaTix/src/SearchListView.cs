@@ -151,7 +151,7 @@ namespace EltaTix
         {
             base.OnEnter();
 
-            transform.AutoSetField(this);
+            this.AutoSetField(transform);
             _pageWidget = _pageWidgetTrans.gameObject.AddComponent<PageWidget>();
             _pageWidget.gameObject.SetActive(false);
 

@@ -11,7 +11,7 @@ using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using UnityEngine.UI;
 using UIEventListen = global::UIEventListen;
 

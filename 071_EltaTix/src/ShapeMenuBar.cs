@@ -16,7 +16,7 @@ using PriviZo.ShapeComponent;
 using SVGImporter;
 using SVGImporter.Data;
 using SVGImporter.Utils;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 
 namespace EltaTix

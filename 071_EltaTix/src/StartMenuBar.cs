@@ -388,7 +388,7 @@ namespace EltaTix
         {
             // Clipboard change events may arrive off the main thread, and Unity UI may only be
             // touched on the main thread, so the refresh is queued.
-            LordeMex.Loom.QueueOnMainThread(() =>
+            ND3DPPTCommon.Loom.QueueOnMainThread(() =>
             {
                 RefreshPastInteractable();
             });

@@ -9,7 +9,7 @@ using Autofac.Core;
 using MultiLanguage;
 using PriviZo.PPTPage;
 using SylaTec;
-using LordeMex;
+using ND3DPPTCommon;
 using Newtonsoft.Json;
 
 namespace EltaTix

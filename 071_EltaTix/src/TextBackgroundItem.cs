@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using DG.Tweening;
 using MultiLanguage;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo;
 using UnityEngine.UI;
 
@@ -121,7 +121,7 @@ namespace EltaTix
                     // Unload happens only after the shader and texture have been taken from the
                     // bundle; moving it earlier would make those lookups run against an unloaded
                     // bundle.
-                    LoadAssetsByAssetBundle.Instance.AutoUnloadAssets(assetBundleName, false);
+                    LoadAssetsByAssetBundle.Instance.UnLoadAssets(assetBundleName, false);
                 }
 
                 //设置名称

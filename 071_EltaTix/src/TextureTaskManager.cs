@@ -37,8 +37,8 @@ namespace EltaTix
 
         public SimplePriorityQueue<TextureTask> TextureQueue = new SimplePriorityQueue<TextureTask>();
 
-        private PRIRAVEXCommon.Task _textureTask;
-        private PRIRAVEXCommon.Task _gcTask;
+        private ND3DPPTCommon.Task _textureTask;
+        private ND3DPPTCommon.Task _gcTask;
 
         /// <summary>
         /// Holds indices that are queued but not yet started. An index found here blocks a second
@@ -59,7 +59,7 @@ namespace EltaTix
         public void Initialize(int num)
         {
             MaxAccount = num;
-            _gcTask = PRIRAVEXCommon.Task.CreateTask(GCTask());
+            _gcTask = ND3DPPTCommon.Task.CreateTask(GCTask());
 
             // The textures are 1x1 placeholders; LoadImage gives each one the size of the image it
             // receives.
@@ -97,7 +97,7 @@ namespace EltaTix
             {
                 if (bPrimeTaskStart && TextureQueue.Count >= 2)
                 {
-                    PRIRAVEXCommon.Task.CreateTask(DoTextureWork(priority));
+                    ND3DPPTCommon.Task.CreateTask(DoTextureWork(priority));
                     bPrimeTaskStart = false;
                 }
             }
@@ -105,7 +105,7 @@ namespace EltaTix
             {
                 if (bTaskStart && TextureQueue.Count >= 2)
                 {
-                    PRIRAVEXCommon.Task.CreateTask(DoTextureWork(priority));
+                    ND3DPPTCommon.Task.CreateTask(DoTextureWork(priority));
                     bTaskStart = false;
                 }
             }
@@ -134,7 +134,7 @@ namespace EltaTix
                     yield return null;
 
                 task.bStartDownload = true;
-                PRIRAVEXCommon.Task.CreateTask(AsycLoadTexture2D(task, priority));
+                ND3DPPTCommon.Task.CreateTask(AsycLoadTexture2D(task, priority));
                 yield return new WaitForSeconds(0.5f);
             }
             // Both flags reset only when the queue is empty, so the next Add can start a new

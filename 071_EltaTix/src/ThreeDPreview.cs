@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using System;
 using SylaTec;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.UIFitter;
 using UnityEngine.UI;
 using PriviZo.Network.ContentManager;

@@ -1,6 +1,6 @@
 using System.IO;
 using DG.Tweening;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -184,7 +184,7 @@ namespace EltaTix
             }
             _inputFieldBGNor = _chartTitleInputField.GetComponent<Image>().sprite;
 
-            GameObject prefab = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "Chart/DlgInsertChartPanel", false, null);
+            GameObject prefab = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "Chart/DlgInsertChartPanel", false, null);
 
             _chartTitleMask = _chartOptionPanel.transform.Find("Mask/ChartOptionContent/ChartTitleMask").GetComponent<Button>();
 
@@ -277,8 +277,8 @@ namespace EltaTix
 
             // An empty manifest path is passed on as an empty string instead of being joined to
             // the streaming assets folder.
-            _templateItemPrefab = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "Chart/ChangeTemplateItem", false, string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, path));
-            _colorItemPrefab = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "Chart/ColorItem", false, string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, path));
+            _templateItemPrefab = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "Chart/ChangeTemplateItem", false, string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, path));
+            _colorItemPrefab = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "Chart/ColorItem", false, string.IsNullOrEmpty(path) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, path));
             // The data tab starts visible and the other two panels start hidden.
             _chartDataPanel.SetActive(true);
             _chartOptionPanel.SetActive(false);

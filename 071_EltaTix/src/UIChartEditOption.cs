@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.ThreeDChart;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {

@@ -1,4 +1,4 @@
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo.Statistic;
 using PriviZo.ThreeDChart;

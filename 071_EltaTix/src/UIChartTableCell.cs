@@ -1,5 +1,5 @@
 using System;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.ThreeDChart;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo.ThreeDChart;
 using UnityEngine;

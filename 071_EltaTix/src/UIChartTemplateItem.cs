@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;
 using Autofac;
@@ -267,7 +267,7 @@ namespace EltaTix
                 _previewTask.Stop();
             }
 
-            _previewTask = PRIRAVEXCommon.Task.CreateTask(WaitForShowChartPreviewItem());
+            _previewTask = ND3DPPTCommon.Task.CreateTask(WaitForShowChartPreviewItem());
         }
 
         IEnumerator WaitForShowChartPreviewItem()

@@ -1,4 +1,4 @@
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;
 using SylaTec;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;

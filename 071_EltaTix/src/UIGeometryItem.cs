@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using PriviZo.ShapeComponent;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using NSVGImporter.Data;
 

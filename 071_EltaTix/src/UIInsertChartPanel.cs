@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo.ThreeDChart;
 using UnityEngine;

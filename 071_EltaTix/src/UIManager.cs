@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using System;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -55,7 +55,7 @@ namespace EltaTix
             remove { onResolutionChanged.Remove(value); }
         }
 
-        private PRIRAVEXCommon.WeakEvent<EventHandler<ResolutionArgs>> onResolutionChanged
+        private ND3DPPTCommon.WeakEvent<EventHandler<ResolutionArgs>> onResolutionChanged
             = new WeakEvent<EventHandler<ResolutionArgs>>();
 
         ResolutionArgs _args;

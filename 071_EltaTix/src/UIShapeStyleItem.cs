@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using PriviZo.ShapeComponent;
-using LordeMex;
+using ND3DPPTCommon;
 using SylaTec;
 using System.IO;
 

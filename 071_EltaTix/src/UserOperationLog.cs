@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Collections;
 using UnityEngine;
-using LordeMex;
+using ND3DPPTCommon;
 
 namespace EltaTix
 {

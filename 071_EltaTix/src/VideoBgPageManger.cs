@@ -4,7 +4,7 @@ using UnityEngine;
 
 using DynamicSkyComponent;
 using PriviZo.DataProvider.BaseData;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;

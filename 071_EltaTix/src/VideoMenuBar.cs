@@ -6,7 +6,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using SylaTec;
 using PriviZo;
 using UnityEngine.Events;

@@ -1,5 +1,5 @@
 using QUASABEX.MediaPlayer;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ResourcesCenterData;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 
 namespace EltaTix

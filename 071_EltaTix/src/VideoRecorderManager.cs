@@ -1,4 +1,4 @@
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 using System;
 using System.IO;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using LogHelper = global::LogHelper;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using AMapSDK;
 using UnityEngine;
 using WeatherPlugin;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using Autofac;
 
 namespace EltaTix

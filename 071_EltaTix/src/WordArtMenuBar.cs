@@ -2,7 +2,7 @@ using Autofac;
 using Autofac.Core;
 using System;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using EltaTix.UndoRedoOperations;
 using SylaTec;

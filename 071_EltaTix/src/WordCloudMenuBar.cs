@@ -1,4 +1,4 @@
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using EltaTix.CursorSystem;
 using EltaTix.UndoRedoOperations;
 using SylaTec;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PRIRAVEXCommon;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon;
+using ND3DPPTCommon.Extension;
 using EltaTix.ResourcesCenterData;
 using EltaTix.ResourcesCenterData.DataModel;
 using PriviZo.DataProvider.BaseData;

@@ -1,4 +1,4 @@
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using GalroRo;
 using SylaTec;
 using System.Collections.Generic;

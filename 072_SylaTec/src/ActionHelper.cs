@@ -1,7 +1,7 @@
 using PriviZo.FlyingText3D.ItemText;
 using PriviZo.MediaComponent;
 using PriviZo.Model;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.DataProvider.BaseData;
 using System.Collections.Generic;

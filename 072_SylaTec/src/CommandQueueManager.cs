@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.UndoRedo;
 
 namespace SylaTec

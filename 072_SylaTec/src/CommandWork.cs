@@ -1,5 +1,5 @@
 using PriviZo.UndoRedo;
-using LordeMex;
+using ND3DPPTCommon;
 
 namespace SylaTec
 {

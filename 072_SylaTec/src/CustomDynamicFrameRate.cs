@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Autofac;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 
 namespace SylaTec

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BestHTTP;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using ICSharpCode.SharpZipLib.Zip;
 using GalroRo;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.PPTSceneModule;
 using SceneMgr;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -117,23 +117,23 @@ namespace SylaTec
 		//记录闲置的画板序号
 		private List<int> listUnuseDrawingBoardIndex = new List<int>();
 
-		private PRIRAVEXCommon.WeakEvent<EventHandler<PainterStateChangedEventArgs>> onPainterStateChanged
-			= new PRIRAVEXCommon.WeakEvent<EventHandler<PainterStateChangedEventArgs>>();
+		private ND3DPPTCommon.WeakEvent<EventHandler<PainterStateChangedEventArgs>> onPainterStateChanged
+			= new ND3DPPTCommon.WeakEvent<EventHandler<PainterStateChangedEventArgs>>();
 
-		private PRIRAVEXCommon.WeakEvent<EventHandler<System.EventArgs>> onSetMouseArrow
-			= new PRIRAVEXCommon.WeakEvent<EventHandler<System.EventArgs>>();
+		private ND3DPPTCommon.WeakEvent<EventHandler<System.EventArgs>> onSetMouseArrow
+			= new ND3DPPTCommon.WeakEvent<EventHandler<System.EventArgs>>();
 
-		private PRIRAVEXCommon.WeakEvent<EventHandler<BrushColorChangedEventArgs>> onBrushColorChanged
-			= new PRIRAVEXCommon.WeakEvent<EventHandler<BrushColorChangedEventArgs>>();
+		private ND3DPPTCommon.WeakEvent<EventHandler<BrushColorChangedEventArgs>> onBrushColorChanged
+			= new ND3DPPTCommon.WeakEvent<EventHandler<BrushColorChangedEventArgs>>();
 
-		private PRIRAVEXCommon.WeakEvent<EventHandler<BrushWidthChangedEventArgs>> onBrushWidthChanged
-			= new PRIRAVEXCommon.WeakEvent<EventHandler<BrushWidthChangedEventArgs>>();
+		private ND3DPPTCommon.WeakEvent<EventHandler<BrushWidthChangedEventArgs>> onBrushWidthChanged
+			= new ND3DPPTCommon.WeakEvent<EventHandler<BrushWidthChangedEventArgs>>();
 
-		private PRIRAVEXCommon.WeakEvent<EventHandler<BrushEarseChangedEventArgs>> onBrushEarseChanged
-			= new PRIRAVEXCommon.WeakEvent<EventHandler<BrushEarseChangedEventArgs>>();
+		private ND3DPPTCommon.WeakEvent<EventHandler<BrushEarseChangedEventArgs>> onBrushEarseChanged
+			= new ND3DPPTCommon.WeakEvent<EventHandler<BrushEarseChangedEventArgs>>();
 
-		private PRIRAVEXCommon.WeakEvent<EventHandler<BrushPaintChangedEventArgs>> onBrushPaintChanged
-			= new PRIRAVEXCommon.WeakEvent<EventHandler<BrushPaintChangedEventArgs>>();
+		private ND3DPPTCommon.WeakEvent<EventHandler<BrushPaintChangedEventArgs>> onBrushPaintChanged
+			= new ND3DPPTCommon.WeakEvent<EventHandler<BrushPaintChangedEventArgs>>();
 
 		/// <summary>
 		/// Subscribing here means file and page events are only wired up once the state machine

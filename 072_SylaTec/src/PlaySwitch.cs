@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.PPTFile;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using PriviZo.NetMonitor;
 using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;

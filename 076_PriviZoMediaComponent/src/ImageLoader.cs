@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
-using LordeMex;
+using ND3DPPTCommon;
 
 namespace PriviZo.MediaComponent
 {

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using LordeMex;
+using ND3DPPTCommon;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -26,7 +26,7 @@ namespace EffectBackGround
         private bool _isGetParticle = false;
         private float _depth;
 
-        private LordeMex.Task _previewTask = null;//预览背景任务
+        private ND3DPPTCommon.Task _previewTask = null;//预览背景任务
         private bool isCreated = false;
 
         public override void EidteRemove()
@@ -94,7 +94,7 @@ namespace EffectBackGround
                     _particleSystem.Stop(true, UnityEngine.ParticleSystemStopBehavior.StopEmittingAndClear);
                 }
             }
-            _previewTask = LordeMex.Task.CreateTask(WaitPreviewTextBackground(root, textInfo), true);
+            _previewTask = ND3DPPTCommon.Task.CreateTask(WaitPreviewTextBackground(root, textInfo), true);
         }
 
         private IEnumerator WaitPreviewTextBackground(GameObject root, TextInfo textInfo)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.IO;
 using PriviZo.FlyingText3D;
-using LordeMex;
+using ND3DPPTCommon;
 
 namespace EffectBackGround
 {

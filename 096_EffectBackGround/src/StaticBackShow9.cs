@@ -15,7 +15,7 @@ namespace EffectBackGround
         /// the target size before it goes to the slicer.
         /// </summary>
         private Vector2 _offsetSize = new Vector2(36, 105);//默认背景尺寸是带边距的, 带边距减去边距值
-        private LordeMex.Task _previewTask = null;//预览背景任务
+        private ND3DPPTCommon.Task _previewTask = null;//预览背景任务
 
         public override Transform InitState(EffectBackTypeEnum effectBackTypeEnum, EffectBackItem effectBackItem, ref TextInfo textInfo, GameObject root)
         {
@@ -27,7 +27,7 @@ namespace EffectBackGround
             EffectBackData data = EffectCommon.Instance.AllConfForEnums[effectBackTypeEnum];
             _currentObj.localRotation = Quaternion.identity;
             UpdateSize(textInfo, root, data);
-            _previewTask = LordeMex.Task.CreateTask(WaitPreviewTextBackground(root), true);
+            _previewTask = ND3DPPTCommon.Task.CreateTask(WaitPreviewTextBackground(root), true);
             return obj;
         }
 
@@ -41,7 +41,7 @@ namespace EffectBackGround
             SetBackImageProperty(effectBackTypeEnum, ref textInfo);
             Update3DBGPosition(textInfo, _currentObj);
             UpdateSize(textInfo, root, data);
-            _previewTask = LordeMex.Task.CreateTask(WaitPreviewTextBackground(root), true);
+            _previewTask = ND3DPPTCommon.Task.CreateTask(WaitPreviewTextBackground(root), true);
         }
 
         private void UpdateSize(TextInfo textInfo, GameObject root, EffectBackData data)

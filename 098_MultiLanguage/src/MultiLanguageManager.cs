@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine;
 
 namespace MultiLanguage

@@ -485,7 +485,7 @@ namespace DisplayTemplate
                 GameObject[] gos = null;
                 // A bundle that fails to load is logged and nothing is created, so TemplateLoaded
                 // does not fire.
-                AssetBundle assetBundle = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAB(templatePath, string.Empty);
+                AssetBundle assetBundle = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAB(templatePath, string.Empty);
                 if (assetBundle != null)
                 {
                     gos = assetBundle.LoadAllAssets<GameObject>();

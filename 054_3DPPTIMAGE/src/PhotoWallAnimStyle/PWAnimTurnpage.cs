@@ -22,7 +22,7 @@ namespace PhotoWallAnimStyle
         private Tween CallAuto;
         private Tween movetween;
         private bool canClick = false;
-        private LordeMex.Task _previewTask = null;
+        private ND3DPPTCommon.Task _previewTask = null;
 
         public void InitImgState(PhotoWallComp photoWallComp, DelegateVoid OnInitTweensCompleted, bool cansnapot = true)
         {
@@ -191,7 +191,7 @@ namespace PhotoWallAnimStyle
 
             if (cansnapot)
             {
-                _previewTask = LordeMex.Task.CreateTask(WaitPreviewTextBackground(photoWallComp), true);
+                _previewTask = ND3DPPTCommon.Task.CreateTask(WaitPreviewTextBackground(photoWallComp), true);
             }
         }
 

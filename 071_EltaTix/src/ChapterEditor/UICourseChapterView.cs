@@ -6,8 +6,8 @@ using System;
 using PriviZo.ChapterSelection;
 using EltaTix.ChapterEditor.Items;
 using EltaTix.ResourcesCenterData;
-using LordeMex.Extension;
-using LordeMex;
+using ND3DPPTCommon.Extension;
+using ND3DPPTCommon;
 
 namespace EltaTix.ChapterEditor
 {

@@ -2,7 +2,7 @@ using PriviZo.ChapterSelection;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 
 namespace EltaTix.ChapterEditor
 {
@@ -111,8 +111,8 @@ namespace EltaTix.ChapterEditor
 
             // Both background sprites are loaded once here and shared by all four buttons;
             // InitShow before Awake would assign null sprites.
-            _bgNormal = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(ChapterCourseMgr.SpriteAbPath,"period-bg-normal.png");
-            _bgPress = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(ChapterCourseMgr.SpriteAbPath, "period-bg-select.png");
+            _bgNormal = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(ChapterCourseMgr.SpriteAbPath,"period-bg-normal.png");
+            _bgPress = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(ChapterCourseMgr.SpriteAbPath, "period-bg-select.png");
         }
 
         #region 对外接口

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using DG.Tweening;
 using PriviZo.ChapterSelection;
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;

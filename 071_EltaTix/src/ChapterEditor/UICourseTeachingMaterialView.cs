@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LordeMex;
-using LordeMex.Extension;
+using ND3DPPTCommon;
+using ND3DPPTCommon.Extension;
 using EltaTix.ChapterEditor.Items;
 using EltaTix.ChapterEditor.TeachingMaterial;
 using SylaTec;

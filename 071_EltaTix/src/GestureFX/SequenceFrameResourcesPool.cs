@@ -1,5 +1,5 @@
 using Newtonsoft.Json.Linq;
-using LordeMex;
+using ND3DPPTCommon;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +54,7 @@ namespace GestureFX
                     {
                         // On other platforms loading starts at once. bytes stay null until it
                         // finishes, and stay null if it fails.
-                        LordeMex.Task.CreateTask(WWWLoadTexture(p));
+                        ND3DPPTCommon.Task.CreateTask(WWWLoadTexture(p));
                     }
                 }
                 else 

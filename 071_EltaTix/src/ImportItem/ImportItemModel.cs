@@ -10,7 +10,7 @@ using System;
 
 using EltaTix;
 using SylaTec;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using PriviZo.Model;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using MultiLanguage;
-using LordeMex;
+using ND3DPPTCommon;
 using PriviZo.Statistic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -271,7 +271,7 @@ namespace SylaTec
         private void ResetProgressSprite(bool hasNet)
         {
             string assetName = hasNet ? "scene_progress_normal" : "scene_progress_unnet";
-            _progressSlider.GetComponent<Image>().sprite = LordeMex.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(
+            _progressSlider.GetComponent<Image>().sprite = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(
                 System.IO.Path.Combine(UnityEngine.Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/dlgscenepreview.ab"), assetName);
         }
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

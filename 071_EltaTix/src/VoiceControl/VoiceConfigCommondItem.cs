@@ -1,4 +1,4 @@
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.VoiceControl.DataModel;
 using SylaTec;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;
 using EltaTix.VoiceControl.DataModel;

@@ -1,7 +1,7 @@
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTParse;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.PPTFile;
 using PriviZo.PPTParseRender;

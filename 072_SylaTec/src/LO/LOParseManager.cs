@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
-using LordeMex;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.DataProvider.DataConvert;
@@ -24,7 +24,7 @@ namespace SylaTec.LO
 
         private static readonly object _locker = new object();
 
-        private LordeMex.Task _parseTask;
+        private ND3DPPTCommon.Task _parseTask;
 
         /// <summary>
         /// Double-checked lock so that concurrent first accesses create only one instance.
@@ -865,7 +865,7 @@ namespace SylaTec.LO
             ClearData();
             currentParseInfo = parseInfo;
             LORenderManager.Instance.DoParse();
-            _parseTask = LordeMex.Task.CreateTask(Instance.DoParseTask(currentParseInfo), true);
+            _parseTask = ND3DPPTCommon.Task.CreateTask(Instance.DoParseTask(currentParseInfo), true);
         }
 
         private IEnumerator DoParseTask(LOParseInfo parseInfo)

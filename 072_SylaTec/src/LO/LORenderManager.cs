@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using System.IO;
 using UnityEngine;
 using GalroRo;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using BasicOperation;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;

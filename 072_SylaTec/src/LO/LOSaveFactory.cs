@@ -3,7 +3,7 @@ using AIAssistantComponent;
 using BasicOperation;
 using DisplayTemplate;
 using ICSharpCode.SharpZipLib.Zip;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 using GalroRo;
 using PriviZo.ActionComponent;
 using PriviZo.DataProvider.BaseData;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using SQLiteEditor;
 using Mono.Data.Sqlite;
-using PRIRAVEXCommon;
+using ND3DPPTCommon;
 
 namespace SylaTec.LO
 {

@@ -1,5 +1,5 @@
 using CharacterComponent;
-using LordeMex;
+using ND3DPPTCommon;
 using System.Collections.Generic;
 using System.IO;
 using System;

@@ -6,7 +6,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using GifPlugin;
-using LordeMex;
+using ND3DPPTCommon;
 using Graphics = UnityEngine.Graphics;
 
 namespace GifPlugin.FreeImage

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine.UI;
 
 /**

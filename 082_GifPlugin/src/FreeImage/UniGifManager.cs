@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine.UI;
 
 /**

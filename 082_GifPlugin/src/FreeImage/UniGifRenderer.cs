@@ -1,5 +1,5 @@
 using UnityEngine;
-using LordeMex;
+using ND3DPPTCommon;
 using UnityEngine.UI;
 
 /**

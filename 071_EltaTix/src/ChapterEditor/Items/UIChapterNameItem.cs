@@ -1,5 +1,5 @@
 using System;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using PriviZo.ChapterSelection;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using UiBind = LordeMex.Extension.UiBind;
-using TransformBind = LordeMex.Extension.TransformBindAttribute;
+using UiBind = ND3DPPTCommon.Extension.UiBind;
+using TransformBind = ND3DPPTCommon.Extension.TransformBindAttribute;
 using EltaTix.ChapterEditor.Items;
 
 namespace EltaTix.ChapterEditor.TeachingMaterial

@@ -1,4 +1,4 @@
-using LordeMex.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ChapterEditor.Items;
 using PriviZo.ChapterSelection;
 using System;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ChapterEditor.Items;
 using PriviZo.ChapterSelection;
 using UniRx;

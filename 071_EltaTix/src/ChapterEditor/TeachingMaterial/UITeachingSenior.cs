@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Mime;
 using DG.Tweening;
-using PRIRAVEXCommon.Extension;
+using ND3DPPTCommon.Extension;
 using EltaTix.ChapterEditor.Items;
 using PriviZo.ChapterSelection;
 using UniRx;
