@@ -104,20 +104,6 @@ namespace GarreLor
         Size1200 //1200X1200级别
     }
 
-    /// <summary>
-    /// 加载状态
-    /// </summary>
-    public enum LoadStatus
-    {
-        Waiting, //等待网络响应
-        Loading, //正在下载
-        /// <summary>
-        /// ResLoaderFactory marks every completed load Finished, including failures, whose cache
-        /// entry holds no asset.
-        /// </summary>
-        Finished //下载完成
-    }
-
     public enum FileCategory
     {
         /// <summary>
@@ -137,7 +123,8 @@ namespace GarreLor
         PartResPreview = 0,
         Thumb,
         Preview,
-        GIF
+        GIF,
+        PNG
     }
 
     public enum LogoSize

@@ -61,7 +61,7 @@ namespace GarreLor
         /// <param name="md5code">文件md5验证码</param>
         /// <param name="isLocal">是否是本地资源文件</param>
         /// <param name="isLogo">是否是logo文件</param>
-        public void AddFileCache(string id, string resourceId, LODValue lod, string category, string platform, string filePath, string version, string md5code, bool isLocal, bool isLogo, ResStyle resStyle) {
+        public void AddFileCache(string id, string resourceId, LODValue lod, string category, string platform, string filePath, string version, string md5code, bool isLocal, bool isLogo = false, ResStyle resStyle = ResStyle.NONE) {
             FileCacheData data = new FileCacheData();
             data.LodValue = lod.ToString();
             data.Id = id;

@@ -14,6 +14,9 @@ using ObnoBex;
 
 namespace GarreLor
 {
+    // 022_SceneMgr's namespace Scene would hide Unity's Scene here.
+    using Scene = UnityEngine.SceneManagement.Scene;
+
     /// <summary>
     /// 资源工厂主类
     /// </summary>

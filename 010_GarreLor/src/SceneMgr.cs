@@ -6,6 +6,9 @@ using UnityEngine.SceneManagement;
 namespace GarreLor
 
 {
+    // 022_SceneMgr's namespace Scene would hide Unity's Scene here.
+    using Scene = UnityEngine.SceneManagement.Scene;
+
     public class SceneMgr
     {
         public static List<Scene> Scenes;

@@ -5,6 +5,9 @@ using UnityEngine.SceneManagement;
 
 namespace GarreLor
 {
+    // 022_SceneMgr's namespace Scene would hide Unity's Scene here.
+    using Scene = UnityEngine.SceneManagement.Scene;
+
     /// <summary>
     /// Exposes the loaded Scene through GetScene; Get is not overridden.
     /// </summary>

@@ -6,12 +6,8 @@ using System.Text;
 using UnityEngine;
 using ResTransfer.Common.HttpClient;
 using ResTransfer.Common.RequestInterface;
-using ResTransfer.FileTransfer;
-using ResTransfer.Download;
-using ResTransfer.DataCenter;
 using ResTransfer.TaskMgr;
 
-using ResTransfer.Download.Handler;
 using ResTransfer.RequestInterface;
 using ResTransfer.RequestService;
 using ResTransfer.Upload;
@@ -21,6 +17,7 @@ using System.IO;
 
 using ResTransfer.UserCenter;
 using ResTransfer.HttpClient.NDRHttpClient;
+using ResTransfer.HttpClient.QUANONEXHttpClient;
 using Context;
 
 namespace ResTransfer

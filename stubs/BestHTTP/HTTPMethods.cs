@@ -5,6 +5,7 @@ namespace BestHTTP
     {
         Get,
         Post,
-        Put
+        Put,
+        Delete
     }
 }

@@ -218,7 +218,7 @@ namespace UnityEngine
             return new AssetBundleRequest(LoadAllAssets());
         }
 
-        public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object
+        public AssetBundleRequest LoadAllAssetsAsync<T>()
         {
             return new AssetBundleRequest(LoadAllAssets(typeof(T)));
         }

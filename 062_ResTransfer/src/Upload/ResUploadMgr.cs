@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ResTransfer.RequestService;
 using ResTransfer.HttpClient.NDRHttpClient;
+using ResTransfer.HttpClient.QUANONEXHttpClient;
 using Newtonsoft.Json;
 using ResTransfer.UserCenter;
 using ResTransfer.HttpClient.RestClient;

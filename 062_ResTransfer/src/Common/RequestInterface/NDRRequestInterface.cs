@@ -1,5 +1,6 @@
 using ResTransfer.Common.HttpClient;
 using ResTransfer.HttpClient.NDRHttpClient;
+using ResTransfer.HttpClient.QUANONEXHttpClient;
 using ResTransfer.UserCenter;
 using System;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using ResTransfer.Common;
 using ResTransfer.Common.RequestInterface;
-using ResTransfer.Publisher;
-using ResTransfer.Common.JsonData;
 using UnityEngine;
 using System.Threading;
 using System.Text.RegularExpressions;
