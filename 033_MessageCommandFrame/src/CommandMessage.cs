@@ -796,6 +796,8 @@ namespace MessageCommandFrame
         }
     }
 
+    // Built from MessageCommandManager.cs (Interruption, OrderedList, Intelligent: the types CommandQueue runs); this older copy is left out.
+#if MESSAGE_COMMAND_OLD_EXECUTE_TYPE
     public enum CommandExecuteType
     {
         /// <summary>
@@ -807,6 +809,7 @@ namespace MessageCommandFrame
         Interruption,//中断，当一个指令正在执行时，如果有新指令来临，终止动作，执行新指令。
         Intelligent,//智能，特殊处理。
     }
+#endif
 
     public interface IAction
     {
