@@ -532,7 +532,7 @@ namespace GarreLor
                 // {logotype}
                 // png
                 // gif
-                if (logoModel.MultiLogoType == LogoType.PNG)
+                if (logoModel.MultiLogoType == LogoType.PartResPreview)
                 {
                     key = "png";
                 }

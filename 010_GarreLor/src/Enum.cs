@@ -123,8 +123,7 @@ namespace GarreLor
         PartResPreview = 0,
         Thumb,
         Preview,
-        GIF,
-        PNG
+        GIF
     }
 
     public enum LogoSize
