@@ -51,6 +51,11 @@ namespace UnityEngine
             return GetTemporary(width, height, depthBuffer, format, RenderTextureReadWrite.Default, 1);
         }
 
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite)
+        {
+            return GetTemporary(width, height, depthBuffer, format, readWrite, 1);
+        }
+
         /// <summary>A released temporary of the same size and format when there is one, else a new one.</summary>
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
         {
