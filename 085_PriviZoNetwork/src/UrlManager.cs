@@ -315,6 +315,10 @@ namespace PriviZo.Network
         public static string GetHost(HostType hostType)
         {
             string curHost = "";
+            if (TryGetSetting(hostType.ToString(), out string setting))
+            {
+                return setting;
+            }
             try
             {
                 switch (hostType)
@@ -367,6 +371,10 @@ namespace PriviZo.Network
         public static string GetVHost(VUCHostType hostType)
         {
             string curHost = "";
+            if (TryGetSetting(hostType.ToString(), out string setting))
+            {
+                return setting;
+            }
             try
             {
                 switch (hostType)
@@ -553,6 +561,16 @@ namespace PriviZo.Network
                 Debug.LogError(uriType + " is null");
             }
             return sUri;
+        }
+
+        // A host named in the settings file (a "UC_Host093|host:port" line) instead of the built-in one.
+        private static bool TryGetSetting(string key, out string value)
+        {
+            if (dicNet == null || dicNet.Count == 0)
+            {
+                LoadNetUrl();
+            }
+            return dicNet.TryGetValue(key, out value);
         }
 
         private static string GetUrl(string key)

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 namespace PriviZo.Network.Login
 {
-    public class LoginFlow : RequestWithSession
+    public class LoginFlow : RequestWithSession, ISessionRequest
     {
         private LoginData _loginData;
         private UnityAction<int, LoginData> _callback;

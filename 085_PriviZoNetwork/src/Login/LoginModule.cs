@@ -195,10 +195,10 @@ namespace PriviZo.Network.Login
                     hostType = UrlManager.HostType.UC_AWSCA093;
                     break;
                 case UCHostEnvironment.DYEJIA:
-                    hostType = UrlManager.HostType.UC_DYEJIA;
+                    hostType = UrlManager.HostType.UC_RENRELIA;
                     break;
                 case UCHostEnvironment.UCWJT:
-                    hostType = UrlManager.HostType.UC_WJT093;
+                    hostType = UrlManager.HostType.UC_WELRIRO093;
                     break;
                 default:
                     hostType = UrlManager.HostType.UC_Host093;
