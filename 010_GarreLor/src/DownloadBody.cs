@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace GarreLor
 {
@@ -20,28 +21,23 @@ namespace GarreLor
         public Life_cycleItem life_cycle;
 
         /// <summary>
-        /// The resources this one needs, as "guid", "guid_lod", "guid_style" or "guid_lod_style": the values of the
-        /// files' requirements of type RESOURCE.
+        /// The resource's own properties; "DependList" names the resources it needs.
+        /// </summary>
+        public JObject custom_properties;
+
+        /// <summary>
+        /// The resources this one needs, as "guid", "guid_lod", "guid_style" or "guid_lod_style" (custom_properties' DependList,
+        /// as ResTransfer's ResourceInfoData.SetDependResList writes it).
         /// </summary>
         public List<string> GetDependResList()
         {
             List<string> result = new List<string>();
-            if (tech_info == null)
+            JArray depends = custom_properties == null ? null : custom_properties["DependList"] as JArray;
+            if (depends != null)
             {
-                return result;
-            }
-            foreach (Tech_infoItem item in tech_info.Values)
-            {
-                if (item == null || item.requirements == null)
+                foreach (JToken depend in depends)
                 {
-                    continue;
-                }
-                foreach (RequirementItem requirement in item.requirements)
-                {
-                    if (requirement != null && requirement.type == "RESOURCE" && !string.IsNullOrEmpty(requirement.value) && !result.Contains(requirement.value))
-                    {
-                        result.Add(requirement.value);
-                    }
+                    result.Add((string)depend);
                 }
             }
             return result;
@@ -54,20 +50,10 @@ namespace GarreLor
         {
             public string location;
             public double size;
-            public string md5;
-            public List<RequirementItem> requirements;
-        }
-
-        public class RequirementItem
-        {
-            public string type;
-            public string name;
-            public string value;
         }
 
         public class Life_cycleItem
         {
-            public string version;
             public string last_update;
         }
     }

@@ -3,15 +3,10 @@
 // the CS content server (ContentStore: files uploaded and served) and the UC sign-in (SignIn, under /uc/), storing real
 // files in the folder it is given.
 using System;
-using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
-using System.Web;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace ResourceServer
