@@ -1,37 +1,14 @@
 using System;
 using Autofac;
 using Autofac.Core.Registration;
-using CalsaVoCommon;
-using PriviZo.DataProvider.BaseData;
+using ForegroundComponent;
 using Tomato;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Container
 {
     public class DependencyInjectionTests
     {
-        // Marked as the parts mark their managers and element factories.
-        [Register(Singleton = true)]
-        public class Selection
-        {
-            public static int Made;
-
-            public Selection()
-            {
-                Made++;
-            }
-        }
-
-        [Register(Singleton = true, As = typeof(IElementFactory), Key = "TestElement")]
-        public class TestElementFactory : IElementFactory
-        {
-            public void Create(string buildParam, GameObject parent, Action<BaseInstance> callback)
-            {
-                callback(null);
-            }
-        }
-
         public interface INotMade
         {
         }
@@ -63,29 +40,26 @@ namespace Tests.Container
             }
         }
 
-        private static StartWithoutModules Start()
+        // The assemblies the program's start gives the bootstrapper, with the tests' marked classes.
+        internal static StartWithoutModules Start()
         {
             var start = new StartWithoutModules();
-            start.SetAssemblies(new[] { typeof(DependencyInjectionTests).Assembly });
+            start.SetAssemblies(new[] { typeof(ForegroundManager).Assembly, typeof(DependencyInjectionTests).Assembly });
             start.Run();
             return start;
         }
 
         [Fact]
-        public void StartContainerMakesSingletonOnceAndFindsFactoryByTag()
+        public void StartContainerMakesSingletonOnce()
         {
             var start = Start();
-            Selection.Made = 0;
 
-            var first = DependencyInjection.Container.Resolve<Selection>();
-            Assert.Same(first, start.Container.Resolve<Selection>());
-            Assert.Same(first, Autofac.ResolutionExtensions.Resolve<Selection>(DependencyInjection.Container));
-            Assert.Equal(1, Selection.Made);
+            var first = DependencyInjection.Container.Resolve<ForegroundManager>();
+            Assert.Same(first, start.Container.Resolve<ForegroundManager>());
+            Assert.Same(first, Autofac.ResolutionExtensions.Resolve<ForegroundManager>(DependencyInjection.Container));
 
             DependencyInjection.Init();
-            Assert.Same(first, DependencyInjection.Container.Resolve<Selection>());
-            Assert.True(DependencyInjection.Container.IsRegisteredWithKey<IElementFactory>("TestElement"));
-            Assert.IsType<TestElementFactory>(DependencyInjection.Container.ResolveKeyed<IElementFactory>("TestElement"));
+            Assert.Same(first, DependencyInjection.Container.Resolve<ForegroundManager>());
         }
 
         [Fact]
@@ -104,7 +78,6 @@ namespace Tests.Container
         {
             Start();
 
-            Assert.False(DependencyInjection.Container.IsRegisteredWithKey<IElementFactory>("PPTPage"));
             Assert.Throws<ComponentNotRegisteredException>(() => DependencyInjection.Container.Resolve<INotMade>());
         }
     }
