@@ -684,10 +684,10 @@ namespace GalroRo
                 }
                 else
                 {
-                    LogHelper.Log(string.Format("FileModule Initialize res direcoty empty"), LogHelper.LogType.Log);
+                    LogHelper.Log(string.Format("FileModule Initialize res direcoty empty"), LogHelper.LogType.Info);
                 }
                 GarreLor.ResFactory.Instance.CleanCacheFiles(GarreLor.CachePath.Local);
-                LogHelper.Log(string.Format("ResFactory Init {0}", Time.realtimeSinceStartup - s_time), LogHelper.LogType.Log);
+                LogHelper.Log(string.Format("ResFactory Init {0}", Time.realtimeSinceStartup - s_time), LogHelper.LogType.Info);
             }
             catch (Exception exp)
             {
@@ -711,7 +711,7 @@ namespace GalroRo
                 DependencyInjection.Container.Resolve<ND3DPAdapter>().Release();
                 float s_time = Time.realtimeSinceStartup;
                 GarreLor.ResFactory.Instance.CleanCacheFiles(GarreLor.CachePath.Local);
-                LogHelper.Log(string.Format("ResFactory Clear {0}", Time.realtimeSinceStartup - s_time), LogHelper.LogType.Log);
+                LogHelper.Log(string.Format("ResFactory Clear {0}", Time.realtimeSinceStartup - s_time), LogHelper.LogType.Info);
             }
             catch (Exception exp)
             {
@@ -804,7 +804,7 @@ namespace GalroRo
                     else//文件不存在 直接加载
                     {
                         InvokeFileOpenStart(filePath);
-                        LogHelper.Log(string.Format("Open start load {0}", filePath), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("Open start load {0}", filePath), LogHelper.LogType.Info);
                         DependencyInjection.Container.Resolve<ND3DPAdapter>().Load(filePath);
                     }
                 }
@@ -977,7 +977,7 @@ namespace GalroRo
             }
             else
             {
-                LogHelper.Log(string.Format("Page Load file is null"), LogHelper.LogType.Log);
+                LogHelper.Log(string.Format("Page Load file is null"), LogHelper.LogType.Info);
             }
         }
 
@@ -1057,7 +1057,7 @@ namespace GalroRo
         /// </summary>
         public void InvokeFileOpenCompeleted(FileInstance file, string filePath, bool success)
         {
-            LogHelper.Log(string.Format("Open compeleted {0}", filePath), LogHelper.LogType.Log);
+            LogHelper.Log(string.Format("Open compeleted {0}", filePath), LogHelper.LogType.Info);
             var eventArgs = new FileOpenedEventArgs();
             eventArgs.File = file;
             eventArgs.File.FileName = Path.GetFileNameWithoutExtension(filePath);
@@ -1246,7 +1246,7 @@ namespace GalroRo
 
         public void InvokeFileSaveStart(FileInstance file, string filePath)
         {
-            LogHelper.Log(string.Format("Save start {0}", filePath), LogHelper.LogType.Log);
+            LogHelper.Log(string.Format("Save start {0}", filePath), LogHelper.LogType.Info);
             FileSaveStartEventArgs eventArgs = new FileSaveStartEventArgs();
             eventArgs.File = file;
             eventArgs.FilePath = filePath;
@@ -1295,7 +1295,7 @@ namespace GalroRo
                     }
                 }
             }
-            LogHelper.Log(string.Format("Save Compelte result {0} path {1}", bSuccess, filePath), LogHelper.LogType.Log);
+            LogHelper.Log(string.Format("Save Compelte result {0} path {1}", bSuccess, filePath), LogHelper.LogType.Info);
             var eventArgs = new FileSavedEventArgs();
             eventArgs.File = file;
             eventArgs.FilePath = filePath;

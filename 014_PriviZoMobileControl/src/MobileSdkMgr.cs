@@ -86,11 +86,11 @@ namespace PriviZo.MobileControl
             DirectoryInfo dataPathDetail = new DirectoryInfo(Application.dataPath);
             // The root is the parent of Application.dataPath, and the library folder is resolved
             // next to it.
-            LogHelper.Log("pptLibraryPath:" + dataPathDetail.Parent.FullName, LogHelper.LogType.Sdk);
+            LogHelper.Log("pptLibraryPath:" + dataPathDetail.Parent.FullName, LogHelper.LogType.Info);
 
             //101Library
             var pptLibraryPath = dataPathDetail.Parent.FullName + "\\101Library";
-            LogHelper.Log("targetPptLibraryPath:" + pptLibraryPath, LogHelper.LogType.Sdk);
+            LogHelper.Log("targetPptLibraryPath:" + pptLibraryPath, LogHelper.LogType.Info);
 
             // < sdk 初始化
             if (MobileSdk.Init(RunEnvir.ConfigCachePath, RunEnvir.ConfigCachePath, pptLibraryPath, language) < 0)
@@ -107,7 +107,7 @@ namespace PriviZo.MobileControl
                 return false;
             }
 
-            LogHelper.Log("MobileSdk Init Success", LogHelper.LogType.Sdk);
+            LogHelper.Log("MobileSdk Init Success", LogHelper.LogType.Info);
 
             // < 初始化其他参数
             var ret = SetParamByJson(loginData);
@@ -130,7 +130,7 @@ namespace PriviZo.MobileControl
             // The measurement uses realtimeSinceStartup, so it works even when timeScale is 0.
             var startTime = Time.realtimeSinceStartup;
             var ret =  MobileSdk.UnInit();
-            LogHelper.Log($"Mobile UnInit time {Time.realtimeSinceStartup - startTime}", LogHelper.LogType.Sdk);
+            LogHelper.Log($"Mobile UnInit time {Time.realtimeSinceStartup - startTime}", LogHelper.LogType.Info);
             // Only a positive native result counts as success.
             return ret > 0;
         }
@@ -185,7 +185,7 @@ namespace PriviZo.MobileControl
             try
             {
                 // The account object holds the token and mac key, so only its type name is logged.
-                LogHelper.Log(paramObject is AccountObject ? type.ToString() : paramObject.ToString(), LogHelper.LogType.Sdk);
+                LogHelper.Log(paramObject is AccountObject ? type.ToString() : paramObject.ToString(), LogHelper.LogType.Info);
                 var packet = new JsonPacket()
                 {
                     type = type.ToString(),
@@ -197,7 +197,7 @@ namespace PriviZo.MobileControl
             }
             catch (Exception e)
             {
-                LogHelper.Log("cls: MobileSdkMgr func:SetParamJson Info:" + e, LogHelper.LogType.Sdk);
+                LogHelper.Log("cls: MobileSdkMgr func:SetParamJson Info:" + e, LogHelper.LogType.Info);
             }
 
             return ret;
@@ -294,7 +294,7 @@ namespace PriviZo.MobileControl
             // must stay in this order.
             var ret = Marshal.PtrToStringAnsi(hand);
             MobileSdk.ReleaseRes(MobileSdk.ResType.RT_QR_Content, hand);
-            LogHelper.Log("GetQRCodeContent: " + ret, LogHelper.LogType.Sdk);
+            LogHelper.Log("GetQRCodeContent: " + ret, LogHelper.LogType.Info);
             return ret;
         }
 

@@ -20,7 +20,7 @@ namespace PriviZo.FlyingText3D
             }
             else
             {
-                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.W);
+                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Warning);
                 if (callback != null)
                 {
                     callback(false, String.Empty);
@@ -43,7 +43,7 @@ namespace PriviZo.FlyingText3D
                 }
                 else
                 {
-                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.W);
+                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Warning);
                 }
             }
 
@@ -64,7 +64,7 @@ namespace PriviZo.FlyingText3D
             }
             else
             {
-                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.W);
+                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Warning);
                 if (callback != null)
                 {
                     callback(false, null);
@@ -85,7 +85,7 @@ namespace PriviZo.FlyingText3D
                 }
                 else
                 {
-                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.W);
+                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Warning);
                 }
             }
 

@@ -1002,7 +1002,7 @@ namespace BasicOperation
                             case GizmoControlType.XZPanel:
                             case GizmoControlType.YZPanel:
                                 {
-                                    LogHelper.Log("Don't support rotate by panel.", LogHelper.LogType.Warn);
+                                    LogHelper.Log("Don't support rotate by panel.", LogHelper.LogType.Warning);
                                     return null;
                                 }
                             case GizmoControlType.Space:

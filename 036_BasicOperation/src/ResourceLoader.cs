@@ -101,7 +101,7 @@ namespace BasicOperation
                     }
                     else
                     {
-                        LogHelper.Log("错误，资源包中存在同名资源,name:" + path, LogHelper.LogType.error);
+                        LogHelper.Log("错误，资源包中存在同名资源,name:" + path, LogHelper.LogType.Error);
                     }
                 }
 
@@ -124,7 +124,7 @@ namespace BasicOperation
         private void OnloadError(string error)
         {
             hasLoadComplete = true;
-            LogHelper.Log(error, LogHelper.LogType.error);
+            LogHelper.Log(error, LogHelper.LogType.Error);
             if (onLoadResourceComplete != null)
             {
                 onLoadResourceComplete();
@@ -146,7 +146,7 @@ namespace BasicOperation
             }
             else
             {
-                LogHelper.Log("不存在该资源:" + path, LogHelper.LogType.error);
+                LogHelper.Log("不存在该资源:" + path, LogHelper.LogType.Error);
             }
 
             return (T)requestObject;

@@ -108,7 +108,7 @@ namespace BasicOperation
         private static void WriteToLogFile(LogType logType, string log)
         {
             // Files are written only when PlatformUtility.IsWindowPlatform is true.
-            if (!PlatformUtility.IsWindowPlatform)
+            if (!PlatformUtility.IsWindows)
                 return;
 
             // Levels below _logType are not written. For example, with Warning set, Info lines are

@@ -124,7 +124,7 @@ namespace PriviZo.PPTSceneModule
             
             string strIds = string.Join(",", ids.ToArray());
 
-            LogHelper.Log(string.Format("{0} 本地场景数：{1} ids:[{2}]", GetType(), _itemSceneList.Count, strIds), LogHelper.LogType.Log);
+            LogHelper.Log(string.Format("{0} 本地场景数：{1} ids:[{2}]", GetType(), _itemSceneList.Count, strIds), LogHelper.LogType.Info);
 
             // With no local scenes the config file is not read, so _sceneConfig stays null and
             // SaveConfig does nothing.
@@ -188,7 +188,7 @@ namespace PriviZo.PPTSceneModule
             {
                 if (_itemSceneList.Contains(itemScene))
                 {
-                    LogHelper.Log(string.Format("{0} AddItemScene 重复添加场景信息 {1} {2}", GetType(), itemScene.ItemSceneData.Id, itemScene.ItemSceneData.Name), LogHelper.LogType.Log);
+                    LogHelper.Log(string.Format("{0} AddItemScene 重复添加场景信息 {1} {2}", GetType(), itemScene.ItemSceneData.Id, itemScene.ItemSceneData.Name), LogHelper.LogType.Info);
                     return result;
                 }
                 
@@ -385,7 +385,7 @@ namespace PriviZo.PPTSceneModule
                         }
                         else
                         {
-                            LogHelper.Log(string.Format("{0} {1} {2} 创建场景失败", GetType(), dataId, nextScene.ItemSceneData.Name), LogHelper.LogType.Log);
+                            LogHelper.Log(string.Format("{0} {1} {2} 创建场景失败", GetType(), dataId, nextScene.ItemSceneData.Name), LogHelper.LogType.Info);
                             // Callers always get a start callback followed by a failure result,
                             // even when the scene could not be created.
                             startCallback?.Invoke(nextScene);
@@ -398,11 +398,11 @@ namespace PriviZo.PPTSceneModule
                         // callbacks remain the only result.
                         if (status == 1)
                         {
-                            LogHelper.Log(string.Format("{0} {1} {2} 场景正在加载中，不需要重复加载", GetType(), dataId, nextScene.ItemSceneData.Name), LogHelper.LogType.Log);
+                            LogHelper.Log(string.Format("{0} {1} {2} 场景正在加载中，不需要重复加载", GetType(), dataId, nextScene.ItemSceneData.Name), LogHelper.LogType.Info);
                         }
                         else if (status == 2)
                         {
-                            LogHelper.Log(string.Format("{0} {1} {2} 场景已经被加载，不需要重复加载", GetType(), dataId, nextScene.ItemSceneData.Name), LogHelper.LogType.Log);
+                            LogHelper.Log(string.Format("{0} {1} {2} 场景已经被加载，不需要重复加载", GetType(), dataId, nextScene.ItemSceneData.Name), LogHelper.LogType.Info);
                             startCallback?.Invoke(nextScene);
                             completeCallback?.Invoke(nextScene, true);
                         }

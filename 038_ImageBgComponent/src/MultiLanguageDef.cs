@@ -1,3 +1,4 @@
+using MultiLanguage;
 using UnityEngine;
 
 namespace ImageBgComponent

@@ -38,7 +38,7 @@ namespace ValsaRo
                 string reason = OpenFile.Open(filePath);
                 if (!string.IsNullOrEmpty(reason))
                 {
-                    LogHelper.Log(reason, LogHelper.LogType.Notify);
+                    LogHelper.Log(reason, LogHelper.LogType.Info);
                 }
             }
         }

@@ -70,7 +70,7 @@ namespace ValsaRo
                         var track = SceneTrackManager.Instance.GetSceneTrack(_page.TrackIndex);
                         if(track == null)
                         {
-                            LogHelper.Log("Can't get scene track. page index: " + _pageIndex, LogHelper.LogType.Warn);
+                            LogHelper.Log("Can't get scene track. page index: " + _pageIndex, LogHelper.LogType.Warning);
                         }
                         else
                         {
@@ -91,7 +91,7 @@ namespace ValsaRo
                 }
                 else
                 {
-                    LogHelper.Log("Page or page root is null. page id:" + pageID, LogHelper.LogType.Warn);
+                    LogHelper.Log("Page or page root is null. page id:" + pageID, LogHelper.LogType.Warning);
                 }
             }
         }

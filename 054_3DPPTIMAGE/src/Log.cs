@@ -13,7 +13,7 @@ class Log
 	public static void LogInfo(object msg)
 	{
 
-		LogHelper.Log (msg.ToString (), LogHelper.LogType.Default);
+		LogHelper.Log (msg.ToString (), LogHelper.LogType.Info);
 	}
 	/// <summary>
 	/// Format variants follow string.Format rules, so a literal brace in msg must be written as {{
@@ -22,7 +22,7 @@ class Log
 	public static void LogInfoFormat(string msg, params object[] args)
 	{
 		msg = string.Format (msg, args);
-		LogHelper.Log (msg.ToString (), LogHelper.LogType.Default);
+		LogHelper.Log (msg.ToString (), LogHelper.LogType.Info);
 	}
 	public static void LogWarning(object msg)
 	{

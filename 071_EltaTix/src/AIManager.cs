@@ -397,7 +397,7 @@ namespace EltaTix
                  {
                      if (dicRes == null)
                      {
-                         LogHelper.Log("## Cs:AIManger , func: LoadLocalResource(), erro: Local Resource Failed.", LogHelper.LogType.Log);
+                         LogHelper.Log("## Cs:AIManger , func: LoadLocalResource(), erro: Local Resource Failed.", LogHelper.LogType.Info);
                      }
                      else
                      {

@@ -25,7 +25,7 @@ namespace EltaTix
             // browser opens.
             if (null == mimeTypes)
             {
-                LogHelper.Log("AndroidSender.OpenBrowserMulit mimeTypes is null.", LogHelper.LogType.WARNING);
+                LogHelper.Log("AndroidSender.OpenBrowserMulit mimeTypes is null.", LogHelper.LogType.Warning);
                 return;
             }
             AndroidEvent.OnBrowserAction = callback;

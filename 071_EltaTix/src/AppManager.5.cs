@@ -149,7 +149,7 @@ namespace EltaTix
                     break;
 
                 case PriviZo.FlyingText3D.Log.LogType.Debug:
-                    global::LogHelper.Log(msg, global::LogHelper.LogType.Debug);
+                    global::LogHelper.Log(msg, global::LogHelper.LogType.Info);
                     break;
             }
 

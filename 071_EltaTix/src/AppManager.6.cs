@@ -421,7 +421,7 @@ namespace EltaTix {
 
                         // File drag and drop is turned off during playback and back on in Edit.
                         // This is done on Windows only.
-                        if (PlatformUtility.IsWindows) {
+                        if (global::PlatformUtility.IsWindows) {
                             DragFileManager.Instance.SetDragState(false);
                         }
                     }
@@ -467,7 +467,7 @@ namespace EltaTix {
                             }
                         }
 
-                        if (PlatformUtility.IsWindows) {
+                        if (global::PlatformUtility.IsWindows) {
                             DragFileManager.Instance.SetDragState(true);
                         }
 

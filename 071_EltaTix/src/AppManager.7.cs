@@ -226,7 +226,7 @@ namespace EltaTix
         private void Instance_OnApplicationCrash(object sender, CrashExceptionEventArgs e)
         {
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.Software_Crashes]);
-            LogHelper.Log(string.Format("Application Crash \r\n{0}", e.StackTraceInfo),LogHelper.LogType.Net);
+            LogHelper.Log(string.Format("Application Crash \r\n{0}", e.StackTraceInfo),LogHelper.LogType.Info);
 
             SylaTec.LO.LOParseManager.Instance.DoRelease();
 
@@ -235,7 +235,7 @@ namespace EltaTix
             if (!isEditor)
             {
                 PostMesToLanuch(LauncherPostMessageType.InterfaceLoad);
-                LogHelper.Log(string.Format("ApplicationCrash show DlgCrashNotify UI begin"),LogHelper.LogType.Net);
+                LogHelper.Log(string.Format("ApplicationCrash show DlgCrashNotify UI begin"),LogHelper.LogType.Info);
                 // Opening the dialog is wrapped in try/catch because the app is already in a
                 // crashed state. A failure here is only logged.
                 try
@@ -251,16 +251,16 @@ namespace EltaTix
                     LogHelper.LogError(ex);
                 }
                 
-                LogHelper.Log(string.Format("ApplicationCrash show DlgCrashNotify UI end"),LogHelper.LogType.Net);
+                LogHelper.Log(string.Format("ApplicationCrash show DlgCrashNotify UI end"),LogHelper.LogType.Info);
             }
             else
             {
-                LogHelper.Log(string.Format("ApplicationCrash at Editor enviromet"),LogHelper.LogType.Net);
+                LogHelper.Log(string.Format("ApplicationCrash at Editor enviromet"),LogHelper.LogType.Info);
             }
         }
         private void Instance_OnUpdateFunctionStart(object sender, EventArgs e)
         {
-            LogHelper.Log(string.Format("UpdateFunctionStart show DlgMask"),LogHelper.LogType.Net);
+            LogHelper.Log(string.Format("UpdateFunctionStart show DlgMask"),LogHelper.LogType.Info);
             UIManager.Instance.Open<DlgMask>();
         }
         private void Instance_OnUpdateFunctionCompeleted(object sender, EventArgs e)
@@ -272,12 +272,12 @@ namespace EltaTix
         }
         private void Instance_OnUpdateStatisticsCallBack(object sender, UpdateStatisticsCallBackEventArgs e)
         {
-            LogHelper.Log(string.Format("Instance_OnUpdateStatisticsCallBack"),LogHelper.LogType.Net);
+            LogHelper.Log(string.Format("Instance_OnUpdateStatisticsCallBack"),LogHelper.LogType.Info);
             OnUpdateStatisticsFuncCallBack(e.StatisticsData);
         }
         private void Instance_OnUpdateCheckCallBack(object sender, UpdateCheckCallBackEventArgs e)
         {
-            LogHelper.Log(string.Format("Instance_OnUpdateCheckCallBack"),LogHelper.LogType.Net);
+            LogHelper.Log(string.Format("Instance_OnUpdateCheckCallBack"),LogHelper.LogType.Info);
             OnUpdateCheckFuncCallBack(e.DetectResultData);
         }
         
@@ -294,7 +294,7 @@ namespace EltaTix
         /// </summary>
         private void OnUpdateProcFuncCallBack(UpdateProcCallBackType callbackType, UpdateCoverConfirmData confirmData)
         {
-            LogHelper.Log(string.Format("UpdateCallBack event arg type is {0}", callbackType),LogHelper.LogType.Net);
+            LogHelper.Log(string.Format("UpdateCallBack event arg type is {0}", callbackType),LogHelper.LogType.Info);
             if (callbackType == UpdateProcCallBackType.GET_UPDATE_PACKAGE_COPMPELE)
             {
                 // The quit flag is set before the "silence" early return, so it is set even when
@@ -396,7 +396,7 @@ namespace EltaTix
         {
             string statisticKey = string.Empty;
             long updateTime = statisticsData.ullEventTime;
-            LogHelper.Log(string.Format("OnUpdateStatisticsFuncCallBack nEventType is {0}", statisticsData.nEventType),LogHelper.LogType.Net);
+            LogHelper.Log(string.Format("OnUpdateStatisticsFuncCallBack nEventType is {0}", statisticsData.nEventType),LogHelper.LogType.Info);
 
             if (statisticsData.nEventType == 0)
             {
@@ -445,16 +445,16 @@ namespace EltaTix
         {
             if (detectResult.bHasUpdate == true)
             {
-                LogHelper.Log("OnUpdateCheckFuncCallBack bHasUpdate",LogHelper.LogType.Net);
+                LogHelper.Log("OnUpdateCheckFuncCallBack bHasUpdate",LogHelper.LogType.Info);
                 if (detectResult.lpcsUpdateType == "normal")
                 {
-                    LogHelper.Log("detectResult.lpcsUpdateType == normal",LogHelper.LogType.Net);
+                    LogHelper.Log("detectResult.lpcsUpdateType == normal",LogHelper.LogType.Info);
 
                     DlgPlayMode dlgPlayMode = null;
                     dlgPlayMode = UIManager.Instance.GetExistDlg<DlgPlayMode>();
                     if (dlgPlayMode != null)
                     {
-                        LogHelper.Log("detectResult dlgPlayMode != null",LogHelper.LogType.Net);
+                        LogHelper.Log("detectResult dlgPlayMode != null",LogHelper.LogType.Info);
                         return;
                     }
 
@@ -466,12 +466,12 @@ namespace EltaTix
                         // inside the lambda are not caught here.
                         Loom.QueueOnMainThread(() =>
                         {
-                            LogHelper.Log("回到unity线程继续运行",LogHelper.LogType.Net);
+                            LogHelper.Log("回到unity线程继续运行",LogHelper.LogType.Info);
                             // The tip panel opens only in Edit state, but the DlgMain update
                             // marker below is set in every state.
                             if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Edit)
                             {
-                                LogHelper.Log("PPTStateManager.Instance.CurState == FSMStateEnum.Edit Open UIUpdateTipPanel",LogHelper.LogType.Net);
+                                LogHelper.Log("PPTStateManager.Instance.CurState == FSMStateEnum.Edit Open UIUpdateTipPanel",LogHelper.LogType.Info);
                                 _updateTipPanel = UIManager.Instance.Open<UIUpdateTipPanel>();
                                 // A new one-shot timer fires once after 5000 ms to close the tip.
                                 // Its Elapsed handler runs on a thread-pool thread, not on the
@@ -600,14 +600,14 @@ namespace EltaTix
                                     {
                                         if (rocesses[j] != null)
                                         {
-                                            LogHelper.Log(string.Format("UpdateModule CoverUpdateFile kill process {0}", name),LogHelper.LogType.Net);
+                                            LogHelper.Log(string.Format("UpdateModule CoverUpdateFile kill process {0}", name),LogHelper.LogType.Info);
                                             rocesses[j].Kill();
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    LogHelper.Log(string.Format("UpdateModule CoverUpdateFile process {0} not found", name),LogHelper.LogType.Net);
+                                    LogHelper.Log(string.Format("UpdateModule CoverUpdateFile process {0} not found", name),LogHelper.LogType.Info);
                                 }
                             }
                             catch (System.Exception e)
@@ -776,7 +776,7 @@ namespace EltaTix
             {
                 // Errors are logged and swallowed so that a failed track change does not break the
                 // caller.
-                global::LogHelper.Log("Instance_OnPageTrackChanged info:" + ex,LogHelper.LogType.Net);
+                global::LogHelper.Log("Instance_OnPageTrackChanged info:" + ex,LogHelper.LogType.Info);
             }
                 
         }

@@ -437,7 +437,7 @@ namespace EltaTix
                         //更改播放器的标题 
                         if (EditControl.Instance.isEnterEdit)
                         {
-                            string title = ImageBgComponent.MultiLanguageManager.Instance.GetStringByID("DlgScenePreview_ProgressFailedTitle");
+                            string title = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("DlgScenePreview_ProgressFailedTitle");
                             WindowController.Instance.SetWindowTitle(title);
                         }
                     }

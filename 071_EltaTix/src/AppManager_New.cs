@@ -74,8 +74,8 @@ namespace EltaTix
                 CEF.WebPluginMgr.DefaultReleaseWindowProcInUnityEditorOnApplicationQuit = false;
                 CEF.WebPluginMgr.Init(MainWindowHandle, webKitPath, workingPath, packPath, false); // CEF的必备资源一定要在Package文件夹下才行（.dll，.dat文件）
 
-                LogHelper.Log($"func:Init_CefModule-path:{workingPath}", LogHelper.LogType.Uni);
-                LogHelper.Log($"func:Init_CefModule-pk-path:{packPath}", LogHelper.LogType.Uni);
+                LogHelper.Log($"func:Init_CefModule-path:{workingPath}", LogHelper.LogType.Info);
+                LogHelper.Log($"func:Init_CefModule-pk-path:{packPath}", LogHelper.LogType.Info);
             }
             catch (Exception e)
             {

@@ -19,13 +19,13 @@ namespace EltaTix
 		/// </summary>
 		public virtual GameObject Create()
 		{
-			LogHelper.Log("Create调用错误", LogHelper.LogType.BurialPoint);
+			LogHelper.Log("Create调用错误", LogHelper.LogType.Info);
 			return null;
 		}
 
 		public virtual void DestoryMouseListener()
 		{
-			LogHelper.Log("DestoryMouseListener调用错误", LogHelper.LogType.BurialPoint);
+			LogHelper.Log("DestoryMouseListener调用错误", LogHelper.LogType.Info);
 		}
 	}
 
@@ -368,12 +368,12 @@ namespace EltaTix
 			UnityEngine.UI.GridLayoutGroup layout = gameobject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
 			if (layout == null)
 			{
-				LogHelper.Log("##  Cs:MenuGridContainer ,func:Create ,error:The Component GridLayoutGroup is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs:MenuGridContainer ,func:Create ,error:The Component GridLayoutGroup is null  ##", LogHelper.LogType.Info);
 			}
 			UnityEngine.UI.ContentSizeFitter csf = gameobject.AddComponent<UnityEngine.UI.ContentSizeFitter>();
 			if (csf == null)
 			{
-				LogHelper.Log("##  Cs:MenuGridContainer ,func:Create ,error:The Component ContentSizeFitter is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs:MenuGridContainer ,func:Create ,error:The Component ContentSizeFitter is null  ##", LogHelper.LogType.Info);
 			}
 
 			return gameobject;
@@ -395,7 +395,7 @@ namespace EltaTix
 			}
 			else
 			{
-				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component GridLayoutGroup is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component GridLayoutGroup is null  ##", LogHelper.LogType.Info);
 			}
 
 			UnityEngine.UI.ContentSizeFitter csf = obj.GetOrAddComponent<UnityEngine.UI.ContentSizeFitter>();
@@ -406,7 +406,7 @@ namespace EltaTix
 			}
 			else
 			{
-				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component ContentSizeFitter is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component ContentSizeFitter is null  ##", LogHelper.LogType.Info);
 			}
 		}
 	}
@@ -428,7 +428,7 @@ namespace EltaTix
 			}
 			else
 			{
-				LogHelper.Log(string.Format("MenuContainer Create fail {0}", this.GetType()), LogHelper.LogType.BurialPoint);
+				LogHelper.Log(string.Format("MenuContainer Create fail {0}", this.GetType()), LogHelper.LogType.Info);
 			}
 			return obj;
 		}
@@ -457,7 +457,7 @@ namespace EltaTix
 			}
 			else
 			{
-				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component GridLayoutGroup is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component GridLayoutGroup is null  ##", LogHelper.LogType.Info);
 			}
 
 			UnityEngine.UI.ContentSizeFitter csf = obj.GetOrAddComponent<UnityEngine.UI.ContentSizeFitter>();
@@ -468,7 +468,7 @@ namespace EltaTix
 			}
 			else
 			{
-				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component ContentSizeFitter is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs:MenuGridContainer ,func:SetParameter ,error:The Component ContentSizeFitter is null  ##", LogHelper.LogType.Info);
 			}
 		}
 

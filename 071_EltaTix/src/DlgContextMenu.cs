@@ -38,7 +38,7 @@ namespace EltaTix
             }
             else
             {
-                LogHelper.Log("##  Cs: DlgContextMenu ,func: OnExit ,Error: elementList is null  ##", (LogHelper.LogType.File));
+                LogHelper.Log("##  Cs: DlgContextMenu ,func: OnExit ,Error: elementList is null  ##", (LogHelper.LogType.Info));
             }
 
             AssetUnloadHelper.UnloadUnusedAssets();
@@ -117,7 +117,7 @@ namespace EltaTix
                         }
                         else
                         {
-                            LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: gameobject is null  ##", (LogHelper.LogType.File));
+                            LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: gameobject is null  ##", (LogHelper.LogType.Info));
                         }
                     }
                 }
@@ -136,7 +136,7 @@ namespace EltaTix
             }
             else
             {
-                LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: list is null  ##", (LogHelper.LogType.File));
+                LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: list is null  ##", (LogHelper.LogType.Info));
             }
 
             // Positioning runs even when the list was null or empty.

@@ -88,7 +88,7 @@ namespace EltaTix
             var json = DynamicNumberUtility.GetJson();
             if (json == null || json.datas == null)
             {
-                LogHelper.Log("Dynamic number config data error.", LogHelper.LogType.Console);
+                LogHelper.Log("Dynamic number config data error.", LogHelper.LogType.Info);
             }
             else
             {

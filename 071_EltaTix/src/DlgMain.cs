@@ -2350,7 +2350,7 @@ namespace EltaTix
             Toggle toggle = this.transform.FindDeepChildComponent<Toggle>(toggleName);
             if (toggle == null)
             {
-                LogHelper.Log("Can't get menu bar toggle. Menu bar is " + typeof(T), LogHelper.LogType.Log);
+                LogHelper.Log("Can't get menu bar toggle. Menu bar is " + typeof(T), LogHelper.LogType.Info);
             }
             else
             {

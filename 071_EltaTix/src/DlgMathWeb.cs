@@ -65,7 +65,7 @@ namespace EltaTix
                 _webComponent.OpenUrl(path,
                     (int) _webContentTr.rect.width,
                     (int) _webContentTr.rect.height,UrlType.Local);
-                LogHelper.Log("## InitWeb: "+path, LogHelper.LogType.Edit);
+                LogHelper.Log("## InitWeb: "+path, LogHelper.LogType.Info);
             }
 
             // The formula is only stored here, and it is pushed to the page later, when message

@@ -45,7 +45,7 @@ namespace EltaTix
 			}
 			else
 			{
-				LogHelper.Log("##  Cs: DlgContextMenu ,func: OnExit ,Error: elementList is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs: DlgContextMenu ,func: OnExit ,Error: elementList is null  ##", LogHelper.LogType.Info);
 			}
 
 			AssetUnloadHelper.UnloadUnusedAssets();
@@ -75,14 +75,14 @@ namespace EltaTix
 					}
 					else
 					{
-						LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: gameobject is null  ##", LogHelper.LogType.BurialPoint);
+						LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: gameobject is null  ##", LogHelper.LogType.Info);
 					}
 
 				}
 			}
 			else
 			{
-				LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: list is null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  Cs: DlgContextMenu ,func: CreateMenu ,Error: list is null  ##", LogHelper.LogType.Info);
 			}
 			// 根据鼠标的位置确定菜单显示的位置
 			SetPosition();

@@ -97,7 +97,7 @@ namespace EltaTix
         {
             if (_isLoad)
             {
-                LogHelper.Log("问卷已经在加载中...", LogHelper.LogType.ToolBox);
+                LogHelper.Log("问卷已经在加载中...", LogHelper.LogType.Info);
                 return;
             }
 
@@ -110,7 +110,7 @@ namespace EltaTix
             {
                 if (mes == "StatusCode:-1")
                 {
-                    LogHelper.Log("问卷加载失败", LogHelper.LogType.ToolBox);
+                    LogHelper.Log("问卷加载失败", LogHelper.LogType.Info);
                     SetNetlessTip();
                 }
                 else
@@ -235,7 +235,7 @@ namespace EltaTix
         public void InitWeb(string url) {
             if (_webContentTr != null)
             {
-                LogHelper.Log("## InitWeb: " + url, LogHelper.LogType.ToolBox);
+                LogHelper.Log("## InitWeb: " + url, LogHelper.LogType.Info);
                 // The browser size is taken from the content rect at open time, truncated to whole
                 // pixels; later resizes do not reach this call.
                 _webComponent.OpenUrl(url, (int) (_webContentTr.rect.width), (int) (_webContentTr.rect.height), CEF.UrlType.Application_Default);

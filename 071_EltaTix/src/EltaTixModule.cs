@@ -1,7 +1,6 @@
 using ND3DPPTCommon;
 using Tomato.Modularity;
 using UnityEngine;
-using PlatformUtility = SylaTec.PlatformUtility;
 
 namespace EltaTix
 {

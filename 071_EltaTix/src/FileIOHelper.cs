@@ -150,7 +150,7 @@ namespace EltaTix
             sp = LoadAssetsByAssetBundle.Instance.LoadAsset<Sprite>(objPath, spriteName, true, false, string.IsNullOrEmpty(manifestPath) ? string.Empty : Path.Combine(Application.streamingAssetsPath, manifestPath));
             if (sp == null)
             {
-                LogHelper.Log("##  ModelControl 中的_abCache 加载名为" + spriteName + "的预制体失败,sp为null  ##", LogHelper.LogType.ERROR);
+                LogHelper.Log("##  ModelControl 中的_abCache 加载名为" + spriteName + "的预制体失败,sp为null  ##", LogHelper.LogType.Error);
             }
             return sp;
         }
@@ -177,7 +177,7 @@ namespace EltaTix
 
             if (sp == null)
             {
-                LogHelper.Log("##  ModelControl 中的_abCache 加载名为" + spriteName + "的预制体失败,sp为null  ##", LogHelper.LogType.ERROR);
+                LogHelper.Log("##  ModelControl 中的_abCache 加载名为" + spriteName + "的预制体失败,sp为null  ##", LogHelper.LogType.Error);
             }
             return sp;
         }
@@ -223,7 +223,7 @@ namespace EltaTix
             }
             catch (Exception ex)
             {
-                LogHelper.Log("##  CalculateMD5Hash :" + ex.Message, LogHelper.LogType.ERROR);
+                LogHelper.Log("##  CalculateMD5Hash :" + ex.Message, LogHelper.LogType.Error);
             }
 
             return "";

@@ -160,7 +160,7 @@ public static class FileIconHelper
             // key falls through to the extension branch.
             if (type == (uint)0xffffffff)
             {
-                LogHelper.Log("## Uni Output Moss ## cls:FileIconHelper func:GetIconTex info: unknow file tpye " + path, LogHelper.LogType.Log);
+                LogHelper.Log("## Uni Output Moss ## cls:FileIconHelper func:GetIconTex info: unknow file tpye " + path, LogHelper.LogType.Info);
             }
             // An empty key (e.g. .exe, .lnk, .url, or files without an extension) is never cached,
             // so those icons are fetched on every call.
@@ -209,7 +209,7 @@ public static class FileIconHelper
             }
             else
             {
-                LogHelper.Log("## Uni Output Moss ## cls:FileIconHelper func:GetIconTex info: Icon Failed : file path " + path, LogHelper.LogType.Log);
+                LogHelper.Log("## Uni Output Moss ## cls:FileIconHelper func:GetIconTex info: Icon Failed : file path " + path, LogHelper.LogType.Info);
             }
 
         }
@@ -219,7 +219,7 @@ public static class FileIconHelper
             {
                 formsIcon.Dispose();
             }
-            LogHelper.Log(string.Format("GetIconTex error, message {0}\r\n{1}", e.Message, e.StackTrace), LogHelper.LogType.Log);
+            LogHelper.Log(string.Format("GetIconTex error, message {0}\r\n{1}", e.Message, e.StackTrace), LogHelper.LogType.Info);
         }
 
        

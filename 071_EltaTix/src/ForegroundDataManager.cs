@@ -693,12 +693,12 @@ namespace EltaTix
                         }
                         else
                         {
-                            LogHelper.Log("texture is null or height width == 8 ", LogHelper.LogType.Stack);
+                            LogHelper.Log("texture is null or height width == 8 ", LogHelper.LogType.Info);
                         }
                     }
                     else
                     {
-                        LogHelper.Log("## Uni Output ## cls:ScenePreviewDataManager func:AsycLoadTexture2D info: request error " + www.error, LogHelper.LogType.Stack);
+                        LogHelper.Log("## Uni Output ## cls:ScenePreviewDataManager func:AsycLoadTexture2D info: request error " + www.error, LogHelper.LogType.Info);
                     }
                     i++;
                     path = Path.Combine(coverPath, string.Format("screenShot_{0}.png", i));

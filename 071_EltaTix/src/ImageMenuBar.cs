@@ -847,7 +847,7 @@ namespace EltaTix
             // A missing sprite is only logged, and null is returned to the caller.
             if (sp == null)
             {
-                LogHelper.Log("##  MenuItem 中的_abCache 加载名为" + spriteName + "的预制体失败,sp为null  ##", LogHelper.LogType.Fatal);
+                LogHelper.Log("##  MenuItem 中的_abCache 加载名为" + spriteName + "的预制体失败,sp为null  ##", LogHelper.LogType.Error);
             }
 
             return sp;

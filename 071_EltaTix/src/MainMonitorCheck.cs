@@ -93,7 +93,7 @@ namespace EltaTix
                             // handlers already see the new list.
                             MonitorSetControl.Instance.DisplayNum = displayNum;
                             LogHelper.Log(string.Format("Cls:MainMonitorCheck Func:Update  DisplayInfoNum:{0}",
-                            MonitorSetControl.Instance.ListDisplayInfo.Count), LogHelper.LogType.normal);
+                            MonitorSetControl.Instance.ListDisplayInfo.Count), LogHelper.LogType.Info);
                         }
                     }
                     // Reset for the next poll, because the callback only appends.

@@ -310,7 +310,7 @@ namespace EltaTix
 			sp = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(objPath, objName1, false, string.IsNullOrEmpty(strManifestPath) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, strManifestPath));
 			if (sp == null)
 			{
-				LogHelper.Log("##  MenuItem 中的_abCache 加载名为ContextMenu_BG_Click的预制体失败,sp为null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  MenuItem 中的_abCache 加载名为ContextMenu_BG_Click的预制体失败,sp为null  ##", LogHelper.LogType.Info);
 			}
 			else if (sp != null)
 			{
@@ -320,7 +320,7 @@ namespace EltaTix
 			sp = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Sprite>(objPath, objName2, false, string.IsNullOrEmpty(strManifestPath) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath, strManifestPath));
 			if (sp == null)
 			{
-				LogHelper.Log("##  MenuItem 中的_abCache 加载名为ContextMenu_BG_Hov的预制体失败,sp为null  ##", LogHelper.LogType.BurialPoint);
+				LogHelper.Log("##  MenuItem 中的_abCache 加载名为ContextMenu_BG_Hov的预制体失败,sp为null  ##", LogHelper.LogType.Info);
 			}
 			else if (sp != null)
 			{

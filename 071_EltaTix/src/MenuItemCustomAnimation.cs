@@ -22,7 +22,7 @@ namespace EltaTix
         {
             if (!ModuleUIManager.Instance.IsItemActive("MenuItemCustomAnimation"))
             {
-                LogHelper.Log("##  Cs: MenuItemCustomAnimation 动画入口已禁用  ##", LogHelper.LogType.BI);
+                LogHelper.Log("##  Cs: MenuItemCustomAnimation 动画入口已禁用  ##", LogHelper.LogType.Info);
                 return null;
             }
 
@@ -39,7 +39,7 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Info);
                 }
 
                 ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
@@ -51,17 +51,17 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Info);
                 }
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Info);
                 }
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Info);
                 }
 
                 // A disabled entry swaps to the "_dis" sprite and wraps both labels in a grey
@@ -85,7 +85,7 @@ namespace EltaTix
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error: obj为null  ##", LogHelper.LogType.BI);
+                LogHelper.Log("##  Cs:MenuItemCustomAnimation ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }  
            
             return obj;

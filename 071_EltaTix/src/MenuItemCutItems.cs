@@ -30,7 +30,7 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Info);
                 }
                 ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
                 if (ShortCutKey != null)
@@ -41,17 +41,17 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Info);
                 }
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Info);
                 }
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Info);
                 }
 
                 // Greys out the label and hint and picks the "_dis" icon when the entry is
@@ -72,7 +72,7 @@ namespace EltaTix
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error: obj为null  ##", LogHelper.LogType.BI);
+                LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }
 
             return obj;

@@ -46,7 +46,7 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Info);
                 }
                 ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
                 if (ShortCutKey != null)
@@ -55,17 +55,17 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Info);
                 }
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Info);
                 }
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Info);
                 }
 
                 // The greyed state comes only from IsActive; DoClick does not check it, so any
@@ -86,7 +86,7 @@ namespace EltaTix
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error: obj为null  ##", LogHelper.LogType.BI);
+                LogHelper.Log("##  Cs:MenuItemCut ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }
 
             return obj;

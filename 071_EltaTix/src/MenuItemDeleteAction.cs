@@ -36,12 +36,12 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteAction ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemDeleteAction ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Info);
                 }
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemDeleteAction ,func:Create() ,error: obj为null  ##", LogHelper.LogType.BI);
+                LogHelper.Log("##  Cs:MenuItemDeleteAction ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }
             return obj;
         }

@@ -33,7 +33,7 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Info);
                 }
 
                 ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
@@ -46,18 +46,18 @@ namespace EltaTix
                 {
                     // Unlike the sibling entries, this failure is logged at Debug level rather
                     // than BI.
-                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Debug);
+                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Info);
                 }
 
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Info);
                 }
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.BI);
+                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Info);
                 }
 
                 if(IsActive == false)
@@ -77,7 +77,7 @@ namespace EltaTix
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error: obj为null  ##", LogHelper.LogType.BI);
+                LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }
             return obj;
         }

@@ -35,16 +35,16 @@ namespace EltaTix
             {
                 Name = obj.transform.Find("Container/Name").GetComponent<Text>();
                 if (Name != null) { Name.text = MultiLanguageDef.MENU_HidePage; }
-                else if (Name == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Red); }
+                else if (Name == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Error); }
 
                 ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
                 if (ShortCutKey != null) { ShortCutKey.text = string.Empty; }
-                else if (Name == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Red); }
+                else if (Name == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Error); }
 
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
-                if (Icon == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Red); }
+                if (Icon == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Error); }
                 BG = obj.transform.Find("BG").GetComponent<Image>();
-                if (BG == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Red); }
+                if (BG == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Error); }
                 if (IsActive == false)
                 {
                     // Grey colour is applied with rich-text tags that wrap the current label text.
@@ -60,7 +60,7 @@ namespace EltaTix
                     Icon.sprite = LoadAbresourceForSprite(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/contextmenuitem.ab"), "MenuItem_HidePage_nor");
                 }
             }
-            else if (obj == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error: obj为null  ##", LogHelper.LogType.Red); }
+            else if (obj == null) { LogHelper.Log("##  Cs:MenuItemHidePages, func:Create() ,error: obj为null  ##", LogHelper.LogType.Error); }
             return obj;
         }
         protected override void DoDown()

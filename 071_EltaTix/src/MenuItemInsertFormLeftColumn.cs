@@ -33,12 +33,12 @@ namespace EltaTix
                 this.Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Always);
+                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Info);
                 }
                 this.BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Always);
+                    LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Info);
                 }
 
                 // An inactive entry gets the grey icon and has both its caption and shortcut
@@ -61,7 +61,7 @@ namespace EltaTix
             }
             else if (null == obj)
             {
-                LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Always);
+                LogHelper.Log("##  Cs:MenuItemDeleteItem ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }
 
             return obj;

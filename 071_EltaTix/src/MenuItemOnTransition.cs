@@ -33,7 +33,7 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.E_ERROR);
+                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Error);
                 }
 
                 //ShortCutKey 由于装饰器文件没有添加快捷键选项，不能随便添加，于是暂时先设置为空
@@ -44,21 +44,21 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.E_ERROR);
+                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Error);
                 }
 
                 //Icon
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.E_ERROR);
+                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Error);
                 }
 
                 //BgImage
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.E_ERROR);
+                    LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Error);
                 }
 
                 if (IsActive == false)
@@ -77,7 +77,7 @@ namespace EltaTix
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error: obj为null  ##", LogHelper.LogType.E_ERROR);
+                LogHelper.Log("##  Cs:MenuItemChangeState ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Error);
             }
 
             return obj;

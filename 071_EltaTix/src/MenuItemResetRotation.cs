@@ -29,18 +29,18 @@ namespace EltaTix
                 }
                 else if(null == Name)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Warn);
+                    LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Warning);
                 }
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if(null == Icon)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Warn);
+                    LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Warning);
                 }
 
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if(null == BG)
                 {
-                    LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Warn);
+                    LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Warning);
                 }
                 // The icon and grey label depend on IsActive, which must already be set when
                 // Create runs.
@@ -48,7 +48,7 @@ namespace EltaTix
             }
             else if(null == obj)
             {
-                LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Warn);
+                LogHelper.Log("##  Cs:MenuItemCopy ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Warning);
             }
             return obj;
         }

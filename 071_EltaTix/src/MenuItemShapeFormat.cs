@@ -30,7 +30,7 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.File);
+                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:修改文本失败 obj中的Name为null  ##", LogHelper.LogType.Info);
                 }
                 ShortCutKey = obj.transform.Find("Container/ShortCutKey").GetComponent<Text>();
                 if (ShortCutKey != null)
@@ -39,18 +39,18 @@ namespace EltaTix
                 }
                 else if (Name == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.File);
+                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:修改文本失败 obj中的ShortCutKey为null  ##", LogHelper.LogType.Info);
                 }
 
                 Icon = obj.transform.Find("Container/Icon").GetComponent<Image>();
                 if (Icon == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.File);
+                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:获取背景 obj中的Icon为null  ##", LogHelper.LogType.Info);
                 }
                 BG = obj.transform.Find("BG").GetComponent<Image>();
                 if (BG == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.File);
+                    LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error:获取背景 obj中的BG为null  ##", LogHelper.LogType.Info);
                 }
                 // An inactive item gets the "_dis" sprite and has both texts wrapped in a grey
                 // rich-text color tag. An active item gets the "_nor" sprite.
@@ -72,7 +72,7 @@ namespace EltaTix
             }
             else if (obj == null)
             {
-                LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error: obj为null  ##", LogHelper.LogType.File);
+                LogHelper.Log("##  Cs:MenuItemShapeFormat ,func:Create() ,error: obj为null  ##", LogHelper.LogType.Info);
             }
             return obj;
         }

@@ -20,7 +20,7 @@ namespace EltaTix
                 prefabObj = LoadABResource(bundlePath, "ContextMenuItemSplitLine");
                 if (prefabObj == null)
                 {
-                    LogHelper.Log("##  Cs:MenuItemDeleteAction ,func:Create() ,error:加载预制体失败 obj为null  ##", LogHelper.LogType.File);
+                    LogHelper.Log("##  Cs:MenuItemDeleteAction ,func:Create() ,error:加载预制体失败 obj为null  ##", LogHelper.LogType.Info);
                 }
             }
             catch

@@ -108,7 +108,7 @@ class NdrUtil
 
     static private string GetWordCardPlayerPath(string linkpath)
     {
-        LogHelper.Log("--------------GetWordCardPlayerPath: "+ linkpath, LogHelper.LogType.Detail);
+        LogHelper.Log("--------------GetWordCardPlayerPath: "+ linkpath, LogHelper.LogType.Info);
         string Path=string.Empty;
         if (!string.IsNullOrEmpty(linkpath))
         {

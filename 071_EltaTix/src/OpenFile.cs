@@ -154,7 +154,7 @@ namespace EltaTix
                             }
                             else
                             {
-                                LogHelper.Log("Can't open file. Maybe LO without ready, or FileOpeningCache without contains this file.", LogHelper.LogType.Normal);
+                                LogHelper.Log("Can't open file. Maybe LO without ready, or FileOpeningCache without contains this file.", LogHelper.LogType.Info);
                                 LogHelper.LogError(UnityEngine.StackTraceUtility.ExtractStackTrace());
                             }
                         }

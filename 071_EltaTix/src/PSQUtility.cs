@@ -32,7 +32,7 @@ namespace EltaTix
             // calls that re-enter synchronously.
             if (_isLoad)
             {
-                LogHelper.Log("问卷已经在加载中...", LogHelper.LogType.ToolBox);
+                LogHelper.Log("问卷已经在加载中...", LogHelper.LogType.Info);
                 return;
             }
 
@@ -53,7 +53,7 @@ namespace EltaTix
                         // The URL is stored before it is opened, so later calls skip the network
                         // even if this open is rejected.
                         _psqURL = webList.items[0].value;
-                        LogHelper.Log("问卷地址：" + _psqURL, LogHelper.LogType.ToolBox);
+                        LogHelper.Log("问卷地址：" + _psqURL, LogHelper.LogType.Info);
                         OpenURL(_psqURL);
                     }
 

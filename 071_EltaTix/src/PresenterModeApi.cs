@@ -135,7 +135,7 @@ namespace EltaTix
                         text2 = Application.dataPath + "/../framework";
                     }
                     text3 = Application.dataPath + "/../PPTPresenter";
-                    LogHelper.Log("PresenterModeApi Load dllDir:" + text, LogHelper.LogType.Normal);
+                    LogHelper.Log("PresenterModeApi Load dllDir:" + text, LogHelper.LogType.Info);
                     this.dllPtr = this.LoadDll(text, "PPTPresenterMode");
                     // The directory setters must run after LoadDll. Each one resolves its export
                     // through dllPtr, so if they ran earlier, or if the load failed, they would

@@ -416,7 +416,7 @@ namespace EltaTix
             Texture2D target = null;
 
             int width = 0, height = 0;
-            PriviZo.Snapshot.SnapshotHandler.CalcSnapShotSize(out width, out height);
+            SylaTec.SnapshotHandler.CalcSnapShotSize(ref width, ref height);
 
             Camera cameraSnap = screenEffectCamera;
 

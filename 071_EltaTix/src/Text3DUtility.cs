@@ -319,7 +319,7 @@ namespace EltaTix
         {
             if (target == null)
             {
-                LogHelper.Log($"Location target is null.", LogHelper.LogType.Normal);
+                LogHelper.Log($"Location target is null.", LogHelper.LogType.Info);
                 return;
             }
             Vector3 positon = new Vector3(screenPosition.x, screenPosition.y, 0);
@@ -661,7 +661,7 @@ namespace EltaTix
                 {
                     if (selectText.Length <= index)
                     {
-                        LogHelper.Log($"Update text can't match.", LogHelper.LogType.Normal);
+                        LogHelper.Log($"Update text can't match.", LogHelper.LogType.Info);
                         break;
                     }
                     paragraph.charInfos[j].charStr = selectText[index++];

@@ -992,7 +992,7 @@ namespace EltaTix
                     SharpFontInfo font = FlyingText.GetFont(text.text);
                     if (font == null)
                     {
-                        LogHelper.Log("Can't find font " + text.text, LogHelper.LogType.ERROR);
+                        LogHelper.Log("Can't find font " + text.text, LogHelper.LogType.Error);
                         continue;
                     }
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using LogHelper = global::LogHelper;
 using ND3DPPTCommon;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PriviZo.TransitionEffect;
-using LogHelper = BasicOperation.LogHelper;
 using DependencyInjection = Autofac.DependencyInjection;
 using System.Collections;
 using Autofac;

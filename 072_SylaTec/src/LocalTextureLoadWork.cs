@@ -69,12 +69,12 @@ namespace SylaTec
                         if (Texture == null || Texture.height == 8 || Texture.width == 8)
                         {
                             Texture = null;
-                            LogHelper.Log("texture is null or height width == 8 ", LogHelper.LogType.Debug);
+                            LogHelper.Log("texture is null or height width == 8 ", LogHelper.LogType.Info);
                         }
                     }
                     else
                     {
-                        LogHelper.Log($"{GetType()} LoadLocalTexture error " + www.error, LogHelper.LogType.Debug);
+                        LogHelper.Log($"{GetType()} LoadLocalTexture error " + www.error, LogHelper.LogType.Info);
                     }
                 }
                 catch (Exception e)

@@ -603,7 +603,7 @@ namespace SylaTec
                     List<PlayActionData> actions = dicPagePlayActionDatas[page];
                     if (actions.Contains(playActionData))
                     {
-                        LogHelper.Log("##GetAfterwardsPlayActions actionName:" + playActionData.Action.actionTemplateId, LogHelper.LogType.File);
+                        LogHelper.Log("##GetAfterwardsPlayActions actionName:" + playActionData.Action.actionTemplateId, LogHelper.LogType.Info);
                         list.Add(playActionData);
                         int indexOfAction = actions.IndexOf(playActionData);
                         for (int i = indexOfAction + 1; i < actions.Count; i++)

@@ -835,7 +835,7 @@ namespace SylaTec
                     {
                         _tagConfig.SaveConfig(_tagsConfigPath);
                     }
-                    LogHelper.Log("场景标签配置请求成功", LogHelper.LogType.HighPriority);
+                    LogHelper.Log("场景标签配置请求成功", LogHelper.LogType.Info);
                 }
                 else
                 {

@@ -68,7 +68,7 @@ namespace SylaTec
 
             float markTime = Time.realtimeSinceStartup;
             LoadTrack(filePath);
-            LogHelper.Log(null, this.GetType().Name, "Initialize", null, Time.realtimeSinceStartup - markTime, LogHelper.LogType.Generic);
+            LogHelper.Log(null, this.GetType().Name, "Initialize", null, Time.realtimeSinceStartup - markTime, LogHelper.LogType.Info);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace PriviZo.MediaComponent
             }
             else
             {
-                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.ERROR);
+                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Error);
                 if (callback != null)
                     callback(false, string.Empty);
             }
@@ -45,7 +45,7 @@ namespace PriviZo.MediaComponent
                 }
                 else
                 {
-                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.ERROR);
+                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Error);
                 }
             }
             return string.Empty;
@@ -66,7 +66,7 @@ namespace PriviZo.MediaComponent
             }
             else
             {
-                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.ERROR);
+                LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Error);
                 if (callback != null)
                     callback(false, null);
             }
@@ -86,7 +86,7 @@ namespace PriviZo.MediaComponent
                 }
                 else
                 {
-                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.ERROR);
+                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Error);
                 }
             }
             return null;
@@ -103,7 +103,7 @@ namespace PriviZo.MediaComponent
                 }
                 else
                 {
-                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.ERROR);
+                    LogHelper.Log("Load WWW file Error: " + www.error + "   " + filePath, LogHelper.LogType.Error);
                 }
             }
             return null;

@@ -8,12 +8,12 @@ namespace PriviZo.PPTParseRender
         /// </summary>
         public static void Log(object msg)
         {
-            LogHelper.Log(msg.ToString(), LogHelper.LogType.Log);
+            LogHelper.Log(msg.ToString(), LogHelper.LogType.Info);
         }
 
         public static void LogFormat(string msg, params object[] args)
         {
-            LogHelper.Log(string.Format(msg, args), LogHelper.LogType.Log);
+            LogHelper.Log(string.Format(msg, args), LogHelper.LogType.Info);
         }
 
         public static void LogWarning(object msg)

@@ -6,7 +6,6 @@ using Autofac;
 using ND3DPPTCommon;
 using SylaTec;
 
-using LogHelper = global::LogHelper;
 
 namespace EltaTix.CursorSystem
 {

@@ -54,7 +54,7 @@ namespace GestureFX
         {
             // This flag picks how LoadConfig reads the file.
             GestureInteractive.IsWindows = (Application.platform == RuntimePlatform.WindowsPlayer);
-            LogHelper.Log("Is Support Touch: " + Input.touchSupported.ToString() + "; IsWindows: " + GestureInteractive.IsWindows.ToString(), LogHelper.LogType.DEFAULT);
+            LogHelper.Log("Is Support Touch: " + Input.touchSupported.ToString() + "; IsWindows: " + GestureInteractive.IsWindows.ToString(), LogHelper.LogType.Info);
             TouchListener touchListener = base.gameObject.AddComponent<TouchListener>();
             touchListener.onTouchNewFinger.AddListener(new UnityEngine.Events.UnityAction<Touch>(this.OnNewFinger));
             touchListener.onTouchFingerRelease.AddListener(new UnityEngine.Events.UnityAction<Touch>(this.OnFingerRelease));
@@ -126,7 +126,7 @@ namespace GestureFX
                 phase = GestureInteractive.Phase.Tap,
                 lastFXPositon = touch.position
             });
-            LogHelper.Log("New Touch. Touch TotalCount = " + this.touching.Count, LogHelper.LogType.DEFAULT);
+            LogHelper.Log("New Touch. Touch TotalCount = " + this.touching.Count, LogHelper.LogType.Info);
         }
         private void OnFingerRelease(Touch touch)
         {
@@ -146,7 +146,7 @@ namespace GestureFX
                     this.touching.RemoveAt(i);
                 }
             }
-            LogHelper.Log("Release Touch. Touch TotalCount = " + this.touching.Count, LogHelper.LogType.DEFAULT);
+            LogHelper.Log("Release Touch. Touch TotalCount = " + this.touching.Count, LogHelper.LogType.Info);
         }
         private void OnTouchUdpate(List<Touch> touchList)
         {
@@ -236,7 +236,7 @@ namespace GestureFX
         }
         private void OnQuickTap(GestureInteractive.TouchInfo touchInfo, Touch touch)
         {
-            LogHelper.Log("QuickTap, fingerid: " + touch.fingerId, LogHelper.LogType.DEFAULT);
+            LogHelper.Log("QuickTap, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
             this.PlayFX(touchInfo.sequenceFrameInfo, touch.position);
             touchInfo.playFXCount++;
             // Adds to the scheduled time rather than to now, which keeps a fixed cadence. For a
@@ -249,7 +249,7 @@ namespace GestureFX
         {
             if (Time.realtimeSinceStartup >= touchInfo.nextFXTime)
             {
-                LogHelper.Log("LongTap, fingerid: " + touch.fingerId, LogHelper.LogType.DEFAULT);
+                LogHelper.Log("LongTap, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
                 // When the device reports no radius (0), 25 px is used. The effect lands on one of
                 // 8 points on a square of that half-width around the finger.
                 float num = touch.radius + touch.radiusVariance;
@@ -273,7 +273,7 @@ namespace GestureFX
         {
             if (Time.realtimeSinceStartup >= touchInfo.nextFXTime)
             {
-                LogHelper.Log("TapSlider_Time, fingerid: " + touch.fingerId, LogHelper.LogType.DEFAULT);
+                LogHelper.Log("TapSlider_Time, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
                 this.PlayTapSliderFX(touchInfo, touch);
                 touchInfo.playFXCount++;
                 touchInfo.nextFXTime += 0.1f;
@@ -281,7 +281,7 @@ namespace GestureFX
             }
             if (Vector2.Distance(touchInfo.lastFXPositon, touch.position) >= 75f)
             {
-                LogHelper.Log("TapSlider_Position, fingerid: " + touch.fingerId, LogHelper.LogType.DEFAULT);
+                LogHelper.Log("TapSlider_Position, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
                 this.PlayTapSliderFX(touchInfo, touch);
                 touchInfo.playFXCount++;
                 touchInfo.nextFXTime = Time.realtimeSinceStartup + 0.1f;
@@ -294,7 +294,7 @@ namespace GestureFX
         {
             if (Time.realtimeSinceStartup >= touchInfo.nextFXTime)
             {
-                LogHelper.Log("Slider_Time, fingerid: " + touch.fingerId, LogHelper.LogType.DEFAULT);
+                LogHelper.Log("Slider_Time, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
                 this.PlaySliderFX(touchInfo, touch);
                 touchInfo.playFXCount++;
                 touchInfo.nextFXTime += 0.06f;
@@ -302,7 +302,7 @@ namespace GestureFX
             }
             if (Vector2.Distance(touchInfo.lastFXPositon, touch.position) >= 60f)
             {
-                LogHelper.Log("Slider_Position, fingerid: " + touch.fingerId, LogHelper.LogType.DEFAULT);
+                LogHelper.Log("Slider_Position, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
                 this.PlaySliderFX(touchInfo, touch);
                 touchInfo.playFXCount++;
                 touchInfo.nextFXTime = Time.realtimeSinceStartup + 0.06f;

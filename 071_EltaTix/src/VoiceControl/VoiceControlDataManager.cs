@@ -193,7 +193,7 @@ namespace EltaTix.VoiceControl
                 if(Configs != null)
                 {
                     string json = JsonConvert.SerializeObject(Configs);
-                    global::LogHelper.Log("Editor环境输出语音配置->" + json, global::LogHelper.LogType.Editor);
+                    global::LogHelper.Log("Editor环境输出语音配置->" + json, global::LogHelper.LogType.Info);
                 }
             }
         }

@@ -387,7 +387,7 @@ namespace SylaTec.LO
                 }
                 else
                 {
-                    LogHelper.Log("## Uni Info ## Cls:LOParseManager Func:OnGetPageNum Info:SceneId is Empty", LogHelper.LogType.Log);
+                    LogHelper.Log("## Uni Info ## Cls:LOParseManager Func:OnGetPageNum Info:SceneId is Empty", LogHelper.LogType.Info);
                 }
 
                 if (!args.IsParseSinglePage)
@@ -745,7 +745,7 @@ namespace SylaTec.LO
 
             if (_logTimer != null)
             {
-                LogHelper.Log(ModuleName, ClassName, "GetMessage", string.Format("解析器返回:{0}/s", message), _logTimer.ElapsedMilliseconds * 0.001f, LogHelper.LogType.Log);
+                LogHelper.Log(ModuleName, ClassName, "GetMessage", string.Format("解析器返回:{0}/s", message), _logTimer.ElapsedMilliseconds * 0.001f, LogHelper.LogType.Info);
             }
         }
 
@@ -1024,7 +1024,7 @@ namespace SylaTec.LO
                     isBackUp = isbackup
                 };
                 string serializedFileData = DataConvertUtility.ConvertInstanceToJsonString(fileData);
-                LogHelper.Log(string.Format("## Uni Log ## Cls:LOParseManager Func:SaveStart FileId:{0} BackUp:{1}", fileData.fileId, isbackup), LogHelper.LogType.Log);
+                LogHelper.Log(string.Format("## Uni Log ## Cls:LOParseManager Func:SaveStart FileId:{0} BackUp:{1}", fileData.fileId, isbackup), LogHelper.LogType.Info);
                 SaveOdpToPPTX(fileIns, fileData, serializedFileData);
             }
             catch (Exception e)

@@ -192,7 +192,7 @@ namespace SylaTec.LO
             FileInstance fileIns = fileMgr.GetFileById(fileId);
             if (fileIns == null)
             {
-                LogHelper.Log("OnParseCurrentFileNULL!", LogHelper.LogType.Always);
+                LogHelper.Log("OnParseCurrentFileNULL!", LogHelper.LogType.Info);
                 // The file no longer exists, so its open-progress tracking is dropped as well.
                 LOOpenFileProgressManager.RemoveInstance(fileId);
                 return 1;

@@ -147,17 +147,17 @@ namespace SylaTec.LO
                         }
                         else
                         {
-                            LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:OnPPTSaveCompletedEvent error:savePath {0} arg error ", savePath), LogHelper.LogType.Warn);
+                            LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:OnPPTSaveCompletedEvent error:savePath {0} arg error ", savePath), LogHelper.LogType.Warning);
                         }
                     }
                     else
                     {
-                        LogHelper.Log("## Uni Log ## Cls:LOSaveFactory Func:OnPPTSaveCompletedEvent Info:try to get value in dic failed", LogHelper.LogType.Warn);
+                        LogHelper.Log("## Uni Log ## Cls:LOSaveFactory Func:OnPPTSaveCompletedEvent Info:try to get value in dic failed", LogHelper.LogType.Warning);
                     }
                 }
                 else
                 {
-                    LogHelper.Log("## Uni Log ## Cls:LOSaveFactory Func:OnPPTSaveCompletedEvent Info:fileId is not in dic", LogHelper.LogType.Warn);
+                    LogHelper.Log("## Uni Log ## Cls:LOSaveFactory Func:OnPPTSaveCompletedEvent Info:fileId is not in dic", LogHelper.LogType.Warning);
                 }
             }
 
@@ -233,17 +233,17 @@ namespace SylaTec.LO
                         FileManager.Instance.InvokeFileBackupCompleted(file, saveCompeletedEventArgs.savePath, saveCompeletedEventArgs.result);
                     }
 
-                    LogHelper.Log(string.Format("## Uni Log ## File SaveCompleted! fileId:{0} backUp:{1}", saveCompeletedEventArgs.fileId, saveCompeletedEventArgs.isBackUp), LogHelper.LogType.Always);
+                    LogHelper.Log(string.Format("## Uni Log ## File SaveCompleted! fileId:{0} backUp:{1}", saveCompeletedEventArgs.fileId, saveCompeletedEventArgs.isBackUp), LogHelper.LogType.Info);
                 }
                 else
                 {
-                    LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:SaveCompleted Info:Get FileInstance Failed! fileId:{0} backUp:{1}", saveCompeletedEventArgs.fileId, saveCompeletedEventArgs.isBackUp), LogHelper.LogType.Warn);
+                    LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:SaveCompleted Info:Get FileInstance Failed! fileId:{0} backUp:{1}", saveCompeletedEventArgs.fileId, saveCompeletedEventArgs.isBackUp), LogHelper.LogType.Warning);
                 }
             });
 
             if (!saveCompeletedEventArgs.result)
             {
-                LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:SaveCompleted error:{0}", saveCompeletedEventArgs.error), LogHelper.LogType.Warn);
+                LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:SaveCompleted error:{0}", saveCompeletedEventArgs.error), LogHelper.LogType.Warning);
             }
         }
 
@@ -276,7 +276,7 @@ namespace SylaTec.LO
             }
             catch (Exception exception)
             {
-                LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:DeleteTmpFile Info:{0}", exception), LogHelper.LogType.Warn);
+                LogHelper.Log(string.Format("## Uni Log ## Cls:LOSaveFactory Func:DeleteTmpFile Info:{0}", exception), LogHelper.LogType.Warning);
             }
         }
 
@@ -375,7 +375,7 @@ namespace SylaTec.LO
             }
             catch (System.Exception e)
             {
-                LogHelper.Log(string.Format("## Uni Error ## Cls:LOParseManager Func:ResWrite Info:{0}", e), LogHelper.LogType.Warn);
+                LogHelper.Log(string.Format("## Uni Error ## Cls:LOParseManager Func:ResWrite Info:{0}", e), LogHelper.LogType.Warning);
             }
         }
         /// <summary>
@@ -465,7 +465,7 @@ namespace SylaTec.LO
             }
             catch (Exception e)
             {
-                LogHelper.Log(string.Format("## Uni Error ## Cls:LOParseManager Func:CreateZipFile Exception during processing {0} Exception {1}", "FileToZip", e), LogHelper.LogType.Warn);
+                LogHelper.Log(string.Format("## Uni Error ## Cls:LOParseManager Func:CreateZipFile Exception during processing {0} Exception {1}", "FileToZip", e), LogHelper.LogType.Warning);
             }
 
             return result;

@@ -95,7 +95,7 @@ namespace SylaTec.LO
                     {
                         byte[] byteArray = System.Text.Encoding.Unicode.GetBytes(path);
                         res = fun(byteArray);
-                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:SetLogDirectory Path:{0} Info:{1}", path, GetResultDesc(res)), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:SetLogDirectory Path:{0} Info:{1}", path, GetResultDesc(res)), LogHelper.LogType.Info);
                     }
                 }
             }
@@ -125,7 +125,7 @@ namespace SylaTec.LO
                     {
                         byte[] byteArr = System.Text.Encoding.Unicode.GetBytes(appDir);
                         res = fun(byteArr);
-                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:Init AppDir:{0} Info:{1}", appDir, GetResultDesc(res)), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:Init AppDir:{0} Info:{1}", appDir, GetResultDesc(res)), LogHelper.LogType.Info);
                     }
                 }
             }
@@ -160,7 +160,7 @@ namespace SylaTec.LO
                         // Reads the returned pointer as a UTF-16 string. A null pointer yields
                         // null, not an empty string.
                         res = Marshal.PtrToStringUni(intPtr);
-                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:CreateRenderTaskSyncBySource Info:Success"), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:CreateRenderTaskSyncBySource Info:Success"), LogHelper.LogType.Info);
                     }
                 }
             }
@@ -195,7 +195,7 @@ namespace SylaTec.LO
                         byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString());
                         IntPtr intPtr = funcPtrSync(byteArrSource, callback, byteArrWidth, byteArrHeight);
                         res = Marshal.PtrToStringUni(intPtr);
-                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource Guid:{0} Info:Success", res), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource Guid:{0} Info:Success", res), LogHelper.LogType.Info);
                     }
                 }
             }
@@ -230,7 +230,7 @@ namespace SylaTec.LO
                         IntPtr intPtr = funcPtrSync(byteArrSource, callback, byteArrWidth, byteArrHeight, byteArrZoomRate, byteArrObjectType);
                         // The returned string is logged as the task guid.
                         res = Marshal.PtrToStringUni(intPtr);
-                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource_PNG Guid:{0} Info:Success", res), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource_PNG Guid:{0} Info:Success", res), LogHelper.LogType.Info);
                     }
                 }
             }
@@ -280,7 +280,7 @@ namespace SylaTec.LO
                         byte[] byteArrObjectType = System.Text.Encoding.Unicode.GetBytes(objectType);
                         IntPtr intPtr = funcPtrSync(byteArrSource, callback, byteArrWidth, byteArrHeight, byteArrObjectType);
                         res = Marshal.PtrToStringUni(intPtr);
-                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource_SVG Guid:{0} Info:Success", res), LogHelper.LogType.Log);
+                        LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource_SVG Guid:{0} Info:Success", res), LogHelper.LogType.Info);
                     }
                 }
             }
@@ -333,7 +333,7 @@ namespace SylaTec.LO
                 if (null != funcPtrUnInit)
                 {
                     res = funcPtrUnInit();
-                    LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:UnInit Info:Success"), LogHelper.LogType.Log);
+                    LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:UnInit Info:Success"), LogHelper.LogType.Info);
                 }
             }
             catch (Exception e)
