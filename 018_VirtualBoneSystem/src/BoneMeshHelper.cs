@@ -42,8 +42,8 @@ namespace VirtualBoneSystem
         public void Init(SkinnedMeshRenderer VirtualBoneSkin)
         {
             _BoneMeshSkin = VirtualBoneSkin;
-            CommonUtility.CommonUtility.GetSkinWorldData(_BoneMeshSkin, ref _Vertices, ref _Normals, ref _Tangents,
-                ref _BoneWeights);
+            CommonUtility.CommonUtility.GetSkinWorldData(_BoneMeshSkin, out _Vertices, out _Normals, out _Tangents,
+                out _BoneWeights);
             var VerticesCount = _BoneMeshSkin.sharedMesh.vertexCount;
 
             // The tree is built from the bind-time positions and never rebuilt, so nearest-vertex

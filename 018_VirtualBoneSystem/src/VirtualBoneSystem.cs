@@ -81,7 +81,7 @@ namespace VirtualBoneSystem
                 Vector4[] tangents = null;
                 BoneWeight[] boneWeights = null;
                 CommonUtility.CommonUtility.GetSkinWorldData(AttachSkin,
-                    ref vertices, ref normals, ref tangents, ref boneWeights);
+                    out vertices, out normals, out tangents, out boneWeights);
 
                 for (var VertexIndex = 0; VertexIndex < AttachVertexCount; VertexIndex++)
                 {

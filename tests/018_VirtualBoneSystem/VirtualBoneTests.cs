@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using UnityEngine;
+using VirtualBoneSystem;
+using Xunit;
+
+namespace Tests.VirtualBones
+{
+    public class VirtualBoneTests
+    {
+        private static Mesh Quad(float z)
+        {
+            var mesh = new Mesh();
+            mesh.vertices = new[] { new Vector3(0, 0, z), new Vector3(1, 0, z), new Vector3(0, 1, z), new Vector3(1, 1, z) };
+            mesh.normals = new[] { Vector3.back, Vector3.back, Vector3.back, Vector3.back };
+            mesh.tangents = new[] { new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1) };
+            mesh.triangles = new[] { 0, 2, 1, 1, 2, 3 };
+            return mesh;
+        }
+
+        [Fact]
+        public void BodyShapeIsBakedOntoTheClothingThatFollowsIt()
+        {
+            var body = new GameObject("Xuan");
+            Mesh bodyMesh = Quad(0);
+            var fat = new Vector3[4];
+            var thin = new Vector3[4];
+            for (int i = 0; i < 4; i++)
+            {
+                fat[i] = new Vector3(0, 0, -0.5f);
+                thin[i] = new Vector3(0, 0, 0.2f);
+            }
+            bodyMesh.AddBlendShapeFrame("Fat", 100, fat, new Vector3[4], new Vector3[4]);
+            bodyMesh.AddBlendShapeFrame("Thin", 100, thin, new Vector3[4], new Vector3[4]);
+            body.AddComponent<SkinnedMeshRenderer>().sharedMesh = bodyMesh;
+            var cloth = new GameObject("Sock");
+            cloth.transform.position = new Vector3(0, 0, -1);
+            cloth.AddComponent<SkinnedMeshRenderer>().sharedMesh = Quad(0.9f);
+            try
+            {
+                List<BlendShapeData> shapes = VirtualBone.AutoGenerateBlendShape(cloth, body, new[] { "Fat" });
+
+                BlendShapeData shape = Assert.Single(shapes);
+                Assert.Equal("Fat", shape.name);
+                Assert.Equal(100, shape.Weight);
+                Assert.All(shape.deltaVecs, d => Assert.True((d - new Vector3(0, 0, -0.5f)).magnitude < 1e-4f, d.ToString()));
+                VirtualSkin skin = cloth.GetComponent<VirtualSkin>();
+                Assert.NotNull(skin.owner);
+                Assert.Equal(4, skin.virtualVertexs.Count);
+                Assert.Equal(0f, body.GetComponent<SkinnedMeshRenderer>().GetBlendShapeWeight(0));
+                Assert.True((cloth.GetComponent<SkinnedMeshRenderer>().sharedMesh.vertices[3] - new Vector3(1, 1, 0.9f)).magnitude < 1e-4f);
+            }
+            finally
+            {
+                Object.DestroyImmediate(body);
+                Object.DestroyImmediate(cloth);
+            }
+        }
+
+        [Fact]
+        public void StaticPartBecomesASkinnedCopyInPlace()
+        {
+            var part = new GameObject("Heel");
+            part.transform.position = new Vector3(1, 2, 3);
+            part.transform.rotation = Quaternion.Euler(0, 90, 0);
+            Mesh mesh = Quad(0);
+            mesh.name = "HeelMesh";
+            part.AddComponent<MeshFilter>().sharedMesh = mesh;
+            var material = new Material(Shader.Find("Standard"));
+            part.AddComponent<MeshRenderer>().sharedMaterials = new[] { material };
+            GameObject skinned = null;
+            try
+            {
+                AutomaticBindpose.ChangeStaicMeshToSkinMesh(part, new SkinnedMeshRenderer[0], out skinned);
+
+                Assert.Equal("Heel", skinned.name);
+                Assert.Equal(new Vector3(1, 2, 3), skinned.transform.position);
+                var renderer = skinned.GetComponent<SkinnedMeshRenderer>();
+                Assert.NotSame(mesh, renderer.sharedMesh);
+                Assert.Equal("HeelMesh", renderer.sharedMesh.name);
+                Assert.Equal(mesh.vertices, renderer.sharedMesh.vertices);
+                Assert.Same(material, renderer.sharedMaterials[0]);
+            }
+            finally
+            {
+                Object.DestroyImmediate(part);
+                Object.DestroyImmediate(skinned);
+            }
+        }
+    }
+}
