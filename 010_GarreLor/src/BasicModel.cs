@@ -25,7 +25,7 @@ namespace GarreLor
         {
         }
 
-        public BasicModel(string resourceId, LODValue lod, ResStyle style, string category = "")
+        public BasicModel(string resourceId, LODValue lod, ResStyle style = ResStyle.NONE, string category = "")
         {
             ResourceId = resourceId;
             FilePath = resourceId;

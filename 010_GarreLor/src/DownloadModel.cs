@@ -24,6 +24,11 @@ namespace GarreLor
         {
         }
 
+        public DownloadModel(string resourceId, LODValue lod, ResStyle style, FileCategory category, bool exactMatch = false)
+            : base(resourceId, lod, style, category, exactMatch)
+        {
+        }
+
         /// <summary>
         /// The file category on the server (FileCategory's name; empty or NONE for the resource file itself).
         /// </summary>

@@ -5,6 +5,9 @@ using UnityEngine.SceneManagement;
 
 namespace GarreLor
 {
+    // 022_SceneMgr's namespace Scene would hide Unity's Scene here.
+    using Scene = UnityEngine.SceneManagement.Scene;
+
     /// <summary>
     /// Result holder for UnitySceneLoader; Get returns the found GameObject.
     /// </summary>
