@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests.FrameworkShell
+{
+    /// <summary>
+    /// The tests that run the started program: one collection, after which the program's scene is
+    /// unloaded so that the other tests find none of its objects.
+    /// </summary>
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<StartedProgram>
+    {
+    }
+
+    /// <summary>
+    /// The program, started once for the tests by the Player, on a copy of the project's Assets/
+    /// (its dialogs write the configs back there). Input goes through the Player's lines.
+    /// </summary>
+    public class StartedProgram : IDisposable
+    {
+        private static string sDataPath;
+
+        public static string DataPath
+        {
+            get
+            {
+                Start();
+                return sDataPath;
+            }
+        }
+
+        public StartedProgram()
+        {
+            Start();
+        }
+
+        public void Dispose()
+        {
+            SceneManager.LoadScene("Empty");
+            PlayerLoopHost.RunFrame();
+        }
+
+        public static string ConfigPath(string fileName)
+        {
+            return Path.Combine(DataPath, "StreamingAssets/3DFramework/Config/" + fileName);
+        }
+
+        public static void Start()
+        {
+            if (sDataPath != null)
+            {
+                return;
+            }
+            string assets = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(assets, "Assets/Scenes/Main.json")))
+            {
+                assets = Path.GetDirectoryName(assets);
+            }
+            sDataPath = Path.Combine(Path.GetTempPath(), "program-" + Guid.NewGuid().ToString("N"), "Assets");
+            Copy(Path.Combine(assets, "Assets"), sDataPath);
+            Application.dataPath = sDataPath;
+            Player.Player.Start();
+        }
+
+        public static void Input(params string[] lines)
+        {
+            Start();
+            foreach (string line in lines)
+            {
+                Assert.True(Player.Player.Execute(line));
+            }
+        }
+
+        private static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string folder in Directory.GetDirectories(from))
+            {
+                Copy(folder, Path.Combine(to, Path.GetFileName(folder)));
+            }
+        }
+    }
+}
