@@ -1,6 +1,7 @@
 // The JsonData members that the project's renamed LitJson copies (MyLitJson, LITJson, FrameworkCore.Serialize.LitJson, RallaTor.Json
 // and the pieces inside 007 and 093) had and the LitJson package lacks, written once over the package's JsonData.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -105,6 +106,14 @@ namespace LitJson
         public static double AsDouble(this JsonData data)
         {
             return Convert.ToDouble(Value(data), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Adds a new entry to an object (a key it already has throws), as IDictionary.Add does.
+        /// </summary>
+        public static void Add(this JsonData data, string key, JsonData value)
+        {
+            ((IDictionary)data).Add(key, value);
         }
 
         /// <summary>

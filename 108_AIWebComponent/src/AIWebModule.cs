@@ -146,7 +146,7 @@ namespace AIWebComponent
 		public static void Login(string userName, string password,LoginModule.UCHostEnvironment env, string org, Action<bool> callback)
 		{
 			// log in, will call the callback after login
-			LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.CAPACITY, env);
+			LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v1_0, env);
 
 			LoginModule.Instance.onLoginComplete = (object[] arg) =>
 			{
@@ -159,7 +159,7 @@ namespace AIWebComponent
 
 			if (string.IsNullOrEmpty(org))
 			{
-				org = env == LoginModule.UCHostEnvironment.PREPRODUCTION ? "ORG_ESP_APP_PREPROD" : "ORG_ESP_APP_PROD" ;
+				org = env == LoginModule.UCHostEnvironment.PREPROD ? "ORG_ESP_APP_PREPROD" : "ORG_ESP_APP_PROD" ;
 			}
 
 			LoginModule.Instance.CLogin(userName, password, org);
@@ -175,7 +175,7 @@ namespace AIWebComponent
         public string organization;
         public string appid = "";
         public Env env = Env.prod;
-        public LoginModule.UCHostEnvironment loginEnv = LoginModule.UCHostEnvironment.PRODUCTION;
+        public LoginModule.UCHostEnvironment loginEnv = LoginModule.UCHostEnvironment.PROD;
 
         public string app_pushtype = "1";
 

@@ -33,14 +33,22 @@ namespace Tests.PriviZoNetwork
         private readonly bool tls;
         private readonly List<Request> requests = new List<Request>();
 
+        private IWebProxy previousProxy;
+        private bool proxied;
+
+        /// <summary>
+        /// Has the process trust the peers' certificate (the program's own checks, set when it starts, refuse it).
+        /// </summary>
+        public static void Trust()
+        {
+            ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
+                errors == SslPolicyErrors.None || (cert != null && cert.GetCertHashString() == Certificate.GetCertHashString());
+        }
+
         public LocalPeer(bool tls)
         {
             this.tls = tls;
-            if (tls)
-            {
-                ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
-                    errors == SslPolicyErrors.None || (cert != null && cert.GetCertHashString() == Certificate.GetCertHashString());
-            }
+            Trust();
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             new Thread(Serve) { IsBackground = true }.Start();
@@ -58,8 +66,24 @@ namespace Tests.PriviZoNetwork
             get { lock (requests) { return requests.ToArray(); } }
         }
 
+        /// <summary>
+        /// Makes the peer the process's web proxy (the system setting), so that requests to any named host reach it
+        /// (HTTPS through a CONNECT tunnel); Dispose puts the previous proxy back.
+        /// </summary>
+        public LocalPeer AsProxy()
+        {
+            previousProxy = WebRequest.DefaultWebProxy;
+            proxied = true;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
+            return this;
+        }
+
         public void Dispose()
         {
+            if (proxied)
+            {
+                WebRequest.DefaultWebProxy = previousProxy;
+            }
             listener.Stop();
         }
 
@@ -89,12 +113,22 @@ namespace Tests.PriviZoNetwork
                     Stream stream = client.GetStream();
                     if (tls)
                     {
-                        SslStream ssl = new SslStream(stream);
-                        ssl.AuthenticateAsServer(Certificate, false, SslProtocols.Tls12, false);
-                        stream = ssl;
+                        stream = Secure(stream);
                     }
                     string[] first = ReadLine(stream).Split(' ');
-                    Request request = new Request { Method = first[0], Path = first[1] };
+                    if (first[0] == "CONNECT")
+                    {
+                        while (ReadLine(stream).Length > 0)
+                        {
+                        }
+                        byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+                        stream.Write(established, 0, established.Length);
+                        stream = Secure(stream);
+                        first = ReadLine(stream).Split(' ');
+                    }
+                    // A proxy is asked for the whole address.
+                    string path = first[1].StartsWith("http://") ? new Uri(first[1]).PathAndQuery : first[1];
+                    Request request = new Request { Method = first[0], Path = path };
                     for (string line = ReadLine(stream); line.Length > 0; line = ReadLine(stream))
                     {
                         int colon = line.IndexOf(':');
@@ -124,6 +158,13 @@ namespace Tests.PriviZoNetwork
                 {
                 }
             }
+        }
+
+        private static Stream Secure(Stream stream)
+        {
+            SslStream ssl = new SslStream(stream);
+            ssl.AuthenticateAsServer(Certificate, false, SslProtocols.Tls12, false);
+            return ssl;
         }
 
         private static string ReadLine(Stream stream)

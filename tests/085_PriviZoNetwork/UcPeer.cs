@@ -26,6 +26,7 @@ namespace Tests.PriviZoNetwork
                 File.WriteAllText(ini, "UC_Host093|127.0.0.1:" + peer.Port + "\nV_PROD|https://127.0.0.1:" + peer.Port + "\n");
                 UrlManager.ContentConfigPath = ini;
             }
+            LocalPeer.Trust();
             LoginModule.Instance.SetUCHost();
             peer.Handler = null;
             return peer;
