@@ -231,7 +231,7 @@ namespace PriviZo.ActionComponent
             {
                 m_target.gameObject.SetActive(targetOriActive);
             }
-            ActionModuleEvent.OnActionRevertEvent(actionData);
+            ActionModuleEvent.OnActionRevertEvent.Invoke(actionData);
         }
         /// <summary>
         /// Quit or hide-after-play hides the target; since that branch runs first, the
@@ -255,7 +255,7 @@ namespace PriviZo.ActionComponent
             
             if (this.ActionData != null)
             {
-                ActionModuleEvent.OnActionCompleteEvent( this.ActionData );
+                ActionModuleEvent.OnActionCompleteEvent.Invoke( this.ActionData );
             }
         }
         internal virtual void SyncActionData()

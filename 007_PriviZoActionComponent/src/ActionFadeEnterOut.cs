@@ -229,7 +229,7 @@ namespace PriviZo.ActionComponent
 
             // The init event is expected to fill TextInfo, WordTrans, WordCount and MoveDirection
             // on _param, and the branch below depends on them, so it must run first.
-            ActionModuleEvent.OnFadeInitEvent(_param);
+            ActionModuleEvent.OnFadeInitEvent.Invoke(_param);
 
             _totalTime = GetTotalPlayTime();
             _currentTime = 0f;
@@ -241,7 +241,7 @@ namespace PriviZo.ActionComponent
                 {
                     _isOneByOne = true;
                     //停止后需要恢复状态
-                    ActionModuleEvent.OnFadeStartEvent(_param);
+                    ActionModuleEvent.OnFadeStartEvent.Invoke(_param);
 
                     int wordCount = _param.WordCount;
                     List<List<Transform>> wordTrans = _param.WordTrans;
@@ -660,7 +660,7 @@ namespace PriviZo.ActionComponent
 
             if (_isOneByOne)
             {
-                ActionModuleEvent.OnFadeStopEvent(_param);
+                ActionModuleEvent.OnFadeStopEvent.Invoke(_param);
             }
 
             _executingActions.Clear();

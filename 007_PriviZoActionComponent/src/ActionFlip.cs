@@ -179,11 +179,11 @@ namespace PriviZo.ActionComponent
             // without touching the target.
             if (canDoPositionAction && canDoRotationAction)
             {
-                ActionModuleEvent.OnFilpInitEvent(_param);
+                ActionModuleEvent.OnFilpInitEvent.Invoke(_param);
 
                 if (p.oneByOne && _param.TextInfo != null)
                 {
-                    ActionModuleEvent.OnFilpStartEvent(_param);
+                    ActionModuleEvent.OnFilpStartEvent.Invoke(_param);
 
                     int wordCount = _param.WordCount;
                     List<List<Transform>> wordTrans = _param.WordTrans;
@@ -392,7 +392,7 @@ namespace PriviZo.ActionComponent
             }
             _executingActions.Clear();
 
-            ActionModuleEvent.OnFilpStopEvent(_param);
+            ActionModuleEvent.OnFilpStopEvent.Invoke(_param);
             _curve = null;
             _param = null;
 

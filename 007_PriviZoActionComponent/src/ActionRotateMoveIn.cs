@@ -30,6 +30,16 @@ namespace PriviZo.ActionComponent
         /// 底部飞入
         /// </summary>
         ENTER_FROM_BOTTOM,
+
+        /// <summary>
+        /// 近点进入: a fade-in enters from the near side of its rest position
+        /// </summary>
+        NearPoint,
+
+        /// <summary>
+        /// 远点进入: a fade-in enters from the far side of its rest position
+        /// </summary>
+        FarPoint,
     }
 
     /// <summary>
@@ -196,7 +206,7 @@ namespace PriviZo.ActionComponent
 
             if (Target != null)
             {
-                LogHelper.Log(string.Format("ActionRotateMoveIn beforeLocalPos:{0};endPos:{1}", Target.localPosition, endPos), LogHelper.LogType.Log);
+                LogHelper.Log(string.Format("ActionRotateMoveIn beforeLocalPos:{0};endPos:{1}", Target.localPosition, endPos), LogHelper.LogType.Info);
                 if (canDoPositionAction)
                 {
                     // The object is placed at its resting position and the rotation from before

@@ -102,7 +102,7 @@ namespace PriviZo.ActionComponent
                 Speed = _speed,
                 TotalTime = preTime
             };
-            ActionModuleEvent.OnSwingTextStartEvent(_param);
+            ActionModuleEvent.OnSwingTextStartEvent.Invoke(_param);
         }
 
 
@@ -192,7 +192,7 @@ namespace PriviZo.ActionComponent
             // Handlers get the angle before this frame's step, so the clamped values 0 and
             // _maxAngle are each sent once.
             _param.CurrentAngle = _currentAngle;
-            ActionModuleEvent.OnSwingTextUpdateWholeEvent(_param);
+            ActionModuleEvent.OnSwingTextUpdateWholeEvent.Invoke(_param);
 
             if (_direction % 2 == 0)
             {
@@ -218,7 +218,7 @@ namespace PriviZo.ActionComponent
         {
             _time += Time.deltaTime;
             _param.UpdateTime = _time;
-            ActionModuleEvent.OnSwingTextUpdateOneByOneEvent(_param);
+            ActionModuleEvent.OnSwingTextUpdateOneByOneEvent.Invoke(_param);
 
             if (_blendDatas.Count == 0)
             {
@@ -232,7 +232,7 @@ namespace PriviZo.ActionComponent
 
         private void OnStop()
         {
-            ActionModuleEvent.OnSwingTextStopEvent(_param);
+            ActionModuleEvent.OnSwingTextStopEvent.Invoke(_param);
             _time = 0;
             _param = null;
         }

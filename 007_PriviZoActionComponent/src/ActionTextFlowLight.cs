@@ -165,7 +165,7 @@ namespace PriviZo.ActionComponent
             // instead of depending on each Update.
             effect.OnTimerComplete += Complete;
 
-            ActionModuleEvent.OnFlowLightStartEvent(_param);
+            ActionModuleEvent.OnFlowLightStartEvent.Invoke(_param);
             
             // The timer covers two sweep-and-gap cycles, which is twice the play time. For 4 s it
             // runs 8 s.
@@ -194,7 +194,7 @@ namespace PriviZo.ActionComponent
 
             if (_param != null)
             {
-                ActionModuleEvent.OnFlowLightStopEvent(_param);
+                ActionModuleEvent.OnFlowLightStopEvent.Invoke(_param);
                 _param = null;
             }
             base.Revert();
@@ -222,7 +222,7 @@ namespace PriviZo.ActionComponent
 
             if (_param != null)
             {
-                ActionModuleEvent.OnFlowLightStopEvent(_param);
+                ActionModuleEvent.OnFlowLightStopEvent.Invoke(_param);
                 _param = null;
             }
             base.Complete();
@@ -236,7 +236,7 @@ namespace PriviZo.ActionComponent
                 if (_param != null)
                 {
                     _param.Runtime = _param.Runtime + Time.deltaTime;
-                    ActionModuleEvent.OnFlowLightUpdateEvent(_param);
+                    ActionModuleEvent.OnFlowLightUpdateEvent.Invoke(_param);
                 }
             }
         }

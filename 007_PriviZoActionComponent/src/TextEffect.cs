@@ -75,7 +75,7 @@ namespace PriviZo.ActionComponent
 
         IEnumerator SetFontEffect(TextEffectStyle textEffectStyle, object value, float duration)
         {
-            ActionModuleEvent.OnSetFontEffectEvent(_objText, textEffectStyle, value, _paragraphInfoIndex);
+            ActionModuleEvent.OnSetFontEffectEvent.Invoke(_objText, textEffectStyle, value, _paragraphInfoIndex);
             float timer = 0;
             // The style stays applied for the full duration and is then undone through OnStop.
             while (timer <= duration)
@@ -108,7 +108,7 @@ namespace PriviZo.ActionComponent
                         StopCoroutine(_curRunCoroutine);
                         _curRunCoroutine = null;
                     }
-                    ActionModuleEvent.OnStopFontEffectEvent(_objText, _curRunEffectStyle, beforeEffectValue, _paragraphInfoIndex);
+                    ActionModuleEvent.OnStopFontEffectEvent.Invoke(_objText, _curRunEffectStyle, beforeEffectValue, _paragraphInfoIndex);
                 }
                 _curRunEffectStyle = TextEffectStyle.None;
             }
@@ -133,7 +133,7 @@ namespace PriviZo.ActionComponent
 
         void SetTextFontSize(float textFontSize)
         {
-            ActionModuleEvent.OnSetTextFontSizeEvent(_objText, textFontSize);
+            ActionModuleEvent.OnSetTextFontSizeEvent.Invoke(_objText, textFontSize);
         }
     }
 }

@@ -1,0 +1,16 @@
+namespace PriviZo.ActionComponent
+{
+    /// <summary>
+    /// How fast an action plays, slowest first.
+    /// </summary>
+    public enum ActionSpeedType
+    {
+        VeryVerySlow,
+        VerySlow,
+        LittleSlow,
+        Slow,
+        Normal,
+        Fast,
+        VeryFast,
+    }
+}

@@ -1,0 +1,60 @@
+namespace PriviZo.ActionComponent
+{
+    /// <summary>
+    /// The actions the editor offers. An action's template id is the name of its value, and the default action table
+    /// (DefaultAction) lists each value's number with its group and template.
+    /// </summary>
+    public enum ActionTypeID
+    {
+        None,
+
+        // 入场
+        Appear,
+        FadeIn,
+        FlyIn,
+        BlindIn,
+        BoxIn,
+        CircleIn,
+        RhombusIn,
+        WheelIn,
+        JumpIn,
+        RotateIn,
+        RotateMoveIn,
+        ToyCar,
+        EnterFade,
+
+        // 退场
+        Disappear,
+        FadeOut,
+        FlyOut,
+        BlindsOut,
+        BoxOut,
+        CircleOut,
+        RhombusOut,
+        WheelOut,
+        JumpOut,
+        RotateOut,
+        RotateMoveOut,
+        OutFade,
+
+        // 强调
+        BoldShow,
+        EnlargeShrink,
+        Gyroscope,
+        Flip,
+        OpenText,
+        Swing2D,
+        Swing3D,
+        TextFlowLight,
+        Turntable,
+        VariableTurntable,
+
+        // 路径
+        MoveUp,
+        MoveDown,
+        MoveLeft,
+        MoveRight,
+        MoveRightUp,
+        MoveRightDown,
+    }
+}
