@@ -11,8 +11,6 @@ namespace GarreLor
     /// </summary>
     public class DownloadBody
     {
-        public string identifier;
-
         public Dictionary<string, Tech_infoItem> tech_info;
 
         [JsonProperty("preview")]

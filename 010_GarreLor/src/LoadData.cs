@@ -32,10 +32,6 @@ namespace GarreLor
         public DelegateLoadFinished DgLoadFinished;
         public Action<LoadProgress> ProgressAction;
 
-        public LoadData()
-        {
-        }
-
         public LoadData(LoaderResType type, string resourceId, LODValue lod, ResStyle style, bool important, string category, bool isAlwaysNew,
             DelegateLoadFinished dgLoadFinished = null, Action<LoadProgress> progressAction = null, bool exactMatch = false)
         {

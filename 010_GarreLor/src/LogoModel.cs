@@ -15,10 +15,6 @@ namespace GarreLor
         /// </summary>
         public bool isAlwaysNew;
 
-        public LogoModel()
-        {
-        }
-
         public LogoModel(string resourceId, LogoType logoType, CameraPos cameraPos, LogoSize sizeValue, ImageSize imageSize, bool isAlwaysNew)
             : base(resourceId, LODValue.LOD0, ResStyle.NONE)
         {
