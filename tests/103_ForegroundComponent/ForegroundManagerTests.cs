@@ -13,8 +13,8 @@ namespace Tests.Foreground
         {
             DependencyInjection.Build(new[] { typeof(ForegroundManager).Assembly });
             var manager = DependencyInjection.Container.Resolve<ForegroundManager>();
-            var mainCamera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            mainCamera.depth = 2;
+            GameObject made = Camera.main == null ? new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" } : null;
+            Camera mainCamera = Camera.main;
             var prefab = new GameObject("Snow");
             new GameObject("Flakes").transform.SetParent(prefab.transform);
             var data = new ForegroundDecorationData { id = "fg-1", name = "Snow" };
@@ -26,7 +26,7 @@ namespace Tests.Foreground
                 Assert.Same(first, second);
                 Assert.Same(manager, DependencyInjection.Container.Resolve<ForegroundManager>());
                 Camera camera = manager.ForegroundCamera;
-                Assert.Equal(3, camera.depth);
+                Assert.Equal(mainCamera.depth + 1, camera.depth);
                 Assert.Equal(1 << 20, camera.cullingMask);
                 Transform root = first.Root.transform;
                 Assert.Same(camera.transform, root.parent);
@@ -52,7 +52,8 @@ namespace Tests.Foreground
             finally
             {
                 manager.DeleteForeground("fg-1");
-                Object.DestroyImmediate(mainCamera.gameObject);
+                Object.DestroyImmediate(mainCamera.GetComponent<FgCameraFade>());
+                Object.DestroyImmediate(made);
                 Object.DestroyImmediate(manager.ForegroundCamera.gameObject);
                 Object.DestroyImmediate(prefab);
             }
