@@ -132,14 +132,14 @@ namespace PriviZo.MobileControl
                 // environment is put back right after the call, so other login users keep their
                 // own setting.
                 int envType = LoginModule.Instance.GetUCEnvironmentType();
-                LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.one, LoginModule.UCHostEnvironment.prod);
+                LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v1_0, LoginModule.UCHostEnvironment.PROD);
                 LoginModule.Instance.CLoginS(
                     loginUser,
                     "<password>",
                     "<org-name>",
                     OnLoginSuccess,
                     OnloginFaild);
-                LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.one, (LoginModule.UCHostEnvironment) envType);
+                LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v1_0, (LoginModule.UCHostEnvironment) envType);
                 // Starts a fallback check one second later; when no login data has arrived by then
                 // the module is initialised without an account.
                 Task.CreateTask(CheckLogin(), true);

@@ -14,7 +14,7 @@ namespace PriviZo.MobileControl
     /// Native entry points of the Mobile library; the string arguments are UTF-16 or ANSI depending
     /// on each CharSet, which must match what the library expects.
     /// </summary>
-    static class MobileSdk
+    static partial class MobileSdk
     {
         /// <summary>
         /// The values start at 0 and are passed as integers to SetCallbackFunc, so their order must
