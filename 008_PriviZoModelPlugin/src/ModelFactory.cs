@@ -31,7 +31,7 @@ namespace PriviZo.ModelPlugin
             {
                 string path = GarreLor.ResFactory.Instance.GetFilePathByResourceId(data.ResFile, string.Empty, string.Empty, string.Empty);
                 data.AbsolutePath = path;
-                data.modelProgres = ItemDataModel.ModelProgres.Loading;
+                data.modelProgres = ItemDataModel.ModelProgres.YES;
             }
 
             ItemModel itemModel = new ItemModel(data);

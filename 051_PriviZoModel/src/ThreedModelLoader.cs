@@ -123,7 +123,7 @@ namespace PriviZo.Model
                         string[] scenePaths = bundleRequest.assetBundle.GetAllScenePaths();
                         for (int i = 0; i < scenePaths.Length; i++)
                         {
-                            Scene scene = SceneManager.GetSceneByPath(scenePaths[i]);
+                            UnityEngine.SceneManagement.Scene scene = SceneManager.GetSceneByPath(scenePaths[i]);
                             // Scenes in the bundle are loaded additively by file name without
                             // being awaited, and before the bundle is unloaded.
                             SceneManager.LoadSceneAsync(Path.GetFileNameWithoutExtension(scenePaths[i]), LoadSceneMode.Additive);

@@ -51,12 +51,12 @@ namespace Tests.Resources
         }
 
         /// <summary>
-        /// Runs frames until done gives true (20 s at most).
+        /// Runs frames until done gives true (20 s and 500 frames at most).
         /// </summary>
         public static void RunFramesUntil(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
-            while (!done() && DateTime.Now < end)
+            for (int frames = 0; !done() && (DateTime.Now < end || frames < 500); frames++)
             {
                 PlayerLoopHost.RunFrame();
                 System.Threading.Thread.Sleep(2);

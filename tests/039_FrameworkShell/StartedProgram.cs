@@ -8,7 +8,8 @@ namespace Tests.FrameworkShell
 {
     /// <summary>
     /// The tests that run the started program: one collection, after which the program's scene is
-    /// unloaded so that the other tests find none of its objects.
+    /// unloaded, its resource cache closed and the project's Assets/ given back, so that the other
+    /// tests find none of its objects.
     /// </summary>
     [CollectionDefinition("Program")]
     public class ProgramCollection : ICollectionFixture<StartedProgram>
@@ -22,6 +23,7 @@ namespace Tests.FrameworkShell
     public class StartedProgram : IDisposable
     {
         private static string sDataPath;
+        private static string sProjectDataPath;
 
         public static string DataPath
         {
@@ -41,6 +43,8 @@ namespace Tests.FrameworkShell
         {
             SceneManager.LoadScene("Empty");
             PlayerLoopHost.RunFrame();
+            GarreLor.ResFactory.Instance.CloseCache();
+            Application.dataPath = sProjectDataPath;
         }
 
         public static string ConfigPath(string fileName)
@@ -61,6 +65,7 @@ namespace Tests.FrameworkShell
             }
             sDataPath = Path.Combine(Path.GetTempPath(), "program-" + Guid.NewGuid().ToString("N"), "Assets");
             Copy(Path.Combine(assets, "Assets"), sDataPath);
+            sProjectDataPath = Application.dataPath;
             Application.dataPath = sDataPath;
             Player.Player.Start();
         }
