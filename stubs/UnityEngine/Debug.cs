@@ -27,6 +27,11 @@ namespace UnityEngine
             Write(LogType.Log, string.Format(format, args));
         }
 
+        public static void LogFormat(Object context, string format, params object[] args)
+        {
+            Write(LogType.Log, string.Format(format, args));
+        }
+
         public static void LogWarning(object message)
         {
             Write(LogType.Warning, message);
@@ -42,6 +47,11 @@ namespace UnityEngine
             Write(LogType.Warning, string.Format(format, args));
         }
 
+        public static void LogWarningFormat(Object context, string format, params object[] args)
+        {
+            Write(LogType.Warning, string.Format(format, args));
+        }
+
         public static void LogError(object message)
         {
             Write(LogType.Error, message);
@@ -53,6 +63,11 @@ namespace UnityEngine
         }
 
         public static void LogErrorFormat(string format, params object[] args)
+        {
+            Write(LogType.Error, string.Format(format, args));
+        }
+
+        public static void LogErrorFormat(Object context, string format, params object[] args)
         {
             Write(LogType.Error, string.Format(format, args));
         }
