@@ -227,7 +227,7 @@ namespace WeatherPlugin
 
         public void RefreshWeathByTime(int hour, int minute)
         {
-            WeatherModule.WeatherFactory.Instance.RefreshWeatherByTime(hour, minute);
+            WeatherFactory.Instance.RefreshWeatherByTime(hour, minute);
         }
     }
 }
