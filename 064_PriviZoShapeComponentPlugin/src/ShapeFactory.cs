@@ -31,7 +31,7 @@ namespace PriviZo.ShapeComponentPlugin
                 throw new ArgumentNullException("parent");
             }
             //通过json序列化方法转成特定的泛型类型
-            ItemDataShape2D newDate = buildParam.ConvertJsonStringToInstance<ItemDataShape2D>();
+            ItemDataShape2D newDate = DataConvertUtility.ConvertJsonStringToInstance<ItemDataShape2D>(buildParam);
 
             ItemShape2D _itemShape2D;
             _itemShape2D = new ItemShape2D(newDate);

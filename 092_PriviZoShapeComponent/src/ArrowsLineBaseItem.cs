@@ -4,13 +4,11 @@ using UnityEngine.UI;
 using SVGImporter;
 using SVGImporter.Data;
 using SVGImporter.Rendering;
-using SVGImporter.Shapes;
 using SVGImporter.Utils;
 using Newtonsoft.Json;
 using SVGImporter.Document;
 using NSVGImporter.Data;
 using Debug = UnityEngine.Debug;
-using SVGImporter.Serialization;
 
 namespace PriviZo.ShapeComponent
 {
@@ -61,7 +59,7 @@ namespace PriviZo.ShapeComponent
         private ISVGRenderer[] _backTriangleRender = new ISVGRenderer[2];
         private SVGAssetNew[] _backTriangleAssets = new SVGAssetNew[2];
 
-        private eQuadrant _DragEndQuadrant = eQuadrant.third;
+        private eQuadrant _DragEndQuadrant = eQuadrant.eQuadrantThird;
         private Vector3 _reverseGizmo = new Vector3(0, 0, 0);
         private Vector3 _dragGizmo = new Vector3(0, 0, 0);
 

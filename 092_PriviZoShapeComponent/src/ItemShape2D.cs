@@ -143,7 +143,7 @@ namespace PriviZo.ShapeComponent
 			
         	//处理材质问题
 			PatchMat();
-			ShapeModuleEvent.OnCreateShapeGameObjectEventCallBack(objshape);
+			ShapeModuleEvent.OnCreateShapeGameObjectEventCallBack.Invoke(objshape);
 			callback?.Invoke();
 		}
 
@@ -185,7 +185,7 @@ namespace PriviZo.ShapeComponent
 			// size is set again below once the data is applied.
 			rect.sizeDelta = new Vector2(Width ==0f? 1:Width, Height ==0f? 1:Height);
 			Root.AddComponent<BoxCollider>();
-			Root.AddComponent<ItemBounds>();
+			_bound = Root.AddComponent<ItemShapeBound>();
 			var canvas = Root.AddComponent<Canvas>();
 			canvas.additionalShaderChannels = AdditionalCanvasShaderChannels.Normal;
 			// CreatInstanceForParse is expected to fill CurrentType. CurrentType is used without a
@@ -291,7 +291,7 @@ namespace PriviZo.ShapeComponent
 			InnerShow();
 			if (needCaptureShot)
 			{
-				ShapeModuleEvent.OnShapeCaptureShotCallBack();
+				ShapeModuleEvent.OnShapeCaptureShotCallBack.Invoke();
 			}
 		}
 
@@ -329,14 +329,14 @@ namespace PriviZo.ShapeComponent
 				CurrentType.SvgAssets.SvgComponent = _svgComponent;
 			}
 			Fresh(true);
-			ShapeModuleEvent.OnRefreshShapeEditRelatedUIEventCallBack(this);
-		    ShapeModuleEvent.OnRefreshSvgMesh(Root);
+			ShapeModuleEvent.OnRefreshShapeEditRelatedUIEventCallBack.Invoke(this);
+		    ShapeModuleEvent.OnRefreshSvgMesh.Invoke(Root);
 		}
 		
 		private void ChangeSvg( string svgcontent,ShapeBasicType shapetype)
 		{
 			var oldsvg=(CurrentType.SvgAssets as SVGAssetNew).SvgFile;
-			ShapeModuleEvent.OnRecodeChangeSvgOperationEventCallBack(Root, shapetype, LastValue, svgcontent);
+			ShapeModuleEvent.OnRecodeChangeSvgOperationEventCallBack.Invoke(Root, shapetype, LastValue, svgcontent);
 		}
 
 
@@ -567,10 +567,10 @@ namespace PriviZo.ShapeComponent
 				CurrentType.Property.FillProperty.SvgAsset = CurrentType.SvgAssets;
 			}
 			Fresh(needCaptureSnap);
-			ShapeModuleEvent.OnRefreshShapeEditRelatedUIEventCallBack(this);
+			ShapeModuleEvent.OnRefreshShapeEditRelatedUIEventCallBack.Invoke(this);
 			if (needRecord)
 			{
-				ShapeModuleEvent.OnRecodeOperationEventCallBack(Root, LastProp, CurrentType.Property,lastshapeStyleIdold);
+				ShapeModuleEvent.OnRecodeOperationEventCallBack.Invoke(Root, LastProp, CurrentType.Property,lastshapeStyleIdold);
 			}
 		}
 

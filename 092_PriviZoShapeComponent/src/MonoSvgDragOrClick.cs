@@ -74,7 +74,7 @@ namespace PriviZo.ShapeComponent
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            ShapeModuleEvent.OnShapeDragOrClickGuideCallBack();
+            ShapeModuleEvent.OnShapeDragOrClickGuideCallBack.Invoke();
         }
     }
 }

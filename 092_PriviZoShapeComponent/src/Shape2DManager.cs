@@ -136,7 +136,7 @@ namespace PriviZo.ShapeComponent
 
             IsInsert = false;
 
-            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack(true);
+            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack.Invoke(true);
             // Set only at the end, so CancelCreatingShape has something to cancel only after an
             // insert has finished.
             _shapeInitButNotShow = true;
@@ -149,7 +149,7 @@ namespace PriviZo.ShapeComponent
         /// </summary>
         public ItemShape2D InsertShapeForCut(Shape shape)
         {
-            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack(false);
+            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack.Invoke(false);
             var _svgasset = new SVGAssetNew();
             var item = Shape2DFactory.FactoryGetInstance(shape.ShapeType, shape.GroupType);
             if (shape.GroupType == ShapeTypeGroup.LINE)
@@ -166,7 +166,7 @@ namespace PriviZo.ShapeComponent
 
             ItemShape2D itemShape2DData = new ItemShape2D(temData);
 
-            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack(true);
+            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack.Invoke(true);
             return itemShape2DData;
         }
 
@@ -261,7 +261,7 @@ namespace PriviZo.ShapeComponent
             }
 
             ItemShape2D temDataShape2D = new ItemShape2D(temData);
-            temDataShape2D.Create(parent == null ? null : parent.gameObject);
+            temDataShape2D.Create(parent == null ? null : parent.gameObject, null);
             temDataShape2D.Root.name = name;
             CurrentSelect = temDataShape2D;
             return temDataShape2D.Root;
@@ -269,7 +269,7 @@ namespace PriviZo.ShapeComponent
 
         private void DealDragAndClick()
         {
-            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack(false);
+            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack.Invoke(false);
             DragEvent.StartDragOrClick(true);
         }
 
@@ -300,7 +300,7 @@ namespace PriviZo.ShapeComponent
             var item = ShapeModule.Instance.CurrentSelectedItemInstance;
             if (item != null)
             {
-                item.OnUpdateSvgFile(svgcontent, shapetype);
+                item.OnUpdateSvgFile(svgcontent, shapetype, true, true);
             }
         }
 
@@ -318,11 +318,11 @@ namespace PriviZo.ShapeComponent
             // would throw here.
             CurrentSelect.Fresh(true);
 
-            ShapeModuleEvent.OnEditorObjectSelectionActive();
+            ShapeModuleEvent.OnEditorObjectSelectionActive.Invoke();
 
             DragEvent.StartDragOrClick(false);
 
-            ShapeModuleEvent.OnMouseClickEventCallBack(CurrentSelect, insertpoint);
+            ShapeModuleEvent.OnMouseClickEventCallBack.Invoke(CurrentSelect, insertpoint);
 
             // The shape has now been placed, so a later outside click no longer cancels it.
             _shapeInitButNotShow = false;
@@ -332,7 +332,7 @@ namespace PriviZo.ShapeComponent
 
         public void OnBeginDrag(Vector3 startpoint)
         {
-            ShapeModuleEvent.OnBeginDragEventCallBack(CurrentSelect, startpoint);
+            ShapeModuleEvent.OnBeginDragEventCallBack.Invoke(CurrentSelect, startpoint);
 
             DragEvent.OnBeginDrag(startpoint);
 
@@ -346,13 +346,13 @@ namespace PriviZo.ShapeComponent
             currentdrag.OnEndDrag();
 
             //拖拽后清除所有选中状态
-            ShapeModuleEvent.OnEndDragEventClearSelectionCallBack();
+            ShapeModuleEvent.OnEndDragEventClearSelectionCallBack.Invoke();
 
             // SyncData runs after the selection is cleared and before listeners get the
             // end-of-drag callback.
             CurrentSelect.SyncData();
 
-            ShapeModuleEvent.OnEndDragEventCallBack(CurrentSelect);
+            ShapeModuleEvent.OnEndDragEventCallBack.Invoke(CurrentSelect);
 
             CurrentSelect.GenerateComplete();
         }
@@ -417,7 +417,7 @@ namespace PriviZo.ShapeComponent
 
             DragEvent.StartDragOrClick(false);
 
-            ShapeModuleEvent.OnCancelCreatingShapeEventCallBack(CurrentSelect);
+            ShapeModuleEvent.OnCancelCreatingShapeEventCallBack.Invoke(CurrentSelect);
 
             _shapeInitButNotShow = false;
         }

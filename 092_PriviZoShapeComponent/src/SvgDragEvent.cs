@@ -139,14 +139,14 @@ namespace PriviZo.ShapeComponent
             {
                 // The hotspot is the middle of the texture, so the centre of the cross marks the
                 // pointer.
-                ShapeModuleEvent.onShowCursorRightNowEventCallBack(ShapeCursorType.TextCrossLine, CursorTexture,
+                ShapeModuleEvent.onShowCursorRightNowEventCallBack.Invoke(ShapeCursorType.TextCrossLine, CursorTexture,
                     new Vector2(CursorTexture.width * 0.5f, CursorTexture.height * 0.5f));
             }
         }
 
         public void ResetCursor()
         {
-            ShapeModuleEvent.OnResetCursorEventCallBack(ShapeCursorType.TextCrossLine);
+            ShapeModuleEvent.OnResetCursorEventCallBack.Invoke(ShapeCursorType.TextCrossLine);
         }
     }
 }
