@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Microsoft.Win32;
+using PriviZo.MobileControl;
 using Debug = UnityEngine.Debug;
 
 public class WinWindow : MonoBehaviour
