@@ -1,4 +1,5 @@
 using UnityEngine;
+using GifPlugin.CSharp;
 
 namespace ImageBgComponent
 {

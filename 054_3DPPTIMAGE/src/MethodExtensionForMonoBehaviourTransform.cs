@@ -80,5 +80,17 @@ namespace _3DPPT_IMAGE
 
             return t;
         }
+
+        /// <summary>
+        /// Fits the object's BoxCollider (added when missing) to the bounds of its rect and its
+        /// children's, flat in depth.
+        /// </summary>
+        public static void SetBoxCollider(this Transform tran)
+        {
+            BoxCollider boxCollider = tran.GetOrAddComponent<BoxCollider>();
+            Bounds bounds = RectTransformUtility.CalculateRelativeRectTransformBounds(tran);
+            boxCollider.center = bounds.center;
+            boxCollider.size = new Vector3(bounds.size.x, bounds.size.y, 0);
+        }
     }
 }

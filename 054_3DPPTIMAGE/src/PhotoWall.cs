@@ -5,7 +5,7 @@ using UnityEngine;
 using System.IO;
 using PriviZo.DataProvider.BaseData;
 using UnityEngine.UI;
-using _3DPPT_IMAGE.Scripts.PhotoWallAnimStyle;
+using PhotoWallAnimStyle;
 using PriviZo.DataProvider.DataConvert;
 namespace _3DPPT_IMAGE
 {

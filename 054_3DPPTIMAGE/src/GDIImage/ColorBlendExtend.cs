@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using UnityEngine;
+using Color = System.Drawing.Color;
 
 namespace _3DPPT_IMAGE.GDIImage
 {

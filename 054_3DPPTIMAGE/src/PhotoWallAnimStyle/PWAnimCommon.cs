@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using static _3DPPT_IMAGE.LayoutData;
+using _3DPPT_IMAGE;
 
 namespace PhotoWallAnimStyle
 {

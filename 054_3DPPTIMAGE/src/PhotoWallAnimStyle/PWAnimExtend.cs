@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using _3DPPT_IMAGE;
-using static _3DPPT_IMAGE.LayoutData;
 
 namespace PhotoWallAnimStyle
 {

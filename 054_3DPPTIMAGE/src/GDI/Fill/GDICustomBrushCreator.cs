@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using _3DPPT_IMAGE.Data.Shape;
 
 using Debug = UnityEngine.Debug;
 using Color = System.Drawing.Color;
