@@ -1,3 +1,4 @@
+using PriviZo.ExtendFileData;
 using UnityEngine;
 
 namespace PriviZo.AssimpTriLib
