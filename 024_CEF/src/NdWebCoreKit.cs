@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Task = CEF.Task;
+using Task = ND3DPPTCommon.Task;
 
 namespace CEF
 {

@@ -6,6 +6,7 @@ using HsCursor;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Task = ND3DPPTCommon.Task;
 
 namespace CEF
 {
@@ -317,14 +318,14 @@ namespace CEF
         }
  
         /// <summary>
-        /// Adds an NdWebUIRawImage the first time only; later calls reuse the existing component
+        /// Adds a SymeVanUIRawImage the first time only; later calls reuse the existing component
         /// and registration.
         /// </summary>
         protected void InitializeComponent()
         {
             if (_webComponent == null)
             {
-                _webComponent = new WebComponent(gameObject.AddComponent<NdWebUIRawImage>());
+                _webComponent = new WebComponent(gameObject.AddComponent<SymeVanUIRawImage>());
                 WebComponentsMgr.Instance.Add(GetHashCode(), this);
             }
         }

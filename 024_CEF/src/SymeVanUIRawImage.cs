@@ -9,7 +9,7 @@ namespace CEF {
     /// check.
     /// </summary>
     [RequireComponent(typeof(RawImage))]
-    internal class SymeVanUIRawImage : SymeVanContent, IPointerExitHandler {
+    internal class SymeVanUIRawImage : NdWebContent, IPointerExitHandler {
         /// <summary>
         /// Reused on every hit test so that no new list is allocated each frame.
         /// </summary>

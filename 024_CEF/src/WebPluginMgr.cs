@@ -88,13 +88,13 @@ namespace CEF
                 }
 
 
-                // The flag is set before the core starts. If SymeVanCoreKit.Init then returns
+                // The flag is set before the core starts. If NdWebCoreKit.Init then returns
                 // false, the flag stays set and later calls return true.
                 _bInitialize = true;
                 _packageDir = packageDir;
                 InternalPluginHelper.Init();
                 KitProcessHandler.DefaultStartPackageNodeServer = defaultStartPackageNode;
-                retValue = SymeVanCoreKit.Init(hAppWnd, webkitDir, packageDir, cefKitDir);
+                retValue = NdWebCoreKit.Init(hAppWnd, webkitDir, packageDir, cefKitDir);
                 
             }
             catch (Exception)
@@ -110,7 +110,7 @@ namespace CEF
         public static void UnInit()
         {
             WebComponentsMgr.UnInitialize();
-            SymeVanCoreKit.UnInit();
+            NdWebCoreKit.UnInit();
             if (UninitializeSelf_On_ApplicationQuit)
             {
                 QuariVikLib.Instance.ReleaseInPlayer();
@@ -125,7 +125,7 @@ namespace CEF
         public static void Release()
         {
             WebComponentsMgr.UnInitialize();
-            SymeVanCoreKit.UnInit();
+            NdWebCoreKit.UnInit();
             QuariVikLib.Instance.ReleaseInPlayer();
             _bInitialize = false;
             IDGenerator.Reset();
