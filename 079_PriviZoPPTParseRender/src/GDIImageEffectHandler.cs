@@ -20,7 +20,7 @@ namespace PriviZo.PPTParseRender
             bool isTrans = false;
             // Only PNG files can carry alpha worth keeping; any other format gets a plain 2x2
             // block of the shadow colour.
-            if (ImageFileReader.GetImageFormat(filePath) == PImageFormat.Png)
+            if ((PImageFormat)_3DPPT_IMAGE.ImageInfoReader.GetImageFormat(filePath) == PImageFormat.Png)
             {
                 var bitmap = new Bitmap(filePath);
                 var width = bitmap.Width;

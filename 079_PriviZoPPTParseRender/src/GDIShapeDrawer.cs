@@ -351,7 +351,7 @@ namespace PriviZo.PPTParseRender
                     pen.Color = lineInfo.solidFillParam.solidColor;
                     break;
                 case FillType.Gradient:
-                    pen.Brush = GradientBrushFactory.GetBrush(lineInfo.gradientFillParam, width, height);
+                    pen.Brush = GradientBrushFactory.GetBrush(lineInfo.gradientFillParam, width, height, null);
                     break;
             }
         }

@@ -109,12 +109,12 @@ namespace PriviZo.PPTParseRender
                         defaultBrush = pathGradientBrush2;
                         break;
                     case GradientType.TitleShadowRect:
-                        defaultBrush = CustomBrushCreator.CreateRectGradientBrush(new SizeF(width, height),
-                            param.titleRect, ConvertLinearColorBlend(param.gradientPropList));
+                        defaultBrush = _3DPPT_IMAGE.GDI.Fill.GDICustomBrushCreator.CreateRectGradientBrush(new SizeF(width, height),
+                            new Rect(param.titleRect.X, param.titleRect.Y, param.titleRect.Width, param.titleRect.Height), ConvertLinearColorBlend(param.gradientPropList));
                         break;
                     case GradientType.TitleShadowEllipse:
-                        defaultBrush = CustomBrushCreator.CreateEllipseGradientBrush(new SizeF(width, height),
-                            param.titleRect, ConvertLinearColorBlend(param.gradientPropList));
+                        defaultBrush = _3DPPT_IMAGE.GDI.Fill.GDICustomBrushCreator.CreateEllipseGradientBrush(new SizeF(width, height),
+                            new Rect(param.titleRect.X, param.titleRect.Y, param.titleRect.Width, param.titleRect.Height), ConvertLinearColorBlend(param.gradientPropList));
                         break;
                 }
             }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 
 namespace PriviZo.PPTParseRender
 {

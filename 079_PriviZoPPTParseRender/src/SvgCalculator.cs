@@ -16,11 +16,13 @@ namespace PriviZo.PPTParseRender
 
             // Each parsed segment appends itself to the same path, so the segment order sets the
             // drawing order.
-            SvgPathSegmentList mySvgSegments = SvgPathBuilder.Parse(svgPath);
+            SvgPathSegmentList mySvgSegments = SvgPathBuilder.Parse(svgPath.AsSpan());
 
+            // The Svg package's segments take the point the previous one ended at.
+            PointF start = PointF.Empty;
             for (int i = 0; i < mySvgSegments.Count; i++)
             {
-                mySvgSegments[i].AddToPath(gp);
+                start = mySvgSegments[i].AddToPath(gp, start, mySvgSegments);
             }
             return gp;
         }

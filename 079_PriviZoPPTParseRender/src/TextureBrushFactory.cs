@@ -127,7 +127,7 @@ namespace PriviZo.PPTParseRender
                 float scaleX = (param.scaleX == 0 ? 1 : param.scaleX);
                 float scaleY = (param.scaleY == 0 ? 1 : param.scaleY);
 
-                PImageFormat format = ImageFileReader.GetImageFormat(param.imagePath);
+                PImageFormat format = (PImageFormat)_3DPPT_IMAGE.ImageInfoReader.GetImageFormat(param.imagePath);
                 // A Jpg reporting 96 DPI on both axes is scaled by 72/96, which is 0.75.
                 if (format == PImageFormat.Jpg)
                 {
