@@ -336,9 +336,9 @@ namespace PriviZo.FlyingText3D
                     if (vTextInfo.bendAngle != 0)
                     {
                         vTextInfo.textBend = new TextBendWhole();
-                        // A positive angle bends left and a negative angle bends right; the
-                        // magnitude is the bend amount.
-                        vTextInfo.textBend.Bend(go, Mathf.Abs(vTextInfo.bendAngle), vTextInfo.bendAngle > 0 ? BendDirection.Left : BendDirection.Right);
+                        // A positive angle bends up and a negative angle bends down, about the
+                        // centre; the magnitude is the bend amount.
+                        vTextInfo.textBend.Bend(go, Mathf.Abs(vTextInfo.bendAngle), vTextInfo.bendAngle > 0 ? BendDirection.Up : BendDirection.Down, BendAnchor.Center);
                     }
                 }
             }
@@ -368,7 +368,7 @@ namespace PriviZo.FlyingText3D
                     else
                     {
                         TextBendWhole tbw = new TextBendWhole();
-                        tbw.Bend(go, Mathf.Abs(vTextInfo.bendAngle), vTextInfo.bendAngle > 0 ? BendDirection.Left : BendDirection.Right);
+                        tbw.Bend(go, Mathf.Abs(vTextInfo.bendAngle), vTextInfo.bendAngle > 0 ? BendDirection.Up : BendDirection.Down, BendAnchor.Center);
                         vTextInfo.textBend = tbw;
                     }
                 }
@@ -448,10 +448,10 @@ namespace PriviZo.FlyingText3D
 
                     // Each paragraph takes justify, line spacing and numbering from the object's
                     // current paragraph settings, so per-paragraph overrides are not kept.
-                    List<Paragraph.Paragraph> paragraphList = new List<Paragraph.Paragraph>();
+                    List<Paragraph> paragraphList = new List<Paragraph>();
                     for (int index = 0; index < charInfoList.Count; index++)
                     {
-                        Paragraph.Paragraph paragraph = new Paragraph.Paragraph();
+                        Paragraph paragraph = new Paragraph();
                         paragraph.index = index;
                         paragraph.paragraphExtend.justify = vTextInfo.paragraphExtend.justify;
                         paragraph.paragraphExtend.lineSpacing = vTextInfo.paragraphExtend.lineSpacing;
@@ -652,7 +652,7 @@ namespace PriviZo.FlyingText3D
         /// <param name="lineSpacing">行间距</param>
         /// <param name="fixedLineSpacing">行间距是否固定值</param>
         /// <returns></returns>
-        public static float GetLineHeight(string fontFamilyName, float fontSize, float lineSpacing, bool fixedLineSpacing = false)
+        public static float GetLineHeight(string fontFamilyName, float fontSize, float lineSpacing = 1f, bool fixedLineSpacing = false)
         {
             // A fixed line spacing is returned as is, with no font lookup and no scaling by size.
             if (fixedLineSpacing)
@@ -1344,7 +1344,7 @@ namespace PriviZo.FlyingText3D
                 TextObjectInfo vInfo = g.GetComponentInChildren<TextObjectInfo>();
                 if (vInfo != null)
                 {
-                    TextObjectInfo.FindWordInfo findData = vInfo.GetMouseWord(g.transform);
+                    TextObjectInfo.FindWordInfo findData = vInfo.GetMouseWord(g.transform, false);
                     if (findData.wordInfo != null)
                     {
                         return findData.wordInfo.hyperlinkInfo.hyperlinkData;

@@ -178,7 +178,7 @@ namespace PriviZo.FlyingText3D {
                     var wordInfo = lineInfo.wordInfos[i];
                     // Leading blanks and newline control characters on each line are skipped until
                     // the first other character; later blanks are highlighted normally.
-                    if (isEmptyHightlihgtLine && (wordInfo.IsBlankSpace () || (wordInfo.charType == CharType.Control && wordInfo.character == '\n'))) {
+                    if (isEmptyHightlihgtLine && (Composition.CompositionUtility.IsBlankSpace(wordInfo) || (wordInfo.charType == CharType.Char && wordInfo.character == '\n'))) {
                         continue;
                     }
                     isEmptyHightlihgtLine = false;

@@ -419,7 +419,7 @@ namespace PriviZo.FlyingText3D
                     continue;
                 }
                 //判断段落的编号类型(无序、有序)
-                if (paragraph.textNumberInfo.NumberType == TextNumberType.Null)
+                if (paragraph.textNumberInfo.NumberType == TextNumberType.None)
                 {
                     continue;
                 }

@@ -139,7 +139,8 @@ namespace PriviZo.FlyingText3D
         /// Unknow comes last and takes the value after MinOutlineWidth. Obsolete members above it
         /// keep their slots, so this number does not move.
         /// </summary>
-        Unknow
+        Unknow,
+        Href
     }
 
  

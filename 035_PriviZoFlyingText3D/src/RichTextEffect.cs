@@ -797,7 +797,7 @@ namespace PriviZo.FlyingText3D
                 edgeTriangles = null;
                 wordArtTriangles = null;
 
-                var fillingColor = GenerateText.CalcFillingColor(wordInfo.wordInfo.hyperlinkInfo, wordInfo.wordInfo.charInfo.richInfo.textFilling, isHaveWordArtEffect: false, isVertical: false, wordArtFillingColor: wordInfo.wordInfo.textFilling.color);
+                var fillingColor = GenerateText.CalcFillingColor(wordInfo.wordInfo.hyperlinkInfo, wordInfo.wordInfo.charInfo.richInfo.textFilling, haveWordArt: false, hasOutline: false, outlineColor: wordInfo.wordInfo.textFilling.color);
                 colors = new Color32[vertices.Length];
                 for (int i = 0; i < colors.Length; ++i)
                 {
@@ -1412,7 +1412,7 @@ namespace PriviZo.FlyingText3D
             PriviZo.FlyingText3D.Triangulation.Mesh defMesh = new PriviZo.FlyingText3D.Triangulation.Mesh(defVertices, new List<int>(triangles));
 
             // get mesh info
-            var meshInfo = WordArtEffect.GetMeshInfo(wordInfo.wordArtGlyphType, wordInfo.depth > 0, wordInfo.outlineFilling.expand, sizeScale: 1, new int[] { 4 }, defMesh, vertices);
+            var meshInfo = WordArtEffect.GetMeshInfo(wordInfo.wordArtGlyphType, wordInfo.depth > 0, wordInfo.outlineFilling.expand, contoursCount: 1, new int[] { 4 }, defMesh, vertices);
 
             // set vertices
             vertices = meshInfo.vertices;
@@ -1467,7 +1467,7 @@ namespace PriviZo.FlyingText3D
             SharpFontMeshInfo.ScaleVertices(wordInfo.generateSize, vertices, normalScaleVertices);
 
             // colors
-            Color32 fillingColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.textFilling, isHaveWordArtEffect: isHaveWordArtTriangle, isVertical: true, wordArtFillingColor: wordInfo.textFilling.color);
+            Color32 fillingColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.textFilling, haveWordArt: isHaveWordArtTriangle, hasOutline: true, outlineColor: wordInfo.textFilling.color);
             // Any non-transparent underline colour replaces the computed filling colour for the
             // whole line body.
             if (wordInfo.underLineColor.a != 0)
@@ -1487,7 +1487,7 @@ namespace PriviZo.FlyingText3D
                 }
 
                 // set outline color
-                Color32 outlineColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, isHaveWordArtEffect: isHaveWordArtTriangle, isVertical: true, wordArtFillingColor: wordInfo.outlineFilling.color);
+                Color32 outlineColor = GenerateText.CalcFillingColor(wordInfo.hyperlinkInfo, wordInfo.charInfo.richInfo.outlineFilling, haveWordArt: isHaveWordArtTriangle, hasOutline: true, outlineColor: wordInfo.outlineFilling.color);
                 for (int i = meshInfo.edgeVerticeStartIndex; i < colors.Length; ++i)
                 {
                     colors[i] = outlineColor;

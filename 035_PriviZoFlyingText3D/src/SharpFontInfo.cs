@@ -135,7 +135,7 @@ namespace PriviZo.FlyingText3D
             bool toSet2D = Text3DSetting.Text2D
                 && (wordArtGlyphType == WordArtGlyphType.None || wordArtGlyphType == WordArtGlyphType.Normal)
                 && (wordArtType == WordArtType.None || wordArtType == WordArtType.Filling)
-                && (wordInfo.textFilling.fillingType == FillingType.Color || wordInfo.textFilling.fillingType == FillingType.None);
+                && (wordInfo.textFilling.fillingType == FillingType.TrueColor || wordInfo.textFilling.fillingType == FillingType.None);
             if (toSet2D)
             {
                 // A cached 2D glyph is reused for any requested size up to the size it was

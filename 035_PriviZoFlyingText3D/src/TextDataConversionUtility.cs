@@ -546,7 +546,7 @@ namespace PriviZo.FlyingText3D
                     {
                         float rendererFrameHeight = attribute.textHeight - attribute.padding.Vertical;
                         //开启自动修改的情况下
-                        if (attribute.textAdaption != TextAdaption.AutoAdaption && rendererFrameHeight < attribute.realHeight)
+                        if (attribute.textAdaption != TextAdaption.AdaptionByWord && rendererFrameHeight < attribute.realHeight)
                         {
                             attribute.textHeight = attribute.realHeight + attribute.padding.Vertical;
                         }
@@ -600,7 +600,7 @@ namespace PriviZo.FlyingText3D
                     {
                         float rendererFrameWidth = attribute.textWidth - attribute.padding.Horizontal;
                         //开启自动修改的情况下
-                        if (attribute.textAdaption != TextAdaption.AutoAdaption && rendererFrameWidth < attribute.realWidth)
+                        if (attribute.textAdaption != TextAdaption.AdaptionByWord && rendererFrameWidth < attribute.realWidth)
                         {
                             attribute.textWidth = attribute.realWidth + attribute.padding.Horizontal;
                         }

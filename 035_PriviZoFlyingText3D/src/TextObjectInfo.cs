@@ -1089,7 +1089,7 @@ namespace PriviZo.FlyingText3D {
                 textAdaption = TextAdaption.AdaptionByWord;
             }
 
-            bool result = (textAdaption != TextAdaption.FixedSize) && !fillFull;
+            bool result = (textAdaption != TextAdaption.NoAdaption) && !fillFull;
             if (result) {
                 // The name width is reused for the extent across lines: box width for vertical
                 // text, box height for horizontal text.
@@ -1201,7 +1201,7 @@ namespace PriviZo.FlyingText3D {
         private IEnumerator WaitRefreshText() {
             yield return new WaitForEndOfFrame();
             if (Font2DChange) {
-                FlyingText.GetObject(gameObject, null, TextInfo.ParseTextInfo(this));
+                FlyingText.GetObject(gameObject, null, TextInfo.ParseTextInfo(this), true);
             }
         }
 

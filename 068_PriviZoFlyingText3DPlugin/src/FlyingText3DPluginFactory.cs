@@ -81,12 +81,12 @@ namespace PriviZo.FlyingText3DPlugin
                             {
                                 // Both the fill and the outline of one character may use images;
                                 // each path is checked separately.
-                                if (chars[i].richInfo.textFilling.fillingType == FillingType.Image)
+                                if (chars[i].richInfo.textFilling.fillingType == FillingType.Texture)
                                 {
                                     resList = AddTextureResToList(resList, chars[i].richInfo.textFilling.texture.path);
                                 }
 
-                                if (chars[i].richInfo.outlineFilling.fillingType == FillingType.Image)
+                                if (chars[i].richInfo.outlineFilling.fillingType == FillingType.Texture)
                                 {
                                     resList = AddTextureResToList(resList, chars[i].richInfo.outlineFilling.texture.path);
                                 }

@@ -160,7 +160,7 @@ namespace PriviZo.FlyingText3D.Composition
 
                     // Null, '\0' and '\r' text entries are removed in place. b is not advanced
                     // after a removal, because the next entry moves into slot b.
-                    if(characterInfo == null || (characterInfo.charType == CharType.Text && (characterInfo.charStr== '\0' || characterInfo.charStr == '\r')))
+                    if(characterInfo == null || (characterInfo.charType == CharType.Char && (characterInfo.charStr== '\0' || characterInfo.charStr == '\r')))
                     {
                         paragraph.charInfos.RemoveAt(b);
                         continue;
@@ -176,7 +176,7 @@ namespace PriviZo.FlyingText3D.Composition
                     wordInfo.generateSize = wordInfo.size;
 
 
-                    if(wordInfo.charType == CharType.Text && wordInfo.character == '\n')
+                    if(wordInfo.charType == CharType.Char && wordInfo.character == '\n')
                     {
                         wordInfo.generateCharacter = ' '; // 포함된 글자가 아니면 실제로 생성되는 글자를 공백으로 대치
                     }

@@ -56,7 +56,7 @@ namespace PriviZo.FlyingText3D.Composition
                     data.wordInfo.width = 0;
                 }
             }
-            else if(data.wordInfo.charType == CharType.Text && data.wordInfo.hasSupSub )
+            else if(data.wordInfo.charType == CharType.Char && data.wordInfo.hasSupSub )
             {
                 // Text with superscript or subscript takes 0.618 of its normal width.
                 data.wordInfo.width *= 0.618f;

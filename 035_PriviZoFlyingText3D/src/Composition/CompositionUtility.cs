@@ -58,7 +58,7 @@ namespace PriviZo.FlyingText3D.Composition
         {
             // Counts both the ASCII space and the full-width space U+3000 as blank, but only for
             // normal characters.
-            return (wordInfo.charType == CharType.Normal && (wordInfo.character == ' ' || wordInfo.character == '　'));
+            return (wordInfo.charType == CharType.Char && (wordInfo.character == ' ' || wordInfo.character == '　'));
         }
 
         /// <summary>

@@ -717,7 +717,7 @@ namespace PriviZo.FlyingText3D.ItemText
 
             UpdateText(noAttributeChange);
 
-            if (adjustToBorder && TextAdaption != TextAdaption.None)
+            if (adjustToBorder && TextAdaption != TextAdaption.NoAdaption)
             {
                 FlyingText3DInput.AdjustBorder(to, transModel, ref textSize);
             }
