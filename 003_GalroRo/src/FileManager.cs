@@ -686,7 +686,7 @@ namespace GalroRo
                 {
                     LogHelper.Log(string.Format("FileModule Initialize res direcoty empty"), LogHelper.LogType.Info);
                 }
-                GarreLor.ResFactory.Instance.CleanCacheFiles(GarreLor.CachePath.Local);
+                GarreLor.ResFactory.Instance.CleanCacheFiles(GarreLor.CachePath.LocalFile);
                 LogHelper.Log(string.Format("ResFactory Init {0}", Time.realtimeSinceStartup - s_time), LogHelper.LogType.Info);
             }
             catch (Exception exp)
@@ -710,7 +710,7 @@ namespace GalroRo
                 FileOeration.Instance.RemoveFileOperateListener();
                 DependencyInjection.Container.Resolve<ND3DPAdapter>().Release();
                 float s_time = Time.realtimeSinceStartup;
-                GarreLor.ResFactory.Instance.CleanCacheFiles(GarreLor.CachePath.Local);
+                GarreLor.ResFactory.Instance.CleanCacheFiles(GarreLor.CachePath.LocalFile);
                 LogHelper.Log(string.Format("ResFactory Clear {0}", Time.realtimeSinceStartup - s_time), LogHelper.LogType.Info);
             }
             catch (Exception exp)
@@ -2568,7 +2568,7 @@ namespace GalroRo
                             ActionData action = ActionModule.Instance.CreateAction(listItems[i].Data.Id, actionTypeID);
                             // The start type depends on the position in listItems, not on how many
                             // actions were made.
-                            action.startType = i == 0 ? ActionStartType.OnClick : ActionStartType.AfterPrevious;
+                            action.startType = i == 0 ? ActionStartType.SingleClick : ActionStartType.AfterPrevious;
                             listActions.Add(action);
                         }
                     }

@@ -29,7 +29,7 @@ namespace SceneMgr
         /// </summary>
         public override string GetFactoryBuildParam()
         {
-            if(factory != null && mode == LoadMode.Standard && RealObject != null && IsSuccess)
+            if(factory != null && mode == LoadMode.Default && RealObject != null && IsSuccess)
             {
                 string buildParam = factory.CustomTypeFactory.GetBuildParam(RealObject);
                 if(buildParam != null)
@@ -174,7 +174,7 @@ namespace SceneMgr
                   finished?.Invoke(fileName);
               }, (downloadProgress) =>
               {
-                  OnDownloadAssetFileProgressUpdated(downloadProgress.Invoke());
+                  OnDownloadAssetFileProgressUpdated((float)downloadProgress.Invoke());
               }, false, "");
         }
 
@@ -182,7 +182,7 @@ namespace SceneMgr
         {
             if(factory?.CustomTypeFactory != null)
             {
-                if (mode == LoadMode.Standard)
+                if (mode == LoadMode.Default)
                 {
                     factory.CustomTypeFactory.Load(this.buildParam, (isSuccessed,go) =>
                       {

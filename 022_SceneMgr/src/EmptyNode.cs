@@ -25,7 +25,7 @@ namespace SceneMgr
         {
             RealObject = new GameObject();
             // Only standard mode renames the object. Other modes keep Unity's default name.
-            if (mode == LoadMode.Standard)
+            if (mode == LoadMode.Default)
             {
                 RealObject.name = "Empty";
             }

@@ -370,7 +370,7 @@ namespace SceneMgr
         {
             // The file is cached locally as <cache>/<Guid>.3dp. For example, a Guid of "abc" gives
             // ".../abc.3dp".
-            string filename = GarreLor.ResFactory.Instance.GetCachePath(CachePath.Res) + "/" + Guid + POSTFIX;
+            string filename = GarreLor.ResFactory.Instance.GetCachePath(CachePath.File) + "/" + Guid + POSTFIX;
             List<string> resids = new List<string>();
             try
             {
@@ -392,11 +392,11 @@ namespace SceneMgr
 
 
                 var fileInfoData = new FileInfoData(filename,
-                    ResPlatform.Windows,
-                    ResFileType.VFile,
-                    ResLod.Not,
+                    ResPlatform.PC,
+                    ResFileType.PLATFORM_FILE,
+                    ResLod.NONE,
                     "",
-                    ResStyle.RawFile);
+                    ResTransfer.ResStyle.NONE);
                 resData.SetDependResList(resids);
                 ResTransferCompontent.Instance.CreateResource(fileInfoData,
                     resData.PreviewFile,
@@ -440,7 +440,7 @@ namespace SceneMgr
                 return;
             }
 
-            string filename = GarreLor.ResFactory.Instance.GetCachePath(CachePath.Res) + "/" + Guid + POSTFIX;
+            string filename = GarreLor.ResFactory.Instance.GetCachePath(CachePath.File) + "/" + Guid + POSTFIX;
 
             SaveToLocalFile(filename);
 
@@ -450,11 +450,11 @@ namespace SceneMgr
 
             List<FileInfoData> fileList = new List<FileInfoData>();
             FileInfoData fileInfo = new FileInfoData(filename,
-                    ResPlatform.Windows,
-                    ResFileType.VFile,
-                    ResLod.Not,
+                    ResPlatform.PC,
+                    ResFileType.PLATFORM_FILE,
+                    ResLod.NONE,
                     "",
-                    ResStyle.RawFile);
+                    ResTransfer.ResStyle.NONE);
             fileList.Add(fileInfo);
 
             ResTransferCompontent.Instance.GetResDetail(BuildParam,resourceData =>

@@ -78,13 +78,13 @@ namespace SceneMgr
         /// </summary>
         public LoadMode Mode
         {
-            // The setter never assigns the mode; it only loads when NoCreateNoDestroy is given and
+            // The setter never assigns the mode; it only loads when Default is given and
             // unloads for any other value, so reading Mode afterwards shows whatever the root node
             // holds.
             get { return RootSceneNode.mode; }
             set
             {
-                if (value == LoadMode.NoCreateNoDestroy)
+                if (value == LoadMode.Default)
                 {
                     RootSceneNode.Load();
                 }
@@ -340,9 +340,9 @@ namespace SceneMgr
             
             if (newNode != null)
             {
-                // Only nodes in NoCreateNoDestroy mode are reloaded with the new buildParam; in
+                // Only nodes in Default mode are reloaded with the new buildParam; in
                 // any other mode the parameter is just stored and no load or callbacks happen.
-                if (newNode.mode == LoadMode.NoCreateNoDestroy)
+                if (newNode.mode == LoadMode.Default)
                 {
                     newNode.Load(buildParam, newNode.mode,
                     delegate (SceneNode sceneNode, bool isSuccess) //加载完成回调

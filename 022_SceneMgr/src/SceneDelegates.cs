@@ -24,6 +24,10 @@ namespace SceneMgr
 
     public delegate void CreateDeleteSceneEvent(string guid);
 
+    /// <summary>
+    /// Raised by the DefaultScene setter only when the value actually changes, including when it is
+    /// reset to null by DeleteScene or Clear.
+    /// </summary>
     public delegate void DefaultSceneEvent();
 
     public delegate void DownloadAssetFinished(bool isSuccess);

@@ -10,15 +10,6 @@ using Tomato;
 namespace SceneMgr
 {
     /// <summary>
-    /// Raised by the DefaultScene setter only when the value actually changes, including when it is
-    /// reset to null by DeleteScene or Clear.
-    /// </summary>
-    public delegate void DefaultSceneEvent();
-    public delegate void CreateDeleteSceneEvent(string guid);
-    public delegate void LoadSavePackageEvent(bool isSuccess);
-    public delegate void PackageProgressEvent(float progress);
-
-    /// <summary>
     /// 场景管理（单例）
     /// 1.场景的创建于删除
     /// 2.资源安包于解包接口
@@ -176,7 +167,7 @@ namespace SceneMgr
                     var allProgress = new Dictionary<string, float>();
                     for (int i = 0; i < residList.Count; i++)
                     {
-                        var model = new DownloadModel(residList[i], LODValue.LOD_MAX, ResStyle.RES_DEFAULT);
+                        var model = new DownloadModel(residList[i], LODValue.LOD0, GarreLor.ResStyle.NONE, "");
                         allProgress.Add(residList[i], 0);
                         ResFactory.Instance.PreDownLoad(model, delegate (bool isSuccess)
                         {
@@ -530,7 +521,7 @@ namespace SceneMgr
                 return;
             }
             isPackageDoing = true;
-            var cacheDir = ResFactory.Instance.GetCachePath(CachePath.CACHEPATH_COMMON);
+            var cacheDir = ResFactory.Instance.GetCachePath(CachePath.Other);
             var filePath = cacheDir + "/" + resData.title + ".3dpp";
             var residList = new List<string>();
             // Dependency ids are gathered from every scene's first-level nodes and Lua scripts
@@ -547,7 +538,7 @@ namespace SceneMgr
             {
                 if (saveFinished != null)
                 {
-                    var fileInfo = new FileInfoData(filePath, ResPlatform.BUILD_WIN64);
+                    var fileInfo = new FileInfoData(filePath, ResPlatform.PC, ResFileType.PLATFORM_FILE);
                     ResTransferCompontent.Instance.CreateResource(fileInfo, resData.PreviewFile, resData, (ResourceInfoData resInfo) =>
                     {
                         if (resInfo.IsSuccess)
@@ -594,10 +585,10 @@ namespace SceneMgr
                          item.RootSceneNode.CollectLuaDependResIDS(ref residList);
                      }
                      resourceData.SetDependResList(residList);
-                     var cacheDir = ResFactory.Instance.GetCachePath(CachePath.CACHEPATH_COMMON);
+                     var cacheDir = ResFactory.Instance.GetCachePath(CachePath.Other);
                      var filePath = cacheDir + "/" + resourceData.title + ".3dpp";
                      List<FileInfoData> fileList = new List<FileInfoData>();
-                     FileInfoData fileInfo = new FileInfoData(filePath, ResPlatform.BUILD_WIN64);
+                     FileInfoData fileInfo = new FileInfoData(filePath, ResPlatform.PC, ResFileType.PLATFORM_FILE);
                      fileList.Add(fileInfo);
 
                      ScenesPacker packer = new ScenesPacker(filePath);

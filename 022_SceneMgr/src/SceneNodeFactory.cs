@@ -39,6 +39,7 @@ namespace SceneMgr
                 case SceneNodeType.PDF:
                 case SceneNodeType.PostEffect:
                 case SceneNodeType.EPub:
+                case SceneNodeType.Module:
                     node = new CustomTypeNode(type);
                     break;
                 case SceneNodeType.UnityScene:

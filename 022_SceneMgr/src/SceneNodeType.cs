@@ -32,5 +32,6 @@ namespace SceneMgr
         PDF = 20,
         PostEffect = 21,
         EPub = 22,
+        Module = 23,
     }
 }

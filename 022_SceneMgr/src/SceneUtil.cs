@@ -88,6 +88,8 @@ namespace SceneMgr
                     return SceneNodeType.PostEffect;
                 case "EPub":
                     return SceneNodeType.EPub;
+                case "Module":
+                    return SceneNodeType.Module;
                 // Null also lands here, since switching on a null string matches no case.
                 default:
                     return SceneNodeType.Unknown;
@@ -151,6 +153,8 @@ namespace SceneMgr
                     return "PostEffect";
                 case SceneNodeType.EPub:
                     return "EPub";
+                case SceneNodeType.Module:
+                    return "Module";
                 // Unknown returns "UNKNOWN", which String2SceneNodeType does not list and so maps
                 // back to Unknown through its default.
                 default:

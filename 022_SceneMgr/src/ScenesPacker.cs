@@ -54,7 +54,7 @@ namespace SceneMgr
                     scene.SaveToLocalFile(buildPath);
                     // The save callback may run later; scene is a per-iteration local, so each
                     // closure keeps its own scene.
-                    ResFactory.Instance.SaveLocalResourceToCacheByModel(new BasicModel(buildPath, LODValue.None, ResStyle.Original, FileCategory.RefScene3DP, false), (dicFiles, errMsg) =>
+                    ResFactory.Instance.SaveLocalResourceToCacheByModel(new BasicModel(buildPath, LODValue.LOD0, GarreLor.ResStyle.NONE, FileCategory.CONFIG_FILE, false), (dicFiles, errMsg) =>
                     {
                         if (string.IsNullOrEmpty(errMsg))
                         {

@@ -36,8 +36,8 @@ namespace SceneMgr
                 else
                 {
                     string tempBuidParam = BuildParam;
-                    BasicModel rootModel = new BasicModel(tempBuidParam, LODValue.LOD_DESKTOP_WEB,
-                        ResStyle.NON_TECH_STYLE, FileCategory.AssetBundle.ToString());
+                    BasicModel rootModel = new BasicModel(tempBuidParam, LODValue.LOD0,
+                        ResStyle.NONE, FileCategory.UNITY_PACKAGE.ToString());
                     ResFactory.Instance.SaveLocalResourceToCacheByModel(rootModel,
                         (dicFiles, errMsg) =>
                         {
@@ -56,7 +56,7 @@ namespace SceneMgr
                                 Logger.LogWarning(string.Format("Load Failed!type:{0},resID:{1}", this.Type, this.BuildParam));
                                 this.IsSuccess = false;
                             }
-                        });
+                        }, null);
                 }
             }
             else if (mode == LoadMode.Memory)
@@ -84,7 +84,7 @@ namespace SceneMgr
                 {
                     if (string.IsNullOrEmpty(downloadData.Error))
                     {
-                        ResFactory.Instance.LoadRes(LoaderResType.UNITY_SCENE,
+                        ResFactory.Instance.LoadRes(LoaderResType.UnityScene,
                             BuildParam, (baseData) =>
                             {
                                 GameObject obj = ExtractGameObjet(baseData, BuildParam);

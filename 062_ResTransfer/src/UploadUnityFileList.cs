@@ -465,6 +465,19 @@ namespace ResTransfer
 			}
 		}
 
+		/// <summary>
+		/// The dependency list kept by SetDependResList, or read back from the server's JSON; empty when there is none.
+		/// </summary>
+		public List<string> GetDependResList()
+		{
+			object list = customProperties["DependList"];
+			if (list is Newtonsoft.Json.Linq.JArray)
+			{
+				return ((Newtonsoft.Json.Linq.JArray)list).ToObject<List<string>>();
+			}
+			return list is List<string> ? new List<string>((List<string>)list) : new List<string>();
+		}
+
 	}
 
 

@@ -10,9 +10,11 @@ using UnityEngine;
 
 namespace ObleRo
 {
+    // SceneMgr.Scene: the global namespace Scene (022) would hide it.
+    using Scene = SceneMgr.Scene;
     //3dp适配器类
     [Autofac.Register(Singleton = true)]
-    public class CALRATRAAdapter : IFileAdapter
+    public class ND3DPAdapter : IFileAdapter
     {
         /// <summary>
         /// Pending open requests, in arrival order. Only the entry at index 0 is ever being loaded;
@@ -674,7 +676,7 @@ namespace ObleRo
 
                 // Setting the Mode starts the build, and LoadSceneFinishedEvent fires when it
                 // finishes.
-                fileScene.Mode = LoadMode.InstantiateFinish;
+                fileScene.Mode = LoadMode.Default;
             }
             catch (System.Exception e)
             {
@@ -827,7 +829,7 @@ namespace ObleRo
                         }
                     };
 
-                    pageScene.Mode = LoadMode.InstantiateFinish;
+                    pageScene.Mode = LoadMode.Default;
                 }
             }
 
@@ -1129,7 +1131,7 @@ namespace ObleRo
                         // use to find the file scene and its root node.
                         fileScene.SetInfo("Type", "PPTFile");
                         GalnoBex.Instance.AddInstanceScene(fileInstance, fileScene);
-                        var fileSceneNode = fileScene.CreateSceneNode("PPTFile", SceneNodeType.Template, null, null, null, fileInstance);
+                        var fileSceneNode = fileScene.CreateSceneNode("PPTFile", SceneNodeType._3DPPT, null, null, null, fileInstance);
 
                         LogHelper.Log(this.GetType().Assembly.FullName, this.GetType().Name, "CreateSceneNode", "文件场景节点创建完成", Time.realtimeSinceStartup - timeSpan);
 
@@ -1193,7 +1195,7 @@ namespace ObleRo
                                 }
                             }
                         }
-                        var pageSceneNode = pageScene.CreateSceneNode("PPTPage", SceneNodeType.Template, null, null, null, pageInstance);
+                        var pageSceneNode = pageScene.CreateSceneNode("PPTPage", SceneNodeType._3DPPT, null, null, null, pageInstance);
 
                         LogHelper.Log(this.GetType().Assembly.FullName, this.GetType().Name, "CreateSceneNode", "页面场景节点创建完成", Time.realtimeSinceStartup - timeSpan);
 
@@ -1266,7 +1268,7 @@ namespace ObleRo
                         float timeSpan = Time.realtimeSinceStartup;
                         //创建元素场景节点
                         var itemTypeName = itemInstance.GetType().Name;
-                        SceneNodeDescriptor itemSceneNode = pageScene.CreateSceneNode(itemTypeName, SceneNodeType.Template, null, null, null, itemInstance);
+                        SceneNodeDescriptor itemSceneNode = pageScene.CreateSceneNode(itemTypeName, SceneNodeType._3DPPT, null, null, null, itemInstance);
 
                         LogHelper.Log(this.GetType().Assembly.FullName, this.GetType().Name, "CreateSceneNode", "元素场景节点创建完成", Time.realtimeSinceStartup - timeSpan);
 

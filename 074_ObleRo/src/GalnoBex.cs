@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 namespace ObleRo
 {
+    // SceneMgr.Scene: the global namespace Scene (022) would hide it.
+    using Scene = SceneMgr.Scene;
     /// <summary>
     /// 当前活动场景的管理类
     /// </summary>

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace ObleRo
 {
+    // SceneMgr.Scene: the global namespace Scene (022) would hide it.
+    using Scene = SceneMgr.Scene;
     /// <summary>
     /// 文件打开信息类
     /// </summary>

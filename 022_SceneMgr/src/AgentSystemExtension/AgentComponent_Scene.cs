@@ -65,7 +65,7 @@ namespace AgentSystemExtension
             LoadMode model = SceneUtil.String2LoadModel(loadmode);
             // Unlike the two-argument overload, every call creates a new scene, so repeated calls
             // add scenes instead of reloading one.
-            RootNode scene = SceneManager.Instance.CreateScene(true);
+            Scene scene = SceneManager.Instance.CreateScene(true);
             scene.Load(resid, model, (scene1, isSuccess) =>
             {
                 action?.Invoke();
@@ -213,7 +213,7 @@ namespace AgentSystemExtension
 
             // The agent is found by GameObject; a node with no bound agent logs a separate error
             // and returns null.
-            var agent = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go);
+            var agent = global::AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(go);
 
             if (agent != null)
                 table = agent.insTable;
