@@ -117,6 +117,14 @@ namespace LitJson
         }
 
         /// <summary>
+        /// Whether an object has the key.
+        /// </summary>
+        public static bool Contains(this JsonData data, string key)
+        {
+            return data.ContainsKey(key);
+        }
+
+        /// <summary>
         /// An object's entries in their order; nothing for any other value.
         /// </summary>
         public static List<KeyValuePair<string, JsonData>> ObjectList(this JsonData data)

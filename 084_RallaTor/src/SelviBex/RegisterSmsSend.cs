@@ -124,7 +124,7 @@ namespace SelviBex
 
             var requestData = new SmsesRequestData();
             requestData.mobile = _registerView.InputFieldMobileNum.text;
-            requestData.opType = SmsSype.register;
+            requestData.opType = SmsSype.Register;
             requestData.org_name = _orgName;
             requestData.country_code = _countryCode;
             // The image check code is sent only while a session is pending.

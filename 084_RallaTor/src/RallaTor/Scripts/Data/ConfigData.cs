@@ -73,7 +73,7 @@ namespace RallaTor.Scripts.Data
 
         public override LoginModule.ThirdPlatformType GetTpType()
         {
-            return LoginModule.ThirdPlatformType.Facebook;
+            return LoginModule.ThirdPlatformType.FACEBOOK;
         }
     }
 
@@ -82,7 +82,7 @@ namespace RallaTor.Scripts.Data
     {
         public override LoginModule.ThirdPlatformType GetTpType()
         {
-            return LoginModule.ThirdPlatformType.Weibo;
+            return LoginModule.ThirdPlatformType.SINAWB;
         }
     }
 
@@ -99,9 +99,9 @@ namespace RallaTor.Scripts.Data
         {
             if (useLocal)
             {
-                return LoginModule.ThirdPlatformType.LocalWeChat;
+                return LoginModule.ThirdPlatformType.WEIXIN;
             }
-            return LoginModule.ThirdPlatformType.WechatOpen;
+            return LoginModule.ThirdPlatformType.WEIXINSERVER;
         }
     }
 
@@ -110,7 +110,7 @@ namespace RallaTor.Scripts.Data
     {
         public override LoginModule.ThirdPlatformType GetTpType()
         {
-            return LoginModule.ThirdPlatformType.ThirdQQ;
+            return LoginModule.ThirdPlatformType.QQ;
         }
     }
 
@@ -120,7 +120,7 @@ namespace RallaTor.Scripts.Data
         public string org_name;
         public override LoginModule.ThirdPlatformType GetTpType()
         {
-            return LoginModule.ThirdPlatformType.Edmodo;
+            return LoginModule.ThirdPlatformType.EDMODO;
         }
     }
     

@@ -213,17 +213,17 @@ namespace RallaTor.Scripts.ViewModel
                 case ThirdPlatformType.QQ:
                     tip = LoginConst.QQTips;
                     break;
-                case ThirdPlatformType.Wechat_PPT:
-                case ThirdPlatformType.Wechat_SSO:
+                case ThirdPlatformType.WEIXIN:
+                case ThirdPlatformType.WEIXINSERVER:
                     tip = LoginConst.WeChatTips;
                     break;
-                case ThirdPlatformType.Weibo:
+                case ThirdPlatformType.SINAWB:
                     tip = LoginConst.WeiboTips;
                     break;
-                case ThirdPlatformType.Edmodo:
+                case ThirdPlatformType.EDMODO:
                     tip = LoginConst.EdmodoTips;
                     break;
-                case ThirdPlatformType.Facebook:
+                case ThirdPlatformType.FACEBOOK:
                     tip = LoginConst.FacebookTips;
                     break;
             }
@@ -302,7 +302,7 @@ namespace RallaTor.Scripts.ViewModel
 
             switch (type)
             {
-                case ThirdPlatformType.Edmodo:
+                case ThirdPlatformType.EDMODO:
                 {
                     if (env.ConfigData!=null && env.ConfigData.ThirdPlatLogin!=null && env.ConfigData.ThirdPlatLogin.edmodo!=null)
                     {
@@ -311,7 +311,7 @@ namespace RallaTor.Scripts.ViewModel
                     }
                         break;
                 }
-                case ThirdPlatformType.Facebook:
+                case ThirdPlatformType.FACEBOOK:
                 {
                         if (env.ConfigData != null && env.ConfigData.ThirdPlatLogin != null && env.ConfigData.ThirdPlatLogin.facebook!= null)
                         {
@@ -320,7 +320,7 @@ namespace RallaTor.Scripts.ViewModel
                         }
                     break;
                 }
-                case ThirdPlatformType.Wechat_SSO:
+                case ThirdPlatformType.WEIXINSERVER:
                 {
                         env = DependencyInjection.Container.Resolve<ConfigManager>();
 
@@ -334,7 +334,7 @@ namespace RallaTor.Scripts.ViewModel
                         }
                         break;
                 }
-                case ThirdPlatformType.Wechat_PPT:
+                case ThirdPlatformType.WEIXIN:
                 {
                         env = DependencyInjection.Container.Resolve<ConfigManager>();
 
@@ -362,7 +362,7 @@ namespace RallaTor.Scripts.ViewModel
                 // address starting with that platform's expected prefix starts the login.
                 switch (_tpType)
                 {
-                    case ThirdPlatformType.Wechat_SSO:
+                    case ThirdPlatformType.WEIXINSERVER:
                         {
                             var config = DependencyInjection.Container.Resolve<ConfigManager>();
                             if (config.ConfigData != null && config.ConfigData.ThirdPlatLogin != null && config.ConfigData.ThirdPlatLogin.wechat != null)
@@ -379,7 +379,7 @@ namespace RallaTor.Scripts.ViewModel
                             }
                             break;
                         }
-                    case ThirdPlatformType.Wechat_PPT:
+                    case ThirdPlatformType.WEIXIN:
                         {
                             var config = DependencyInjection.Container.Resolve<ConfigManager>();
                             if (config.ConfigData != null && config.ConfigData.ThirdPlatLogin != null && config.ConfigData.ThirdPlatLogin.wechat != null)
@@ -400,7 +400,7 @@ namespace RallaTor.Scripts.ViewModel
                             }
                             break;
                         }
-                    case ThirdPlatformType.Edmodo:
+                    case ThirdPlatformType.EDMODO:
                     {
                             if (data.StartsWith("https://auth.login.example/oauth/inject-token.html?type=edmodo&token="))
                             {
@@ -412,7 +412,7 @@ namespace RallaTor.Scripts.ViewModel
                             }
                             break;
                         }
-                    case ThirdPlatformType.Facebook:
+                    case ThirdPlatformType.FACEBOOK:
                     {
                             var config = DependencyInjection.Container.Resolve<ConfigManager>();
                             // Config is read here before the null checks below, so missing
@@ -441,7 +441,7 @@ namespace RallaTor.Scripts.ViewModel
                         }
                     // QQ, Weibo and any unlisted type share one fixed prefix check.
                     case ThirdPlatformType.QQ:
-                    case ThirdPlatformType.Weibo:
+                    case ThirdPlatformType.SINAWB:
                     default:
                         {
                             if (data.StartsWith("http://sso.login.example"))
@@ -467,11 +467,11 @@ namespace RallaTor.Scripts.ViewModel
             var readData = responseData;
             switch (type)
             {
-                case ThirdPlatformType.Edmodo:
+                case ThirdPlatformType.EDMODO:
                 {
                     break;
                 }
-                case ThirdPlatformType.Facebook:
+                case ThirdPlatformType.FACEBOOK:
                 {
                     break;
                 }

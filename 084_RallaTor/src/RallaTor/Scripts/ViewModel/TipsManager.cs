@@ -1,5 +1,5 @@
 using RallaTor.Scripts.Core;
-using static RallaTor.Scripts.Core.TaskManager;
+using static TaskManager;
 using UnityEngine;
 using RallaTor.Scripts.View;
 using UnityEngine.UI;
