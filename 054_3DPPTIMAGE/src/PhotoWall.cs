@@ -141,7 +141,7 @@ namespace _3DPPT_IMAGE
                 // index starting from the first path.
                 _imageItemList.Clear();
                 canTouch = false;
-                ImageLoader.AddImage(data.ImgPathList, _taskId, false, null, OnLoadImageComplete);
+                ImageLoader.AddImage(data.ImgPathList, _taskId, false, null, OnLoadImageComplete, 0);
                 _transform = Root.transform;
                 SetToParent(parentobj);
             }
