@@ -54,7 +54,7 @@ namespace PriviZo.WordCloud
                 float h = screenRect.height;
 
                 // 摄像机中心点与文字云在同一个平面
-                if (MathfHelper.CalPlaneLineIntersectPoint(Tools.GetCamera().transform.forward, Tools.GetCamera().transform.position, Tools.GetCamera().transform.forward, _objs[0].transform.position, out Vector3 point))
+                if (Tools.CalPlaneLineIntersectPoint(Tools.GetCamera().transform.forward, Tools.GetCamera().transform.position, Tools.GetCamera().transform.forward, _objs[0].transform.position, out Vector3 point))
                 {
                     Vector3 ts = _itemWordCloud.Root.transform.lossyScale;
                     // The background sits behind the cloud, one scaled radius further from the

@@ -569,7 +569,7 @@ namespace PriviZo.WordCloud
             SharpFontInfo thisFont;
             SharpFontGlyph glyphData;
             float width = 0f;
-            WordInfo wordInfo = new WordInfo() { charInfo = new CharInfo(), depth = 0, outlineFilling = { expand = 0f }, wordArtGlyphType = WordArtGlyphType.Invalid };
+            WordInfo wordInfo = new WordInfo() { charInfo = new CharInfo(), depth = 0, outlineFilling = { expand = 0f }, wordArtGlyphType = WordArtGlyphType.None };
             for(int i = 0; i < items.Count; ++i)
             {
                 string text = items[i].text;
