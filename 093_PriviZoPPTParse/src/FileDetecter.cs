@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Threading;
+using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
 {

@@ -24,12 +24,12 @@ namespace PriviZo.PPTParse
 
 		/// <summary>
 		/// Never throws: any exception is logged and the partly built FillParam is returned. A null
-		/// property set, "none" or an unknown DrawFill value leaves fillType as Unkown.
+		/// property set, "none" or an unknown DrawFill value leaves fillType as None.
 		/// </summary>
 		public FillParam ReadFillParam()
 		{
 			FillParam fillParam = new FillParam();
-			fillParam.fillType = FillType.Unkown;
+			fillParam.fillType = FillType.None;
 			try
 			{
 				if (_drawingPageProp != null)
@@ -118,18 +118,18 @@ namespace PriviZo.PPTParse
 						switch (_drawingPageProp.StyleRepeat)
 						{
 							// Only "repeat" tiles the image; "stretch", "no-repeat" and any
-							// unknown value all map to Norepeat.
+							// unknown value all map to None (no repeat).
 							case "no-repeat":
-								textureFillParam.repeat = RepeatType.Norepeat;
+								textureFillParam.repeat = RepeatType.None;
 								break;
 							case "repeat":
-								textureFillParam.repeat = RepeatType.Xy;
+								textureFillParam.repeat = RepeatType.Repeat;
 								break;
 							case "stretch":
-								textureFillParam.repeat = RepeatType.Norepeat;
+								textureFillParam.repeat = RepeatType.None;
 								break;
 							default:
-								textureFillParam.repeat = RepeatType.Norepeat;
+								textureFillParam.repeat = RepeatType.None;
 								break;
 						}
 					}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
 {

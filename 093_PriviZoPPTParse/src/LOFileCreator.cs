@@ -18,8 +18,8 @@ namespace PriviZo.PPTParse
             {
                 fileName = Path.GetFileNameWithoutExtension(filePath),
                 parseFileType = ".pptx".Equals(Path.GetExtension(filePath), StringComparison.OrdinalIgnoreCase)
-                    ? ParseFileType.Pptx
-                    : ParseFileType.Ppt,
+                    ? ParseFileType.PPTX
+                    : ParseFileType.PPT,
                 filePath = filePath,
                 parsePageIndex = parsePageIndex,
                 pageNum = 0,

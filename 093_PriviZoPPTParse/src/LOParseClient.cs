@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using UnityEngine;
 using LitJson;
+using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
 {

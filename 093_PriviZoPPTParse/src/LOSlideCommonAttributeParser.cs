@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text.RegularExpressions;
 using System;
+using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
 {

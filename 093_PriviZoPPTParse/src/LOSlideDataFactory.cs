@@ -576,15 +576,15 @@ namespace PriviZo.PPTParse
                 ImageDataReader readerDraw = new ImageDataReader(styleDrawingPage.DrawingPageProperties, _style, titleRect);
                 var fillParam = readerDraw.ReadFillParam();
                 // The drawing-page style is tried first. The master page fill is used only when
-                // the page itself yields FillType.NONE. If both yield NONE, pageSlide.fillParam
+                // the page itself yields FillType.None. If both yield None, pageSlide.fillParam
                 // keeps its default.
-                if (fillParam.fillType == PriviZo.PPTParseRender.FillType.NONE)
+                if (fillParam.fillType == PriviZo.PPTParseRender.FillType.None)
                 {
                     //如果读取页样式背景失败，则读取母版的
                     ImageDataReader readerMp = new ImageDataReader(styleMasterPage.DrawingPageProperties, _style, titleRect);
                     fillParam = readerMp.ReadFillParam();
                 }
-                if (fillParam.fillType != PriviZo.PPTParseRender.FillType.NONE)
+                if (fillParam.fillType != PriviZo.PPTParseRender.FillType.None)
                 {
                     pageSlide.fillParam = fillParam;
                 }

@@ -87,7 +87,7 @@ namespace PriviZo.PPTParse
                 switch (graphicProperties.StyleRepeat)
                 {
                     case "no-repeat":
-                        fillInfo.repeat = RepeatType.NoRepeat;
+                        fillInfo.repeat = RepeatType.None;
                         break;
                     case "repeat":
                         fillInfo.repeat = RepeatType.Repeat;
@@ -102,19 +102,19 @@ namespace PriviZo.PPTParse
                 fillInfo.imagePath = this._style.GetBackImageData(fillInfo.imageName);
             if (!string.IsNullOrEmpty(graphicProperties.Align))
             {
-                // An unknown alignment keyword falls back to TopLeft, but only when some alignment
+                // An unknown alignment keyword falls back to LeftTop, but only when some alignment
                 // string is present.
-                Align align = Align.TopLeft;
+                Align align = Align.LeftTop;
                 switch (graphicProperties.Align)
                 {
                     case "top-left":
-                        align = Align.TopLeft;
+                        align = Align.LeftTop;
                         break;
                     case "top":
                         align = Align.Top;
                         break;
                     case "top-right":
-                        align = Align.TopRight;
+                        align = Align.RightTop;
                         break;
                     case "left":
                         align = Align.Left;
@@ -126,20 +126,20 @@ namespace PriviZo.PPTParse
                         align = Align.Right;
                         break;
                     case "bottom-left":
-                        align = Align.BottomLeft;
+                        align = Align.LeftBottom;
                         break;
                     case "bottom":
                         align = Align.Bottom;
                         break;
                     case "bottom-right":
-                        align = Align.BottomRight;
+                        align = Align.RightBottom;
                         break;
                 }
                 fillInfo.align = align;
             }
             // The encoded shape properties can refine the fill, and they are read only for fills
-            // other than NoneFill.
-            if (fillInfo.type != FillType.NoneFill)
+            // other than None.
+            if (fillInfo.type != FillType.None)
                 FillInfoParser.Parse(ref fillInfo, graphicProperties.NdSpPr.DecodeBase64());
             graphicInfo.FillInfo = fillInfo;
         }
@@ -158,11 +158,11 @@ namespace PriviZo.PPTParse
                 switch (graphicProperties.DrawStroke)
                 {
                     case "none":
-                        lineInfo.fillType = FillType.NoneFill;
+                        lineInfo.fillType = FillType.None;
                         break;
                     case "dash":
                     case "solid":
-                        lineInfo.fillType = FillType.SolidFill;
+                        lineInfo.fillType = FillType.Solid;
                         break;
                 }
             }
@@ -171,7 +171,7 @@ namespace PriviZo.PPTParse
                 float strokeWidth = float.Parse(graphicProperties.DrawStrokeWidth.Replace("cm", ""));
                 // A zero width on a visible stroke is raised to 0.026 cm, so a hairline still
                 // draws at about 0.74 px at 72 DPI.
-                float cm = lineInfo.fillType != FillType.NoneFill && (double)strokeWidth == 0.0 ? 0.026f : strokeWidth;
+                float cm = lineInfo.fillType != FillType.None && (double)strokeWidth == 0.0 ? 0.026f : strokeWidth;
                 lineInfo.width = UnitConverter.CentimeterToPixel(cm, 72f);
             }
             if (!string.IsNullOrEmpty(graphicProperties.DrawStrokeColor))
@@ -185,13 +185,13 @@ namespace PriviZo.PPTParse
                 switch (graphicProperties.DrawStrokeJoin)
                 {
                     case "round":
-                        lineInfo.join = JoinType.RoundJoin;
+                        lineInfo.join = JoinType.Circular;
                         break;
                     case "bevel":
-                        lineInfo.join = JoinType.BevelJoin;
+                        lineInfo.join = JoinType.Prism;
                         break;
                     case "miter":
-                        lineInfo.join = JoinType.MiterJoin;
+                        lineInfo.join = JoinType.Mitre;
                         break;
                 }
             }
@@ -228,15 +228,15 @@ namespace PriviZo.PPTParse
             // Order matters only when one prefix is a prefix of another. Each test here checks the
             // full name that includes "End".
             if (type.StartsWith("msArrowEnd"))
-                capType = CapInfo.CapType.ClassicCap;
+                capType = CapInfo.CapType.ArrowEnd;
             else if (type.StartsWith("msArrowOpenEnd"))
-                capType = CapInfo.CapType.OpenCap;
+                capType = CapInfo.CapType.ArrowOpen;
             else if (type.StartsWith("msArrowStealthEnd"))
-                capType = CapInfo.CapType.StealthCap;
+                capType = CapInfo.CapType.Stealth;
             else if (type.StartsWith("msArrowDiamondEnd"))
-                capType = CapInfo.CapType.DiamondCap;
+                capType = CapInfo.CapType.Diamond;
             else if (type.StartsWith("msArrowOvalEnd"))
-                capType = CapInfo.CapType.OvalCap;
+                capType = CapInfo.CapType.Ellipse;
             else
                 PLog.LogError("线帽箭头类型识别错误:" + type);
             // The default of 2 x 2 matches size code "1". It applies when the name has fewer than
@@ -400,27 +400,27 @@ namespace PriviZo.PPTParse
         }
 
         /// <summary>
-        /// Unknown or null fill names map to NoneFill.
+        /// Unknown or null fill names map to None.
         /// </summary>
         private FillType GetFillType(string drawFill)
         {
-            FillType fillType = FillType.NoneFill;
+            FillType fillType = FillType.None;
             switch (drawFill)
             {
                 case "none":
-                    fillType = FillType.NoneFill;
+                    fillType = FillType.None;
                     break;
                 case "bitmap":
-                    fillType = FillType.BitmapFill;
+                    fillType = FillType.Texture;
                     break;
                 case "gradient":
-                    fillType = FillType.GradientFill;
+                    fillType = FillType.Gradient;
                     break;
                 case "hatch":
-                    fillType = FillType.HatchFill;
+                    fillType = FillType.Hatch;
                     break;
                 case "solid":
-                    fillType = FillType.SolidFill;
+                    fillType = FillType.Solid;
                     break;
             }
             return fillType;

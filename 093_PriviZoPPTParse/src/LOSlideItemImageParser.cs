@@ -79,20 +79,20 @@ namespace PriviZo.PPTParse
             switch (drawColorMode)
             {
                 case "greyscale":
-                    imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Greyscale;
+                    imageColorMode = PriviZo.PPTParseRender.ImageColorMode.GreyScale;
                     break;
                 case "mono":
                     if (thresh == 0.25f)
                     {
-                        imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Mono1;
+                        imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Mono25;
                     }
                     else if (thresh == 0.5f)
                     {
-                        imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Mono2;
+                        imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Mono50;
                     }
                     else if (thresh == 0.75f)
                     {
-                        imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Mono3;
+                        imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Mono75;
                     }
                     else
                     {
@@ -103,7 +103,7 @@ namespace PriviZo.PPTParse
                     imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Standard;
                     break;
                 case "watermark":
-                    imageColorMode = PriviZo.PPTParseRender.ImageColorMode.Watermark;
+                    imageColorMode = PriviZo.PPTParseRender.ImageColorMode.WaterMark;
                     break;
 
             }

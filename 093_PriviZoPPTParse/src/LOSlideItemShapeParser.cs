@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using UnityEngine;
+using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
 {
@@ -51,7 +52,7 @@ namespace PriviZo.PPTParse
                     // The looked-up style is deep-copied because later steps write into it
                     // (paragraph properties, text colour); writing into the shared style would
                     // leak into every item that uses it.
-                    styleGraphic = PPTParseRender.StylePropertiesReadUtility.StyleDeepCopy(this._style.GetStyle(OfficeStyleType.GraphicStyle, itemSlide.styleName) as StyleGraphic);
+                    styleGraphic = StylePropertiesReadUtility.StyleDeepCopy(this._style.GetStyle(OfficeStyleType.GraphicStyle, itemSlide.styleName) as StyleGraphic);
                     if (!string.IsNullOrEmpty(styleGraphic.GraphicProperties.DrawColorMode))
                     {
                         float thresh = 0;
@@ -88,7 +89,7 @@ namespace PriviZo.PPTParse
                     StyleParagraph styleParagraph = this._style.GetStyle(OfficeStyleType.ParagraphStyle, itemSlide.textStyleName) as StyleParagraph;
                     // Paragraph style properties are merged into the graphic style copy so later
                     // text parsing sees both.
-                    PPTParseRender.StylePropertiesReadUtility.ReadGraphicStyle(styleGraphic, styleParagraph);
+                    StylePropertiesReadUtility.ReadGraphicStyle(styleGraphic, styleParagraph);
                 }
 
                 //svgPath
@@ -242,22 +243,21 @@ namespace PriviZo.PPTParse
 								styleGraphic.TextProperties.FoColor = styleGraphic.GraphicProperties.DrawFillColor;
 							}
                             
-                            if (slideShapeData.FillInfo.type != PPTParseRender.FillType.noFill)
+                            if (slideShapeData.FillInfo.type != PPTParseRender.FillType.None)
                             {
                                 slideShapeData.TextInfo.fillType = slideShapeData.FillInfo.type;
                             }
 
 							switch (slideShapeData.FillInfo.type)
 							{
-								case PPTParseRender.FillType.noFill:
-                                case PPTParseRender.FillType.solidColor:
-                                case PPTParseRender.FillType.grouFill:
-                                case PPTParseRender.FillType.pattenFill:
+								case PPTParseRender.FillType.None:
+                                case PPTParseRender.FillType.Solid:
+                                case PPTParseRender.FillType.Hatch:
                                     break;
-                                case PPTParseRender.FillType.gradientFill:
+                                case PPTParseRender.FillType.Gradient:
                                     slideShapeData.TextInfo.DrawFillGradientName = styleGraphic.GraphicProperties.DrawFillGradientName;
                                     break;
-                                case PPTParseRender.FillType.pictureFill:
+                                case PPTParseRender.FillType.Texture:
                                     // A picture fill passes to the text only when both name and
                                     // path are set.
                                     if (!string.IsNullOrEmpty(slideShapeData.FillInfo.imageName) && !string.IsNullOrEmpty(slideShapeData.FillInfo.imagePath))
@@ -330,11 +330,11 @@ namespace PriviZo.PPTParse
         /// </summary>
         private PPTParseRender.ImageColorMode ParseImageColorMode(string drawColorMode, float thresh = 0)
         {
-            PPTParseRender.ImageColorMode val = PPTParseRender.ImageColorMode.none;
+            PPTParseRender.ImageColorMode val = PPTParseRender.ImageColorMode.None;
             switch (drawColorMode)
             {
                 case "greyscale":
-                    val = PPTParseRender.ImageColorMode.greyscale;
+                    val = PPTParseRender.ImageColorMode.GreyScale;
                     break;
 
                 case "mono":
@@ -343,15 +343,15 @@ namespace PriviZo.PPTParse
                         // 0.01f give the same floats as the literals compared against.
                         if (thresh == 0.25f)
                         {
-                            val = PPTParseRender.ImageColorMode.mono25;
+                            val = PPTParseRender.ImageColorMode.Mono25;
                         }
                         else if (thresh == 0.50f)
                         {
-                            val = PPTParseRender.ImageColorMode.mono50;
+                            val = PPTParseRender.ImageColorMode.Mono50;
                         }
                         else if (thresh == 0.75f)
                         {
-                            val = PPTParseRender.ImageColorMode.mono75;
+                            val = PPTParseRender.ImageColorMode.Mono75;
                         }
                         else
                         {
@@ -360,10 +360,10 @@ namespace PriviZo.PPTParse
                         break;
                     }
                 case "standard":
-                    val = PPTParseRender.ImageColorMode.standard;
+                    val = PPTParseRender.ImageColorMode.Standard;
                     break;
                 case "watermark":
-                    val = PPTParseRender.ImageColorMode.watermark;
+                    val = PPTParseRender.ImageColorMode.WaterMark;
                     break;
             }
 

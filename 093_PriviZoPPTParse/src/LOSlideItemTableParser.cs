@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
+using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
 {
@@ -60,7 +61,7 @@ namespace PriviZo.PPTParse
                     StyleGraphic styleGraphic = null;
                     if (!string.IsNullOrEmpty(itemSlide.styleName))
                     {
-                        styleGraphic = PPTParseRender.StylePropertiesReadUtility.StyleDeepCopy(this._style.GetStyle(OfficeStyleType.GraphicStyle, itemSlide.styleName) as StyleGraphic);
+                        styleGraphic = StylePropertiesReadUtility.StyleDeepCopy(this._style.GetStyle(OfficeStyleType.GraphicStyle, itemSlide.styleName) as StyleGraphic);
                     }
 
                     int rowCount;

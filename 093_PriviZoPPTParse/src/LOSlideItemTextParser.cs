@@ -566,12 +566,12 @@ namespace PriviZo.PPTParse
                 {
                     switch (textInfo.fillType)
                     {
-                        case FillType.PIC:
-                            fillInfo.type = FillType.PIC;
+                        case FillType.Texture:
+                            fillInfo.type = FillType.Texture;
                             fillInfo.imagePath = textInfo.fillImagePath;
                             break;
-                        case FillType.Color:
-                            fillInfo.type = FillType.Color;
+                        case FillType.Solid:
+                            fillInfo.type = FillType.Solid;
                             fillInfo.colorInfo.BaseColor = PPTParseUtils.HexToColor(textInfo.textColor);
                             break;
                         case FillType.Gradient:
@@ -847,7 +847,7 @@ namespace PriviZo.PPTParse
                         if (textInfo.textColor != "#ffffff")
                         {
                             FillInfo textFillInfo = charTextAttr.FillInfo;
-                            textFillInfo.type = FillType.Color;
+                            textFillInfo.type = FillType.Solid;
                             textFillInfo.colorInfo.BaseColor = PPTParseUtils.HexToColor(textInfo.textColor);
                             charTextAttr.FillInfo = textFillInfo;
                         }
@@ -1047,7 +1047,7 @@ namespace PriviZo.PPTParse
                                 NodeElement solidFill = ndArPrChileType.FirstNode("a:solidFill");
                                 if (solidFill.IsValid())
                                 {
-                                    textLineInfo.fillType = FillType.Color;
+                                    textLineInfo.fillType = FillType.Solid;
 
                                     NodeElement childTag = solidFill.FirstNode();
                                     var colorInfo = new ColorInfo();
@@ -1101,7 +1101,7 @@ namespace PriviZo.PPTParse
                         }
                         if (!isFillSet && textFill.type == FillType.None)
                         {
-                            textFill.type = FillType.Color;
+                            textFill.type = FillType.Solid;
                             textFill.colorInfo.BaseColor = RGBColor.Black;
                         }
 
@@ -1555,7 +1555,7 @@ namespace PriviZo.PPTParse
             //解析普通文本颜色
             FillInfo fillInfo = charTextAttr.FillInfo;
 
-            fillInfo.type = FillType.Color;
+            fillInfo.type = FillType.Solid;
             fillInfo.colorInfo.BaseColor = PPTParseUtils.HexToColor(textInfo.textColor);
 
             charTextAttr.FillInfo = fillInfo;
@@ -1601,7 +1601,7 @@ namespace PriviZo.PPTParse
             if (textProperties.FoColor != null)
             {
                 FillInfo fillInfo = charTextAttr.FillInfo;
-                fillInfo.type = FillType.Color;
+                fillInfo.type = FillType.Solid;
                 fillInfo.colorInfo.BaseColor = PPTParseUtils.HexToColor(textProperties.FoColor);
                 charTextAttr.FillInfo = fillInfo;
             }

@@ -2,6 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
+using PriviZo.PPTParseRender;
+using GifPlugin;
 
 namespace PriviZo.PPTParse
 {
