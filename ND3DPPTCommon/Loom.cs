@@ -65,6 +65,34 @@ namespace ND3DPPTCommon
             }
         }
 
+        public static void PostToUnity(Action action)
+        {
+            QueueOnMainThread(action);
+        }
+
+        /// <summary>
+        /// Runs the callback with its argument on the main thread (queued), or at once on this thread when onMainThread is false.
+        /// </summary>
+        public static void PostToUnity(Action<object> callback, object arg, bool onMainThread)
+        {
+            if (onMainThread)
+            {
+                SendToUnity(callback, arg);
+            }
+            else if (callback != null)
+            {
+                callback(arg);
+            }
+        }
+
+        /// <summary>
+        /// Blocks the calling worker thread for the given time.
+        /// </summary>
+        public static void WaitForSeconds(float seconds)
+        {
+            System.Threading.Thread.Sleep((int)(seconds * 1000));
+        }
+
         private void Update()
         {
             List<Action> actions;

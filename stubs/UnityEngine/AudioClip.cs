@@ -11,6 +11,15 @@ namespace UnityEngine
 
         public float length { get { return _frequency > 0 ? (float)_samples / _frequency : 0f; } }
 
+        /// <summary>Fills a streamed clip's next samples (never called here: nothing is played).</summary>
+        public delegate void PCMReaderCallback(float[] data);
+
+        /// <summary>An empty clip of the given length in samples a channel, at the given rate.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback)
+        {
+            return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
+        }
+
         /// <summary>The clip a downloaded file holds, named after it; an unreadable file gives an empty clip.</summary>
         internal static AudioClip FromBytes(byte[] data, string name)
         {

@@ -2,7 +2,7 @@ using System;
 
 using UnityEngine;
 
-using FTThreading;
+using ND3DPPTCommon;
 using SmashPlayer.Src.Pool;
 
 namespace SmashPlayer.Src.GC{

@@ -38,7 +38,7 @@ namespace SmashPlayer.Src.Pool{
 		/// </summary>
 		/// <param name="actionOnGet">Action to invoke anytime an element is taken from the pool.</param>
 		/// <param name="actionOnRelease">Action to invoke when an element is released to the pool.</param>
-		public ArrayPool(UnityAction<T[]> actionOnGet, UnityAction<T[]> actionOnRelease)
+		public ArrayPool(UnityAction<T[]> actionOnGet = null, UnityAction<T[]> actionOnRelease = null)
 		{
 			m_ActionOnGet = actionOnGet;
 			m_ActionOnRelease = actionOnRelease;

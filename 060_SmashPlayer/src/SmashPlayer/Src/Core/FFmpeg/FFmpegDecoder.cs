@@ -1,6 +1,6 @@
 using System;
 using FFmpeg.AutoGen;
-using FTThreading;
+using ND3DPPTCommon;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core.Exceptions;
 

@@ -1,4 +1,4 @@
-using FTThreading;
+using ND3DPPTCommon;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core.Exceptions;
 using System;

@@ -1,3 +1,4 @@
+using ND3DPPTCommon;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core.Exceptions;
 using System;

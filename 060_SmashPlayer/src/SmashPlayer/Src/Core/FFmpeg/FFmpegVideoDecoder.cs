@@ -1,3 +1,4 @@
+using ND3DPPTCommon;
 using FFmpeg.AutoGen;
 using SmashPlayer.Src.Core.Base;
 using SmashPlayer.Src.Core.Video;

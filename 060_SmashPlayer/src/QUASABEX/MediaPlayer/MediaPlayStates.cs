@@ -1,0 +1,11 @@
+namespace QUASABEX.MediaPlayer {
+
+    /// <summary>
+    /// What a media player is doing: nothing (loaded, stopped or ended), playing, paused.
+    /// </summary>
+    public enum MediaPlayStates {
+        mpsNone,
+        mpsPlay,
+        mpsPause
+    }
+}

@@ -1,0 +1,9 @@
+namespace SmashPlayer.Src.Core.Audio
+{
+    /// <summary>
+    /// Listens to an audio data bus.
+    /// </summary>
+    public interface IAudioDataBusEventDispather
+    {
+    }
+}

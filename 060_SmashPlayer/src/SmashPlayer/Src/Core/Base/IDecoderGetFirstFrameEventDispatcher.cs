@@ -1,0 +1,10 @@
+namespace SmashPlayer.Src.Core.Base
+{
+    /// <summary>
+    /// Given the first decoded frame of a loaded video.
+    /// </summary>
+    public interface IDecoderGetFirstFrameEventDispatcher
+    {
+        void OnGetFirstFrame(Packet packet);
+    }
+}
