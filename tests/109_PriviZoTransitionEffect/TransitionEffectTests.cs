@@ -6,13 +6,25 @@ using Xunit;
 
 namespace Tests.TransitionEffect
 {
-    public class TransitionEffectTests
+    public class TransitionEffectTests : System.IDisposable
     {
-        private static TransitionEffectComponent Start(List<string> stages)
+        private GameObject mainCamera;
+
+        public void Dispose()
+        {
+            // The camera made for the transition goes with the test, so other tests find their own main camera.
+            if (mainCamera != null)
+            {
+                Object.DestroyImmediate(mainCamera);
+            }
+        }
+
+        private TransitionEffectComponent Start(List<string> stages)
         {
             if (Camera.main == null)
             {
-                new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+                mainCamera = new GameObject("Main Camera") { tag = "MainCamera" };
+                mainCamera.AddComponent<Camera>();
             }
             TransitionEffectComponent transition = TransitionEffectComponent.Instance;
             transition.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/Transition"));
