@@ -106,7 +106,7 @@ namespace ActionSystemCommon
             animAction.Play(clip, speed, isMix);
         }
 
-        protected override void OnUpdate(float deltaTime)
+        protected internal override void OnUpdate(float deltaTime)
         {
             base.OnUpdate(deltaTime);
 

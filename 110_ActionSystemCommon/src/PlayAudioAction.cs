@@ -87,7 +87,7 @@ namespace ActionSystemCommon
         }
 
 
-        protected override void OnUpdate(float DeltaTime)
+        protected internal override void OnUpdate(float DeltaTime)
         {
             base.OnUpdate(DeltaTime);
 

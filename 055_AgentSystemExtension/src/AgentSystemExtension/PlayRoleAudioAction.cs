@@ -79,7 +79,7 @@ namespace AgentSystemExtension
             });
         }
 
-        protected override void OnUpdate(float DeltaTime)
+        protected internal override void OnUpdate(float DeltaTime)
         {
             base.OnUpdate(DeltaTime);
             // Marks the action over once audio that was playing stops.

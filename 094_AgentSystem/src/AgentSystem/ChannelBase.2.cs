@@ -939,11 +939,6 @@ namespace AgentSystem
 		#endregion
 	}
 
-	public interface IPerProcessProtocol
-	{
-		byte[] ToBytes();
-	}
-
 	/// <summary>
 	/// The wire layout is 1 type byte, then an Int32 length, then the value bytes.
 	/// </summary>

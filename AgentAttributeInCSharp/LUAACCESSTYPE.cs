@@ -1,0 +1,14 @@
+namespace AgentAttributeInCSharp
+{
+    /// <summary>
+    /// Who may call a C# member from Lua.
+    /// </summary>
+    public enum LUAACCESSTYPE
+    {
+        Public,
+        PublicAccess,
+        SERVERANDCLIENT,
+        OWNER,
+        EREADWRITE,
+    }
+}
