@@ -3,6 +3,9 @@ namespace BasicOperation
     using System.Collections.Generic;
     using CanvasPlugin;
     using UnityEngine;
+    using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+    using MeshHelper = PriviZo.ShapeComponent.MeshHelper;
+    using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
     public class AxisScale : ScaleGizmoBehaviour
     {

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CanvasPlugin;
+using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+using MeshHelper = PriviZo.ShapeComponent.MeshHelper;
 
 namespace BasicOperation
 {

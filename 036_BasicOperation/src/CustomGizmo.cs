@@ -3,6 +3,8 @@ using UnityEngine.Events;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 
 namespace BasicOperation
 {

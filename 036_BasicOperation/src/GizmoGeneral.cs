@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using CanvasPlugin;
+using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
 namespace BasicOperation
 {
     /// <summary>

@@ -1,5 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
+using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 
 namespace BasicOperation
 {

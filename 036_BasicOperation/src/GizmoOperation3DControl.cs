@@ -1,5 +1,4 @@
 using HighlightingSystem;
-using READGAMEDATA;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

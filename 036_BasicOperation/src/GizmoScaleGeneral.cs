@@ -1,5 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
+using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+using MeshHelper = PriviZo.ShapeComponent.MeshHelper;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 namespace BasicOperation
 {
     /// <summary>

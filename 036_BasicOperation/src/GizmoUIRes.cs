@@ -1,5 +1,4 @@
 using UnityEngine;
-using PRM;
 
 namespace BasicOperation
 {

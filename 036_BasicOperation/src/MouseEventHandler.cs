@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
 using System;
+using MouseEventType = PriviZo.Form.MouseEventType;
 
 namespace BasicOperation
 {

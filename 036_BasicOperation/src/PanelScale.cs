@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+using MeshHelper = PriviZo.ShapeComponent.MeshHelper;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace BasicOperation
 {

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
+using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+using MeshHelper = PriviZo.ShapeComponent.MeshHelper;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace BasicOperation
 {

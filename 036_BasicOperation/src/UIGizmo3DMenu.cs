@@ -1,4 +1,3 @@
-using PRM;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

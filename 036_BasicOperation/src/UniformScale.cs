@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace BasicOperation
 {

@@ -1,0 +1,17 @@
+namespace BasicOperation
+{
+    /// <summary>
+    /// The 3D gizmos.
+    /// </summary>
+    public enum Gizmo3DKind
+    {
+        None,
+        Translate,
+        Rotate,
+        Scale,
+        RotateGizmo,
+        RotateHand,
+        scaleGizmo,
+        MoveStepGizmo,
+    }
+}

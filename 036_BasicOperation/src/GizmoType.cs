@@ -1,0 +1,10 @@
+namespace BasicOperation
+{
+    /// <summary>
+    /// The gizmo kinds of the gizmo system.
+    /// </summary>
+    public enum GizmoType
+    {
+        Custom,
+    }
+}
