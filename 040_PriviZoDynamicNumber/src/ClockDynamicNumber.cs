@@ -205,7 +205,7 @@ namespace PriviZo.DynamicNumber
                 StopAudio();
                 if (onPlayStop != null)
                 {
-                    onPlayStop(_data);
+                    onPlayStop.Invoke(_data);
                 }
             }
             
@@ -564,7 +564,7 @@ namespace PriviZo.DynamicNumber
             UpdateCollider();
             if (onPlayUpdate != null)
             {
-                onPlayUpdate(_data);
+                onPlayUpdate.Invoke(_data);
             }
         }
 
@@ -596,7 +596,7 @@ namespace PriviZo.DynamicNumber
             StopAudio();
             ResetData();
             ResetTextToDefault();
-            onPlayOver(_data);
+            onPlayOver.Invoke(_data);
         }
 
         private void CreateStartText()
@@ -845,7 +845,7 @@ namespace PriviZo.DynamicNumber
 
         private bool HasBackground()
         {
-            return _data.textInfo.effectBackTypeEnum != TextEffectType.NoBackgroundEffect;
+            return _data.textInfo.effectBackTypeEnum != 0;
         }
     }
 

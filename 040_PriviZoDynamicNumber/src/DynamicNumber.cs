@@ -112,9 +112,14 @@ namespace PriviZo.DynamicNumber
         /// <param name="t"></param>
         /// <param name="root"></param>
         /// <returns></returns>
-        protected GameObject CreateText(string t, GameObject root)
+        protected GameObject CreateText(string t, GameObject root = null)
         {
             return CreateText(t, root, transform);
+        }
+
+        protected GameObject CreateText(TextInfo textInfo, GameObject root = null)
+        {
+            return CreateText(textInfo, root, transform);
         }
 
         /// <summary>
@@ -168,12 +173,12 @@ namespace PriviZo.DynamicNumber
             textInfo.isInfinityLineWidth = true;
 
             // 这开销，不想说了。
-            Attribute attr = FlyingText.ParseToAttribute(textInfo);
+            PriviZo.FlyingText3D.Attribute attr = FlyingText.ParseToAttribute(textInfo);
             TextDataConversionUtility.Conversion(ref attr);
             textInfo.isInfinityLineWidth = false;
             textInfo.textWidth = attr.realWidth + attr.padding.Horizontal;
             textInfo.textHeight = attr.realHeight + attr.padding.Vertical;
-            textInfo.paragraphExtend.justify = Justify.Justify;
+            textInfo.paragraphExtend.justify = Justify.Block;
 
             GameObject obj = FlyingText.GetObject(root, null, textInfo, false);
             if (parent != null)

@@ -32,8 +32,8 @@ namespace PriviZo.DynamicNumber
             startValue = "10";
             endValue = "1";
             textInfo = TextInfo.DefaultTextInfo();
-            textInfo.richInfo.wordArtType = WordArtType.Normal;
-            textInfo.richInfo.wordArtGlyphType = WordArtGlyphType.NONE;
+            textInfo.richInfo.wordArtType = WordArtType.None;
+            textInfo.richInfo.wordArtGlyphType = WordArtGlyphType.None;
         }
 
         public object Clone()

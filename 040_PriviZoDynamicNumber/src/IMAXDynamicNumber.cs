@@ -54,7 +54,7 @@ namespace PriviZo.DynamicNumber
                     // Longer by character count, so "100" wins over "99" and the collider does not
                     // grow mid-count.
                     tinfo.text = _data.startValue.Length > _data.endValue.Length ? _data.startValue : _data.endValue;
-                    Attribute textAttribute = FlyingText.ParseToAttribute(tinfo);
+                    PriviZo.FlyingText3D.Attribute textAttribute = FlyingText.ParseToAttribute(tinfo);
 
                     TextDataConversionUtility.Conversion(ref textAttribute);
 

@@ -59,12 +59,12 @@ namespace PriviZo.DynamicNumber
                     tinfo.paragraphExtend.justify = Justify.Center;
                     tinfo.isInfinityLineWidth = true;
                     tinfo.text = _data.endValue;
-                    Attribute textAttribute = FlyingText.ParseToAttribute(tinfo);
+                    PriviZo.FlyingText3D.Attribute textAttribute = FlyingText.ParseToAttribute(tinfo);
                     TextDataConversionUtility.Conversion(ref textAttribute);
 
                     tinfo.text = _data.startValue;
                     tinfo.paragraphInfo = null;
-                    Attribute textAttribute2 = FlyingText.ParseToAttribute(tinfo);
+                    PriviZo.FlyingText3D.Attribute textAttribute2 = FlyingText.ParseToAttribute(tinfo);
                     TextDataConversionUtility.Conversion(ref textAttribute2);
 
                     // Width is the larger of start text times start scale and end text times end

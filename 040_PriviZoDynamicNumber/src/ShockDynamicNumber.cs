@@ -156,7 +156,7 @@ namespace PriviZo.DynamicNumber
 
                 if (onPlayStop != null)
                 {
-                    onPlayStop(_data);
+                    onPlayStop.Invoke(_data);
                 }
             }
         }
@@ -199,7 +199,7 @@ namespace PriviZo.DynamicNumber
              }, 1.0f, 1.0f).OnComplete(OnJumpToNextNumber);
             if (onPlayUpdate != null)
             {
-                onPlayUpdate(_data);
+                onPlayUpdate.Invoke(_data);
             }
         }
 
@@ -255,7 +255,7 @@ namespace PriviZo.DynamicNumber
             _tweenerScale = null;
             _tweener = null;
             _tweenerPosition = null;
-            onPlayOver(_data);
+            onPlayOver.Invoke(_data);
         }
 
         /// <summary>

@@ -1,0 +1,80 @@
+using PriviZo.DynamicNumber;
+using PriviZo.FlyingText3D;
+using Tests.FlyingText3DPlugin;
+using Tests.Resources;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.DynamicNumbers
+{
+    public class DynamicNumberTests : IClassFixture<TextEngineFixture>
+    {
+        static string Shown(ItemDynamicNumber number)
+        {
+            return number.Root.GetComponentInChildren<TextObjectInfo>().text;
+        }
+
+        [Fact]
+        public void CountingNumberShowsItsStartAndCountsToItsEndOnTheFrameLoop()
+        {
+            var data = new ItemDynamicNumberData();
+            data.numberData.type = DynamicNumberType.Growth_Normal;
+            data.numberData.startValue = "0";
+            data.numberData.endValue = "50";
+            data.numberData.time = 0.2f;
+            var page = new GameObject("Page");
+            // As the editor and the number's plug-in build a dynamic number.
+            var number = new ItemDynamicNumber(data);
+            bool over = false;
+            number.onPlayOver = n => over = true;
+            try
+            {
+                number.Create(page, null);
+                Assert.Equal("0", Shown(number));
+                Assert.IsType<NormalDynamicNumber>(number.Root.GetComponent<PriviZo.DynamicNumber.DynamicNumber>());
+
+                number.Play();
+                Assert.Equal(PriviZo.DynamicNumber.AnimationState.Play, number.AniState);
+                ResourceServerFixture.RunFramesUntil(() => over);
+
+                Assert.True(over);
+                Assert.Equal("50", Shown(number));
+                Assert.Equal(PriviZo.DynamicNumber.AnimationState.Stop, number.AniState);
+            }
+            finally
+            {
+                Object.DestroyImmediate(page);
+            }
+        }
+
+        [Theory]
+        [InlineData(DynamicNumberType.CountDown_IMAX)]
+        [InlineData(DynamicNumberType.CountDown_Shock)]
+        [InlineData(DynamicNumberType.CountDown_Clock)]
+        public void CountdownEndsOnItsEndValue(DynamicNumberType type)
+        {
+            var data = new ItemDynamicNumberData();
+            data.numberData.type = type;
+            data.numberData.startValue = "3";
+            data.numberData.endValue = "1";
+            data.numberData.time = 0.05f;
+            var page = new GameObject("Page");
+            var number = new ItemDynamicNumber(data);
+            bool over = false;
+            number.onPlayOver = n => over = true;
+            try
+            {
+                number.Create(page, null);
+                number.Play();
+                ResourceServerFixture.RunFramesUntil(() => over);
+
+                Assert.True(over);
+                Assert.Contains(number.Root.GetComponentsInChildren<TextObjectInfo>(), t => t.text == "1");
+            }
+            finally
+            {
+                Object.DestroyImmediate(page);
+            }
+        }
+    }
+}
