@@ -40,6 +40,8 @@ namespace SceneMgr
                 case SceneNodeType.PostEffect:
                 case SceneNodeType.EPub:
                 case SceneNodeType.Module:
+                case SceneNodeType.Instance:
+                case SceneNodeType.PartScene:
                     node = new CustomTypeNode(type);
                     break;
                 case SceneNodeType.UnityScene:

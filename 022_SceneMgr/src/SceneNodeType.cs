@@ -33,5 +33,7 @@ namespace SceneMgr
         PostEffect = 21,
         EPub = 22,
         Module = 23,
+        Instance = 24,
+        PartScene = 25,
     }
 }

@@ -90,6 +90,10 @@ namespace SceneMgr
                     return SceneNodeType.EPub;
                 case "Module":
                     return SceneNodeType.Module;
+                case "Instance":
+                    return SceneNodeType.Instance;
+                case "PartScene":
+                    return SceneNodeType.PartScene;
                 // Null also lands here, since switching on a null string matches no case.
                 default:
                     return SceneNodeType.Unknown;
@@ -155,6 +159,10 @@ namespace SceneMgr
                     return "EPub";
                 case SceneNodeType.Module:
                     return "Module";
+                case SceneNodeType.Instance:
+                    return "Instance";
+                case SceneNodeType.PartScene:
+                    return "PartScene";
                 // Unknown returns "UNKNOWN", which String2SceneNodeType does not list and so maps
                 // back to Unknown through its default.
                 default:
