@@ -12,7 +12,7 @@ namespace Player
     /// The Unity player's part of the program, and no more: it builds each scene the program loads
     /// from Assets/Scenes/&lt;name&gt;.json (its root objects, as views: see the stand-in's ViewLoader),
     /// starts with the scene "Main", runs frames and passes the user's input, one line at a time:
-    ///   click &lt;path&gt;          a click on the shown object at that path ("MainCanvas/Menu/Group"; "Item(Clone)[2]" is the third child so named)
+    ///   click &lt;path&gt;          a click on the shown object at that path ("Canvas/Menu/Group"; "Item(Clone)[2]" is the third child so named)
     ///   type &lt;path&gt; &lt;text&gt;    a click on the input field, then the text typed ("quote" a path that has spaces)
     ///   key &lt;KeyCode&gt;         the key pressed and released
     ///   frames &lt;n&gt;           n frames

@@ -27,18 +27,18 @@ namespace Tests.FrameworkShell
             {
                 Assert.Equal(ModuleState.Initialized, modules.Single(m => m.ModuleName == name).State);
             }
-            Assert.NotNull(Player.Player.Find("MainCanvas/Menu/插件管理"));
+            Assert.NotNull(Player.Player.Find("Canvas/Menu/插件管理"));
         }
 
         [Fact]
         public void AMenuEntryOpensItsDialog()
         {
-            StartedProgram.Input("click MainCanvas/Menu/性能", "click MainCanvas/Menu/性能/配置白名单");
+            StartedProgram.Input("click Canvas/Menu/性能", "click Canvas/Menu/性能/配置白名单");
 
             Assert.NotNull(FrameworkUIManager.GetInstance().GetPDType<DlgAssemblyList>());
-            Assert.NotNull(Player.Player.Find("MainCanvas/DlgAssemblyList(Clone)/Content/Item(Clone)[1]/Toggle"));
-            Assert.False(Player.Player.Find("MainCanvas/Menu/性能/配置白名单").activeInHierarchy);
-            StartedProgram.Input("click MainCanvas/DlgAssemblyList(Clone)/BtnClose");
+            Assert.NotNull(Player.Player.Find("Canvas/DlgAssemblyList(Clone)/Content/Item(Clone)[1]/Toggle"));
+            Assert.False(Player.Player.Find("Canvas/Menu/性能/配置白名单").activeInHierarchy);
+            StartedProgram.Input("click Canvas/DlgAssemblyList(Clone)/BtnClose");
             Assert.Null(FrameworkUIManager.GetInstance().GetPDType<DlgAssemblyList>());
         }
 
@@ -46,11 +46,11 @@ namespace Tests.FrameworkShell
         public void TheAssemblyWhiteListDialogSavesSettingConfig()
         {
             StartedProgram.Input(
-                "click MainCanvas/Menu/性能",
-                "click MainCanvas/Menu/性能/配置白名单",
-                "click MainCanvas/DlgAssemblyList(Clone)/Content/Item(Clone)[1]/Toggle",
-                "click MainCanvas/DlgAssemblyList(Clone)/ShowLog",
-                "click MainCanvas/DlgAssemblyList(Clone)/BtnClose");
+                "click Canvas/Menu/性能",
+                "click Canvas/Menu/性能/配置白名单",
+                "click Canvas/DlgAssemblyList(Clone)/Content/Item(Clone)[1]/Toggle",
+                "click Canvas/DlgAssemblyList(Clone)/ShowLog",
+                "click Canvas/DlgAssemblyList(Clone)/BtnClose");
 
             JObject saved = JObject.Parse(File.ReadAllText(StartedProgram.ConfigPath("SettingConfig.json")));
             Assert.Equal(new[] { "UnityEngine" }, saved["AssemblyBlackList"].ToObject<string[]>());

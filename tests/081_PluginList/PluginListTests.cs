@@ -12,11 +12,11 @@ namespace Tests.PluginList
         [Fact]
         public void ThePluginConfigDialogChangesTheModuleListAndWritesLauncherConfig()
         {
-            const string dialog = "MainCanvas/DlgConfigPlugin(Clone)/Background/";
+            const string dialog = "Canvas/DlgConfigPlugin(Clone)/Background/";
             // Rows: the ticked modules in launch order (AssemblyPlugin, PluginList, DynamicDepend), then the others.
             StartedProgram.Input(
-                "click MainCanvas/Menu/插件管理",
-                "click MainCanvas/Menu/插件管理/插件配置",
+                "click Canvas/Menu/插件管理",
+                "click Canvas/Menu/插件管理/插件配置",
                 "click " + dialog + "Content/Item(Clone)[0]/Toggle",
                 "click " + dialog + "Content/Item(Clone)[1]/Up",
                 "click " + dialog + "BnClose");

@@ -45,15 +45,15 @@ public class ZipPluginModule : Tomato.Modularity.IModule
             List<string> log = new List<string>();
             Application.logMessageReceived += (message, stack, type) => log.Add(message);
 
-            StartedProgram.Input("click MainCanvas/Menu/插件管理", "click MainCanvas/Menu/插件管理/插件导入");
+            StartedProgram.Input("click Canvas/Menu/插件管理", "click Canvas/Menu/插件管理/插件导入");
             DlgDynamicDepend dialog = FrameworkUIManager.GetInstance().GetPDType<DlgDynamicDepend>();
             PluginImportUtil.importFinish += dialog.Finish;
             PluginImportUtil.Import("Imports/ZipPlugin.zip");
             StartedProgram.Input(
-                "click MainCanvas/DlgCommonTip(Clone)/Confirm",
-                "click MainCanvas/DlgDynamicDepend(Clone)/Close",
-                "click MainCanvas/Menu/ZipPlugin",
-                "click MainCanvas/Menu/ZipPlugin/Hello");
+                "click Canvas/DlgCommonTip(Clone)/Confirm",
+                "click Canvas/DlgDynamicDepend(Clone)/Close",
+                "click Canvas/Menu/ZipPlugin",
+                "click Canvas/Menu/ZipPlugin/Hello");
 
             Assert.True(File.Exists(Path.Combine(StartedProgram.DataPath, "Managed", "ZipPlugin.dll")));
             Assert.False(Directory.Exists(Path.Combine(project, "Imports", "ZipPlugin")));
