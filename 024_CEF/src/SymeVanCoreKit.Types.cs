@@ -34,5 +34,7 @@ namespace CEF
         UrlPopup,
         UpdateLoadingState, // 参数 是 true或者false 表示刷新完毕 , 加载中
         Invoke, //有时网站Api会通过URL传递参数回来，用这个事件得到，如.net Callback();php index?state=1.
+        Close, // the page was closed (EvvoTix.CefHelper.NdrWebUIComponent hides its loading mark)
+        POST, // the page posted a form (EvvoTix.ItemCefWeb and ItemCefWordCard then ask for its text)
     }
 }

@@ -220,7 +220,7 @@ namespace EvvoTix
             // An empty address leaves the component created but with no page opened.
             if (!string.IsNullOrEmpty(WebUrl))
             {
-                _webComponent.OpenUrl(WebUrl, width, height);
+                _webComponent.OpenUrl(WebUrl, width, height, UrlType.Custom);
             }
         }
 
@@ -261,7 +261,7 @@ namespace EvvoTix
 
             // CopyData carries a JSON object whose "info" field is handed to OnReceiveContent; a
             // missing "info" throws and is logged below.
-            if (msgId == (int)ClientMessage.CopyData)
+            if (msgId == (int)CefMsgType.CEE_MSG_GETTEXT)
             {
 
                 try
@@ -280,7 +280,7 @@ namespace EvvoTix
                     Debug.LogError("## Uni Error ## cls:" + "ItemPublicNum" + " func:OnReceiveCopyData info:" + ecp.ToString());
                 }
             }
-            else if (msgId == (int)ClientMessage.BrowserLoaded)
+            else if (msgId == (int)CefMsgType.CEE_MSG_LOADED)
             {
                 // BrowserLoaded can arrive more than once; each time restarts the delay.
                 OnCefLoadedThread();

@@ -243,7 +243,7 @@ namespace EvvoTix
                 return;
 
             // The page sends JSON with an "info" field; a malformed message is logged and dropped.
-            if (msgId == (int)ClientMessage.CopyData)
+            if (msgId == (int)CefMsgType.CEE_MSG_GETTEXT)
             {
 
                 try
@@ -264,7 +264,7 @@ namespace EvvoTix
                     Debug.LogError("## Uni Error ## cls:" + "ItemPublicNum" + " func:OnReceiveCopyData info:" + ecp.ToString());
                 }
             }
-            else if (msgId == (int)ClientMessage.BrowserLoaded)
+            else if (msgId == (int)CefMsgType.CEE_MSG_LOADED)
             {
                 // Each BrowserLoaded restarts the delay, and only the last one raises the event.
                 OnWCCefLoadedThread();

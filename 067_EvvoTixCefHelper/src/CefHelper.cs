@@ -50,7 +50,7 @@ namespace EvvoTix.CefHelper
                 string finalPath = cefPath + "CefWebKit/CoursePlayer";         
                 // Set before Init so the browser is torn down with the application.
                 CEF.WebPluginMgr.UninitializeSelf_On_ApplicationQuit = true;
-                CEF.WebPluginMgr.Init(dwHwnd, strPath, finalPath, string.Empty, isTransparent: false);
+                CEF.WebPluginMgr.Init(dwHwnd, strPath, finalPath, string.Empty);
             }
             catch (Exception ex)
             {

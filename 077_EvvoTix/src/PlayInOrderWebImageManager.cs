@@ -57,7 +57,7 @@ namespace EvvoTix
             if (!string.IsNullOrEmpty(url))
             {
                 Debug.Log(url);
-                _webUIComponnet.OpenUrl(url, width, height, UrlType.ADUrl);
+                _webUIComponnet.OpenUrl(url, width, height, UrlType.Custom);
             }
         }
 

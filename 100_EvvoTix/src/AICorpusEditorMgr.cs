@@ -44,7 +44,7 @@ namespace EvvoTix
 				
 				if (null != _webUIComponnet && !string.IsNullOrEmpty(url))
 				{
-					_webUIComponnet.OpenUrl(url, (int)uiAICorpusPanel.uiPanel.sizeDelta.x, (int)uiAICorpusPanel.uiPanel.sizeDelta.y, UrlType.normal);
+					_webUIComponnet.OpenUrl(url, (int)uiAICorpusPanel.uiPanel.sizeDelta.x, (int)uiAICorpusPanel.uiPanel.sizeDelta.y, UrlType.Custom);
 				}
 				return;
 			}
