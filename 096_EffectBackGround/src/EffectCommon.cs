@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace EffectBackGround
+{
+    /// <summary>
+    /// 特效背景公共数据: the backgrounds of StreamingAssets/Res/EffectBack/EffectBackDataConfig.json by type, and the
+    /// control class of each type (the class marked with its EffectBackStyle).
+    /// </summary>
+    public class EffectCommon
+    {
+        private static EffectCommon _instance;
+
+        public static EffectCommon Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new EffectCommon();
+                }
+                return _instance;
+            }
+        }
+
+        /// <summary>
+        /// Raised when a background has changed what is drawn.
+        /// </summary>
+        public static Action UpdateRender;
+
+        public Dictionary<EffectBackTypeEnum, EffectBackData> AllConfForEnums = new Dictionary<EffectBackTypeEnum, EffectBackData>();
+
+        private readonly Dictionary<EffectBackTypeEnum, Type> _controls = new Dictionary<EffectBackTypeEnum, Type>();
+
+        public void InitData()
+        {
+            AllConfForEnums.Clear();
+            string path = Path.Combine(Application.streamingAssetsPath, EffectStyleData.EffectBackDataConfigFile);
+            if (File.Exists(path))
+            {
+                foreach (EffectBackData data in JsonConvert.DeserializeObject<List<EffectBackData>>(File.ReadAllText(path)))
+                {
+                    AllConfForEnums[data.EffectBackTypeEnum] = data;
+                }
+            }
+            else
+            {
+                LogHelper.Log("dll:EffectBackGround  Can't find " + path, LogHelper.LogType.Error);
+            }
+
+            _controls.Clear();
+            foreach (Type type in typeof(EffectCommon).Assembly.GetTypes())
+            {
+                EffectBackStyleAttribute style = (EffectBackStyleAttribute)Attribute.GetCustomAttribute(type, typeof(EffectBackStyleAttribute));
+                if (style != null)
+                {
+                    _controls[style.EffectBackType] = type;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A new control for the backgrounds of the type; null when no class is marked with it.
+        /// </summary>
+        public IEffectBackControl CreateControl(EffectBackTypeEnum effectBackType)
+        {
+            Type type;
+            return _controls.TryGetValue(effectBackType, out type) ? (IEffectBackControl)Activator.CreateInstance(type) : null;
+        }
+    }
+}
