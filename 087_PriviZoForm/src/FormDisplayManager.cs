@@ -903,7 +903,7 @@ namespace PriviZo.Form
                 ItemFormComp itemForm = CurrentEditeCell.ItemForm;
                 ItemText item = CurrentEditeCell.itemFormCell.itemText;
 
-                if (item.TextAdaption == TextAdaption.Adjustment)
+                if (item.TextAdaption == TextAdaption.NoAdaptionButWrapText)
                 {
                     var textObjectInfo = item.TransModel.GetComponentInChildren<TextObjectInfo>();
                     float tmpHeight = textObjectInfo.realHeight + textObjectInfo.padding.Vertical;
@@ -966,7 +966,7 @@ namespace PriviZo.Form
         /// <param name="conrner"></param>  
         /// <param name="isChangeFormat"></param>  
         /// <param name="isClear"></param>  
-        public void ReCalcFormPosition(ItemFormComp mItemForm, eFixedFormCorner conrner, bool isChangeFormat, bool isClear)
+        public void ReCalcFormPosition(ItemFormComp mItemForm, eFixedFormCorner conrner, bool isChangeFormat = false, bool isClear = false)
         {
             if (mItemForm == null) return;
 

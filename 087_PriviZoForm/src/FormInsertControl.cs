@@ -444,7 +444,7 @@ namespace PriviZo.Form
 		/// </summary>
 		public static void InsertMoreCol(ItemFormComp itemForm, int startCol, float with, int containsColNum,
 			int cloneCol,
-			FormInsertDirection direction, bool isUpdateData = true)
+			FormInsertDirection direction = FormInsertDirection.None, bool isUpdateData = true)
 		{
 			itemForm.FormColumnCount += containsColNum;
 			for (int i = 0; i < itemForm.FormColumnCount; i++)
@@ -570,7 +570,7 @@ namespace PriviZo.Form
 		}
 
 		public static void InsertMoreRow(ItemFormComp itemForm, int startRow, int containsRowNum, int cloneRow,
-			FormInsertDirection direction, bool isUpdateData = true)
+			FormInsertDirection direction = FormInsertDirection.None, bool isUpdateData = true)
 		{
 			// Each new row copies the height of cloneRow, the 1-based row read before any
 			// insertion. LimitHeightForStr gets the default cell height so both lists stay

@@ -543,7 +543,7 @@ namespace PriviZo.Form
                         // The format is applied over the whole text range, from 0 to Text.Length,
                         // so any partial run of this format is replaced.
                         SelectionRichEffect.SetSelectionRichEffect(itemFormCell.itemText.ParagraphInfo,
-                            RichTextTagType.BoldText, richInfo.isBold.ToString(), 0, itemFormCell.itemText.Text.Length);
+                            RichTextTagType.Bold, richInfo.isBold.ToString(), 0, itemFormCell.itemText.Text.Length);
                     }
 
                     if (!cellData.IsSetTextItalicFormat)
@@ -571,7 +571,7 @@ namespace PriviZo.Form
                         itemFormCell.itemText.RichInfo = richInfo;
                         string color = FormUtility.EncodeColor(richInfo.textFilling.color);
                         SelectionRichEffect.SetSelectionRichEffect(itemFormCell.itemText.ParagraphInfo,
-                            RichTextTagType.Font, color, 0, itemFormCell.itemText.Text.Length);
+                            RichTextTagType.Color, color, 0, itemFormCell.itemText.Text.Length);
                     }
                 }
 
@@ -780,11 +780,11 @@ namespace PriviZo.Form
 
         public void ChangeTextProperty(RichTextTagType richTagType)
         {
-            if (richTagType == RichTextTagType.Font)
+            if (richTagType == RichTextTagType.Color)
             {
                 ChangeTextColor();
             }
-            else if (richTagType == RichTextTagType.BoldText)
+            else if (richTagType == RichTextTagType.Bold)
             {
                 ChangeTextBoldFormat();
             }

@@ -5,6 +5,7 @@ using System.IO;
 using Debug = UnityEngine.Debug;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
+using TextInfo = PriviZo.FlyingText3D.TextInfo;
 using UnityEngine;
 
 namespace PriviZo.Form
@@ -112,14 +113,14 @@ namespace PriviZo.Form
 			return new Color32(r, g, b, 255);
 		}
 
-		public static TextInfo GetTextInfo(float fontSize, string text, Justify justify, bool hasBorder, float maxWidth = 0)
+		public static TextInfo GetTextInfo(float fontSize, string text, Justify justify = Justify.Left, bool hasBorder = true, float maxWidth = 0)
 		{
 			TextInfo textInfo = TextInfo.DefaultITextInfo();
 			textInfo.richInfo.size = fontSize;
 			textInfo.textWidth = 10000f;
 			textInfo.textHeight = 0f;
 			textInfo.textDirection = TextDirection.Horizontal;
-			textInfo.textAdaption = TextAdaption.AutoFix;
+			textInfo.textAdaption = TextAdaption.NoAdaption;
 			textInfo.isInfinityLineWidth = true;
 			if (!hasBorder)
 			{

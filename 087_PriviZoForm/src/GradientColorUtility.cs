@@ -13,7 +13,7 @@ namespace PriviZo.Form
         /// 获取里加近色的Texture
         /// </summary>
         /// <param name="angleOffset">醉到旋转角度，主要是方便计算逆时针旋转的度数为正值</param>
-        public static Texture2D GetLinearGradientColorTexture(GradientColor gradientColor, float angleOffset, int width, int height)
+        public static Texture2D GetLinearGradientColorTexture(GradientColor gradientColor, float angleOffset = 0, int width = 256, int height = 256)
         {
             // A null gradient, a null stop list, or a width or height of zero or less logs an
             // error and returns null.

@@ -21,7 +21,7 @@ public class ItemFormCellData : ICloneable
             if (_text == null)
             {
                 _text = new ItemDataText();
-                _text.TextAdaption = TextAdaption.FixHeight;
+                _text.TextAdaption = TextAdaption.NoAdaptionButWrapText;
             }
             return _text;
         }
@@ -41,7 +41,7 @@ public class ItemFormCellData : ICloneable
         textInfo.hasBackColor = false;
         textInfo.fontFamilyName = FormSetting.DefaultFont;
         Text.CopyFrom(textInfo);
-        Text.TextAdaption = TextAdaption.FixHeight;
+        Text.TextAdaption = TextAdaption.NoAdaptionButWrapText;
         Text.IsInfinityLineWidth = false;
         float fontYMax = FlyingText.GetFontYMax(FormSetting.DefaultFont, FormSetting.DefaultFontSize);
         Text.Padding.top = Text.Padding.bottom = Text.Padding.left = Text.Padding.right = FormConfig.TextPaddding;

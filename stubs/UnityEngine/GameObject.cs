@@ -288,13 +288,9 @@ namespace UnityEngine
             return GetComponentInChildren(type, false);
         }
 
-        /// <summary>Depth first over this object and its children; without includeInactive only active objects count.</summary>
+        /// <summary>Depth first over this object (always searched, as in Unity) and its children; without includeInactive only active children count.</summary>
         private Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return null;
-            }
             Component found = GetComponent(type);
             if (found != null)
             {

@@ -1,0 +1,53 @@
+using System.IO;
+using Autofac;
+using CalsaVoCommon;
+using PriviZo.DataProvider.DataConvert;
+using PriviZo.Form;
+using PriviZo.FormPlugin;
+using Tests.FlyingText3DPlugin;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.FormPlugin
+{
+    public class FormFactoryTests : IClassFixture<TextEngineFixture>
+    {
+        [Fact]
+        public void SavedTableIsRebuiltWithItsRowsColumnsAndCellText()
+        {
+            // As the editor's start does it.
+            FormModule.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/Form/form.ab"));
+            DependencyInjection.Build(new[] { typeof(FormFactory).Assembly });
+            var factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemFormComp");
+            var page = new GameObject("Page");
+            try
+            {
+                // A new table as the insert dialog makes it: an empty form given 3 columns and 2 rows.
+                ItemFormComp table = null;
+                factory.Create(DataConvertUtility.ConvertInstanceToJsonString(new ItemDataForm { Width = FormSetting.FormWidth }), page, made => table = (ItemFormComp)made);
+                FormDisplayManager.Instance.IsPreView = true;
+                FormDisplayManager.Instance.RefreshColumnRow(table, 3, 2);
+                FormDisplayManager.Instance.IsPreView = false;
+                FormDisplayManager.Instance.RegistWidthHeight(table, 3, 2);
+                table.VerticalContentList[1].FormItemList[0].cellData.CellFillStr.Text.Text = "B1";
+                table.SyncData();
+                string saved = DataConvertUtility.ConvertInstanceToJsonString(table.Data);
+
+                ItemFormComp rebuilt = null;
+                factory.Create(saved, page, made => rebuilt = (ItemFormComp)made);
+
+                Assert.Same(page.transform, rebuilt.TransModel.parent);
+                Assert.Equal(3, rebuilt.FormColumnCount);
+                Assert.Equal(2, rebuilt.FormRowCount);
+                Assert.Equal(3, rebuilt.VerticalContentList.Count);
+                Assert.Equal(2, rebuilt.VerticalContentList[2].FormItemList.Count);
+                Assert.Equal("B1", rebuilt.VerticalContentList[1].FormItemList[0].cellData.CellFillStr.Text.Text);
+            }
+            finally
+            {
+                FormDisplayManager.Instance.IsPreView = false;
+                Object.DestroyImmediate(page);
+            }
+        }
+    }
+}
