@@ -32,8 +32,8 @@ namespace HeadFootPlugin
                 throw new ArgumentNullException("parent");
             }
 
-            ItemDataText itemDataText = DataConvertUtility.ConvertJsonStringToInstance<ItemDataText>(buildParam);
-            ItemHeadFoot item = new ItemHeadFoot();
+            ItemDataHeadFoot itemDataHeadFoot = DataConvertUtility.ConvertJsonStringToInstance<ItemDataHeadFoot>(buildParam);
+            ItemHeadFoot item = new ItemHeadFoot(itemDataHeadFoot);
             ((BaseInstance)item).Create(parent, () => { callback?.Invoke(item); });
         }
     }

@@ -133,12 +133,10 @@ namespace HeadFoot
                 ItemDataHFoot.shwoType = GetTimeByType(ItemDataHFoot.inputTime);
             }
 
-            // Paragraph layout is cleared before the new text is assigned, because the old
-            // paragraph info was built for different text.
-            ItemDataHFoot.textData.ParagraphInfo.Clear();
-
-            // Numbers are not padded, so 09:05 at 9:05 appears as "9:5" in the colon layouts.
-            ItemDataHFoot.textData.Text = TimeConvertToString(ItemDataHFoot.pptNowTime);
+            // The paragraphs are rebuilt from the new text, because UpdateText reads the text back
+            // from them. Numbers are not padded, so 09:05 at 9:05 appears as "9:5" in the colon
+            // layouts.
+            ItemText.ReplaceText(TimeConvertToString(ItemDataHFoot.pptNowTime), ItemDataHFoot.textData);
 
             // The update refreshes the rendered text and then resizes the collider to match the
             // new string length.
@@ -151,10 +149,8 @@ namespace HeadFoot
         /// </summary>
         public void ShowPPTInitSetTime()
         {
-            // The stored original text is put back, and its layout is rebuilt from scratch.
-            ItemDataHFoot.textData.ParagraphInfo.Clear();
-
-            ItemDataHFoot.textData.Text = ItemDataHFoot.inputTime;
+            // The stored original text is put back, and its paragraphs are rebuilt from it.
+            ItemText.ReplaceText(ItemDataHFoot.inputTime, ItemDataHFoot.textData);
 
             Update();
         }
