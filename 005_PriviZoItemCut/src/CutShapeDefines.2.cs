@@ -1,9 +1,7 @@
 using BasicOperation;
 using SVGImporter;
 using SVGImporter.Data;
-using SVGImporter.Test;
 using SVGImporter.Utils;
-using SVGImporter.Vector;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -224,7 +222,7 @@ namespace PriviZo.ItemCut
     }
 
 }
-namespace PriviZo.ShapeComponent
+namespace PriviZo.ItemCut
 {
     /// <summary>
     /// Data a shape is built from; CutShapeModule.CreateShape rejects a null instance or a

@@ -7,6 +7,7 @@ using PriviZo.CutModuleLog;
 
 namespace PriviZo.ItemCut
 {
+    using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
     /// <summary>
     /// Works out how far the crop frame (_image) may be stretched or moved while staying inside the
     /// picture (_cutSvgImg). Results go into _cutBorder in frame-local units.

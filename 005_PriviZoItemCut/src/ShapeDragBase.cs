@@ -7,6 +7,8 @@ using PriviZo.ItemCut;
 
 namespace PriviZo.ItemCut
 {
+    using BoundsInfo = PriviZo.ShapeComponent.BoundsInfo;
+    using MeshHelper = PriviZo.ShapeComponent.MeshHelper;
 
     /// <summary>
     /// Turns a click or drag on the page into placement, sizing and flipping of the shape currently
