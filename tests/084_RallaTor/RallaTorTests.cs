@@ -39,6 +39,7 @@ namespace Tests.RallaTor
             }
             finally
             {
+                login.Logout();
                 Object.Destroy(panel);
                 PlayerLoopHost.RunFrame();
                 string saved = Path.Combine(Application.persistentDataPath, "Login");
