@@ -27,7 +27,7 @@ namespace MultisimLoad
         {
             TextureLoaderData data = new TextureLoaderData();
 
-            GarreLor.LODValue top_lod = GarreLor.LODValue.LOW;
+            GarreLor.LODValue top_lod = GarreLor.LODValue.LOD4;
             bool get_lod_result = GetTopLodValue(guid, out top_lod);
             if (get_lod_result)//有先前加载结果
             {
@@ -59,8 +59,8 @@ namespace MultisimLoad
             }
             else//无先前加载结果
             {//需要清理之前的
-                // With no stored result, top_lod is LOW from GetTopLodValue, so the step chain
-                // starts at LOW.
+                // With no stored result, top_lod is LOD4 from GetTopLodValue, so the step chain
+                // starts at LOD4.
                 DownAndLoadResByStep(guid, lod, top_lod, data, doProcess, loadResult =>
                 {
                     if (loadTextureComplete != null)
@@ -90,7 +90,7 @@ namespace MultisimLoad
         /// </summary>
         static float DownloadRadio = 0.8f;
         static float LoadRadio = 0.2f;
-        static readonly GarreLor.LODValue BottomLOD = GarreLor.LODValue.LOW;//完整加载分层的最小精度
+        static readonly GarreLor.LODValue BottomLOD = GarreLor.LODValue.LOD4;//完整加载分层的最小精度
 
         //把指定精度的贴图下载 加载，以及之前的相关精度的贴图也下载 加载 。
        private static void DownAndLoadResByStep(string guid, GarreLor.LODValue lod,GarreLor.LODValue toplod, TextureLoaderData data, System.Action<float> doProcess = null, LoadTextureComplete loadTextureComplete = null)
@@ -158,7 +158,7 @@ namespace MultisimLoad
                 }
                 else
                 {
-                    GarreLor.ResFactory.Instance.LoadResWithLod(GarreLor.LoaderResType.Texture, guid, lod, resData =>
+                    GarreLor.ResFactory.Instance.LoadResWithLod(GarreLor.LoaderResType.Texture2D, guid, lod, resData =>
                    {
                        if (!string.IsNullOrEmpty(resData.errorMsg))
                        {
@@ -249,7 +249,7 @@ namespace MultisimLoad
                         }
                         return;
                     }
-                    GarreLor.ResFactory.Instance.LoadResWithLod(GarreLor.LoaderResType.Texture, guid, lod, resData =>
+                    GarreLor.ResFactory.Instance.LoadResWithLod(GarreLor.LoaderResType.Texture2D, guid, lod, resData =>
                    {
                        if (!string.IsNullOrEmpty(resData.errorMsg))
                        {
@@ -317,7 +317,7 @@ namespace MultisimLoad
         }
 
         /// <summary>
-        /// Returns false with lod set to LOW when guid has never completed a recorded load.
+        /// Returns false with lod set to LOD4 when guid has never completed a recorded load.
         /// </summary>
         static bool GetTopLodValue(string guid, out GarreLor.LODValue lod)
         {
@@ -327,7 +327,7 @@ namespace MultisimLoad
             }
             else
             {
-                lod = GarreLor.LODValue.LOW;
+                lod = GarreLor.LODValue.LOD4;
                 return false;
             }
         }

@@ -52,7 +52,7 @@ namespace MutliLoader.ModelLoader
         /// <param name="loadModelFinish">加载之后的操作</param>
         /// <param name="progress">加载进度</param>
         public void LoadModel(string path, Action<ResLoaderData> loadModelFinish = null, Action<float> progress = null) {
-            factory.LoadResByPath(LoaderResType.LOAD_TYPE_ASSET_PREFAB, path, (data) => {
+            factory.LoadResByPath(LoaderResType.GameObject, path, (data) => {
                 if (loadModelFinish != null) { loadModelFinish(data); }
             }, (getProgress) => {
                 if (progress != null) { progress(getProgress()); }
@@ -98,7 +98,7 @@ namespace MutliLoader.ModelLoader
                         // invoked.
                         return;
                     }
-                    factory.LoadResWithLod(LoaderResType.LOAD_TYPE_ASSET_TEXTURE
+                    factory.LoadResWithLod(LoaderResType.TextureList
                         , guid, (LODValue)lod
                         , (resData) => {
                             if (LoadingTexture.ContainsKey(guid)) {

@@ -95,6 +95,12 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
+            get { return activeInTree && !transform.root.gameObject.isPrefab; }
+        }
+
+        /// <summary>Active up to its root: what component lookups go by, in the scene and in a prefab asset alike.</summary>
+        private bool activeInTree
+        {
             get
             {
                 Transform t = transform;
@@ -106,7 +112,7 @@ namespace UnityEngine
                     }
                     if (t.parentInternal == null)
                     {
-                        return !destroyed && !t.gameObject.isPrefab;
+                        return !destroyed;
                     }
                     t = t.parentInternal;
                 }
@@ -330,7 +336,7 @@ namespace UnityEngine
         private List<Component> CollectInChildren(Type type, bool includeInactive)
         {
             List<Component> results = new List<Component>();
-            if (includeInactive || activeInHierarchy)
+            if (includeInactive || activeInTree)
             {
                 Collect(this, type, includeInactive, results);
             }

@@ -9,7 +9,8 @@
 // view's root ("" is the root), as a GameObject, Transform or component by the field's type. Fields and settable properties
 // of any access are set, before any script of the copy runs. Any other asset is {"type": "Full.Type.Name"} with optional
 // "fields", and for a TextAsset "text" or "file" (a path from the JSON file's folder). Art (textures, sprites, meshes,
-// materials, shaders, sounds, fonts...) is never drawn: a blank placeholder of the asked type stands in for it.
+// materials, shaders, sounds, fonts...) is never drawn: a blank placeholder of the asked type stands in for it; a field of
+// an art type given a string (e.g. a renderer's "sharedMaterials": ["Body"]) gets a placeholder of that name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -275,6 +276,10 @@ namespace UnityEngine
             if (json == null)
             {
                 return type.IsValueType ? Activator.CreateInstance(type) : null;
+            }
+            if (json is string && IsArt(type))
+            {
+                return Placeholder(type, (string)json);
             }
             if (type.IsEnum)
             {

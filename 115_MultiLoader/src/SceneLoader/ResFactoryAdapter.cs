@@ -72,7 +72,7 @@ namespace MultiLoader.SceneLoader
         public void LoadScene(string path, LoadSceneFinish  loadSceneFinish = null, OnProgress progress = null)
         {
            
-            factory.LoadResByPath(LoaderResType.LOADER_SCENE, path, (ResLoaderData data) => {
+            factory.LoadResByPath(LoaderResType.UnityScene, path, (ResLoaderData data) => {
                 if (loadSceneFinish != null)
                 {
                     loadSceneFinish(data);
@@ -140,7 +140,7 @@ namespace MultiLoader.SceneLoader
                     Debug.LogError("GetAssetFile Failed "+guid);
                     return;
                 }
-                factory.LoadResWithLod(LoaderResType.LOAD_TEXTURE_BUNDLE, guid, (LODValue)lod, (ResLoaderData resData) => {
+                factory.LoadResWithLod(LoaderResType.TextureList, guid, (LODValue)lod, (ResLoaderData resData) => {
 
                     // The entry is removed before the callbacks run, so a callback that asks for
                     // the same guid again starts a fresh load.
