@@ -301,7 +301,7 @@ namespace PriviZo.FlyingText3D
         /// <param name="textInfo">文本控制参数</param>
         /// <param name="update">是否是更新文本</param>
         /// <returns>合并mesh后的文字物体</returns>
-        public static GameObject GetObject(GameObject textObject, GameObject parent, TextInfo textInfo, bool update)
+        public static GameObject GetObject(GameObject textObject, GameObject parent, TextInfo textInfo, bool update = false)
         {
             if (!CheckSetup())
                 return textObject;

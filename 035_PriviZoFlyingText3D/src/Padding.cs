@@ -22,12 +22,14 @@ namespace PriviZo.FlyingText3D
         public float Horizontal
         {
             get { return hasHorizontalPadding ? left + right : 0; }
+            set { left = right = value / 2; }
         }
 
         [Regardless]
         public float Vertical
         {
             get { return hasVerticalPadding ? top + bottom : 0; }
+            set { top = bottom = value / 2; }
         }
 
         /// <summary>

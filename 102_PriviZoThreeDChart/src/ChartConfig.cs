@@ -366,7 +366,7 @@ namespace PriviZo.ThreeDChart
                     LoadAssets();
                     // Throws if the prefab was not found in the bundle, because Instantiate gets
                     // null.
-                    _controlObj = Instantiate(_controlPrefab);
+                    _controlObj = UnityEngine.Object.Instantiate(_controlPrefab);
                 }
                 return _controlObj;
             }
@@ -383,7 +383,7 @@ namespace PriviZo.ThreeDChart
                 if (_controlObj2 == null)
                 {
                     LoadAssets();
-                    _controlObj2 = Instantiate(_controlPrefab);
+                    _controlObj2 = UnityEngine.Object.Instantiate(_controlPrefab);
                 }
                 return _controlObj2;
             }
@@ -483,17 +483,17 @@ namespace PriviZo.ThreeDChart
                     {
                         // Copied so that changes at runtime do not edit the asset shared with
                         // other users of the bundle.
-                        _chartGradientMaterial = Instantiate(_chartGradientMaterial);
+                        _chartGradientMaterial = UnityEngine.Object.Instantiate(_chartGradientMaterial);
                     }
                     _lineChartColorMaterial = GetAsset<Material>(assetbundle, "assets/Resources/chart/linechartcolormaterial.mat");
                     if (_lineChartColorMaterial != null)
                     {
-                        _lineChartColorMaterial = Instantiate(_lineChartColorMaterial);
+                        _lineChartColorMaterial = UnityEngine.Object.Instantiate(_lineChartColorMaterial);
                     }
                     _axisMaterial = GetAsset<Material>(assetbundle, "assets/Resources/chart/aixsmaterial.mat");
                     if (_axisMaterial != null)
                     {
-                        _axisMaterial = Instantiate(_axisMaterial);
+                        _axisMaterial = UnityEngine.Object.Instantiate(_axisMaterial);
                     }
 
                     //释放资源

@@ -51,7 +51,7 @@ namespace PriviZo.ThreeDChart
                     name = name.Substring(0, SingletonBase<ChartConfig>.Instance.horiAxisTextCountLimit) + "...";
                 }
 
-                GameObject tipObj = ChartUtility.CreateTextTip(axisTextParent, name, SingletonBase<ChartConfig>.Instance.axisTextSize, i, Justify.DownLeft, false);
+                GameObject tipObj = ChartUtility.CreateTextTip(axisTextParent, name, SingletonBase<ChartConfig>.Instance.axisTextSize, i, Justify.Left, false);
                 TextObjectInfo tipObjText = tipObj.GetComponent<TextObjectInfo>();
 
                 Transform tran = tipObj.transform;
@@ -155,8 +155,8 @@ namespace PriviZo.ThreeDChart
             attribute.richInfo.size = SingletonBase<ChartConfig>.Instance.axisTextSize;
             attribute.textWidth = 0;
             attribute.textHeight = 0;
-            attribute.textDirection = TextDirection.Level;
-            attribute.textAdaption = TextAdaption.TextAdaption;
+            attribute.textDirection = TextDirection.Horizontal;
+            attribute.textAdaption = TextAdaption.AdaptionByWord;
             attribute.padding.Horizontal = 0;
             attribute.padding.Vertical = 0;
 
@@ -166,7 +166,7 @@ namespace PriviZo.ThreeDChart
             maxHeight = 0;
             for (int i = 0; i < nameList.Length; i++)
             {
-                attribute = ChartUtility.ParseText(nameList[i], attribute, Justify.DownLeft);
+                attribute = ChartUtility.ParseText(nameList[i], attribute, Justify.Left);
 
                 result = FlyingText.ParseToAttribute(attribute);
                 result.text = nameList[i];

@@ -66,25 +66,6 @@ namespace PriviZo.ThreeDChart
     }
 
     /// <summary>
-    /// State carried while a bar's height is being dragged. The old and new heights allow the
-    /// change to be applied or reverted.
-    /// </summary>
-    public struct ChartControlInfo
-    {
-        public ChartInfo chartInfo;
-        public Transform controlTran;
-        public Transform dataColumnTran;
-        public int rowIndex;
-        public int columnIndex;
-        public float dragValue;
-        public float oldHeight;
-        public float newHeight;
-        public float width;
-        public float depth;
-        public bool isLeftControl;
-    }
-
-    /// <summary>
     /// The pie counterpart keeps both values and angles, so a drag can be mapped either way.
     /// </summary>
     public struct PieChartControlInfo

@@ -255,7 +255,7 @@ namespace PriviZo.ThreeDChart
         /// <param name="hasBorder"></param>
         /// <param name="maxWidth"></param>
         /// <returns></returns>
-        public static TextInfo GetTextInfo(float fontSize, string text, Justify justify, bool hasBorder, float maxWidth = 0)
+        public static TextInfo GetTextInfo(float fontSize, string text, Justify justify, bool hasBorder = false, float maxWidth = 0)
         {
             // Text is laid out on one unbounded line with no padding; maxWidth 0 is the default.
             // hasBorder is not read.
@@ -263,8 +263,8 @@ namespace PriviZo.ThreeDChart
             textInfo.richInfo.size = fontSize;
             textInfo.textWidth = 0;
             textInfo.textHeight = 0;
-            textInfo.textDirection = TextDirection.LeftToRight;
-            textInfo.textAdaption = TextAdaption.IrregularChar;
+            textInfo.textDirection = TextDirection.Horizontal;
+            textInfo.textAdaption = TextAdaption.AdaptionByWord;
             textInfo.isInfinityLineWidth = true;
             textInfo.padding.Horizontal = 0;
             textInfo.padding.Vertical = 0;
@@ -849,7 +849,7 @@ namespace PriviZo.ThreeDChart
         /// <param name="hasBorder">If set to <c>true</c> has border.文本边框</param>
         /// <param name="maxWidth">Max width.文本最大宽度</param>
         public static GameObject CreateTextTip(Transform textParent, string text,
-            float fontSize, int index, Justify justify, bool hasBorder, float maxWidth = 0)
+            float fontSize, int index, Justify justify = Justify.Center, bool hasBorder = false, float maxWidth = 0)
         {
 
             GameObject textObj = null;

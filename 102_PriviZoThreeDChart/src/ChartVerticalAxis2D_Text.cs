@@ -21,7 +21,7 @@ namespace PriviZo.ThreeDChart
             var yUnit = chartInfo.DrawAreaHeight / tickCount;
             for (int i = 0; i < tickWords.Length; i++)
             {
-                GameObject textObj = ChartUtility.CreateTextTip(axisTextParent, tickWords[i], SingletonBase<ChartConfig>.Instance.axisTextSize, i, Justify.RIGHT);
+                GameObject textObj = ChartUtility.CreateTextTip(axisTextParent, tickWords[i], SingletonBase<ChartConfig>.Instance.axisTextSize, i, Justify.Right);
                 TextObjectInfo textInfo = textObj.GetComponent<TextObjectInfo>();
                 textObj.transform.localPosition = new Vector3((chartInfo.width - chartInfo.DrawAreaWidth) * 0.5f, (chartInfo.height - chartInfo.DrawAreaHeight) * 0.5f, 0);
 
@@ -52,7 +52,7 @@ namespace PriviZo.ThreeDChart
             maxHeight = 0;
             for (int i = 0; i < tickWords.Length; i++)
             {
-                var textInfo = ChartUtility.GetTextInfo(SingletonBase<ChartConfig>.Instance.axisTextSize, tickWords[i], Justify.RIGHT);
+                var textInfo = ChartUtility.GetTextInfo(SingletonBase<ChartConfig>.Instance.axisTextSize, tickWords[i], Justify.Right);
                 attr = FlyingText.ParseToAttribute(textInfo);
                 attr.text = tickWords[i];
                 TextDataConversionUtility.Conversion(ref attr);

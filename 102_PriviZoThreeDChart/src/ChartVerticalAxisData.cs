@@ -35,7 +35,7 @@ namespace PriviZo.ThreeDChart
         /// </summary>
         public void CalcAxisValue(float[,] tableValue, ChartType chartType, int childType, float drawAreaHeight)
         {
-            if (chartType == ChartType.Line && childType == (int)LineType.StackedGraph)
+            if (chartType == ChartType.Line && childType == (int)LineChartType.StackLineChart)
             {
                 ChartUtility.UpGradeTableToStack(tableValue);
             }

@@ -165,7 +165,7 @@ namespace PriviZo.ThreeDChart
 
 
                     GameObject valueText = ChartUtility.CreateTextTip(textNode, ChartUtility.DecimalApproximation(data[i, j]), 
-                                                  SingletonBase<ChartConfig>.Instance.chartDataColumnTextSize, index, Justify.CENTER, false, 0);
+                                                  SingletonBase<ChartConfig>.Instance.chartDataColumnTextSize, index, Justify.Center, false, 0);
                     TextObjectInfo valueTextInfo = valueText.GetComponent<TextObjectInfo>();
                     // The label sits just above the column top and in front of its front face, so
                     // the column does not hide it.

@@ -46,7 +46,7 @@ namespace PriviZo.ThreeDChart
                 // to the model; otherwise the stored formatting is parsed and kept.
                 if (chartInfo.chartTitle.title.ParagraphInfo == null || chartInfo.chartTitle.title.ParagraphInfo.Count == 0)
                 {
-                    titleInfo = ChartUtility.GetTextInfo(chartInfo.chartTitle.fontSize, chartInfo.chartTitle.title.Text, Justify.CENTER, true);
+                    titleInfo = ChartUtility.GetTextInfo(chartInfo.chartTitle.fontSize, chartInfo.chartTitle.title.Text, Justify.Center, true);
 
                     titleInfo.maxWidth = chartInfo.DrawAreaWidth;//使用dataModel的逻辑设置宽度
                     chartInfo.chartTitle.title.CopyFrom(titleInfo);

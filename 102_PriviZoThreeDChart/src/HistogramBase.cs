@@ -123,7 +123,7 @@ namespace PriviZo.ThreeDChart
             //设置柱形数据
             info.chartInfo.table.SetData(info.rowIndex + 1, info.columnIndex + 1, ChartUtility.FloatToString(info.dragValue));
 
-            GraphAndChart graphAndChart = info.dataColumnTran.GetComponentInParentDeep<GraphAndChart>();
+            GraphAndChart graphAndChart = AppUtility.GetComponentInParentDeep<GraphAndChart>(info.dataColumnTran);
             GameObject graphAndChartObj = null;
             if (graphAndChart != null)
             {

@@ -318,7 +318,7 @@ namespace PriviZo.ThreeDChart
             RawImage img = Root.GetComponent<RawImage>();
             BoxCollider boxCollider = Root.AddComponent<BoxCollider>();
             Root.AddComponent<ItemBounds>();
-            Texture2D texture2D = ImageLoader.Instance.LoadTexture2D(path, null);
+            Texture2D texture2D = ImageLoader.Instance.LoadTexture2D(path);
             if (texture2D != null) {
                 if (img == null) {
                     img = Root.AddComponent<RawImage>();
