@@ -499,7 +499,7 @@ namespace PriviZo.MediaComponent
         /// </summary>
         void OnValueManualChanged(float oldValue, float newValue)
         {
-            MediaModuleEvent.AudioVolumeManualChanged(currentItemAudio, oldValue, newValue);
+            MediaModuleEvent.AudioVolumeManualChanged.Invoke(currentItemAudio, oldValue, newValue);
         }
         /// <summary>
         /// Fires for every slider change, including changes made in code, except in

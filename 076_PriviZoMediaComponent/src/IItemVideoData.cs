@@ -17,6 +17,8 @@ namespace PriviZo.MediaComponent
         STOP_FIRSTFRAME = 0,    // 播放时第一帧处于暂停状态
         PLAY_WITHOUTAUDIO,      // 播放时第一帧音频关闭，视频静止
         STOP_ENDFRAME,          // 播放完后最后一帧处于暂停
+        PLAY_ALL,               // video and sound
+        ONLY_AUDIO,             // sound only, the picture blurred
     }
 
     public enum PlayerState

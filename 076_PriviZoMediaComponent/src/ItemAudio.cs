@@ -609,7 +609,7 @@ namespace PriviZo.MediaComponent
             }
 
             //当播放剪切过的音频时，时间精度问题，每次剪切点播放一致问题：延迟1帧播放
-            if (ItemDataAudio.bCutAudio && _audioPlayer.CurrentStates != MediaPlayStates.Paused)
+            if (ItemDataAudio.bCutAudio && _audioPlayer.CurrentStates != MediaPlayStates.mpsPause)
             {
                 ND3DPPTCommon.Task.CreateTask(WaitForPlayAudioOneFrame(), true);
             }
@@ -855,11 +855,11 @@ namespace PriviZo.MediaComponent
         {
             if (_audioPlayer != null)
             {
-                if (_audioPlayer.CurrentStates == MediaPlayStates.Playing)
+                if (_audioPlayer.CurrentStates == MediaPlayStates.mpsPlay)
                 {
                     return AudioPlayBackState.playing;
                 }
-                else if (_audioPlayer.CurrentStates == MediaPlayStates.Paused)
+                else if (_audioPlayer.CurrentStates == MediaPlayStates.mpsPause)
                 {
                     return AudioPlayBackState.paused;
                 }

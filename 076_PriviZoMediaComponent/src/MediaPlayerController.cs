@@ -65,7 +65,7 @@ namespace PriviZo.MediaComponent
 
 				CheckMediaMode();
 				// Every mode change ends in a stop, so playback restarts under the new mode.
-				DoMediaControl(MediaPlayStates.Stop);
+				DoMediaControl(MediaPlayStates.mpsNone);
 			}
 		}
 
@@ -613,7 +613,7 @@ namespace PriviZo.MediaComponent
 
 		public void Reset()
 		{
-			DoMediaControl(MediaPlayStates.Stop);
+			DoMediaControl(MediaPlayStates.mpsNone);
 		}
 
 		/// <summary>
@@ -652,14 +652,14 @@ namespace PriviZo.MediaComponent
 			{
 				// Repeating Play or Pause is ignored, but Stop always runs so a stop request can
 				// still reset the view and the seek position.
-				if (s == _newMediaPlayer.CurrentStates && s != MediaPlayStates.Stop)
+				if (s == _newMediaPlayer.CurrentStates && s != MediaPlayStates.mpsNone)
 					return;
 				switch (s)
 				{
-					case MediaPlayStates.Play:
+					case MediaPlayStates.mpsPlay:
 				        if (MediaModuleEvent.OnItemPlayEvent!=null)
 				        {
-				            MediaModuleEvent.OnItemPlayEvent(_itemVideoInst);
+				            MediaModuleEvent.OnItemPlayEvent.Invoke(_itemVideoInst);
 				        }
 					OnPlay();
 
@@ -668,7 +668,7 @@ namespace PriviZo.MediaComponent
 						MediaModuleEvent.OnPlayOrPauseVideoActionEx(_itemVideoInst, true);
 					}
                         break;
-					case MediaPlayStates.Pause:
+					case MediaPlayStates.mpsPause:
 					OnPause();
 
 					if (MediaModuleEvent.OnPlayOrPauseVideoActionEx != null)
@@ -676,7 +676,7 @@ namespace PriviZo.MediaComponent
 						MediaModuleEvent.OnPlayOrPauseVideoActionEx(_itemVideoInst, false);
 					}
 					break;
-					case MediaPlayStates.Stop:
+					case MediaPlayStates.mpsNone:
 					OnStop();
 					break;
 				}
@@ -785,7 +785,7 @@ namespace PriviZo.MediaComponent
 
             if (MediaModuleEvent.VideoSizeChangedCompletedEvent!=null)
             {
-                MediaModuleEvent.VideoSizeChangedCompletedEvent(_itemVideoInst);
+                MediaModuleEvent.VideoSizeChangedCompletedEvent.Invoke(_itemVideoInst);
             }
 
             _itemVideoInst.Root.SetActive(true);
@@ -899,7 +899,7 @@ namespace PriviZo.MediaComponent
 		private IEnumerator WaitForPlayVideoOneFrame()
 		{
 			yield return null;
-			DoMediaControl( MediaPlayStates.Play );
+			DoMediaControl( MediaPlayStates.mpsPlay );
 		}
 		#endregion
 		public void SetMovieInfoReadyCallback(System.Action <ItemVideo> callback)
@@ -1229,7 +1229,7 @@ namespace PriviZo.MediaComponent
             if ((int)MediaModule.Instance.CurPPTState != 0 || dragVideoMark)
                 return;
 
-            if (_newMediaPlayer.CurrentStates == MediaPlayStates.Play){
+            if (_newMediaPlayer.CurrentStates == MediaPlayStates.mpsPlay){
                 OnListenPauseBtnClick();
             }
             else{
@@ -1247,7 +1247,7 @@ namespace PriviZo.MediaComponent
                 return;
 
             _mediaplayerview.IsClickPlayerButton = true;
-            DoMediaControl(MediaPlayStates.Play);
+            DoMediaControl(MediaPlayStates.mpsPlay);
             if (MediaModuleEvent.OnPlayOrPauseVideoAction != null)
             {
                 MediaModuleEvent.OnPlayOrPauseVideoAction(this._itemVideoInst, true);
@@ -1266,7 +1266,7 @@ namespace PriviZo.MediaComponent
                 _mediaplayerview.IsAutoLoopPlayHide = true;
                 _mediaplayerview.SetPlayerPanelVisible(false, _mediaplayerview.IsAutoPlay, _itemVideoInst.ItemVideoData.bHideWithoutPlaying);
             }
-            DoMediaControl(MediaPlayStates.Pause);
+            DoMediaControl(MediaPlayStates.mpsPause);
             if (MediaModuleEvent.OnPlayOrPauseVideoAction != null)
             {
                 MediaModuleEvent.OnPlayOrPauseVideoAction(this._itemVideoInst, false);
@@ -1293,7 +1293,7 @@ namespace PriviZo.MediaComponent
 		{
 			if (MediaModuleEvent.VideoVolumeManualChanged != null)
             {
-				MediaModuleEvent.VideoVolumeManualChanged(this._itemVideoInst, oldValue, newValue);
+				MediaModuleEvent.VideoVolumeManualChanged.Invoke(this._itemVideoInst, oldValue, newValue);
             }
 		}
 
@@ -1395,13 +1395,13 @@ namespace PriviZo.MediaComponent
             if (!SelectMeOnly())
                 return;
 
-            if (CurState == MediaPlayStates.Play)
+            if (CurState == MediaPlayStates.mpsPlay)
             {
-                DoMediaControl(MediaPlayStates.Pause);
+                DoMediaControl(MediaPlayStates.mpsPause);
             }
             else
             {
-                DoMediaControl(MediaPlayStates.Play);
+                DoMediaControl(MediaPlayStates.mpsPlay);
             }
         }
 
@@ -1505,14 +1505,14 @@ namespace PriviZo.MediaComponent
 			transPlayerRoot.GetComponent<BoxCollider>().size = new Vector3(1, 1, 1);
             _mediaplayerview.PlayerPanel.SetVisible(false);
             _curWindowMode = Window_MODE.WINDOW;
-			MediaModuleEvent.OnItemExitFullScreenPlayEvent(_itemVideoInst);
+			MediaModuleEvent.OnItemExitFullScreenPlayEvent.Invoke(_itemVideoInst);
         }
         /// <summary>
         ///  全屏切换回半屏完成
         /// </summary>
         public void OnSwitchWindowComplete()
         {
-			MediaModuleEvent.OnItemExitFullScreenPlayCompleteEvent(_itemVideoInst);
+			MediaModuleEvent.OnItemExitFullScreenPlayCompleteEvent.Invoke(_itemVideoInst);
         }
 
         public void OnSwitchFullScreen()
@@ -1530,7 +1530,7 @@ namespace PriviZo.MediaComponent
             transPlayerRoot.position = _mediaplayerview.transform.position;
             transPlayerRoot.GetComponent<BoxCollider>().size = new Vector3(5000f, 5000f, 1f);
             _curWindowMode = Window_MODE.FULLSCREEN;
-			MediaModuleEvent.OnItemEnterFullScreenPlayEvent(_itemVideoInst);
+			MediaModuleEvent.OnItemEnterFullScreenPlayEvent.Invoke(_itemVideoInst);
 		}
         #endregion
 
@@ -1540,7 +1540,7 @@ namespace PriviZo.MediaComponent
         /// </summary>
         public void PrePlay()
         {
-            if (_newMediaPlayer.CurrentStates != MediaPlayStates.Play)
+            if (_newMediaPlayer.CurrentStates != MediaPlayStates.mpsPlay)
             {
                 CheckMediaMode();
             }
@@ -1577,10 +1577,10 @@ namespace PriviZo.MediaComponent
 		{
 			switch (_mediaCtrlInfo.StartSetting)
 			{
-				case PLAYING_SETTING.NORMAL:
+				case PLAYING_SETTING.CLICK_TO_PLAY:
 					break;
 				case PLAYING_SETTING.AUTO_PLAY:
-					DoMediaControl(MediaPlayStates.Play);
+					DoMediaControl(MediaPlayStates.mpsPlay);
 					break;
 			}
 		}
@@ -1592,7 +1592,7 @@ namespace PriviZo.MediaComponent
 		{
 			switch (_endsetting)
 			{
-				case PLAYING_SETTING.NORMAL:
+				case PLAYING_SETTING.CLICK_TO_END:
 					break;
 				case PLAYING_SETTING.END_STOP:
 					_newMediaPlayer.Isloop = false;
@@ -1831,7 +1831,7 @@ namespace PriviZo.MediaComponent
             switch (flag)
             {
                 case 0:
-                    MediaModuleEvent.OnSnapShotEvent(this._itemVideoInst);
+                    MediaModuleEvent.OnSnapShotEvent.Invoke(this._itemVideoInst);
                     break;
                 case 1:
                     ND3DPPTCommon.Task.CreateTask(WaitForSnapShotOneFrame(), true);
@@ -1844,12 +1844,12 @@ namespace PriviZo.MediaComponent
         IEnumerator WaitForSnapShotOneFrame()
         {
             yield return null;
-            MediaModuleEvent.OnSnapShotEvent(this._itemVideoInst);
+            MediaModuleEvent.OnSnapShotEvent.Invoke(this._itemVideoInst);
         }
         IEnumerator WaitForSnapShotOneSeconds(float seconds)
         {
             yield return new WaitForSeconds(seconds);
-            MediaModuleEvent.OnSnapShotEvent(this._itemVideoInst);
+            MediaModuleEvent.OnSnapShotEvent.Invoke(this._itemVideoInst);
         }
         /// <summary>
 		/// 播放
@@ -1925,7 +1925,7 @@ namespace PriviZo.MediaComponent
 		{
 			if (_newMediaPlayer != null)
 			{
-				if ((_newMediaPlayer.CurrentStates != MediaPlayStates.Stop) && (_newMediaPlayer.CurrentStates != MediaPlayStates.Unready))
+				if ((_newMediaPlayer.CurrentStates != MediaPlayStates.mpsNone) && (_newMediaPlayer.CurrentStates != MediaPlayStates.mpsNone))
 				{
 					if (infoReady)
 					{
@@ -1962,7 +1962,7 @@ namespace PriviZo.MediaComponent
 		{
 			if (_isValidVideo)
 			{
-				DoMediaControl(MediaPlayStates.Stop);
+				DoMediaControl(MediaPlayStates.mpsNone);
 			}
 
 			if (_mediaplayerview != null)
@@ -1982,7 +1982,7 @@ namespace PriviZo.MediaComponent
 			{
 				ResetTimer();
 				ResetPlayingProgress();
-				DoMediaControl(MediaPlayStates.Stop);
+				DoMediaControl(MediaPlayStates.mpsNone);
 			}
 			_mediaplayerview.LeaveEditMode(bCtrlsHide);//原来的逻辑中，没有考虑到修改了存储文件，那么播放器的界面控件显示的设置
 			CheckMediaMode();
@@ -2035,7 +2035,7 @@ namespace PriviZo.MediaComponent
 				{
 					MediaPlayerController player = mediaplayers[iPlayer];
 
-					if (player != null && player._newMediaPlayer != null &&  player._newMediaPlayer.CurrentStates == MediaPlayStates.Play)
+					if (player != null && player._newMediaPlayer != null &&  player._newMediaPlayer.CurrentStates == MediaPlayStates.mpsPlay)
 					{
 						player.OnPause();
 					}
@@ -2058,7 +2058,7 @@ namespace PriviZo.MediaComponent
 			{
 				MediaPlayerController player = mediaplayers[iPlayer];
 
-				if (player != null && player._newMediaPlayer != null && player._newMediaPlayer.CurrentStates == MediaPlayStates.Play)
+				if (player != null && player._newMediaPlayer != null && player._newMediaPlayer.CurrentStates == MediaPlayStates.mpsPlay)
 				{
 					player.OnPause();
 					replayMediaPlayers.Add(player);

@@ -11,6 +11,17 @@ namespace PriviZo.MediaComponent
     {
         public static UIFollow Instance;
 
+        /// <summary>
+        /// The corners of ScreenAreaBounds by their index.
+        /// </summary>
+        public enum PointPos
+        {
+            LeftTop = 0,
+            RightTop = 1,
+            LeftBottom = 2,
+            RightBottom = 3
+        }
+
 
         public Canvas canvas;
 

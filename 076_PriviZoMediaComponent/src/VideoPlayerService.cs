@@ -62,7 +62,7 @@ namespace PriviZo.MediaComponent
         {
             if (_mpctrl != null)
             {
-                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.PLAY);
+                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.mpsPlay);
             }
         }
 
@@ -70,7 +70,7 @@ namespace PriviZo.MediaComponent
         {
             if (_mpctrl != null)
             {
-                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.STOP);
+                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.mpsNone);
             }
         }
 
@@ -78,7 +78,7 @@ namespace PriviZo.MediaComponent
         {
             if (_mpctrl != null)
             {
-                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.PAUSE);
+                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.mpsPause);
             }
         }
 
@@ -386,7 +386,7 @@ namespace PriviZo.MediaComponent
             {
                 // The reset happens before play, so playback starts from the reset position.
                 _mpctrl.Reset();
-                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.PLAY);
+                _mpctrl.DoMediaControl(QUASABEX.MediaPlayer.MediaPlayStates.mpsPlay);
             }
         }
 

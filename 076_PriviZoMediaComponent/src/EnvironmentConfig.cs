@@ -1,0 +1,29 @@
+using System.IO;
+using UnityEngine;
+
+namespace PriviZo.MediaComponent
+{
+    /// <summary>
+    /// Paths of the media component: its two AssetBundles (set by MediaModule.Initialize) and the
+    /// temporary folder for captured frames (created on first read).
+    /// </summary>
+    public class EnvironmentConfig
+    {
+        public static string ABBundlePath;
+
+        public static string ABStyleModelPath;
+
+        public static string TempDirectoryPath
+        {
+            get
+            {
+                string path = Path.Combine(Application.temporaryCachePath, "MediaTemp");
+                if (!Directory.Exists(path))
+                {
+                    Directory.CreateDirectory(path);
+                }
+                return path;
+            }
+        }
+    }
+}
