@@ -11,6 +11,8 @@ namespace Tests.EvvoTix
         [Fact]
         public void LotteryAddressCarriesTheSignedInUsersHeaderAndNeedsASignIn()
         {
+            // Other tests sign in at the UC (085, 062, 084): this one starts signed off.
+            LoginModule.Instance.CLogoff();
             var data = new ItemDataCefWeb();
             data.CreateLotteryURL();
             Assert.Equal(string.Empty, data.urlPath);
