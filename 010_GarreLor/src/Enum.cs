@@ -46,7 +46,8 @@ namespace GarreLor
         /// Members without explicit values are numbered in declaration order, so inserting one here
         /// shifts the numbers of every later member.
         /// </summary>
-        TextureList //Texture2D 按文件列表顺序加载
+        TextureList, //Texture2D 按文件列表顺序加载
+        Assetbundle //the asset bundle itself
     };
 
     /// <summary>

@@ -1026,7 +1026,7 @@ namespace CommonUtility
             var www = new WWW(path);
             yield return www;
         }
-        public static byte[] GetImageByte(string imagePath)
+        public static byte[] GetImageByte(this string imagePath)
         {
             try
             {

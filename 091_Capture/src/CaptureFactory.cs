@@ -11,5 +11,17 @@ namespace Capture
         {
             return new GameObject(typeof(T).Name).AddComponent<T>();
         }
+
+        /// <summary>
+        /// A thumbnail camera: a camera with ShotForCapture, the object to shoot placed in front of it.
+        /// </summary>
+        public static ShotForCapture CreateShotCam()
+        {
+            GameObject cam = new GameObject("ShotCam", typeof(Camera));
+            ShotForCapture shot = cam.AddComponent<ShotForCapture>();
+            shot.setway = ShotForCapture.PosSetWay.ObjUseOffset;
+            shot.PosOffset = new Vector3(0, 0, 3);
+            return shot;
+        }
     }
 }

@@ -88,6 +88,42 @@ namespace Capture
             }
         }
 
+        /// <summary>
+        /// One thumbnail per object, in the list's order: a GameObject is shot as a copy, a Material on a sphere.
+        /// </summary>
+        public System.IObservable<Texture2D> ShotForObject<T>(System.Collections.Generic.List<T> objs) where T : class
+        {
+            return Observable.FromCoroutine<Texture2D>(observer => ShotForObjects(objs, observer));
+        }
+
+        IEnumerator ShotForObjects<T>(System.Collections.Generic.List<T> objs, System.IObserver<Texture2D> observer) where T : class
+        {
+            foreach (T obj in objs)
+            {
+                GameObject target;
+                if (obj is GameObject)
+                {
+                    target = Instantiate(obj as GameObject);
+                }
+                else
+                {
+                    target = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+                    target.GetComponent<Renderer>().sharedMaterial = obj as Material;
+                }
+                objforCapture = target.transform;
+                renderRT = RenderTexture.GetTemporary(256, 256, 24);
+                Texture2D shot = null;
+                BeginCapture().Subscribe(texture => shot = texture);
+                while (shot == null)
+                {
+                    yield return null;
+                }
+                Destroy(target);
+                observer.OnNext(shot);
+            }
+            observer.OnCompleted();
+        }
+
         IEnumerator Capture(System.IObserver<Texture2D> observer)
         {
             GetComponent<Camera>().targetTexture = renderRT;

@@ -29,7 +29,7 @@ namespace ResourceManager
             var logoPath = product.logoPath;
             var path = product.path;
 
-            var fileinfo = new FileInfoData(path, ResPlatform.PC, ResFileType.AssetBundle, ResLod.None);
+            var fileinfo = new FileInfoData(path, ResPlatform.PC, ResFileType.PLATFORM_FILE, ResLod.NONE);
             var resInfo = GetTheProductInfo == null ? ResInfoProducer.GiveMeTheProductInfo(product.title) : GetTheProductInfo();
 
             ResTransferCompontent.Instance.CreateResource(fileinfo, logoPath, resInfo,
@@ -68,7 +68,7 @@ namespace ResourceManager
             var logoPath = info.logoPath;
             var path = info.path;
 
-            var fileinfo = new FileInfoData(path, ResPlatform.PC, ResFileType.AssetBundle, ResLod.None);
+            var fileinfo = new FileInfoData(path, ResPlatform.PC, ResFileType.PLATFORM_FILE, ResLod.NONE);
             // Upload progress is forwarded as OnNext values.
             fileinfo.ProgressAction = ret => observer.OnNext(ret());
             var resInfo = GetTheTexInfo != null ? GetTheTexInfo() : ResInfoProducer.GiveMeTheTextureInfo(info.title);

@@ -71,7 +71,7 @@ namespace ResourceManager
 
 
             ResFactory.Instance.LoadRes(
-                type
+                (GarreLor.LoaderResType)type
             , resCache.resId
             , finish => LoadResFinish(finish, downloadComplete)
             );

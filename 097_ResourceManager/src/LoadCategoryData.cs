@@ -13,10 +13,10 @@ using ResTransfer;
 /// </summary>
 namespace ResourceManager
 {
-    public class LoadCategoryData : OperatorObservableBase<QUANONEXCategoryData>
+    public class LoadCategoryData : OperatorObservableBase<NDRCategoryData>
     {
         private readonly string CategoryID;
-        QUANONEXCategoryData Category;
+        NDRCategoryData Category;
         /// <summary>
         /// The type argument is accepted but not stored.
         /// </summary>
@@ -26,7 +26,7 @@ namespace ResourceManager
             this.CategoryID = resId;
         }
    
-        protected override IDisposable SubscribeCore(IObserver<QUANONEXCategoryData> observer, IDisposable cancel)
+        protected override IDisposable SubscribeCore(IObserver<NDRCategoryData> observer, IDisposable cancel)
         {
             observer = new LoadCategoryObserver(observer, cancel);
             // A null or empty category id schedules nothing, so the subscriber never gets a value
@@ -35,20 +35,20 @@ namespace ResourceManager
 
             return Disposable.Empty;
         }
-        void LoadResCategory(string categoryId, IObserver<QUANONEXCategoryData> observer)
+        void LoadResCategory(string categoryId, IObserver<NDRCategoryData> observer)
         {
-            Category = new QUANONEXCategoryData(categoryId);
+            Category = new NDRCategoryData(categoryId);
             LoadResCategory(Category, observer);
         }
 
-        void LoadResCategory(QUANONEXCategoryData category, IObserver<QUANONEXCategoryData> observer)
+        void LoadResCategory(NDRCategoryData category, IObserver<NDRCategoryData> observer)
         {
             // Requests at most 500 resources for the category's nd_Code with an empty second
             // argument; anything past 500 is not listed.
             ResTransferCompontent.Instance.GetResListByCategory(category.nd_Code, "", 0, 500, (result)=>GetResult(category, result, observer));
         }
        
-        void GetResult(QUANONEXCategoryData category, ResListInfoData result, IObserver<QUANONEXCategoryData> observer)
+        void GetResult(NDRCategoryData category, ResListInfoData result, IObserver<NDRCategoryData> observer)
         {
             if (!result.IsSuccess)
             {
@@ -83,15 +83,15 @@ namespace ResourceManager
             observer.OnCompleted();
         }
 
-        private class LoadCategoryObserver : OperatorObserverBase<QUANONEXCategoryData, QUANONEXCategoryData>
+        private class LoadCategoryObserver : OperatorObserverBase<NDRCategoryData, NDRCategoryData>
         {
-            public LoadCategoryObserver(IObserver<QUANONEXCategoryData> observer, IDisposable cancel)
+            public LoadCategoryObserver(IObserver<NDRCategoryData> observer, IDisposable cancel)
                 : base(observer, cancel)
             {
 
             }
 
-            public override void OnNext(QUANONEXCategoryData value)
+            public override void OnNext(NDRCategoryData value)
             {
                 observer.OnNext(value);
             }

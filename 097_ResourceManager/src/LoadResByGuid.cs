@@ -5,6 +5,7 @@ using UnityEngine.Networking;
 using UniRx;
 using UniRx.Operators;
 using CommonUtility;
+using LoaderResType = CommonUtility.LoaderResType;
 
 namespace ResourceManager
 {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UniRx;
 using GarreLor;
 using CommonUtility;
+using LoaderResType = CommonUtility.LoaderResType;
 using System.IO;
 using System.Linq;
 using Capture;

@@ -610,8 +610,8 @@ namespace ResourceManager
         {
             return Observable.CreateSafe<object>(observer =>
             {
-                // The type argument is fixed to Audio and is not used by DownloadAssetFinish.
-                GarreLor.ResFactory.Instance.GetAssetFile(resid, result => DownloadAssetFinish(GarreLor.LoaderResType.Audio, resid, result, observer));
+                // The type argument is fixed to AudioClip and is not used by DownloadAssetFinish.
+                GarreLor.ResFactory.Instance.GetAssetFile(resid, result => DownloadAssetFinish(GarreLor.LoaderResType.AudioClip, resid, result, observer));
 
 
                 return (observer as IDisposable) ?? Disposable.Empty;

@@ -60,7 +60,7 @@ namespace ResourceManager
                     return (ResLifeCycleStatus)Enum.ToObject(typeof(ResLifeCycleStatus), config.ResStatus);
 
                 // Without config, resources count as published.
-                return ResLifeCycleStatus.Publish;
+                return ResLifeCycleStatus.PUBLISHED;
             }
         }
 
@@ -125,7 +125,7 @@ namespace ResourceManager
                 Debug.Log("资源assetbundle："+ result.LocalPath);
                 //这里都是 贴图材质 
                 ResFactory.Instance.LoadRes(
-                    loadType
+                    (GarreLor.LoaderResType)loadType
                     , resid
                     , finish => LoadResFinish(finish, observer)
                 );

@@ -79,7 +79,7 @@ namespace ResourceManager
 
         public void FillTheLifeCircle(ref ResourceInfoData resData)
         {
-            resData.lifeCycle.status = ResLifeCycleStatus.Publish.ToString();
+            resData.lifeCycle.status = ResLifeCycleStatus.PUBLISHED.ToString();
             resData.lifeCycle.provider = "示例科技公司";
             resData.lifeCycle.providerSource = "自创生产";
             resData.lifeCycle.publisher = "PriviZo";
