@@ -845,7 +845,7 @@ namespace PriviZo.DynamicNumber
 
         private bool HasBackground()
         {
-            return _data.textInfo.effectBackTypeEnum != 0;
+            return _data.textInfo.effectBackTypeEnum != (int)EffectBackGround.EffectBackTypeEnum.None;
         }
     }
 

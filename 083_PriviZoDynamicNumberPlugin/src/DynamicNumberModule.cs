@@ -32,11 +32,11 @@ namespace PriviZo.DynamicNumberPlugin
             // The record is keyed "EffectBack", and the refresh and play-update handlers look it
             // up under the same key.
             dn.TempRecord["EffectBack"] = effectBackItem;
-            effectBackItem.ChangeStyle(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root, () => { dn.Root?.GetComponent<DynamicNumber>()?.ShowStartText(); });
+            effectBackItem.ChangeStyle(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root, () => { dn.Root?.GetComponent<PriviZo.DynamicNumber.DynamicNumber>()?.ShowStartText(); });
             // The item's Width and Height are taken from the text size, and the collider is
             // updated afterwards so it matches that size.
             CopySzieToDN(dn);
-            dn.Root?.GetComponent<DynamicNumber>()?.UpdateCollider();
+            dn.Root?.GetComponent<PriviZo.DynamicNumber.DynamicNumber>()?.UpdateCollider();
         }
 
         private void OnSetNewItemData(ItemDynamicNumber dn)
@@ -112,19 +112,19 @@ namespace PriviZo.DynamicNumberPlugin
             // updates the existing background in place.
             if (effectBackItem.currentEffectBackTypeEnum != targetTypeEnum)
             {
-                effectBackItem.ChangeStyle(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root, () => { dn.Root?.GetComponent<DynamicNumber>()?.ShowStartText(); });
+                effectBackItem.ChangeStyle(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root, () => { dn.Root?.GetComponent<PriviZo.DynamicNumber.DynamicNumber>()?.ShowStartText(); });
                 // When the item's width already equals the text width, the size is current and
                 // only the collider needs refreshing.
                 if (dn.ItemData.Width == dn.ItemData.numberData.textInfo.textWidth)
                 {
-                    dn.Root?.GetComponent<DynamicNumber>()?.UpdateCollider();
+                    dn.Root?.GetComponent<PriviZo.DynamicNumber.DynamicNumber>()?.UpdateCollider();
                 }
                 else
                 {
                     // Sizes differ, so the item takes the text size, redraws its start text and
                     // syncs before the background is fitted again.
                     CopySzieToDN(dn);
-                    dn.Root?.GetComponent<DynamicNumber>()?.ShowStartText();
+                    dn.Root?.GetComponent<PriviZo.DynamicNumber.DynamicNumber>()?.ShowStartText();
                     dn.SyncSize();
                     effectBackItem.CurrentEffectBack.UpdateBack(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root);
                 }
@@ -140,7 +140,7 @@ namespace PriviZo.DynamicNumberPlugin
                     effectBackItem.CurrentEffectBack.UpdateBack(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root);
 
                     CopySzieToDN(dn);
-                    dn.Root?.GetComponent<DynamicNumber>()?.SetData(dn.ItemData.numberData);
+                    dn.Root?.GetComponent<PriviZo.DynamicNumber.DynamicNumber>()?.SetData(dn.ItemData.numberData);
 
                     dn.SyncSize();
                     effectBackItem.CurrentEffectBack.UpdateBack(targetTypeEnum, effectBackItem, ref dn.ItemData.numberData.textInfo, dn.Root);
