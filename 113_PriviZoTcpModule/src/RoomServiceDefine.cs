@@ -3,7 +3,7 @@ namespace PriviZo.TcpModule
     /// <summary>
     /// Header of an outgoing message: controller id, command and length of the data.
     /// </summary>
-    public class SendDataHeaderInfo
+    public partial class SendDataHeaderInfo
     {
         public string _controller_uuid;
         public RoomServerCommand Cmd;

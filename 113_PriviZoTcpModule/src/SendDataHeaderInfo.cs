@@ -1,6 +1,6 @@
 namespace PriviZo.TcpModule
 {
-    public class SendDataHeaderInfo
+    public partial class SendDataHeaderInfo
     {
         public RoomServerCommand command;
         public string pptID;

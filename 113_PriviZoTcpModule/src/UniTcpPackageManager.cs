@@ -1,3 +1,4 @@
+using PriviZo.MobileControl;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

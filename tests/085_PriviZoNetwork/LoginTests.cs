@@ -12,8 +12,14 @@ using Xunit;
 
 namespace Tests.PriviZoNetwork
 {
-    public class LoginTests
+    public class LoginTests : IDisposable
     {
+        // Each test leaves the UC login signed out, as later tests expect.
+        public void Dispose()
+        {
+            LoginModule.Instance.CLogoff();
+        }
+
         private const string Token = "{\"user_id\":\"1001\",\"access_token\":\"AT1\",\"refresh_token\":\"RT1\",\"mac_key\":\"KEY1\",\"mac_algorithm\":\"hmac-sha-256\",\"expires_at\":\"2030-01-01T00:00:00.000+0800\",\"server_time\":\"2026-01-01T00:00:00.000+0800\"}";
 
         private static string Hash(string password)
