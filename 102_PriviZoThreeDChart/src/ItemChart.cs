@@ -465,7 +465,7 @@ namespace PriviZo.ThreeDChart
         {
         }
 
-        private void OnSceneLoaded(Scene scene, LoadSceneMode loadMode)
+        private void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode loadMode)
         {
             if (scene.name == "VRVideo")
             {

@@ -261,7 +261,7 @@ namespace MultiLoader.SceneLoader
             texCallbackCount = 1;
             //更新材质
             List < Material > updateMat = new List<Material>();
-            Scene curScene = SceneManager.GetActiveScene();
+            UnityEngine.SceneManagement.Scene curScene = SceneManager.GetActiveScene();
             foreach (GameObject gameObject in curScene.GetRootGameObjects())
             {
                 foreach (Renderer rend in gameObject.GetComponentsInChildren<Renderer>())
