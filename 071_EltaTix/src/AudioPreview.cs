@@ -111,7 +111,7 @@ namespace EltaTix
         {
             if (_audioPlayer != null)
             {
-                if (_audioPlayer.CurrentStates == MediaPlayStates.Playing)
+                if (_audioPlayer.CurrentStates == MediaPlayStates.mpsPlay)
                 {
                     if (CurrentEntity != null){
                         if(currentHandler != null){

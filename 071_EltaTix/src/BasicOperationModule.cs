@@ -11,6 +11,8 @@ using PriviZo.ActionComponent;
 using Autofac;
 using EltaTix.CursorSystem;
 using PriviZo.Form;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 
 namespace EltaTix
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ND3DPPTCommon;
 using MultiLanguage;
+using EltaTix;
 
 [UIResInfo(ResPath = "ThirdPlugins/3DPPTEditor/dlgfileprogress.ab")]
 public class DlgFileProgress : DlgModelBase

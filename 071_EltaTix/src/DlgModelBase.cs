@@ -1,4 +1,5 @@
 using UnityEngine;
+using EltaTix;
 
 /// <summary>
 /// 模态对话框基类

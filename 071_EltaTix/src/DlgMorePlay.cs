@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using SylaTec;
+using EltaTix;
 
 [UIResInfo(ResPath = "ThirdPlugins/3DPPTEditor/dlgmoreplay.ab")]
-class DlgMorePlay : DlgBase, SylaTec.IModal
+class DlgMorePlay : DlgBase, IModal
 {
     private RectTransform _containerRT;//根物体
     private RectTransform _Items;//父物体

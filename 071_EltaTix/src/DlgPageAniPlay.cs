@@ -14,6 +14,7 @@ using SmashPlayer.Src.UnityComponent;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
 

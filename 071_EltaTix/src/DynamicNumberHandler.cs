@@ -2,6 +2,7 @@ using UnityEngine;
 using BasicOperation;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.DynamicNumber;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace EltaTix
 {

@@ -36,28 +36,6 @@ namespace EltaTix
     }
 
     /// <summary>
-    /// 摘要:
-    ///     用于设置弹出窗口带的操作按钮
-    /// </summary>
-    public enum DlgModelType
-    {
-        /// <summary>
-        ///  只用带有确定按钮的窗口
-        /// </summary>
-        DLG_MODEL_SURE,
-
-        /// <summary>
-        ///     只用带有关闭按钮的窗口
-        /// </summary>
-        DLG_MODEL_CANCLE,
-
-        /// <summary>
-        ///     即带有确定按钮又带有关闭按钮的窗口
-        /// </summary>
-        DLG_MODEL_SUREORCANCLE
-    }
-
-    /// <summary>
     /// Values follow declaration order, so None is 0; inserting a member shifts every later value.
     /// </summary>
     internal enum MsgKyeDownType {

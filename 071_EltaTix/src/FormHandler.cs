@@ -7,6 +7,7 @@ using PriviZo.Form;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MouseEventHandler = PriviZo.Form.MouseEventHandler;
 
 namespace EltaTix
 {

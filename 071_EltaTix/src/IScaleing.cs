@@ -11,8 +11,8 @@ namespace EltaTix
 		/// <summary>
 		/// Called once when scaling starts; returns the state captured before the change.
 		/// </summary>
-		BasicOperation.PrevScaleInfo OnPrevScalingObject(BaseInstance item, BasicOperation.GizmoOperateDirection dragDirection);
-		void OnScalingObject(BaseInstance item, Vector2 prevScale, Vector2 afterScale, BasicOperation.GizmoOperateDirection operateDirection);
-		void OnScalingOver(BaseInstance item, BasicOperation.GizmoOperateDirection operateDirection);
+		PriviZo.ShapeComponent.PrevScaleInfo OnPrevScalingObject(BaseInstance item, PriviZo.Form.GizmoOperateDirection dragDirection);
+		void OnScalingObject(BaseInstance item, Vector2 prevScale, Vector2 afterScale, PriviZo.Form.GizmoOperateDirection operateDirection);
+		void OnScalingOver(BaseInstance item, PriviZo.Form.GizmoOperateDirection operateDirection);
 	}
 }

@@ -18,6 +18,9 @@ using PriviZo.InputEvent;
 using Autofac;
 using UndoRedo = PriviZo.UndoRedo;
 using UndoRedoMultiOperations = SylaTec.UndoRedoOperations.UndoRedoMultiOperations;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
+using GizmoKind = BasicOperation.GizmoKind;
 
 namespace EltaTix
 {
@@ -595,19 +598,19 @@ namespace EltaTix
             {
                 Vector2 minSize = Vector2.zero;
                 cutInstance.cutLimitWidth = CaculateMiniSize(objTrans.parent, 30f);
-                if (cutInstance.CutData.CutMode == ImageCutMode.Raito)
+                if (cutInstance.CutData.CutMode == ImageCutMode.InProportion)
                 {
                     CutProportionType proportion = cutInstance.CutData.CutProportion;
-                    if (proportion == CutProportionType.Ration16_9)
+                    if (proportion == CutProportionType.InSixteenByNine)
                     {
                         cutInstance.cutLimitWidth = CaculateMiniSize(objTrans.parent, 36f);
                         minSize = new Vector2(cutInstance.cutLimitWidth * 16f / 9f, cutInstance.cutLimitWidth);
                     }
-                    if (proportion == CutProportionType.Ration1_1 || proportion == CutProportionType.FreeRation)
+                    if (proportion == CutProportionType.InOneByOne || proportion == CutProportionType.InOriginImage)
                     {
                         minSize = new Vector2(cutInstance.cutLimitWidth, cutInstance.cutLimitWidth);
                     }
-                    if (proportion == CutProportionType.Ration4_3)
+                    if (proportion == CutProportionType.InFourByThree)
                     {
                         minSize = new Vector2(cutInstance.cutLimitWidth * 4f / 3f, cutInstance.cutLimitWidth);
                     }
@@ -968,7 +971,7 @@ namespace EltaTix
         /// <param name="imgItem"></param>
         /// <param name="shapeType"></param>
         /// <returns></returns>
-        public bool ImageCutFunc(ItemImageComp imgItem, ImageCutMode cutMode = ImageCutMode.None, CutProportionType pType = CutProportionType.Original, CutShapeBasicType shapeType = CutShapeBasicType.Shape2D_Circle)
+        public bool ImageCutFunc(ItemImageComp imgItem, ImageCutMode cutMode = ImageCutMode.None, CutProportionType pType = CutProportionType.None, CutShapeBasicType shapeType = CutShapeBasicType.ellipse)
         {
             bool result = false;
             if (imgItem == null)
@@ -982,10 +985,10 @@ namespace EltaTix
                 case ImageCutMode.Free:
                     result = ImageCutFreeFunc(imgItem);
                     break;
-                case ImageCutMode.Raito:
+                case ImageCutMode.InProportion:
                     result = RaitoImageCut(imgItem, pType);
                     break;
-                case ImageCutMode.Shape:
+                case ImageCutMode.ByShape:
                     result = CutForShape(imgItem, shapeType);
                     break;
             }
@@ -999,7 +1002,7 @@ namespace EltaTix
         public bool ImageCutFreeFunc(ItemImageComp imgItem)
         {
             bool result = false;
-            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Free, CutProportionType.Original, CutShapeBasicType.Shape2D_Circle);
+            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Free, CutProportionType.None, CutShapeBasicType.ellipse);
             try
             {
                 result = ItemCutInvoke(imageCutData, imgItem, CutOperateType.None);
@@ -1016,23 +1019,23 @@ namespace EltaTix
         /// <param name="imgItem"></param>
         /// <param name="pType"></param>
         /// <returns></returns>
-        public bool RaitoImageCut(ItemImageComp imgItem, CutProportionType pType = CutProportionType.Original)
+        public bool RaitoImageCut(ItemImageComp imgItem, CutProportionType pType = CutProportionType.None)
         {
             bool result = false;
             switch (pType)
             {
-                case CutProportionType.Original:
+                case CutProportionType.None:
                     break;
-                case CutProportionType.FreeRation:
+                case CutProportionType.InOriginImage:
                     result = OriginalCut(imgItem);
                     break;
-                case CutProportionType.Ration1_1:
+                case CutProportionType.InOneByOne:
                     result = CutFor1_1(imgItem);
                     break;
-                case CutProportionType.Ration4_3:
+                case CutProportionType.InFourByThree:
                     result = CutFor4_3(imgItem);
                     break;
-                case CutProportionType.Ration16_9:
+                case CutProportionType.InSixteenByNine:
                     result = CutFor16_9(imgItem);
                     break;
             }
@@ -1046,7 +1049,7 @@ namespace EltaTix
         private bool OriginalCut(ItemImageComp imgItem)
         {
             bool result = false;
-            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Raito, CutProportionType.FreeRation, CutShapeBasicType.Shape2D_Circle);
+            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.InProportion, CutProportionType.InOriginImage, CutShapeBasicType.ellipse);
             try
             {
                 result = ItemCutInvoke(imageCutData, imgItem, CutOperateType.None);
@@ -1065,7 +1068,7 @@ namespace EltaTix
         private bool CutFor1_1(ItemImageComp imgItem)
         {
             bool result = false;
-            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Raito, CutProportionType.Ration1_1, CutShapeBasicType.Shape2D_Circle);
+            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.InProportion, CutProportionType.InOneByOne, CutShapeBasicType.ellipse);
             try
             {
                 result = ItemCutInvoke(imageCutData, imgItem, CutOperateType.None);
@@ -1084,7 +1087,7 @@ namespace EltaTix
         private bool CutFor4_3(ItemImageComp imgItem)
         {
             bool result = false;
-            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Raito, CutProportionType.Ration4_3, CutShapeBasicType.Shape2D_Circle);
+            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.InProportion, CutProportionType.InFourByThree, CutShapeBasicType.ellipse);
             try
             {
                 result = ItemCutInvoke(imageCutData, imgItem, CutOperateType.None);
@@ -1103,7 +1106,7 @@ namespace EltaTix
         private bool CutFor16_9(ItemImageComp imgItem)
         {
             bool result = false;
-            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Raito, CutProportionType.Ration16_9, CutShapeBasicType.Shape2D_Circle);
+            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.InProportion, CutProportionType.InSixteenByNine, CutShapeBasicType.ellipse);
             try
             {
                 result = ItemCutInvoke(imageCutData, imgItem, CutOperateType.None);
@@ -1124,7 +1127,7 @@ namespace EltaTix
         private bool CutForShape(ItemImageComp imgItem, CutShapeBasicType shapeBasicType)
         {
             bool result = false;
-            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.Shape, CutProportionType.Ration1_1, shapeBasicType);
+            ItemImgCutData imageCutData = SetImageCutData(imgItem, ImageCutMode.ByShape, CutProportionType.InOneByOne, shapeBasicType);
             try
             {
                 result = ItemCutInvoke(imageCutData, imgItem, CutOperateType.None);
@@ -1144,7 +1147,7 @@ namespace EltaTix
         /// <param name="pType"></param>
         /// <param name="shapeType"></param>
         /// <returns></returns>
-        private ItemImgCutData SetImageCutData(ItemImageComp itemImage, ImageCutMode cutMode = ImageCutMode.None, CutProportionType pType = CutProportionType.Original, CutShapeBasicType shapeType = CutShapeBasicType.Shape2D_Circle)
+        private ItemImgCutData SetImageCutData(ItemImageComp itemImage, ImageCutMode cutMode = ImageCutMode.None, CutProportionType pType = CutProportionType.None, CutShapeBasicType shapeType = CutShapeBasicType.ellipse)
         {
             ItemImgCutData imgCutData = new ItemImgCutData();
             imgCutData.CutMode = cutMode;
@@ -2329,7 +2332,7 @@ namespace EltaTix
         {
             bool result = false;
             bool correlation = false;
-            if (cutInstance.CutData.CutMode == ImageCutMode.Raito && imageCutData.CutMode == ImageCutMode.Free)
+            if (cutInstance.CutData.CutMode == ImageCutMode.InProportion && imageCutData.CutMode == ImageCutMode.Free)
             {
                 correlation = true;
             }
@@ -2660,20 +2663,20 @@ namespace EltaTix
         private void SetWidthHeightByProp(ItemImgCutData cutData, GizmoOperateDirection dragDirection, ref Rect rectArea)
         {
             float prop = -1;
-            if (cutData.CutMode == ImageCutMode.Raito)
+            if (cutData.CutMode == ImageCutMode.InProportion)
             {
                 switch (cutData.CutProportion)
                 {
-                    case CutProportionType.FreeRation:
+                    case CutProportionType.InOriginImage:
                         prop = cutData.ImgoriginWidth / cutData.ImgoriginHeight;
                         break;
-                    case CutProportionType.Ration1_1:
+                    case CutProportionType.InOneByOne:
                         prop = 1;
                         break;
-                    case CutProportionType.Ration4_3:
+                    case CutProportionType.InFourByThree:
                         prop = 4f / 3f;
                         break;
-                    case CutProportionType.Ration16_9:
+                    case CutProportionType.InSixteenByNine:
                         prop = 16f / 9f;
                         break;
                     default:
@@ -2867,7 +2870,7 @@ namespace EltaTix
         /// <param name="cutMode"></param>
         /// <param name="pType"></param>
         /// <param name="shapeType"></param>
-        public void PPTXParseCutImage(ItemImageComp itemImage, Vector2 cutSize, Vector3 cutImagePos, ImageCutMode cutMode = ImageCutMode.Free, CutProportionType pType = CutProportionType.Original, CutShapeBasicType shapeType = CutShapeBasicType.Shape2D_Circle)
+        public void PPTXParseCutImage(ItemImageComp itemImage, Vector2 cutSize, Vector3 cutImagePos, ImageCutMode cutMode = ImageCutMode.Free, CutProportionType pType = CutProportionType.None, CutShapeBasicType shapeType = CutShapeBasicType.ellipse)
         {
             if (itemImage != null)
             {

@@ -10,6 +10,7 @@ using GalroRo;
 using EltaTix.CursorSystem;
 using Autofac;
 using Autofac.Core;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace EltaTix
 {

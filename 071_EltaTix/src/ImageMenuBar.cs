@@ -171,7 +171,7 @@ namespace EltaTix
                         if (!imageCutEditController.IsImageCutMode)
                         {
                             //自由裁剪
-                            if (imageCutEditController.ImageCutFunc(imgcomp, ImageCutMode.ImageManual, CutProportionType.Free, CutShapeBasicType.None))
+                            if (imageCutEditController.ImageCutFunc(imgcomp, ImageCutMode.Free, CutProportionType.None, CutShapeBasicType.none))
                             {
                                 StatisticManager.Instance.StatisticEventMap(StatisticEventImpl.Instance.GetEventId(StatisticEventType.ImageEditPanel_ImageCut),
                                     new Dictionary<string, string>() { { "CutType", "FreeCut" } });

@@ -11,6 +11,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using PriviZo.ItemCut;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.ShapeComponent;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace EltaTix
 {

@@ -1530,7 +1530,7 @@ namespace EltaTix
                     if (video != null)
                     {
                         MediaPlayStates playStates = video.GetMediaPlayState();
-                        if(playStates == MediaPlayStates.Playing)
+                        if(playStates == MediaPlayStates.mpsPlay)
                         {
                             LogHelper.Log("暂停正在播放视频");
                             video.Pause();
@@ -1567,11 +1567,11 @@ namespace EltaTix
                     if (video != null)
                     {
                         MediaPlayStates playStates = video.GetMediaPlayState();
-                        if (playStates == MediaPlayStates.Paused)
+                        if (playStates == MediaPlayStates.mpsPause)
                         {
                             video.Play();
                         }
-                        else if (playStates == MediaPlayStates.Stopped)
+                        else if (playStates == MediaPlayStates.mpsNone)
                         {
                             // 自动播放，视频已经播放结束(从开头开始暂停播放视频，播放停止后，再回到页面，此状态有AI播报冲突)
                             video.PrePlay();
@@ -1634,7 +1634,7 @@ namespace EltaTix
                     if (video != null)
                     {
                         MediaPlayStates playStates = video.GetMediaPlayState();
-                        if (playStates != MediaPlayStates.Playing)
+                        if (playStates != MediaPlayStates.mpsPlay)
                         {
                             video.Play();
                             if (listPlayingVideos.Contains(video))
@@ -1661,7 +1661,7 @@ namespace EltaTix
                     if (video != null)
                     {
                         MediaPlayStates playStates = video.GetMediaPlayState();
-                        if (playStates != MediaPlayStates.Playing)
+                        if (playStates != MediaPlayStates.mpsPlay)
                         {
                             // The start mode is read as an int and matched against the AUTO value,
                             // so only autoplay videos start.
@@ -1689,7 +1689,7 @@ namespace EltaTix
                     if (video != null)
                     {
                         MediaPlayStates playStates = video.GetMediaPlayState();
-                        if (playStates != MediaPlayStates.Playing)
+                        if (playStates != MediaPlayStates.mpsPlay)
                         {
                             if ((int)PLAYING_SETTING.AUTO == video.GetMediaPlrStartMode())
                             {

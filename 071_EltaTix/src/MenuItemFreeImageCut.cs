@@ -119,7 +119,7 @@ namespace EltaTix
                     // item.
                     var ctr = Autofac.DependencyInjection.Container.Resolve<ImageCutEditController>();
 
-                    bool exPanse = ctr.ImageCutFunc(item, PriviZo.ItemCut.ImageCutMode.ResetByDefault, CutProportionType.Ext_FrePerview, CutShapeBasicType.Ext_Free);
+                    bool exPanse = ctr.ImageCutFunc(item, PriviZo.ItemCut.ImageCutMode.Free, CutProportionType.None, CutShapeBasicType.none);
                     if (exPanse)
                     {
                         StatisticManager.Instance.StatisticEventMap(

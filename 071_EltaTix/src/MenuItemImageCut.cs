@@ -107,7 +107,7 @@ namespace EltaTix
                 foreach (ItemImageComp item in selectItemLists)
                 {
                     var ctr = Autofac.DependencyInjection.Container.Resolve<ImageCutEditController>();
-                    bool exPanse = ctr.ImageCutFunc(item, PriviZo.ItemCut.ImageCutMode.ResetByDefault, CutProportionType.Ext_FrePerview, CutShapeBasicType.Ext_Free);
+                    bool exPanse = ctr.ImageCutFunc(item, PriviZo.ItemCut.ImageCutMode.Free, CutProportionType.None, CutShapeBasicType.none);
                     // Shape info is updated only for items whose crop call returned true.
                     if (exPanse)
                     {

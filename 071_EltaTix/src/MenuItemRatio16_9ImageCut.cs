@@ -118,7 +118,7 @@ namespace EltaTix
 
                     // Scale mode with the 16:9 proportion contrasts with the free entries, which
                     // use ResetByDefault with the free proportion.
-                    bool exPanse = ctr.ImageCutFunc(item, PriviZo.ItemCut.ImageCutMode.Scale, CutProportionType.Ext_16Per9, CutShapeBasicType.Ext_Free);
+                    bool exPanse = ctr.ImageCutFunc(item, PriviZo.ItemCut.ImageCutMode.InProportion, CutProportionType.InSixteenByNine, CutShapeBasicType.none);
                     if (exPanse)
                     {
                         StatisticManager.Instance.StatisticEventMap(

@@ -102,7 +102,7 @@ namespace EltaTix
                     var imageCutEditController = DependencyInjection.Container.Resolve<ImageCutEditController>();
                     // Statistics and shape info are only updated when the crop reports success, so
                     // failed crops are neither counted nor marked.
-                    if (imageCutEditController.ImageCutFunc(item, ImageCutMode.Mode_CutShapeBasicType, CutProportionType.ProportionType_1v1, CutShapeBasicType.Shape_Rect))
+                    if (imageCutEditController.ImageCutFunc(item, ImageCutMode.InProportion, CutProportionType.InOneByOne, CutShapeBasicType.rectangle))
                     {
                         var stMgr = StatisticManager.Instance;
                         var eventKey = StatisticEventImpl.Instance.GetEventId(StatisticEventType.ImageEditPanel_ImageCut);

@@ -97,7 +97,7 @@ namespace EltaTix
                     var imageCutEditController = DependencyInjection.Container.Resolve<ImageCutEditController>();
                     // The 4:3 proportion with a rectangle shape is what separates this entry from
                     // the 1:1 and original-ratio entries.
-                    if (imageCutEditController.ImageCutFunc(item, ImageCutMode.Mode_CutShapeBasicType, CutProportionType.ProportionType_4v3, CutShapeBasicType.Shape_Rect))
+                    if (imageCutEditController.ImageCutFunc(item, ImageCutMode.InProportion, CutProportionType.InFourByThree, CutShapeBasicType.rectangle))
                     {
                         var stMgr = StatisticManager.Instance;
                         var eventKey = StatisticEventImpl.Instance.GetEventId(StatisticEventType.ImageEditPanel_ImageCut);

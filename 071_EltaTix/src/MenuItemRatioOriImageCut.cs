@@ -102,7 +102,7 @@ namespace EltaTix
                     var imageCutEditController = DependencyInjection.Container.Resolve<ImageCutEditController>();
                     // The original proportion with a rectangle shape is what sets this entry apart
                     // from the 1:1 and 4:3 entries.
-                    if (imageCutEditController.ImageCutFunc(item, ImageCutMode.Mode_CutShapeBasicType, CutProportionType.ProportionType_Ori, CutShapeBasicType.Shape_Rect))
+                    if (imageCutEditController.ImageCutFunc(item, ImageCutMode.InProportion, CutProportionType.InOriginImage, CutShapeBasicType.rectangle))
                     {
                         var stMgr = StatisticManager.Instance;
                         var eventKey = StatisticEventImpl.Instance.GetEventId(StatisticEventType.ImageEditPanel_ImageCut);

@@ -10,6 +10,9 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using _3DPPT_IMAGE;
+using Shape = PriviZo.ShapeComponent.Shape;
+using ShapeGroup = PriviZo.ShapeComponent.ShapeGroup;
+using ShapeInfo = PriviZo.ShapeComponent.ShapeInfo;
 namespace EltaTix
 {
     /// <summary>
@@ -230,7 +233,7 @@ namespace EltaTix
                 foreach (ItemImageComp pImage in itemImageCompList)
                 {
                     ImageCutEditController imageCutEditController = DependencyInjection.Container.Resolve<ImageCutEditController>();
-                    if (imageCutEditController.ImageCutFunc(pImage, ImageCutMode.ByShape, CutProportionType.Free, shape.ShapeType))
+                    if (imageCutEditController.ImageCutFunc(pImage, ImageCutMode.ByShape, CutProportionType.None, (CutShapeBasicType)shape.ShapeType))
                     {
                         Dictionary<string, string> data = new Dictionary<string, string>();
                         data.Add("CutType", "ByShapeCut");

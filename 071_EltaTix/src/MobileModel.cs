@@ -1243,13 +1243,13 @@ namespace EltaTix
                             json = new JObject();
                             json.Add("videoid", list[i].Data.Id);
                             ItemVideo video = list[i] as ItemVideo;
-                            if (video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.Play)
+                            if (video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.mpsPlay)
                             {
                                 json.Add("status", "1");
                             }
-                            else if (video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.Pause ||
-                                video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.Stop ||
-                                video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.Unknown)
+                            else if (video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.mpsPause ||
+                                video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.mpsNone ||
+                                video.GetMediaPlayState() == QUASABEX.MediaPlayer.MediaPlayStates.mpsNone)
                             {
                                 json.Add("status", "2");
                             }

@@ -73,7 +73,7 @@ namespace EltaTix
                 base.SetData(data);
                 _loadVideo = true;
             }
-            else if (!_loadVideo && !_player.IsLoadingVideo && _player.CurrentStates!=MediaPlayStates.Playing)
+            else if (!_loadVideo && !_player.IsLoadingVideo && _player.CurrentStates!=MediaPlayStates.mpsPlay)
             {
                 _player.Play();
             }

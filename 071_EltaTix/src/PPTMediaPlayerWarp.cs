@@ -21,7 +21,7 @@ namespace EltaTix
 
         private string _nextVideoName;
 
-        public MediaPlayStates CurrentStates => _pptMediaPlayer?.CurrentStates ?? MediaPlayStates.Idle;
+        public MediaPlayStates CurrentStates => _pptMediaPlayer?.CurrentStates ?? MediaPlayStates.mpsNone;
 
         public UnityEvent OnMovieReady = new UnityEvent();
 

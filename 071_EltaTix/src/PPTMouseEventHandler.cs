@@ -1,6 +1,8 @@
 using BasicOperation;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 
 namespace EltaTix
 {

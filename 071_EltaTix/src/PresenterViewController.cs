@@ -661,7 +661,7 @@ namespace EltaTix
                     {
                         ret = true;
                         ItemVideo itemVideo = selectMedias[0] as ItemVideo;
-                        if (itemVideo.GetMediaPlayState() == MediaPlayStates.Playing)
+                        if (itemVideo.GetMediaPlayState() == MediaPlayStates.mpsPlay)
                         {
                             itemVideo.Pause();
                         }

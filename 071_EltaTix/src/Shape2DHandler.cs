@@ -3,6 +3,8 @@ using SVGImporter;
 using System.Collections.Generic;
 using BasicOperation;
 using PriviZo.ShapeComponent;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 namespace EltaTix
 {
     public sealed class Shape2DHandler : PPTMouseEventHandler

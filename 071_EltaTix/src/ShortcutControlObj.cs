@@ -11,6 +11,8 @@ using PriviZo.ActionComponent;
 using PriviZo.PPTPage;
 using PriviZo.UndoRedo;
 using SylaTec.UndoRedoOperations;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 
 namespace EltaTix
 {

@@ -15,6 +15,7 @@ using GalroRo;
 using SylaTec;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using Filling = PriviZo.FlyingText3D.Filling;
 
 namespace EltaTix
 {

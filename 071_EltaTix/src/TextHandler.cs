@@ -8,6 +8,8 @@ using PriviZo.FlyingText3D.ItemText;
 using EltaTix.CursorSystem;
 using SylaTec;
 using UnityEngine;
+using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
+using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
 
 namespace EltaTix {
     /// <summary>

@@ -1,3 +1,4 @@
+using UnityEngine.EventSystems;
 using ND3DPPTCommon;
 using GalroRo;
 

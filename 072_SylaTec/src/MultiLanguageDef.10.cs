@@ -6,7 +6,7 @@ namespace SylaTec
     /// <summary>
     /// 多语言接口定义（ID、默认值）
     /// </summary>
-    public class MultiLanguageDef
+    public partial class MultiLanguageDef
     {
         /// <summary>
         /// 视频录制

@@ -5,18 +5,6 @@ using ND3DPPTCommon;
 namespace SylaTec
 {
     /// <summary>
-    /// State moves Waiting to Running, then to Completed or Stop. Pause sends a running work back
-    /// to Waiting.
-    /// </summary>
-    public enum WorkState
-    {
-        Waiting = 1,//任务等待中
-        Running,//任务进行中
-        Completed,//任务完成
-        Stop,//任务暂停
-    }
-    
-    /// <summary>
     /// 单个任务
     /// </summary>
     public abstract class Work
