@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using System;
 using SylaTec;
 using PriviZo;
+using DynamicNumber = PriviZo.DynamicNumber;
 using DG.Tweening;
 
 namespace EltaTix

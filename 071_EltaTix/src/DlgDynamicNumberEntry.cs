@@ -1,4 +1,5 @@
 using PriviZo;
+using DynamicNumber = PriviZo.DynamicNumber;
 using SylaTec;
 using System;
 using System.Collections.Generic;

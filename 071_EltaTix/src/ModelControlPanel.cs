@@ -10,7 +10,7 @@ namespace EltaTix
 {
 	[UIResInfo (ResPath = "ThirdPlugins/3DPPTEditor/modelcontrolpanel.ab",
 		ResName = "ModelControlPanel.prefab")]
-	public class ModelControlPanel : PriviZo.DlgFocusable
+	public class ModelControlPanel : DlgFocusable
 	{
 		#region private
 		Button _resetButton;

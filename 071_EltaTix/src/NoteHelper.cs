@@ -5,6 +5,7 @@ using PriviZo.DataProvider.BaseData;
 using SylaTec;
 using UnityEngine;
 using PriviZo.FlyingText3D;
+using ItemText = PriviZo.FlyingText3D.ItemText;
 namespace EltaTix
 {
 	/// <summary>

@@ -43,6 +43,10 @@ namespace EltaTix {
             PlayNextAction();
         }
 
+        // Nothing is held here: the chain of actions stops when ReleaseRecordComponent removes its listener.
+        public void StopRecordPage() {
+        }
+
         private void PlayNextAction() {
             // Plays only the first waiting action; the rest follow through the completion event.
             var action = PlayActionControl.Instance.GetPlayWaitActions();

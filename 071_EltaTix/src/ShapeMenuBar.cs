@@ -391,7 +391,7 @@ namespace EltaTix
             if (shape != null)
             {
                 //开始操作记录
-                UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                 //设置形状属性
                 SetShapeData(shape, style, true);
                 OnEndChangeShape(shape, undoRedo);
@@ -539,7 +539,7 @@ namespace EltaTix
                 if (itemShape != null)
                 {
                     //开始操作记录
-                    UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(itemShape, true);
+                    SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(itemShape, true);
                     itemShape.OnUpdateSvgFile(shape.SvgContent, shape.ShapeType, false, false);
                     OnEndChangeShape(itemShape, undoRedo);
                 }
@@ -570,7 +570,7 @@ namespace EltaTix
                     if (shape.CurrentType.Property.FillProperty.FillData.FillType != FillType.None)
                     {
                         //开始操作记录
-                        UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                        SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
 
                         Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
                         cloneProperty.FillProperty.FillData.FillType = FillType.None;
@@ -583,7 +583,7 @@ namespace EltaTix
                 else
                 {
                     //开始操作记录
-                    UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                    SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
 
                     Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
                     cloneProperty.FillProperty.FillData.FillType = FillType.Color;
@@ -658,7 +658,7 @@ namespace EltaTix
                 if (shape != null)
                 {
                     //开始操作记录
-                    UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                    SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                     SetFillColor(shape, info, true);
                     // The chosen colour becomes the default for the quick fill button; its alpha
                     // is ignored when drawn.
@@ -758,7 +758,7 @@ namespace EltaTix
             if (shape != null)
             {
                 //开始操作记录
-                UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                 // From now on the quick fill button clears fills, and its swatch is drawn
                 // transparent.
                 _defaultNullFillColor = true;
@@ -825,7 +825,7 @@ namespace EltaTix
                     if (shape.CurrentType.Property.LineStyleProperty.LineData.PropertyLineType != PropertyLineType.NoLine)
                     {
                         //开始操作记录
-                        UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                        SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
 
                         Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
                         cloneProperty.LineStyleProperty.LineData.PropertyLineType = PropertyLineType.NoLine;
@@ -838,7 +838,7 @@ namespace EltaTix
                 else
                 {
                     //开始操作记录
-                    UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                    SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
 
                     Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
                     cloneProperty.LineStyleProperty.LineData.PropertyLineType = PropertyLineType.HaveLine;
@@ -899,7 +899,7 @@ namespace EltaTix
                 if (shape != null)
                 {
                     //开始操作记录
-                    UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                    SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                     SetFillOutlineColor(shape, info, true);
                     _defaultOutlineColor = info.infoValue;
                     _defaultNullOutline = false;
@@ -1049,7 +1049,7 @@ namespace EltaTix
             if (shape != null)
             {
                 //开始操作记录
-                UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                 // From now on the quick outline button removes outlines.
                 _defaultNullOutline = true;
                 Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
@@ -1123,7 +1123,7 @@ namespace EltaTix
             if (shape != null)
             {
                 //开始操作记录
-                UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                 SetLineType(shape, data);
                 OnEndChangeShape(shape, undoRedo);
             }
@@ -1181,7 +1181,7 @@ namespace EltaTix
             if (shape != null)
             {
                 //开始操作记录
-                UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                 SetLineWidth(shape, width);
                 OnEndChangeShape(shape, undoRedo);
             }
@@ -1240,7 +1240,7 @@ namespace EltaTix
             if (shape != null)
             {
                 //开始操作记录
-                UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
+                SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = OnStartChangeShape(shape, false);
                 SetArrowType(shape, front, back);
                 OnEndChangeShape(shape, undoRedo);
             }
@@ -1316,12 +1316,12 @@ namespace EltaTix
         /// Opens an undo record before any change is made; returns null for a null shape, which
         /// OnEndChangeShape tolerates. svgChange is true only when the geometry itself is replaced.
         /// </summary>
-        private UndoRedoOperations.UndoRedoItemShape2D OnStartChangeShape(ItemShape2D itmeShape2D,bool svgChange)
+        private SylaTec.UndoRedoOperations.UndoRedoItemShape2D OnStartChangeShape(ItemShape2D itmeShape2D,bool svgChange)
         {
-            UndoRedoOperations.UndoRedoItemShape2D undoRedo = null;
+            SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo = null;
             if (itmeShape2D != null)
             {
-                undoRedo = new UndoRedoOperations.UndoRedoItemShape2D();
+                undoRedo = new SylaTec.UndoRedoOperations.UndoRedoItemShape2D();
                 undoRedo.StartRecord(itmeShape2D, svgChange);
             }
 
@@ -1332,7 +1332,7 @@ namespace EltaTix
         /// holds the committed state, then the undo step is closed. An operation is added and the
         /// page snapshotted only when IsVaild reports a change.
         /// </summary>
-        private void OnEndChangeShape(ItemShape2D itmeShape2D,UndoRedoOperations.UndoRedoItemShape2D undoRedo)
+        private void OnEndChangeShape(ItemShape2D itmeShape2D,SylaTec.UndoRedoOperations.UndoRedoItemShape2D undoRedo)
         {
             RefreshPanel();
             RecordShapePreview(itmeShape2D);

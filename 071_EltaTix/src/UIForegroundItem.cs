@@ -12,6 +12,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using GarreLor;
+using ForegroundComponent;
 
 namespace EltaTix
 {

@@ -321,6 +321,11 @@ namespace UnityEngine.UI
             return Instantiate(itemTemplate);
         }
 
+        /// <summary>Called for each item as the list closes; the list object itself is destroyed after.</summary>
+        protected virtual void DestroyItem(DropdownItem item)
+        {
+        }
+
         private DropdownItem AddItem(OptionData data, DropdownItem itemTemplate)
         {
             DropdownItem item = CreateItem(itemTemplate);
@@ -358,6 +363,13 @@ namespace UnityEngine.UI
 
         private void ImmediateDestroyDropdownList()
         {
+            for (int i = 0; i < m_Items.Count; i++)
+            {
+                if (m_Items[i] != null)
+                {
+                    DestroyItem(m_Items[i]);
+                }
+            }
             m_Items.Clear();
             if (m_Dropdown != null)
             {
