@@ -20,6 +20,7 @@ using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;
 using SylaTec.LO;
+using GalroRo;
 #if !UNITY_ANDROID
 #endif
 

@@ -7,6 +7,7 @@ using SylaTec;
 using BasicOperation;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.InputEvent;
+using static PriviZo.InputEvent.MouseManager;
 using _3DPPT_IMAGE;
 using Autofac;
 using EltaTix;
