@@ -4,8 +4,6 @@ using System.Diagnostics;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using HDAvatarModule.Lock;
-using MultiLoad;
 
 namespace HDAvatarEditer
 {

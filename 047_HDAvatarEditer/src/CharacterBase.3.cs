@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using static HDAvatarEditer.HDAvartarModule;
-using MultiLoad;
-using MultiLoadData;
 using MultiLoader.Data;
 using CommonUtility;
 using UniRx;

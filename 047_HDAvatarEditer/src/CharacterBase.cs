@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using CommonUtility;
 using static HDAvatarEditer.HDAvartarModule;
-using HDCharMake.BaseData;
-using HDCharMake.ModifierData;
 using UnityEngine;
 
 namespace HDAvatarEditer

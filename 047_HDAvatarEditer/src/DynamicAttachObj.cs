@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using VertexIndexInfo = VirtualBoneSystem.VertexIndexInfo;
 namespace HDAvatarEditer {
     public class DynamicAttachObj : MonoBehaviour
     {

@@ -122,7 +122,7 @@ namespace HDAvatarEditer
         /// <summary>
         /// 设置重绑定的骨骼信息
         /// </summary>
-        public List<ResourceManager.ResId> RelativeResIdList { get; set; }
+        public List<ResId> RelativeResIdList { get; set; }
         public List<BoneInfo> OverriderSkeletonInfo;
 
         /// <summary>

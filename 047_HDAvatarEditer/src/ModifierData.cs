@@ -122,6 +122,11 @@ namespace HDAvatarEditer
             }
             return RelativeResIdList;
         }
+        public bool CheckExist(CharacterBase C)
+        {
+            return false;
+        }
+
         public bool isSingleValue()
         {
             return false;

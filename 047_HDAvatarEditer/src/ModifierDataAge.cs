@@ -21,6 +21,11 @@ namespace HDAvatarEditer
             get { return "Age_" + AgeID; }
         }
 
+        public bool CheckExist(CharacterBase C)
+        {
+            return false;
+        }
+
         public bool isSingleValue()
         {
             return true;

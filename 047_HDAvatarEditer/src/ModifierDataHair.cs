@@ -113,6 +113,11 @@ namespace HDAvatarEditer
             return infos;
         }
 
+        public bool CheckExist(CharacterBase C)
+        {
+            return false;
+        }
+
         public bool isSingleValue()
         {
             return false;

@@ -108,6 +108,11 @@ namespace HDAvatarEditer
             if (loaded.HasValue) this = loaded.Value;
         }
 
+        public bool CheckExist(CharacterBase C)
+        {
+            return false;
+        }
+
         public bool isSingleValue()
         {
             return false;

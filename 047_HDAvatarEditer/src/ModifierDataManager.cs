@@ -43,6 +43,11 @@ namespace HDAvatarEditer
             get { return PluginType + "_" + pluginName; }
         }
 
+        public bool CheckExist(CharacterBase C)
+        {
+            return false;
+        }
+
         public bool isSingleValue()
         {
             return false;

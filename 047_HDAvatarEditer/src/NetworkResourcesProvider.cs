@@ -193,11 +193,11 @@ namespace HDAvatarEditer
                 }
                 else if (id.ResType == RESTYPE.XmlFile.ToString() || id.ResType == RESTYPE.json.ToString() || id.ResType == RESTYPE.txt.ToString())
                 {
-                    download = new DownloadModel(id.Netguid, LODValue.LOD_High, GetStyleTypeByName(style), FileCategory.Txt, true);
+                    download = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Txt, true);
                 }
                 else
                 {
-                    download = new DownloadModel(id.Netguid, LODValue.LOD_High, GetStyleTypeByName(style), FileCategory.Byte, true);
+                    download = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Byte, true);
                 }
                 downlist.Add(download);
 
@@ -337,7 +337,7 @@ namespace HDAvatarEditer
             guids.Add(fileguid);
             List<DownloadModel> downlist = new List<DownloadModel>();
             DownloadModel download = new DownloadModel(fileguid,
-                LODValue.LOD_High, GetStyleTypeByName(style), FileCategory.Txt, true);
+                LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Txt, true);
             downlist.Add(download);
             if (HDModuleHandle.IsDebugRoleTime)
                 HDModuleHandle.ModuleTime.StartRecord(fileguid, "download_roleXml", DebugModuleTime.RECORD_TYPE.DOWNLOAD);
@@ -902,7 +902,7 @@ namespace HDAvatarEditer
         /// <param name="Resid">资源id</param>
         /// <param name="CBforReload">回调</param>
         [Obsolete("已过时，请使用新的接口：LoadMultiTexAsync(ResId Resid, string style, int lodlevel, Action<TexLoaderData?> CBforReload)")]
-        public void LoadMultiTexAsync(ResId Resid, System.Action<TexLoaderData?> CBforReload, string style="Realism", LODValue lodlevel=LODValue.LOD_High)
+        public void LoadMultiTexAsync(ResId Resid, System.Action<TexLoaderData?> CBforReload, string style="Realism", LODValue lodlevel=LODValue.LOD0)
         {
             LoadMultiTexAsync(Resid, style, (int)lodlevel, CBforReload);
         }
@@ -943,7 +943,7 @@ namespace HDAvatarEditer
         }
 
         [Obsolete("已过时，请使用新的接口：LoadTexAsync(ResId path, string style, int lodlevel, Action<TexLoaderData?> CBforReload)")]
-        public void LoadTexAsync(ResId path, System.Action<TexLoaderData?> CBforReload, string style = "Realism", LODValue lodlevel = LODValue.LOD_High)
+        public void LoadTexAsync(ResId path, System.Action<TexLoaderData?> CBforReload, string style = "Realism", LODValue lodlevel = LODValue.LOD0)
         {
             LoadTexAsync(path, style, (int)lodlevel, CBforReload);
         }
@@ -1014,14 +1014,14 @@ namespace HDAvatarEditer
                 || id.ResType==RESTYPE.ByteFile.ToString())
             {
                 BasicModel downloadtxt = new BasicModel(guids[0],
-                        LODValue.LOD_High, GetStyleTypeByName(style), FileCategory.Txt, true);
+                        LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Txt, true);
                 result = ResFactory.Instance.GetFilePathWithInfo(downloadtxt);
                 if (string.IsNullOrEmpty(result)) Debug.Log("没有找到该资源的缓存路径：" + guids[0]);
             }
             else
             {
                 BasicModel downloadbyte = new BasicModel(guids[0],
-                 LODValue.LOD_High, GetStyleTypeByName(style), FileCategory.Byte, false);
+                 LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Byte, false);
                 result = ResFactory.Instance.GetFilePathWithInfo(downloadbyte);
                 if (string.IsNullOrEmpty(result)) Debug.Log("没有找到该资源的缓存路径：" + guids[0]);
             }
@@ -1079,7 +1079,7 @@ namespace HDAvatarEditer
                 return;
             }
             // Every download made through this method uses LOD_High, whatever lod is passed in.
-            DownloadModel model = new DownloadModel(resid.Netguid, LODValue.LOD_High, GetStyleTypeByName(style), FileType, false);
+            DownloadModel model = new DownloadModel(resid.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileType, false);
             ResFactory.Instance.GetAssetFile(model, r =>
             {
                 if (!string.IsNullOrEmpty(r.Error))
@@ -1116,7 +1116,7 @@ namespace HDAvatarEditer
             List<DownloadModel> DownList = new List<DownloadModel>();
             foreach (var id in guidlist)
             {
-                DownloadModel model = new DownloadModel(id.Netguid, LODValue.LOD_High, GetStyleTypeByName(style), FileType, false);
+                DownloadModel model = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileType, false);
                 DownList.Add(model);
             }
 
@@ -1422,11 +1422,11 @@ namespace HDAvatarEditer
                 // GetDataBasePath resolves to this file.
                 MultipleStyles.SetRoleCommonInfo(styleName, new CommonInfo(HDAvartarModule.SqliteName, DBGuid, ""));
                 model = new DownloadModel(DBGuid,
-                    LODValue.LOD_High, GetStyleTypeByName(styleName), FileCategory.Byte, true);
+                    LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.Byte, true);
             }
             else
                 model = new DownloadModel(NetResReflectInfoGuid,
-                   LODValue.LOD_High, GetStyleTypeByName(styleName), FileCategory.Byte, true);
+                   LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.Byte, true);
             Debug.LogFormat("---------[DownLoadDB : {0} , style : {1} ]",model.ResourceId,styleName);
             ResFactory.Instance.GetAssetFile(model, result =>
             {
@@ -1455,7 +1455,7 @@ namespace HDAvatarEditer
             // Falls back to the default reflect-info guid when no database has been registered for
             // the style.
             BasicModel mode = new BasicModel(NetResReflectInfoGuid,
-                    LODValue.LOD_High, GetStyleTypeByName(styleName), FileCategory.Byte, true);
+                    LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.Byte, true);
             if(commonInfo!=null && commonInfo.HasValue)
             {
                 mode.ResourceId = commonInfo.Value.ResGuid;

@@ -2569,7 +2569,7 @@ namespace HDAvatarEditer
                     return (LODValue)i;
                 }
             }
-            return LODValue.LodLvHigh;
+            return LODValue.LOD0;
         }
 
         /// <summary>
@@ -2605,7 +2605,7 @@ namespace HDAvatarEditer
         /// 加载asset资源
         /// </summary>
         [System.Obsolete("已过时，请使用新的接口：LoadAssetsAsyc(ResId path, string style, int lodlevel, ReLoadAssetCallBack CBforReload)")]
-        public void LoadAssetsAsyc(ResId path, ReLoadAssetCallBack CBforReload, string style, LODValue lodlevel = LODValue.LodLvHigh)
+        public void LoadAssetsAsyc(ResId path, ReLoadAssetCallBack CBforReload, string style, LODValue lodlevel = LODValue.LOD0)
         {
             LoadAssetsAsyc(path, style, 0, CBforReload);
         }
@@ -2622,7 +2622,7 @@ namespace HDAvatarEditer
         /// 加载纹理资源
         /// </summary>
         [System.Obsolete("已过时，请使用新的接口：LoadTexAsync(ResId path, string style, int lodlevel, Action<TexLoaderData?> CBforLoad)")]
-        public void LoadTexAsync(ResId path, Action<TexLoaderData?> CBforLoad, string style = "Realism", LODValue lodlevel = LODValue.LodLvHigh)
+        public void LoadTexAsync(ResId path, Action<TexLoaderData?> CBforLoad, string style = "Realism", LODValue lodlevel = LODValue.LOD0)
         {
             LoadTexAsync(path, style, 0, CBforLoad);
         }
@@ -2639,7 +2639,7 @@ namespace HDAvatarEditer
         /// 加载组织结构纹理资源
         /// </summary>
         [System.Obsolete("已过时，请使用新的接口：LoadMultiTexAsync(ResId path, string style, int lodlevel, Action<TexLoaderData?> CBforLoad)")]
-        public void LoadMultiTexAsync(ResId path, Action<TexLoaderData?> CBforLoad, string style = "Realism", LODValue lodlevel = LODValue.LodLvHigh)
+        public void LoadMultiTexAsync(ResId path, Action<TexLoaderData?> CBforLoad, string style = "Realism", LODValue lodlevel = LODValue.LOD0)
         {
             LoadMultiTexAsync(path, style, 0, CBforLoad);
         }

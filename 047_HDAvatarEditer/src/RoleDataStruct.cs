@@ -1,5 +1,3 @@
-using HDAvatarRes;
-using HDAvatarRes.BinaryResource;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -9,16 +9,8 @@ using UnityEngine.Serialization;
 using UniRx;
 using GPUTools.Common.Scripts.PL.Abstract;
 using GPUTools.Common.Scripts.PL.Tools;
-using GPUTools.Hair.Scripts.Runtime.Baker;
-using GPUTools.Hair.Scripts.Runtime.Cache;
 using GPUTools.Hair.Scripts.Runtime.Render;
 using GPUTools.Physics.Scripts.Kernels;
-using GPUTools.Physics.Scripts.Runtime.Dynamic;
-using GPUTools.Physics.Scripts.Runtime.Kernels;
-using GPUTools.Physics.Scripts.Runtime.Types.Colliders;
-using GPUTools.Physics.Scripts.Runtime.Types.Dynamic;
-using GPUTools.Physics.Scripts.Runtime.Types.Joints;
-using GPUTools.Physics.Scripts.Runtime.Types.Matrices;
 using GPUTools.Physics.Scripts.Types.Dynamic;
 
 public class RangeValue
