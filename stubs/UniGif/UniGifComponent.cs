@@ -1,4 +1,6 @@
-// Stands in for the UniGif library's player component as copied into GifPlugin.CSharp: Play decodes a GIF file into its UniGifTex and plays it.
+// Stands in for the UniGif library's player component as copied into GifPlugin.CSharp: Play decodes a GIF file into its UniGifTex and plays it
+// (on the next frame, as UniGif's decoding coroutine does).
+using System.Collections;
 using UnityEngine;
 
 namespace GifPlugin.CSharp
@@ -15,6 +17,12 @@ namespace GifPlugin.CSharp
         /// <summary>Decodes the file (each frame to OnGifFrameCallback) and plays it, over and over when loop is set.</summary>
         public void Play(string path, bool loop)
         {
+            StartCoroutine(DecodeAndPlay(path, loop));
+        }
+
+        private IEnumerator DecodeAndPlay(string path, bool loop)
+        {
+            yield return null;
             UniGifTex.loop = loop;
             UniGifTex.GifTexList = UniGif.Decode(path);
             if (UniGifTex.OnGifFrameCallback != null)
