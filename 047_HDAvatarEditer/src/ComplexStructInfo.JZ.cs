@@ -10,6 +10,10 @@ namespace HDAvatarEditer{
     public delegate void LoadResourcelistFinished(RequestCharacterInfo info);
     public enum MODIFIER_TYPE { BodyPart, Hair, HairDressed, Beard, Eyebrow, Decal, Skeleton, SkinColor, Dmap, Morph, Age, AdjustBone, Material, Plugin, RoleConfig, ShoesInfo, ShoesMeshDelta, ShoesSkeleton, max }
     public enum MODIFYDECALTYPE { None, Max }
+    /// <summary>
+    /// A bone modification's kind as saved in modifyType: 0 position, 1 rotation, 2 scale.
+    /// </summary>
+    public enum MODIFYBONETYPE { Position, Rotation, Scale }
     public enum NDREnv { TestEnv, FormalEnv, NDRSDK }
     public delegate void OnCreateAvatarRoleFinised(bool isSuccess, CharacterBase role);
     public delegate void OnCreateCharacterFinished(bool isSuccess, CharacterBase role, List<string> errors);
@@ -21,6 +25,10 @@ namespace HDAvatarEditer{
     public enum ROLELEVEL { High }
     public enum ROLETYPE { Man, Woman, Child, Max }
     public enum RRESFROM { Local, Network }
+    /// <summary>
+    /// Resource file types, named as ResId takes them (ToString).
+    /// </summary>
+    public enum RESTYPE { XmlFile, assetbundle, ByteFile, json, txt, sqlite }
     public delegate void ReLoadAssetCallBack(object[] objs);
     public class RequestCharacterInfo
     {
@@ -55,6 +63,21 @@ namespace HDAvatarEditer{
         public string LoaderName;
     }
     public enum ResourePipline { Local, Network, MixNetAndLocal, MLFramework, UMA }
+    /// <summary>
+    /// The resource file suffixes.
+    /// </summary>
+    public static class ResStrAection
+    {
+        public const string ASSETBUNDLE = ".assetbundle";
+        public const string RES_SUFFIX_BYTES = ".bytes";
+        public const string RES_SUFFIX_JPG = ".jpg";
+        public const string RES_SUFFIX_PNG = ".png";
+        public const string RES_SUFFIX_XML = ".xml";
+        public const string RES_SUFFIX_SQLITE = ".sqlite";
+        public const string RES_SUFFIX_META = ".meta";
+        public const string RES_SUFFIX_MANIFEST = ".manifest";
+        public const string RES_SUFFIX_TAG = ".tag";
+    }
     public struct ResDownloadInfo
     {
         public ResId resGuid;

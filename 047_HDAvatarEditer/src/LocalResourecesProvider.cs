@@ -115,7 +115,7 @@ namespace HDAvatarEditer
                 string stylePath = HDAvartarModule.HDModuleHandle.ResMgr.GetRoleStyleProxy()?.GetLocalCategoryPath(style);
                 localpath = string.Format("{0}/{1}/{2}/{2}", stylePath, category, item);
 
-                GarreLor.DownloadData resource = new GarreLor.DownloadData("", item, GarreLor.LODValue.Lod_Default, "", localpath, "", GarreLor.ResStyle.Lage, false, "", "");
+                GarreLor.DownloadData resource = new GarreLor.DownloadData("", item, GarreLor.LODValue.LOD0, "", localpath, "", GarreLor.ResStyle.Lage, false, "", "");
                 requestcharacterInfo.downLoadList.Add(resource);
             }
             if (requestcharacterInfo.downLoadList.Count == 0)
@@ -1229,7 +1229,7 @@ namespace HDAvatarEditer
         /// </summary>
         ResTransfer.ResLod GetResLODType(string LODTypeInt)
         {
-            ResTransfer.ResLod lod = ResTransfer.ResLod.原型精度;
+            ResTransfer.ResLod lod = ResTransfer.ResLod.LOD0;
             if (LODTypeInt == null || LODTypeInt.Length == 0)
                 return lod;
             int retLod = -1;

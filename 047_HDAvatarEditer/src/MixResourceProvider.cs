@@ -9,6 +9,7 @@ using UnityEngine;
 using GarreLor;
 using System.Xml;
 using static HDAvatarEditer.HDAvartarModule;
+using static HDAvatarEditer.HDLocalDataBaseComp;
 
 namespace HDAvatarEditer
 {
@@ -123,7 +124,7 @@ namespace HDAvatarEditer
                     // A local hit is turned into a finished DownloadData straight away, with the
                     // local path as its cache path and the local name as its Id, so the local
                     // provider is never asked to load it.
-                    DownloadData data = new DownloadData("", r.LocalResName, ResourceProviderMgr.GetLodTypeByInt(lod), "", strPath, "", ResStyle.None, false, "", "");
+                    DownloadData data = new DownloadData("", r.LocalResName, ResourceProviderMgr.GetLodTypeByInt(lod), "", strPath, "", ResStyle.NONE, false, "", "");
                     data.Id = r.LocalResName;
                     result.downLoadList.Add(data);
                 }

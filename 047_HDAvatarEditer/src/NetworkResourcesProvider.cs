@@ -12,6 +12,7 @@ using static HDAvatarEditer.HDAvartarModule;
 using CommonUtility;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
+using static HDAvatarEditer.HDLocalDataBaseComp;
 
 namespace HDAvatarEditer
 {
@@ -188,16 +189,16 @@ namespace HDAvatarEditer
                 if (id.ResType == RESTYPE.assetbundle.ToString())
                 {
                     download = new DownloadModel(id.Netguid, NetworkResourcesProvider.GetLodTypeByInt(lod), NetworkResourcesProvider.GetStyleTypeByName(style),
-                                                         FileCategory.AsseBundle, true);
+                                                         FileCategory.UNITY_PACKAGE, true);
 
                 }
                 else if (id.ResType == RESTYPE.XmlFile.ToString() || id.ResType == RESTYPE.json.ToString() || id.ResType == RESTYPE.txt.ToString())
                 {
-                    download = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Txt, true);
+                    download = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileCategory.CONFIG_FILE, true);
                 }
                 else
                 {
-                    download = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Byte, true);
+                    download = new DownloadModel(id.Netguid, LODValue.LOD0, GetStyleTypeByName(style), FileCategory.SOURCE_FILE, true);
                 }
                 downlist.Add(download);
 
@@ -305,7 +306,7 @@ namespace HDAvatarEditer
             }
             // An unknown style falls back to Realism instead of failing. A misspelled style
             // therefore silently loads Realism resources.
-            return ResStyle.Realism;
+            return ResStyle.Realistic;
         }
 
         public static LODValue GetLodTypeByInt(int lod)
@@ -337,7 +338,7 @@ namespace HDAvatarEditer
             guids.Add(fileguid);
             List<DownloadModel> downlist = new List<DownloadModel>();
             DownloadModel download = new DownloadModel(fileguid,
-                LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Txt, true);
+                LODValue.LOD0, GetStyleTypeByName(style), FileCategory.CONFIG_FILE, true);
             downlist.Add(download);
             if (HDModuleHandle.IsDebugRoleTime)
                 HDModuleHandle.ModuleTime.StartRecord(fileguid, "download_roleXml", DebugModuleTime.RECORD_TYPE.DOWNLOAD);
@@ -419,19 +420,19 @@ namespace HDAvatarEditer
                 returnData.Netguid = fileguid.Netguid;
             }
 
-            // Types that match no case, including unrecognised ones, keep the AsseBundle category.
-            FileCategory category = FileCategory.AsseBundle;
+            // Types that match no case, including unrecognised ones, keep the UNITY_PACKAGE category.
+            FileCategory category = FileCategory.UNITY_PACKAGE;
             if (fileguid.ResType == RESTYPE.assetbundle.ToString())
             {
-                category = FileCategory.AsseBundle;
+                category = FileCategory.UNITY_PACKAGE;
             }
             else if (fileguid.ResType == RESTYPE.XmlFile.ToString() || fileguid.ResType == RESTYPE.json.ToString() || fileguid.ResType == RESTYPE.txt.ToString())
             {
-                category = FileCategory.Txt;
+                category = FileCategory.CONFIG_FILE;
             }
             else if (fileguid.ResType == RESTYPE.ByteFile.ToString())
             {
-                category = FileCategory.Byte;
+                category = FileCategory.SOURCE_FILE;
             }
 
 
@@ -1005,7 +1006,7 @@ namespace HDAvatarEditer
             if (id.ResType.Equals(RESTYPE.assetbundle.ToString(), StringComparison.Ordinal))
             {
                 BasicModel model = new BasicModel(guids[0], GetLodTypeByInt(lod), GetStyleTypeByName(style),
-                    FileCategory.AsseBundle, true);
+                    FileCategory.UNITY_PACKAGE, true);
 
                 result = ResFactory.Instance.GetFilePathWithInfo(model);
                 if (string.IsNullOrEmpty(result)) Debug.Log("没有找到该资源的缓存路径：" + guids[0]);
@@ -1014,14 +1015,14 @@ namespace HDAvatarEditer
                 || id.ResType==RESTYPE.ByteFile.ToString())
             {
                 BasicModel downloadtxt = new BasicModel(guids[0],
-                        LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Txt, true);
+                        LODValue.LOD0, GetStyleTypeByName(style), FileCategory.CONFIG_FILE, true);
                 result = ResFactory.Instance.GetFilePathWithInfo(downloadtxt);
                 if (string.IsNullOrEmpty(result)) Debug.Log("没有找到该资源的缓存路径：" + guids[0]);
             }
             else
             {
                 BasicModel downloadbyte = new BasicModel(guids[0],
-                 LODValue.LOD0, GetStyleTypeByName(style), FileCategory.Byte, false);
+                 LODValue.LOD0, GetStyleTypeByName(style), FileCategory.SOURCE_FILE, false);
                 result = ResFactory.Instance.GetFilePathWithInfo(downloadbyte);
                 if (string.IsNullOrEmpty(result)) Debug.Log("没有找到该资源的缓存路径：" + guids[0]);
             }
@@ -1422,11 +1423,11 @@ namespace HDAvatarEditer
                 // GetDataBasePath resolves to this file.
                 MultipleStyles.SetRoleCommonInfo(styleName, new CommonInfo(HDAvartarModule.SqliteName, DBGuid, ""));
                 model = new DownloadModel(DBGuid,
-                    LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.Byte, true);
+                    LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.SOURCE_FILE, true);
             }
             else
                 model = new DownloadModel(NetResReflectInfoGuid,
-                   LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.Byte, true);
+                   LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.SOURCE_FILE, true);
             Debug.LogFormat("---------[DownLoadDB : {0} , style : {1} ]",model.ResourceId,styleName);
             ResFactory.Instance.GetAssetFile(model, result =>
             {
@@ -1455,7 +1456,7 @@ namespace HDAvatarEditer
             // Falls back to the default reflect-info guid when no database has been registered for
             // the style.
             BasicModel mode = new BasicModel(NetResReflectInfoGuid,
-                    LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.Byte, true);
+                    LODValue.LOD0, GetStyleTypeByName(styleName), FileCategory.SOURCE_FILE, true);
             if(commonInfo!=null && commonInfo.HasValue)
             {
                 mode.ResourceId = commonInfo.Value.ResGuid;

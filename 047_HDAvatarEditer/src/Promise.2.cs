@@ -54,7 +54,7 @@ namespace HDAvatarEditer
             return Promise.all<TYPE>(PromiseList, Func);
         }
 
-        public void Start(object inputdata)
+        public void Start(object inputdata = null)
         {
             // A resolved promise ignores further starts and only logs.
             if (IsEventFinished)

@@ -2091,7 +2091,7 @@ namespace HDAvatarEditer
                     return observer as IDisposable ?? Disposable.Empty;
                 }
 
-                string sourceName = GetSourceTag(ResFileType.Source.ToString(), styleName.ToLower(), "");
+                string sourceName = GetSourceTag(ResFileType.SOURCE.ToString(), styleName.ToLower(), "");
                 UnityEngine.Debug.LogFormat("download source name {0} CurRoleStyle : {1} ", sourceName, styleName);
 
                 List<ResVersionInfo> resVersionInfos = new List<ResVersionInfo>();
@@ -2118,7 +2118,7 @@ namespace HDAvatarEditer
         {
             string sourceTag = "";
             string separator = "_";
-            if (filetype == ResFileType.Source.ToString())
+            if (filetype == ResFileType.SOURCE.ToString())
             {
                 sourceTag = "source";
                 if (!string.IsNullOrEmpty(strStyleType) && strStyleType != "realism" && strStyleType != "none")
@@ -2126,7 +2126,7 @@ namespace HDAvatarEditer
                     sourceTag = sourceTag + separator + strStyleType;
                 }
             }
-            else if (filetype == ResFileType.Package.ToString())
+            else if (filetype == ResFileType.UNITY_PACKAGE.ToString())
             {
                 sourceTag = "package";
                 if (!string.IsNullOrEmpty(strUnityVersion))
@@ -2138,7 +2138,7 @@ namespace HDAvatarEditer
                     }
                 }
             }
-            else if (filetype == ResFileType.Config.ToString())
+            else if (filetype == ResFileType.CONFIG.ToString())
             {
                 sourceTag = "config";
                 if (!string.IsNullOrEmpty(strStyleType) && strStyleType != "realism" && strStyleType != "none")
@@ -2165,14 +2165,14 @@ namespace HDAvatarEditer
                 var onlineResOb = Observable.CreateSafe<List<ResVersionInfo>>(observer => {
                     ResTransferCompontent.Instance.GetAllResInfoByCategory(strCategoryID,
                         new GetResListFinished(resData => GetAllResVersionInfoFinished(resData, sourcename, resName, observer)),
-                        ResLifeCycleStatus.Online, "Org/nd/OWNER");
+                        ResLifeCycleStatus.ONLINE, "Org/nd/OWNER");
                     return observer as IDisposable ?? Disposable.Empty;
                 });
 
                 var creatingResOb = Observable.CreateSafe<List<ResVersionInfo>>(observer => {
                     ResTransferCompontent.Instance.GetAllResInfoByCategory(strCategoryID,
                         new GetResListFinished(resData => GetAllResVersionInfoFinished(resData, sourcename, resName, observer)),
-                        ResLifeCycleStatus.Creating, "Org/nd/OWNER");
+                        ResLifeCycleStatus.CREATING, "Org/nd/OWNER");
                     return observer as IDisposable ?? Disposable.Empty;
                 });
 
