@@ -33,6 +33,15 @@ namespace CommonUtility
         }
 
         /// <summary>
+        /// Every asset of type T in the bundle at the path; none if the bundle can't be opened.
+        /// </summary>
+        public static T[] LoadAll<T>(string path) where T : UnityEngine.Object
+        {
+            AssetBundle bundle = LoadAssetbundle(path);
+            return bundle == null ? new T[0] : bundle.LoadAllAssets<T>();
+        }
+
+        /// <summary>
         /// Every asset of type T in the bundle at the path, loaded asynchronously; an empty list if the bundle can't be
         /// opened.
         /// </summary>

@@ -6,6 +6,7 @@ using CommonUtility;
 using DecoratorCore;
 using System;
 using ShoeCore;
+using BlendShapeData = VirtualBoneSystem.BlendShapeData;
 
 /// <summary>
 /// Builds last-driven blend shapes for the combined shoe mesh and writes them, mirrored in X, into

@@ -527,7 +527,7 @@ namespace ShoeCore
             foreach (var kv in decos)
             {
                 DecoratorData decorateData = kv.Value;
-                Decorator_Type type = Decorator_Type.Mesh;
+                Decorator_Type type = Decorator_Type.MESH;
                 var deco = part.CreateDecorator(type, kv.Key, decorateData.position, decorateData.forward);
 
                 if (deco == null)
@@ -567,7 +567,7 @@ namespace ShoeCore
             // The saved triangle index is first mapped through the part's lookup to choose where
             // the decorator is created. The raw saved index is still stored on the decal.
             int triangle = part.FindTriangleBelong(data.tri);
-            Decorator decorator = part.CreateDecorator(Decorator_Type.Decal, null, Vector3.zero, Vector3.zero, triangle);
+            Decorator decorator = part.CreateDecorator(Decorator_Type.DECAL, null, Vector3.zero, Vector3.zero, triangle);
             if (decorator != null)
             {
                 Decorator_Decal newDecal = decorator as Decorator_Decal;

@@ -47,7 +47,7 @@ namespace ShoeCore
             {
                 SkinnedMeshRenderer smr = skins[i];
                 combineMaterials.AddRange(smr.materials);
-                CombineInstance ci;
+                CombineInstance ci = new CombineInstance();
                 ci.mesh = smr.sharedMesh;
                 // Takes each part into the local space of combineResult, so the merged vertices
                 // sit relative to the new object.
@@ -104,7 +104,7 @@ namespace ShoeCore
                     }
                     // mf.mesh makes an instance of the shared mesh on access.
                     var mesh = mf.mesh;
-                    CombineInstance ci;
+                    CombineInstance ci = new CombineInstance();
                     ci.mesh = mesh;
                     ci.transform = mr.transform.localToWorldMatrix;
                     combineInstances.Add(ci);
@@ -116,7 +116,7 @@ namespace ShoeCore
                     // Takes the renderer's current posed shape, so the static result freezes the
                     // present pose.
                     Mesh mesh = CommonUtility.CommonUtility.GetCurrentMesh(smr);
-                    CombineInstance ci;
+                    CombineInstance ci = new CombineInstance();
                     ci.mesh = mesh;
                     // World space is used because combineResult is created at the origin with no
                     // parent.
