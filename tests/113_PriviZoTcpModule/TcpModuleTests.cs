@@ -90,6 +90,11 @@ namespace Tests.TcpModule
                     Assert.True((bool)Json(endReply)["Recevie_bSucessful"]);
                 }
 
+                // The transfer's end is told to the listeners after the phone's answer.
+                for (int wait = 0; received == null && wait < 500; wait++)
+                {
+                    System.Threading.Thread.Sleep(10);
+                }
                 Assert.Equal("photo.png", received.File_name);
                 Assert.Equal(photo, File.ReadAllBytes(received.File_Path));
             }
