@@ -27,7 +27,7 @@ namespace PriviZo.Network
         {
         }
 
-        public NetworkRequest(string host,string url,UnityAction<HTTPRequest, object[]> callback, HTTPMethods method)
+        public NetworkRequest(string host,string url,UnityAction<HTTPRequest, object[]> callback, HTTPMethods method = HTTPMethods.Get)
         {
             this.host = host;
             this.url = url;

@@ -96,7 +96,7 @@ namespace BestHTTP
         {
             HTTPManager.Setup();
             State = HTTPRequestStates.Queued;
-            ThreadPool.QueueUserWorkItem(_ => Run());
+            new Thread(Run) { IsBackground = true }.Start();
             return this;
         }
 

@@ -14,6 +14,7 @@ namespace Tests.EvvoTix
             // Other tests sign in at the UC (085, 062, 084): this one starts signed off.
             LoginModule.Instance.CLogoff();
             var data = new ItemDataCefWeb();
+            LoginModule.Instance.CLogoff();
             data.CreateLotteryURL();
             Assert.Equal(string.Empty, data.urlPath);
 

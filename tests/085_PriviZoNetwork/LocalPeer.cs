@@ -100,7 +100,7 @@ namespace Tests.PriviZoNetwork
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Answer(client));
+                new Thread(() => Answer(client)) { IsBackground = true }.Start();
             }
         }
 
