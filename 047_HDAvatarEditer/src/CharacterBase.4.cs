@@ -342,7 +342,7 @@ namespace HDAvatarEditer
 		{
 
 			var infos = CharacterSerializedata.GetRoleMatColorInfos(style, PartName);
-			var info = infos?.Where(m => m.matIndex == matIndex).Select(x => x).ToList().FirstOrDefault();
+			var info = infos?.Where(m => m.MatIndex == matIndex).Select(x => x).ToList().FirstOrDefault();
 
 			return info;
 		}

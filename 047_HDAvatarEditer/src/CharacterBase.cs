@@ -191,7 +191,7 @@ namespace HDAvatarEditer
                         }
                         // RoleParts holds values that are copied out, changed and written back by
                         // index, so the index is needed for the store at the end of the loop.
-                        var index = CharacterSerializedata.RoleParts.FindIndex(r => r.RolepartName == item.PartName);
+                        var index = CharacterSerializedata.RoleParts.FindIndex(r => r.type == item.PartName);
                         if (index == -1)
                         {
                             continue;

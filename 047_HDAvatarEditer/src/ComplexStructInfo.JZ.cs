@@ -92,6 +92,7 @@ namespace HDAvatarEditer{
     public struct MaskInfo
     {
         public int id;
+        public Color color;
     }
     public struct ModelAgeInfo
     {
@@ -176,6 +177,7 @@ namespace HDAvatarEditer{
     {
         public string Channel;
         public string PropertyName;
+        public string MatType;
     }
     public struct ShaderInfo
     {
@@ -210,7 +212,7 @@ namespace HDAvatarEditer{
     public enum TagsRelationship { TagsAnd, TagsOr }
     public struct TagInfo
     {
-        public List<string> Tags;
+        public List<List<string>> Tags;
         public Dictionary<string, List<string>> tagswithDim;
     }
     public struct TexInfo

@@ -73,7 +73,7 @@ namespace HDAvatarEditer
             {
                 HDAvartarModule.HDModuleHandle.ModuleTime.StartRecord(Owner.CharacterSerializedata.RoleName, "load_" + loadid.GetLocalOrNetGuid(), DebugModuleTime.RECORD_TYPE.LOAD);
             }
-			ResourceFactory.LoadDecal(id:loadid,action: (id,s,l,decalinfo)=>
+			ResourceFactory.LoadDecal(guid:loadid,onResourceLoaded: (id,s,l,decalinfo)=>
 			{
 				// Null decal info is reported through FinishedDel and nothing is cached.
 				if (decalinfo==null)

@@ -2205,7 +2205,7 @@ namespace HDAvatarEditer
             try
             {
                     m_Command.CommandText = string.Format(@"select {0} from {1} where {2} = '{3}'; ", result, tableName, guidmode, EscapeSQL(guid));
-                    Object obj = m_Command.ExecuteScalar();
+                    object obj = m_Command.ExecuteScalar();
                     infos = obj as string;
             }
             catch (Exception e)

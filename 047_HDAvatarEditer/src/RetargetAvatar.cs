@@ -934,7 +934,7 @@ namespace HDAvatarEditer
         /// <param name="DeltaNormals"></param>
         /// <param name="DeltaTangents"></param>
         /// <returns>动态blendshape在sharedMesh中索引</returns>
-        public int AddBlendShape(string PartName, string BlendShapeName, Vector3[] DeltaVertices, Vector3[] DeltaNormals, Vector3[] DeltaTangents)
+        public int AddBlendShape(string PartName, string BlendShapeName, Vector3[] DeltaVertices, Vector3[] DeltaNormals, Vector3[] DeltaTangents = null)
         {
             int index = BlendShpeInfosForModify.FindIndex(shape =>
             {

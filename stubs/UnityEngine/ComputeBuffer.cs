@@ -34,6 +34,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Copies the list's elements (as raw bytes) to the buffer's start.</summary>
+        public void SetData<T>(System.Collections.Generic.List<T> data) where T : struct
+        {
+            SetData(data.ToArray());
+        }
+
         /// <summary>Copies the buffer's bytes into the array (as many as it holds).</summary>
         public void GetData(Array data)
         {

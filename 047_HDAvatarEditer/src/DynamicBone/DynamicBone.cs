@@ -1,4 +1,4 @@
-// Stands in for the Dynamic Bone asset's DynamicBone component: the spring-bone settings, kept as set (no simulation).
+// The Dynamic Bone asset the avatar editer vendors (its quality is the editer's DBONEQUELITY): the spring-bone settings, kept as set (no simulation).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -31,4 +31,5 @@ public class DynamicBone : MonoBehaviour
     public bool m_DistantDisable = false;
     public Transform m_ReferenceObject = null;
     public float m_DistanceToObject = 20;
+    public HDAvatarEditer.DBONEQUELITY quality;
 }

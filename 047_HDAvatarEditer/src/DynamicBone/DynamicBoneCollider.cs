@@ -1,4 +1,4 @@
-// Stands in for the Dynamic Bone asset's DynamicBoneCollider component: the sphere/capsule collider settings, kept as set.
+// The Dynamic Bone asset the avatar editer vendors: the sphere/capsule collider settings, kept as set.
 using UnityEngine;
 
 public class DynamicBoneCollider : MonoBehaviour
