@@ -15,44 +15,44 @@ namespace SylaTec
         /// Each Execute overload adapts one handler interface to the EventFunction signature. The
         /// overload is picked by the delegate type of the field it is assigned to.
         /// </summary>
-        static void Execute(IShowItemHandler handler, EventDataBase data)
+        static void Execute(IShowItemHandler handler, BaseEventData data)
         {
             handler.OnShow(ExecuteEvents.ValidateEventData<EventDataBase>(data));
         }
 
-        static void Execute(IHideItemHandler handler, EventDataBase data)
+        static void Execute(IHideItemHandler handler, BaseEventData data)
         {
             handler.OnHide(ExecuteEvents.ValidateEventData<EventDataBase>(data));
         }
 
-        static void Execute(IStartSwitchPageHandler handler, EventDataBase data)
+        static void Execute(IStartSwitchPageHandler handler, BaseEventData data)
         {
             // The page-switch handlers validate the data as SwitchPageData, so data raised for
             // them must be a SwitchPageData. The others take EventDataBase.
             handler.OnStartSwitchPage(ExecuteEvents.ValidateEventData<SwitchPageData>(data));
         }
 
-        static void Execute(IEndSwitchPageHandler handler, EventDataBase data)
+        static void Execute(IEndSwitchPageHandler handler, BaseEventData data)
         {
             handler.OnEndSwitchPage(ExecuteEvents.ValidateEventData<SwitchPageData>(data));
         }
 
-        static void Execute(IEnterPlayStateHandler handler, EventDataBase data)
+        static void Execute(IEnterPlayStateHandler handler, BaseEventData data)
         {
             handler.OnEnterPlayState(ExecuteEvents.ValidateEventData<EventDataBase>(data));
         }
 
-        static void Execute(ICreatedHandler handler, EventDataBase data)
+        static void Execute(ICreatedHandler handler, BaseEventData data)
         {
             handler.OnCreated(ExecuteEvents.ValidateEventData<EventDataBase>(data));
         }
 
-        static void Execute(ISwitchTailPageHandler handler, EventDataBase data)
+        static void Execute(ISwitchTailPageHandler handler, BaseEventData data)
         {
             handler.OnSwitchTailPage(ExecuteEvents.ValidateEventData<EventDataBase>(data));
         }
 
-        static void Execute(ILeaveTailPageHandler handler, EventDataBase data)
+        static void Execute(ILeaveTailPageHandler handler, BaseEventData data)
         {
             handler.OnLevelTailPage(ExecuteEvents.ValidateEventData<EventDataBase>(data));
         }
@@ -114,8 +114,11 @@ namespace SylaTec
     /// <summary>
     /// Empty payload type, used for events that carry no data.
     /// </summary>
-    public class EventDataBase
+    public class EventDataBase : BaseEventData
     {
+        public EventDataBase() : base(EventSystem.current)
+        {
+        }
     }
 
     public class SwitchPageData:EventDataBase

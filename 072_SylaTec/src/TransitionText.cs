@@ -11,6 +11,7 @@ using EffectBackGround;
 using DG.Tweening.Core;
 using EffectBackGround.EffectStyle.StaticBackShow9;
 using ItemText = PriviZo.FlyingText3D.ItemText;
+using PriviZo.TransitionEffect;
 
 namespace SylaTec
 {

@@ -25,6 +25,10 @@ using PriviZo.DynamicNumber;
 using PriviZo.MediaComponent;
 using HeadFoot;
 using AIAssistantComponent;
+using FillingType = PriviZo.FlyingText3D.FillingType;
+using FillingTexture = PriviZo.FlyingText3D.FillingTexture;
+using GradientAperture = PriviZo.FlyingText3D.GradientAperture;
+using LineInfo = PriviZo.PPTParseRender.LineInfo;
 
 
 namespace SylaTec.LO
@@ -1637,15 +1641,15 @@ namespace SylaTec.LO
                 switch (charAttr.FillInfo.type)
                 {
                     case FillType.FILL_TYPE_NONE:
-                        charInfo.richInfo.textFilling.fillingType = FillingType.NoneFilling;
+                        charInfo.richInfo.textFilling.fillingType = FillingType.None;
                         break;
                     case FillType.FILL_TYPE_SOLID:
-                        charInfo.richInfo.textFilling.fillingType = FillingType.SolidFilling;
+                        charInfo.richInfo.textFilling.fillingType = FillingType.TrueColor;
                         charInfo.richInfo.textFilling.color = charAttr.FillInfo.colorInfo.RealColor.ToUnityColor32();
                         break;
                     case FillType.FILL_TYPE_GRADIENT:
                         {
-                            charInfo.richInfo.textFilling.fillingType = FillingType.GradientFilling;
+                            charInfo.richInfo.textFilling.fillingType = FillingType.GradientColor;
                             GradientInfo gradientInfo = charAttr.FillInfo.gradientInfo;
                             PriviZo.FlyingText3D.GradientColor gradientColor = new PriviZo.FlyingText3D.GradientColor
                             {
@@ -1669,7 +1673,7 @@ namespace SylaTec.LO
                         }
                     case FillType.FILL_TYPE_BITMAP:
                         {
-                            charInfo.richInfo.textFilling.fillingType = FillingType.TextureFilling;
+                            charInfo.richInfo.textFilling.fillingType = FillingType.Texture;
                             string savePath = charAttr.FillInfo.imagePath;
                             if (!string.IsNullOrEmpty(savePath) && File.Exists(savePath))
                             {
@@ -1757,7 +1761,7 @@ namespace SylaTec.LO
                         }
                     case FillType.FILL_TYPE_GRAPHIC:
                         {
-                            charInfo.richInfo.textFilling.fillingType = PriviZo.FlyingText3D.FillingType.TextureFilling;
+                            charInfo.richInfo.textFilling.fillingType = PriviZo.FlyingText3D.FillingType.Texture;
                             var fillingTexture = new PriviZo.FlyingText3D.FillingTexture();
                             fillingTexture.repeat = true;
                             fillingTexture.scale = Vector2.one;
@@ -1809,16 +1813,16 @@ namespace SylaTec.LO
                     switch (charAttr.LineInfo.fillType)
                     {
                         case FillType.FILL_TYPE_NONE:
-                            charInfo.richInfo.outlineFilling.fillingType = FillingType.NoneFilling;
+                            charInfo.richInfo.outlineFilling.fillingType = FillingType.None;
                             // With no outline fill, the expand is reset so no outline width
                             // remains.
                             charInfo.richInfo.outlineFilling.expand = 0;
                             break;
                         case FillType.FILL_TYPE_SOLID:
-                            charInfo.richInfo.outlineFilling.fillingType = FillingType.SolidFilling;
+                            charInfo.richInfo.outlineFilling.fillingType = FillingType.TrueColor;
                             break;
                         case FillType.FILL_TYPE_GRADIENT:
-                            charInfo.richInfo.outlineFilling.fillingType = FillingType.GradientFilling;
+                            charInfo.richInfo.outlineFilling.fillingType = FillingType.GradientColor;
                             break;
                     }
                 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using Common;
+using GifPlugin;
 using UnityEngine;
 
 namespace SylaTec.LO
