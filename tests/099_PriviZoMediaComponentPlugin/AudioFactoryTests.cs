@@ -43,6 +43,7 @@ namespace Tests.MediaPlugin
             Exception loadError = null;
             UnityEngine.Events.UnityAction<Exception, ItemAudio> onError = (e, item) => loadError = e;
             ItemAudio.OnLoadError += onError;
+            ItemAudio audio = null;
             try
             {
                 // The plug-in's module start points the media component at its bundles.
@@ -50,7 +51,6 @@ namespace Tests.MediaPlugin
                 string json = DataConvertUtility.ConvertInstanceToJsonString(new ItemDataAudio { ResFile = id, Width = 80, Height = 60, volume = 0.5f, isLoop = true });
                 DependencyInjection.Build(new[] { typeof(AudioFactory).Assembly });
                 var page = new GameObject("Page");
-                ItemAudio audio = null;
 
                 DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemAudio").Create(json, page, made => audio = (ItemAudio)made);
 
@@ -71,6 +71,9 @@ namespace Tests.MediaPlugin
             }
             finally
             {
+                // The program's own teardown: its listeners on the module's events and its entry in the item registry go.
+                audio?.Destroy();
+                PlayerLoopHost.RunFrame();
                 ItemAudio.OnLoadError -= onError;
                 foreach (GameObject made in SceneManager.GetActiveScene().GetRootGameObjects().Where(go => !before.Contains(go)))
                 {

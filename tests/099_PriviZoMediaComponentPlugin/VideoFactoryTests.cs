@@ -42,13 +42,13 @@ namespace Tests.MediaPlugin
             Assert.NotNull(ND3DPPTCommon.Loom.Current);
             Exception loadError = null;
             ItemVideo.OnLoadError = (e, item) => loadError = e;
+            ItemVideo video = null;
             try
             {
                 new PriviZo.MediaComponentPlugin.MediaModule().Initialize(null);
                 string json = DataConvertUtility.ConvertInstanceToJsonString(new ItemDataVideo { ResFile = id, LocalPosition = new Vector3(1, 2, 3), volumn = 0.25f });
                 DependencyInjection.Build(new[] { typeof(VideoFactory).Assembly });
                 var page = new GameObject("Page");
-                ItemVideo video = null;
 
                 DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemVideo").Create(json, page, made => video = (ItemVideo)made);
 
@@ -67,6 +67,9 @@ namespace Tests.MediaPlugin
             }
             finally
             {
+                // The program's own teardown: its listeners on the module's events and its entry in the item registry go.
+                video?.Destroy();
+                PlayerLoopHost.RunFrame();
                 ItemVideo.OnLoadError = null;
                 foreach (GameObject made in SceneManager.GetActiveScene().GetRootGameObjects().Where(go => !before.Contains(go)))
                 {
