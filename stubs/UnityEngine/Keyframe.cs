@@ -12,6 +12,10 @@ namespace UnityEngine
         [SerializeField] private float m_OutTangent;
         [SerializeField] private int m_TangentMode;
 
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
+        {
+        }
+
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             m_Time = time;
