@@ -333,14 +333,14 @@ namespace SylaTec
                 if (this.listPlayActionDatas.Contains(playActionData))
                 {
                     int preIndex = this.listPlayActionDatas.IndexOf(playActionData);
-                    if (playActionData.Action.startType == ActionStartType.With)
+                    if (playActionData.Action.startType == ActionStartType.WithPrevious)
                     {
                         for (int j = preIndex - 1; j >= 0; j--)
                         {
                             if (this.listPlayActionDatas[j] != null && this.listPlayActionDatas[j].Action != null)
                             {
                                 listConcurrentPlayActions.Insert(0, this.listPlayActionDatas[j]);
-                                if (!(this.listPlayActionDatas[j].Action.startType == ActionStartType.With))
+                                if (!(this.listPlayActionDatas[j].Action.startType == ActionStartType.WithPrevious))
                                 {
                                     break;
                                 }
@@ -353,7 +353,7 @@ namespace SylaTec
                     {
                         if (this.listPlayActionDatas[k] != null && this.listPlayActionDatas[k].Action != null)
                         {
-                            if (this.listPlayActionDatas[k].Action.startType == ActionStartType.With)
+                            if (this.listPlayActionDatas[k].Action.startType == ActionStartType.WithPrevious)
                             {
                                 listConcurrentPlayActions.Add(this.listPlayActionDatas[k]);
                             }
@@ -385,7 +385,7 @@ namespace SylaTec
                     {
                         if (this.listPlayActionDatas[k] != null && this.listPlayActionDatas[k].Action != null)
                         {
-                            if (this.listPlayActionDatas[k].Action.startType == ActionStartType.After)
+                            if (this.listPlayActionDatas[k].Action.startType == ActionStartType.AfterPrevious)
                             {
                                 if (listAfterwardsPlayActions == null)
                                 {
@@ -575,7 +575,7 @@ namespace SylaTec
                     {
                         if (this.listPlayActionDatas[idx] != null && this.listPlayActionDatas[idx].Action != null)
                         {
-                            if (this.listPlayActionDatas[idx].Action.startType == ActionStartType.Click)
+                            if (this.listPlayActionDatas[idx].Action.startType == ActionStartType.SingleClick)
                             {
                                 if(listAfterwardsPlayActions.Count == 0)
                                 {
@@ -587,7 +587,7 @@ namespace SylaTec
                                     break;
                                 }
                             }
-                            else if (this.listPlayActionDatas[idx].Action.startType == ActionStartType.After)
+                            else if (this.listPlayActionDatas[idx].Action.startType == ActionStartType.AfterPrevious)
                             {
                                 if(!isAfterClick && !isAfterPrevious)
                                 {
@@ -599,7 +599,7 @@ namespace SylaTec
                                     break;
                                 }                                
                             }
-                            else if(this.listPlayActionDatas[idx].Action.startType == ActionStartType.With)
+                            else if(this.listPlayActionDatas[idx].Action.startType == ActionStartType.WithPrevious)
                             {
                                 if(listAfterwardsPlayActions.Count > 0)
                                 {

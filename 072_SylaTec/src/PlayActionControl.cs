@@ -616,7 +616,7 @@ namespace SylaTec
                                     list.Add(actions[i]);
 
                                 }
-                                if (actions[i].Action.startType == ActionStartType.Click)
+                                if (actions[i].Action.startType == ActionStartType.SingleClick)
                                 {
                                     break;
                                 }
@@ -679,7 +679,7 @@ namespace SylaTec
             PlayActionData playActionData = null;
             if (page != null && referAction != null && referAction.Action != null)
             {
-                if (referAction.Action.startType == ActionStartType.Click
+                if (referAction.Action.startType == ActionStartType.SingleClick
                     || referAction.Action.startType == ActionStartType.AfterPrevious)
                 {
                     playActionData = referAction;
@@ -703,7 +703,7 @@ namespace SylaTec
                                 if (actionDatas[i] != null && actionDatas[i].Action != null)
                                 {
                                     if (actionDatas[i].Action.startType == ActionStartType.AfterPrevious
-                                        || actionDatas[i].Action.startType == ActionStartType.Click)
+                                        || actionDatas[i].Action.startType == ActionStartType.SingleClick)
                                     {
                                         playActionData = actionDatas[i];
                                         break;
@@ -890,7 +890,7 @@ namespace SylaTec
                                     nexPlayActionData = actionDatas[i];
                                     if (nexPlayActionData != null && nexPlayActionData.Action != null)
                                     {
-                                        if (nexPlayActionData.Action.startType == ActionStartType.Click)
+                                        if (nexPlayActionData.Action.startType == ActionStartType.SingleClick)
                                         {
                                             return nexPlayActionData;
                                         }

@@ -25,7 +25,7 @@ public class HyperlinkParseRehandler : IHyperlinkParseRehandler
         {
             var swData = hyperlinkData as HyperlinkSwitchPageData;
             // Only jumps to a given page use the index; other jump types are left as they are.
-            if (swData.SwitchPageType == HyperlinkSwitchPageType.AnyOnePage)
+            if (swData.SwitchPageType == HyperlinkSwitchPageType.SwitchTitlePage)
             {
                 swData.PageId = FileManager.Instance.GetPage(FileManager.Instance.GetFileById(_fileId), swData.PageIndex).PageID;
             }

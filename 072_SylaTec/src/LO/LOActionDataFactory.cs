@@ -93,24 +93,24 @@ namespace SylaTec.LO
 
         /// <summary>
         /// Maps the imported start-mode string to the editor's start type. Unknown, null or empty
-        /// values fall back to START_BY_DEFAULT.
+        /// values fall back to SingleClick.
         /// </summary>
         private ActionStartType GetActionDataStartType(string animStartType)
         {
-            var startType = ActionStartType.START_BY_DEFAULT;
+            var startType = ActionStartType.SingleClick;
             switch (animStartType)
             {
                 case "default":
-                    startType = ActionStartType.START_BY_DEFAULT;
+                    startType = ActionStartType.SingleClick;
                     break;
                 case "on-click":
-                    startType = ActionStartType.START_BY_CLICK;
+                    startType = ActionStartType.SingleClick;
                     break;
                 case "with-previous":
-                    startType = ActionStartType.START_BY_FOLLOW_PRE;
+                    startType = ActionStartType.WithPrevious;
                     break;
                 case "after-previous":
-                    startType = ActionStartType.START_BY_AFTER_PRE;
+                    startType = ActionStartType.AfterPrevious;
                     break;
             }
 

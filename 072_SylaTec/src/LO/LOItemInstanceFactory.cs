@@ -677,7 +677,7 @@ namespace SylaTec.LO
                 {
                     string pngImagePath = GetSavePath("FinalPic", "png");
                     slideItem.imagePath = pngImagePath;
-                    image.Save(pngImagePath, PImageFormat.PNG);
+                    image.Save(pngImagePath, PImageFormat.Png);
                     image.Dispose();
                 }
 
@@ -758,7 +758,7 @@ namespace SylaTec.LO
                     // disposes the original object.
                     image = LOImageEditHandler.CreateShadowOrEdgeImage(image, shadowInfo, isSoftedge, isGlow, false);
                     shadowImagePath = GetSavePath("ShadowPic", "png");
-                    image.Save(shadowImagePath, PImageFormat.PNG);
+                    image.Save(shadowImagePath, PImageFormat.Png);
                 }
                 var item = new ItemImageComp(new ItemDataImage());
                 item.ignoreOutOfSize = true;
@@ -808,7 +808,7 @@ namespace SylaTec.LO
                             {
                                 if (image != null)
                                 {
-                                    image.Save(pngImagePath, PImageFormat.PNG);
+                                    image.Save(pngImagePath, PImageFormat.Png);
                                 }
                                 else
                                 {
@@ -818,7 +818,7 @@ namespace SylaTec.LO
                                     LogHelper.LogError("背景生成失败:" + fileKey);
                                     using (var backImg = PImage.Clear)
                                     {
-                                        backImg.Save(pngImagePath, PImageFormat.PNG);
+                                        backImg.Save(pngImagePath, PImageFormat.Png);
                                     }
                                 }
                             }
@@ -1779,7 +1779,7 @@ namespace SylaTec.LO
                                 if (image != null)
                                 {
                                     string pngImagePath = GetSavePath("txtPic", "png");
-                                    image.Save(pngImagePath, PImageFormat.PNG);
+                                    image.Save(pngImagePath, PImageFormat.Png);
                                     fillingTexture.path = pngImagePath;
                                 }
                             }
@@ -2300,7 +2300,7 @@ namespace SylaTec.LO
                                 {
                                     if (image != null)
                                     {
-                                        image.Save(savePath, PImageFormat.PNG);
+                                        image.Save(savePath, PImageFormat.Png);
                                         // Width and height are kept at least 1 so the item never
                                         // gets a zero size.
                                         cache = new LOImageFileCache(savePath, Math.Max(image.Width, 1), Math.Max(image.Height, 1));
@@ -2393,7 +2393,7 @@ namespace SylaTec.LO
                     {
                         PImageFormat imageFormat = ImageFileReader.GetImageFormat(fillInfo.imagePath);
                         PImage image = null;
-                        if (imageFormat == PImageFormat.WMF || imageFormat == PImageFormat.EMF)
+                        if (imageFormat == PImageFormat.Wmf || imageFormat == PImageFormat.Emf)
                         {
                             // WMF and EMF fills are rasterised at the shape size before clipping.
                             image = PriviZo.PPTParseRender.PImageAdapter.ImageFormatHandler.Vector2Bitmap(pimage, lOSlideShapeData.rect.width.CeilingPositive(), lOSlideShapeData.rect.height.CeilingPositive());
@@ -2404,9 +2404,9 @@ namespace SylaTec.LO
                         }
                         image = LOImageEditHandler.ClipImage(lOSlideShapeData.ClipInfo.clipShape, image, imageFormat);
                         string savePath = GetSavePath("LOShapeClipPic", "png");
-                        if (imageFormat != PImageFormat.GIF)
+                        if (imageFormat != PImageFormat.Gif)
                         {
-                            image.Save(savePath, PImageFormat.PNG);
+                            image.Save(savePath, PImageFormat.Png);
                         }
                         else
                         {
@@ -2439,7 +2439,7 @@ namespace SylaTec.LO
                     // image.
                     PImageAdapter.ImageColorEditor.AddEffect(image, effectInfo);
                     string savePath = GetSavePath("LOShapeEffectPic", "png");
-                    if (imageFormat != PImageFormat.GIF)
+                    if (imageFormat != PImageFormat.Gif)
                     {
                         image.Save(savePath, imageFormat);
                     }
@@ -2659,7 +2659,7 @@ namespace SylaTec.LO
                                 var newBmp = PImageAdapter.ImageFormatHandler.Vector2Bitmap(bmp, _width.CeilingPositive(), _height.CeilingPositive());
                                 if (newBmp != null)
                                 {
-                                    newBmp.Save(savePath, PImageFormat.PNG);
+                                    newBmp.Save(savePath, PImageFormat.Png);
                                     newBmp.Dispose();
                                 }
                             }
@@ -2668,7 +2668,7 @@ namespace SylaTec.LO
                         {
                             using (PImage image = PImage.FromBuffer(data))
                             {
-                                image.Save(savePath, PImageFormat.PNG);
+                                image.Save(savePath, PImageFormat.Png);
                             }
                         }
                     }
@@ -2798,7 +2798,7 @@ namespace SylaTec.LO
                 // PrevPageIndex. Example: target "#幻灯片 3" with PrevPageIndex 10 gives 13. A
                 // non-numeric suffix throws.
                 var pageIndex = int.Parse(hyperlinkInfo.target.Replace("#幻灯片 ", String.Empty)) + PrevPageIndex;
-                hyperlinkData = new HyperlinkSwitchPageData { HyperlinkTipText = hyperlinkInfo.tooltip, SwitchPageType = HyperlinkSwitchPageType.SWITCH_PAGE_SAPECIFY_PAGE_INDEX, PageIndex = pageIndex };
+                hyperlinkData = new HyperlinkSwitchPageData { HyperlinkTipText = hyperlinkInfo.tooltip, SwitchPageType = HyperlinkSwitchPageType.SwitchTitlePage, PageIndex = pageIndex };
             }
             else if (String.IsNullOrEmpty(hyperlinkInfo.action) && !String.IsNullOrEmpty(hyperlinkInfo.target))
             {
@@ -2807,20 +2807,20 @@ namespace SylaTec.LO
                     var jump = hyperlinkInfo.target.Replace("#action?jump=", String.Empty);
                     // An unknown jump keyword still produces switch-page data, with
                     // SWITCH_PAGE_NOTHING.
-                    var jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_NOTHING;
+                    var jumpInt = HyperlinkSwitchPageType.None;
                     switch (jump)
                     {
                         case "firstslide":
-                            jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_FIRST_PAGE;
+                            jumpInt = HyperlinkSwitchPageType.SwitchFirstPage;
                             break;
                         case "lastslide":
-                            jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_LAST_PAGE;
+                            jumpInt = HyperlinkSwitchPageType.SwitchLastPage;
                             break;
                         case "nextslide":
-                            jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_NEXT_PAGE;
+                            jumpInt = HyperlinkSwitchPageType.SwitchNextPage;
                             break;
                         case "previousslide":
-                            jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_PRIVOUS_PAGE;
+                            jumpInt = HyperlinkSwitchPageType.SwitchPreviousPage;
                             break;
                     }
                     hyperlinkData = new HyperlinkSwitchPageData
@@ -2839,7 +2839,7 @@ namespace SylaTec.LO
                     hyperlinkData = new HyperlinkSwitchPageData
                     {
                         HyperlinkTipText = hyperlinkInfo.tooltip,
-                        SwitchPageType = HyperlinkSwitchPageType.SWITCH_PAGE_SAPECIFY_PAGE_INDEX,
+                        SwitchPageType = HyperlinkSwitchPageType.SwitchTitlePage,
                         PageIndex = pageIndex
                     };
                 }
@@ -2861,20 +2861,20 @@ namespace SylaTec.LO
                      hyperlinkInfo.action.StartsWith("ppaction://hlinkshowjump?jump="))
             {
                 var jump = hyperlinkInfo.action.Replace("ppaction://hlinkshowjump?jump=", String.Empty);
-                var jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_NOTHING;
+                var jumpInt = HyperlinkSwitchPageType.None;
                 switch (jump)
                 {
                     case "firstslide":
-                        jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_FIRST_PAGE;
+                        jumpInt = HyperlinkSwitchPageType.SwitchFirstPage;
                         break;
                     case "lastslide":
-                        jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_LAST_PAGE;
+                        jumpInt = HyperlinkSwitchPageType.SwitchLastPage;
                         break;
                     case "nextslide":
-                        jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_NEXT_PAGE;
+                        jumpInt = HyperlinkSwitchPageType.SwitchNextPage;
                         break;
                     case "previousslide":
-                        jumpInt = HyperlinkSwitchPageType.SWITCH_PAGE_PRIVOUS_PAGE;
+                        jumpInt = HyperlinkSwitchPageType.SwitchPreviousPage;
                         break;
                 }
                 hyperlinkData = new HyperlinkSwitchPageData
@@ -2894,7 +2894,7 @@ namespace SylaTec.LO
                 hyperlinkData = new HyperlinkSwitchPageData
                 {
                     HyperlinkTipText = hyperlinkInfo.tooltip,
-                    SwitchPageType = HyperlinkSwitchPageType.SWITCH_PAGE_SAPECIFY_PAGE_INDEX,
+                    SwitchPageType = HyperlinkSwitchPageType.SwitchTitlePage,
                     PageIndex = pageIndex
                 };
             }

@@ -285,7 +285,7 @@ namespace SylaTec.LO
                         //解决双击播放动画回掉函数被调用两次的问题
                         if (flag)
                         {
-                            actionData.startType = ActionStartType.CLICK;
+                            actionData.startType = ActionStartType.SingleClick;
                         }
                         flag = true;
 
