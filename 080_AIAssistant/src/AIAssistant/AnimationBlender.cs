@@ -209,7 +209,7 @@ namespace AIAssistant
                     //如果当前动画没有播放完成,则进行强制中断
                     if (trackCallback != null && currentAnimatorState.IsName(trackedAnim))
                     {
-                        trackCallback(CharacterComponent.AnimationEndType.Break);
+                        trackCallback(CharacterComponent.AnimationEndType.interrupt);
                     }
                     // Tracking moves to the new request only after the old callback has been
                     // notified.
@@ -283,7 +283,7 @@ namespace AIAssistant
                     }
                     else
                     {
-                        trackCallback(CharacterComponent.AnimationEndType.PlayEnd);
+                        trackCallback(CharacterComponent.AnimationEndType.complete);
                     }
                 }
             }

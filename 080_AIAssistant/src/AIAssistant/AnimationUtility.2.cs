@@ -457,7 +457,7 @@ namespace AIAssistant
                     // onEnd is reached only if this first play ends Complete. Any other end type
                     // stops here, unlike the entrance path.
                     animBlender.Play(guid, 1, (AnimationEndType endType) => {
-                        if (endType == AnimationEndType.Complete)//得到初始动画播放时间，确定循环次数
+                        if (endType == AnimationEndType.complete)//得到初始动画播放时间，确定循环次数
                         {
                             // fTime now holds the real length of one play of the clip, and the
                             // extra loops are sized from it.
@@ -527,7 +527,7 @@ namespace AIAssistant
                 {
                     float fTime = Time.realtimeSinceStartup;
                     animBlender.Play(guid, 1, (AnimationEndType endType) => {
-                        if (endType == AnimationEndType.Complete)//得到初始动画播放时间，确定循环次数
+                        if (endType == AnimationEndType.complete)//得到初始动画播放时间，确定循环次数
                         {
                             fTime = Time.realtimeSinceStartup - fTime;
                             if (fPlayDuration > fTime)
@@ -577,7 +577,7 @@ namespace AIAssistant
                     {
                         // The exit clip starts only after a Complete talk phase. Any other end
                         // type ends the sequence without calling onEnd.
-                        if (animType == AnimationEndType.Complete)
+                        if (animType == AnimationEndType.complete)
                         {
                             animBlender.Play(guid, 1, onEnd);
                         }
@@ -657,7 +657,7 @@ namespace AIAssistant
                 {
                     if (callback != null)
                     {
-                        callback(AnimationEndType.Complete);
+                        callback(AnimationEndType.complete);
                     }
                     if (trackTask != null) { trackTask.Dispose(); }
                 }
@@ -1100,7 +1100,7 @@ namespace AIAssistant
                     // When no configured animation exists, Complete is reported at once so callers
                     // waiting on onEnd still proceed.
                     if (onEnd != null) {
-                        onEnd(AnimationEndType.Complete);
+                        onEnd(AnimationEndType.complete);
                     }
                     return;
                 }
@@ -1123,7 +1123,7 @@ namespace AIAssistant
                     // end of the entrance leaves onEnd uncalled.
                     _animBehaviour.PlayAniamtion(animationID, onStart, 1, (AnimationEndType endType) =>
                     {
-                        if (endType == AnimationEndType.Complete)
+                        if (endType == AnimationEndType.complete)
                         {
                             string talkAnimationId = CharacterAnimationManager.Instance.GetAnimationOfType(DataEx.ID.ToString(), AnimationUtility.AnimType_Talk, idx, curID);
                             _animBehaviour.PlayAniamtion(talkAnimationId, onStart, loopTime, onEnd, error);
