@@ -162,6 +162,7 @@ namespace WeatherPlugin
     }
 
     [Module(ModuleName = "WeatherPlugin", OnDemand = true)]
+    [Autofac.Register(Singleton = true)]
     public class WeatherPlugin : IModule
     {
         /// <summary>

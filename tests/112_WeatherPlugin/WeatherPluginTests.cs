@@ -23,12 +23,14 @@ namespace Tests.WeatherPlugin
             this.resources = resources;
         }
 
-        // The module as the module manager starts it (it reads StreamingAssets/Config/PPTWeatherConfig.json).
+        // The module as the start loads it (Launcher.config names it; it reads StreamingAssets/Config/PPTWeatherConfig.json),
+        // then found in the program's container as the editor's weather controller finds it.
         private static global::WeatherPlugin.WeatherPlugin StartModule()
         {
             StaticModuleCatalog catalog = new StaticModuleCatalog(new[] { typeof(WeatherManager).Assembly });
             new StaticLoadModuleManager(new StaticLoadModuleInitializer(new ContainerBuilder().Build()), catalog).LoadModule("WeatherPlugin", null);
-            return new global::WeatherPlugin.WeatherPlugin();
+            DependencyInjection.Init();
+            return DependencyInjection.Container.Resolve<global::WeatherPlugin.WeatherPlugin>();
         }
 
         [Fact]
