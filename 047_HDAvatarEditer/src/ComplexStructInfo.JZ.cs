@@ -133,12 +133,6 @@ namespace HDAvatarEditer{
         public string rootParCateCode;
         public string NetResReflectInfoGuid;
     }
-    public struct ObjTransformData
-    {
-        public Vector3 Position;
-        public Quaternion Rotation;
-        public Vector3 Scale;
-    }
     public struct LiftShoeBoneInfo { }
     public struct LoadModuleInitTime { }
     public struct ReletiveModifierInfo
@@ -254,7 +248,6 @@ namespace HDAvatarEditer{
     public enum UpdateDBMode { LocalPriority, NetPriority, MixNetAndLocal }
     public delegate void UpdateLocalDataBaseFinished();
     public delegate void UpdateXmlsFinish(bool isAllSuccess, Dictionary<string, List<string>> backfileDic);
-    public struct VerticesWeight { }
     public struct VirtualVertexInfo_Bone
     {
         public BoneWeightInfo VirtualBoneWeights;

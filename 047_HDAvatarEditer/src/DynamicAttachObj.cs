@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using VertexIndexInfo = VirtualBoneSystem.VertexIndexInfo;
+using ObjTransformData = VirtualBoneSystem.ObjTransformData;
 namespace HDAvatarEditer {
     public class DynamicAttachObj : MonoBehaviour
     {
