@@ -65,7 +65,7 @@ namespace BasicOperation
                    handler.OnMoveStepDownEvent(info);
                }
                _dicOriginalMoveObjInfo[info.allObjs[i]] = GizmoGeneral.ParseTransfromInfo(info.allObjs[i].transform);
-               _onGizmoDown(info.allObjs[i], info.allObjs[i].transform.localPosition, info.allObjs[i].transform.localPosition);
+               _onGizmoDown.Invoke(info.allObjs[i], info.allObjs[i].transform.localPosition, info.allObjs[i].transform.localPosition);
            }
         }
 
@@ -93,7 +93,7 @@ namespace BasicOperation
 
             for (int i = 0; i < objList.Count; i++)
             {
-                _onGizmoDrag(objList[i], dicPrevLocalPos[objList[i]], objList[i].transform.localPosition);
+                _onGizmoDrag.Invoke(objList[i], dicPrevLocalPos[objList[i]], objList[i].transform.localPosition);
             }
         }
 
@@ -106,7 +106,7 @@ namespace BasicOperation
                 {
                     handler.OnMoveStepUpEvent(info);
                 }
-                _onGizmoUp(info.allObjs[i], _dicOriginalMoveObjInfo[info.allObjs[i]].localPosition, info.allObjs[i].transform.localPosition);
+                _onGizmoUp.Invoke(info.allObjs[i], _dicOriginalMoveObjInfo[info.allObjs[i]].localPosition, info.allObjs[i].transform.localPosition);
              }
 
             // Cleared so a stray mouse up without a mouse down fails instead of reusing stale

@@ -57,7 +57,7 @@ namespace BasicOperation
 					_dicRealLocalEuler[info.allObjs[i]]			= info.allObjs[i].transform.localEulerAngles;
 					_dicOriginalScaleObjInfo[info.allObjs[i]]	= GizmoGeneral.ParseTransfromInfo(info.allObjs[i].transform);
 					// Old and new angles are the same here because nothing has rotated yet.
-					_onGizmoDown(info.allObjs[i], info.allObjs[i].transform.localEulerAngles, info.allObjs[i].transform.localEulerAngles);
+					_onGizmoDown.Invoke(info.allObjs[i], info.allObjs[i].transform.localEulerAngles, info.allObjs[i].transform.localEulerAngles);
 				}
 			}
 		}
@@ -152,7 +152,7 @@ namespace BasicOperation
 			for (int i = 0; i < effectObjList.Count; i++)
 			{
 				// The third argument is the press-time euler angle, not the rotated one.
-				_onGizmoDrag(effectObjList[i], dicCurrentEuler[effectObjList[i]], _dicRealLocalEuler[effectObjList[i]]);
+				_onGizmoDrag.Invoke(effectObjList[i], dicCurrentEuler[effectObjList[i]], _dicRealLocalEuler[effectObjList[i]]);
 			}
 		}
 
@@ -169,7 +169,7 @@ namespace BasicOperation
 
 				// Reports the press-time angles from both snapshots; every object must have been
 				// recorded at mouse down or the lookup throws.
-				_onGizmoUp(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localEulerAngles, _dicRealLocalEuler[info.allObjs[i]]);
+				_onGizmoUp.Invoke(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localEulerAngles, _dicRealLocalEuler[info.allObjs[i]]);
 			}
 
 			_dicRealLocalEuler = null;

@@ -175,7 +175,7 @@ namespace BasicOperation
                 // scale.
                 _dicOriginalScaleObjInfo[info.allObjs[i]] = GizmoGeneral.ParseTransfromInfo(param.allObjs[i].transform);
 
-                _onGizmoDown(param.allObjs[i], param.allObjs[i].transform.localScale, param.allObjs[i].transform.localScale);
+                _onGizmoDown.Invoke(param.allObjs[i], param.allObjs[i].transform.localScale, param.allObjs[i].transform.localScale);
 
                 i++;
             }
@@ -427,7 +427,7 @@ namespace BasicOperation
                         // updated. If it is a struct, the local edit is otherwise lost.
                         _scaleInfo[i] = scale2DInfo;
 
-                        onGizmoDrag(transform.gameObject, scale, newScale);
+                        onGizmoDrag.Invoke(transform.gameObject, scale, newScale);
 
                     }
                 }
@@ -451,7 +451,7 @@ namespace BasicOperation
                 }
                 // Reports the scale captured at mouse-down as old and the current one as new. Each
                 // object must have been present at mouse-down or the lookup throws.
-                _onGizmoUp(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localScale, info.allObjs[i].transform.localScale);
+                _onGizmoUp.Invoke(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localScale, info.allObjs[i].transform.localScale);
             }
             _dicOriginalScaleObjInfo = null;
         }

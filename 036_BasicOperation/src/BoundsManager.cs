@@ -770,7 +770,7 @@ namespace BasicOperation
             return screenPoints;
         }
 
-        internal Vector2[] GetScreenCornorPoints(List<GameObject> listObj, Vector2[] screenPointOffset)
+        internal Vector2[] GetScreenCornorPoints(List<GameObject> listObj, Vector2[] screenPointOffset = null)
         {
             //由List<GameObject>转化为List<Vector2>
             List<Vector2> ballList = new List<Vector2>();

@@ -42,7 +42,7 @@ namespace BasicOperation
 
         void Start()
         {
-            _selectionBoxStyle = _3DEditor.EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle;
+            _selectionBoxStyle = EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle;
         }
         public bool IsFitBound
         {
@@ -320,13 +320,13 @@ namespace BasicOperation
 
             // When the selection box style has changed in settings, the frame is reactivated so
             // that only the line set for the new style stays visible.
-            if(_selectionBoxStyle != _3DEditor.EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle)
+            if(_selectionBoxStyle != EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle)
             {
-                _selectionBoxStyle = _3DEditor.EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle;
+                _selectionBoxStyle = EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle;
                 SetGizmoFrameActive(true);
             }
 
-            Color oriLineColor = _3DEditor.EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxLineColor;
+            Color oriLineColor = EditorObjectSelection.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxLineColor;
             if (_selectionBoxStyle == ObjectSelectionBoxStyle.DashLine)
             {
                 if (_upperDashLineFrameLine != null) _upperDashLineFrameLine.anchoredPosition = upperCenter;

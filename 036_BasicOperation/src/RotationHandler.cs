@@ -74,7 +74,7 @@ namespace BasicOperation
                 _bSetInitialRot = true;
             }
         }
-        public void ResetRHRingGuide(float progress, bool benable)
+        public void ResetRHRingGuide(float progress = 0f, bool benable = true)
         {
             if (IsEnable())
             {

@@ -1,3 +1,4 @@
+using ItemBounds = PriviZo.ThreeDChart.ItemBounds;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

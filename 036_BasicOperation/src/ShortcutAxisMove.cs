@@ -14,7 +14,7 @@ namespace BasicOperation
             for (int i = 0; i < info.allObjs.Length; i++)
             {
                 _dicOriginalMoveObjInfo[info.allObjs[i]] = GizmoGeneral.ParseTransfromInfo(info.allObjs[i].transform);
-                _onGizmoDown(info.allObjs[i], info.allObjs[i].transform.localPosition, info.allObjs[i].transform.localPosition);
+                _onGizmoDown.Invoke(info.allObjs[i], info.allObjs[i].transform.localPosition, info.allObjs[i].transform.localPosition);
             }
 
             TriggerMove(info);
@@ -26,7 +26,7 @@ namespace BasicOperation
             {
                 // Previous and new values are the same here, because the shortcut step happens
                 // once at mouse down.
-                _onGizmoDrag(info.allObjs[i], info.allObjs[i].transform.localPosition, info.allObjs[i].transform.localPosition);
+                _onGizmoDrag.Invoke(info.allObjs[i], info.allObjs[i].transform.localPosition, info.allObjs[i].transform.localPosition);
             }
         }
 
@@ -35,7 +35,7 @@ namespace BasicOperation
             for (int i = 0; i < info.allObjs.Length; i++)
             {
                 GameObject obj = info.allObjs[i];
-                _onGizmoUp(obj, _dicOriginalMoveObjInfo[obj].position, obj.transform.position);
+                _onGizmoUp.Invoke(obj, _dicOriginalMoveObjInfo[obj].position, obj.transform.position);
             }
         }
 
@@ -62,7 +62,7 @@ namespace BasicOperation
                     obj.transform.position = curPos;
                 }
                 // Fired for every object, including ones that did not move.
-                _onGizmoDrag(obj, _dicOriginalMoveObjInfo[obj].position, obj.transform.position);
+                _onGizmoDrag.Invoke(obj, _dicOriginalMoveObjInfo[obj].position, obj.transform.position);
             }
         }
 

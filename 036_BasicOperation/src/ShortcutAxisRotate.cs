@@ -28,7 +28,7 @@ namespace BasicOperation
 				}
 
 				_dicOriginalScaleObjInfo[info.allObjs[i]]	= GizmoGeneral.ParseTransfromInfo(info.allObjs[i].transform);
-				_onGizmoDown(info.allObjs[i], info.allObjs[i].transform.localEulerAngles, info.allObjs[i].transform.localEulerAngles);
+				_onGizmoDown.Invoke(info.allObjs[i], info.allObjs[i].transform.localEulerAngles, info.allObjs[i].transform.localEulerAngles);
 			}
 
 			TriggerRotate(info);
@@ -47,7 +47,7 @@ namespace BasicOperation
 					}
 				}
 
-				_onGizmoDrag(info.allObjs[i], info.allObjs[i].transform.localEulerAngles, info.allObjs[i].transform.localEulerAngles);
+				_onGizmoDrag.Invoke(info.allObjs[i], info.allObjs[i].transform.localEulerAngles, info.allObjs[i].transform.localEulerAngles);
 			}
 		}
 
@@ -65,7 +65,7 @@ namespace BasicOperation
 
 				// Requires a preceding down, which fills _dicOriginalScaleObjInfo for every
 				// object.
-				_onGizmoUp(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localEulerAngles, info.allObjs[i].transform.localEulerAngles);
+				_onGizmoUp.Invoke(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localEulerAngles, info.allObjs[i].transform.localEulerAngles);
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace BasicOperation
 				newAbsorbedAngle.z = zAxis.isAdsorbent ? zAxis.value : newAbsorbedAngle.z;
 
 				transformObj.localEulerAngles = absorbentInfo.absorbentAngle = newAbsorbedAngle;
-				_onGizmoDrag(info.allObjs[i], originAngle, transformObj.localEulerAngles);
+				_onGizmoDrag.Invoke(info.allObjs[i], originAngle, transformObj.localEulerAngles);
 			}
 		}
 

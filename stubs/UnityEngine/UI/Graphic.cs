@@ -15,6 +15,8 @@ namespace UnityEngine.UI
 
         protected Material m_Material;
 
+        protected bool useLegacyMeshGeneration { get; set; }
+
         [System.NonSerialized]
         private UnityAction m_OnDirtyVertsCallback;
 

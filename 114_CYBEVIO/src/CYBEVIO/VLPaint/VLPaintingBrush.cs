@@ -1,6 +1,7 @@
 using UnityEngine;
-using PelmeNo.system;
-using PelmeNo.events;
+using CYBEVIO.PelmeNo;
+using CYBEVIO.PelmeNo.system;
+using CYBEVIO.PelmeNo.events;
 
 namespace CYBEVIO.VLPaint
 {

@@ -6,7 +6,6 @@ using CYBEVIO.VREditor.Paint;
 using PelmeNo;
 using VLPaint.PelmeNo;
 using VLPaint3D.MultiLanguage;
-using Shell.UI;
 
 namespace PaintIn3D.UI
 {
@@ -61,7 +60,7 @@ namespace PaintIn3D.UI
         public GameObject selectObject;
 
         private Canvas mainCanvas;
-        PelmeNo.SimpleUndoRedo.OperateHandler operateHandler;
+        SimpleUndoRedo.OperateHandler operateHandler;
 
         public UnityEngine.Events.UnityAction OnClose;
         class PaintInfo
@@ -85,7 +84,7 @@ namespace PaintIn3D.UI
             VLTerrainPaintingMgr.Instance.EnableEditor();
             VLTerrainPaintingMgr.Instance.SwitchMode(0);
 
-            operateHandler = new PelmeNo.SimpleUndoRedo.OperateHandler();
+            operateHandler = new SimpleUndoRedo.OperateHandler();
             VLGraffitiPaintMgr.Instance.OnGraffitiOneStep = RecoradGraffitiOperate;
 
             VLSurfacePaintMgr.Instance.PositionOffset = new Vector3(-1.5f, 0, 7);

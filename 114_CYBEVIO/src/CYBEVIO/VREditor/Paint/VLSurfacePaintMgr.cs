@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using CYBEVIO.VLPaint.Version2;
-using VLPaint3D.Core;
-using VLPaint3D.VectorLine2D;
-using CYBEVIO.VLLogicToolKit.Paint;
+using CYBEVIO.VLPaint3D.Core;
+using CYBEVIO.VLPaint3D.VectorLine2D;
 using VLPaint.PelmeNo;
 
 namespace CYBEVIO.VREditor.Paint

@@ -1,0 +1,13 @@
+namespace BasicOperation
+{
+    /// <summary>
+    /// How the box around selected objects is drawn.
+    /// </summary>
+    public enum ObjectSelectionBoxStyle
+    {
+        Solid,
+        DashLine,
+        Curve,
+        MaterialRenderer,
+    }
+}
