@@ -21,7 +21,7 @@ namespace CharacterComponent
         public static bool IsCharacterExist(CharacterData data)
         {
             bool isExist = false;
-            GarreLor.BasicModel basicModel = new BasicModel(data.Url, GarreLor.LODValue.ORGIN);
+            GarreLor.BasicModel basicModel = new BasicModel(data.Url, GarreLor.LODValue.LOD0);
 
             return isExist;
         }
@@ -99,7 +99,7 @@ namespace CharacterComponent
                 // Errors pass an empty path, so nothing is cached for a failed load.
                 Action<string> load = delegate (string path)
                 {
-                    GarreLor.ResFactory.Instance.LoadResByPath(LoaderResType.Other, path, delegate (ResLoaderData downloadInfo)
+                    GarreLor.ResFactory.Instance.LoadResByPath(LoaderResType.GameObject, path, delegate (ResLoaderData downloadInfo)
                     {
                         if (string.IsNullOrEmpty(downloadInfo.errorMsg))
                         {

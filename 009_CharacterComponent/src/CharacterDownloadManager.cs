@@ -88,7 +88,7 @@ namespace CharacterComponent
         /// </summary>
         private static void LoadCharacterFromAB(string filePath, CharacterData data, Action<Character, string> callback)
         {
-            ResFactory.Instance.LoadResByPath(LoaderResType.Other, filePath, delegate (ResLoaderData downloadInfo)
+            ResFactory.Instance.LoadResByPath(LoaderResType.GameObject, filePath, delegate (ResLoaderData downloadInfo)
             {
                 if (string.IsNullOrEmpty(downloadInfo.errorMsg))
                 {

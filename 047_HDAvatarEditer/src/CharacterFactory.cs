@@ -19,7 +19,7 @@ namespace HDAvatarEditer
         public static Dictionary<string, List<string>> TaskGuids = new Dictionary<string, List<string>>();
 
         //重新设置人物的Shader  主要用于编辑器模式下！
-        private static void SetShader(GameObject go)
+        internal static void SetShader(GameObject go)
         {
             // Re-resolves each material's shader by name so materials use the shader instance
             // loaded in the running player or editor. A material whose shader name is not found

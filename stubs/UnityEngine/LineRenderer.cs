@@ -18,6 +18,16 @@ namespace UnityEngine
             Array.Resize(ref m_Positions, Math.Max(count, 0));
         }
 
+        public int positionCount
+        {
+            get { return m_Positions.Length; }
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return m_Positions[index];
+        }
+
         public void SetPosition(int index, Vector3 position)
         {
             m_Positions[index] = position;

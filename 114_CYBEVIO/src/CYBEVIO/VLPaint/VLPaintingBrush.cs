@@ -1,7 +1,6 @@
 using UnityEngine;
-using CYBEVIO.PelmeNo;
-using CYBEVIO.PelmeNo.system;
-using CYBEVIO.PelmeNo.events;
+using PelmeNo.system;
+using PelmeNo.events;
 
 namespace CYBEVIO.VLPaint
 {

@@ -6,6 +6,7 @@ using CYBEVIO.VREditor.Paint;
 using PelmeNo;
 using VLPaint.PelmeNo;
 using VLPaint3D.MultiLanguage;
+using Shell.UI;
 
 namespace PaintIn3D.UI
 {
@@ -60,7 +61,7 @@ namespace PaintIn3D.UI
         public GameObject selectObject;
 
         private Canvas mainCanvas;
-        SimpleUndoRedo.OperateHandler operateHandler;
+        PelmeNo.SimpleUndoRedo.OperateHandler operateHandler;
 
         public UnityEngine.Events.UnityAction OnClose;
         class PaintInfo
@@ -84,7 +85,7 @@ namespace PaintIn3D.UI
             VLTerrainPaintingMgr.Instance.EnableEditor();
             VLTerrainPaintingMgr.Instance.SwitchMode(0);
 
-            operateHandler = new SimpleUndoRedo.OperateHandler();
+            operateHandler = new PelmeNo.SimpleUndoRedo.OperateHandler();
             VLGraffitiPaintMgr.Instance.OnGraffitiOneStep = RecoradGraffitiOperate;
 
             VLSurfacePaintMgr.Instance.PositionOffset = new Vector3(-1.5f, 0, 7);

@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using CYBEVIO.VLPaint;
 using CYBEVIO.VREditor.Paint;
-using CYBEVIO.VREditor.SurfacePaint;
 using PelmeNo;
 using PelmeNo.SimpleUndoRedo;
 using VLPaint.PelmeNo;

@@ -22,7 +22,7 @@ namespace CYBEVIO.VREditor.Paint
                 if (data.Line != null)
                 {
                     // Other operation values leave the line as it is in both directions.
-                    if (data.Operate == Operation.PAINT)
+                    if (data.Operate == Operation.NEWLINE)
                     {
                         data.Line.IsHide = false;
                     }
@@ -57,7 +57,7 @@ namespace CYBEVIO.VREditor.Paint
             {
                 if (data.Line != null)
                 {
-                    if (data.Operate == Operation.PAINT)
+                    if (data.Operate == Operation.NEWLINE)
                     {
                         data.Line.IsHide = true;
                     }

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using CYBEVIO.VLPaint.Version2;
-using CYBEVIO.VLPaint3D.Core;
-using CYBEVIO.VLPaint3D.VectorLine2D;
+using VLPaint3D.Core;
+using VLPaint3D.VectorLine2D;
+using CYBEVIO.VLLogicToolKit.Paint;
 using VLPaint.PelmeNo;
 
 namespace CYBEVIO.VREditor.Paint

@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace PaintIn3D.UIWidgets
+{
+	/// <summary>
+	/// Raised by a colour picker block when the user changes its colour (ColorHSV).
+	/// </summary>
+	[Serializable]
+	public class ColorHSVChangedEvent : UnityEvent<ColorHSV>
+	{
+	}
+}

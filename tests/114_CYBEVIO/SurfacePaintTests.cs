@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Reflection;
+using CYBEVIO.VREditor.Paint;
+using UnityEngine;
+using VLPaint3D.Common;
+using Xunit;
+
+namespace Tests.CYBEVIO
+{
+    // The surface painting as the editor's painter (072 PainterManager) drives it: VLSurfacePaintMgr.Instance.Init with the
+    // main canvas, boards created, switched, painted and erased with the mouse (input through GarraTec, wired by InitInput),
+    // saved and loaded.
+    public class SurfacePaintTests : IDisposable
+    {
+        private readonly GameObject canvasGo;
+        private readonly GameObject inputGo;
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "paint114_" + Guid.NewGuid().ToString("N"));
+
+        public SurfacePaintTests()
+        {
+            inputGo = new GameObject("Input");
+            inputGo.AddComponent<InitInput>();
+            canvasGo = new GameObject("MainCanvas", typeof(RectTransform));
+            VLSurfacePaintMgr.Instance.Init(canvasGo.AddComponent<Canvas>());
+        }
+
+        public void Dispose()
+        {
+            VLSurfacePaintMgr.Instance.StopErase();
+            VLSurfacePaintMgr.Instance.StopPaint();
+            VLSurfacePaintMgr.Instance.ClearAllBoards();
+            UnityEngine.Object.Destroy(canvasGo);
+            UnityEngine.Object.Destroy(inputGo);
+            PlayerLoopHost.RunFrame();
+            // InitInput adds its callbacks to GarraTec's statics: take them off again.
+            foreach (FieldInfo field in typeof(GarraTec).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    field.SetValue(null, null);
+            }
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
+        }
+
+        private static void Drag(params Vector2[] points)
+        {
+            PlayerLoopHost.SetMousePosition(points[0].x, points[0].y);
+            PlayerLoopHost.SetMouseButton(0, true);
+            foreach (Vector2 point in points)
+            {
+                PlayerLoopHost.SetMousePosition(point.x, point.y);
+                PlayerLoopHost.RunFrame();
+            }
+            PlayerLoopHost.SetMouseButton(0, false);
+            PlayerLoopHost.RunFrame();
+        }
+
+        private static LineRenderer[] Lines(GameObject board)
+        {
+            PlayerLoopHost.RunFrame();
+            return board.GetComponentsInChildren<LineRenderer>();
+        }
+
+        [Fact]
+        public void ADragDrawsALineOfThePenAndTheEraserTakesItAway()
+        {
+            GameObject board = VLSurfacePaintMgr.Instance.GetDrawingBoard(0);
+            Assert.Equal("SurfacePanels", board.transform.parent.name);
+            Assert.Same(canvasGo.transform, board.transform.parent.parent);
+
+            VLSurfacePaintMgr.Instance.StartPaint();
+            VLSurfacePaintMgr.Instance.SetToolWidth(3);
+            VLSurfacePaintMgr.Instance.SetToolColor(Color.blue);
+            Drag(new Vector2(10, 10), new Vector2(60, 10), new Vector2(110, 10));
+
+            LineRenderer line = Assert.Single(Lines(board));
+            Assert.Equal(3, line.positionCount);
+            Assert.Equal(new Vector3(110, 10, 0), line.GetPosition(2));
+            Assert.Equal(3f, VLSurfacePaintMgr.Instance.GetToolWidth());
+
+            // A drag off the line erases nothing; one across it takes the whole line.
+            VLSurfacePaintMgr.Instance.StartErase();
+            Drag(new Vector2(60, 40));
+            Assert.Single(Lines(board));
+            Drag(new Vector2(60, 13));
+            Assert.Empty(Lines(board));
+        }
+
+        [Fact]
+        public void ASavedBoardComesBackOnANewBoardAndOnlyTheCurrentBoardShows()
+        {
+            VLSurfacePaintMgr.Instance.StartPaint();
+            VLSurfacePaintMgr.Instance.SetToolColor(Color.green);
+            Drag(new Vector2(5, 5), new Vector2(5, 55));
+            string path = Path.Combine(dir, "page1");
+            Assert.True(VLSurfacePaintMgr.Instance.Save(path));
+            Assert.True(File.Exists(path + ".json"));
+
+            Assert.True(VLSurfacePaintMgr.Instance.Load(path));
+            Assert.True(VLSurfacePaintMgr.Instance.CreateDrawingBoard(1, true));
+            GameObject first = VLSurfacePaintMgr.Instance.GetDrawingBoard(0);
+            GameObject loaded = VLSurfacePaintMgr.Instance.GetDrawingBoard(1);
+            LineRenderer line = Assert.Single(Lines(loaded));
+            Assert.Equal(new Vector3(5, 55, 0), line.GetPosition(1));
+            Assert.False(first.activeSelf);
+
+            VLSurfacePaintMgr.Instance.ChangeDrawingBoard(0);
+            Assert.True(first.activeSelf);
+            Assert.False(loaded.activeSelf);
+            Assert.False(VLSurfacePaintMgr.Instance.Load(Path.Combine(dir, "missing")));
+        }
+    }
+}
