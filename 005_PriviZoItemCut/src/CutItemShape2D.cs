@@ -1,3 +1,4 @@
+using ItemBounds = PriviZo.ThreeDChart.ItemBounds;
 using System;
 using BasicOperation;
 using Newtonsoft.Json;
@@ -379,7 +380,7 @@ namespace PriviZo.ItemCut
                 _bound.ReCalculateBound();
             }
         }
-        public void OnUpdateSvgFile(string svgcontent, CutShapeBasicType  shapetype, bool needrecode,bool isChanged )
+        public void OnUpdateSvgFile(string svgcontent, CutShapeBasicType  shapetype, bool needrecode = true, bool isChanged = true)
         {
             
             if (Root == null)

@@ -284,13 +284,13 @@ namespace PriviZo.ItemCut
 
             if (_cutData.ContentType == ItemContentType.IMAGE || _cutData.ContentType == ItemContentType.BACKIMAGE)
             {
-                _frameGo = _cutData.TransModel.gameObject.FindDeepChild("frame", true).gameObject;
+                _frameGo = _cutData.TransModel.FindDeepChild("frame", true).gameObject;
                 if (_frameGo != null)
                 {
                     _frameGo.transform.SetParent(_cutData.TransModel, false);
                 }
 
-                _framePreviewGo = _cutData.TransModel.gameObject.FindDeepChild("frame_preview", true).gameObject;
+                _framePreviewGo = _cutData.TransModel.FindDeepChild("frame_preview", true).gameObject;
                 if (_framePreviewGo != null)
                 {
                     _framePreviewGo.transform.SetParent(_cutData.TransModel, false);
@@ -318,7 +318,7 @@ namespace PriviZo.ItemCut
             else if (_cutData.TransModel.parent != null && _cutData.TransModel.parent.gameObject != null)
             {
                 GameObject imgClone
-                = _cutData.TransModel.parent.gameObject.FindDeepChild(
+                = _cutData.TransModel.parent.FindDeepChild(
                         "ItemImageClone" + CutData.ItemId, true)?.gameObject;
                 if (imgClone != null)
                 {
@@ -392,9 +392,9 @@ namespace PriviZo.ItemCut
 
                 if (_cutData.ContentType == ItemContentType.IMAGE || _cutData.ContentType == ItemContentType.BACKIMAGE)
                 {
-                    _frameGo = _cutData.TransModel.gameObject.FindDeepChild("frame", true).gameObject;
+                    _frameGo = _cutData.TransModel.FindDeepChild("frame", true).gameObject;
                     _framePreviewGo
-                            = _cutData.TransModel.gameObject.FindDeepChild("frame_preview", true).gameObject;
+                            = _cutData.TransModel.FindDeepChild("frame_preview", true).gameObject;
                     _frameGo.transform.SetParent(_cutShape.Root.transform, false);
                     _framePreviewGo.transform.SetParent(_cutShape.Root.transform, false);
                 }

@@ -76,7 +76,7 @@ namespace PriviZo.ItemCut
 			if (ImageCanCut (cutInstance, cutProportionType)) {
 				_currentCutInstance = cutInstance;
 
-				BasicOperation.MonoSingletonBase<BasicOperation.EditorObjectSelection>.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle = BasicOperation.ObjectSelectionBoxStyle.Dotted;
+				BasicOperation.MonoSingletonBase<BasicOperation.EditorObjectSelection>.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxStyle = BasicOperation.ObjectSelectionBoxStyle.DashLine;
 
 				BasicOperation.MonoSingletonBase<BasicOperation.EditorObjectSelection>.Instance.ObjectSelectionSettings.ObjectSelectionBoxRenderSettings.SelectionBoxLineColor = Color.white;
 

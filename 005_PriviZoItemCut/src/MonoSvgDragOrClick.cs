@@ -75,7 +75,7 @@ namespace PriviZo.ItemCut
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            ShapeModuleEvent.OnShapeDragOrClickGuideCallBack();
+            ShapeModuleEvent.OnShapeDragOrClickGuideCallBack.Invoke();
         }
     }
 

@@ -135,7 +135,7 @@ namespace PriviZo.ItemCut
             IsInsert = false;
             // The selection clear runs after the canvas opens, so the new shape waits for the
             // user's click or drag with nothing else selected.
-            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack(true);
+            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack.Invoke(true);
             _shapeInitButNotShow = true;
             
             return newSvgShape;
@@ -149,7 +149,7 @@ namespace PriviZo.ItemCut
         {         
             // Undo recording is switched off while the shape is built and switched back on at the
             // end; if CreateShape throws, it stays off.
-            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack(false);
+            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack.Invoke(false);
             var svg = new SVGAssetNew();
             var draw = Shape2DFactory.FactoryGetInstance(shape.ShapeType, shape.GroupType);
             if (shape.GroupType == ShapeTypeGroup.Line)
@@ -177,7 +177,7 @@ namespace PriviZo.ItemCut
             CutItemShape2D shape2D = CutShapeModule.Instance.GetShape(shapeRoot);
 
             
-            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack(true);
+            ShapeModuleEvent.OnUndoRedoCanRecordEventCallBack.Invoke(true);
             return shape2D;
         }
         
@@ -266,7 +266,7 @@ namespace PriviZo.ItemCut
             else
             {
                 CutItemShape2D itemShape2D = new CutItemShape2D(temData);
-                itemShape2D.Create(parent == null ? null : parent.gameObject);
+                itemShape2D.Create(parent == null ? null : parent.gameObject, null);
                 itemShape2D.Root.name = name;
                 CurrentSelect = itemShape2D;
                 return itemShape2D.Root;
@@ -280,7 +280,7 @@ namespace PriviZo.ItemCut
         private void DealDragAndClick()
         {
             //先处理画布遗留
-            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack(false);
+            ShapeModuleEvent.OnEditorObjectSelectionClearEventCallBack.Invoke(false);
             DragEvent.StartDragOrClick(true);
         }
 
@@ -339,7 +339,7 @@ namespace PriviZo.ItemCut
         {
             currentdrag.OnMouseClick(insertpoint);
             CurrentSelect.Fresh(true);
-            ShapeModuleEvent.OnEditorObjectSelectionActive();
+            ShapeModuleEvent.OnEditorObjectSelectionActive.Invoke();
             DragEvent.StartDragOrClick(false);
             ShapeModuleEvent.OnMouseClickEventCallBack.Invoke(CurrentSelect, insertpoint);
             // The pending flag is cleared before GenerateComplete, so a cancel raised from that
@@ -420,7 +420,7 @@ namespace PriviZo.ItemCut
                 return;
             DragEvent.ResetCursor();
             DragEvent.StartDragOrClick(false);
-            ShapeModuleEvent.OnCancelCreatingShapeEventCallBack(CurrentSelect);
+            ShapeModuleEvent.OnCancelCreatingShapeEventCallBack.Invoke(CurrentSelect);
             _shapeInitButNotShow = false;
         }
 

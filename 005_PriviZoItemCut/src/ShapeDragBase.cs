@@ -1,3 +1,4 @@
+using ArrowsLineBaseItem = PriviZo.ShapeComponent.ArrowsLineBaseItem;
 using BasicOperation;
 using SVGImporter;
 using UnityEngine;
@@ -136,7 +137,7 @@ namespace PriviZo.ItemCut
             {
                 tempNormal = -tempNormal;
             }
-            MathfHelper.CalPlaneLineIntersectPoint(tempNormal, goRectTrans.transform.position, rayInViewPos.direction, rayInViewPos.origin, ref viewCrossPos);
+            MathfHelper.CalPlaneLineIntersectPoint(tempNormal, goRectTrans.transform.position, rayInViewPos.direction, rayInViewPos.origin, out viewCrossPos);
 
             //点击射线和拖拽位置射线判断  拖拽点是否在点击位置偏右方向
             if (Vector3.Dot(viewCrossPos - rayInViewPos.origin, rayInViewPos.direction) > 0)
@@ -188,7 +189,7 @@ namespace PriviZo.ItemCut
                     var baselineItem = Shape2DManager.Instance.CurrentSelect.CurrentType as ArrowsLineBaseItem;
                     // Lines bend to follow the drag quadrant; no gizmo points apply during
                     // insertion, so zero vectors are passed.
-                    baselineItem.PreUpdate(_dragEndQuadrant, this._startScreenPos, this._endScreenPos, new Vector3(), new Vector3());
+                    baselineItem.PreUpdate((PriviZo.ShapeComponent.eQuadrant)_dragEndQuadrant, this._startScreenPos, this._endScreenPos, new Vector3(), new Vector3());
                     baselineItem.Update(false, false);
                 }
             }

@@ -1,3 +1,4 @@
+using ArrowsLineBaseItem = PriviZo.ShapeComponent.ArrowsLineBaseItem;
 using SVGImporter;
 using UnityEngine;
 
@@ -83,7 +84,7 @@ namespace PriviZo.ItemCut
                     }
 
                     var baselineItem = _selectInstance.CurrentType as ArrowsLineBaseItem;
-                    baselineItem.PreUpdate(_dragEndQuadrant, this._startScreenPos, this._endScreenPos, _reverseGizmo, _dragGizmo);
+                    baselineItem.PreUpdate((PriviZo.ShapeComponent.eQuadrant)_dragEndQuadrant, this._startScreenPos, this._endScreenPos, _reverseGizmo, _dragGizmo);
                     baselineItem.Update(false, false);
 
                 }

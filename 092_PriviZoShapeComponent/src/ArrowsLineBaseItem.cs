@@ -12,7 +12,8 @@ using Debug = UnityEngine.Debug;
 
 namespace PriviZo.ShapeComponent
 {
-    public class ArrowsLineBaseItem : IItemShape, IVertexEdit
+    // Also the line shape of the image cut's fork (005), whose IItemShape has the same members.
+    public class ArrowsLineBaseItem : IItemShape, IVertexEdit, PriviZo.ItemCut.IItemShape
     {
         public class ArrowSVGInfo
         {

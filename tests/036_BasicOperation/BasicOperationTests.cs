@@ -20,7 +20,7 @@ namespace Tests.BasicOperation
 
         public BasicOperationFixture()
         {
-            MainCamera = new GameObject("Main Camera").AddComponent<Camera>();
+            MainCamera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             MainCamera.transform.position = new Vector3(0, 0, -10);
             var parms = new ConfigParams();
             parms.mainRenderCamera = MainCamera;
