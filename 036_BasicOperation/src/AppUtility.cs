@@ -3,8 +3,8 @@ using UnityEngine;
 namespace BasicOperation
 {
     /// <summary>
-    /// Object helpers of the gizmos; layers, activity, camera corners and parent scale as the
-    /// chart and shape components have them.
+    /// Object helpers of the gizmos and the editor; layers, activity, camera corners, parent scale
+    /// and deep child lookup as the chart, shape and media components have them.
     /// </summary>
     public static class AppUtility
     {
@@ -26,6 +26,11 @@ namespace BasicOperation
         public static Vector3 GetParentScale(Transform trans)
         {
             return PriviZo.ShapeComponent.AppUtility.GetParentScale(trans);
+        }
+
+        public static T FindDeepChildComp<T>(GameObject target, string childName, bool includeInactive = true) where T : Component
+        {
+            return PriviZo.MediaComponent.AppUtility.FindDeepChildComp<T>(target, childName, includeInactive);
         }
 
         /// <summary>
