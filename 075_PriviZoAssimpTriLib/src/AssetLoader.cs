@@ -1,230 +1,238 @@
 using PriviZo.ExtendFileData;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
+using static PriviZo.AssimpTriLib.AssimpInterop;
 
 namespace PriviZo.AssimpTriLib
 {
     /// <summary>
-    /// Imports a model file at run time into a new GameObject tree: one child per object of the file, one sub-mesh per
-    /// material, materials made from the default Standard material of assimp.ab with the colours and textures the file
-    /// names. Reads Wavefront OBJ files (with their MTL library); other formats are refused.
+    /// Imports a model file at run time through assimp into a new GameObject tree: one object per node of the file, a
+    /// node's meshes as one mesh with a sub-mesh per material, materials made from the default Standard material of
+    /// assimp.ab with the colours and textures the file names, and the file's animations as legacy clips.
     /// </summary>
-    public class AssetLoader : IDisposable
+    public unsafe class AssetLoader : IDisposable
     {
-        private class ObjGroup
-        {
-            public string name;
-            public List<Vector3> vertices = new List<Vector3>();
-            public List<Vector3> normals = new List<Vector3>();
-            public List<Vector2> uvs = new List<Vector2>();
-            public Dictionary<string, int> indexOfCorner = new Dictionary<string, int>();
-            public List<string> materialNames = new List<string>();
-            public List<List<int>> triangles = new List<List<int>>();
-        }
-
-        private readonly Dictionary<string, Material> _materials = new Dictionary<string, Material>();
+        private readonly List<Material> _materials = new List<Material>();
 
         public GameObject LoadFromFileWithTextures(string filename, AssetLoaderOptions options)
         {
-            string extension = Path.GetExtension(filename).ToLowerInvariant();
-            if (extension != ".obj")
-            {
-                throw new NotSupportedException("AssimpTriLib.AssetLoader can't import " + extension + " files: " + filename);
-            }
-
             AssimpComponent.LoadAssetBundle();
 
-            List<Vector3> positions = new List<Vector3>();
-            List<Vector3> normals = new List<Vector3>();
-            List<Vector2> uvs = new List<Vector2>();
-            List<ObjGroup> groups = new List<ObjGroup>();
-            ObjGroup group = null;
-            string materialName = string.Empty;
-            string folder = Path.GetDirectoryName(filename);
-
-            foreach (string rawLine in File.ReadAllLines(filename))
+            aiScene* scene = aiImportFile(filename, aiProcess_Triangulate | aiProcess_JoinIdenticalVertices | aiProcess_SortByPType);
+            if (scene == null)
             {
-                string line = rawLine.Trim();
-                if (line.Length == 0 || line[0] == '#')
+                throw new Exception("AssimpTriLib can't import " + filename + ": " + GetErrorString());
+            }
+            try
+            {
+                string folder = Path.GetDirectoryName(filename);
+                _materials.Clear();
+                for (int i = 0; i < scene->mNumMaterials; i++)
                 {
-                    continue;
+                    _materials.Add(LoadMaterial(scene->mMaterials[i], folder));
                 }
-                string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                switch (parts[0])
+                var nodes = new Dictionary<string, string>();
+                GameObject root = BuildNode(scene, scene->mRootNode, null, string.Empty, nodes, options.Scale);
+                // The root keeps the file's name, as the other objects keep their nodes'.
+                root.name = Path.GetFileNameWithoutExtension(filename);
+                if (options.AutoPlayAnimations && scene->mNumAnimations > 0)
                 {
-                    case "v":
-                        // OBJ is right-handed, Unity left-handed: X is mirrored.
-                        positions.Add(new Vector3(-ParseFloat(parts[1]), ParseFloat(parts[2]), ParseFloat(parts[3])) * options.Scale);
-                        break;
-                    case "vn":
-                        normals.Add(new Vector3(-ParseFloat(parts[1]), ParseFloat(parts[2]), ParseFloat(parts[3])));
-                        break;
-                    case "vt":
-                        uvs.Add(new Vector2(ParseFloat(parts[1]), parts.Length > 2 ? ParseFloat(parts[2]) : 0f));
-                        break;
-                    case "o":
-                    case "g":
-                        group = new ObjGroup { name = parts.Length > 1 ? line.Substring(parts[0].Length).Trim() : Path.GetFileNameWithoutExtension(filename) };
-                        groups.Add(group);
-                        break;
-                    case "usemtl":
-                        materialName = parts.Length > 1 ? parts[1] : string.Empty;
-                        break;
-                    case "mtllib":
-                        LoadMaterialLibrary(Path.Combine(folder, line.Substring(parts[0].Length).Trim()));
-                        break;
-                    case "f":
-                        if (group == null)
+                    Animation animation = root.AddComponent<Animation>();
+                    for (int i = 0; i < scene->mNumAnimations; i++)
+                    {
+                        AnimationClip clip = LoadAnimation(scene->mAnimations[i], nodes, options.Scale);
+                        animation.AddClip(clip, clip.name);
+                        if (i == 0)
                         {
-                            group = new ObjGroup { name = Path.GetFileNameWithoutExtension(filename) };
-                            groups.Add(group);
+                            animation.clip = clip;
                         }
-                        int subMesh = group.materialNames.IndexOf(materialName);
-                        if (subMesh < 0)
-                        {
-                            group.materialNames.Add(materialName);
-                            group.triangles.Add(new List<int>());
-                            subMesh = group.materialNames.Count - 1;
-                        }
-                        int[] corners = new int[parts.Length - 1];
-                        for (int i = 1; i < parts.Length; i++)
-                        {
-                            corners[i - 1] = AddCorner(group, parts[i], positions, normals, uvs);
-                        }
-                        // A polygon is cut into a fan; the order is reversed because X was mirrored.
-                        for (int i = 1; i + 1 < corners.Length; i++)
-                        {
-                            group.triangles[subMesh].Add(corners[0]);
-                            group.triangles[subMesh].Add(corners[i + 1]);
-                            group.triangles[subMesh].Add(corners[i]);
-                        }
-                        break;
+                    }
+                    animation.Play();
+                }
+                return root;
+            }
+            finally
+            {
+                aiReleaseImport(scene);
+            }
+        }
+
+        /// <summary>
+        /// The object of one node and its children. Assimp's files are right-handed, Unity left-handed: X is mirrored
+        /// (positions, normals, node transforms) and the triangles' order is reversed.
+        /// </summary>
+        private GameObject BuildNode(aiScene* scene, aiNode* node, Transform parent, string path, Dictionary<string, string> nodes, float scale)
+        {
+            GameObject go = new GameObject(node->mName.ToString());
+            if (parent != null)
+            {
+                go.transform.SetParent(parent, false);
+                path = path.Length == 0 ? go.name : path + "/" + go.name;
+            }
+            nodes[go.name] = path;
+            aiMatrix4x4 m = node->mTransformation;
+            Vector3 right = new Vector3(m.a1, -m.b1, -m.c1);
+            Vector3 up = new Vector3(-m.a2, m.b2, m.c2);
+            Vector3 forward = new Vector3(-m.a3, m.b3, m.c3);
+            go.transform.localPosition = new Vector3(-m.a4, m.b4, m.c4) * scale;
+            go.transform.localRotation = Quaternion.LookRotation(forward, up);
+            go.transform.localScale = new Vector3(right.magnitude, up.magnitude, forward.magnitude);
+
+            var vertices = new List<Vector3>();
+            var normals = new List<Vector3>();
+            var uvs = new List<Vector2>();
+            var triangles = new List<List<int>>();
+            var materials = new List<Material>();
+            bool hasNormals = true;
+            for (int i = 0; i < node->mNumMeshes; i++)
+            {
+                aiMesh* mesh = scene->mMeshes[node->mMeshes[i]];
+                int offset = vertices.Count;
+                for (int v = 0; v < mesh->mNumVertices; v++)
+                {
+                    aiVector3D p = mesh->mVertices[v];
+                    vertices.Add(new Vector3(-p.x, p.y, p.z) * scale);
+                    aiVector3D n = mesh->mNormals != null ? mesh->mNormals[v] : default(aiVector3D);
+                    normals.Add(new Vector3(-n.x, n.y, n.z));
+                    aiVector3D uv = mesh->mTextureCoords0 != null ? mesh->mTextureCoords0[v] : default(aiVector3D);
+                    uvs.Add(new Vector2(uv.x, uv.y));
+                }
+                hasNormals &= mesh->mNormals != null;
+                var subMesh = new List<int>();
+                for (int f = 0; f < mesh->mNumFaces; f++)
+                {
+                    aiFace face = mesh->mFaces[f];
+                    if (face.mNumIndices == 3)
+                    {
+                        subMesh.Add(offset + (int)face.mIndices[0]);
+                        subMesh.Add(offset + (int)face.mIndices[2]);
+                        subMesh.Add(offset + (int)face.mIndices[1]);
+                    }
+                }
+                if (subMesh.Count > 0)
+                {
+                    triangles.Add(subMesh);
+                    materials.Add(_materials[(int)mesh->mMaterialIndex]);
                 }
             }
-
-            GameObject root = new GameObject(Path.GetFileNameWithoutExtension(filename));
-            foreach (ObjGroup g in groups)
+            if (triangles.Count > 0)
             {
-                if (g.triangles.Count == 0)
-                {
-                    continue;
-                }
-                GameObject child = new GameObject(g.name);
-                child.transform.SetParent(root.transform, false);
                 Mesh mesh = new Mesh();
-                mesh.name = g.name;
-                mesh.SetVertices(g.vertices);
-                mesh.SetUVs(0, g.uvs);
-                mesh.subMeshCount = g.triangles.Count;
-                for (int i = 0; i < g.triangles.Count; i++)
+                mesh.name = go.name;
+                if (vertices.Count > 65535)
                 {
-                    mesh.SetTriangles(g.triangles[i], i);
+                    mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
                 }
-                if (normals.Count > 0)
+                mesh.SetVertices(vertices);
+                mesh.SetUVs(0, uvs);
+                mesh.subMeshCount = triangles.Count;
+                for (int i = 0; i < triangles.Count; i++)
                 {
-                    mesh.SetNormals(g.normals);
+                    mesh.SetTriangles(triangles[i], i);
+                }
+                if (hasNormals)
+                {
+                    mesh.SetNormals(normals);
                 }
                 else
                 {
                     mesh.RecalculateNormals();
                 }
                 mesh.RecalculateBounds();
-                child.AddComponent<MeshFilter>().sharedMesh = mesh;
-                Material[] materials = new Material[g.materialNames.Count];
-                for (int i = 0; i < materials.Length; i++)
-                {
-                    materials[i] = GetMaterial(g.materialNames[i]);
-                }
-                child.AddComponent<MeshRenderer>().sharedMaterials = materials;
+                go.AddComponent<MeshFilter>().sharedMesh = mesh;
+                go.AddComponent<MeshRenderer>().sharedMaterials = materials.ToArray();
             }
-            return root;
+            for (int i = 0; i < node->mNumChildren; i++)
+            {
+                BuildNode(scene, node->mChildren[i], go.transform, path, nodes, scale);
+            }
+            return go;
         }
 
         /// <summary>
-        /// The vertex of one face corner "v/vt/vn" (1-based, or negative from the end), shared by the corners that name
-        /// the same position, texture coordinate and normal.
+        /// A material of the file: its name, diffuse colour, opacity and diffuse texture.
         /// </summary>
-        private static int AddCorner(ObjGroup group, string corner, List<Vector3> positions, List<Vector3> normals, List<Vector2> uvs)
+        private static Material LoadMaterial(void* source, string folder)
         {
-            string[] ids = corner.Split('/');
-            int v = ToIndex(ids[0], positions.Count);
-            int vt = ids.Length > 1 && ids[1].Length > 0 ? ToIndex(ids[1], uvs.Count) : -1;
-            int vn = ids.Length > 2 && ids[2].Length > 0 ? ToIndex(ids[2], normals.Count) : -1;
-            string key = v + "/" + vt + "/" + vn;
-            int index;
-            if (group.indexOfCorner.TryGetValue(key, out index))
+            aiString text;
+            Material material = NewMaterial(aiGetMaterialString(source, "?mat.name", 0, 0, &text) == aiReturn_SUCCESS ? text.ToString() : string.Empty);
+            aiColor4D diffuse;
+            if (aiGetMaterialColor(source, "$clr.diffuse", 0, 0, out diffuse) == aiReturn_SUCCESS)
             {
-                return index;
+                material.color = new Color(diffuse.r, diffuse.g, diffuse.b, diffuse.a);
             }
-            group.vertices.Add(positions[v]);
-            group.uvs.Add(vt >= 0 ? uvs[vt] : Vector2.zero);
-            group.normals.Add(vn >= 0 ? normals[vn] : Vector3.zero);
-            index = group.vertices.Count - 1;
-            group.indexOfCorner.Add(key, index);
-            return index;
-        }
-
-        private static int ToIndex(string id, int count)
-        {
-            int i = int.Parse(id, CultureInfo.InvariantCulture);
-            return i < 0 ? count + i : i - 1;
-        }
-
-        private static float ParseFloat(string text)
-        {
-            return float.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
+            float opacity;
+            uint count = 1;
+            if (aiGetMaterialFloatArray(source, "$mat.opacity", 0, 0, &opacity, &count) == aiReturn_SUCCESS)
+            {
+                Color color = material.color;
+                color.a = opacity;
+                material.color = color;
+            }
+            if (aiGetMaterialTexture(source, aiTextureType_DIFFUSE, 0, &text, null, null, null, null, null, null) == aiReturn_SUCCESS)
+            {
+                material.mainTexture = LoadTexture(Path.Combine(folder, text.ToString()));
+            }
+            return material;
         }
 
         /// <summary>
-        /// Materials of an MTL file: diffuse colour (Kd), opacity (d) and diffuse texture (map_Kd).
+        /// A legacy clip of one animation: each channel's keys as curves of its node's local position, rotation and
+        /// scale, timed in seconds.
         /// </summary>
-        private void LoadMaterialLibrary(string path)
+        private static AnimationClip LoadAnimation(aiAnimation* source, Dictionary<string, string> nodes, float scale)
         {
-            if (!File.Exists(path))
+            AnimationClip clip = new AnimationClip();
+            clip.name = source->mName.ToString();
+            clip.legacy = true;
+            float ticks = source->mTicksPerSecond > 0 ? (float)source->mTicksPerSecond : 25f;
+            for (int c = 0; c < source->mNumChannels; c++)
             {
-                Debug.LogWarning("AssimpTriLib material library not found: " + path);
-                return;
-            }
-            Material material = null;
-            foreach (string rawLine in File.ReadAllLines(path))
-            {
-                string line = rawLine.Trim();
-                string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length < 2)
+                aiNodeAnim* channel = source->mChannels[c];
+                string path;
+                if (!nodes.TryGetValue(channel->mNodeName.ToString(), out path))
                 {
                     continue;
                 }
-                switch (parts[0])
+                var curves = new Dictionary<string, List<Keyframe>>();
+                Action<string, double, float> add = (property, time, value) =>
                 {
-                    case "newmtl":
-                        material = NewMaterial(parts[1]);
-                        _materials[parts[1]] = material;
-                        break;
-                    case "Kd":
-                        if (material != null)
-                        {
-                            material.color = new Color(ParseFloat(parts[1]), ParseFloat(parts[2]), ParseFloat(parts[3]), material.color.a);
-                        }
-                        break;
-                    case "d":
-                        if (material != null)
-                        {
-                            Color color = material.color;
-                            color.a = ParseFloat(parts[1]);
-                            material.color = color;
-                        }
-                        break;
-                    case "map_Kd":
-                        if (material != null)
-                        {
-                            material.mainTexture = LoadTexture(Path.Combine(Path.GetDirectoryName(path), line.Substring(parts[0].Length).Trim()));
-                        }
-                        break;
+                    if (!curves.ContainsKey(property))
+                    {
+                        curves[property] = new List<Keyframe>();
+                    }
+                    curves[property].Add(new Keyframe((float)time / ticks, value));
+                };
+                for (int k = 0; k < channel->mNumPositionKeys; k++)
+                {
+                    aiVectorKey key = channel->mPositionKeys[k];
+                    add("localPosition.x", key.mTime, -key.mValue.x * scale);
+                    add("localPosition.y", key.mTime, key.mValue.y * scale);
+                    add("localPosition.z", key.mTime, key.mValue.z * scale);
+                }
+                for (int k = 0; k < channel->mNumRotationKeys; k++)
+                {
+                    aiQuatKey key = channel->mRotationKeys[k];
+                    add("localRotation.x", key.mTime, key.mValue.x);
+                    add("localRotation.y", key.mTime, -key.mValue.y);
+                    add("localRotation.z", key.mTime, -key.mValue.z);
+                    add("localRotation.w", key.mTime, key.mValue.w);
+                }
+                for (int k = 0; k < channel->mNumScalingKeys; k++)
+                {
+                    aiVectorKey key = channel->mScalingKeys[k];
+                    add("localScale.x", key.mTime, key.mValue.x);
+                    add("localScale.y", key.mTime, key.mValue.y);
+                    add("localScale.z", key.mTime, key.mValue.z);
+                }
+                foreach (KeyValuePair<string, List<Keyframe>> curve in curves)
+                {
+                    clip.SetCurve(path, typeof(Transform), curve.Key, new AnimationCurve(curve.Value.ToArray()));
                 }
             }
+            return clip;
         }
 
         private static Texture2D LoadTexture(string path)
@@ -240,17 +248,6 @@ namespace PriviZo.AssimpTriLib
             }
             Debug.LogWarning("AssimpTriLib texture not loaded: " + path);
             return ObjectPool<Texture2D>.Get(StringDefine.NotFoundTexture);
-        }
-
-        private Material GetMaterial(string name)
-        {
-            Material material;
-            if (!_materials.TryGetValue(name, out material))
-            {
-                material = NewMaterial(name);
-                _materials[name] = material;
-            }
-            return material;
         }
 
         private static Material NewMaterial(string name)

@@ -11,7 +11,7 @@ namespace PriviZo.AssimpTriLib
         public bool AutoPlayAnimations;
 
         /// <summary>
-        /// Factor applied to every vertex position of the model.
+        /// Factor applied to every position of the model (vertices, nodes, animation keys).
         /// </summary>
         public float Scale = 1f;
 

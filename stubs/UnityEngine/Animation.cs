@@ -23,6 +23,24 @@ namespace UnityEngine
             }
         }
 
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            _states.RemoveAll(s => s.name == newName);
+            _states.Add(new AnimationState(newName, clip));
+        }
+
+        /// <summary>Plays the default clip from its start.</summary>
+        public bool Play()
+        {
+            AnimationState state = _clip == null ? null : _states.Find(s => s.clip == _clip);
+            if (state == null)
+            {
+                return false;
+            }
+            state.Play();
+            return true;
+        }
+
         public AnimationState this[string name]
         {
             get { return _states.Find(s => s.name == name); }

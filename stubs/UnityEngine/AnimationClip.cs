@@ -18,6 +18,19 @@ namespace UnityEngine
             set { _events = value == null ? new AnimationEvent[0] : (AnimationEvent[])value.Clone(); }
         }
 
+        /// <summary>A legacy clip, played by an Animation component.</summary>
+        public bool legacy { get; set; }
+
+        /// <summary>Adds a curve; the clip lasts until the last key of its longest curve.</summary>
+        public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+        {
+            Keyframe[] keys = curve.keys;
+            if (keys.Length > 0)
+            {
+                length = Mathf.Max(length, keys[keys.Length - 1].time);
+            }
+        }
+
         public void SampleAnimation(GameObject go, float time)
         {
         }

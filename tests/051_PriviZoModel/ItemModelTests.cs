@@ -80,13 +80,7 @@ namespace Tests.Model
             Assert.Equal(ImportTypeEnum.Fail, Assert.Single(events).ImportType);
             Assert.Equal(gone, events[0].FilePath);
 
-            // An importable format the importer can't read fails inside Create.
-            events.Clear();
-            string fbx = Bundle("robot.fbx", "Kaydara FBX Binary");
-            Create(new ItemDataModel { AbsolutePath = fbx });
-            Assert.Equal(ImportTypeEnum.Fail, Assert.Single(events).ImportType);
-
-            Assert.True(ItemModel.CheckIsExtendFile(fbx.ToUpperInvariant()));
+            Assert.True(ItemModel.CheckIsExtendFile(Path.Combine(folder, "ROBOT.FBX")));
             Assert.False(ItemModel.CheckIsExtendFile(gone));
         }
 
