@@ -9,7 +9,7 @@ namespace SmashPlayer.Src.Core.FFmpeg
     /// <summary>
     /// Converts decoded audio to interleaved 32-bit float samples for playback.
     /// </summary>
-    public class FFmpegAudioDecoder : FFmpegDecoder
+    public partial class FFmpegAudioDecoder : FFmpegDecoder
     {
         private Packet waitToSendPacket { get; set; }
 

@@ -7,7 +7,7 @@ using SmashPlayer.Src.Core.Exceptions;
 namespace SmashPlayer.Src.Core.FFmpeg
 {
     //FFmpeg解码器
-    public class FFmpegDecoder : IDecoder
+    public partial class FFmpegDecoder : IDecoder
     {
         #region 初始化
         /// <summary>
