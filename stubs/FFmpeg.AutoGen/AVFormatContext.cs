@@ -7,7 +7,6 @@ namespace FFmpeg.AutoGen
     [StructLayout(LayoutKind.Explicit)]
     public unsafe struct AVFormatContext
     {
-        [FieldOffset(44)] public uint nb_streams;
         [FieldOffset(48)] public AVStream** streams;
         /// <summary>In AV_TIME_BASE units (microseconds); long.MinValue (AV_NOPTS_VALUE) when unknown.</summary>
         [FieldOffset(72)] public long duration;

@@ -1,4 +1,4 @@
-// Stands in for FFmpeg.AutoGen's AVFrame: a decoded frame, its planes and their line sizes, its size or samples and
+// Stands in for FFmpeg.AutoGen's AVFrame: a decoded frame, its planes and their line sizes, its samples and
 // its best-effort timestamp, at their offsets in Debian's FFmpeg 5.1 (libavutil57, LP64); the frame itself is FFmpeg's.
 using System.Runtime.InteropServices;
 
@@ -12,10 +12,7 @@ namespace FFmpeg.AutoGen
         /// <summary>int linesize[8].</summary>
         [FieldOffset(64)] public fixed int linesize[8];
         [FieldOffset(96)] public byte** extended_data;
-        [FieldOffset(104)] public int width;
-        [FieldOffset(108)] public int height;
         [FieldOffset(112)] public int nb_samples;
-        [FieldOffset(116)] public int format;
         [FieldOffset(344)] public long best_effort_timestamp;
 
         /// <summary>The frame's plane pointers (the address of its data array).</summary>

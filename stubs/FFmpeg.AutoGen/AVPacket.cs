@@ -5,11 +5,9 @@ using System.Runtime.InteropServices;
 namespace FFmpeg.AutoGen
 {
     [StructLayout(LayoutKind.Explicit, Size = 104)]
-    public unsafe struct AVPacket
+    public struct AVPacket
     {
         [FieldOffset(8)] public long pts;
-        [FieldOffset(16)] public long dts;
-        [FieldOffset(24)] public byte* data;
         [FieldOffset(32)] public int size;
         [FieldOffset(36)] public int stream_index;
         [FieldOffset(64)] public long duration;

@@ -1,7 +1,10 @@
 // Stands in for FFmpeg.AutoGen's ffmpeg class: the FFmpeg 3.x functions 060_SmashPlayer calls, handed on to Debian's
 // FFmpeg 5.1 libraries by their sonames. The calls FFmpeg 5 still has are bound as they are; the registration calls do
 // nothing (FFmpeg 4 and later register every format and codec themselves); the 3.x decode calls run over today's
-// send/receive calls; the removed packet and timestamp helpers run over their successors.
+// send/receive calls; the removed packet and timestamp helpers run over their successors; av_free lets go of the data a
+// decoded frame holds (the decoder held it in 3.x).
+using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace FFmpeg.AutoGen
@@ -22,6 +25,12 @@ namespace FFmpeg.AutoGen
 
         /// <summary>AVERROR(EAGAIN): EAGAIN is 11 on Linux (x86_64 and arm64).</summary>
         private const int AVERROR_EAGAIN = -11;
+
+        /// <summary>
+        /// The frames the 3.x decode calls filled. In 3.x the decoder kept a decoded frame's data, and av_free on the
+        /// frame let go of nothing more; here the frame holds its data, so av_free lets it go first.
+        /// </summary>
+        private static readonly HashSet<IntPtr> decodedFrames = new HashSet<IntPtr>();
 
         public static void av_register_all()
         {
@@ -112,6 +121,10 @@ namespace FFmpeg.AutoGen
             if (received == 0)
             {
                 *got_frame = 1;
+                lock (decodedFrames)
+                {
+                    decodedFrames.Add((IntPtr)frame);
+                }
                 if (sent == AVERROR_EAGAIN)
                 {
                     avcodec_send_packet(avctx, avpkt);
@@ -142,8 +155,23 @@ namespace FFmpeg.AutoGen
         [DllImport(AvUtil)]
         public static extern void* av_malloc(ulong size);
 
+        public static void av_free(void* ptr)
+        {
+            lock (decodedFrames)
+            {
+                if (decodedFrames.Remove((IntPtr)ptr))
+                {
+                    av_frame_unref((AVFrame*)ptr);
+                }
+            }
+            av_free_memory(ptr);
+        }
+
+        [DllImport(AvUtil, EntryPoint = "av_free")]
+        private static extern void av_free_memory(void* ptr);
+
         [DllImport(AvUtil)]
-        public static extern void av_free(void* ptr);
+        private static extern void av_frame_unref(AVFrame* frame);
 
         [DllImport(AvUtil)]
         public static extern int av_image_get_buffer_size(AVPixelFormat pix_fmt, int width, int height, int align);

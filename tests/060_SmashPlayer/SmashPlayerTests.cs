@@ -147,6 +147,28 @@ namespace Tests.SmashPlayer
         }
 
         [Fact]
+        public void APausedFilmHoldsItsPositionAndFrame()
+        {
+            var player = Loaded(VideoPlayer(), media.Film);
+            player.Play();
+            RunFramesUntil(() => player.SeekTimeMs > 300);
+
+            player.Pause();
+            float pausedMs = player.SeekTimeMs;
+            byte[] shown = Pixels(player);
+            for (int i = 0; i < 30; i++)
+            {
+                PlayerLoopHost.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+
+            Assert.Equal(MediaPlayStates.mpsPause, player.CurrentStates);
+            Assert.InRange(pausedMs, 300, 900);
+            Assert.Equal(pausedMs, player.SeekTimeMs);
+            Assert.Equal(shown, Pixels(player));
+        }
+
+        [Fact]
         public void AToneLoadsInTheAudioElementsPlayerAndPlaysToItsEnd()
         {
             var player = Loaded((view = UnityEngine.Object.Instantiate(MediaResources.AUDIO_PLAYER)).GetComponent<PPTMediaPlayer>(), media.Tone);
