@@ -14,7 +14,7 @@ namespace Tests.MobileControl
     public class MobileControlTests
     {
         [Fact]
-        public void InitPreparesItsFoldersAndMachineKeyAndSignsInOnProduction()
+        public void InitPreparesItsFoldersAndMachineKeySignsInOnProductionAndStartsThePhoneLink()
         {
             LocalPeer uc = UcPeer.Start();
             uc.Handler = r => UcPeer.Reply(r.Path == "/v1.0/tokens" ? 201 : 404, "{\"user_id\":\"3003\",\"access_token\":\"AT3\",\"mac_key\":\"KEY3\"}");
@@ -25,8 +25,9 @@ namespace Tests.MobileControl
 
             int before = uc.Requests.Length;
 
-            MobileControlMgr.Instance.Init(IntPtr.Zero, config, ok => { }, "en_US");
-            UcPeer.RunFramesUntil(() => uc.Requests.Length > before);
+            bool? started = null;
+            MobileControlMgr.Instance.Init(IntPtr.Zero, config, ok => started = ok, "en_US");
+            UcPeer.RunFramesUntil(() => started != null);
 
             Assert.True(Directory.Exists(Path.Combine(config, "MobileConfig")));
             Assert.False(Directory.Exists(Path.Combine(config, "MobileReceFile", "Cache")));
@@ -34,6 +35,10 @@ namespace Tests.MobileControl
             Assert.Equal("/v1.0/tokens", uc.Requests[before].Path);
             Assert.Contains("\"login_name\":\"mobile.user@company.example\"", uc.Requests[before].Body);
             Assert.Equal((int)LoginModule.UCHostEnvironment.PREPROD, LoginModule.Instance.GetUCEnvironmentType());
+            Assert.True(started);
+            // No phone is paired: nothing is sent.
+            Assert.False(MobileControlMgr.Instance.SendToast("", "hello"));
+            MobileControlMgr.Instance.UnInit();
         }
 
         [Fact]

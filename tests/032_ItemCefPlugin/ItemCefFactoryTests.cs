@@ -1,6 +1,7 @@
 using System;
 using Autofac;
 using CalsaVoCommon;
+using CEF;
 using EvvoTix;
 using EvvoTix.CefHelper;
 using ItemCefPlugin;
@@ -33,8 +34,9 @@ namespace Tests.ItemCefPlugin
         }
 
         [Fact]
-        public void WebElementIsBuiltByItsFactoryAndItsPageOpensOnlyOnWindows()
+        public void WebElementIsBuiltByItsFactoryAndOpensItsSavedPageAtItsSize()
         {
+            using var web = new Tests.CEF.WebScene();
             IElementFactory factory = Factory("ItemCefWeb");
             var scene = new GameObject("Scene");
             try
@@ -45,9 +47,11 @@ namespace Tests.ItemCefPlugin
                 AssertWebObject(Assert.IsType<ItemCefWeb>(made).Root, "CefWebItem", scene);
                 Assert.Same(factory, DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemCefWeb"));
                 Assert.Throws<ArgumentNullException>(() => factory.Create("", scene, null));
-                // A saved address is opened at once, clamped to the screen size that user32 gives (Windows only).
+                // A saved address is opened at once.
                 string saved = DataConvertUtility.ConvertInstanceToJsonString(new ItemDataCefWeb { urlPath = "https://page.example/", Width = 640, Height = 480 });
-                Assert.ThrowsAny<TypeLoadException>(() => factory.Create(saved, scene, null));
+                factory.Create(saved, scene, i => made = i);
+                IWebContent page = ((ItemCefWeb)made).Root.GetComponent<NdrWebUIComponent>().WebComponent.WebContent;
+                Assert.Equal(new Vector2(640, 480), new Vector2(page.Width, page.Height));
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using CEF;
 using EvvoTix.CefHelper;
 using UnityEngine;
@@ -10,28 +11,33 @@ namespace Tests.CefHelper
     public class CefHelperTests
     {
         [Fact]
-        public void TheAppWindowIsLookedUpThroughUser32SoTheLinuxPlayerStartsNoBrowser()
+        public void TheAppWindowIsMatchedByTitleOnWindowsOnlySoTheLinuxPlayerStartsNoBrowser()
         {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+            Directory.CreateDirectory(dir + "CefWebKit/CoursePlayer");
             var heard = new System.Collections.Generic.List<string>();
             Application.LogCallback listener = (text, stack, type) => heard.Add(type + " " + text);
             Application.logMessageReceived += listener;
             try
             {
-                // The error is logged, not thrown: the web elements that call it still get made.
-                global::EvvoTix.CefHelper.CefHelper.InitializeCef();
+                // This process's windows are listed (user32), but its window is taken by its title on the Windows player or
+                // editor only: here no window is found and the web plug-in refuses a null window.
+                global::EvvoTix.CefHelper.CefHelper.InitializeCef(dir);
             }
             finally
             {
                 Application.logMessageReceived -= listener;
+                Directory.Delete(dir, true);
             }
 
             Assert.False(WebPluginMgr.IsInitialize);
-            Assert.Contains(heard, line => line.StartsWith("Error ") && line.Contains("EnumWindows"));
+            Assert.Empty(heard);
         }
 
         [Fact]
-        public void ThumbnailShowsItsPictureUntilAPageIsOpenedAtTheScreenSizeOfWindows()
+        public void ThumbnailShowsItsPictureUntilAPageIsOpenedNoLargerThanTheScreen()
         {
+            using var scene = new Tests.CEF.WebScene();
             var root = new GameObject("Web", typeof(RectTransform), typeof(RawImage));
             var thumbnail = new GameObject("thumbnail", typeof(RectTransform), typeof(RawImage));
             thumbnail.transform.SetParent(root.transform, false);
@@ -45,9 +51,10 @@ namespace Tests.CefHelper
                 Assert.True(thumbnail.activeSelf);
                 Assert.Same(picture, thumbnail.GetComponent<RawImage>().texture);
 
-                // The page is clamped to the screen size (user32 GetSystemMetrics, Windows only); the thumbnail is hidden first.
-                Assert.ThrowsAny<TypeLoadException>(() => web.OpenUrl("about:blank", 4000, 3000, UrlType.Custom));
+                Assert.True(web.OpenUrl("about:blank", 4000, 3000, UrlType.Custom));
                 Assert.False(thumbnail.activeSelf);
+                Assert.Equal(Screen.width, web.WebComponent.WebContent.Width);
+                Assert.Equal(Screen.height, web.WebComponent.WebContent.Height);
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using CEF;
 using EvvoTix;
 using EvvoTix.CefHelper;
 using UnityEngine;
@@ -9,19 +10,21 @@ namespace Tests.PlayInOrder
     public class PlayInOrderImageTests
     {
         [Fact]
-        public void DevicePageIsBuiltToFillItsParentAndOpensOnlyOnWindows()
+        public void DevicePageIsShownInItsPortraitFrameAndOpenedNoTallerThanTheScreen()
         {
+            using var scene = new Tests.CEF.WebScene();
             var parent = new GameObject("Panel", typeof(RectTransform));
             try
             {
-                // The page is opened at once, clamped to the screen size that user32 gives (Windows only).
-                Assert.ThrowsAny<TypeLoadException>(() => PlayInOrderImageManager.Instance.SetImgActive(true, parent.transform));
+                PlayInOrderImageManager.Instance.SetImgActive(true, parent.transform);
 
                 Transform web = parent.transform.Find("UIWebImage");
-                Assert.NotNull(web.GetComponent<NdrWebUIComponent>());
-                Assert.Equal(Vector2.one, ((RectTransform)web).anchorMax);
-                Assert.Equal(Vector2.zero, ((RectTransform)web).sizeDelta);
-                Assert.False(PlayInOrderImageManager.Instance.CurActive);
+                IWebContent page = web.GetComponent<NdrWebUIComponent>().WebComponent.WebContent;
+                Assert.Equal(new Vector2(1080, Screen.height), new Vector2(page.Width, page.Height));
+                Assert.Equal(new Vector2(1080, 1920), ((RectTransform)web).sizeDelta);
+                Assert.NotNull(web.GetComponent<Canvas>());
+                Assert.True(web.gameObject.activeSelf);
+                Assert.True(PlayInOrderImageManager.Instance.CurActive);
                 // The device code of the page comes from the package settings StreamingAssets holds.
                 Assert.Equal(string.Empty, PackageSettingMgr.Instance.WebImageID);
             }

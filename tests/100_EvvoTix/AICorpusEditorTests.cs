@@ -1,7 +1,9 @@
 using System;
+using CEF;
 using EvvoTix;
 using EvvoTix.CefHelper;
 using Tests.EvvoTix;
+using Tests.PriviZoNetwork;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -46,8 +48,9 @@ namespace Tests.AICorpusEditor
         }
 
         [Fact]
-        public void EditorPageIsOpenedWithTheSignedInUsersTokensOnlyOnWindows()
+        public void EditorPageIsOpenedAtThePanelsSizeWithTheSignedInUsersTokens()
         {
+            using var web = new Tests.CEF.WebScene();
             UIDlgAICorpusEditorPanel panel = Panel();
             try
             {
@@ -55,8 +58,15 @@ namespace Tests.AICorpusEditor
                 {
                     panel.Init();
                     panel.ShowDialog();
-                    // The page is opened at the panel's size, clamped to the screen size that user32 gives (Windows only).
-                    Assert.ThrowsAny<TypeLoadException>(() => AICorpusEditorMgr.Instance.CreateWebImage(panel));
+                    var urls = new System.Collections.Generic.List<string>();
+                    panel.WebImage.GetComponent<NdrWebUIComponent>().OnUrlResponse.AddListener(r => { if (r.action == ResponseAct.UrlChange) urls.Add((string)r.data); });
+
+                    AICorpusEditorMgr.Instance.CreateWebImage(panel);
+                    UcPeer.RunFramesUntil(() => urls.Count > 0);
+
+                    IWebContent page = panel.WebImage.GetComponent<NdrWebUIComponent>().WebComponent.WebContent;
+                    Assert.Equal(panel.uiPanel.sizeDelta, new Vector2(page.Width, page.Height));
+                    Assert.Contains("access_token=AT1&mac_key=KEY1&refresh_token=RT1&user_id=1001", urls[0]);
                 }
             }
             finally

@@ -10,12 +10,11 @@ namespace Tests.Statistic
     public class StatisticManagerTests
     {
         [Fact]
-        public void WithoutTheNativeSdkNothingIsReported()
+        public void TheAnalyticsSdkIsStartedAndTakesTheEvents()
         {
             StatisticManager manager = StatisticManager.Instance;
 
-            // The analytics SDK (libNDDataSdkEx) ships for Windows only.
-            Assert.Throws<DllNotFoundException>(() => manager.Initialize("Plugins", "key", "1.0", "channel", true));
+            Assert.True(manager.Initialize("Plugins", "key", "1.0", "channel", true));
 
             manager.StatisticEvent("open");
             manager.StatisticEvent("open", "file");
