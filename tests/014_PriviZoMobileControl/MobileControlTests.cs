@@ -27,7 +27,7 @@ namespace Tests.MobileControl
 
             bool? started = null;
             MobileControlMgr.Instance.Init(IntPtr.Zero, config, ok => started = ok, "en_US");
-            UcPeer.RunFramesUntil(() => started != null);
+            UcPeer.RunFramesUntil(() => uc.Requests.Length > before && started != null);
 
             Assert.True(Directory.Exists(Path.Combine(config, "MobileConfig")));
             Assert.False(Directory.Exists(Path.Combine(config, "MobileReceFile", "Cache")));
