@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -16,6 +17,7 @@ namespace Player
     ///   type &lt;path&gt; &lt;text&gt;    a click on the input field, then the text typed ("quote" a path that has spaces)
     ///   key &lt;KeyCode&gt;         the key pressed and released
     ///   frames &lt;n&gt;           n frames
+    ///   choose &lt;path&gt;         one more file for the next open-file dialog to answer with (none: the dialog is cancelled)
     ///   quit                   the end (as is the end of the input)
     /// The log (Debug.Log) goes to standard output.
     /// </summary>
@@ -25,6 +27,12 @@ namespace Player
         public const string SCRIPTS_ASSEMBLY = "Assembly-CSharp";
 
         private static bool sStarted;
+
+        /// <summary>
+        /// The user's choice in the open-file dialog of the Windows stand-in (stubs/Win32, comdlg32.c).
+        /// </summary>
+        [DllImport("Win32", CharSet = CharSet.Unicode)]
+        private static extern void UserChoosesFile(string path);
 
         public static int Main(string[] args)
         {
@@ -107,6 +115,9 @@ namespace Player
                         break;
                     case "type":
                         Type(argument);
+                        break;
+                    case "choose":
+                        UserChoosesFile(argument);
                         break;
                     case "key":
                         KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), argument, true);

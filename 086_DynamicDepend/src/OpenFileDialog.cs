@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using UnityEngine;
 
 namespace DynamicDepend
 {
     /// <summary>
     /// The Windows open-file dialog (comdlg32 GetOpenFileName). The filter is in its form, pairs of
-    /// "description\0pattern\0". Other platforms have no such dialog: nothing is chosen there.
+    /// "description\0pattern\0".
     /// </summary>
     public static class OpenFileDialog
     {
@@ -52,16 +51,11 @@ namespace DynamicDepend
         private static extern bool GetOpenFileName(ref OpenFileName ofn);
 
         /// <summary>
-        /// The chosen files (full paths), or null when the user cancels or there is no dialog.
+        /// The chosen files (full paths), or null when the user cancels.
         /// readOnly ticks the dialog's "open as read-only" box.
         /// </summary>
         public static string[] ShowOpenFileDialog(string title, string initialDir, string filter, bool readOnly, bool multiSelect)
         {
-            if (Application.platform != RuntimePlatform.WindowsPlayer && Application.platform != RuntimePlatform.WindowsEditor)
-            {
-                Debug.Log("OpenFileDialog: no open-file dialog on " + Application.platform);
-                return null;
-            }
             OpenFileName ofn = new OpenFileName();
             ofn.lStructSize = Marshal.SizeOf(typeof(OpenFileName));
             ofn.lpstrFilter = filter;

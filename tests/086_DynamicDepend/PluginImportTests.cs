@@ -8,6 +8,7 @@ using Microsoft.CSharp;
 using RenleNix.UISystem;
 using Tests.FrameworkShell;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.DynamicDepend
@@ -45,13 +46,22 @@ public class ZipPluginModule : Tomato.Modularity.IModule
             List<string> log = new List<string>();
             Application.logMessageReceived += (message, stack, type) => log.Add(message);
 
-            StartedProgram.Input("click Canvas/Menu/插件管理", "click Canvas/Menu/插件管理/插件导入");
-            DlgDynamicDepend dialog = FrameworkUIManager.GetInstance().GetPDType<DlgDynamicDepend>();
-            PluginImportUtil.importFinish += dialog.Finish;
+            string dialog = "Canvas/DlgDynamicDepend(Clone)/";
+            StartedProgram.Input("click Canvas/Menu/插件管理", "click Canvas/Menu/插件管理/插件导入", "click " + dialog + "Choose", "click " + dialog + "Confirm");
+            // No file named: the open-file dialog is cancelled, nothing is listed and the import button stays off.
+            Assert.Equal(0, Player.Player.Find(dialog + "Content").transform.childCount);
+            Assert.NotNull(Player.Player.Find(dialog + "Confirm"));
+
+            StartedProgram.Input("choose " + Path.Combine(project, "Imports", "ZipPlugin.zip"), "click " + dialog + "Choose");
+            Assert.Equal("ZipPlugin.zip;", Player.Player.Find(dialog + "Content").GetComponentInChildren<Text>().text);
+            StartedProgram.Input("click " + dialog + "Confirm");
+            // The confirm closes the dialog and waits for the import's end; it imports in the editor or on the Windows
+            // player only (its own check), so the editor's import of the chosen package is called here.
+            Assert.Null(Player.Player.Find(dialog + "Confirm"));
+            Assert.False(File.Exists(Path.Combine(StartedProgram.DataPath, "Managed", "ZipPlugin.dll")));
             PluginImportUtil.Import("Imports/ZipPlugin.zip");
             StartedProgram.Input(
                 "click Canvas/DlgCommonTip(Clone)/Confirm",
-                "click Canvas/DlgDynamicDepend(Clone)/Close",
                 "click Canvas/Menu/ZipPlugin",
                 "click Canvas/Menu/ZipPlugin/Hello");
 
