@@ -31,7 +31,8 @@ namespace Tests.ExtendFileData
                 Assert.Same(parent.transform, root.transform.parent);
                 Assert.Equal(new Vector3(1, 2, 3), root.transform.localPosition);
                 Assert.Equal("averyveryl...ame.docx", root.transform.Find("FileName").GetComponent<Text>().text);
-                Assert.NotNull(root.transform.Find("IconImg").GetComponent<RawImage>());
+                // The file type's icon from the shell (a blank one here: art is not drawn).
+                Assert.Equal(32, root.transform.Find("IconImg").GetComponent<RawImage>().texture.width);
             }
             finally
             {
