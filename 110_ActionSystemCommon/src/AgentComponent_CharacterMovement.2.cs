@@ -583,7 +583,7 @@ namespace ActionSystemCommon
                 return;
             }
 
-            if (Owner.roleType == Agent.RoleType.RoleAutonomousProxy ||
+            if (Owner.roleType == Agent.RoleType.AutonomousProxy ||
                 AgentSystem.AgentSystem.singleton.bStandAlone)
             {
                 Acceleration = ScaleInputAcceleration(InputVector);
@@ -611,9 +611,9 @@ namespace ActionSystemCommon
 
                 Move();
             }
-            else if (Owner.roleType == Agent.RoleType.RoleSimulatedProxy)
+            else if (Owner.roleType == Agent.RoleType.SimulatedProxy)
             {
-                Debug.Log("roleType="+Agent.RoleType.RoleSimulatedProxy);
+                Debug.Log("roleType="+Agent.RoleType.SimulatedProxy);
                 SimulatedMovement((float)DeltaTime);
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using AgentAttributeInCSharp;
 using NLua;
 using UnityEngine;

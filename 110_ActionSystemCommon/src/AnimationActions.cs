@@ -79,7 +79,7 @@ namespace ActionSystemCommon
             m_AnimAction.GetParam<PlayAnimationAction.Param>().weight = weight;
             m_AnimAction.GetParam<PlayAnimationAction.Param>().speed = speed;
             m_AnimAction.GetParam<PlayAnimationAction.Param>().isMix = isMix;
-            m_AnimAction.GetParam<PlayAnimationAction.Param>().interuptMode = InteruptMode.Normal;
+            m_AnimAction.GetParam<PlayAnimationAction.Param>().interuptMode = InteruptMode.StopPrev;
             return m_AnimAction.Play();
         }
 
@@ -99,7 +99,7 @@ namespace ActionSystemCommon
             m_AnimAction.GetParam<PlayAnimationAction.Param>().weight = weight;
             m_AnimAction.GetParam<PlayAnimationAction.Param>().speed = speed;
             m_AnimAction.GetParam<PlayAnimationAction.Param>().isMix = isMix;
-            m_AnimAction.GetParam<PlayAnimationAction.Param>().interuptMode = InteruptMode.Normal;
+            m_AnimAction.GetParam<PlayAnimationAction.Param>().interuptMode = InteruptMode.StopPrev;
             return m_AnimAction.Play();
         }
 

@@ -74,7 +74,7 @@ namespace ActionSystemCommon
         {
             ResFactory.Instance.GetAssetFile(resId, x =>
             {
-                ResFactory.Instance.LoadRes(LoaderResType.ANIMATIONCLIP, resId, baseData =>
+                ResFactory.Instance.LoadRes(LoaderResType.Animation, resId, baseData =>
                 {
                     AnimationClip clip = baseData.Get() as AnimationClip;
                     PlayAnimationClip(clip, weight, speed, isMix);
@@ -117,7 +117,7 @@ namespace ActionSystemCommon
                 if (m_Param.isLoop)
                     PlayAnimationClip(m_Param.clip, m_Param.weight, 1f, false);
                 else
-                    Status = ActionStatus.Finish;
+                    Status = ActionStatus.Stop;
             }
         }
 

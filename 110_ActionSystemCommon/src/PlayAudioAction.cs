@@ -70,7 +70,7 @@ namespace ActionSystemCommon
         {
             ResFactory.Instance.GetAssetFile(resId, x =>
             {
-                ResFactory.Instance.LoadResByPath(LoaderResType.MEDIA_MEMORY, x.LocalPath, baseData =>
+                ResFactory.Instance.LoadResByPath(LoaderResType.AudioClip, x.LocalPath, baseData =>
                 {
                     AudioClip clip = baseData.Get() as AudioClip;
                     if (clip == null)
@@ -98,7 +98,7 @@ namespace ActionSystemCommon
                 if (!m_Audio.isPlaying)
                 {
                     _lastPlayState = false;
-                    Status = ActionStatus.Finish;
+                    Status = ActionStatus.Stop;
                 }
             }
         }

@@ -66,7 +66,7 @@ namespace Tests.Model
             Assert.Same(page.transform, item.Root.transform.parent);
             Transform model = item.Root.transform.Find("Chair(Clone)");
             Assert.NotNull(item.Root.GetComponent<BoxCollider>());
-            Assert.NotNull(item.Root.GetComponent<AnimationPlayer>());
+            Assert.NotNull(item.Root.GetComponent<PriviZo.Model.AnimationPlayer>());
             Assert.Equal(item.Root.transform.localRotation, data.originQua);
             item.EnableModel(false);
             Assert.False(model.gameObject.activeSelf);
@@ -100,7 +100,7 @@ namespace Tests.Model
             anims.animItems.Add(wave);
             anims.animItems.Add(spin);
             ItemModel item = Create(new ItemDataModel { AbsolutePath = chair, model3DAnimInfo = anims });
-            AnimationPlayer player = item.Root.GetComponent<AnimationPlayer>();
+            PriviZo.Model.AnimationPlayer player = item.Root.GetComponent<PriviZo.Model.AnimationPlayer>();
             var logs = new List<string>();
             Application.LogCallback onLog = (text, stack, type) => logs.Add(text);
             Application.logMessageReceived += onLog;

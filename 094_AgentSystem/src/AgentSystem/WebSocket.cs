@@ -89,7 +89,7 @@ namespace AgentSystem
 
         void KickOut()
         {
-            CloseByKickOut();
+            Sessions.CloseSession(ID);
         }
 
         string GetIp()
