@@ -56,7 +56,7 @@ namespace AgentSystemAction
         {
             // T must have a constructor taking a GameObject; the base constructor attaches the
             // controller.
-            return (T)Activator.CreateInstance(typeof(T), go);
+            return (T)Activator.CreateInstance(typeof(T), new object[] { go });
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace AgentSystemAction
             Type type = Type.GetType(actionClass);
             if (type != null && typeof(GOAsyncActionBase).IsAssignableFrom(type))
             {
-                return Activator.CreateInstance(type, go) as GOAsyncActionBase;
+                return Activator.CreateInstance(type, new object[] { go }) as GOAsyncActionBase;
             }
 
             return null;

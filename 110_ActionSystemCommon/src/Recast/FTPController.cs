@@ -129,6 +129,7 @@ namespace ActionSystemCommon.Recast
             para.progress = process;
             para.shareMapId = ShareMapId;
             para.MapId = MapId;
+            UnityEngine.Debug.LogFormat("FTP download {0}: {1}", para.name, para.progress);
         }
 
         void DownProcessinUI(float process)
@@ -138,6 +139,7 @@ namespace ActionSystemCommon.Recast
             para.progress = process;
             para.shareMapId = ShareMapId;
             para.MapId = MapId;
+            UnityEngine.Debug.LogFormat("FTP download {0}: {1}", para.name, para.progress);
         }
 
         public bool UploadFolder(string FtpPath, string MyPath)
