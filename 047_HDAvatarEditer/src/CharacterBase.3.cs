@@ -591,7 +591,7 @@ namespace HDAvatarEditer
                         ResId? r = Data.GetMorphResIdByName(morph.MorphName);
 
                         if (r.HasValue) {
-                            tempMorph = CharacterResInfo.GetFileName(r.ToStr());
+                            tempMorph = CharactorResInfo.GetFileName(r.Value.GetLocalOrNetGuid());
                             tresids.Add(r.Value);
                         } else
                             Debug.LogError("load Body resource but first modify morph data error==" + morph.ToString());
@@ -599,7 +599,7 @@ namespace HDAvatarEditer
                     {
                         ResId? r = Data.GetMorphResIdByName(morph.MorphName);
                         if (r.HasValue) {
-                            tempMorph = CharacterResInfo.GetFileName(r.ToStr());
+                            tempMorph = CharactorResInfo.GetFileName(r.Value.GetLocalOrNetGuid());
                             tresids.Add(r.Value);
                         } else
                             Debug.LogError("load head resource but first modify morph data error==" + morph.ToString());
@@ -609,7 +609,7 @@ namespace HDAvatarEditer
                     {
                         ResId? eRes = Data.GetEyeBrowResIdByName(eye.MorphName);
                         if (eRes.HasValue) {
-                            tempEyebrow = CharacterResInfo.GetFileName(eRes.ToStr());
+                            tempEyebrow = CharactorResInfo.GetFileName(eRes.Value.GetLocalOrNetGuid());
                             tresids.Add(eRes.Value);
                         } else
                             Debug.LogError("load head resource but first modify eye height error==" + eye.ToString());

@@ -622,6 +622,7 @@ namespace HDAvatarEditer
 				AreaMaskInfo maskArea = texmask.Value.MaskAreaInfo;
 
 				ColorRangeInfo colorInfo = new ColorRangeInfo(i, texres.Value.texinst, texmask.Value.texinst, texmask.Value.MaskAreaInfo, texmask.Value.Resid);
+				colorInfo.meshName = part.part.model.name;
 
 				if (!cinfos.Contains(colorInfo))
 					cinfos.Add(colorInfo);

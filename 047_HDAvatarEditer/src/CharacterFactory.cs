@@ -314,7 +314,7 @@ namespace HDAvatarEditer
                 return;
             }
             // The style is always Normal here, whatever style the character is later built with.
-            HDModuleHandle.ResMgr.LoadResByGuid(id, ResStyle.Normal.ToString(), lod, (DownLoadResultData result) =>
+            HDModuleHandle.ResMgr.LoadResByGuid(id, ResStyle.NONE.ToString(), lod, (DownLoadResultData result) =>
             {
                 if (!string.IsNullOrEmpty(result.error))
                 {

@@ -2,6 +2,7 @@ using CommonUtility;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using static HDAvatarEditer.HDAvartarModule;
@@ -83,6 +84,56 @@ namespace HDAvatarEditer
         public List<ResToLoaderInfo> GetResInfoList()
         {
             return ResInfoList;
+        }
+
+        /// <summary>
+        /// The modifiers that hang on the role's meshes (morphs and eyebrows): a change of the
+        /// parts under them has to take them along.
+        /// </summary>
+        public List<IModifierData> ModifierConnect
+        {
+            get { return Modifierdatalist.FindAll(m => m.Type == MODIFIER_TYPE.Morph || m.Type == MODIFIER_TYPE.Eyebrow); }
+        }
+
+        /// <summary>
+        /// The role type a role has when nothing else says: the standard physique, Origin.
+        /// </summary>
+        public static string GetRoleType()
+        {
+            return PHYSIQUE_TYPE.Origin.ToString();
+        }
+
+        /// <summary>
+        /// The colour-mask textures of every cloth material of the role's parts, one per material
+        /// slot, named as GetColorMaskTextureName names them from the part's model name; a name
+        /// the role's resource list holds keeps that entry's id.
+        /// </summary>
+        public void QueryAllColorMaskResID(string style, ResourceProviderMgr mgr, out ResId[] resids)
+        {
+            var ids = new List<ResId>();
+            foreach (var part in RoleParts)
+            {
+                if (string.IsNullOrEmpty(part.RolepartPath))
+                    continue;
+                var model = System.IO.Path.GetFileNameWithoutExtension(part.RolepartPath);
+                List<RoleMatColorInfo> matinfos = null;
+                if (!string.IsNullOrEmpty(part.ExtraRoleMatColorInfos))
+                    matinfos = LitJson.JsonMapper.ToObject<List<RoleMatColorInfo>>(part.ExtraRoleMatColorInfos);
+                var indexes = new List<int>();
+                if (matinfos != null)
+                    indexes.AddRange(matinfos.Select(m => m.MatIndex));
+                if (part.ModifyColorDatas != null)
+                    indexes.AddRange(part.ModifyColorDatas.Keys);
+                foreach (var i in indexes.Distinct())
+                {
+                    var name = GetColorMaskTextureName(model, i);
+                    var known = ResInfoList.FindIndex(r => r.resid.Equal(name));
+                    var id = known == -1 ? new ResId("", name, RESTYPE.assetbundle.ToString()) : ResInfoList[known].resid;
+                    if (!ids.Exists(r => r.Equal(id)))
+                        ids.Add(id);
+                }
+            }
+            resids = ids.ToArray();
         }
         /// <summary>
         /// Writes the file in the same element order and names that DeserializeCharacterInfo reads,

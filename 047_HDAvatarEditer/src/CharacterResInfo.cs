@@ -652,6 +652,41 @@ namespace HDAvatarEditer
             }
            
         }
+        /// <summary>
+        /// The resource a loaded morph was made from, found by the morph's name; null when the
+        /// role has no such morph.
+        /// </summary>
+        public ResId? GetMorphResIdByName(string name)
+        {
+            var morph = MorphDatas.GetData(name);
+            if (!morph.HasValue || morph.Value.RelativeResIdList == null || morph.Value.RelativeResIdList.Count == 0)
+                return null;
+            return morph.Value.RelativeResIdList[0];
+        }
+
+        /// <summary>
+        /// The resource of the role's eyebrow whose local name is the given name; null when the
+        /// role's eyebrow has none such.
+        /// </summary>
+        public ResId? GetEyeBrowResIdByName(string name)
+        {
+            if (!EyeBrowData.HasValue || EyeBrowData.Value.RelativeResIdList == null)
+                return null;
+            int index = EyeBrowData.Value.RelativeResIdList.FindIndex(r => r.Equal(name));
+            if (index == -1)
+                return null;
+            return EyeBrowData.Value.RelativeResIdList[index];
+        }
+
+        /// <summary>
+        /// The file name of a resource name or path, e.g. "a/b/morph01.assetbundle" gives
+        /// "morph01.assetbundle".
+        /// </summary>
+        public static string GetFileName(string resname)
+        {
+            return string.IsNullOrEmpty(resname) ? resname : System.IO.Path.GetFileName(resname);
+        }
+
         //记录当前获取的所有资源id -strGuid，m_nVersion
         public List<ResId> GetAllResIds()
         {

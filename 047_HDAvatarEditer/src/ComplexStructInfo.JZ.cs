@@ -133,7 +133,16 @@ namespace HDAvatarEditer{
         public string rootParCateCode;
         public string NetResReflectInfoGuid;
     }
-    public struct LiftShoeBoneInfo { }
+    /// <summary>
+    /// A shoe's lift file: the blend shape that lifts the shoe mesh, its step count, and the bone
+    /// changes at full lift.
+    /// </summary>
+    public struct LiftShoeBoneInfo
+    {
+        public string BSName;
+        public int BSCount;
+        public List<ChangeBoneInfo> DeltaBoneInfos;
+    }
     public struct LoadModuleInitTime { }
     public struct ReletiveModifierInfo
     {

@@ -502,6 +502,10 @@ namespace HDAvatarEditer{
 		public string Platform;
 		public string ResName;
         public int lod;
+        /// <summary>
+        /// The role part the resource was loaded for, when a role's load asked for it.
+        /// </summary>
+        public LoadPartData LoadPartData;
 	}
 
     /// <summary>

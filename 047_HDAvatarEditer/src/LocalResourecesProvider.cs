@@ -115,7 +115,7 @@ namespace HDAvatarEditer
                 string stylePath = HDAvartarModule.HDModuleHandle.ResMgr.GetRoleStyleProxy()?.GetLocalCategoryPath(style);
                 localpath = string.Format("{0}/{1}/{2}/{2}", stylePath, category, item);
 
-                GarreLor.DownloadData resource = new GarreLor.DownloadData("", item, GarreLor.LODValue.LOD0, "", localpath, "", GarreLor.ResStyle.Lage, false, "", "");
+                GarreLor.DownloadData resource = new GarreLor.DownloadData("", item, GarreLor.LODValue.LOD0, "", localpath, "", GarreLor.ResStyle.NONE, false, "", "");
                 requestcharacterInfo.downLoadList.Add(resource);
             }
             if (requestcharacterInfo.downLoadList.Count == 0)
@@ -185,7 +185,7 @@ namespace HDAvatarEditer
                 }
                
 
-                GarreLor.DownloadData resource = new GarreLor.DownloadData("", guid.LocalResName, ResourceProviderMgr.GetLodTypeByInt(lod), "", localpath, "", GarreLor.ResStyle.Lage, false, "", "");
+                GarreLor.DownloadData resource = new GarreLor.DownloadData("", guid.LocalResName, ResourceProviderMgr.GetLodTypeByInt(lod), "", localpath, "", GarreLor.ResStyle.NONE, false, "", "");
                 resource.Id = guid.LocalResName;
                 // error is still empty here, because every branch that sets it also skips the
                 // item.

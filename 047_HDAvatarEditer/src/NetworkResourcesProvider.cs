@@ -1041,7 +1041,7 @@ namespace HDAvatarEditer
         /// </summary>
         public string GetLogoLocalPath(ResId resid, string style, int lod)
         {
-            LogoModel model = new LogoModel(resid.Netguid, LogoType.Illustration, CameraPos.Front, LogoSize.Normal, false);
+            LogoModel model = new LogoModel(resid.Netguid, LogoType.Preview, CameraPos.Camera0, LogoSize.NONE, false);
 
             return ResFactory.Instance.GetLogoPathByModel(model);
         }

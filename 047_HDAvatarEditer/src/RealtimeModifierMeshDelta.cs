@@ -261,7 +261,7 @@ namespace HDAvatarEditer
                 var resId = new ResId("", MeshDeltaID, RESTYPE.XmlFile.ToString());
                 var p1 = new Promise<object>((p, data1) =>
                 {
-                    Owner.DownLoadMorph(resId, () => { p.Resolve(null); });
+                    Owner.DownLoadMorph(resId, () => { p.Resolve(null); }, 0f);
                 });
                 p1.Start();
                 promises.Add(p1);
@@ -829,7 +829,7 @@ namespace HDAvatarEditer
             // The part is matched by PartName here but by model name in the GPU path.
             var Matrixes = CaculateAllBonesMatrixes(part.BoneNames, TempPart.isinflueceByModelBone);
             Vector3[] outputvertices = new Vector3[data.InputVertices.Length];
-            VertexProcessHelper.SkinVertex(data.InputVertices, part.BoneWeights, Matrixes, out outputvertices);
+            VertexProcessHelper.SkinVertex(data.InputVertices, part.BoneWeights, Matrixes, ref outputvertices);
             data.SetInputVertices(outputvertices);
         }
         /// <summary>

@@ -188,7 +188,7 @@ namespace HDAvatarEditer
                         temp.Value = 0;
                     }
                     Owner.Data.DMapDatas.UpdateData(temp);
-                    ModifierDataDmap ddata;
+                    ModifierDataDmap ddata = default(ModifierDataDmap);
                     ddata.DmapId = MeshDeltaID;
                     ddata.value = (weight > 0f) ? weight : 0;
                     ddata.isfatty = 1;
@@ -210,7 +210,7 @@ namespace HDAvatarEditer
                         dmapdatathintemp.Value = weight * -1f;
                     }
                     Owner.Data.DMapDatas.UpdateData(dmapdatathintemp);
-                    ModifierDataDmap ddatathin;
+                    ModifierDataDmap ddatathin = default(ModifierDataDmap);
                     ddatathin.DmapId = MeshDeltaID;
                     ddatathin.value = (weight > 0f) ? 0 : weight * -1f;
                     ddatathin.isfatty = 0;

@@ -2524,6 +2524,57 @@ namespace HDAvatarEditer
             this.RProvider.LoadResByGuid(guid, callback, style, lod);
         }
 
+        /// <summary>
+        /// Downloads every id (ECharacterStyle.CS_Full: all of them are the role's) in the style
+        /// and LOD of the role the link holds, loads each downloaded asset (into the resource
+        /// cache when isCache), and reports each result with the role part it belongs to. The
+        /// link counts the loads still running.
+        /// </summary>
+        public void LoadAndCacheResAll(ResId[] ids, ECharacterStyle charStyle, Action<DownLoadResultData> callback, bool isCache, ResLink link)
+        {
+            if (ids == null)
+                return;
+            var owner = link == null ? null : link.Owner;
+            string style = owner != null ? owner.CharacterStyle : (MultipleStyles != null && MultipleStyles.Length > 0 ? MultipleStyles[0] : "");
+            int lod = owner != null ? owner.CharacterLodLevel : 0;
+            foreach (var id in ids)
+            {
+                var resid = id;
+                if (link != null) link.Add();
+                var partData = new LoadPartData();
+                partData.part.resid = resid;
+                if (owner != null && owner.AvatarRole != null)
+                {
+                    foreach (var p in owner.AvatarRole.ModelsInBody)
+                    {
+                        var skin = p.model == null ? null : p.model.GetComponentInChildren<SkinnedMeshRenderer>();
+                        if (skin == null) continue;
+                        for (int i = 0; i < skin.sharedMaterials.Length; i++)
+                        {
+                            if (!resid.Equal(CharacterInfo.GetColorMaskTextureName(p.model.name, i))) continue;
+                            partData.part.PartName = string.IsNullOrEmpty(p.SubPartName) ? p.PartName : p.SubPartName;
+                            partData.part.PartType = p.PartName;
+                        }
+                    }
+                }
+                LoadResByGuid(resid, style, lod, result =>
+                {
+                    result.LoadPartData = partData;
+                    if (!string.IsNullOrEmpty(result.error))
+                    {
+                        callback?.Invoke(result);
+                        return;
+                    }
+                    ResourceFactory.LoadAsset(new ResId(result.Netguid, result.ResName, resid.ResType), (r, s, l, objs) =>
+                    {
+                        if (objs == null || objs.Length == 0)
+                            result.error = "load " + resid.GetidInfoforPrint() + " failed";
+                        callback?.Invoke(result);
+                    }, isCache, style, lod);
+                });
+            }
+        }
+
         public void LoadResByGuidList(List<ResId> guids, string style, int lod, LoadResourcelistFinished callback)
         {
             this.RProvider.LoadResByGuidlist(guids, style, lod, callback);

@@ -38,6 +38,14 @@ namespace HDAvatarEditer
                 return "";
             }
         }
+        /// <summary>
+        /// The ids as a list of their own, in the same order.
+        /// </summary>
+        public static List<ResId> ResId2List(IEnumerable<ResId> ids)
+        {
+            return ids == null ? new List<ResId>() : new List<ResId>(ids);
+        }
+
         public bool isEmpty()
         {
             return string.IsNullOrEmpty(Netguid) && string.IsNullOrEmpty(LocalResName);
@@ -100,6 +108,10 @@ namespace HDAvatarEditer
         /// 多少以及如何进行遮罩
         /// </summary>
         public AreaMaskInfo maskInfo;
+        /// <summary>
+        /// The name of the part model whose material this is.
+        /// </summary>
+        public string meshName;
 
         public ColorRangeInfo(int InMatIndex,Texture2D InMainTexture,Texture2D InMaskTexture,AreaMaskInfo InMaskInfo, ResId InMaskTexResID)
         {
