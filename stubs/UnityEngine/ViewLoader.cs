@@ -10,7 +10,9 @@
 // of any access are set, before any script of the copy runs. Any other asset is {"type": "Full.Type.Name"} with optional
 // "fields", and for a TextAsset "text" or "file" (a path from the JSON file's folder). Art (textures, sprites, meshes,
 // materials, shaders, sounds, fonts...) is never drawn: a blank placeholder of the asked type stands in for it; a field of
-// an art type given a string (e.g. a renderer's "sharedMaterials": ["Body"]) gets a placeholder of that name.
+// an art type given a string (e.g. a renderer's "sharedMaterials": ["Body"]) gets a placeholder of that name; one given an
+// asset entry ({"type": "UnityEngine.Mesh", "fields": {"vertices": [[0, 0, 0], ...]}}) gets that asset, and a struct field
+// given an object ({"boneIndex0": 0, "weight0": 1}) gets a struct with those fields.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -242,6 +244,18 @@ namespace UnityEngine
                     return found.gameObject;
                 }
                 return type.IsInstanceOfType(found) ? found : found.GetComponent(type);
+            }
+            // An asset described in place (e.g. a renderer's "sharedMesh": {"type": "UnityEngine.Mesh", "fields": {...}}), or a
+            // struct by its fields (e.g. a BoneWeight {"boneIndex0": 0, "weight0": 1}).
+            if (reference != null && reference.ContainsKey("type"))
+            {
+                return Make(reference, type.Name, null);
+            }
+            if (reference != null && type.IsValueType)
+            {
+                object boxed = Activator.CreateInstance(type);
+                SetFields(boxed, reference, root);
+                return boxed;
             }
             List<object> items = json as List<object>;
             if (items != null)
