@@ -5,6 +5,7 @@ using HDAvatarEditer;
 using Tests.Resources;
 using UnityEngine;
 using Xunit;
+using CharacterInfo = HDAvatarEditer.CharacterInfo;
 
 namespace Tests.HDAvatarEditer
 {
@@ -44,6 +45,65 @@ namespace Tests.HDAvatarEditer
             Assert.All(skin.bones, b => Assert.True(b.IsChildOf(root)));
             Assert.Equal(3, skin.sharedMesh.vertexCount);
             Assert.NotNull(role.AvatarRole.GetComponent<Animator>().avatar);
+        }
+
+        [Fact]
+        public void AShoeDownloadedForTheRoleIsCombinedOntoItsSkeleton()
+        {
+            CharacterBase role = Build("Bea", "Body", "Body01.assetbundle");
+            string shoe = fixture.Put("Shoe01.xml", "config_realistic", System.Text.Encoding.UTF8.GetBytes(AvatarFixture.RoleXml("Shoe01", "Shoe", "Shoe01.assetbundle")));
+            string error = "not finished";
+            role.ChangeEditorShoes(new ResId(shoe, "Shoe01.xml", "XmlFile"), e => error = e);
+            ResourceServerFixture.RunFramesUntil(() => error != "not finished");
+
+            Assert.Null(error);
+            Assert.Equal(new[] { "Body", "Shoe" }, role.CharacterSerializedata.RoleParts.Select(p => p.type).OrderBy(t => t));
+            SkinnedMeshRenderer skin = role.AvatarRole.ModelsInBody.Single(p => p.PartName == "Shoe").model.GetComponent<SkinnedMeshRenderer>();
+            Assert.All(skin.bones, b => Assert.True(b.IsChildOf(role.AvatarRole.RootBone)));
+            Assert.Equal(2, role.AvatarRole.ModelsInBody.Count);
+        }
+
+        [Fact]
+        public void APartKeepsItsGivenBlendShapeThroughARebuildAndGetsItBackAfterTemporaryShapes()
+        {
+            CharacterBase role = Build("Cleo", "Body", "Body01.assetbundle");
+            Vector3[] up = { Vector3.up, Vector3.up, Vector3.up };
+            role.ExtraBSInfos["Body"] = new List<BlendShapeData> { new BlendShapeData { Name = "Smile", DeltaVertices = up, DeltaNormals = new Vector3[3], DeltaTangents = new Vector3[3], Weight = 0.5f } };
+            bool done = false;
+            role.ChangeBodyParts(new[] { new ResId("", "Body01.assetbundle") }, () => done = true);
+            ResourceServerFixture.RunFramesUntil(() => done);
+
+            SkinnedMeshRenderer skin = role.AvatarRole.ModelsInBody.Single(p => p.PartName == "Body").model.GetComponent<SkinnedMeshRenderer>();
+            Assert.Equal(0, skin.sharedMesh.GetBlendShapeIndex("Smile"));
+            Assert.Equal(50f, skin.GetBlendShapeWeight(0));
+            int frown = role.AvatarRole.AddBlendShape("Body", "Frown", up, new Vector3[3]);
+            role.AvatarRole.SetBlendShapeWeight("Body", frown, 1f);
+            Assert.Equal(100f, skin.GetBlendShapeWeight(1));
+            role.AvatarRole.ClearBlendShapesForModify();
+            Assert.Equal(1, skin.sharedMesh.blendShapeCount);
+            Assert.Equal(50f, skin.GetBlendShapeWeight(skin.sharedMesh.GetBlendShapeIndex("Smile")));
+        }
+
+        [Fact]
+        public void ASavedRoleKeepsItsPartsAndResourcesAndBuildsAgain()
+        {
+            CharacterBase role = Build("Dora", "Body", "Body01.assetbundle");
+            string saved = Path.Combine(fixture.Res.Platform.Folder, "saved", "Dora2.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            role.SaveRole(AvatarFixture.Style, saved, "", "casual,red");
+
+            var info = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(saved, ref info));
+            Assert.Equal("Dora2", info.RoleName);
+            Assert.Equal("Skeleton_Woman.assetbundle", info.SkeltonGuid);
+            Assert.Equal("Body01.assetbundle", info.RoleParts.Single().RolepartPath);
+            Assert.Contains(info.ResInfoList, r => r.resid.LocalResName == "Body01.assetbundle" && r.LoaderName == typeof(BodyPartLoaderWorker).FullName);
+            Assert.Equal(new[] { "casual", "red" }, File.ReadAllLines(Path.ChangeExtension(saved, ".tag")));
+            bool done = false;
+            CharacterBase again = null;
+            CharacterFactory.LoadRole(saved, 0, false, (ok, r, e) => { again = r; done = true; });
+            ResourceServerFixture.RunFramesUntil(() => done);
+            Assert.Equal("Body", again.AvatarRole.ModelsInBody.Single().PartName);
         }
     }
 }
