@@ -48,7 +48,7 @@ namespace AgentSystemExtension
 
             // The guid is wrapped as a PLUGIN resource and put into a slot; only success is
             // logged.
-            character.ChangeSlot(new ResId(guid, "", RESTYPE.PLUGIN.ToString()), ()
+            character.ChangeSlot(new ResId(guid, "", RESTYPE.assetbundle.ToString()), ()
                 =>
             {
                 Debug.Log("ChangeSlot success");

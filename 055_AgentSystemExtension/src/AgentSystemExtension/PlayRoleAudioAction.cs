@@ -66,7 +66,7 @@ namespace AgentSystemExtension
         {
             ResFactory.Instance.GetAssetFile(resId, (DownloadData x) =>
             {
-                ResFactory.Instance.LoadRes(LoaderResType.AUDIO, resId, (ResLoaderData baseData) =>
+                ResFactory.Instance.LoadRes(LoaderResType.AudioClip, resId, (ResLoaderData baseData) =>
                 {
                     AudioClip audioClip = baseData.Get() as AudioClip;
                     if(audioClip == null)

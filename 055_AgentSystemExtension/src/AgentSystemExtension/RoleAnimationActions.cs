@@ -55,7 +55,7 @@ namespace AgentSystemExtension
         {
             ResFactory.Instance.GetAssetFile(resId, (DownloadData x) =>
             {
-                ResFactory.Instance.LoadRes(GarreLor.LoaderResType.ANIMATION, resId, (ResLoaderData baseData) =>
+                ResFactory.Instance.LoadRes(GarreLor.LoaderResType.Animation, resId, (ResLoaderData baseData) =>
                 {
                     AnimationClip clip = baseData.Get() as AnimationClip;
                     this.PlayAnimationClip(clip);
@@ -72,7 +72,7 @@ namespace AgentSystemExtension
         {
             ResFactory.Instance.GetAssetFile(resId, (DownloadData x) =>
             {
-                ResFactory.Instance.LoadRes(GarreLor.LoaderResType.ANIMATION, resId, (ResLoaderData baseData) =>
+                ResFactory.Instance.LoadRes(GarreLor.LoaderResType.Animation, resId, (ResLoaderData baseData) =>
                 {
                     AnimationClip clip = baseData.Get() as AnimationClip;
                     // The Character is checked only after the load completes, so a missing

@@ -141,7 +141,7 @@ namespace HDAvatarPlugin
             // third flag it is a file path.
             if (!buildByXmlPath)
             {
-                progress = CharacterFactory.LoadRole(new ResId(buildParam, "", RESTYPE.XML.ToString()), lod, isShowShadow, (bool isSuccess, CharacterBase role, List<string> errMsg) =>
+                progress = CharacterFactory.LoadRole(new ResId(buildParam, "", RESTYPE.XmlFile.ToString()), lod, isShowShadow, (bool isSuccess, CharacterBase role, List<string> errMsg) =>
                  {
                      // role is dereferenced even when isSuccess is false, so a null role on
                      // failure throws here.
