@@ -50,14 +50,14 @@ namespace HDAvatarEditer
         public Progress CreateCharacterRole(string xmlPath, int lod, bool isSupportEdit, OnCreateCharacterFinished callback)
         {
             BeginBuild(lod, isSupportEdit);
-            CharacterInfo info = new CharacterInfo();
-            string error = CharacterInfo.DeserializeCharacterInfo(xmlPath, ref info);
+            CharacterInfo check = new CharacterInfo();
+            string error = CharacterInfo.DeserializeCharacterInfo(xmlPath, ref check);
             if (!string.IsNullOrEmpty(error))
             {
                 callback?.Invoke(false, this, new List<string>() { error });
                 return roleProgress;
             }
-            info.RoleParts.Clear();
+            CharacterInfo info = new CharacterInfo();
             DeserializeRolePartsToCharacterInfo(xmlPath, ref info);
             return CreateCharacterRole(info, lod, isSupportEdit, callback);
         }

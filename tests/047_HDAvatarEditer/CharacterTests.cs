@@ -85,7 +85,7 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
-        public void ASavedRoleKeepsItsPartsAndResourcesAndBuildsAgain()
+        public void ASavedRoleKeepsItsPartsAndResourcesAndBuildsAgainFromTheLibrary()
         {
             CharacterBase role = Build("Dora", "Body", "Body01.assetbundle");
             string saved = Path.Combine(fixture.Res.Platform.Folder, "saved", "Dora2.xml");
@@ -99,9 +99,10 @@ namespace Tests.HDAvatarEditer
             Assert.Equal("Body01.assetbundle", info.RoleParts.Single().RolepartPath);
             Assert.Contains(info.ResInfoList, r => r.resid.LocalResName == "Body01.assetbundle" && r.LoaderName == typeof(BodyPartLoaderWorker).FullName);
             Assert.Equal(new[] { "casual", "red" }, File.ReadAllLines(Path.ChangeExtension(saved, ".tag")));
+            string id = fixture.Put("Dora2.xml", "config_realistic", File.ReadAllBytes(saved));
             bool done = false;
             CharacterBase again = null;
-            CharacterFactory.LoadRole(saved, 0, false, (ok, r, e) => { again = r; done = true; });
+            CharacterFactory.LoadRole(new ResId(id, "", "XmlFile"), 0, false, (ok, r, e) => { again = r; done = true; });
             ResourceServerFixture.RunFramesUntil(() => done);
             Assert.Equal("Body", again.AvatarRole.ModelsInBody.Single().PartName);
         }
