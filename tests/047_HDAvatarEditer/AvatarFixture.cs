@@ -29,10 +29,19 @@ namespace Tests.HDAvatarEditer
             {
                 names[part + ".assetbundle"] = Put(part + ".assetbundle", package, Encoding.UTF8.GetBytes(Bundle(part)));
             }
+            // The shoe's lift: at full lift the spine rises by 0.1.
+            var lift = new MemoryStream();
+            new System.Xml.Serialization.XmlSerializer(typeof(LiftShoeBoneInfo)).Serialize(lift, new LiftShoeBoneInfo
+            {
+                BSName = "ShoeLift_BS",
+                BSCount = 5,
+                DeltaBoneInfos = new List<ChangeBoneInfo> { new ChangeBoneInfo("Bip001 Spine", new Vector3(0f, 0.1f, 0f), Quaternion.identity, Vector3.one) }
+            });
+            names["ShoeLift.xml"] = Put("ShoeLift.xml", "config_realistic", lift.ToArray());
             var common = new JObject
             {
                 ["RoleStyleConfig"] = Entry("RoleStyleConfig_Realistic.xml", "<RoleStyleDescriptor><StyleName StyleName=\"Realistic\"/><Parts>"
-                    + PartXml("Body", true) + PartXml("Shoe", false) + "</Parts></RoleStyleDescriptor>"),
+                    + PartXml("Body", true) + PartXml("Shoe", false, "<InfoToLiftShoeBone InfoToLiftShoeBone=\"ShoeLift.xml\"/>") + "</Parts></RoleStyleDescriptor>"),
                 ["BoneMappingConfig"] = Entry("BoneMappingConfig_Realistic.xml", "<BoneRetargetConfig><BonesRetargetConfig><BoneRetargetInfo>"
                     + "<HumanName HumanName=\"Hips\"/><boneName boneName=\"Bip001 Pelvis\"/></BoneRetargetInfo></BonesRetargetConfig></BoneRetargetConfig>"),
                 ["ShaderConfig"] = Entry("ShaderConfig_Realistic.xml", "<ShaderInfos/>"),
@@ -109,9 +118,9 @@ namespace Tests.HDAvatarEditer
             return new JArray(new JObject { ["netguid"] = Put(name, "config_realistic", Encoding.UTF8.GetBytes(xml)), ["localguid"] = name });
         }
 
-        private static string PartXml(string name, bool required)
+        private static string PartXml(string name, bool required, string more = "")
         {
-            return "<RolePartDescriptor><PartName PartName=\"" + name + "\"/><isRequired isRequired=\"" + (required ? "true" : "false") + "\"/></RolePartDescriptor>";
+            return "<RolePartDescriptor><PartName PartName=\"" + name + "\"/><isRequired isRequired=\"" + (required ? "true" : "false") + "\"/>" + more + "</RolePartDescriptor>";
         }
 
         /// <summary>

@@ -64,6 +64,22 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void AShoeLiftRaisesTheSkeletonByItsShareOfTheLiftFile()
+        {
+            CharacterBase role = Build("Eva", "Body", "Body01.assetbundle");
+            Transform spine = role.AvatarRole.RootBone.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+            Vector3 before = spine.localPosition;
+            bool done = false;
+            role.ModifyShoesInfo(0.5f, () => done = true);
+            ResourceServerFixture.RunFramesUntil(() => done);
+
+            spine = role.AvatarRole.RootBone.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+            Assert.Equal(before.y + 0.05f, spine.localPosition.y, 4);
+            var lift = (ModifierDataShoesInfo)role.CharacterSerializedata.Modifierdatalist.Single(m => m.Type == MODIFIER_TYPE.ShoesInfo);
+            Assert.Equal("ShoeLift_BS", lift.MeshDeltaName);
+        }
+
+        [Fact]
         public void APartKeepsItsGivenBlendShapeThroughARebuildAndGetsItBackAfterTemporaryShapes()
         {
             CharacterBase role = Build("Cleo", "Body", "Body01.assetbundle");
