@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using HDAvatarEditer;
+using Tests.Resources;
+using UnityEngine;
+using Xunit;
+using CharacterInfo = HDAvatarEditer.CharacterInfo;
+
+namespace Tests.HDAvatarEditer
+{
+    public class CharacterTests : IClassFixture<AvatarFixture>
+    {
+        private readonly AvatarFixture fixture;
+
+        public CharacterTests(AvatarFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        private CharacterBase Build(string name, params string[] parts)
+        {
+            string xml = Path.Combine(fixture.Res.Platform.Folder, name + ".xml");
+            File.WriteAllText(xml, AvatarFixture.RoleXml(name, parts));
+            CharacterBase role = null;
+            List<string> errors = null;
+            bool done = false;
+            CharacterFactory.LoadRole(xml, 0, true, (ok, r, e) => { role = r; errors = e; done = true; });
+            ResourceServerFixture.RunFramesUntil(() => done);
+            Assert.True(role != null, errors == null ? "no role" : string.Join("\n", errors));
+            return role;
+        }
+
+        [Fact]
+        public void ARoleIsBuiltFromItsPartsOnOneRetargetedSkeleton()
+        {
+            Assert.True(fixture.InitResult.All(r => r.initSuccess), string.Join("\n", fixture.InitResult.Select(r => r.errorMsg)));
+            CharacterBase role = Build("Anna", "Body", "Body01.assetbundle");
+
+            Transform root = role.AvatarRole.RootBone;
+            Assert.Equal("Bip_root", root.name);
+            RolePartObj body = role.AvatarRole.ModelsInBody.Single(p => p.PartName == "Body");
+            SkinnedMeshRenderer skin = body.model.GetComponent<SkinnedMeshRenderer>();
+            Assert.Equal(new[] { "Bip001 Pelvis", "Bip001 Spine" }, skin.bones.Select(AvatarFixture.BoneName));
+            Assert.All(skin.bones, b => Assert.True(b.IsChildOf(root)));
+            Assert.Equal(3, skin.sharedMesh.vertexCount);
+            Assert.NotNull(role.AvatarRole.GetComponent<Animator>().avatar);
+        }
+
+        [Fact]
+        public void AShoeDownloadedForTheRoleIsCombinedOntoItsSkeleton()
+        {
+            CharacterBase role = Build("Bea", "Body", "Body01.assetbundle");
+            string shoe = fixture.Put("Shoe01.xml", "config_realistic", System.Text.Encoding.UTF8.GetBytes(AvatarFixture.RoleXml("Shoe01", "Shoe", "Shoe01.assetbundle")));
+            string error = "not finished";
+            role.ChangeEditorShoes(new ResId(shoe, "Shoe01.xml", "XmlFile"), e => error = e);
+            ResourceServerFixture.RunFramesUntil(() => error != "not finished");
+
+            Assert.Null(error);
+            Assert.Equal(new[] { "Body", "Shoe" }, role.CharacterSerializedata.RoleParts.Select(p => p.type).OrderBy(t => t));
+            SkinnedMeshRenderer skin = role.AvatarRole.ModelsInBody.Single(p => p.PartName == "Shoe").model.GetComponent<SkinnedMeshRenderer>();
+            Assert.All(skin.bones, b => Assert.True(b.IsChildOf(role.AvatarRole.RootBone)));
+            Assert.Equal(2, role.AvatarRole.ModelsInBody.Count);
+        }
+
+        [Fact]
+        public void AShoeLiftRaisesTheSkeletonByItsShareOfTheLiftFile()
+        {
+            CharacterBase role = Build("Eva", "Body", "Body01.assetbundle");
+            Transform spine = role.AvatarRole.RootBone.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+            Vector3 before = spine.localPosition;
+            bool done = false;
+            role.ModifyShoesInfo(0.5f, () => done = true);
+            ResourceServerFixture.RunFramesUntil(() => done);
+
+            spine = role.AvatarRole.RootBone.Find("Bip001/Bip001 Pelvis/Bip001 Spine");
+            Assert.Equal(before.y + 0.05f, spine.localPosition.y, 4);
+            var lift = (ModifierDataShoesInfo)role.CharacterSerializedata.Modifierdatalist.Single(m => m.Type == MODIFIER_TYPE.ShoesInfo);
+            Assert.Equal("ShoeLift_BS", lift.MeshDeltaName);
+        }
+
+        [Fact]
+        public void APartKeepsItsGivenBlendShapeThroughARebuildAndGetsItBackAfterTemporaryShapes()
+        {
+            CharacterBase role = Build("Cleo", "Body", "Body01.assetbundle");
+            Vector3[] up = { Vector3.up, Vector3.up, Vector3.up };
+            role.ExtraBSInfos["Body"] = new List<BlendShapeData> { new BlendShapeData { Name = "Smile", DeltaVertices = up, DeltaNormals = new Vector3[3], DeltaTangents = new Vector3[3], Weight = 0.5f } };
+            bool done = false;
+            role.ChangeBodyParts(new[] { new ResId("", "Body01.assetbundle") }, () => done = true);
+            ResourceServerFixture.RunFramesUntil(() => done);
+
+            SkinnedMeshRenderer skin = role.AvatarRole.ModelsInBody.Single(p => p.PartName == "Body").model.GetComponent<SkinnedMeshRenderer>();
+            Assert.Equal(0, skin.sharedMesh.GetBlendShapeIndex("Smile"));
+            Assert.Equal(50f, skin.GetBlendShapeWeight(0));
+            int frown = role.AvatarRole.AddBlendShape("Body", "Frown", up, new Vector3[3]);
+            role.AvatarRole.SetBlendShapeWeight("Body", frown, 1f);
+            Assert.Equal(100f, skin.GetBlendShapeWeight(1));
+            role.AvatarRole.ClearBlendShapesForModify();
+            Assert.Equal(1, skin.sharedMesh.blendShapeCount);
+            Assert.Equal(50f, skin.GetBlendShapeWeight(skin.sharedMesh.GetBlendShapeIndex("Smile")));
+        }
+
+        [Fact]
+        public void ASavedRoleKeepsItsPartsAndResourcesAndBuildsAgainFromTheLibrary()
+        {
+            CharacterBase role = Build("Dora", "Body", "Body01.assetbundle");
+            string saved = Path.Combine(fixture.Res.Platform.Folder, "saved", "Dora2.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            role.SaveRole(AvatarFixture.Style, saved, "", "casual,red");
+
+            var info = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(saved, ref info));
+            Assert.Equal("Dora2", info.RoleName);
+            Assert.Equal("Skeleton_Woman.assetbundle", info.SkeltonGuid);
+            Assert.Equal("Body01.assetbundle", info.RoleParts.Single().RolepartPath);
+            Assert.Contains(info.ResInfoList, r => r.resid.LocalResName == "Body01.assetbundle" && r.LoaderName == typeof(BodyPartLoaderWorker).FullName);
+            Assert.Equal(new[] { "casual", "red" }, File.ReadAllLines(Path.ChangeExtension(saved, ".tag")));
+            string id = fixture.Put("Dora2.xml", "config_realistic", File.ReadAllBytes(saved));
+            bool done = false;
+            CharacterBase again = null;
+            CharacterFactory.LoadRole(new ResId(id, "", "XmlFile"), 0, false, (ok, r, e) => { again = r; done = true; });
+            ResourceServerFixture.RunFramesUntil(() => done);
+            Assert.Equal("Body", again.AvatarRole.ModelsInBody.Single().PartName);
+        }
+    }
+}
