@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using UnityEngine;
 
@@ -9,6 +10,17 @@ namespace GifPlugin
     public class DllManager
     {
         private static Dictionary<string, IntPtr> _dllDic = new Dictionary<string, IntPtr>();
+
+        /// <summary>
+        /// Off Windows there is no Windows library loader: a library is the managed plug-in of the
+        /// same name beside the program, whose public static methods are its exports.
+        /// </summary>
+        private static Dictionary<string, Assembly> _pluginDic = new Dictionary<string, Assembly>();
+
+        private static bool IsWindows
+        {
+            get { return Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor; }
+        }
 
         [DllImport("kernel32.dll", EntryPoint = "LoadLibrary", CharSet = CharSet.Unicode)]
         static extern IntPtr LoadLibrary(string path);
@@ -32,6 +44,22 @@ namespace GifPlugin
 
             if (String.IsNullOrEmpty(dllPath) || String.IsNullOrEmpty(dllName))
             {
+                return hLib;
+            }
+
+            if (!IsWindows)
+            {
+                if (!_pluginDic.ContainsKey(dllName))
+                {
+                    try
+                    {
+                        _pluginDic.Add(dllName, Assembly.Load(new AssemblyName(dllName)));
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.Log("LoadLibrary Failed !! " + dllName + " " + e.Message);
+                    }
+                }
                 return hLib;
             }
 
@@ -95,6 +123,7 @@ namespace GifPlugin
         public static void UnLoadDll(string dllName)
         {
             IntPtr hLib = GetDll(dllName);
+            _pluginDic.Remove(dllName);
             if (_dllDic != null && _dllDic.ContainsKey(dllName))
             {
                 _dllDic.Remove(dllName);
@@ -112,6 +141,19 @@ namespace GifPlugin
         /// </summary>
         public static Delegate CallDllFunc(string dllName, string funcName, Type t)
         {
+            Assembly plugin;
+            if (_pluginDic.TryGetValue(dllName, out plugin))
+            {
+                foreach (var type in plugin.GetExportedTypes())
+                {
+                    var method = type.GetMethod(funcName, BindingFlags.Public | BindingFlags.Static);
+                    if (method != null)
+                    {
+                        return Delegate.CreateDelegate(t, method);
+                    }
+                }
+                return null;
+            }
             IntPtr hLib = GetDll(dllName);
             if (hLib != IntPtr.Zero)
             {

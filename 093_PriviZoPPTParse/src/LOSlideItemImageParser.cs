@@ -52,7 +52,7 @@ namespace PriviZo.PPTParse
                     if (imageItemSlide.IsValid)
                     {
                         var parseImagePath = LOSlideItemParseUtils.GenerateImagePath(_fileData, _parseResSaveDir, "image", "png");
-                        ResourceManager.CopyFile(imageItemSlide.imagePath, parseImagePath);
+                        PPTParseUtils.CopyFile(imageItemSlide.imagePath, parseImagePath);
                         imageItemSlide.imagePath = parseImagePath;
                     }
                 }

@@ -1,16 +1,24 @@
-// Stands in for the RapidXml plug-in's NodeElement: an element of the document (or none, when IsValid is false), its
-// qualified name, text value, attributes and the elements around it.
+// Stands in for the RapidXml plug-in's NodeElement: a node of the document (or none, when IsValid is false): an
+// element with its qualified name, text value, attributes and the nodes around it, or, as RapidXml keeps text as data
+// nodes among an element's children, a text node ("#text") whose value is its text (text that is only whitespace
+// between elements is not kept, as RapidXml keeps none).
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
 public struct NodeElement
 {
-    private readonly XElement element;
+    private readonly XNode node;
 
-    internal NodeElement(XElement element)
+    internal NodeElement(XNode node)
     {
-        this.element = element;
+        this.node = node;
+    }
+
+    private XElement element
+    {
+        get { return node as XElement; }
     }
 
     // The name as written in the document, with its prefix (e.g. "draw:page").
@@ -20,35 +28,49 @@ public struct NodeElement
         return string.IsNullOrEmpty(prefix) ? element.Name.LocalName : prefix + ":" + element.Name.LocalName;
     }
 
+    private static bool IsKept(XNode node)
+    {
+        return node is XElement || (node is XText && !string.IsNullOrWhiteSpace(((XText)node).Value));
+    }
+
+    private static XNode First(IEnumerable<XNode> nodes, string name)
+    {
+        return nodes.FirstOrDefault(n => name == null ? IsKept(n) : n is XElement && NameOf((XElement)n) == name);
+    }
+
     public bool IsValid()
     {
-        return element != null;
+        return node != null;
     }
 
     public string GetName()
     {
-        return element == null ? string.Empty : NameOf(element);
+        return node == null ? string.Empty : element == null ? "#text" : NameOf(element);
     }
 
-    // The text the element starts with, as RapidXml gives an element's value.
+    // The text the element starts with, as RapidXml gives an element's value; a text node's text.
     public string GetValue()
     {
+        if (node is XText)
+        {
+            return ((XText)node).Value;
+        }
         return element?.Nodes().OfType<XText>().FirstOrDefault()?.Value ?? string.Empty;
     }
 
     public NodeElement FirstNode(string name = null)
     {
-        return new NodeElement(element?.Elements().FirstOrDefault(e => name == null || NameOf(e) == name));
+        return new NodeElement(element == null ? null : First(element.Nodes(), name));
     }
 
     public NodeElement NextSibling(string name = null)
     {
-        return new NodeElement(element?.ElementsAfterSelf().FirstOrDefault(e => name == null || NameOf(e) == name));
+        return new NodeElement(node == null || node.Parent == null ? null : First(node.NodesAfterSelf(), name));
     }
 
     public int GetChildNodeCount()
     {
-        return element == null ? 0 : element.Elements().Count();
+        return element == null ? 0 : element.Nodes().Count(IsKept);
     }
 
     public int GetAttributeCount()

@@ -1,0 +1,110 @@
+// Stands in for the native LoSdkToCSharp_u.dll's exports that 093's LoSdkApi looks up (SetLogDirectory, SetPpExePath,
+// Init, Init_new, UnInit, CreateParseTask, StopParseTask), as a managed plug-in: strings come in as UTF-16 bytes, the
+// conversion of a deck runs as a ParseTask on its own thread and reports to the message callback.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+
+namespace NativePlugins
+{
+    public static class LoSdk
+    {
+        private static readonly Dictionary<string, ParseTask> Tasks = new Dictionary<string, ParseTask>();
+        private static string _logDirectory;
+        private static string _ppExePath;
+        private static IntPtr _lastGuid = IntPtr.Zero;
+
+        public static bool SetLogDirectory(byte[] path)
+        {
+            _logDirectory = Encoding.Unicode.GetString(path);
+            return true;
+        }
+
+        public static bool SetPpExePath(byte[] path)
+        {
+            _ppExePath = Encoding.Unicode.GetString(path);
+            return true;
+        }
+
+        public static bool Init(byte[] pptEditorPath, Delegate callback)
+        {
+            return StartInit(callback);
+        }
+
+        public static bool Init_new(ref string jsondata, Delegate callback)
+        {
+            return StartInit(callback);
+        }
+
+        /// <summary>
+        /// The engine is ready when LibreOffice is installed; the result comes back through the
+        /// callback later, as the engine's start does.
+        /// </summary>
+        private static bool StartInit(Delegate callback)
+        {
+            ThreadPool.QueueUserWorkItem(state => callback?.DynamicInvoke(ParseTask.FindOffice() != null));
+            return true;
+        }
+
+        public static bool UnInit()
+        {
+            lock (Tasks)
+            {
+                foreach (var task in Tasks.Values)
+                {
+                    task.Stop();
+                }
+                Tasks.Clear();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Starts converting filePath into one flat ODP file a page under savePath (only page index,
+        /// one-based, when index is above 0); the task's id comes back as a UTF-16 string the SDK
+        /// keeps until the next call.
+        /// </summary>
+        public static IntPtr CreateParseTask(byte[] filePath, byte[] savePath, int type, int index, Delegate callback, Delegate failedCallback)
+        {
+            string guid = Guid.NewGuid().ToString("N");
+            var task = new ParseTask(ToLocalPath(Encoding.Unicode.GetString(filePath)), ToLocalPath(Encoding.Unicode.GetString(savePath)), guid, index, callback, failedCallback);
+            lock (Tasks)
+            {
+                Tasks[guid] = task;
+                if (_lastGuid != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(_lastGuid);
+                }
+                _lastGuid = Marshal.StringToHGlobalUni(guid);
+            }
+            task.Start();
+            return _lastGuid;
+        }
+
+        public static bool StopParseTask(byte[] guid)
+        {
+            ParseTask task;
+            lock (Tasks)
+            {
+                if (!Tasks.TryGetValue(Encoding.Unicode.GetString(guid), out task))
+                {
+                    return false;
+                }
+                Tasks.Remove(Encoding.Unicode.GetString(guid));
+            }
+            task.Stop();
+            return true;
+        }
+
+        /// <summary>
+        /// The SDK is given Windows paths; here they are this system's.
+        /// </summary>
+        private static string ToLocalPath(string path)
+        {
+            return Path.DirectorySeparatorChar == '\\' ? path : path.Replace('\\', Path.DirectorySeparatorChar);
+        }
+    }
+}
