@@ -32,6 +32,7 @@ namespace Tests.PPTParse
         public readonly List<ParsePageCompeletedEventArgs> Pages = new List<ParsePageCompeletedEventArgs>();
         public GetPageNumArgs PageNum;
         public ParseCompeletedEventArgs Completed;
+        public readonly ParseCompeletedEventArgs Imported;
         public readonly ManualResetEvent Done = new ManualResetEvent(false);
 
         private ImportedDeck()
@@ -48,6 +49,7 @@ namespace Tests.PPTParse
                 "</office:presentation></office:body></office:document>");
             var convert = Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + Dir + "/profile --convert-to pptx --outdir " + Dir + " " + Dir + "/deck.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             convert.WaitForExit();
+            Directory.Delete(Path.Combine(Dir, "profile"), true);
 
             Parser = new LOPPTParser("{\"cache_dir\":\"" + Dir + "/lo_cache/\"}", Path.Combine(Dir, "PPTEditor"), Path.Combine(Dir, "Temp"), Path.Combine(Dir, "pp"), Path.Combine(Dir, "Log"));
             var client = new LOParseClient(Path.Combine(Dir, "PPTEditor"), Path.Combine(Dir, "Temp"), null);
@@ -59,6 +61,7 @@ namespace Tests.PPTParse
             PPTParseModule.Instance.Initialize(Parser, null);
             PPTParseModule.Instance.Parse(Path.Combine(Dir, "deck.pptx"), -1);
             Done.WaitOne(TimeSpan.FromMinutes(3));
+            Imported = Completed;
         }
 
         public SlidePageData Page(int index)
@@ -78,7 +81,7 @@ namespace Tests.PPTParse
         public void APptxIsImportedPageByPageWithItsItemsPlacesTextFillAndLine()
         {
             ImportedDeck deck = ImportedDeck.Instance;
-            Assert.True(deck.Completed.Result, deck.Completed.ResultDesc);
+            Assert.True(deck.Imported.Result, deck.Imported.ResultDesc);
             Assert.Equal(2, deck.PageNum.PageNum);
             Assert.Equal(720f, deck.Page(0).Width, 0);
 
@@ -136,6 +139,21 @@ namespace Tests.PPTParse
             }
             Assert.False(started);
             Assert.Contains(logs, l => l.Contains("Filepath not exists") && l.Contains("missing.pptx"));
+        }
+
+        [Fact]
+        public void AFileThatIsNoDeckEndsTheParseAsFailedWithTheEnginesCode()
+        {
+            ImportedDeck deck = ImportedDeck.Instance;
+            string path = Path.Combine(deck.Dir, "notes.pptx");
+            File.WriteAllText(path, "not a deck");
+            deck.Done.Reset();
+
+            PPTParseModule.Instance.Parse(path, -1);
+
+            Assert.True(deck.Done.WaitOne(TimeSpan.FromSeconds(30)));
+            Assert.False(deck.Completed.Result);
+            Assert.Equal((int)LOParseClient.LO_CMD.SPARSE_ERR_FILE_SIGNATURE, deck.Completed.ErrorCode);
         }
     }
 }
