@@ -396,29 +396,34 @@ namespace PriviZo.PPTParse
                     // number of callbacks rather than by index.
                     factory.ParseFodp(fodpFile, () =>
                     {
-                        SlidePageData pageData;
-                        if (_curFileData.filePageDic.TryGetValue(pageIndex, out pageData))
+                        // Pages are parsed on threads of their own: the page table they are added to and the count
+                        // of pages done are read and changed under the table's lock.
+                        lock (_curFileData.filePageDic)
                         {
-                            ParsePageCompeletedEventArgs args = new ParsePageCompeletedEventArgs
+                            SlidePageData pageData;
+                            if (_curFileData.filePageDic.TryGetValue(pageIndex, out pageData))
                             {
-                                FilePath = _curFileData.filePath,
-                                IsParseSinglePage = !(_curFileData.parsePageIndex == -1),
-                                PageIndex = pageIndex,
-                                SlidePageData = pageData
-                            };
+                                ParsePageCompeletedEventArgs args = new ParsePageCompeletedEventArgs
+                                {
+                                    FilePath = _curFileData.filePath,
+                                    IsParseSinglePage = !(_curFileData.parsePageIndex == -1),
+                                    PageIndex = pageIndex,
+                                    SlidePageData = pageData
+                                };
 
-                            OnParsePageCompletedEvent?.Invoke(this, args);
-                        }
+                                OnParsePageCompletedEvent?.Invoke(this, args);
+                            }
 
-                        // The check reads the counter before incrementing it: with pageNum 3, the
-                        // third callback sees counter 2, which is at least 3-1, and completes the
-                        // parse.
-                        bool allParseCompleted = _curFileData.parsePageIndex == -1 && (_pgParsedMsgCounter >= (_curFileData.pageNum - 1));
-                        _pgParsedMsgCounter++;
-                        if (allParseCompleted)
-                        {
-                            _pgParsedMsgCounter = 0;
-                            ParseCompletedSuccess();
+                            // The check reads the counter before incrementing it: with pageNum 3, the
+                            // third callback sees counter 2, which is at least 3-1, and completes the
+                            // parse.
+                            bool allParseCompleted = _curFileData.parsePageIndex == -1 && (_pgParsedMsgCounter >= (_curFileData.pageNum - 1));
+                            _pgParsedMsgCounter++;
+                            if (allParseCompleted)
+                            {
+                                _pgParsedMsgCounter = 0;
+                                ParseCompletedSuccess();
+                            }
                         }
                     });
                 }

@@ -325,7 +325,10 @@ namespace PriviZo.PPTParse
                     //创建页
                     LOSlidePageData pageData = ParseSlidePageData(pageNode);
                     //添加页图形集合以及页
-                    _fileData.filePageDic[_pageIndex] = pageData;
+                    lock (_fileData.filePageDic)
+                    {
+                        _fileData.filePageDic[_pageIndex] = pageData;
+                    }
 
                     //读取PPt级的E3D渲染方案
                     if (pageNode.HasAttribute("nd:e3d"))

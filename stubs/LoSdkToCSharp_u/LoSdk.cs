@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace NativePlugins
@@ -13,19 +14,23 @@ namespace NativePlugins
     public static class LoSdk
     {
         private static readonly Dictionary<string, ParseTask> Tasks = new Dictionary<string, ParseTask>();
-        private static string _logDirectory;
-        private static string _ppExePath;
+        /// <summary>
+        /// Where each task logs the messages it sends (none when not set).
+        /// </summary>
+        internal static string LogDirectory;
         private static IntPtr _lastGuid = IntPtr.Zero;
 
         public static bool SetLogDirectory(byte[] path)
         {
-            _logDirectory = Encoding.Unicode.GetString(path);
+            LogDirectory = Encoding.Unicode.GetString(path);
             return true;
         }
 
+        /// <summary>
+        /// The SDK's helper for old decks; LibreOffice reads them itself here, so nothing is kept.
+        /// </summary>
         public static bool SetPpExePath(byte[] path)
         {
-            _ppExePath = Encoding.Unicode.GetString(path);
             return true;
         }
 
@@ -34,8 +39,16 @@ namespace NativePlugins
             return StartInit(callback);
         }
 
+        /// <summary>
+        /// The settings come as JSON; of them the log folder ("log_path") is used here.
+        /// </summary>
         public static bool Init_new(ref string jsondata, Delegate callback)
         {
+            Match logPath = Regex.Match(jsondata, "\"log_path\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
+            if (logPath.Success)
+            {
+                LogDirectory = ToLocalPath(Regex.Unescape(logPath.Groups[1].Value));
+            }
             return StartInit(callback);
         }
 

@@ -51,7 +51,7 @@ namespace Tests.PPTParse
             convert.WaitForExit();
             Directory.Delete(Path.Combine(Dir, "profile"), true);
 
-            Parser = new LOPPTParser("{\"cache_dir\":\"" + Dir + "/lo_cache/\"}", Path.Combine(Dir, "PPTEditor"), Path.Combine(Dir, "Temp"), Path.Combine(Dir, "pp"), Path.Combine(Dir, "Log"));
+            Parser = new LOPPTParser("{\"log_path\":\"" + Dir + "/Log/\",\"cache_dir\":\"" + Dir + "/lo_cache/\"}", Path.Combine(Dir, "PPTEditor"), Path.Combine(Dir, "Temp"), Path.Combine(Dir, "pp"), Path.Combine(Dir, "Log"));
             var client = new LOParseClient(Path.Combine(Dir, "PPTEditor"), Path.Combine(Dir, "Temp"), null);
             client.OnGetPageNumEvent += (s, e) => PageNum = e;
             client.OnParsePageCompletedEvent += (s, e) => { lock (Pages) Pages.Add(e); };
