@@ -36,7 +36,8 @@ namespace GifPlugin
         static extern bool SetDllDirectory(string dir);
         /// <summary>
         /// Loads a library from the given folder once per name and caches its handle. Returns
-        /// IntPtr.Zero on empty arguments, a missing file or a failed load.
+        /// IntPtr.Zero on empty arguments, a missing file or a failed load, and off Windows, where the
+        /// managed plug-in of that name is loaded and kept by name instead.
         /// </summary>
         public static IntPtr LoadDll(string dllPath, string dllName)
         {
