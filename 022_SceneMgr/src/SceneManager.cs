@@ -45,6 +45,10 @@ namespace SceneMgr
                             GO = new GameObject("(Singleton)SceneManager");
                             GO.AddComponent<SceneNodeTagComponent>();
                             UnityEngine.Object.DontDestroyOnLoad(GO);
+                            // The agent system runs the scripts bound to scene objects (AgentScriptBinder): it starts with
+                            // the scene manager, finding objects by their scene node's guid.
+                            AgentSystemMaster.singleton.Init(guid => instance.Scenes.Select(s => s.Root.GetSceneNode(guid)).FirstOrDefault(n => n != null)?.RealObject,
+                                go => instance.FindSceneNode(go)?.Guid);
                         }
                     }
                 }

@@ -152,6 +152,7 @@ namespace SceneMgr
                             if (scene.Type == SceneNodeType.Copy3DP)
                                 continue;
                             self.luaScript = i.GetAttribute("src");
+                            new XmlLuaScriptReader(i, self.RealObject);
                             break;
                         case "recttransform":
                             //新版读取的transform方式

@@ -277,7 +277,7 @@ namespace PriviZo.PPTSceneModule
                     int status = 0;
                     if (!string.IsNullOrEmpty(nextScene.SceneID))
                     {
-                        Scene csScene = SceneManager.Instance.GetScene(nextScene.SceneID);
+                        SceneMgr.Scene csScene = SceneManager.Instance.GetScene(nextScene.SceneID);
                         // A scene counts as already present only if its Root has a child node
                         // built from this scene's Guid.
                         SceneNodeDescriptor node = (csScene != null) ? csScene.Root?.Children?.Find(child => child.BuildParam == nextScene.ItemSceneData.Guid) : null;
@@ -296,7 +296,7 @@ namespace PriviZo.PPTSceneModule
 
                     if (status == 0)
                     {
-                        Scene scene = SceneManager.Instance.CreateScene(false);
+                        SceneMgr.Scene scene = SceneManager.Instance.CreateScene(false);
                         if (scene != null)
                         {
                             // Only one fallback is kept, so an older PreScene is unloaded before
@@ -434,7 +434,7 @@ namespace PriviZo.PPTSceneModule
                 ItemScene itemScene = GetSceneByDataId(dataId);
                 if (!string.IsNullOrEmpty(itemScene?.SceneID))
                 {
-                    Scene csScene = SceneManager.Instance.GetScene(itemScene.SceneID);
+                    SceneMgr.Scene csScene = SceneManager.Instance.GetScene(itemScene.SceneID);
                     if (csScene != null && !itemScene.PartSceneGObjDict.ContainsKey(guid))
                     {
                         startCallback?.Invoke(itemScene);
@@ -485,7 +485,7 @@ namespace PriviZo.PPTSceneModule
                 {
                     // The scene graph is removed first, then the GameObjects tracked for it;
                     // SceneID is cleared so later lookups no longer find this scene.
-                    Scene scene = SceneManager.Instance.GetScene(itemScene.SceneID);
+                    SceneMgr.Scene scene = SceneManager.Instance.GetScene(itemScene.SceneID);
                     if (scene != null)
                     {
                         scene.Unload();

@@ -16,13 +16,13 @@ namespace Tests.ActionSystemShell
 
         public ActionSystemShellTests()
         {
-            AgentSystemMaster.singleton.Init();
+            AgentSystemMaster.singleton.ReStart();
         }
 
         public void Dispose()
         {
             UnityEngine.Object.Destroy(door);
-            AgentSystemMaster.singleton.Release();
+            AgentSystemMaster.singleton.ReStart();
             PlayerLoopHost.RunFrame();
         }
 

@@ -18,7 +18,7 @@ namespace Tests.Agents
 
         public void Dispose()
         {
-            global::AgentSystem.AgentSystem.ReleaseSingleton();
+            global::ActionSystemShell.AgentSystemMaster.singleton.ReStart();
             UnityEngine.Object.Destroy(doorObj);
             PlayerLoopHost.RunFrame();
             Directory.Delete(dir, true);

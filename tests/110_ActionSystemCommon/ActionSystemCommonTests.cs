@@ -32,7 +32,7 @@ namespace Tests.ActionSystemCommonParts
         {
             UnityEngine.Object.Destroy(rig);
             UnityEngine.Object.Destroy(walker);
-            AgentSystemMaster.singleton.Release();
+            AgentSystemMaster.singleton.ReStart();
             PlayerLoopHost.RunFrame();
         }
 
@@ -48,7 +48,7 @@ namespace Tests.ActionSystemCommonParts
         [Fact]
         public void AnAgentScriptDrivesItsObjectThroughTheComponents()
         {
-            AgentSystemMaster.singleton.Init();
+            AgentSystemMaster.singleton.ReStart();
             AgentScriptBinder.AddBinder(walker,
                 "agent {0} = {}\n" +
                 "function {0}:Initialize() self:AddComponent('ActionSystemCommon.AgentComponent_Transform')\n" +

@@ -59,12 +59,14 @@ namespace AgentSystem
         private Dictionary<string, AgentCAction> _cActions = new Dictionary<string, AgentCAction>();
 
         /// <summary>
-        /// Starts the Lua state: the engine's globals, the library paths, the component types of the DLLs, then
+        /// Starts the Lua state (closing a running one): the engine's globals, the library paths, the component types of the DLLs, then
         /// the start script and the agent scripts, whose agent classes are then generated; the game class gets
         /// its agent. Out of standalone mode the network starts (server or client).
         /// </summary>
         public void Init(string startLua, string[] luaFiles, List<Assembly> dlls, bool isServer, List<string> libPaths, bool standAlone = true)
         {
+            // A second Init starts anew: the running state is closed first.
+            Close();
             bServer = isServer;
             bStandAlone = standAlone;
 
@@ -98,6 +100,7 @@ namespace AgentSystem
                 }
             }
 
+            CompConfigPaths.Clear();
             if (luaFiles != null)
             {
                 foreach (string file in luaFiles)
@@ -190,20 +193,26 @@ namespace AgentSystem
             {
                 return;
             }
-            foreach (Agent agent in _singleton.manager.listAgent.ToArray())
+            _singleton.Close();
+            _singleton = null;
+        }
+
+        private void Close()
+        {
+            foreach (Agent agent in manager.listAgent.ToArray())
             {
                 agent.OnDestroy();
             }
-            if (!_singleton.bStandAlone && _singleton._lua != null)
+            if (!bStandAlone && _lua != null)
             {
                 NetworkManager.Instance.DisposeMgr();
             }
-            if (_singleton._lua != null)
+            if (_lua != null)
             {
-                _singleton._lua.Dispose();
+                _lua.Dispose();
+                _lua = null;
             }
             AgentClass.ClassInitTag = false;
-            _singleton = null;
         }
 
         /// <summary>Runs more agent scripts (code, or files when bFile) and registers the classes they declare.</summary>
