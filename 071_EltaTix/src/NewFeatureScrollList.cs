@@ -5,7 +5,6 @@ using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ItemAnimation;
 
 namespace EltaTix
 {

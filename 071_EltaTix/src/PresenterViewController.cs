@@ -23,7 +23,6 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.UI;
 using static PriviZo.FlyingText3D.CmdRichText;
-using static PriviZo.LaserPointerDragon.EpmGradientText;
 using SylaTec;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.MediaComponent;

@@ -14,7 +14,7 @@ namespace EltaTix.PostProcessing
     /// Applies scene post-processing profiles to the scene camera and moves them between the
     /// transition cameras during slide transitions.
     /// </summary>
-    public class PostProcessingController : MonoSingletonBase<PostProcessingController>
+    public class PostProcessingController : BasicOperation.MonoSingletonBase<PostProcessingController>
     {
         /// <summary>
         /// This value is used as a layer bit mask on culling masks: cleared on the main camera and

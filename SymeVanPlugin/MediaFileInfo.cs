@@ -1,0 +1,10 @@
+namespace SymeVanPlugin
+{
+    /// <summary>
+    /// Where a document item's file is on disk.
+    /// </summary>
+    public class MediaFileInfo
+    {
+        public string FileAbsolutePath { get; set; }
+    }
+}
