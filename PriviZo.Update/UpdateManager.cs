@@ -89,6 +89,14 @@ namespace PriviZo.Update
             LogHelper.Log("UpdateManager: no update command sent");
         }
 
+        /// <summary>
+        /// The updater's window of what each version changed: there is no SDK to show it.
+        /// </summary>
+        public void ShowLogUI()
+        {
+            LogHelper.Log("UpdateManager: no updater log to show");
+        }
+
         private void AnswerNothingNew()
         {
             var handler = OnUpdateCheckCallBack;

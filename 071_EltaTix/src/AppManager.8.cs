@@ -233,7 +233,7 @@ namespace EltaTix
 									// On press, switch-page links fire only for the "to cited"
 									// type. Other switch-page types are left for the mouse-up
 									// handler.
-									if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchPage_To_Cited))
+									if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
 									{
 										cursorChangeData = null;
 									}
@@ -242,7 +242,7 @@ namespace EltaTix
 							else      //如果不能替换数据，则使用静态单击替换鼠标指针数据 检测静态超链接数据
 							{
 								cursorChangeData = (item as IHyperlinkInstance).GetHyperlinkData();
-								if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchPage_To_Cited))
+								if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
 								{
 									cursorChangeData = null;
 								}
@@ -924,7 +924,7 @@ namespace EltaTix
 			InitUpdateLanguageDic();
 			// UpdateLanguageDic is indexed by the enum's integer value, rebuilt just above. A
 			// language missing from that dictionary throws KeyNotFoundException.
-			PriviZo.Update.UpdateManager.Instance.SetOptionW(OptionType.Language, UpdateLanguageDic[language]);
+			PriviZo.Update.UpdateManager.Instance.SetOptionW(PriviZo.Update.OptionType.NET_UPDATE_CURRENT_LANG, UpdateLanguageDic[language]);
 
 			BasicOperationModule.Instance.EnableShortcut(e.Model.EnableBasicOperationShortcut);
 

@@ -57,7 +57,7 @@ namespace EltaTix
         {
 
             // Null when the asset is missing; callers must handle a null result.
-            GameObject newobjAsset = AssetBundleLoader.Instance.LoadAseets<GameObject>("birdsabasset", name);
+            GameObject newobjAsset = AssetBundleLoader.Instance.LoadGObjFromAB(Application.streamingAssetsPath + "/ThirdPlugins/3DPPTEditor/birdsabasset", name, false);
             GameObject newobj = null;
             if (newobjAsset != null)
             {

@@ -232,19 +232,19 @@ namespace EltaTix
 
                     switch ((data as HyperlinkSwitchPageData).SwitchPageType)
                     {
-                        case HyperlinkSwitchPageType.First:
+                        case HyperlinkSwitchPageType.SwitchFirstPage:
                             _tglFirstPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Last:
+                        case HyperlinkSwitchPageType.SwitchLastPage:
                             _tglLastPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Next:
+                        case HyperlinkSwitchPageType.SwitchNextPage:
                             _tglNextPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Previous:
+                        case HyperlinkSwitchPageType.SwitchPreviousPage:
                             _tglPreviousPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Specify:
+                        case HyperlinkSwitchPageType.SwitchTitlePage:
                             _tglPPTs.isOn = true;
                             // A stored page index past the end of the current file cannot be shown
                             // in the list, so the link is shown as "#n" text in the file/web path
@@ -538,19 +538,19 @@ namespace EltaTix
                     {
                         case HyperlinkSwitchPageType.None:
                             break;
-                        case HyperlinkSwitchPageType.First:
+                        case HyperlinkSwitchPageType.SwitchFirstPage:
                             _tglFirstPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Last:
+                        case HyperlinkSwitchPageType.SwitchLastPage:
                             _tglLastPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Next:
+                        case HyperlinkSwitchPageType.SwitchNextPage:
                             _tglNextPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Previous:
+                        case HyperlinkSwitchPageType.SwitchPreviousPage:
                             _tglPreviousPPT.isOn = true;
                             break;
-                        case HyperlinkSwitchPageType.Specify:
+                        case HyperlinkSwitchPageType.SwitchTitlePage:
                             PageInstance article = null;//获取跳转到的页面对象
                             article = GalroRo.FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, inPPTData.PageId);
                             int index = -1;//默认情况 - 没找到
@@ -829,7 +829,7 @@ namespace EltaTix
 
                         linkData = new HyperlinkSwitchPageData()
                         {
-                            SwitchPageType = HyperlinkSwitchPageType.Specify,
+                            SwitchPageType = HyperlinkSwitchPageType.SwitchTitlePage,
                             PageIndex = pageIndex - 1,
                             PageId=pageId,
                             HyperlinkName = string.Format("幻灯片{0}", pageIndex)
@@ -878,7 +878,7 @@ namespace EltaTix
             {
                 linkData = new HyperlinkSwitchPageData()
                 {
-                    SwitchPageType = HyperlinkSwitchPageType.First,
+                    SwitchPageType = HyperlinkSwitchPageType.SwitchFirstPage,
                     HyperlinkName = "第一张幻灯片"
                 };
             }
@@ -886,7 +886,7 @@ namespace EltaTix
             {
                 linkData = new HyperlinkSwitchPageData()
                 {
-                    SwitchPageType = HyperlinkSwitchPageType.Last,
+                    SwitchPageType = HyperlinkSwitchPageType.SwitchLastPage,
                     HyperlinkName = "最后一张幻灯片"
                 };
             }
@@ -894,7 +894,7 @@ namespace EltaTix
             {
                 linkData = new HyperlinkSwitchPageData()
                 {
-                    SwitchPageType = HyperlinkSwitchPageType.Next,
+                    SwitchPageType = HyperlinkSwitchPageType.SwitchNextPage,
                     HyperlinkName = "下一张幻灯片"
                 };
             }
@@ -902,7 +902,7 @@ namespace EltaTix
             {
                 linkData = new HyperlinkSwitchPageData()
                 {
-                    SwitchPageType = HyperlinkSwitchPageType.Previous,
+                    SwitchPageType = HyperlinkSwitchPageType.SwitchPreviousPage,
                     HyperlinkName = "上一张幻灯片"
                 };
             }
@@ -919,7 +919,7 @@ namespace EltaTix
                             PageInstance page = GalroRo.FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, i);
                             linkData = new HyperlinkSwitchPageData()
                             {
-                                SwitchPageType = HyperlinkSwitchPageType.Specify,
+                                SwitchPageType = HyperlinkSwitchPageType.SwitchTitlePage,
                                 PageIndex = i,
                                 PageId=page.PageID,
                                 HyperlinkName = string.Format("幻灯片{0}", i + 1)

@@ -601,7 +601,7 @@ namespace EltaTix
                                     // Opening is disabled for page-switch links unless their
                                     // switch type is URLPage. Every other kind of link data stays
                                     // openable.
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -713,7 +713,7 @@ namespace EltaTix
                                     // explicitly, and the object menus pass nothing.
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance, true));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -824,7 +824,7 @@ namespace EltaTix
                                 {
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -953,7 +953,7 @@ namespace EltaTix
                                 {
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance, false));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -1137,7 +1137,7 @@ namespace EltaTix
                                 {
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -1367,7 +1367,7 @@ namespace EltaTix
                                     {
                                         menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance, true));
                                         menuItems.Add(new MenuItemSplitLine());
-                                        if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                        if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                         {
                                             var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                             openHyper.IsActive = false;

@@ -187,7 +187,7 @@ namespace EltaTix
             {
                 if (!string.IsNullOrEmpty(hyperlinkData.HyperlinkTipText))
                 {
-                    if (hyperlinkData is HyperlinkSwitchPageData && (hyperlinkData as HyperlinkSwitchPageData).SwitchPageType != HyperlinkSwitchPageType.PageNum && SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Play)
+                    if (hyperlinkData is HyperlinkSwitchPageData && (hyperlinkData as HyperlinkSwitchPageData).SwitchPageType != HyperlinkSwitchPageType.SwitchTitlePage && SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Play)
                     {
                         hyperlinkTip = string.Empty;
                     }
@@ -209,7 +209,7 @@ namespace EltaTix
                     else if (hyperlinkData is HyperlinkSwitchPageData)
                     {
                         HyperlinkSwitchPageData switchPageHyperlinkData = hyperlinkData as HyperlinkSwitchPageData;
-                        if (switchPageHyperlinkData.SwitchPageType == HyperlinkSwitchPageType.PageNum)
+                        if (switchPageHyperlinkData.SwitchPageType == HyperlinkSwitchPageType.SwitchTitlePage)
                         {
                             PageInstance page = GalroRo.FileManager.Instance.GetPage(GalroRo.FileManager.Instance.CurrentFile, switchPageHyperlinkData.PageId);
                             if (page != null && GalroRo.FileManager.Instance.CurrentFile.ContainPage( page))
@@ -350,14 +350,14 @@ namespace EltaTix
             int pageIndex = -1;
             switch (hyperlinkSwitchPageData.SwitchPageType)
             {
-                case HyperlinkSwitchPageType.First:
+                case HyperlinkSwitchPageType.SwitchFirstPage:
                     pageIndex = 0;
                     break;
-                case HyperlinkSwitchPageType.Last:
+                case HyperlinkSwitchPageType.SwitchLastPage:
                     if (GalroRo.FileManager.Instance.CurrentFile != null)
                         pageIndex = GalroRo.FileManager.Instance.CurrentFile.PageCount - 1;
                     break;
-                case HyperlinkSwitchPageType.Next:
+                case HyperlinkSwitchPageType.SwitchNextPage:
                     if (GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
                     {
                         int curPageIndex = GalroRo.FileManager.Instance.CurrentFile.GetPageIndex(GalroRo.FileManager.Instance.CurrentFile.CurrentPage);
@@ -365,7 +365,7 @@ namespace EltaTix
                             pageIndex = curPageIndex + 1;
                     }
                     break;
-                case HyperlinkSwitchPageType.Previous:
+                case HyperlinkSwitchPageType.SwitchPreviousPage:
                     if (GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
                     {
                         int curPageIndex = GalroRo.FileManager.Instance.CurrentFile.GetPageIndex(GalroRo.FileManager.Instance.CurrentFile.CurrentPage);
@@ -373,7 +373,7 @@ namespace EltaTix
                             pageIndex = curPageIndex - 1;
                     }
                     break;
-                case HyperlinkSwitchPageType.PageNum:
+                case HyperlinkSwitchPageType.SwitchTitlePage:
                     if (GalroRo.FileManager.Instance.CurrentFile != null)
                     {
                         PageInstance hyperlinkTargetPage = GalroRo.FileManager.Instance.GetPage(GalroRo.FileManager.Instance.CurrentFile, hyperlinkSwitchPageData.PageId);
