@@ -33,6 +33,9 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using GarreLor;
 using CameraManager = SylaTec.CameraManager;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
+using JsonHelper = PriviZo.PPTSceneModule.JsonHelper;
 
 namespace EltaTix
 {
@@ -291,8 +294,8 @@ namespace EltaTix
             FileManager.Instance.OnPageRemoved += Instance_OnPageRemoved;
             FileManager.Instance.OnFileSaveStart += Instance_OnFileSaveStart;
             FileManager.Instance.OnFileStatusChanged += Instance_OnFileStatusChanged;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseUp, EMouseKey.Right, OnMouseRightClickUp);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseUp, EMouseKey.Left, OnMouseLeftClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseLeftClickUp);
             WndProcController.OnMinWindowEvent += WndProcController_OnMinWindowEvent;
             DependencyInjection.Container.Resolve<ItemSelection>().onSelectedItemsChanged += OnSelectedItemsChange;
             CharacterModuleHelper.OnGenerateCharacterCompleted += Instance_OnGenerateCharacterCompleted;
@@ -348,7 +351,7 @@ namespace EltaTix
             FileManager.Instance.OnPageRemoved -= Instance_OnPageRemoved;
             FileManager.Instance.OnFileSaveStart -= Instance_OnFileSaveStart;
             FileManager.Instance.OnFileStatusChanged -= Instance_OnFileStatusChanged;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseUp, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
             WndProcController.OnMinWindowEvent -= WndProcController_OnMinWindowEvent;
             DependencyInjection.Container.Resolve<ItemSelection>().onSelectedItemsChanged -= OnSelectedItemsChange;
             CharacterModuleHelper.OnGenerateCharacterCompleted -= Instance_OnGenerateCharacterCompleted;

@@ -66,7 +66,7 @@ namespace EltaTix
             btnDown.onClick.AddListener(OnBtnDownClick);
             // The right-click listener is global, so every row hears every right click;
             // OnMouseRightClickUp filters by hierarchy.
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.eClicked, EMouseKey.RIGHT, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Right, OnMouseRightClickUp);
             ActionModuleEvent.OnReadPlayActionEvent.AddListener(OnActionStart);
             // Revert and complete both restore the preview button, through two handlers that do
             // the same work.
@@ -82,7 +82,7 @@ namespace EltaTix
         protected override void DestoryItem()
         {
             base.DestoryItem();
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.eClicked, EMouseKey.RIGHT, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Right, OnMouseRightClickUp);
             ActionModuleEvent.OnReadPlayActionEvent.RemoveListener(OnActionStart);
             ActionModuleEvent.OnActionRevertEvent.RemoveListener(OnActionCompeleted);
             ActionModuleEvent.OnActionCompleteEvent.RemoveListener(OnActionCompleted);

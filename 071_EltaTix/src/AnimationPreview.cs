@@ -53,7 +53,7 @@ namespace EltaTix
         private void OnStateTransition(object sender, StateTransitionEventArgs e)
         {
             // Leaving ModSelect closes the preview, whichever state follows.
-            if (e.PreState == FSMStateEnum.ModSelect)
+            if (e.PreState == FSMStateEnum.Edit)
             {
                 UIManager.Instance.Close(this);
             }

@@ -378,15 +378,15 @@ namespace EltaTix
             try
             {
                 // 响应鼠标左键单击事件
-                MouseManager.Instance.AddMouseEventListener(EMouseEvent.DOWN, EMouseKey.LEFT, OnMouseLeftClickDown);
+                MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseLeftClickDown);
                 // 响应鼠标左键抬起
-                MouseManager.Instance.AddMouseEventListener(EMouseEvent.UP, EMouseKey.LEFT, OnMouseLeftClickUp);
+                MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseLeftClickUp);
                 //响应鼠标右键抬起事件
-                MouseManager.Instance.AddMouseEventListener(EMouseEvent.UP, EMouseKey.RIGHT, OnMouseRightClickUp);
+                MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
                 // 响应鼠标左键双击事件
-                MouseManager.Instance.AddMouseEventListener(EMouseEvent.DOUBLE_CLICK, EMouseKey.LEFT, OnMouseDoubleClick);
+                MouseManager.Instance.AddMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnMouseDoubleClick);
 
-                MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOVE, EMouseKey.MIDDLE, OnGeneralMouseEventListener);
+                MouseManager.Instance.AddMouseEventListener(EMouseEvent.Moving, EMouseKey.Middle, OnGeneralMouseEventListener);
                 
                 //绑定键盘事件分发控制器事件
                 KeyboardInputControl.Instance.AddResponseKeyboardTarget(GeneralKeyboardEventListener);
@@ -399,12 +399,12 @@ namespace EltaTix
 
         void Release_InputModule()
         {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DOWN, EMouseKey.LEFT, OnMouseLeftClickDown);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.UP, EMouseKey.LEFT, OnMouseLeftClickUp);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.UP, EMouseKey.RIGHT, OnMouseRightClickUp);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DOUBLE_CLICK, EMouseKey.LEFT, OnMouseDoubleClick);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseLeftClickDown);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseLeftClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnMouseDoubleClick);
 
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOVE, EMouseKey.MIDDLE, OnGeneralMouseEventListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Moving, EMouseKey.Middle, OnGeneralMouseEventListener);
             
             //移除键盘事件分发控制器事件
             KeyboardInputControl.Instance.RemoveResponseKeyboardTarget(GeneralKeyboardEventListener);
@@ -647,7 +647,7 @@ namespace EltaTix
 
                 // The canvas mode is set up front to match the current state. After that,
                 // _onStateChangedEvt keeps it in step with each state transition.
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.EditMode)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
                 {
                     if (enterEditModeAct != null)
                     {
@@ -668,7 +668,7 @@ namespace EltaTix
                   {
                       if (args != null)
                       {
-                          if (args.CurState == FSMStateEnum.EditMode)
+                          if (args.CurState == FSMStateEnum.Edit)
                           {
                               if (enterEditModeAct != null)
                               {

@@ -580,7 +580,7 @@ namespace EltaTix
                 GestureFX.TouchEffectManager.Instance.SetEnable(false);
                 // The state machine moves to NULL after touch effects are turned off and before
                 // the later modules are released.
-                SylaTec.PPTStateManager.Instance.Transite(SylaTec.FSMStateEnum.NULL);
+                SylaTec.PPTStateManager.Instance.Transite(SylaTec.FSMStateEnum.None);
                 time = Time.realtimeSinceStartup;
                 Release_ParseReport();
                 LogHelper.Log(" ## Uni Output ## module: 3DPPTEditor Plugin cls:AppManager func:Release info: release ParseReport module time " + (Time.realtimeSinceStartup - time));

@@ -35,7 +35,7 @@ namespace EltaTix
             //transitive =>quit
             if (!Application.isEditor)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.Quit)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.None)
                 {
 
 
@@ -86,7 +86,7 @@ namespace EltaTix
                 }
                 else
                 {
-                    PPTStateManager.Instance.Transite(FSMStateEnum.Quit);
+                    PPTStateManager.Instance.Transite(FSMStateEnum.None);
                     ret = false;
                 }
 

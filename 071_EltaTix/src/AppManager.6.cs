@@ -34,7 +34,11 @@ namespace EltaTix {
     using EltaTix.PlayerUI;
     using Event = UnityEngine.Event;
     using BasicOperation;
-    using _3DPPT_IMAGE;
+    using ItemDataMath = _3DPPT_IMAGE.ItemDataMath;
+    using ItemImageComp = _3DPPT_IMAGE.ItemImageComp;
+    using ItemMathComp = _3DPPT_IMAGE.ItemMathComp;
+    using PhotoWallComp = _3DPPT_IMAGE.PhotoWallComp;
+    using PhotoWallEventArgs = _3DPPT_IMAGE.PhotoWallEventArgs;
 
 #pragma warning disable 0649
 
@@ -312,10 +316,10 @@ namespace EltaTix {
         private void OnBeforeStateTransition(object sender, StateBeforeTransitionEventArgs e) {
             try {
                 switch (e.TargetState) {
-                    case FSMStateEnum.Initial:
+                    case FSMStateEnum.None:
 
                         break;
-                    case FSMStateEnum.PlayAll:
+                    case FSMStateEnum.Play:
 
                         // Runs before entering PlayAll. It records which model dialogs were
                         // visible and hides them. The list is cleared first so it holds only the
@@ -355,11 +359,11 @@ namespace EltaTix {
 
         private void OnStateTransition(object sender, StateTransitionEventArgs e) {
             switch (e.CurState) {
-                case FSMStateEnum.Initial:
+                case FSMStateEnum.None:
                     break;
                 // Each state has its own try block, so a failure while switching items is logged
                 // instead of leaving the state-change handler half-finished without a trace.
-                case FSMStateEnum.PlayAll:
+                case FSMStateEnum.Play:
                     try {
                         ChartConfig.IsEdit = false;
                         //释放所有选择项
@@ -380,7 +384,7 @@ namespace EltaTix {
                                                 // enters the new one. Reversing this order would let
                                                 // Quit undo the setup that Enter just did.
                                                 control.Quit(e.PreState);
-                                                control.Enter(FSMStateEnum.PlayAll);
+                                                control.Enter(FSMStateEnum.Play);
                                             }
                                             else {
                                                 //其他待退出的Item
@@ -388,7 +392,7 @@ namespace EltaTix {
                                                     ControlHelper.AddControl<PhotoWallControl>(item);
                                                     control = item.Root?.GetComponent<PhotoWallControl>();
                                                     control.Quit(e.PreState);
-                                                    control.Enter(FSMStateEnum.PlayAll);
+                                                    control.Enter(FSMStateEnum.Play);
                                                 }
                                             }
                                             

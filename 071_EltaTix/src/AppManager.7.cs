@@ -38,7 +38,7 @@ namespace EltaTix
                     // Play starts from the current page even without a deck. The state moves to
                     // PlayEnter only when a file and a current page exist.
                     if (GalroRo.FileManager.Instance.CurrentFile!=null&&GalroRo.FileManager.Instance.CurrentFile.CurrentPage!=null)
-                        PPTStateManager.Instance.Transite(FSMStateEnum.PlayEnter);
+                        PPTStateManager.Instance.Transite(FSMStateEnum.Play);
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_ShiftF5]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.Delete,eventinfo))

@@ -52,6 +52,8 @@ using UnityEngine;
 using PriviZo.InputEvent;
 using UnityEngine.UI;
 using System.Linq;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
+using MouseEventHandler = BasicOperation.MouseEventHandler;
 
 namespace EltaTix
 {
@@ -60,7 +62,7 @@ namespace EltaTix
 		private void OnMouseRightClickUp(MouseManager.ResonseInfo eventinfo)																//鼠标右键事件Listener回调函数
 		{
 			if(RunEnvironment.Instance.PlayModeType == PlayModeType.none &&
-				PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+				PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 			{
 				// The dieout screen effect blocks right-click entirely, before any target checks.
 				if (ScreenEffectControl.Instance.IsScreenEffectDieoutMode)
@@ -109,7 +111,7 @@ namespace EltaTix
 
 					// The outer guard already requires the editing state, so the playing branch
 					// below cannot run from this handler as written.
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing && !foregroundPreviewManager.PreviewState)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit && !foregroundPreviewManager.PreviewState)
 					{
 						DlgContextMenu menu = UIManager.Instance.Open<DlgContextMenu>();
 						List<MenuElement> menuElements = new List<MenuElement>();
@@ -144,7 +146,7 @@ namespace EltaTix
 						}
 						menu?.CreateMenu(menuElements);
 					}
-					else if (PPTStateManager.Instance.CurState == FSMStateEnum.playing)
+					else if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
 					{
 						if (!TransitionPlayControl.Instance.CheckIsPlaying())
 						{
@@ -217,7 +219,7 @@ namespace EltaTix
 				if (item != null && item is IHyperlinkInstance)
 				{
 					IHyperlinkData cursorChangeData = null;
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 					{
 						// On mouse-down, hyperlinks are considered only with Ctrl held in editing.
 						// Outside editing, cursorChangeData stays null and nothing fires on press.
@@ -348,7 +350,7 @@ namespace EltaTix
 				if (item != null && item is IHyperlinkInstance)
 				{
 					IHyperlinkData cursorChangeData = null;
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 					{
 						// Unlike mouse-down, release fires hyperlinks in editing without Ctrl and
 						// for every switch-page type.
@@ -447,7 +449,7 @@ namespace EltaTix
 				}
 				else if (AIManager.Instance.IsSelected)
 				{
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 					{
 						AIManager.Instance.EnterEdit();
 					}
@@ -512,13 +514,13 @@ namespace EltaTix
 		//scroll mouse for switch page
 		private void OnScrollPage(MouseManager.ResonseInfo eventinfo)
 		{
-			if (eventinfo.mousekey == EMouseKey.MIDDLE_BUTTON && !(eventinfo.objTarget != null && eventinfo.objTarget.layer == LayerId.UI) && ModalProxy.Instance.Count == 0)
+			if (eventinfo.mousekey == EMouseKey.Middle && !(eventinfo.objTarget != null && eventinfo.objTarget.layer == LayerId.UI) && ModalProxy.Instance.Count == 0)
 			{
 				if (!Input.GetKey(KeyCode.LeftControl) && !Input.GetKey(KeyCode.RightControl) && !Input.GetKey(KeyCode.LeftShift) && !Input.GetKey(KeyCode.RightShift))
 				{
 					if (!eventinfo.isEventEnd && !eventinfo.isEventBegin && MouseInScreen())
 					{
-						if (PPTStateManager.Instance.CurState == FSMStateEnum.playing)
+						if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
 						{
 							if (UseMouseScrolSwitchPageInPlayState)
 							{
@@ -588,7 +590,7 @@ namespace EltaTix
 		{
 			if (itemText != null && itemText.Root != null)
 			{
-				if (PPTStateManager.Instance.CurState != FSMStateEnum.playing)
+				if (PPTStateManager.Instance.CurState != FSMStateEnum.Play)
 				{
 					TextObjectInfo textObjectInfo = itemText.Root.GetComponent<TextObjectInfo>();
 					if (textObjectInfo != null)

@@ -46,7 +46,7 @@ namespace EltaTix
 
         string tempDirctory = string.Empty;
 
-        public static FSMStateEnum FSMState = FSMStateEnum.FS_None;
+        public static FSMStateEnum FSMState = FSMStateEnum.None;
         public static Type DefaultUIType = typeof(DlgMain);
 
         string roamingDirctory = string.Empty;

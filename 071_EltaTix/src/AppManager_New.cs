@@ -11,6 +11,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using FileManager = GalroRo.FileManager;
+using Log = PriviZo.FlyingText3D.Log;
 
 namespace EltaTix
 {

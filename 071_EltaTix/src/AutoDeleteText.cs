@@ -50,7 +50,7 @@ namespace EltaTix
             
             // Deletes only if the box was selected at the previous change, is empty, has
             // background type 0, was not created this frame, and the editor is in Typing state.
-            if (prevIsSelect && itemText != null && string.IsNullOrEmpty(itemText.Text) && itemText.effectBackTypeEnum == 0 && _createFrameCount != Time.frameCount && PPTStateManager.Instance.CurState == FSMStateEnum.Typing)
+            if (prevIsSelect && itemText != null && string.IsNullOrEmpty(itemText.Text) && itemText.effectBackTypeEnum == 0 && _createFrameCount != Time.frameCount && PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 // A null list counts as nothing selected, so the box is treated as deselected.
                 if (items == null || items.IndexOf(itemText) < 0)

@@ -89,7 +89,7 @@ namespace EltaTix
                 case FSMStateEnum.Play:
                     OnPlayState();
                     break; 
-                case FSMStateEnum.Preview:
+                case FSMStateEnum.None:
                     // Leaving playback for preview cancels a pending timed advance so the slide
                     // does not change under the preview.
                     if (AutoRunTask != null)

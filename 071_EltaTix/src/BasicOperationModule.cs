@@ -13,6 +13,7 @@ using EltaTix.CursorSystem;
 using PriviZo.Form;
 using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
+using MouseEventHandler = BasicOperation.MouseEventHandler;
 
 namespace EltaTix
 {

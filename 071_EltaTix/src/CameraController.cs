@@ -47,7 +47,7 @@ namespace EltaTix
         {
             _isInited = false;
 
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseDown, EMouseKey.RightMouse, OnRightMouseButtonDown);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnRightMouseButtonDown);
 
             KeyboardInputControl.Instance.AddResponseKeyboardTarget(OnKeyboardEventListen);
 
@@ -60,7 +60,7 @@ namespace EltaTix
 
         public void Release()
         {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseDown, EMouseKey.RightMouse, OnRightMouseButtonDown);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnRightMouseButtonDown);
 
             KeyboardInputControl.Instance.RemoveResponseKeyboardTarget(OnKeyboardEventListen);
 

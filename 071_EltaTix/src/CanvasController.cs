@@ -186,7 +186,7 @@ namespace EltaTix
         {
             yield return new WaitForEndOfFrame();
 
-            if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.PLAY)
+            if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Play)
                 yield break;
 
             WinodwsRect rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle);
@@ -299,7 +299,7 @@ namespace EltaTix
         /// </summary>
         public void ResetEffectCams()
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.EDIT)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 if (_enterCamViewCanvasComp != null)
                     _enterCamViewCanvasComp.Release();

@@ -13,6 +13,7 @@ using PriviZo.Statistic;
 using SylaTec;
 using Autofac;
 using UnityEngine.EventSystems;
+using MathfHelper = PriviZo.ThreeDChart.MathfHelper;
 
 namespace EltaTix
 {

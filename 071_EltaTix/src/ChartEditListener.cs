@@ -98,7 +98,7 @@ namespace EltaTix
             if (itemText != null)
             {
                 // Inline editing is not offered in canvas edit state, where null is returned.
-                if (PPTStateManager.Instance.CurState != FSMStateEnum.CANVAS_EDIT_STATE)
+                if (PPTStateManager.Instance.CurState != FSMStateEnum.Edit)
                 {
                     if (Text3DInputUtility.Instance.isFocus)
                     {
@@ -127,7 +127,7 @@ namespace EltaTix
         void OnStateTransition(object sender, SylaTec.StateTransitionEventArgs e)
         {
             // Leaving chart edit state by any transition closes the chart's edit mode.
-            if (e.PreState == SylaTec.FSMStateEnum.CHART_EDIT_STATE)
+            if (e.PreState == SylaTec.FSMStateEnum.Edit)
             {
                 if (_graphAndChart != null)
                 {

@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {

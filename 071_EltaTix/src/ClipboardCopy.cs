@@ -13,6 +13,7 @@ using PriviZo.UndoRedo;
 
 using Autofac;
 using PriviZo.ActionComponent;
+using DataConvertHelper = SylaTec.DataConvertHelper;
 
 namespace EltaTix
 {

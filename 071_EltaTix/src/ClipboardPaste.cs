@@ -19,6 +19,7 @@ using PriviZo.ActionComponent;
 using PriviZo.Clipboard;
 using PriviZo.PPTPage;
 using PriviZo.UndoRedo;
+using DataConvertHelper = SylaTec.DataConvertHelper;
 
 namespace EltaTix
 {

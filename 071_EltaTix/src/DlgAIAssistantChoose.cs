@@ -292,7 +292,7 @@ namespace EltaTix
 		{
             // Entering AI assistant mode from template editing closes this dialog and leaves edit
             // mode.
-            if (e.TargetState == FSMStateEnum.AIAssistant && e.CurState == FSMStateEnum.TemplateEditState)
+            if (e.TargetState == FSMStateEnum.Play && e.CurState == FSMStateEnum.Edit)
 			{
 				OnCloseButtonClick();
 			}

@@ -10,6 +10,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using PriviZo.MediaComponent;
 using Autofac;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
 
 namespace EltaTix
 {
@@ -215,7 +217,7 @@ namespace EltaTix
                 UpdatePosition();
                 // In Puppet state the edit button hides when no current character is returned, and
                 // is not touched during a transition effect (_isActive false).
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.Puppet && _isActive)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit && _isActive)
                 {
                     if (AIManager.Instance.CurrentAI.Root.activeSelf && AIManager.Instance.GetCurrentCharacter(false) == null)
                     {

@@ -31,7 +31,7 @@ namespace EltaTix
             AIManager.Instance.OnCurrentCharacterChanged += OnCurrentCharacterChanged;
 
 
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)//与NDRender显示做同步
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)//与NDRender显示做同步
             {
                 // In play mode the bubble is reparented under the follow-UI root so it uses the
                 // same space as SetPosition's play branch.
@@ -97,7 +97,7 @@ namespace EltaTix
                 return;
             BasicOperation.GizmoControlBounds bounds = GetGizmo2DBounds(go);
             Vector2 result;
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)//与NDRender显示做同步
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)//与NDRender显示做同步
             {
                 RectTransformUtility.ScreenPointToLocalPointInRectangle(UIFollow.Instance.rect, bounds.upperCenter, UIFollow.Instance.uiCamera, out result);
             }

@@ -387,12 +387,12 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Null:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.Idle:
+                case FSMStateEnum.Play:
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.Multi:
+                case FSMStateEnum.Edit:
                     break;
             }
         }

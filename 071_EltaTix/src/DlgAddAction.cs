@@ -279,10 +279,10 @@ namespace EltaTix
             {
                 case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.Preview:
+                case FSMStateEnum.Play:
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.Editing:
+                case FSMStateEnum.Edit:
                     break;
                 default:
                     break;

@@ -139,9 +139,9 @@ namespace EltaTix
             MultiLanguage.MultiLanguageManager.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
             
             //AddListener Mouse Events Here
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MOUSE_LEFT_KEY, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MOUSE_RIGHT_KEY, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MOUSE_MIDDLE_KEY, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Right, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Middle, OnMouseEvent);
             //Mouse Events
         }
 
@@ -159,9 +159,9 @@ namespace EltaTix
                 isExit = true;
                 MultiLanguage.MultiLanguageManager.Instance.OnLanguageChanged -= Instance_OnLanguageChanged;
                 //RemoveEvents Here
-                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MOUSE_LEFT_KEY, OnMouseEvent);
-                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MOUSE_RIGHT_KEY, OnMouseEvent);
-                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MOUSE_MIDDLE_KEY, OnMouseEvent);
+                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseEvent);
+                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Right, OnMouseEvent);
+                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Middle, OnMouseEvent);
 
                 if (onExitAction != null)
                 {

@@ -69,14 +69,14 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.OnIdle:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.OnSelector:
+                case FSMStateEnum.Play:
                     // Entering the selector state dismisses the dialog; idle and edit states keep
                     // it open.
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.OnEdit:
+                case FSMStateEnum.Edit:
                     break;
             }
         }

@@ -280,7 +280,7 @@ namespace EltaTix
                             UIManager.Instance.Close(this);
                         }
                         break;
-                    case FSMStateEnum.Show:
+                    case FSMStateEnum.Play:
                         if (ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.EndShow, eventinfo))
                         {
                             UIManager.Instance.Close(this);

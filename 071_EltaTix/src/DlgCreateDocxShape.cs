@@ -15,6 +15,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
+using CameraManager = SylaTec.CameraManager;
+using MathfHelper = BasicOperation.MathfHelper;
 
 namespace EltaTix
 {

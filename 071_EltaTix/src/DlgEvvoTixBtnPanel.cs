@@ -15,6 +15,7 @@ using EvvoTix;
 using EvvoTix.MicroBlog;
 using UnityEngine;
 using UnityEngine.UI;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {
@@ -637,7 +638,7 @@ namespace EltaTix
         {
             // Switching to Editing triggers OnStateTransition, which resets every tool; the exit
             // statistic is recorded after that.
-            PPTStateManager.Instance.Transite(FSMStateEnum.Editing);
+            PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.Play_Exit]);
         }
 
@@ -646,7 +647,7 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Playing:
+                case FSMStateEnum.Play:
                     // 预览
                     UIManager.Instance.Close<UIDlgMobileQRCodePanel>();
                     // The flag still holds the choice made before the last return to editing,
@@ -660,7 +661,7 @@ namespace EltaTix
                 // Going back to editing closes every dialog and tool this toolbar opened, removes
                 // drawn lines, turns the brush and eraser off, and gives object selection back to
                 // the editor.
-                case FSMStateEnum.Editing:
+                case FSMStateEnum.Edit:
                     // 编辑
                     UIManager.Instance.Close<UIDlgMobileQRCodePanel>();
                     UIManager.Instance.Close<DlgEmoji>();

@@ -200,15 +200,15 @@ namespace EltaTix
 		{
 			switch (e.CurState)
 			{
-				case SylaTec.FSMStateEnum.Invalid:
+				case SylaTec.FSMStateEnum.None:
 					break;
 				// The dialog unhooks its listeners before it closes when the editor moves to the
 				// close transition.
-				case SylaTec.FSMStateEnum.TransClose:
+				case SylaTec.FSMStateEnum.Play:
 					RemoveDelegate();
 					UIManager.Instance.Close(this);
 					break;
-				case SylaTec.FSMStateEnum.TransIn:
+				case SylaTec.FSMStateEnum.Edit:
 					break;
 			}
 		}
@@ -892,18 +892,18 @@ namespace EltaTix
 		private void AddDelegate()
 		{
 			_foregroundControl.onDownloadCompleted += OnDownloadCompleted;
-			PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.button_down, PriviZo.InputEvent.EMouseKey.left, OnMouseEvent);
-			PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.button_down, PriviZo.InputEvent.EMouseKey.middle, OnMouseEvent);
-			PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.button_down, PriviZo.InputEvent.EMouseKey.right, OnMouseEvent);
+			PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Left, OnMouseEvent);
+			PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Middle, OnMouseEvent);
+			PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Right, OnMouseEvent);
             PPTStateManager.Instance.OnStateTransitionChanged += OnStateTransition;
 		}
 
 		private void RemoveDelegate()
 		{
 			_foregroundControl.onDownloadCompleted -= OnDownloadCompleted;
-			PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.button_down, PriviZo.InputEvent.EMouseKey.left, OnMouseEvent);
-			PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.button_down, PriviZo.InputEvent.EMouseKey.middle, OnMouseEvent);
-			PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.button_down, PriviZo.InputEvent.EMouseKey.right, OnMouseEvent);
+			PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Left, OnMouseEvent);
+			PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Middle, OnMouseEvent);
+			PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Right, OnMouseEvent);
 			PPTStateManager.Instance.OnStateTransitionChanged -= OnStateTransition;
 		}
 

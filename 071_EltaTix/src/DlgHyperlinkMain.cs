@@ -144,7 +144,7 @@ namespace EltaTix
             _tglPPTs.onValueChanged.AddListener(OnPPTs);
             _tglPPTTitle = _container.Find("Content/RightPanel/Content/PPTMidPanel/PPTList/Scroll View/Viewport/Content/PPTGroup/PPTTitle/TglPPTTitle").GetComponent<Toggle>();
             _tglPPTTitle.onValueChanged.AddListener(OnPPTTitle);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.MouseLeft, OnDoubleClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnDoubleClick);
 
             _tglGroupInPPt = _container.Find("Content/RightPanel/Content/PPTMidPanel/PPTList/Scroll View/Viewport/Content").GetComponent<ToggleGroup>();
             _tglPPTItem = _container.Find("Content/RightPanel/Content/PPTMidPanel/PPTList/Scroll View/Viewport/Content/PPTGroup/TglPPTItemList/TglPPTItem").GetComponent<Toggle>();
@@ -186,7 +186,7 @@ namespace EltaTix
                 dlgHyperlinkTip.OnTipTextSubmit -= SetTipText;
             }
             PriviZo.Snapshot.SnapshotManager.Instance.OnSnapshotCompeleted -= Instance_OnSnapshotCompeleted;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.MouseLeft, OnDoubleClick);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnDoubleClick);
             this.UnregisterModal();
         }
         /// <summary>

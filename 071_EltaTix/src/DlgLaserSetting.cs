@@ -64,7 +64,7 @@ namespace EltaTix
         /// </summary>
         private void Instance_OnStateTransitionChanged(object sender, StateTransitionEventArgs e)
         {
-            if (e.CurState == FSMStateEnum.Playing)
+            if (e.CurState == FSMStateEnum.Play)
             {
                 UIManager.Instance.Close((DlgBase)this);
             }

@@ -35,9 +35,12 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Autofac.DependencyInjection;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// 视图-主界面，主界面显示的元素，调用各个came管理器，规划渲染编辑内容
     /// </summary>
@@ -663,7 +666,7 @@ namespace EltaTix
 
             PageScaleController.Instance.OnPageScaleChanged += Instance_OnPageScaleChanged;
             PPTStateManager.Instance.OnStateTransitionChanged += Instance_OnStateTransitionChanged;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOUBLE_CLICK, EMouseKey.MOUSE_BUTTON_LEFT, OnMouseDoubleClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnMouseDoubleClick);
             Container.Resolve<ItemSelection>().onSelectedItemsChanged += OnSelectedItemsChange;
 
             RefreshUndoRedoButtonInteractable();
@@ -744,7 +747,7 @@ namespace EltaTix
             // The import handler is resolved from the container on both subscribe and unsubscribe,
             // so removal works only if the container returns the same instance.
             ModelEventManager.Instance.OnModelEventImport += Container.Resolve<ImportItemModel>().Instance_OnModelImport;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_SCROLL, EMouseKey.MOUSE_BUTTON_MIDDLE, OnMouseScrollListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseScrollListener);
 
             ActionSelection actionSelection = Container.Resolve<ActionSelection>();
             if (actionSelection != null)
@@ -766,7 +769,7 @@ namespace EltaTix
             UndoRedoManager.Instance.OnUndoCompeleted -= Instance_OnUndoCompeleted;
             UndoRedoManager.Instance.OnUndoRedoStackChanged -= Instance_OnUndoRedoStackChanged;
             ModelEventManager.Instance.OnModelEventImport -= Container.Resolve<ImportItemModel>().Instance_OnModelImport;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_SCROLL, EMouseKey.MOUSE_BUTTON_MIDDLE, OnMouseScrollListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseScrollListener);
             ActionSelection actionSelection = Container.Resolve<ActionSelection>();
             if (actionSelection != null)
             {
@@ -1181,7 +1184,7 @@ namespace EltaTix
 
             PageScaleController.Instance.OnPageScaleChanged -= Instance_OnPageScaleChanged;
             PPTStateManager.Instance.OnStateTransitionChanged -= Instance_OnStateTransitionChanged;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOUBLE_CLICK, EMouseKey.MOUSE_BUTTON_LEFT, OnMouseDoubleClick);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnMouseDoubleClick);
             Container.Resolve<ItemSelection>().onSelectedItemsChanged -= OnSelectedItemsChange;
 
             // The side dialogs are copied into a separate list first, because RemoveFrom*Container

@@ -47,7 +47,7 @@ namespace EltaTix
         {
             // The dialog closes whenever the editor leaves LockedGraphic, whatever the new state
             // is.
-            if (e.PreState == FSMStateEnum.LockedGraphic)//退出编辑状态
+            if (e.PreState == FSMStateEnum.Edit)//退出编辑状态
             {
                 UIManager.Instance.Close(this);
             }

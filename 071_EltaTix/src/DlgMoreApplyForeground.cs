@@ -48,7 +48,7 @@ namespace EltaTix
             _foregroundControl = DependencyInjection.Container.Resolve<ForegroundControl>();
 
             // 添加鼠标点击事件监听，如果检测到非当前视图非相机的点击事件则隐藏菜单
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_BUTTON_DOWN, EMouseKey.MOUSE_KEY_RIGHT, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
         }
 
         protected override void OnExit()
@@ -56,7 +56,7 @@ namespace EltaTix
             base.OnExit();
             PPTStateManager.Instance.OnStateTransitionChanged -= OnStateTransition;
             UnregisterModal();
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_BUTTON_DOWN, EMouseKey.MOUSE_KEY_RIGHT, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
         }
 
         private void OnBtnApplyForegroundClick()
@@ -82,12 +82,12 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Startup:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.EditOrPlay:
+                case FSMStateEnum.Play:
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.PlayEnding:
+                case FSMStateEnum.Edit:
                     break;
                 default:
                     break;

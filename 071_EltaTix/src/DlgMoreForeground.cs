@@ -167,13 +167,13 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Inactive:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.Transition2EditState:
+                case FSMStateEnum.Edit:
                     // Entering edit state closes this menu; the other states keep it open.
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.Transition2PlayState:
+                case FSMStateEnum.Play:
                     break;
             }
         }

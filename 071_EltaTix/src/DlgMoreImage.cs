@@ -15,6 +15,7 @@ using SylaTec;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// Auto-closing, modal drop-down menu for inserting an ordinary image, a photo wall or a
     /// panorama.
@@ -140,12 +141,12 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Normal:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.InEditor:
+                case FSMStateEnum.Edit:
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.InShow:
+                case FSMStateEnum.Play:
                     break;
             }
         }

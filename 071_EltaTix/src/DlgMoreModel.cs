@@ -54,13 +54,13 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.IDLE:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.PREVIEW:
+                case FSMStateEnum.Play:
                     // Only PREVIEW closes the menu; IDLE and EDIT leave it open.
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.EDIT:
+                case FSMStateEnum.Edit:
                     break;
                 default:
                     break;

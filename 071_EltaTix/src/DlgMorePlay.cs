@@ -55,7 +55,7 @@ class DlgMorePlay : DlgBase, IModal
     {
         switch (e.CurState)
         {
-            case SylaTec.FSMStateEnum.PlayState:
+            case SylaTec.FSMStateEnum.Play:
                 UIManager.Instance.Close(this);
                 break;
         }

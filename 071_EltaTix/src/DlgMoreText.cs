@@ -66,12 +66,12 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Normal:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.InEditor:
+                case FSMStateEnum.Edit:
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.InShow:
+                case FSMStateEnum.Play:
                     break;
             }
         }

@@ -142,7 +142,7 @@ namespace EltaTix
         private void OnStateTransition(object sender, StateTransitionEventArgs e)
         {
             // Closes the dialog once the state machine leaves OpeningPPTX.
-            if (e.PreState == FSMStateEnum.OpeningPPTX)
+            if (e.PreState == FSMStateEnum.Edit)
             {
                 UIManager.Instance.Close(this);
             }

@@ -107,7 +107,7 @@ namespace EltaTix
                 FileManager.Instance.OnSwitchPageStart += Instance_OnSwitchPageStart;
                 FileManager.Instance.OnFileSwitchCompeleted += new System.EventHandler<FileSwitchEventArgs>(Instance_OnFileSwitchCompeleted);
                 PPTStateManager.Instance.OnStateTransitionChanged += new System.EventHandler<StateTransitionEventArgs>(Instance_OnStateTransitionChanged);
-                MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MB_LEFT, OnMouseDown);
+                MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseDown);
                 // In a slideshow the end-of-show tip stays hidden while the clip plays, and OnExit
                 // turns it back on.
                 if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
@@ -211,7 +211,7 @@ namespace EltaTix
             FileManager.Instance.OnSwitchPageStart -= Instance_OnSwitchPageStart;
             FileManager.Instance.OnFileSwitchCompeleted -= new System.EventHandler<FileSwitchEventArgs>(Instance_OnFileSwitchCompeleted);
             PPTStateManager.Instance.OnStateTransitionChanged -= new System.EventHandler<StateTransitionEventArgs>(Instance_OnStateTransitionChanged);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MB_LEFT, OnMouseDown);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseDown);
             mediaPlayer.Stop();
         }
 

@@ -56,14 +56,14 @@ namespace EltaTix
         {          
             switch (e.CurState)
             {
-                case FSMStateEnum.Preview:
+                case FSMStateEnum.Edit:
                     if(_preActiveState)
                     {
                         Continue();
                         gameObject.SetActive(true);
                     }
                     return;
-                case FSMStateEnum.Overview:
+                case FSMStateEnum.Play:
                     break;
                 default:
                     return;

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using BasicOperation;
 using PriviZo.DataProvider.BaseData;
 using SylaTec;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {

@@ -12,6 +12,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
 
 namespace EltaTix
 {
@@ -173,8 +175,8 @@ namespace EltaTix
             PlayControl.Instance.SwitchLeaveTailPage += Instance_SwitchLeaveTailPage;
             PlayControl.Instance.OnSwitchTailPage += OnSwitchTailPageEvent;
             PPTStateManager.Instance.OnStateTransitionChanged += OnStateTransition;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.kUp, EMouseKey.kRight, OnMouseRightClickUp);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.kScrolled, EMouseKey.kMiddle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
             PPTStateManager.Instance.OnStateTransitionChanged += Instance_OnStateTransitionChanged;
 
             MediaModuleEvent.OnItemEnterFullScreenPlayEvent.AddListener(OnVideoEnterFullScreenEvent);
@@ -196,8 +198,8 @@ namespace EltaTix
             PlayControl.Instance.SwitchLeaveTailPage -= Instance_SwitchLeaveTailPage;
             PlayControl.Instance.OnSwitchTailPage -= OnSwitchTailPageEvent;
             PPTStateManager.Instance.OnStateTransitionChanged -= OnStateTransition;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.kUp, EMouseKey.kRight, OnMouseRightClickUp);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.kScrolled, EMouseKey.kMiddle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
             PPTStateManager.Instance.OnStateTransitionChanged -= Instance_OnStateTransitionChanged;
 
             MediaModuleEvent.OnItemEnterFullScreenPlayEvent.RemoveListener(OnVideoEnterFullScreenEvent);
@@ -466,7 +468,7 @@ namespace EltaTix
 
         private void OnMouseScrollingEventListener(MouseManager.ResonseInfo eventinfo)
         {
-            if (eventinfo.mousekey == EMouseKey.kMiddle)//和PlayControlPanel中监听没有重复
+            if (eventinfo.mousekey == EMouseKey.Middle)//和PlayControlPanel中监听没有重复
             {
                 if (eventinfo.objTarget != null && (eventinfo.objTarget == btnPlayOverTip.gameObject
                                                     || eventinfo.objTarget.transform.IsChildOf(btnPlayOverTip.transform)))

@@ -430,7 +430,7 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Free:
+                case FSMStateEnum.None:
                     break;
                 case FSMStateEnum.Play:
                     FileManager.Instance.OnFileSwitchCompeleted -= Instance_OnFileSwitchCompeleted;

@@ -73,7 +73,7 @@ namespace EltaTix
             ShowBtnTip(_btnRefresh.transform, MultiLanguageDef.DlgRecentlyFile_UpdateRecord);
             // The right-click listener is global, so OnExit has to remove it, or a closed dialog
             // would keep reacting to clicks.
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseUp, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
         }
 
         private void Instance_OnLanguageChanged(object sender, System.EventArgs e)
@@ -87,7 +87,7 @@ namespace EltaTix
             // Closes the context menu with the dialog so it cannot act on rows that no longer
             // exist.
             UIManager.Instance.Close<DlgRecenetlyFileRightButton>();
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseUp, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
         }
 
         /// <summary>

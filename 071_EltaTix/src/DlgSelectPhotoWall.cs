@@ -17,6 +17,7 @@ using Autofac;
 
 namespace EltaTix
 {
+    using SylaTec;
     [UIResInfo(ResPath = "ThirdPlugins/3DPPTEditor/dlgselectphotowall.ab")]
     public class DlgSelectPhotoWall : DlgModelBase, IModal
     {

@@ -23,6 +23,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix
 {

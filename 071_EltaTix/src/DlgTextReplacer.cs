@@ -221,19 +221,19 @@ namespace EltaTix
 		        /// <summary>
 		        /// 经典编辑
 		        /// </summary>
-		        case FSMStateEnum.EditorClassics:
+		        case FSMStateEnum.Edit:
 			        break;
 		        /// <summary>
 		        /// 客户端演示
 		        /// </summary>
-		        case FSMStateEnum.ClientDemonstration:
+		        case FSMStateEnum.Play:
 			        //关闭窗口
 			        UIManager.Instance.Close(this);
 			        break;
 		        /// <summary>
 		        /// 在线演示
 		        /// </summary>
-		        case FSMStateEnum.OnlineDemonstration:
+		        case FSMStateEnum.None:
 			        break;
 	        }
 	        

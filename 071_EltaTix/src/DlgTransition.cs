@@ -1760,11 +1760,11 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Transition:
+                case FSMStateEnum.None:
                     {
                     }
                     break;
-                case FSMStateEnum.GlobalScene:
+                case FSMStateEnum.Play:
                     {
                         // Entering the global scene closes the dialog. Entering a local scene
                         // closes it too, but re-binds the file events afterwards.
@@ -1772,7 +1772,7 @@ namespace EltaTix
                         UIManager.Instance.Close(this);
                     }
                     break;
-                case FSMStateEnum.LocalScene:
+                case FSMStateEnum.Edit:
                     {
                         UIManager.Instance.Close(this);
                         RemoveDelegate();

@@ -134,12 +134,12 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.CanBeEdit:
-                case FSMStateEnum.CanNotBeEditOrMultiSelection:
+                case FSMStateEnum.Edit:
+                case FSMStateEnum.None:
                     break;
                 // Leaving the editable states closes the dialog. The two states above keep it
                 // open.
-                case FSMStateEnum.Placeholer:
+                case FSMStateEnum.Play:
                     UIManager.Instance.Close(this);
                     break;
             }

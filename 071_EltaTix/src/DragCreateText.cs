@@ -10,6 +10,9 @@ using ND3DPPTCommon;
 using EltaTix.CursorSystem;
 using SylaTec;
 using UnityEngine;
+using CameraManager = SylaTec.CameraManager;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
+using MathfHelper = BasicOperation.MathfHelper;
 
 namespace EltaTix
 {

@@ -27,20 +27,20 @@ namespace EltaTix
             // leave a stale press.
             _isDraging = false;
             _isMouseDown = false;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Mouse_Down, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Mouse_Up, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Mouse_Drag, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Mouse_Move, EMouseKey.MOUSE_LEFT, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Draging, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Moving, EMouseKey.Left, OnMouseEvent);
             // Touch support is counted only off Windows.
             _isSupportTouch = UnityEngine.Input.touchSupported && !PlatformUtility.IsWindows; 
         }
 
         private void OnDisable()
         {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Mouse_Down, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Mouse_Up, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Mouse_Drag, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Mouse_Move, EMouseKey.MOUSE_LEFT, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Draging, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Moving, EMouseKey.Left, OnMouseEvent);
         }
 
         private void OnMouseEvent(MouseManager.ResonseInfo eventinfo)
@@ -48,7 +48,7 @@ namespace EltaTix
             Vector2 curPost = eventinfo.curPostion;
             // A second down event while a press is already held is ignored, which keeps the first
             // start point.
-            if (eventinfo.eventtype == EMouseEvent.Mouse_Down && !_isMouseDown)
+            if (eventinfo.eventtype == EMouseEvent.Down && !_isMouseDown)
             {
                 // A press that starts over UI is ignored entirely, so no later move or release on
                 // this component fires callbacks for it.
@@ -62,7 +62,7 @@ namespace EltaTix
                     onMouseDown(_startPoint);
                 }
             }
-            else if (eventinfo.eventtype == EMouseEvent.Mouse_Move || eventinfo.eventtype == EMouseEvent.Mouse_Drag)
+            else if (eventinfo.eventtype == EMouseEvent.Moving || eventinfo.eventtype == EMouseEvent.Draging)
             {
                 if (_isMouseDown)
                 {
@@ -85,7 +85,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (eventinfo.eventtype == EMouseEvent.Mouse_Up)
+            else if (eventinfo.eventtype == EMouseEvent.Up)
             {
                 // Neither flag is cleared on release, so after the first gesture every later press
                 // is ignored until the component is disabled and enabled again.

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
+using AnimationState = PriviZo.DynamicNumber.AnimationState;
 
 namespace EltaTix
 {

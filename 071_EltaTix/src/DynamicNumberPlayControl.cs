@@ -14,6 +14,7 @@ using UnityEngine;
 using static PriviZo.InputEvent.MouseManager;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
+using AnimationState = PriviZo.DynamicNumber.AnimationState;
 
 namespace EltaTix
 {
@@ -57,8 +58,8 @@ namespace EltaTix
 
         private void OnEnable()
         {
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.mouseDown, EMouseKey.left, OnMouseDownListener);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.mouseClick, EMouseKey.left, OnMouseClickListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseDownListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseClickListener);
         }
 
         private void OnDisable()
@@ -66,8 +67,8 @@ namespace EltaTix
             // Pausing before the listeners are removed keeps a hidden item from counting on in the
             // background.
             PausePlayAnimation();
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.mouseDown, EMouseKey.left, OnMouseDownListener);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.mouseClick, EMouseKey.left, OnMouseClickListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseDownListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseClickListener);
         }
 
         private void OnMouseClickListener(MouseManager.ResonseInfo eventinfo)

@@ -33,6 +33,8 @@ using System;
 using static BasicOperation.SelectionManager;
 using System.Linq;
 using BasicOperation;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
 
 namespace EltaTix
 {
@@ -80,8 +82,8 @@ namespace EltaTix
             KeyboardInputControl.Instance.AddResponseKeyboardTarget(OnKeyboardEventListener);
             LOParseManager.Instance.OnParsePagesInsertCompletedEvent += Instance_OnParsePagesInsertCompletedEvent;
             LOParseManager.Instance.OnParseCompletedEvent += Instance_OnParseCompletedEvent;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseButtonUp, EMouseKey.MouseButtonRight, OnMouseRightClickUp);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseScrollWheel, EMouseKey.MouseButtonMid, OnMouseMiddleScrolling);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseMiddleScrolling);
             UndoRedoManager.Instance.OnOperationAdded += Instance_OnOperationAdded;
             UndoRedoManager.Instance.OnRedoCompeleted += Instance_OnRedoCompeleted;
             UndoRedoManager.Instance.OnUndoCompeleted += Instance_OnUndoCompeleted;
@@ -99,8 +101,8 @@ namespace EltaTix
             KeyboardInputControl.Instance.RemoveResponseKeyboardTarget(OnKeyboardEventListener);
             LOParseManager.Instance.OnParsePagesInsertCompletedEvent -= Instance_OnParsePagesInsertCompletedEvent;
             LOParseManager.Instance.OnParseCompletedEvent -= Instance_OnParseCompletedEvent;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseButtonUp, EMouseKey.MouseButtonRight, OnMouseRightClickUp);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseScrollWheel, EMouseKey.MouseButtonMid, OnMouseMiddleScrolling);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseMiddleScrolling);
             UndoRedoManager.Instance.OnOperationAdded -= Instance_OnOperationAdded;
             UndoRedoManager.Instance.OnRedoCompeleted -= Instance_OnRedoCompeleted;
             UndoRedoManager.Instance.OnUndoCompeleted -= Instance_OnUndoCompeleted;

@@ -36,8 +36,8 @@ namespace EltaTix
         }
         public void Init()
         {
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseEnterObject, EMouseKey.NONE, OnMouseEnterObject);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseExitObject, EMouseKey.NONE, OnMouseExitObject);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Enter, EMouseKey.None, OnMouseEnterObject);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Exit, EMouseKey.None, OnMouseExitObject);
         }
 
         /// <summary>

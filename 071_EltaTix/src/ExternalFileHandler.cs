@@ -18,13 +18,13 @@ namespace EltaTix
             base.OnEnable();
             // Registration follows OnEnable and OnDisable, so a disabled handler never reacts to
             // double-clicks.
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.LocalDoubleClick, EMouseKey.LeftKey, OnDoubleClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnDoubleClick);
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.LocalDoubleClick, EMouseKey.LeftKey, OnDoubleClick);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnDoubleClick);
         }
         private void OnDoubleClick(MouseManager.ResonseInfo eventinfo)
         {

@@ -105,7 +105,7 @@ namespace EltaTix
 			FileMarkHelper.Instance.FileMarkClear += Instance_FileMarkClear;
 			FileMarkHelper.Instance.FileMarkSet += Instance_FileMarkSet;
             OpenFile.OpenFileIgnoreFeedback += StartItemBlink;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.eClick, EMouseKey.Left, OnMouseEventListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseEventListener);
 		}
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace EltaTix
 			FileMarkHelper.Instance.FileMarkClear -= Instance_FileMarkClear;
 			FileMarkHelper.Instance.FileMarkSet -= Instance_FileMarkSet;
 			OpenFile.OpenFileIgnoreFeedback -= StartItemBlink;
-			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.eClick, EMouseKey.Left, OnMouseEventListener);
+			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseEventListener);
 		}
 
 		private void Instance_OnFileStatusChanged(object sender, FileStatusChangedEventArgs e)

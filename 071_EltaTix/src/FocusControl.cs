@@ -66,10 +66,10 @@ namespace EltaTix
         /// </summary>
         FocusControl()
         {
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseWheelBtnDown, EMouseKey.LEFT, OnMouseClick);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseWheelBtnDown, EMouseKey.RIGHT, OnMouseClick);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseBtnDown, EMouseKey.LEFT, OnMouseClick);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseBtnDown, EMouseKey.RIGHT, OnMouseClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseClick);
         }
 
         /// <summary>
@@ -488,7 +488,7 @@ namespace EltaTix
                         // Page keys work only in the File state. GetPage is asked for the index
                         // plus or minus one; a null result at either end means no switch. Focus
                         // still moves to AppManager.Instance either way.
-                        if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.File)
+                        if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Edit)
                         {
                             if (GalroRo.FileManager.Instance.CurrentFile != null)
                             {
@@ -503,7 +503,7 @@ namespace EltaTix
                     }
                     else if (ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ItemPrePage, eventinfo))
                     {
-                        if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.File)
+                        if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Edit)
                         {
                             if (GalroRo.FileManager.Instance.CurrentFile != null)
                             {

@@ -115,7 +115,7 @@ namespace EltaTix
         private void OnStateTransition(object sender, StateTransitionEventArgs e)
         {
             // The foreground camera is re-synced only when entering the canvas or edit views.
-            if (e.CurState == FSMStateEnum.CanvasView || e.CurState == FSMStateEnum.EditView)
+            if (e.CurState == FSMStateEnum.Edit || e.CurState == FSMStateEnum.Edit)
             {
                 CanvasManager.Instance.CopyComp(CameraManager.MainCamera, _foregroundCamera);
             }

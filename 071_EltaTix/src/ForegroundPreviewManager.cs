@@ -12,6 +12,7 @@ using Autofac;
 using BasicOperation;
 using CanvasPlugin;
 using PriviZo.ThreeDChart;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {
@@ -340,9 +341,9 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Init:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.Show:
+                case FSMStateEnum.Play:
                     // Switching into Show always leaves preview mode; Init and Edit transitions
                     // are left alone.
                     OnExitPreviewState();

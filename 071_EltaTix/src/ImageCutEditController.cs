@@ -24,6 +24,7 @@ using GizmoKind = BasicOperation.GizmoKind;
 
 namespace EltaTix
 {
+    using SylaTec;
     [RegisterAttribute(Singleton = true)]
     public class ImageCutEditController
     {
@@ -134,7 +135,7 @@ namespace EltaTix
             ImageCutModuleEvent.OnShowAlertEvent.AddListener(OnShowAlertBox);//剪裁：提示语事件
             OperationManager.Instance.RegisterCustomGizmoEventObjectsScaleStartListener(OnGameObjectsStartScale);//物体开始缩放
             OperationManager.Instance.RegisterCustomGizmoEventObjectsScaleListener(OnScalingShapeObject);//物体缩放
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.CLICK_LEFT, this.OnMouseLeftClickDown);//鼠标左键按下
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, this.OnMouseLeftClickDown);//鼠标左键按下
 
             OperationManager.Instance.RegisterCustomGizmoEventObjectsControlOverListener(OnScaleControlOver);//缩放结束
             OperationManager.Instance.RegisterCustomGizmoEventObjectsMoveEndListener(OnGizmoObjMoveEnd);//物体移动结束
@@ -279,7 +280,7 @@ namespace EltaTix
             OperationManager.Instance.RemoveCustomGizmoEventObjectsScaleListener(OnScalingShapeObject);//物体缩放
             OperationManager.Instance.RemoveCustomGizmoEventObjectsControlOverListener(OnScaleControlOver);//缩放控制器
             OperationManager.Instance.RemoveCustomGizmoEventObjectsMoveEndListener(OnGizmoObjMoveEnd);//物体移动结束
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.CLICK_LEFT, this.OnMouseLeftClickDown);//鼠标左键按下
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, this.OnMouseLeftClickDown);//鼠标左键按下
 
             FileManager.Instance.OnItemRemoved -= Instance_OnItemRemoved;//移除监听
             FileManager.Instance.OnItemCreated -= Instance_OnItemCreated;//添加监听

@@ -10,6 +10,7 @@ using Autofac;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// Hooks image-frame events so that clicking any collider under an image's frame selects that
     /// image item.

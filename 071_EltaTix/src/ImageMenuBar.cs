@@ -23,6 +23,7 @@ using UnityEngine.EventSystems;
 
 namespace EltaTix
 {
+    using SylaTec;
     internal sealed class ImageMenuBar : MenuBarBase
     {
         private BorderStyleGroupPanel _borderStyleGroupPanel;
@@ -128,7 +129,7 @@ namespace EltaTix
         protected override void OnEnable()
         {
             base.OnEnable();
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.E_MS_DOWN, EMouseKey.E_MK_LEFT, OnMouseDownOutSideThickPanel);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseDownOutSideThickPanel);
 
             // Selection changes made while the bar was disabled were not received, so the current
             // selection is pulled here.
@@ -141,7 +142,7 @@ namespace EltaTix
 
             base.OnDisable();
             // The handler added in OnEnable is removed, so a hidden bar does not react to clicks.
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.E_MS_DOWN, EMouseKey.E_MK_LEFT, OnMouseDownOutSideThickPanel);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseDownOutSideThickPanel);
             _borderStyleGroupPanel.OnDisable();
         }
 

@@ -98,11 +98,11 @@ namespace EltaTix
                                     // state, including unknown ones, enters it.
                                     switch (PPTStateManager.Instance.CurState)
                                     {
-                                        case SylaTec.FSMStateEnum.PLAY:
+                                        case SylaTec.FSMStateEnum.Play:
                                             itemVideo.LeaveEditMode();
                                             break;
-                                        case SylaTec.FSMStateEnum.UNLOCK:
-                                        case SylaTec.FSMStateEnum.LOCK:
+                                        case SylaTec.FSMStateEnum.None:
+                                        case SylaTec.FSMStateEnum.Edit:
                                         default:
                                             itemVideo.EnterEditMode();
                                             break;

@@ -20,6 +20,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix
 {

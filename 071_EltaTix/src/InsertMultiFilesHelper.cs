@@ -16,6 +16,7 @@ using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;
 using UnityEngine;
 using UnityEngine.UI;
+using ImageLoader = PriviZo.MediaComponent.ImageLoader;
 namespace EltaTix
 {
    

@@ -14,7 +14,7 @@ namespace EltaTix
                 return enable;
             }
            
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.InteractiveState)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 switch (kind)
                 {

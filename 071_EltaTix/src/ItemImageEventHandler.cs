@@ -15,6 +15,7 @@ using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// 文件项目上鼠标消息的操作，包括选中、控点操作、拖动等
     /// 一个ItemImageEventHandler对应一个文件项目

@@ -5,6 +5,8 @@ using CanvasPlugin;
 using PriviZo.ShapeComponent;
 using PriviZo.DataProvider.BaseData;
 using SylaTec;
+using AppUtility = BasicOperation.AppUtility;
+using MathfHelper = BasicOperation.MathfHelper;
 
 namespace EltaTix
 {

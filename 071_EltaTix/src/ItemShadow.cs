@@ -127,7 +127,7 @@ namespace EltaTix
 			}
 			// In editor state the line is cleared here before DrawLineShadow builds a fresh one in
 			// the same frame.
-			if (PPTStateManager.Instance.CurState == FSMStateEnum.EDITOR)
+			if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 			{
 				RefreshLine();
 			}

@@ -11,6 +11,7 @@ using SylaTec;
 using PriviZo.DataProvider.BaseData;
 using UnityEngine;
 using CanvasPlugin;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {

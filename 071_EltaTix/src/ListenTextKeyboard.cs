@@ -62,7 +62,7 @@ namespace EltaTix
                 // When an input box already has focus it handles keys itself, and preview mode
                 // never edits, so starting here would deliver the key twice or edit a slide being
                 // shown.
-                if(Text3DInputUtility.Instance.isFocus || PPTStateManager.Instance.CurState == FSMStateEnum.PreviewState)
+                if(Text3DInputUtility.Instance.isFocus || PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     return; 
                 }

@@ -73,7 +73,7 @@ namespace EltaTix
                         }
                         // A change of primary monitor recomputes window indexes only while a
                         // slideshow is playing.
-                        if (isChangeMainScreen && PPTStateManager.Instance.CurState == FSMStateEnum.PPTPlay)
+                        if (isChangeMainScreen && PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                         {
 
                             MonitorSetControl.Instance.SetWinowIndexInfo();
@@ -180,7 +180,7 @@ namespace EltaTix
                 {
                     MonitorSetControl.Instance.CurrentMainMonitor = 0;
                 }
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PPTPlay)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     PresenterViewController.Instance.ReadPresenterModeConfig();
                 }

@@ -115,14 +115,14 @@ namespace EltaTix
                 // enter-play or enter-edit event for the current state.
                 switch (PPTStateManager.Instance.CurState)
                 {
-                    case FSMStateEnum.EDIT:
+                    case FSMStateEnum.None:
                         break;
-                    case FSMStateEnum.PLAY:
+                    case FSMStateEnum.Play:
                         MediaModuleEvent.OnEnterPlayEvent?.Invoke();
                         break;
                     // MOBILE raises the edit event, the same as the MOBILE case in
                     // OnStateTransition.
-                    case FSMStateEnum.MOBILE:
+                    case FSMStateEnum.Edit:
                         MediaModuleEvent.OnEnterEditEvent?.Invoke();
                         break;
                 }
@@ -342,7 +342,7 @@ namespace EltaTix
         /// <param name="bPlay"></param>
         private void OnPlayOrPauseVideoAction(ItemVideo itemVideo, bool bPlay)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 // 若存在自动播放的视频，并且自动播放视频暂停在放映时，需要删除
                 if (listPlayingVideos.Contains(itemVideo))
@@ -360,7 +360,7 @@ namespace EltaTix
         /// <param name="e"></param>
         private void OnWindowStyleChanged(object sender, WindowStyleEventArgs e)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 if (e.Style == WStyle.MINISIZE)
                 {
@@ -416,7 +416,7 @@ namespace EltaTix
         /// <param name="isMinize"></param>
         private void OnMinWindowEvent(bool isMinize)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 if (FileManager.Instance.CurrentFile != null)
                 {
@@ -462,7 +462,7 @@ namespace EltaTix
         private void VideoFullScreenShowState(ItemVideo fullScreenItemVideo, bool isShow)
         {
             if (FileManager.Instance.CurrentFile != null
-                && FileManager.Instance.CurrentFile.CurrentPage != null && PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                && FileManager.Instance.CurrentFile.CurrentPage != null && PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 List<BaseInstance> items = FileManager.Instance.CurrentFile.CurrentPage.ListItems;
                 foreach (var item in items)
@@ -510,7 +510,7 @@ namespace EltaTix
             // 保存全局播放模式(编辑or放映)下的视频全屏模式
             // 编辑切放映:FullScreenMode重置为图片，记录原有播放模式为windows或screen
             // 放映切编辑:FullScreenMode按记录放映模式重置
-            if (e.CurState == FSMStateEnum.PLAY)
+            if (e.CurState == FSMStateEnum.Play)
             {
                 MediaModule.Instance.CurPPTState = PPT_MODE.PLAY;
                 SaveVideosFullScreenMode();
@@ -529,7 +529,7 @@ namespace EltaTix
                 PageInstance pageInst = FileManager.Instance.CurrentFile.CurrentPage;
                 switch (e.CurState)
                 {
-                    case FSMStateEnum.PLAY:
+                    case FSMStateEnum.Play:
                         // When a page animation is running, entering the page is left to that
                         // animation; calling EnterPage here as well would start media twice.
                         if (PageAnimationManager.Instance.CurrentPageAnimation == null)
@@ -545,7 +545,7 @@ namespace EltaTix
                         }
 
                         break;
-                    case FSMStateEnum.MOBILE:
+                    case FSMStateEnum.Edit:
                         MediaModuleEvent.OnEnterEditEvent?.Invoke();
                         Reset(pageInst);
                         LeavePage(pageInst, false, false);
@@ -837,7 +837,7 @@ namespace EltaTix
                             ItemAudio audio = mediaItems[i] as ItemAudio;
                             if (audio != null)
                             {
-                                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY
+                                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play
                                     && audio.IsCrossPPTPlay)
                                 {
                                     continue;
@@ -870,7 +870,7 @@ namespace EltaTix
                         if (items[i] is ItemVideo)
                         {
                             ItemVideo video = items[i] as ItemVideo;
-                            if (video != null && PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                            if (video != null && PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 // 媒体暂停模式时，进入页面非全屏播放
                                 if (AutoRunController.Instance.IsUseAutoRun)
@@ -912,7 +912,7 @@ namespace EltaTix
                             ItemAudio audio = items[i] as ItemAudio;
                             if (audio != null)
                             {
-                                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                                 {
                                     if (audio.StartType == AudioStartType.AUTO)
                                     {
@@ -973,7 +973,7 @@ namespace EltaTix
         /// <param name="isComplete">是否播报完成</param>
         public void MakePlay(bool isComplete)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 // When speech finishes, autoplay videos start now. When it is cut short, they go
                 // to the pause list so the next restore starts them.
@@ -1066,7 +1066,7 @@ namespace EltaTix
                 return;
             }
 
-            if (PPTStateManager.Instance.CurState != FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState != FSMStateEnum.Play)
             {
                 return;
             }
@@ -1153,7 +1153,7 @@ namespace EltaTix
                 PageInstance curPage = FileManager.Instance.GetPage(e.File, e.CurrentIndex);
                 PageInstance prePage = FileManager.Instance.GetPage(e.File, e.LastIndex);
 
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     // 上一页显示视频
                     if (prePage != null && prePage.ListItems != null)
@@ -1285,7 +1285,7 @@ namespace EltaTix
                         // In MOBILE every audio icon is shown; otherwise only hide-when-playing
                         // icons change, hidden while going forward and shown when going back.
                         FSMStateEnum fsmState = PPTStateManager.Instance.CurState;
-                        if (fsmState == FSMStateEnum.MOBILE)
+                        if (fsmState == FSMStateEnum.Edit)
                         {
                             aud.SetActive(true);
                         }
@@ -1310,7 +1310,7 @@ namespace EltaTix
         {
             if (actionData != null)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     PageInstance page = FileManager.Instance.CurrentFile.CurrentPage;
                     if (page != null && page.ListItems != null)
@@ -1376,7 +1376,7 @@ namespace EltaTix
                 pageTemp = null;
                 return;
             }
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 // Playing videos on the current page are paused and added to listPlayingVideos so
                 // OnAISpeekEnd can resume them if the page is the same.
@@ -1401,7 +1401,7 @@ namespace EltaTix
         /// <param name="e"></param>
         public void OnTransitEffectStart(object sender, EventArgs e)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 // A slide change during speech cancels the resume: the page reference and the
                 // pause list are both dropped.
@@ -1412,7 +1412,7 @@ namespace EltaTix
 
         private void OnAISpeekEnd(bool isComplete)
         {
-            if (SylaTec.PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (SylaTec.PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 // Resume only when speech ends on the page where it started; pageTemp is null
                 // after a change, so nothing resumes.

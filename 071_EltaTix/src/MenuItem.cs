@@ -57,10 +57,10 @@ namespace EltaTix
 			// These listeners are global, not per object; every handler filters on whether the
 			// event target is under obj. Each Create call subscribes again, so
 			// DestoryMouseListener has to run once for each Create.
-			MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseDown, EMouseKey.Left, OnDown);
-			MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseClick, EMouseKey.Left, OnClick);
-			MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseEnter, EMouseKey.Any, OnEnter);
-			MouseManager.Instance.AddMouseEventListener(EMouseEvent.OnMouseExit, EMouseKey.Any, OnExit);
+			MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnDown);
+			MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnClick);
+			MouseManager.Instance.AddMouseEventListener(EMouseEvent.Enter, EMouseKey.None, OnEnter);
+			MouseManager.Instance.AddMouseEventListener(EMouseEvent.Exit, EMouseKey.None, OnExit);
 
 			// This base version always returns null; subclasses are expected to set obj before
 			// events arrive, because the handlers dereference obj.transform.
@@ -225,10 +225,10 @@ namespace EltaTix
 		/// </summary>
 		public override void DestoryMouseListener()
 		{
-			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.OnMouseClick, EMouseKey.Left, OnClick);
-			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.OnMouseEnter, EMouseKey.Any, OnEnter);
-			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.OnMouseExit, EMouseKey.Any, OnExit);
-			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.OnMouseDown, EMouseKey.Left, OnDown);
+			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnClick);
+			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Enter, EMouseKey.None, OnEnter);
+			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Exit, EMouseKey.None, OnExit);
+			MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnDown);
 			RemoveChildMenuItems();
 
 		}

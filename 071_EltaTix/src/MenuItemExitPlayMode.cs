@@ -91,7 +91,7 @@ namespace EltaTix
             base.DoClick();
             // Leaving the slideshow is done by moving the play state machine to Stop_State; the
             // statistic marks it as a midway exit from the right-click menu.
-            SylaTec.PPTStateManager.Instance.Transite(FSMStateEnum.Stop_State);
+            SylaTec.PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
 
             var data = new System.Collections.Generic.Dictionary<string, string>
             {

@@ -15,6 +15,7 @@ using ShapeGroup = PriviZo.ShapeComponent.ShapeGroup;
 using ShapeInfo = PriviZo.ShapeComponent.ShapeInfo;
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// 形状裁剪
     /// </summary>

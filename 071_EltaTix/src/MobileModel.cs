@@ -14,6 +14,7 @@ using Newtonsoft.Json.Linq;
 using GalroRo;
 using ND3DPPTCommon;
 using SylaTec;
+using JsonHelper = PriviZo.MobileControl.JsonHelper;
 
 namespace EltaTix
 {
@@ -270,7 +271,7 @@ namespace EltaTix
                 {
                     _connected = true;
                     DlgToast.ShowToast(SylaTec.MultiLanguageDef.Mobile_Connected);
-                    MobileControlMgr.Instance.SwitchState(SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.ShowState, state.uid);
+                    MobileControlMgr.Instance.SwitchState(SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Play, state.uid);
                     SyncInfo(state.uid);
 
                     //手机连接上PC之后，关闭PC的移动控制窗口页面
@@ -396,7 +397,7 @@ namespace EltaTix
         }
         void ParseAIData(string type, string message)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play
                 && !PlayControl.Instance.IsTailPage
                 && !TransitionPlayControl.Instance.CheckIsPlaying()
                 )
@@ -469,7 +470,7 @@ namespace EltaTix
         }
         void ParseAI(string message)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play
                 && !PlayControl.Instance.IsTailPage)
             {
                 JObject json = Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(message);
@@ -526,7 +527,7 @@ namespace EltaTix
                     {
                         case EVideo.Pause:
                             LogHelper.LogError("收到手机指令  暂停播放视频");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().PauseVideosInPage(GalroRo.FileManager.Instance.CurrentFile.CurrentPage);
                                 SyncVideoOperationInfo((int)EVideoOperationStatus.Paused);
@@ -537,7 +538,7 @@ namespace EltaTix
                             break;
                         case EVideo.Play:
                             LogHelper.LogError("收到手机指令  继续播放视频");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 if (AIManager.Instance.CurrentAI != null && AIManager.Instance.CurrentAI.IsActive())
                                 {
@@ -558,7 +559,7 @@ namespace EltaTix
                             break;
                         case EVideo.Replay:
                             LogHelper.LogError("收到手机指令  重新播放视频");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 if (AIManager.Instance.CurrentAI != null && AIManager.Instance.CurrentAI.IsActive())
                                 {
@@ -579,7 +580,7 @@ namespace EltaTix
                             break;
                         case EVideo.SpeedUp:
                             LogHelper.LogError("收到手机指令  快进视频");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
 
 
@@ -604,7 +605,7 @@ namespace EltaTix
                             break;
                         case EVideo.SpeenDown:
                             LogHelper.LogError("收到手机指令  快退视频");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
 
                                 Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().BackwardVideoInPage(GalroRo.FileManager.Instance.CurrentFile.CurrentPage, (itemVideo, ret) =>
@@ -632,7 +633,7 @@ namespace EltaTix
                             break;
                         case EVideo.RaiseVoice:
                             LogHelper.LogError("收到手机指令  提高音量");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
 
                                 Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().IncreaseVideosVolumeInPage(GalroRo.FileManager.Instance.CurrentFile.CurrentPage, (itemVideo, ret) =>
@@ -662,7 +663,7 @@ namespace EltaTix
                             break;
                         case EVideo.ReduceVoice:
                             LogHelper.LogError("收到手机指令  降低音量");
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().ReduceVideosVolumeInPage(GalroRo.FileManager.Instance.CurrentFile.CurrentPage, (itemVideo, ret) =>
                                 {
@@ -694,7 +695,7 @@ namespace EltaTix
                             SyncVideoInfo();
                             break;
                         case EVideo.SetBigScreen:
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().SetFullScreenVideoInPage(GalroRo.FileManager.Instance.CurrentFile.CurrentPage);
                                 SyncVideoOperationInfo((int)EVideoOperationStatus.BigScreen);
@@ -702,7 +703,7 @@ namespace EltaTix
                             }
                             break;
                         case EVideo.SetWindow:
-                            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                             {
                                 Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().SetWindowVideoInPage(GalroRo.FileManager.Instance.CurrentFile.CurrentPage);
                                 SyncVideoOperationInfo((int)EVideoOperationStatus.SmallScreen);
@@ -769,7 +770,7 @@ namespace EltaTix
             if (_isWindowMin)
             {
                 WindowController.Instance.ShowWnd(WStyle.Editor2);
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     WindowController.Instance.ShowWnd(WStyle.Presenter);
                     PresenterModeApi.Instance.MaxPresenterWnd(PresenterViewController.Instance.HDCPresWnd);
@@ -786,9 +787,9 @@ namespace EltaTix
         }
         void CloseApp()
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
-                PPTStateManager.Instance.Transite(FSMStateEnum.EditState);
+                PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
             }
             OnCloseAppByMobile?.Invoke();
         }
@@ -897,12 +898,12 @@ namespace EltaTix
                     }
                     break;
                 case "stop":
-                    PPTStateManager.Instance.Transite(FSMStateEnum.EditState);
+                    PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                     break;
                 case "next":
                     LogHelper.Log(string.Format("总页数pageCount:{0} 当前页数CurrentPageIndex：{1}",
                         GalroRo.FileManager.Instance.CurrentFile.PageCount, GalroRo.FileManager.Instance.CurrentFile.CurrentPageIndex));
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
                         if (GalroRo.FileManager.Instance.CurrentFile.CurrentPageIndex + 1 >= GalroRo.FileManager.Instance.CurrentFile.PageCount && PlayControl.Instance.CheckHasActionBeforeSwitchNextPage() == false)
                         {
@@ -927,7 +928,7 @@ namespace EltaTix
                 case "prev":
                     LogHelper.Log(string.Format("总页数pageCount:{0} 当前页数CurrentPageIndex：{1}", 
                     GalroRo.FileManager.Instance.CurrentFile.PageCount,GalroRo.FileManager.Instance.CurrentFile.CurrentPageIndex));
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
                         if (GalroRo.FileManager.Instance.CurrentFile.CurrentPageIndex == 0 && PlayControl.Instance.CheckHasActionBeforeSwitchLastPage() == false)
                         {
@@ -954,7 +955,7 @@ namespace EltaTix
                     break;
                 case "goto":
                     int iPageNum = int.Parse(oper.value);
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
                         PlayControl.Instance.SwitchPageImmediate(iPageNum - 1);
                     }
@@ -997,7 +998,7 @@ namespace EltaTix
             if (GalroRo.FileManager.Instance.CurrentFile == null) return;
             if (!PrimitOperation(oper.session)) return;
             var curState = SylaTec.PPTStateManager.Instance.CurState;
-            if (curState == SylaTec.FSMStateEnum.ShowState)
+            if (curState == SylaTec.FSMStateEnum.Play)
             {
                 return;
             }
@@ -1113,7 +1114,7 @@ namespace EltaTix
         }
         private void OnStateTransition(object sender, StateTransitionEventArgs e)
         {
-            var isShowState = e.CurState == FSMStateEnum.ShowState;
+            var isShowState = e.CurState == FSMStateEnum.Play;
             MobileControlMgr.Instance.SwitchState(isShowState, "");
             if (isShowState)
             {
@@ -1160,7 +1161,7 @@ namespace EltaTix
         void SyncAIInfo()
         {
             if (GalroRo.FileManager.Instance.CurrentFile?.CurrentPage != null
-                && PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                && PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 int aiExists = (int)EAIExist.NotExisting;
                 int showStatus = (int)EHideState.Hide;
@@ -1190,7 +1191,7 @@ namespace EltaTix
         }
         void SyncAIScale(bool isMin)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 int aiExists;
                 if (isMin)
@@ -1208,7 +1209,7 @@ namespace EltaTix
         }
         void SyncWindow()
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 int windowstatus;
                 if (_isWindowMin)
@@ -1228,7 +1229,7 @@ namespace EltaTix
         public void SyncVideoInfo()
         {
             if (GalroRo.FileManager.Instance.CurrentFile?.CurrentPage != null
-                && PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+                && PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 bool haveVideo = false;
                 JObject json = new JObject();
@@ -1346,7 +1347,7 @@ namespace EltaTix
 
         private void OnPlayOrPauseVideoAction(ItemVideo itemVideo, bool bPlay)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.ShowState)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 MobileModel.Instance.SyncVideoInfo();
             }

@@ -388,7 +388,7 @@ namespace EltaTix
             }
             // The player window is reopened only for count changes during a slideshow, never on
             // the first detection.
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PPTPlay && !initRefershNum)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play && !initRefershNum)
             {
                 WindowController.Instance.ShowWnd(WStyle.UMPLAYER_SLOT_OPEN_PPSTREAM);
             }
@@ -495,9 +495,9 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.Init:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.PPTEdit:
+                case FSMStateEnum.Edit:
                     // The enum has only two values, so a count above 1 guarantees both keys exist
                     // for the snapshot.
                     if (listWindowInfo.Count > 1)
@@ -510,7 +510,7 @@ namespace EltaTix
                         LogHelper.Log(string.Format("cls:MonitorSetControl Func: _listWindowInfo.count:{0} is not normal ", listWindowInfo.Count));
                     }
                     break;
-                case FSMStateEnum.PPTPlay:
+                case FSMStateEnum.Play:
                     // Entering play puts back the entries captured on entering edit mode. The
                     // index properties keep their current values.
                     if (listWindowInfo.ContainsKey(EnumWindowType.MainPlayWindow) && mainWindowInitInfo != null)

@@ -84,18 +84,18 @@ namespace EltaTix
         protected virtual void AddMouseListener()
         {
             RemoveMouseListener();
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MOUSE_LEFT, this.OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MOUSE_RIGHT, this.OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MOUSE_MIDDLE, this.OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_BUTTON, EMouseKey.MOUSE_LEFT, this.OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, this.OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, this.OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Middle, this.OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, this.OnMouseEvent);
         }
 
         protected virtual void RemoveMouseListener()
         {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MOUSE_LEFT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MOUSE_RIGHT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.MOUSE_MIDDLE, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_BUTTON, EMouseKey.MOUSE_LEFT, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Middle, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
         }
 
         protected void CloseShowingTip()
@@ -236,7 +236,7 @@ namespace EltaTix
         /// </summary>
         protected virtual void OnMouseEvent(MouseManager.ResonseInfo eventinfo)
         {
-            if (eventinfo.eventtype == EMouseEvent.MOUSE_BUTTON)
+            if (eventinfo.eventtype == EMouseEvent.Down)
             {
                 if (eventinfo.objTarget == null)
                 {

@@ -57,7 +57,7 @@ namespace EltaTix
             // Every subscription here has a matching removal in OnExit. Keep the two lists in step
             // or handlers will outlive the dialog.
             FocusControl.Instance.OnFocusChanged += OnFocusChanged;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseLeftButtonDown, EMouseKey.MouseLeft,
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left,
                 OnMouseLeftClickDown);
 
             FileManager.Instance.OnFileSwitchCompeleted += Instance_OnFileSwitchCompeleted;
@@ -68,7 +68,7 @@ namespace EltaTix
             base.OnExit();
 
             FocusControl.Instance.OnFocusChanged -= OnFocusChanged;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseLeftButtonDown, EMouseKey.MouseLeft,
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left,
                 OnMouseLeftClickDown);
 
             FileManager.Instance.OnFileSwitchCompeleted -= Instance_OnFileSwitchCompeleted;

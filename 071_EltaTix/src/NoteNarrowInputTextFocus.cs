@@ -52,7 +52,7 @@ namespace EltaTix
             base.OnEnter();
 
             FocusControl.Instance.OnFocusChanged += OnFocusChanged;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseLeftButtonDown, EMouseKey.MouseLeft,
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left,
                 OnMouseLeftClickDown);
             FileManager.Instance.OnFileSwitchCompeleted += Instance_OnFileSwitchCompeleted;
             FileManager.Instance.OnFileCloseCompeleted += Instance_OnFileCloseCompeleted;
@@ -64,7 +64,7 @@ namespace EltaTix
         {
             base.OnExit();
             FocusControl.Instance.OnFocusChanged -= OnFocusChanged;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseLeftButtonDown, EMouseKey.MouseLeft,
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left,
                 OnMouseLeftClickDown);
             FileManager.Instance.OnFileSwitchCompeleted -= Instance_OnFileSwitchCompeleted;
             FileManager.Instance.OnFileCloseCompeleted -= Instance_OnFileCloseCompeleted;

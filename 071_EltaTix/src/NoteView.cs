@@ -81,7 +81,7 @@ namespace EltaTix
 		}
 		private void OnStateTransition(object sender, StateTransitionEventArgs e)
 		{
-			if (e.CurState == FSMStateEnum.Editing)
+			if (e.CurState == FSMStateEnum.Edit)
 			{
 				_isEdit = true;
 			}

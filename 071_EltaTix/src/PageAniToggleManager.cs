@@ -113,7 +113,7 @@ namespace EltaTix
             LOParseManager.Instance.OnParseCompletedEvent += Instance_OnParseCompletedEvent;
             FileManager.Instance.OnPageAnimationChanged += Instance_OnPageAnimationChanged;
             //鼠标响应事件注册
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.onUp, EMouseKey.mouseLeft, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseEvent);
             PPTStateManager.Instance.OnStateTransitionChanged += Instance_OnStateTransitionChanged;
             
             FileManager.Instance.OnFileOpenCompeleted += Instance_OnFileOpenCompeleted;
@@ -156,7 +156,7 @@ namespace EltaTix
                     break;
                 case FSMStateEnum.Play:
                     break;
-                case FSMStateEnum.Wait:
+                case FSMStateEnum.None:
                     break;
             }
         }

@@ -145,7 +145,7 @@ namespace EltaTix
         //导入模版2d
         private void OnFileImportCompeleted(object sender, FileImportCompeletedEventArgs e)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 if (IsUsePageAnimation)
                 {
@@ -180,13 +180,13 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.NORMAL:
+                case FSMStateEnum.None:
                     {
 
                     }
                     break;
 
-                case FSMStateEnum.PLAY:
+                case FSMStateEnum.Play:
                     {
                         if (currentPageAnimation != null)
                         {
@@ -205,7 +205,7 @@ namespace EltaTix
                     }
                     break;
 
-                case FSMStateEnum.PREVIEW:
+                case FSMStateEnum.Edit:
                     {
                         UIManager.Instance.Close<DlgPageAniPlay>();
                     }
@@ -217,7 +217,7 @@ namespace EltaTix
         {
             if (e.CurrentFile?.CurrentPage != null)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     PlayBeginPageAnimation();
                 }
@@ -239,7 +239,7 @@ namespace EltaTix
         {
             if (e.File != null)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY && isUsePageAnimation)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play && isUsePageAnimation)
                 {
                     if (Is2DPPTPath(e.File.FilePath)) //if 2dppt then add pageAnimation
                     {
@@ -318,7 +318,7 @@ namespace EltaTix
         {
             if (this.IsUsePageAnimation)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     FileManager.Instance.SwitchCurrentPage(FileManager.Instance.CurrentFile, 0);
                 }
@@ -477,7 +477,7 @@ namespace EltaTix
         {
             if (IsUsePageAnimation)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     PlayBeginPageAnimation();
                 }

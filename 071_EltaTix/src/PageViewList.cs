@@ -227,7 +227,7 @@ namespace EltaTix
             _uilstPageView.OnItemCreatedAction += OnItemCreated;
             _uilstPageView.OnItemRemoveAction += OnItemRemove;
             ClipboardPaste.Instance.OnPagePaste += Instance_OnPagePaste;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ButtonDown, EMouseKey.RightMouse, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseRightClickUp);
 
             //加载PPT进度
             LOParseManager.Instance.OnParsePageInsertCompletedEvent += OnParsePageInsertCompeleted;
@@ -312,7 +312,7 @@ namespace EltaTix
             VideoRecorderController.Instance.OnRecordCompleted -= Instance_OnRecordCompleted;
             VideoRecorderController.Instance.OnRecordCancel -= Instance_OnRecordCancel;
 
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ButtonDown, EMouseKey.RightMouse, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseRightClickUp);
             // The running slide is completed and dropped so that no tween callback runs after the
             // panel has exited.
             if (tweenerPageView != null)
@@ -331,7 +331,7 @@ namespace EltaTix
             // can only be shown on active items.
             SnapshotHelper.SnapshotPageRequest += new EventHandler<SnapshotPageRequestEventArgs>(SnapshotHelper_SnapshotPageRequest);
             SnapshotManager.Instance.OnSnapshotCompeleted += new EventHandler<SnapshotEventArgs>(OnSnapshotCompeleted);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ScrollWheel, EMouseKey.MiddleMouse, OnGeneralMouseEventListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnGeneralMouseEventListener);
             // A slide animation still running when the panel is enabled or disabled is snapped to
             // its end state.
             SetMoveOverState();
@@ -357,7 +357,7 @@ namespace EltaTix
             base.OnDisable();
             SnapshotHelper.SnapshotPageRequest -= new EventHandler<SnapshotPageRequestEventArgs>(SnapshotHelper_SnapshotPageRequest);
             SnapshotManager.Instance.OnSnapshotCompeleted -= new EventHandler<SnapshotEventArgs>(OnSnapshotCompeleted);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ScrollWheel, EMouseKey.MiddleMouse, OnGeneralMouseEventListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnGeneralMouseEventListener);
             SetMoveOverState();
         }
 
@@ -479,18 +479,18 @@ namespace EltaTix
         {
             // Thumbnails are refreshed when leaving PlayerStart, because the scene may have
             // changed during play.
-            if (e.PreState == FSMStateEnum.PlayerStart)
+            if (e.PreState == FSMStateEnum.Play)
             {
                 RefreshThumbnail();
             }
 
             switch (e.CurState)
             {
-                case FSMStateEnum.AppStart:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.EditorStart:
+                case FSMStateEnum.Edit:
                     break;
-                case FSMStateEnum.PlayerStart:
+                case FSMStateEnum.Play:
                     {
                         if (_uilstPageView != null)
                         {
@@ -1754,7 +1754,7 @@ namespace EltaTix
                 {
                     // Next and previous page shortcuts act only in the PlayerStart state. The
                     // switch happens only when a page exists at the neighbouring index.
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.PlayerStart)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
                         if (FileManager.Instance.CurrentFile != null)
                         {
@@ -1770,7 +1770,7 @@ namespace EltaTix
                 }
                 else if (ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.PageViewListPrePage, eventinfo))
                 {
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.PlayerStart)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
                         if (FileManager.Instance.CurrentFile != null)
                         {
@@ -1875,7 +1875,7 @@ namespace EltaTix
 
         private void Instance_OnFocusChanged(object sender, UIFocusChangedEventArgs e)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PlayerStart)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 if (e.CurrentFocus == AppManager.Instance)
                 {

@@ -17,6 +17,7 @@ using PriviZo.UndoRedo;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using ParagraphUnitConverter = SylaTec.LO.ParagraphUnitConverter;
 
 namespace EltaTix
 {

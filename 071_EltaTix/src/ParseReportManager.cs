@@ -184,13 +184,13 @@ namespace EltaTix
             // transition.
             switch (e.CurState)
             {
-                case FSMStateEnum.EDIT:
+                case FSMStateEnum.Edit:
                     {
                         _editModelCallback?.Invoke();
                         _editModelCallback = null;
                         break;
                     }
-                case FSMStateEnum.PLAY:
+                case FSMStateEnum.Play:
                     {
                         break;
                     }
@@ -229,7 +229,7 @@ namespace EltaTix
             };
 
             // Already in EDIT, no transition will come, so the callback runs now.
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.EDIT)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 _editModelCallback?.Invoke();
                 _editModelCallback = null;

@@ -16,6 +16,7 @@ using _3DPPT_IMAGE;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// Toolbar for a selected photo wall. Image edits act on the first selected wall only;
     /// display-mode and play-mode changes act on every selected wall.

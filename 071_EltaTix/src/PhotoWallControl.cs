@@ -12,6 +12,7 @@ using _3DPPT_IMAGE;
 using Autofac;
 using EltaTix;
 using ND3DPPTCommon;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {
@@ -311,7 +312,7 @@ public class PhotoWallControl : MonoBehaviour, IBaseControl
                     {
                         (Inst as PhotoWallComp).SetItemPhotoWallColliderActive(false);
                     }
-                    MouseManager.Instance.AddMouseEventListener(EMouseEvent.LClicked,
+                    MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click,
                         EMouseKey.Left,
                         OnLeftMouseClickEvent);
                 }
@@ -331,7 +332,7 @@ public class PhotoWallControl : MonoBehaviour, IBaseControl
             case SylaTec.FSMStateEnum.Edit:
                 {
                     // Removed here so each entry into Edit adds only one listener.
-                    MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.LClicked,
+                    MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click,
                                                               EMouseKey.Left,
                                                               OnLeftMouseClickEvent);
                 }

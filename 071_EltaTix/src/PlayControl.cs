@@ -99,7 +99,7 @@ namespace EltaTix
             DoEnterItemsEvent();
             _controlComponents.ForEach(x => x.OnEnterPlayState(currentPlayPageIndex));
             //初始化播放左键点击事件
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MouseLeft, OnMouseLeftClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseLeftClick);
             FileManager.Instance.OnItemCreated += Instance_OnItemCreated;//在实例化物件前调用enterplaystate，解决playchart组件把写死的参数（如子弹数）带入
             FileManager.Instance.OnFileSwitchStart += Instance_OnFileSwitchStart;
             FileManager.Instance.OnFileSwitchCompeleted += Instance_OnFileSwitchCompeleted;
@@ -132,7 +132,7 @@ namespace EltaTix
             FileManager.Instance.OnFileSwitchCompeleted -= Instance_OnFileSwitchCompeleted;
             FileManager.Instance.OnSwitchPageStart -= Instance_OnSwitchPageStart;
             FileManager.Instance.OnSwitchPage -= Instance_OnSwitchPage;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseClick, EMouseKey.MouseLeft, OnMouseLeftClick);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseLeftClick);
             KeyboardInputControl.Instance.RemoveResponseKeyboardTarget(OnKeyboardEventListener);
             //解绑右键纪录菜单
             DependencyInjection.Container.Resolve<ItemMenuControl>().Release();
@@ -237,12 +237,12 @@ namespace EltaTix
             if (e.Items != null && FileManager.Instance.CurrentFile != null)
             {
                 // One pooled event object is shared by all new items and released after the loop.
-                EventDataBase eventdata = SinglePool<EventDataBase>.Get();
+                EventDataBase eventdata = SylaTec.SinglePool<EventDataBase>.Get();
                 for (int i = 0; i < e.Items.Count; i++)
                 {
                     ExecuteEvents.Execute<ICreatedHandler>(e.Items[i].Root, eventdata, PlayStateEvents.createdHandler);
                 }
-                SinglePool<EventDataBase>.Release(eventdata);
+                SylaTec.SinglePool<EventDataBase>.Release(eventdata);
             }
         }
 
@@ -1171,9 +1171,9 @@ namespace EltaTix
         {
             if (FileManager.Instance.CurrentFile != null)
             {
-                EventDataBase eventdata = SinglePool<EventDataBase>.Get();
+                EventDataBase eventdata = SylaTec.SinglePool<EventDataBase>.Get();
                 DoEvent<EventDataBase, IEnterPlayStateHandler>(FileManager.Instance.CurrentFile.CurrentPage, eventdata, PlayStateEvents.enterPlayStateHandler);
-                SinglePool<EventDataBase>.Release(eventdata);
+                SylaTec.SinglePool<EventDataBase>.Release(eventdata);
             }
         }
 
@@ -1181,14 +1181,14 @@ namespace EltaTix
         {
             if (FileManager.Instance.CurrentFile != null)
             {
-                SwitchPageData switchPageData = SinglePool<SwitchPageData>.Get();
+                SwitchPageData switchPageData = SylaTec.SinglePool<SwitchPageData>.Get();
                 switchPageData.switchFromPage = fromPageIndex;
                 switchPageData.switchToPage = toPageIndex;
                 // Items on both the page being left and the target page get the same pooled data,
                 // which is released only after both calls.
                 DoEvent<SwitchPageData, IStartSwitchPageHandler>(FileManager.Instance.CurrentFile.GetPage(fromPageIndex), switchPageData, PlayStateEvents.startSwitchPageItemHandler);
                 DoEvent<SwitchPageData, IStartSwitchPageHandler>(FileManager.Instance.CurrentFile.GetPage(toPageIndex), switchPageData, PlayStateEvents.startSwitchPageItemHandler);
-                SinglePool<SwitchPageData>.Release(switchPageData);
+                SylaTec.SinglePool<SwitchPageData>.Release(switchPageData);
             }
         }
 
@@ -1196,9 +1196,9 @@ namespace EltaTix
         {
             if (FileManager.Instance.CurrentFile != null)
             {
-                EventDataBase eventdata = SinglePool<EventDataBase>.Get();
+                EventDataBase eventdata = SylaTec.SinglePool<EventDataBase>.Get();
                 DoEvent<EventDataBase, ISwitchTailPageHandler>(FileManager.Instance.CurrentFile.CurrentPage, eventdata, PlayStateEvents.switchTailPageHandler);
-                SinglePool<EventDataBase>.Release(eventdata);
+                SylaTec.SinglePool<EventDataBase>.Release(eventdata);
 
                 // In auto play mode the top bar is shown on the tail page and hidden again when
                 // leaving it.
@@ -1217,9 +1217,9 @@ namespace EltaTix
         {
             if (FileManager.Instance.CurrentFile != null)
             {
-                EventDataBase eventdata = SinglePool<EventDataBase>.Get();
+                EventDataBase eventdata = SylaTec.SinglePool<EventDataBase>.Get();
                 DoEvent<EventDataBase, ILeaveTailPageHandler>(FileManager.Instance.CurrentFile.CurrentPage, eventdata, PlayStateEvents.leaveTailPageHandler);
-                SinglePool<EventDataBase>.Release(eventdata);
+                SylaTec.SinglePool<EventDataBase>.Release(eventdata);
 
                 if (RunEnvironment.Instance.PlayModeType == PlayModeType.Auto)
                 {
@@ -1236,12 +1236,12 @@ namespace EltaTix
         {
             if (FileManager.Instance.CurrentFile != null)
             {
-                SwitchPageData switchPageData = SinglePool<SwitchPageData>.Get();
+                SwitchPageData switchPageData = SylaTec.SinglePool<SwitchPageData>.Get();
                 switchPageData.switchFromPage = fromPageIndex;
                 switchPageData.switchToPage = toPageIndex;
                 DoEvent<SwitchPageData, IEndSwitchPageHandler>(FileManager.Instance.CurrentFile.GetPage(fromPageIndex), switchPageData, PlayStateEvents.endSwitchPageItemHandler);
                 DoEvent<SwitchPageData, IEndSwitchPageHandler>(FileManager.Instance.CurrentFile.GetPage(toPageIndex), switchPageData, PlayStateEvents.endSwitchPageItemHandler);
-                SinglePool<SwitchPageData>.Release(switchPageData);
+                SylaTec.SinglePool<SwitchPageData>.Release(switchPageData);
             }
         }
 

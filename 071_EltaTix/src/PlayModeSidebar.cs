@@ -15,6 +15,7 @@ namespace EltaTix
     using ND3DPPTCommon;
     using GalroRo;
     using SylaTec;
+    using CameraManager = SylaTec.CameraManager;
 
     /// <summary>
     /// Play-mode sidebar with two mirrored panels, one on the left and one on the right edge. Each
@@ -239,7 +240,7 @@ namespace EltaTix
                 this.toggleLeftTools?.gameObject.SetActive(false);
                 this.toggleRightTools?.gameObject.SetActive(false);
                 //播放结束开关，只有播放中才出现
-                ShowExitToggle(PPTStateManager.Instance.CurState == FSMStateEnum.Playing);
+                ShowExitToggle(PPTStateManager.Instance.CurState == FSMStateEnum.Play);
             }
             else
             {
@@ -1095,7 +1096,7 @@ namespace EltaTix
             // where they are.
             this.CollapseLeftContainer();
             this.CollapseRightContainer();
-            ShowExitToggle(e.CurState == FSMStateEnum.Playing);
+            ShowExitToggle(e.CurState == FSMStateEnum.Play);
         }
 
         /// <summary>

@@ -192,7 +192,7 @@ namespace EltaTix
             {
                 if (isUsePresenterView)
                 {
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
                         if (!isEnterPresenterView)
                         {
@@ -230,7 +230,7 @@ namespace EltaTix
                     // 进入演示者模式
                     if (isUsePresenterView)
                     {
-                        if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                        if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                         {
 
                             if (!isEnterPresenterView)
@@ -271,7 +271,7 @@ namespace EltaTix
             {
                 if (e.File != null && e.File.PageCount >= 0)
                 {
-                    if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                    if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                     {
 
                         // 进入演示者模式
@@ -312,9 +312,9 @@ namespace EltaTix
             {
                 switch (e.CurState)
                 {
-                    case FSMStateEnum.START:
+                    case FSMStateEnum.None:
                         break;
-                    case FSMStateEnum.PLAY:
+                    case FSMStateEnum.Play:
                         if (isUsePresenterView)
                         {
                             if (!isEnterPresenterView)
@@ -338,13 +338,13 @@ namespace EltaTix
                             }
                             else
                             {
-                                LogHelper.Log("Cls:PresenterViewController fun:OnInstanceStateTransition info:mainWindowInfo is null, curPlayMode:" + FSMStateEnum.PLAY);
+                                LogHelper.Log("Cls:PresenterViewController fun:OnInstanceStateTransition info:mainWindowInfo is null, curPlayMode:" + FSMStateEnum.Play);
                             }
                         }
                         break;
                     // On COMPLETED the shown-page list is cleared and the main window is put back
                     // in the style saved in curentWindowStyle by OnWindowModeChangeNotify.
-                    case FSMStateEnum.COMPLETED:
+                    case FSMStateEnum.Edit:
                         PlaySwitch.Instance.ListPageShow.Clear();
                         ExitPresenterMode(ref curentWindowStyle, false);
                         if (!Application.isEditor)
@@ -386,7 +386,7 @@ namespace EltaTix
         {
             if (e.File != null && e.File.CurrentPage!=null)
             {
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PLAY)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
                     if (isUsePresenterView)
                     {
@@ -433,7 +433,7 @@ namespace EltaTix
         /// </summary>
         private void OnWindowModeChangeNotify(WStyle ws)
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.COMPLETED)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 if (ws != WStyle.TOPMOST && ws != WStyle.MINIMIZED)
                 {
@@ -806,7 +806,7 @@ namespace EltaTix
                         }
                         break;
                     case MsgType.MsgWindowClose:
-                        PPTStateManager.Instance.Transite(FSMStateEnum.COMPLETED);
+                        PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                         break;
                     case MsgType.MsgBtnBrush:
                         Instance.OnBrushClick();
@@ -864,7 +864,7 @@ namespace EltaTix
                         break;
                     case MsgType.MsgMenuPlayOver:
                         PresenterModeApi.Instance.ClosePresenterWnd(Instance.hdcPresWnd);
-                        PPTStateManager.Instance.Transite(FSMStateEnum.COMPLETED);
+                        PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                         break;
                 }
             }
@@ -1033,7 +1033,7 @@ namespace EltaTix
                     }
                     else
                     {
-                        LogHelper.Log("Cls:PresenterViewController fun:ExitPresenterMode info:mainWindowInfo is null, curPlayMode:" + FSMStateEnum.COMPLETED);
+                        LogHelper.Log("Cls:PresenterViewController fun:ExitPresenterMode info:mainWindowInfo is null, curPlayMode:" + FSMStateEnum.Edit);
                     }
                 }
                 FileManager.Instance.OnSwitchPageStart -= Instance_OnSwitchPageStart;
@@ -1259,7 +1259,7 @@ namespace EltaTix
                                 if (PlayControl.Instance.IsTailPage)
                                 {
                                     PresenterModeApi.Instance.ClosePresenterWnd(Instance.hdcPresWnd);
-                                    PPTStateManager.Instance.Transite(FSMStateEnum.COMPLETED);
+                                    PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                                 }
                                 else
                                 {
@@ -1296,7 +1296,7 @@ namespace EltaTix
                 if (PlayControl.Instance.IsTailPage)
                 {
                     PresenterModeApi.Instance.ClosePresenterWnd(Instance.hdcPresWnd);
-                    PPTStateManager.Instance.Transite(FSMStateEnum.COMPLETED);
+                    PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                 }
                 else
                 {
@@ -1405,7 +1405,7 @@ namespace EltaTix
                     if (PlayControl.Instance.IsTailPage)
                     {
                         PresenterModeApi.Instance.ClosePresenterWnd(Instance.hdcPresWnd);
-                        PPTStateManager.Instance.Transite(FSMStateEnum.COMPLETED);
+                        PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                     }
                     else
                     {

@@ -440,13 +440,13 @@ namespace EltaTix
                     // After a fresh open, the current file is set to null before entering editing
                     // mode.
                     FileManager.Instance.SwitchCurrentFile(null);
-                    SylaTec.PPTStateManager.Instance.Transite(FSMStateEnum.EDITING);
+                    SylaTec.PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                 });
             }
             else
             {
                 FileManager.Instance.SwitchCurrentFile(file);
-                SylaTec.PPTStateManager.Instance.Transite(FSMStateEnum.EDITING);
+                SylaTec.PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
             }
         }
 

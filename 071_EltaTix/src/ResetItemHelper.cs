@@ -81,10 +81,10 @@ namespace EltaTix
 
                     // Duplicate creation events are ignored once an editor snapshot exists for the
                     // item.
-                    if (ResetItemManager.Instance.GetResetItemInfo(FSMStateEnum.Editor, item) == null)
+                    if (ResetItemManager.Instance.GetResetItemInfo(FSMStateEnum.Edit, item) == null)
                     {
                         ResetItemInfo info = CreateNewInfoByItem(item);
-                        ResetItemManager.Instance.AddInfos(FSMStateEnum.Editor, info);
+                        ResetItemManager.Instance.AddInfos(FSMStateEnum.Edit, info);
 
                         //更新结束状态数据，因为这是新创建的对象，并且没有修改过
                         if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
@@ -130,7 +130,7 @@ namespace EltaTix
         {
             // Only the editor-to-play transition takes new play snapshots; other transitions leave
             // existing infos untouched.
-            if (e.PreState == FSMStateEnum.Editor && e.CurState == FSMStateEnum.Play)
+            if (e.PreState == FSMStateEnum.Edit && e.CurState == FSMStateEnum.Play)
             {
                 List<ResetItemInfo> infos = ResetItemManager.Instance.GetAllEditInfos();
                 if (infos != null && infos.Count > 0)
@@ -163,8 +163,8 @@ namespace EltaTix
             //当在进入播放状态时，原有的教育资源已经被释放，这时候pptState == FSMStateEnum.Play
             switch (PPTStateManager.Instance.CurState)
             {
-                case FSMStateEnum.Editor:
-                    ResetItemInfo Info = ResetItemManager.Instance.GetResetItemInfo(FSMStateEnum.Editor, item);   //剪裁时进入播放状态直接提交的信息，之前Info成为null了
+                case FSMStateEnum.Edit:
+                    ResetItemInfo Info = ResetItemManager.Instance.GetResetItemInfo(FSMStateEnum.Edit, item);   //剪裁时进入播放状态直接提交的信息，之前Info成为null了
                     if (Info != null && Info is ResetImageItemInfo)
                     {
                         ResetImageItemInfo ImageInfo = Info as ResetImageItemInfo;
@@ -191,7 +191,7 @@ namespace EltaTix
             }
 
             // Always refreshed, even in Play, where no origin is changed.
-            ResetItemManager.Instance.RefreshCanResetItemState(FSMStateEnum.Editor, new List<BaseInstance>() { item });
+            ResetItemManager.Instance.RefreshCanResetItemState(FSMStateEnum.Edit, new List<BaseInstance>() { item });
         }
 
         private ResetItemInfo CreateNewInfoByItem(BaseInstance item)

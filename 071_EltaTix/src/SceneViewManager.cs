@@ -1,6 +1,7 @@
 using UnityEngine;
 using BasicOperation;
 using SylaTec;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {

@@ -13,9 +13,12 @@ using PriviZo.UndoRedo;
 using SylaTec.UndoRedoOperations;
 using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
+using CameraManager = SylaTec.CameraManager;
+using DataConvertHelper = SylaTec.DataConvertHelper;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// Keyboard and drag helper for the selected slide objects. It subscribes to selection changes
     /// and drag starts on construction, so Dispose must be called to unsubscribe.

@@ -17,6 +17,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using static Autofac.DependencyInjection;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix
 {

@@ -150,7 +150,7 @@ namespace EltaTix
                 _switchSettingsMenuBar.SetTimeSetting = e.CurrentFile.CurrentPage.pageData.SwitchTime;
                 // The sound setting is copied only in page editing state, while the switch time is
                 // always copied. The same rule applies when a file opens or the page changes.
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PageEditingState)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
                 {
                     _switchSettingsMenuBar.SetSoundEffectSetting = e.CurrentFile.CurrentPage.pageData.soundEffectPath;
                 }
@@ -162,7 +162,7 @@ namespace EltaTix
             if (_switchSettingsMenuBar != null && e.File != null && e.File.CurrentPage != null)
             {
                 _switchSettingsMenuBar.SetTimeSetting = e.File.CurrentPage.pageData.SwitchTime;
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PageEditingState)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
                 {
                     _switchSettingsMenuBar.SetSoundEffectSetting = e.File.CurrentPage.pageData.soundEffectPath;
                 }
@@ -203,7 +203,7 @@ namespace EltaTix
             if (_switchSettingsMenuBar != null && e.File != null && e.File.CurrentPage != null)
             {
                 _switchSettingsMenuBar.SetTimeSetting = e.File.CurrentPage.pageData.SwitchTime;
-                if (PPTStateManager.Instance.CurState == FSMStateEnum.PageEditingState)
+                if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
                 {
                     _switchSettingsMenuBar.SetSoundEffectSetting = e.File.CurrentPage.pageData.soundEffectPath;
                 }

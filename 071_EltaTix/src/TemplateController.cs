@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using DownloadArgs = SylaTec.DownloadArgs;
+using JsonHelper = SylaTec.JsonHelper;
 
 namespace EltaTix
 {
@@ -622,7 +623,7 @@ namespace EltaTix
                 }
             }
             //快照
-            if (PPTStateManager.Instance.CurState != SylaTec.FSMStateEnum.PPT_Play)
+            if (PPTStateManager.Instance.CurState != SylaTec.FSMStateEnum.Play)
             {
                 SnapshotHandler.SnapshotPage(page);
             }

@@ -4,6 +4,7 @@ using EltaTix.CursorSystem;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix
 {

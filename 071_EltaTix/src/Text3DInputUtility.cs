@@ -18,6 +18,8 @@ using PriviZo.ThreeDChart;
 using EffectBackGround;
 using PriviZo.ActionComponent;
 using PriviZo.Snapshot;
+using CameraManager = SylaTec.CameraManager;
+using MathfHelper = PriviZo.FlyingText3D.MathfHelper;
 
 namespace EltaTix
 {

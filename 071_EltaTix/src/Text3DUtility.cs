@@ -16,6 +16,10 @@ using SylaTec;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using Filling = PriviZo.FlyingText3D.Filling;
+using CameraManager = SylaTec.CameraManager;
+using FillingTexture = PriviZo.FlyingText3D.FillingTexture;
+using FillingType = PriviZo.FlyingText3D.FillingType;
+using MathfHelper = BasicOperation.MathfHelper;
 
 namespace EltaTix
 {

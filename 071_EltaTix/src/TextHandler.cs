@@ -10,6 +10,7 @@ using SylaTec;
 using UnityEngine;
 using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix {
     /// <summary>
@@ -146,7 +147,7 @@ namespace EltaTix {
             base.OnPointerEnterPrecisely(eventData);
             // Editing needs selection box lines drawn and must be off in move state;
             // OnStateTransition keeps this flag current while the pointer stays over the item.
-            _isCanEditText = SelectionManager.Instance.ISDrawBoxLineEnabled && PPTStateManager.Instance.CurState != FSMStateEnum.StateMove;
+            _isCanEditText = SelectionManager.Instance.ISDrawBoxLineEnabled && PPTStateManager.Instance.CurState != FSMStateEnum.Play;
         }
 
         public override void OnPointerExitPrecisely(UnityEngine.EventSystems.PointerEventData eventData) {
@@ -422,7 +423,7 @@ namespace EltaTix {
         /// Editing is only possible in selection state and only while box lines are drawn.
         /// </summary>
         private void OnStateTransition(object sender, StateTransitionEventArgs e) {
-            if (e.CurState == FSMStateEnum.StateSelection) {
+            if (e.CurState == FSMStateEnum.Edit) {
                 _isCanEditText = SelectionManager.Instance.ISDrawBoxLineEnabled;
             } else {
                 _isCanEditText = false;

@@ -21,6 +21,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using SylaTec;
 using SylaTec.LO;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix
 {

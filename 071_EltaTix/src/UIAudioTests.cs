@@ -93,14 +93,14 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                        case FSMStateEnum.FSM_PAGE_BROWSE:
+                        case FSMStateEnum.None:
                             break;
                         // Moving into the file state closes this panel; the other states leave it
                         // open.
-                        case FSMStateEnum.FSM_FILE:
+                        case FSMStateEnum.Play:
                             UIManager.Instance.Close(this);
                             break;
-                        case FSMStateEnum.FSM_PRESENTATION:
+                        case FSMStateEnum.Edit:
                             break;              
                         default:
                             break;

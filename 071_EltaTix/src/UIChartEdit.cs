@@ -830,7 +830,7 @@ namespace EltaTix
         private void OnStateTransition(object sender, SylaTec.StateTransitionEventArgs e)
         {
             SylaTec.FSMStateEnum newState = e.CurState;
-            if (newState != SylaTec.FSMStateEnum.Normal)
+            if (newState != SylaTec.FSMStateEnum.Play)
                 return;
 
             OnCloseBtnClick();

@@ -5,6 +5,7 @@ using PriviZo.ThreeDChart;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using CameraManager = SylaTec.CameraManager;
 
 namespace EltaTix
 {
@@ -50,12 +51,12 @@ namespace EltaTix
         {
             switch (e.CurState)
             {
-                case FSMStateEnum.NormalStatus:
+                case FSMStateEnum.None:
                     break;
-                case FSMStateEnum.ThumbnailPPT:
+                case FSMStateEnum.Play:
                     UIManager.Instance.Close(this);
                     break;
-                case FSMStateEnum.ThumbnailPage:
+                case FSMStateEnum.Edit:
                     break;
             }
 

@@ -142,9 +142,9 @@ namespace EltaTix
 		{
             switch (e.CurState)
             {
-				case FSMStateEnum.Preview:
+				case FSMStateEnum.None:
 					break;
-				case FSMStateEnum.Zoom:
+				case FSMStateEnum.Play:
 					{
                         UIManager.Instance.Close(this);
 					}

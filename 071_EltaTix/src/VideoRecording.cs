@@ -41,7 +41,7 @@ namespace EltaTix
             {
                 // Entering the Player state ends the session: stop, restore canvases, show the
                 // export dialog, and remove this object.
-                if (e.CurState == FSMStateEnum.Player)
+                if (e.CurState == FSMStateEnum.Play)
                 {
                     if (RecorderUtility.IsRecording())
                     {
@@ -54,7 +54,7 @@ namespace EltaTix
                     UIManager.Instance.Open<DlgExportMovie>();
                     Destroy(this.gameObject);
                 }
-                else if (e.PreState == FSMStateEnum.Player && e.CurState == FSMStateEnum.Editor)
+                else if (e.PreState == FSMStateEnum.Play && e.CurState == FSMStateEnum.Edit)
                 {
                     // Editor-to-play transition; recording starts only after the frame ends so the
                     // new state has rendered.

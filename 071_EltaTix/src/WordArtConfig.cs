@@ -7,6 +7,7 @@ using PriviZo.FlyingText3D;
 using SylaTec;
 using Newtonsoft.Json;
 using UnityEngine.Rendering;
+using WWWUtility = SylaTec.WWWUtility;
 namespace EltaTix
 {
     public class WordArtConfig

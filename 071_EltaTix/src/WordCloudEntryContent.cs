@@ -7,6 +7,7 @@ using _3DPPT_IMAGE;
 
 namespace EltaTix
 {
+    using SylaTec;
     /// <summary>
     /// Plays a preview GIF from streaming assets. It is loaded on first enable only, paused on
     /// disable, resumed on later enables, and released on destroy.

@@ -35,14 +35,14 @@ namespace EltaTix {
         private void OnEnable() {
             // The UP event is wired to the "down" listener; the click handler depends on this
             // position having been stored first.
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.UP, EMouseKey.LEFT, OnMouseDownListener);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.CLICK, EMouseKey.LEFT, OnMouseClickListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseDownListener);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseClickListener);
             WindowController.Instance.OnWindowStyleChanged += OnWindowStyleChanged;
         }
 
         private void OnDisable() {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.UP, EMouseKey.LEFT, OnMouseDownListener);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.CLICK, EMouseKey.LEFT, OnMouseClickListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseDownListener);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, OnMouseClickListener);
             WindowController.Instance.OnWindowStyleChanged -= OnWindowStyleChanged;
         }
 

@@ -159,12 +159,12 @@ namespace EltaTix.AI
         {
             // Commands act only in PPTPlay or PPTEdit. KeyWord is compared as an exact string, so
             // it must equal the keywords VoiceControlDataManager produces.
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.PPTPlay)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 switch (command.KeyWord)
                 {
                     case "结束放映":
-                        PPTStateManager.Instance.Transite(FSMStateEnum.PPTEdit);
+                        PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                         break;
                     case "下翻一页":
                         PlayControl.Instance.SwitchNextPage();
@@ -197,7 +197,7 @@ namespace EltaTix.AI
                         break;
                 }
             }
-            else if (PPTStateManager.Instance.CurState == FSMStateEnum.PPTEdit)
+            else if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 if (command.KeyWord == "开始放映")
                 {

@@ -3,6 +3,7 @@ using SylaTec;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace EltaTix.UI.PhotoWall
 {

@@ -47,7 +47,7 @@ namespace EltaTix.UI.PhotoWall
                     photoWallComp.SetItemPhotoWallColliderActive(false);
                     photoWallComp.ReshImgListState(true);
                     break;
-                case FSMStateEnum.View:
+                case FSMStateEnum.Play:
                     photoWallComp.SetItemPhotoWallColliderActive(true);
                     photoWallComp.ReshImgListState(true);
                     break;

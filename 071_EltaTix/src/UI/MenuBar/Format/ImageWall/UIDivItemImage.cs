@@ -13,6 +13,7 @@ using EltaTix.UI.PhotoWall;
 
 namespace EltaTix.UI.MenuBar.Format.ImageWall
 {
+    using SylaTec;
     internal class UIDivItemImage : MonoBehaviour
     {
         const float HEIGHT_SELF = 100;

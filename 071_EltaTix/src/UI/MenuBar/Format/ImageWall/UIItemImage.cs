@@ -11,6 +11,7 @@ using UnityEngine.UI;
 
 namespace EltaTix.UI.MenuBar.Format.ImageWall
 {
+    using SylaTec;
     /// <summary>
     /// 图片项
     /// </summary>

@@ -42,12 +42,12 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
         /// </summary>
         void OnEnable()
         {
-            PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.MouseDown, PriviZo.InputEvent.EMouseKey.Left, OnMouseClick);
+            PriviZo.InputEvent.MouseManager.Instance.AddMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Left, OnMouseClick);
         }
 
         void OnDisable()
         {
-            PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.MouseDown, PriviZo.InputEvent.EMouseKey.Left, OnMouseClick);
+            PriviZo.InputEvent.MouseManager.Instance.RemoveMouseEventListener(PriviZo.InputEvent.EMouseEvent.Down, PriviZo.InputEvent.EMouseKey.Left, OnMouseClick);
         }
 
         /// <summary>

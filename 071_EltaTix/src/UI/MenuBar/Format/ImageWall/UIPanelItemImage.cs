@@ -53,16 +53,16 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
             _btnAddText = transform.Find("GroupItemImage/BtnAddImage/Text")
                 .GetComponent<Text>();
             _btnAddImage.onClick.AddListener(OnBtnAddImageClick);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.LEFT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.RIGHT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.MIDDLE, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Middle, OnMouseEvent);
             RefreshSelf();
         }
         private void OnDestroy()
         {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.LEFT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.RIGHT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.MIDDLE, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Middle, OnMouseEvent);
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using UnityEngine.UI;
 
 namespace EltaTix.UI.MenuBar.Format.ImageWall
 {
+    using SylaTec;
     /// <summary>
     /// 图片墙图片显示区
     /// </summary>
@@ -72,18 +73,18 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
             _showImg = contentRect.GetComponent<UnityEngine.UI.Image>();
             BtnGroup = transform.Find("TurnPage").gameObject;
             _showImg.enabled = false;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.LEFT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.RIGHT, OnMouseEvent);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.MIDDLE, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Middle, OnMouseEvent);
             currentV = 0;
             ReshLeftTogDatas();
             InitState();
         }
         private void OnDestroy()
         {
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.LEFT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.RIGHT, OnMouseEvent);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.ANYWHERE_DOWN, EMouseKey.MIDDLE, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Right, OnMouseEvent);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Middle, OnMouseEvent);
         }
         public void InitState()
         {
