@@ -1020,11 +1020,11 @@ namespace EltaTix
             if (_aiState != EAIState.Exit && data.ContentType == AIContentType.Audio)
             {
                 string content = string.Empty;
-                if (data.Type == AITalkingDataType.EnterText)
+                if (data.Type == AITalkingDataType.Enter)
                 {
                     content = CurrentAI?.itemAIAAssistantData.resids[0];
                 }
-                else if (data.Type == AITalkingDataType.ExitText)
+                else if (data.Type == AITalkingDataType.Exit)
                 {
                     content = CurrentAI?.itemAIAAssistantData.resids[1];
                 }
@@ -1156,14 +1156,14 @@ namespace EltaTix
                     Instance.CurrentAI.SetActive(true);
                     CurrentAI.SyncData();
                     Instance.OnAIStatusChanged?.Invoke();
-                    Instance.PerformAction(AITalkingDataType.EnterText);
+                    Instance.PerformAction(AITalkingDataType.Enter);
                 }
             }
             else
             {
                 if (CurrentAI?.Root != null && CurrentAI.Root.activeSelf == true)
                 {
-                    Instance.PerformAction(AITalkingDataType.ExitText, () =>
+                    Instance.PerformAction(AITalkingDataType.Exit, () =>
                     {
                         HideAICharacter();
                     });
@@ -1182,7 +1182,7 @@ namespace EltaTix
                 return;
             }
 
-            if (type == AITalkingDataType.ExitText)
+            if (type == AITalkingDataType.Exit)
             {
                 _aiState = EAIState.Exit;
             }
@@ -1204,7 +1204,7 @@ namespace EltaTix
             string content = null;
             switch (type)
             {
-                case AITalkingDataType.EnterText:
+                case AITalkingDataType.Enter:
                     _aiState = EAIState.Show;
 
                     content = data?.Content?.Trim();
@@ -1248,7 +1248,7 @@ namespace EltaTix
                         }, true);
                     }
                     break;
-                case AITalkingDataType.ExitText:
+                case AITalkingDataType.Exit:
                     content = data?.Content?.Trim();
                     // An empty or inactive exit line ends at once so the caller's hide still runs.
                     if (string.IsNullOrEmpty(content) || data.IsActive == false)
@@ -1280,7 +1280,7 @@ namespace EltaTix
                         }, true);
                     }
                     break;
-                case AITalkingDataType.NormalText:
+                case AITalkingDataType.Talk:
                     break;
             }
         }
@@ -1600,7 +1600,7 @@ namespace EltaTix
                 CheckCurrentAI(e.File.CurrentPage);
                 if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit && _currentAI?.Root != null)
                 {
-                    PerformAction(AITalkingDataType.EnterText);
+                    PerformAction(AITalkingDataType.Enter);
                 }
             }
         }
@@ -1636,7 +1636,7 @@ namespace EltaTix
                 CheckCurrentAI(e.CurrentFile.CurrentPage);
                 if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
                 {
-                    PerformAction(AITalkingDataType.EnterText);
+                    PerformAction(AITalkingDataType.Enter);
                 }
             }
         }
@@ -1836,7 +1836,7 @@ namespace EltaTix
                                 SetCurrentCharacter((e.Items[i] as ItemAIAssistant).character, true);
                                 if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
                                 {
-                                    PerformAction(AITalkingDataType.EnterText);
+                                    PerformAction(AITalkingDataType.Enter);
                                 }
                             }
                         }
@@ -1909,7 +1909,7 @@ namespace EltaTix
             OnGenerateCompleted?.Invoke();
             if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
-                PerformAction(AITalkingDataType.EnterText);
+                PerformAction(AITalkingDataType.Enter);
             }
         }
 

@@ -32,8 +32,8 @@ namespace EltaTix
         /// from the live data.
         /// </summary>
         private List<AITalkingData> _preTalkList = new List<AITalkingData>();
-        private AITalkingData _preEnterTalk = new AITalkingData(null, AITalkingDataType.EnterTalk);
-        private AITalkingData _preExitTalk = new AITalkingData(null, AITalkingDataType.ExitTalk);
+        private AITalkingData _preEnterTalk = new AITalkingData(null, AITalkingDataType.Enter);
+        private AITalkingData _preExitTalk = new AITalkingData(null, AITalkingDataType.Exit);
 
         #region properties
 
@@ -171,11 +171,11 @@ namespace EltaTix
         {
             // Only EnterTalk and ExitTalk are single values. Click talks live in TalkList, so
             // other types get null.
-            if (type == AITalkingDataType.EnterTalk)
+            if (type == AITalkingDataType.Enter)
             {
                 return EnterTalk;
             }
-            else if (type == AITalkingDataType.ExitTalk)
+            else if (type == AITalkingDataType.Exit)
             {
                 return ExitTalk;
             }
@@ -190,7 +190,7 @@ namespace EltaTix
         {
             switch (data.Type)
             {
-                case AITalkingDataType.ClickTalk:
+                case AITalkingDataType.Talk:
                     // index -1 appends to the end. Any other value inserts at that position.
                     if (index == -1)
                     {
@@ -202,12 +202,12 @@ namespace EltaTix
                     }
                     OnTalkListAdded?.Invoke(data);
                     break;
-                case AITalkingDataType.EnterTalk:
+                case AITalkingDataType.Enter:
                     // Copies into the existing enter slot through the setter and does not raise
                     // OnTalkListAdded.
                     EnterTalk = data;
                     break;
-                case AITalkingDataType.ExitTalk:
+                case AITalkingDataType.Exit:
                     ExitTalk = data;
                     break;
                 default:
@@ -223,7 +223,7 @@ namespace EltaTix
         {
             switch (data.Type)
             {
-                case AITalkingDataType.ClickTalk:
+                case AITalkingDataType.Talk:
                     // Data not in the list is ignored, and no delete event fires for it.
                     if (TalkList.Contains(data))
                     {
@@ -240,12 +240,12 @@ namespace EltaTix
                         OnTalkListDeleted?.Invoke(data);
                     }
                     break;
-                case AITalkingDataType.EnterTalk:
+                case AITalkingDataType.Enter:
                     // Removal resets the slot to a default-constructed value through Clone. It
                     // does not set the slot to null.
                     EnterTalk = new AITalkingData();
                     break;
-                case AITalkingDataType.ExitTalk:
+                case AITalkingDataType.Exit:
                     ExitTalk = new AITalkingData();
                     break;
                 default:
@@ -394,11 +394,11 @@ namespace EltaTix
         public bool IsPerformTalk(AITalkingDataType type)
         {
             AITalkingData data;
-            if (type == AITalkingDataType.EnterTalk)
+            if (type == AITalkingDataType.Enter)
             {
                 data = EnterTalk;
             }
-            else if (type == AITalkingDataType.ExitTalk)
+            else if (type == AITalkingDataType.Exit)
             {
                 data = ExitTalk;
             }

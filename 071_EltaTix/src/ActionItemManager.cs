@@ -364,7 +364,7 @@ namespace EltaTix
         private void AddActionNum(ActionList actionList, ActionData actionData, int index)
         {
             if (actionList == null || actionData == null) return;
-            if (_curIndex < 0 || actionData.startType == ActionStartType.OnClick) _curIndex++;
+            if (_curIndex < 0 || actionData.startType == ActionStartType.SingleClick) _curIndex++;
             var obj = UnityEngine.Object.Instantiate(_prefabActionNum);
             obj.transform.SetParent(actionList.Root.transform, false);
             obj.transform.name = _curIndex.ToString();
@@ -412,7 +412,7 @@ namespace EltaTix
         private void RemoveActionItem(ActionData actionData)
         {
             if (actionData == null) return;
-            if (actionData.startType == ActionStartType.OnClick) _curIndex--;
+            if (actionData.startType == ActionStartType.SingleClick) _curIndex--;
             if (_actionItems != null)
             {
                 _actionItems.RemoveAll(item =>
@@ -449,7 +449,7 @@ namespace EltaTix
                 }
                 // Badges whose Data has an OnClick start open a new number. All other badges reuse
                 // the current number.
-                if (_curIndex < 0 || item.Data.startType == ActionStartType.OnClick) _curIndex++;
+                if (_curIndex < 0 || item.Data.startType == ActionStartType.SingleClick) _curIndex++;
                 item.SetIndex(_curIndex);
                 if (dict.ContainsKey(item.Data.itemId))
                 {

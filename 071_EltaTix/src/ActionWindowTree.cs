@@ -28,7 +28,7 @@ namespace EltaTix
             {
                 // The first row is always numbered, even when it does not start on click, so the
                 // list never opens with a blank number.
-                if(i==0 || ((TreeRootList[i].data as ActionData).startType== ActionStartType.ByClick))
+                if(i==0 || ((TreeRootList[i].data as ActionData).startType== ActionStartType.SingleClick))
                 {
                     (TreeRootList[i].treeItem as ActionWindowTreeItem).SetNumber(++nextRevealNumber);
                 }

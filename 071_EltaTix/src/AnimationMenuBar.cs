@@ -678,13 +678,13 @@ namespace EltaTix
                             {
                                 case ActionStartType.Auto:
                                     break;
-                                case ActionStartType.ClickStart:
+                                case ActionStartType.SingleClick:
                                     dropDownValue = 0;
                                     break;
-                                case ActionStartType.StartWhenPrevious:
+                                case ActionStartType.WithPrevious:
                                     dropDownValue = 1;
                                     break;
-                                case ActionStartType.StartAfterPrevious:
+                                case ActionStartType.AfterPrevious:
                                     dropDownValue = 2;
                                     break;
                                 default:
@@ -973,13 +973,13 @@ namespace EltaTix
                     {
                         case ActionStartType.Auto:
                             break;
-                        case ActionStartType.ClickStart:
+                        case ActionStartType.SingleClick:
                             dropDownValue = 0;
                             break;
-                        case ActionStartType.StartWhenPrevious:
+                        case ActionStartType.WithPrevious:
                             dropDownValue = 1;
                             break;
-                        case ActionStartType.StartAfterPrevious:
+                        case ActionStartType.AfterPrevious:
                             dropDownValue = 2;
                             break;
                         default:
@@ -1474,19 +1474,19 @@ namespace EltaTix
                 ActionStartType type = ActionStartType.Auto;
                 if (value == 0)
                 {
-                    type = ActionStartType.ClickStart;
+                    type = ActionStartType.SingleClick;
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ActionPanel_ConfigureStartway_ClickStart]);
 
                 }
                 else if (value == 1)
                 {
-                    type = ActionStartType.StartWhenPrevious;
+                    type = ActionStartType.WithPrevious;
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ActionPanel_ConfigureStartway_StartWhenPrevious]);
 
                 }
                 else if (value == 2)
                 {
-                    type = ActionStartType.StartAfterPrevious;
+                    type = ActionStartType.AfterPrevious;
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ActionPanel_ConfigureStartway_StartAfterPrevious]);
 
                 }
@@ -2012,7 +2012,7 @@ namespace EltaTix
                                 {
                                     toggleActionItemJumpOut.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.BlindOut.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.BlindsOut.ToString())
                                 {
                                     toggleActionItemBlindsOut.isOn = true;
                                 }
@@ -2040,40 +2040,40 @@ namespace EltaTix
                                 {
                                     toggleActionItemFadeOut.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.EnterCssFadeAction.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.EnterFade.ToString())
                                 {
                                     toggleActionItemEnterFade.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.ActionWithEmphasisText.ToString() || action.actionTemplateId == ActionTypeID.ActionWithTextAndModelSwing.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.Swing2D.ToString() || action.actionTemplateId == ActionTypeID.Swing3D.ToString())
                                 {
                                     toggleActionItemSwing.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.ActionWithOpenText.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.OpenText.ToString())
                                 {
                                     toggleActionItemOpenText.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.ActionWithTextFlip.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.Flip.ToString())
                                 {
                                     toggleActionItemFlip.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.ActionWithModelTurnTable.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.Turntable.ToString())
                                 {
                                     toggleActionItemTurntable.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.ActionWithVariableTurnTable.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.VariableTurntable.ToString())
                                 {
                                     toggleActionItemVariableTurntable.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.ActionWithTextFlowLight.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.TextFlowLight.ToString())
                                 {
                                     toggleActionItemTextFlowLight.isOn = true;
                                 }
 
-                                else if (action.actionTemplateId == ActionTypeID.OutCssFadeAction.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.OutFade.ToString())
                                 {
                                     toggleActionItemOutFade.isOn = true;
                                 }
-                                else if (action.actionTemplateId == ActionTypeID.CommonDisappear.ToString())
+                                else if (action.actionTemplateId == ActionTypeID.Disappear.ToString())
                                 {
                                     toggleActionItemDisappear.isOn = true;
                                 }
@@ -2201,7 +2201,7 @@ namespace EltaTix
                             }
                             else if (toggle.gameObject.name == "ActionItemEnterFade")
                             {
-                                actionTypeId = ActionTypeID.EnterCssFadeAction;
+                                actionTypeId = ActionTypeID.EnterFade;
                             }
                             else if (toggle.gameObject.name == "ActionItemSwing")
                             {
@@ -2212,29 +2212,29 @@ namespace EltaTix
                                 SelectedActionStatus actionStatus = ActionHelper.GetSelectedActionStatus();
 
                                 if (actionStatus.OnlyText)
-                                    actionTypeId = ActionTypeID.ActionWithEmphasisText;
+                                    actionTypeId = ActionTypeID.Swing2D;
                                 else if (actionStatus.OnlyModel)
-                                    actionTypeId = ActionTypeID.ActionWithTextAndModelSwing;
+                                    actionTypeId = ActionTypeID.Swing3D;
                             }
                             else if (toggle.gameObject.name == "ActionItemOpenText")
                             {
-                                actionTypeId = ActionTypeID.ActionWithOpenText;
+                                actionTypeId = ActionTypeID.OpenText;
                             }
                             else if (toggle.gameObject.name == "ActionItemFlip")
                             {
-                                actionTypeId = ActionTypeID.ActionWithTextFlip;
+                                actionTypeId = ActionTypeID.Flip;
                             }
                             else if (toggle.gameObject.name == "ActionItemTextFlowLight")
                             {
-                                actionTypeId = ActionTypeID.ActionWithTextFlowLight;
+                                actionTypeId = ActionTypeID.TextFlowLight;
                             }
                             else if (toggle.gameObject.name == "ActionItemTurntable")
                             {
-                                actionTypeId = ActionTypeID.ActionWithModelTurnTable;
+                                actionTypeId = ActionTypeID.Turntable;
                             }
                             else if (toggle.gameObject.name == "ActionItemVariableTurntable")
                             {
-                                actionTypeId = ActionTypeID.ActionWithVariableTurnTable;
+                                actionTypeId = ActionTypeID.VariableTurntable;
                             }
                             else if (toggle.gameObject.name == "ActionItemAppear")
                             {
@@ -2299,7 +2299,7 @@ namespace EltaTix
 
                             else if (toggle.gameObject.name == "ActionItemDisappear")
                             {
-                                actionTypeId = ActionTypeID.CommonDisappear;
+                                actionTypeId = ActionTypeID.Disappear;
                             }
                             else if (toggle.gameObject.name == "ActionItemFadeOut")
                             {
@@ -2323,7 +2323,7 @@ namespace EltaTix
                             }
                             else if (toggle.gameObject.name == "ActionItemBlindsOut")
                             {
-                                actionTypeId = ActionTypeID.BlindOut;
+                                actionTypeId = ActionTypeID.BlindsOut;
                             }
                             else if (toggle.gameObject.name == "ActionItemRhombusOut")
                             {
@@ -2343,7 +2343,7 @@ namespace EltaTix
                             }
                             else if (toggle.gameObject.name == "ActionItemOutFade")
                             {
-                                actionTypeId = ActionTypeID.OutCssFadeAction;
+                                actionTypeId = ActionTypeID.OutFade;
                             }
 
                             else if (toggle.gameObject.name == "ActionItemMoveUp")
@@ -2407,7 +2407,7 @@ namespace EltaTix
                                             {
                                                 if (i > 0)
                                                 {
-                                                    actionData.startType = ActionStartType.StartWhenPrevious;
+                                                    actionData.startType = ActionStartType.WithPrevious;
                                                 }
                                                 newActions.Add(actionData);
                                             }

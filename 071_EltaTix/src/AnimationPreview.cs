@@ -93,7 +93,7 @@ namespace EltaTix
         {
             if (_entity.Identifier == newItem.identifier)
             {
-                if (newItem.downloadStatus == DownloadStatus.Finish)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     var file = ResourcesCenterDataMgr.Instance.LoadFile("Animation", _entity.Identifier, "");
                     cefPlayer.OpenUrl(file, 804, 438, CEF.UrlType.FILE);
@@ -104,7 +104,7 @@ namespace EltaTix
                         insertState = PreviewInsertState.Hide;
                     }
                 }
-                else if (newItem.downloadStatus == DownloadStatus.Failure)
+                else if (newItem.downloadStatus == DownloadStatus.Error)
                 {
                     if (insertState == PreviewInsertState.DownLoad)
                     {

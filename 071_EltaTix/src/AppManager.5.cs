@@ -45,7 +45,7 @@ namespace EltaTix
 
                             List<FileInstance> saveFileList = new List<FileInstance>();
 
-                            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Normal)
+                            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                             {
                                 if (FileManager.Instance.FileCount > 0)
                                 {
@@ -352,7 +352,7 @@ namespace EltaTix
                 _launcher.LauncherDataHandler.IsOpenWithPlayMode = false;
             }
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Edit)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
             {
                 if (!EditControl.Instance.isEnterEdit)
                 {
@@ -470,7 +470,7 @@ namespace EltaTix
                     _launcher.LauncherDataHandler.IsOpenWithPlayMode = false;
                 }
 
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.Edit)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                 {
                     if (_launcher.LauncherDataHandler.launcherMsg.filepath == filePath)
                     {
@@ -532,7 +532,7 @@ namespace EltaTix
                 {
                     filePath = PPTFileRecord.Instance.GetFilePath(e.ExistFile);
                 }
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.Edit)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                 {
                     if (EditControl.Instance.isEnterEdit)
                     {

@@ -145,7 +145,7 @@ namespace EltaTix {
                                 item.Root.GetOrAddComponent<ItemFormHyperlinkOperation>();
                                 // The form-specific cursor is attached only in PlayAll mode. It
                                 // then replaces the generic ItemMouseCursor added further down.
-                                if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayAll) {
+                                if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
                                     var formMouseCursor = item.Root.GetOrAddComponent<FormMouseCursor>();
                                     formMouseCursor.Init(item as ItemFormComp);
                                     itemMouseCursor = formMouseCursor;
@@ -404,7 +404,7 @@ namespace EltaTix {
 
                         // Edit controls are switched only in PlayAll mode. Other play modes leave
                         // the editor's controls as they are.
-                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.PlayAll) {
+                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
                             EditControl.Instance.ExitControl();
                         }
 
@@ -414,7 +414,7 @@ namespace EltaTix {
 
                         // In Playing mode the top bar is opened but hidden, unless the editor was
                         // entered.
-                        if (RunEnvironment.Instance.PlayModeType == PlayModeType.Playing) {
+                        if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
                             if (!EditControl.Instance.isEnterEdit)
                             {
                                 DlgTopBar dlgPlayTopbar = UIManager.Instance.Open<DlgTopBar>();
@@ -479,7 +479,7 @@ namespace EltaTix {
                         // exited before the edit controls are re-entered.
                         PlayControl.Instance.ExitControl();
 
-                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.PlayAll) {
+                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
                             EditControl.Instance.EnterControl();
                         }
                         

@@ -30,7 +30,7 @@ namespace EltaTix
         {
             if (eventinfo==null)
                 return ;
-            if(RunEnvironment.Instance.PlayModeType==PlayModeType.Normal)
+            if(RunEnvironment.Instance.PlayModeType==PlayModeType.NORMALPLAY)
             {
                 if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ShowCurrentPage,eventinfo))
                 {
@@ -312,7 +312,7 @@ namespace EltaTix
                     bool flag = true;
                     // Files are gathered only in Normal play mode. In any other mode, the flag
                     // stays true and the cover step runs at once.
-                    if (RunEnvironment.Instance.PlayModeType == PlayModeType.Normal)
+                    if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                     {
                         if (GalroRo.FileManager.Instance.FileCount > 0)
                         {

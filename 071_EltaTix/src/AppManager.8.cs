@@ -61,7 +61,7 @@ namespace EltaTix
 	{
 		private void OnMouseRightClickUp(MouseManager.ResonseInfo eventinfo)																//鼠标右键事件Listener回调函数
 		{
-			if(RunEnvironment.Instance.PlayModeType == PlayModeType.none &&
+			if(RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY &&
 				PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 			{
 				// The dieout screen effect blocks right-click entirely, before any target checks.
@@ -333,7 +333,7 @@ namespace EltaTix
 		{
 			// The current file is closed only in plain editing mode, never while a play mode is
 			// active.
-			if (RunEnvironment.Instance.PlayModeType == PlayModeType.none)
+			if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
 			{
 				if (FileManager.Instance.CurrentFile != null)
 				{
@@ -742,7 +742,7 @@ namespace EltaTix
 					}
 					// Real form items are collected only in play mode and reported as the edit
 					// selection list.
-					if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+					if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 					{
 						if (baseInstance != null && baseInstance is ItemFormComp)
 						{
@@ -754,7 +754,7 @@ namespace EltaTix
 						}
 					}
 				}
-				if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+				if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 				{
 					FormEventManager.Instance.OnEditSelectListChange(list);
 					if (list.Count == 0)
@@ -764,7 +764,7 @@ namespace EltaTix
 				}
 				else
 				{
-					if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+					if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 					{
 						FormEventManager.Instance.OnEditSelectListChange(null);
 						FormEventManager.Instance.OnGetSelectCurrentItem(null);
@@ -812,7 +812,7 @@ namespace EltaTix
 		{
 			if (item != null)
 			{
-				if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+				if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 				{
 					if (item is ItemFormComp)
 					{

@@ -82,7 +82,7 @@ namespace EltaTix
                     }
                 }
                 //检测是否是播放模式，播放模式下默认打开播放器主界面
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.PPTPlayer)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                 {
                     DefaultUIType = typeof(DlgPlayerMain);
                     ItemMouseCursor.MouseOverCursorStyle = CursorSystem.CursorStyle.Arrow;
@@ -432,7 +432,7 @@ namespace EltaTix
                 try
                 {
                     LogTime.StartRecord("(主线程初始化)设置PPT状态");
-                    if (RunEnvironment.Instance.PlayModeType == PlayModeType.PPTPlayer)
+                    if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                     {
                         //更改播放器的标题 
                         if (EditControl.Instance.isEnterEdit)

@@ -315,7 +315,7 @@ namespace EltaTix
                 FormSetting.FormTextLayerName = SylaTec.LayerId.PPTItemName;
                 FormSetting.OnConvertPath = ConvertFormPath;
                 //放映模式下的表格交互是不需要通过管线去调用的
-                if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.PlayMode)
+                if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.SIMPLEPLAYER)
                 {
                     FormSetting.CanDragPartingLine = false;
                 }
@@ -352,7 +352,7 @@ namespace EltaTix
 
         void Release_FormModule()
         {
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.EditMode)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
             {
                 PriviZo.Form.Events.FormEventManager.Instance.SetShowTextInputHandler(null);
                 PriviZo.Form.Events.FormEventManager.Instance.RemoverPointerEnterFormListener(OnPointerEnterForm);
@@ -531,7 +531,7 @@ namespace EltaTix
                     createFile = false;
                 }
             }
-            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.PlayMode)
+            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.SIMPLEPLAYER)
             {
                 createFile = false;
             }

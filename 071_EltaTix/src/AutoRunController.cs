@@ -114,7 +114,7 @@ namespace EltaTix
             {
                 // When the assistant auto-talks, the advance waits for its speech to end, and
                 // videos are only checked then, in MakeRunTask.
-                if (AIManager.Instance.CurrentAI != null && AITalkingDataManager.Instance.IsPerformTalk(AIAssistantComponent.AITalkingDataType.AutoTalk))
+                if (AIManager.Instance.CurrentAI != null && AITalkingDataManager.Instance.IsPerformTalk(AIAssistantComponent.AITalkingDataType.Talk))
                 {                    
                     AIManager.Instance.OnAISpeakEnd += MakeRunTask;                    
                 }
@@ -154,7 +154,7 @@ namespace EltaTix
             if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
                 var curPage = FileManager.Instance.GetPage(e.File, e.CurrentIndex);
-                if (AIManager.Instance.CurrentAI != null && AITalkingDataManager.Instance.IsPerformTalk(AIAssistantComponent.AITalkingDataType.AutoTalk))
+                if (AIManager.Instance.CurrentAI != null && AITalkingDataManager.Instance.IsPerformTalk(AIAssistantComponent.AITalkingDataType.Talk))
                 {                    
                     AIManager.Instance.OnAISpeakEnd += MakeRunTask;                    
                 }
@@ -301,7 +301,7 @@ namespace EltaTix
         {
             if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
             {
-                if (e.Style == WStyle.Min)
+                if (e.Style == WStyle.MINISIZE)
                 {
                     isWindowMinimize = true;
                 }

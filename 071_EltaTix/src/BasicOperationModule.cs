@@ -528,20 +528,20 @@ namespace EltaTix
             CursorStyle cursorStyle = CursorStyle.Arrow;
             switch (scaleOperation)
             {
-                case GizmoOperateDirection.LeftUp:
-                case GizmoOperateDirection.RightDown:
+                case GizmoOperateDirection.UpperLeft:
+                case GizmoOperateDirection.LowerRight:
                     cursorStyle = CursorStyle.Size_NWSE;
                     break;
-                case GizmoOperateDirection.FaceUp:
-                case GizmoOperateDirection.FaceDown:
+                case GizmoOperateDirection.UpperCenter:
+                case GizmoOperateDirection.LowerCenter:
                     cursorStyle = CursorStyle.Size_NS;
                     break;
-                case GizmoOperateDirection.RightUp:
-                case GizmoOperateDirection.LeftDown:
+                case GizmoOperateDirection.UpperRight:
+                case GizmoOperateDirection.LowerLeft:
                     cursorStyle = CursorStyle.Szie_NESW;
                     break;
-                case GizmoOperateDirection.FaceRight:
-                case GizmoOperateDirection.FaceLeft:
+                case GizmoOperateDirection.MiddleRight:
+                case GizmoOperateDirection.MiddleLeft:
                     cursorStyle = CursorStyle.Size_WE;
                     break;
             }

@@ -128,7 +128,7 @@ namespace EltaTix
             yield return new WaitForEndOfFrame();
 
             {
-                WinodwsRect rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle);
+                RECT rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle, 0, 0);
 
                 if (Application.platform == RuntimePlatform.WindowsEditor)
                 {
@@ -189,7 +189,7 @@ namespace EltaTix
             if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Play)
                 yield break;
 
-            WinodwsRect rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle);
+            RECT rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle, 0, 0);
 
             // 在windows编辑下没有这样的平台
             if (Application.platform == RuntimePlatform.WindowsEditor)

@@ -249,7 +249,7 @@ namespace EltaTix
                 // A non-pie chart may become a pie chart only if its table has at most 2 columns.
                 // Pie to pie, and any change to a non-pie type, are always allowed. When the rule
                 // fails, nothing changes and nothing is recorded.
-                if ((chartTemplate.chartType != ChartType.Pie_Chart || (chartTemplate.chartType == ChartType.Pie_Chart && oldInfo.chartType == ChartType.Pie_Chart))
+                if ((chartTemplate.chartType != ChartType.Pie || (chartTemplate.chartType == ChartType.Pie && oldInfo.chartType == ChartType.Pie))
                     || !(oldInfo.table.columnCount > 2))
                 {
                     UndoRedoItemChart ur = OnStartChangeChart(CurrItemChart);
@@ -260,7 +260,7 @@ namespace EltaTix
                         oldChartInfo.chartId = CurrItemChart.ChartInfo.childChartIndex;
                         _previewRecord = ur;
                     }
-                    if (CurrItemChart.ChartInfo.chartType == ChartType.Pie_Chart && CurrItemChart.ChartInfo.chartType == chartTemplate.chartType)
+                    if (CurrItemChart.ChartInfo.chartType == ChartType.Pie && CurrItemChart.ChartInfo.chartType == chartTemplate.chartType)
                     {
                         PieChartType typeOld = (PieChartType)CurrItemChart.ChartInfo.childChartIndex;
                         PieChartType typeNew = (PieChartType)chartTemplate.chartId;
@@ -278,7 +278,7 @@ namespace EltaTix
                             }
                         }                     
                     }
-                    else if(chartTemplate.chartType==ChartType.Pie_Chart)
+                    else if(chartTemplate.chartType==ChartType.Pie)
                     {
                         // On a switch to pie from another type, the outer radius is half the chart
                         // width. For example, a width of 400 gives an outer radius of 200, and a
@@ -296,7 +296,7 @@ namespace EltaTix
                     }
                     CurrItemChart.ChartInfo.chartType = chartTemplate.chartType;
                     CurrItemChart.ChartInfo.childChartIndex = chartTemplate.chartId;
-                    if (CurrItemChart.ChartInfo.chartType == ChartType.Pie_Chart)
+                    if (CurrItemChart.ChartInfo.chartType == ChartType.Pie)
                     {
                         // A pie needs one material per data row, excluding the header row. For
                         // example, 5 rows need 4 materials. Missing ones are appended with the
@@ -478,7 +478,7 @@ namespace EltaTix
                 // The number of materials follows the series count: columns minus the header
                 // column for bar-type charts, rows minus the header row for pies. Materials are
                 // added or removed so the count matches exactly.
-                int length = info.chartType != ChartType.Pie_Chart ? info.table.columnCount - 1 : info.table.rowCount - 1 ;
+                int length = info.chartType != ChartType.Pie ? info.table.columnCount - 1 : info.table.rowCount - 1 ;
                 for (int i = info.materials.Count; i < length; i++)
                 {
                     ChartMaterialInfo mat = new ChartMaterialInfo();

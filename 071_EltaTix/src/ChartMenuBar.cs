@@ -283,10 +283,10 @@ namespace EltaTix
         {
             // The down limit for the pie page is computed from the bar type's count, not the pie
             // type's.
-            int maxBarPageIndex = ChartManager.Instance.ChartTypeData[ChartType.bar].Count / PAGE_ITEM_COUNT;
+            int maxBarPageIndex = ChartManager.Instance.ChartTypeData[ChartType.Histogram].Count / PAGE_ITEM_COUNT;
 
             //根据现在的page刷新up和down按钮
-            if (chartType == ChartType.line && pageIndex == 0)
+            if (chartType == ChartType.Line && pageIndex == 0)
             {
                 Interactable(_btnUp, false);
             }
@@ -295,7 +295,7 @@ namespace EltaTix
                 Interactable(_btnUp, true);
             }
 
-            if (chartType == ChartType.pie && pageIndex >= maxBarPageIndex)
+            if (chartType == ChartType.Pie && pageIndex >= maxBarPageIndex)
             {
                 Interactable(_btnDown, false);
             }

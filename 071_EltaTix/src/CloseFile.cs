@@ -37,7 +37,7 @@ namespace EltaTix
         {
             if (file != null)
             {
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                 {
                     OpenFile.StopOpen(file.FilePath);
                     FileManager.Instance.CloseFile(file);

@@ -236,7 +236,7 @@ namespace EltaTix
 
             // In player mode the menu offers no file opening or saving; the buttons stay wired but
             // invisible.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Player)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 btnOpenFile?.gameObject.SetActive(false);
                 btnSave?.gameObject.SetActive(false);

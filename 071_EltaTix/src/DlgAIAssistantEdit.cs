@@ -118,7 +118,7 @@ namespace EltaTix
             // the editor never opens with nothing to edit.
             if (AITalkingDataManager.Instance.TalkList?.Count < 1)
             {
-                var data = new AITalkingData(null, AITalkingDataType.TALK, true);
+                var data = new AITalkingData(null, AITalkingDataType.Talk, true);
                 AITalkingDataManager.Instance.TalkList.Add(data);
                 _talkTree.AddItem<AIAssistantTalkItem>(null, data);
                 _talkTree.Refresh(true);
@@ -301,7 +301,7 @@ namespace EltaTix
         {
             //数据发生变化
             OnDataChanged();
-            var data = new AITalkingData(null, AITalkingDataType.TALK, true);
+            var data = new AITalkingData(null, AITalkingDataType.Talk, true);
             AITalkingDataManager.Instance.TalkList.Add(data);
             _talkTree.AddItem<AIAssistantTalkItem>(null, data);
             _talkTree.Refresh(true);

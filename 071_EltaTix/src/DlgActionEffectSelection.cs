@@ -376,13 +376,13 @@ namespace EltaTix
                 {
                     // Two per-letter templates get their own label and tip. The others keep the
                     // label from the prefab.
-                    if (_currentActionDatas[0].actionTemplateId.Equals(ActionTypeID.Action_ZZFZ.ToString()))
+                    if (_currentActionDatas[0].actionTemplateId.Equals(ActionTypeID.Flip.ToString()))
                     {
                         _oneByOneItem.transform.Find("Items/Toggle/Label").GetComponent<Text>().text =      // "逐字翻转"
                             MultiLanguageManager.Instance.GetStringByID("DlgActionEffectSelection_FlipWordByWord");
                         MouseHoverTip.AddMouseHoverTip(_oneByOneToggle.gameObject, MultiLanguageManager.Instance.GetStringByID("DlgActionEffectSelection_FlipingWordByWord"));
                     }
-                    else if (_currentActionDatas[0].actionTemplateId.Equals(ActionTypeID.Action_ZZZY.ToString()))
+                    else if (_currentActionDatas[0].actionTemplateId.Equals(ActionTypeID.Swing2D.ToString()))
                     {
                         _oneByOneItem.transform.Find("Items/Toggle/Label").GetComponent<Text>().text =      // "逐字摇摆"
                             MultiLanguageManager.Instance.GetStringByID("DlgActionEffectSelection_SwingWordByWord");
@@ -475,22 +475,22 @@ namespace EltaTix
                         {
                             switch ((ActionRotateAxis)modelDirection)
                             {
-                                case ActionRotateAxis.ActionRotateAxis_Y:
+                                case ActionRotateAxis.Up:
                                     _modelDirectionRight.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_X:
+                                case ActionRotateAxis.Right:
                                     _modelDirectionUp.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Z_CW:
+                                case ActionRotateAxis.Forward:
                                     _modelDirectionClockwise.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_YN:
+                                case ActionRotateAxis.Down:
                                     _modelDirectionLeft.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_XN:
+                                case ActionRotateAxis.Left:
                                     _modelDirectionDown.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Z_ACW:
+                                case ActionRotateAxis.Back:
                                     _modelDirectionAnticlockwise.isOn = true;
                                     break;
                             }
@@ -511,22 +511,22 @@ namespace EltaTix
                         {
                             switch ((ActionRotateAxis)textDirection)
                             {
-                                case ActionRotateAxis.ActionRotateAxis_Y:
+                                case ActionRotateAxis.Up:
                                     _directionRight.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_X:
+                                case ActionRotateAxis.Right:
                                     _directionUp.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Z_CW:
+                                case ActionRotateAxis.Forward:
                                     _directionClockwise.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_YN:
+                                case ActionRotateAxis.Down:
                                     _directionLeft.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_XN:
+                                case ActionRotateAxis.Left:
                                     _directionDown.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Z_ACW:
+                                case ActionRotateAxis.Back:
                                     _directionAnticlockwise.isOn = true;
                                     break;
                             }
@@ -575,22 +575,22 @@ namespace EltaTix
                         {
                             switch ((ActionRotateAxis)flowDirection)
                             {
-                                case ActionRotateAxis.ActionRotateAxis_XN:
+                                case ActionRotateAxis.Left:
                                     _flowDirectionDown.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Y:
+                                case ActionRotateAxis.Up:
                                     _flowDirectionRight.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Z_CW:
+                                case ActionRotateAxis.Forward:
                                     _flowDirectionClockwise.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_X:
+                                case ActionRotateAxis.Right:
                                     _flowDirectionUp.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_YN:
+                                case ActionRotateAxis.Down:
                                     _flowDirectionLeft.isOn = true;
                                     break;
-                                case ActionRotateAxis.ActionRotateAxis_Z_ACW:
+                                case ActionRotateAxis.Back:
                                     _flowDirectionAnticlockwise.isOn = true;
                                     break;
                             }
@@ -776,7 +776,7 @@ namespace EltaTix
         {
             // This handler is shared by the text and model direction rows. It writes the axis and
             // logs the move-right statistic.
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_Y);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Up);
             if (!_initSelection && value)
             {
 
@@ -789,7 +789,7 @@ namespace EltaTix
 
         private void OnDirectionUpEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_X);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Right);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -801,7 +801,7 @@ namespace EltaTix
 
         private void OnDirectionClickwiseEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_Z_CW);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Forward);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -813,7 +813,7 @@ namespace EltaTix
 
         private void OnDeirectionLeftEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_YN);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Down);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -825,7 +825,7 @@ namespace EltaTix
 
         private void OnDirectionDownEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_XN);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Left);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -837,7 +837,7 @@ namespace EltaTix
 
         private void OnDirectionAnticalockwiseEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_Z_ACW);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Back);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -869,32 +869,32 @@ namespace EltaTix
 
         private void OnFlowDirectionRightEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_Y);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Up);
         }
 
         private void OnFlowDirectionUpEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_X);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Right);
         }
 
         private void OnFlowDirectionClockwiseEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_Z_CW);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Forward);
         }
 
         private void OnFlowDirectionLeftEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_YN);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Down);
         }
 
         private void OnFlowDirectionDownEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_XN);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Left);
         }
 
         private void OnFlowDirectionAnticlockwiseEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.ActionRotateAxis_Z_ACW);
+            if (value && !_initSelection) SetSelectionByType(ActionRotateAxis.Back);
         }
 
         private void OnOpenDirectionCenterEvent(bool value)

@@ -405,27 +405,27 @@ namespace EltaTix
         //进入动画
         private void OnBtnActoinEnterFadeClick()
         {
-            AddActionIn(ActionTypeID.FADE_IN_ACTION_3D);
+            AddActionIn(ActionTypeID.FadeIn);
         }
         //点击展开文字
         private void OnBtnActionOpenTextClick()
         {
-            AddActionIn(ActionTypeID.STRETCH_EXPANSION_ACTION_3D);
+            AddActionIn(ActionTypeID.OpenText);
         }
         //翻页
         private void OnBtActionFlipClick()
         {
-            AddActionIn(ActionTypeID.FLIP_ACTION_3D);
+            AddActionIn(ActionTypeID.Flip);
         }
         //转盘
         private void OnBtnActionTurntableClick()
         {
-            AddActionIn(ActionTypeID.TURNTABLE_3D);
+            AddActionIn(ActionTypeID.Turntable);
         }
         //变速转盘
         private void OnBtnActionVariableTurntableClick()
         {
-            AddActionIn(ActionTypeID.SPEEDING_TURNTABLE_3D);
+            AddActionIn(ActionTypeID.VariableTurntable);
         }
 
         //摇摆
@@ -437,19 +437,19 @@ namespace EltaTix
             // setup methods.
             SelectedActionStatus status = ActionHelper.GetSelectedActionStatus();
             if (status.OnlyText)
-                AddActionIn(ActionTypeID.SWING_WORD_3D);
+                AddActionIn(ActionTypeID.Swing2D);
             else if (status.OnlyModel)
-                AddActionIn(ActionTypeID.SWING_MODEL_3D);
+                AddActionIn(ActionTypeID.Swing3D);
         }
         //文字流光
         private void OnBtnActionTextFlowLightClick()
         {
-            AddActionIn(ActionTypeID.TEXT_FLOW_LIGHT_3D);
+            AddActionIn(ActionTypeID.TextFlowLight);
         }
         //淡出
         private void OnBtnActionOutFadeClick()
         {
-            AddActionIn(ActionTypeID.FADE_OUT_3D);
+            AddActionIn(ActionTypeID.FadeOut);
         }
 
         #endregion
@@ -459,114 +459,114 @@ namespace EltaTix
         #region 结束动画
         private void OnBtnFadeOutClick()
         {
-            AddActionIn(ActionTypeID.FADE_OUT);
+            AddActionIn(ActionTypeID.FadeOut);
         }
 
         private void OnBtnRotateOutClick()
         {
-            AddActionIn(ActionTypeID.ROTATE_OUT);
+            AddActionIn(ActionTypeID.RotateOut);
         }
 
         private void OnBtnJumpOutClick()
         {
-            AddActionIn(ActionTypeID.JUMP_OUT);
+            AddActionIn(ActionTypeID.JumpOut);
         }
 
         private void OnBtnRotateMoveOutClick()
         {
-            AddActionIn(ActionTypeID.ROTATE_MOVE_OUT);
+            AddActionIn(ActionTypeID.RotateMoveOut);
         }
 
         private void OnBtnBoxOutClick()
         {
-            AddActionIn(ActionTypeID.BOX_OUT);
+            AddActionIn(ActionTypeID.BoxOut);
         }
 
         private void OnBtnBlindsOutClick()
         {
-            AddActionIn(ActionTypeID.BLINDS_OUT);
+            AddActionIn(ActionTypeID.BlindsOut);
         }
 
         private void OnBtnRhombusOutClick()
         {
-            AddActionIn(ActionTypeID.RHOMBUS_OUT);
+            AddActionIn(ActionTypeID.RhombusOut);
         }
 
         private void OnBtnCircleOutClick()
         {
-            AddActionIn(ActionTypeID.CIRCLE_OUT);
+            AddActionIn(ActionTypeID.CircleOut);
         }
 
         private void OnBtnWheelOutClick()
         {
-            AddActionIn(ActionTypeID.WHEEL_OUT);
+            AddActionIn(ActionTypeID.WheelOut);
         }
 
         private void OnBtnFlyOutClick()
         {
-            AddActionIn(ActionTypeID.FLY_IN_OUT);
+            AddActionIn(ActionTypeID.FlyOut);
         }
         #endregion
 
         #region 进入动画
         private void OnBtnEnlargeShrinkClick()
         {
-            AddActionIn(ActionTypeID.ENLARGE_AND_SHRINK);
+            AddActionIn(ActionTypeID.EnlargeShrink);
         }
 
         private void OnBtnRotateInClick()
         {
-            AddActionIn(ActionTypeID.ROTATE_IN);
+            AddActionIn(ActionTypeID.RotateIn);
         }
 
         private void OnBtnJumpInClick()
         {
-            AddActionIn(ActionTypeID.JUMP_IN);
+            AddActionIn(ActionTypeID.JumpIn);
         }
 
         private void OnBtnBlindInClick()
         {
-            AddActionIn(ActionTypeID.BLINDS_IN);
+            AddActionIn(ActionTypeID.BlindIn);
         }
 
         private void OnBtnRhombusInClick()
         {
-            AddActionIn(ActionTypeID.RHOMBUS_IN);
+            AddActionIn(ActionTypeID.RhombusIn);
         }
 
         private void OnBtnCircleInClick()
         {
-            AddActionIn(ActionTypeID.CIRCLE_IN);
+            AddActionIn(ActionTypeID.CircleIn);
         }
 
         private void OnBtnBoxInClick()
         {
-            AddActionIn(ActionTypeID.BOX_IN);
+            AddActionIn(ActionTypeID.BoxIn);
         }
 
         private void OnBtnRotateMoveInClick()
         {
-            AddActionIn(ActionTypeID.ROTATE_MOVE_IN);
+            AddActionIn(ActionTypeID.RotateMoveIn);
         }
 
         private void OnBtnToyCarClick()
         {
-            AddActionIn(ActionTypeID.TOY_CAR_IN);
+            AddActionIn(ActionTypeID.ToyCar);
         }
 
         private void OnBtnWheelInClick()
         {
-            AddActionIn(ActionTypeID.WHEEL_IN);
+            AddActionIn(ActionTypeID.WheelIn);
         }
 
         private void OnBtnFlyInClick()
         {
-            AddActionIn(ActionTypeID.FLY_IN_IN);
+            AddActionIn(ActionTypeID.FlyIn);
         }
 
         private void OnBtnFadeInClick()
         {
-            AddActionIn(ActionTypeID.FADE_IN);
+            AddActionIn(ActionTypeID.FadeIn);
         }
 
         /// <summary>
@@ -616,19 +616,19 @@ namespace EltaTix
 
         private void OnBtnAppearClick()
         {
-            AddActionIn(ActionTypeID.APPEAR);
+            AddActionIn(ActionTypeID.Appear);
         }
         #endregion
 
         #region 强调动画
         private void OnBtnBoldShowClick()
         {
-            AddActionIn(ActionTypeID.BOLD_FLASH);
+            AddActionIn(ActionTypeID.BoldShow);
         }
 
         private void OnBtnGyroscopeClick()
         {
-            AddActionIn(ActionTypeID.GYROSCOPE);
+            AddActionIn(ActionTypeID.Gyroscope);
         }
 
         /// <summary>
@@ -805,7 +805,7 @@ namespace EltaTix
 
         private void OnBtnDisappearClick()
         {
-            AddActionIn(ActionTypeID.DISAPPEAR);
+            AddActionIn(ActionTypeID.Disappear);
         }
         #endregion
 
@@ -828,32 +828,32 @@ namespace EltaTix
 
         private void OnBtnMoveUpClick()
         {
-            AddActionIn(ActionTypeID.MOVE_UP);
+            AddActionIn(ActionTypeID.MoveUp);
         }
 
         private void OnBtnMoveDownClick()
         {
-            AddActionIn(ActionTypeID.MOVE_DOWN);
+            AddActionIn(ActionTypeID.MoveDown);
         }
 
         private void OnBtnMoveLeftClick()
         {
-            AddActionIn(ActionTypeID.MOVE_LEFT);
+            AddActionIn(ActionTypeID.MoveLeft);
         }
 
         private void OnBtnMoveRightClick()
         {
-            AddActionIn(ActionTypeID.MOVE_RIGHT);
+            AddActionIn(ActionTypeID.MoveRight);
         }
 
         private void OnBtnMoveRightUpClick()
         {
-            AddActionIn(ActionTypeID.MOVE_RIGHT_UP);
+            AddActionIn(ActionTypeID.MoveRightUp);
         }
 
         private void OnBtnMoveRightDownClick()
         {
-            AddActionIn(ActionTypeID.MOVE_RIGHT_DOWN);
+            AddActionIn(ActionTypeID.MoveRightDown);
         }
 
         /// <summary>

@@ -213,7 +213,7 @@ namespace EltaTix
             // Setting isOn fires the toggle handler, which calls SetBrushColor again; the isOn
             // check stops that round trip when the toggle already matches. Colours not listed here
             // change no toggle.
-            if (currentBrushColorType == BrushColorType.Red_FF0000)
+            if (currentBrushColorType == BrushColorType.Color_C00000)
             {
                 if (toggleNormalBrushEA3744 != null)
                 {
@@ -223,7 +223,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushColorType == BrushColorType.Green_00FF00)
+            else if (currentBrushColorType == BrushColorType.Color_35CC0B)
             {
                 if (toggleNormalBrush235EE0 != null)
                 {
@@ -233,7 +233,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushColorType == BrushColorType.Black_000000)
+            else if (currentBrushColorType == BrushColorType.Color_000000)
             {
                 if (toggleNormalBrush000000 != null)
                 {
@@ -243,7 +243,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushColorType == BrushColorType.Gold_FFC000)
+            else if (currentBrushColorType == BrushColorType.Color_FFC000)
             {
                 if (toggleNormalBrushF6EF1B != null)
                 {
@@ -253,7 +253,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushColorType == BrushColorType.Blue_00A2E8)
+            else if (currentBrushColorType == BrushColorType.Color_00B0F0)
             {
                 if (toggleNormalBrush35CC0B != null)
                 {
@@ -263,7 +263,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushColorType == BrushColorType.White_FFFFFF)
+            else if (currentBrushColorType == BrushColorType.Color_FFFFFF)
             {
                 if (toggleNormalBrushFFFFFF != null)
                 {
@@ -337,7 +337,7 @@ namespace EltaTix
         {
             if (isOn)
             {
-                PainterManager.Instance.SetBrushColor(BrushColorType.White_FFFFFF);
+                PainterManager.Instance.SetBrushColor(BrushColorType.Color_FFFFFF);
             }
         }
 
@@ -345,7 +345,7 @@ namespace EltaTix
         {
             if (isOn)
             {
-                PainterManager.Instance.SetBrushColor(BrushColorType.Blue_00A2E8);
+                PainterManager.Instance.SetBrushColor(BrushColorType.Color_00B0F0);
             }
         }
 
@@ -353,7 +353,7 @@ namespace EltaTix
         {
             if (isOn)
             {
-                PainterManager.Instance.SetBrushColor(BrushColorType.Gold_FFC000);
+                PainterManager.Instance.SetBrushColor(BrushColorType.Color_FFC000);
             }
         }
 
@@ -361,7 +361,7 @@ namespace EltaTix
         {
             if (isOn)
             {
-                PainterManager.Instance.SetBrushColor(BrushColorType.Black_000000);
+                PainterManager.Instance.SetBrushColor(BrushColorType.Color_000000);
             }
         }
 
@@ -369,7 +369,7 @@ namespace EltaTix
         {
             if (isOn)
             {
-                PainterManager.Instance.SetBrushColor(BrushColorType.Green_00FF00);
+                PainterManager.Instance.SetBrushColor(BrushColorType.Color_35CC0B);
             }
         }
 
@@ -377,7 +377,7 @@ namespace EltaTix
         {
             if (isOn)
             {
-                PainterManager.Instance.SetBrushColor(BrushColorType.Red_FF0000);
+                PainterManager.Instance.SetBrushColor(BrushColorType.Color_C00000);
             }
         }
 

@@ -141,7 +141,7 @@ namespace EltaTix
         {
             switch(chartType)
             {
-                case ChartType.Column:
+                case ChartType.Histogram:
                 {
                     return MultiLanguageDef.Chart_3D_Column;
                 }

@@ -1830,13 +1830,13 @@ namespace EltaTix
         {
 
             // 最大
-            if (ws == WStyle.Full)
+            if (ws == WStyle.FULLSCREEN)
             {
                 btnMaxmize.gameObject.SetActive(false);
                 btnWindowmize.gameObject.SetActive(true);
             }
             // 窗口
-            else if (ws == WStyle.Window)
+            else if (ws == WStyle.NORMAL)
             {
                 btnMaxmize.gameObject.SetActive(true);
                 btnWindowmize.gameObject.SetActive(false);
@@ -1948,14 +1948,14 @@ namespace EltaTix
         void OnBtnWindowmizeClick()
         {
             ProfilerLog.StartRecord("窗口切换");
-            WindowController.Instance.ShowWnd(WStyle.Window);
+            WindowController.Instance.ShowWnd(WStyle.NORMAL);
             ProfilerLog.EndRecord();
         }
 
         void OnBtnMaxmizeClick()
         {
             ProfilerLog.StartRecord("最大化");
-            WindowController.Instance.ShowWnd(WStyle.Full);
+            WindowController.Instance.ShowWnd(WStyle.FULLSCREEN);
             StatisticManager.Instance.StatisticEvent((StatisticEventImpl.Instance.statisticData[StatisticEventType.SoftwareTitle_MaxWindow]));
             ProfilerLog.EndRecord();
         }
@@ -1963,7 +1963,7 @@ namespace EltaTix
         void OnBtnMinimizeClick()
         {
             ProfilerLog.StartRecord("最小化");
-            WindowController.Instance.ShowWnd(WStyle.Min);
+            WindowController.Instance.ShowWnd(WStyle.MINISIZE);
             StatisticEventImpl.Instance.MinmizeSoftWareStartTime = UnityEngine.Time.realtimeSinceStartup;
             StatisticManager.Instance.StatisticEvent((StatisticEventImpl.Instance.statisticData[StatisticEventType.SoftwareTitle_MinWindow]));
             ProfilerLog.EndRecord();

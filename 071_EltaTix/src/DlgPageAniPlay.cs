@@ -847,7 +847,7 @@ namespace EltaTix
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.Play_PrevPage]);
                     // Outside Normal play mode the transition takes one more page, so the show
                     // moves twice.
-                    if (RunEnvironment.Instance.PlayModeType != PlayModeType.Normal) // 这种情况下需要跳转两页
+                    if (RunEnvironment.Instance.PlayModeType != PlayModeType.NORMALPLAY) // 这种情况下需要跳转两页
                     {
                         PlayControl.Instance.SwitchNextPage();
                         // 统计数据上报

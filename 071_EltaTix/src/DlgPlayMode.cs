@@ -107,7 +107,7 @@ namespace EltaTix
                 pageThumbnailPanel = _thumbnailPanel.AddComponent<PageThumbnailPanel>();
             }
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (EditControl.Instance.isEnterEdit)
                 {
@@ -150,7 +150,7 @@ namespace EltaTix
                 _rightNextPageButton.onClick.AddListener(OnNextPageEvent);
             }
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (PPTStateManager.Instance.CurState != FSMStateEnum.Play)
                 {
@@ -298,7 +298,7 @@ namespace EltaTix
 
             if (btnPlayOverTip.gameObject.activeSelf == true)
             {
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.Editor)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                 {
                     PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                 }
@@ -321,7 +321,7 @@ namespace EltaTix
         {
             SetPlayOverTipVisiable(false);
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (!string.IsNullOrEmpty(e.CurrentFile?.FileName))
                 {
@@ -337,7 +337,7 @@ namespace EltaTix
 
         private void OnBtnPlayOverClick()
         {
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Editor)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
             {
                 if (RecorderUtility.IsRecording())
                 {
@@ -510,7 +510,7 @@ namespace EltaTix
 
         private void Instance_OnStateTransitionChanged(object sender, StateTransitionEventArgs e)
         {
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 ShowSwitchBtn(e.CurState == FSMStateEnum.Play);
                 if (e.CurState != FSMStateEnum.Play)

@@ -153,13 +153,13 @@ namespace EltaTix
 
             _staticTog.onValueChanged.AddListener((bool value) =>
             {
-                OnToogleClick(value, BackAnimStyleEnum.Static);
+                OnToogleClick(value, BackAnimStyleEnum.StaticBack);
             });
             _dynamicTog.onValueChanged.AddListener((bool value) =>
             {
-                OnToogleClick(value, BackAnimStyleEnum.Dynamic);
+                OnToogleClick(value, BackAnimStyleEnum.DynamicBack);
             });
-            _particlesTog.onValueChanged.AddListener((bool value) => { OnToogleClick(value, BackAnimStyleEnum.Particles); });
+            _particlesTog.onValueChanged.AddListener((bool value) => { OnToogleClick(value, BackAnimStyleEnum.ParticlesBack); });
             _clearBackBtn.onClick.AddListener(OnClearTextBackground);
             //*************滑块*************
             EventTrigger trigger = _particlesSlider.gameObject.AddComponent<EventTrigger>();
@@ -305,7 +305,7 @@ namespace EltaTix
                 ColorBlock srcColorBlock = _staticTog.colors;
                 switch (backAnimStyleEnum)
                 {
-                    case BackAnimStyleEnum.Particles:
+                    case BackAnimStyleEnum.ParticlesBack:
                         _particlesPage.gameObject.SetActive(true);
                         _staticDropdown.Hide();
                         _staticPage.gameObject.SetActive(false);
@@ -321,7 +321,7 @@ namespace EltaTix
                         // for the page that was just activated.
                         StartCoroutine(ScrollToShowSelectFX(_particlesScrollView, _particlesobjs));
                         break;
-                    case BackAnimStyleEnum.Dynamic:
+                    case BackAnimStyleEnum.DynamicBack:
                         _particlesPage.gameObject.SetActive(false);
                         _staticPage.gameObject.SetActive(false);
                         _dynamicPage.gameObject.SetActive(true);
@@ -379,7 +379,7 @@ namespace EltaTix
             List<EffectBackGround.EffectBackData> backgrounds = new List<EffectBackData>();
             switch ((BackAnimStyleEnum)backAnimStyleEnum)
             {
-                case BackAnimStyleEnum.Static:
+                case BackAnimStyleEnum.StaticBack:
                     // categoryIndex arrives as a dropdown option index and is replaced here by the
                     // category key. -1 selects the full static list, and any other value is a key
                     // of StaticBackDrops.
@@ -395,7 +395,7 @@ namespace EltaTix
 
                     objs = _staticobjs;
                     break;
-                case BackAnimStyleEnum.Dynamic:
+                case BackAnimStyleEnum.DynamicBack:
                     // This maps an option index to a category key in the same way as the static
                     // branch. Option 0 becomes -1, which means all dynamic backgrounds.
                     categoryIndex = _dynamicDropdownIds[categoryIndex];
@@ -412,7 +412,7 @@ namespace EltaTix
                     break;
                 // The particles page has no dropdown, so categoryIndex is ignored and the whole
                 // particle list is always shown.
-                case BackAnimStyleEnum.Particles:
+                case BackAnimStyleEnum.ParticlesBack:
                     backgrounds = EffectCommon.Instance.ParticlesBackConf;
                     objs = _particlesobjs;
                     break;
@@ -477,13 +477,13 @@ namespace EltaTix
                     GameObject obj = Instantiate(tmiTemplate);
                     switch ((BackAnimStyleEnum)backAnimStyleEnum)
                     {
-                        case BackAnimStyleEnum.Static:
+                        case BackAnimStyleEnum.StaticBack:
                             obj.transform.SetParent(_staticScrollView.content, false);
                             break;
-                        case BackAnimStyleEnum.Dynamic:
+                        case BackAnimStyleEnum.DynamicBack:
                             obj.transform.SetParent(_dynamicScrollView.content, false);
                             break;
-                        case BackAnimStyleEnum.Particles:
+                        case BackAnimStyleEnum.ParticlesBack:
                             obj.transform.SetParent(_particlesScrollView.content, false);
                             break;
                     }
@@ -527,13 +527,13 @@ namespace EltaTix
 
             switch (backAnimStyleEnum)
             {
-                case BackAnimStyleEnum.Static:
+                case BackAnimStyleEnum.StaticBack:
                     currentClickItem = _staticobjs[index];
                     break;
-                case BackAnimStyleEnum.Dynamic:
+                case BackAnimStyleEnum.DynamicBack:
                     currentClickItem = _dynamicobjs[index];
                     break;
-                case BackAnimStyleEnum.Particles:
+                case BackAnimStyleEnum.ParticlesBack:
                     currentClickItem = _particlesobjs[index];
                     break;
                 default:
@@ -979,7 +979,7 @@ namespace EltaTix
 
                 if (isInit)
                 {
-                    ChangeTextBackStyle(true, BackAnimStyleEnum.Static);
+                    ChangeTextBackStyle(true, BackAnimStyleEnum.StaticBack);
                 }
 
                 _particlesSlider.value = 0.5f;
@@ -1017,7 +1017,7 @@ namespace EltaTix
 
                             if (isInit)
                             {
-                                ChangeTextBackStyle(true, BackAnimStyleEnum.Static);
+                                ChangeTextBackStyle(true, BackAnimStyleEnum.StaticBack);
                             }
                             _particlesSlider.value = 0.5f;
                             _particlesSlider.interactable = false;
@@ -1036,7 +1036,7 @@ namespace EltaTix
 
                     if (isInit)
                     {
-                        ChangeTextBackStyle(true, BackAnimStyleEnum.Static);
+                        ChangeTextBackStyle(true, BackAnimStyleEnum.StaticBack);
                     }
 
                     _particlesSlider.value = 0.5f;
@@ -1058,7 +1058,7 @@ namespace EltaTix
                     List<TextBackgroundItem> objs = new List<TextBackgroundItem>();
                     switch (index)
                     {
-                        case EffectBackGround.BackAnimStyleEnum.Static:
+                        case EffectBackGround.BackAnimStyleEnum.StaticBack:
                             objs = _staticobjs;
                             // The toggles are set here, and ChangeTextBackStyle is also called
                             // explicitly. The page therefore switches even if the toggle is
@@ -1067,13 +1067,13 @@ namespace EltaTix
                             _dynamicTog.isOn = false;
                             _particlesTog.isOn = false;
                             break;
-                        case EffectBackGround.BackAnimStyleEnum.Dynamic:
+                        case EffectBackGround.BackAnimStyleEnum.DynamicBack:
                             objs = _dynamicobjs;
                             _staticTog.isOn = false;
                             _dynamicTog.isOn = true;
                             _particlesTog.isOn = false;
                             break;
-                        case EffectBackGround.BackAnimStyleEnum.Particles:
+                        case EffectBackGround.BackAnimStyleEnum.ParticlesBack:
                             objs = _particlesobjs;
                             _staticTog.isOn = false;
                             _dynamicTog.isOn = false;

@@ -65,7 +65,7 @@ namespace EltaTix
                 for (int i = 0; i < tagDatas.Count; i++)
                 {
                     var tagData = tagDatas[i];
-                    if (tagData.tagType == RichTextTagType.SIZE)
+                    if (tagData.tagType == RichTextTagType.Size)
                     {
 
                         if (!string.IsNullOrEmpty(tagData.value))

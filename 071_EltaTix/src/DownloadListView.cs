@@ -493,7 +493,7 @@ namespace EltaTix
             var _tmplist = HttpDownloadBigFileManager.Instance.DownloadingList;
             for (int i = 0; i < _tmplist.Count; i++)
             {
-                if (_tmplist[i].downloadStatus == DownloadStatus.DOWNLOADING)
+                if (_tmplist[i].downloadStatus == DownloadStatus.Downloading)
                 {
                     ishasDownloading = true;
                     break;
@@ -613,7 +613,7 @@ namespace EltaTix
             // Exactly one fill bar and at most one action control are shown per status. All of
             // them were hidden above. A PENDING item shows only the pausing image and offers no
             // action.
-            if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.DOWNLOADING)
+            if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.Downloading)
             {
                 //下载中
                 node.speedText.color = new Color(0.6392157f, 0.6392157f, 0.6392157f);
@@ -626,7 +626,7 @@ namespace EltaTix
                     PauseItem(item, node);
                 });
             }
-            else if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.PAUSED)
+            else if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.Pause)
             {
                 //暂停
                 node.speedText.color = Color.red;
@@ -639,7 +639,7 @@ namespace EltaTix
                     ResumeItem(item, node);
                 });
             }
-            else if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.ERROR)
+            else if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.Error)
             {
                 //失败
                 node.speedText.color = Color.red;
@@ -651,7 +651,7 @@ namespace EltaTix
                     RetryItem(item, node);
                 });
             }
-            else if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.PENDING)
+            else if (item.downloadStatus == global::PriviZo.Network.ContentManager.DownloadStatus.Wait)
             {
                 node.speedText.color = Color.red;
                 node.progressBar.fillRect = node.yellowFill;
@@ -730,7 +730,7 @@ namespace EltaTix
             DownloadingNode node;
             if (_downloadingNodes.TryGetValue(newItem.identifier, out node))
             {
-                if (newItem.downloadStatus == DownloadStatus.COMPLETE)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     _downFailTipsRect.gameObject.SetActive(false);
                     _pauseBtnTipRect.gameObject.SetActive(false);
@@ -747,7 +747,7 @@ namespace EltaTix
             }
             // Runs even when the item had no downloading row, so completions refresh the
             // downloaded tab whenever it is visible.
-            if (newItem.downloadStatus == DownloadStatus.COMPLETE && _downloadedToggle.isOn)
+            if (newItem.downloadStatus == DownloadStatus.Complete && _downloadedToggle.isOn)
             {
                 OnDownloadedTab();
             }
@@ -815,7 +815,7 @@ namespace EltaTix
 
                 // An item that finished while the confirm box was open is left alone. Its node was
                 // already destroyed by OnItemStatusChanged.
-                if(item.downloadStatus==DownloadStatus.COMPLETE)
+                if(item.downloadStatus==DownloadStatus.Complete)
                     return;
 
                 HttpDownloadBigFileManager.Instance.RemoveDownloadingObject(item);
@@ -1185,7 +1185,7 @@ namespace EltaTix
 
         string GenSpeedStr(DownloadObjectItem item)
         {
-            if (item.downloadStatus == DownloadStatus.DOWNLOADING)
+            if (item.downloadStatus == DownloadStatus.Downloading)
             {
                 // Speed is bytes since the last sample divided by milliseconds since
                 // lastUpdateDateTime (a FILETIME), times 1000 for bytes per second. Example:
@@ -1218,12 +1218,12 @@ namespace EltaTix
                 // waiting.
                 return "等待中";
             }
-            if (item.downloadStatus == DownloadStatus.ERROR)
+            if (item.downloadStatus == DownloadStatus.Error)
                 return "下载异常";
-            if (item.downloadStatus == DownloadStatus.PENDING)
+            if (item.downloadStatus == DownloadStatus.Wait)
                 return "等待中";
 
-            if (item.downloadStatus == DownloadStatus.PAUSED)
+            if (item.downloadStatus == DownloadStatus.Pause)
                 return "已暂停";
 
             return "等待中";

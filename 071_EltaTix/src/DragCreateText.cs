@@ -212,7 +212,7 @@ namespace EltaTix
                 float fontSize = Mathf.RoundToInt(Text3DScreenHelper.ConvertScreenSizeToWord(FileManager.Instance.CurrentFile.CurrentPage, itemText, 23 * ScreenResolutionHelper.ScaleRatio));
                 itemText.RichInfo.size = fontSize;
                 // The font size tag covers the whole text, from 0 to Text.Length.
-                SelectionRichEffect.SetSelectionRichEffect(itemText.ParagraphInfo, RichTextTagType.FontSize, fontSize.ToString(), 0, itemText.Text.Length);
+                SelectionRichEffect.SetSelectionRichEffect(itemText.ParagraphInfo, RichTextTagType.Size, fontSize.ToString(), 0, itemText.Text.Length);
                 //调整漂浮文字位置
                 float width = Mathf.Abs(startPoint.x - endPoint.x);
                 float height = Mathf.Abs(startPoint.y - endPoint.y);

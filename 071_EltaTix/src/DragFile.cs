@@ -191,7 +191,7 @@ namespace EltaTix
         static void OnBeforeOpenFile()
         {
             // Only in NdEditMode is the current file closed before the new one opens.
-            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.NdEditMode)
+            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.NORMALPLAY)
             {
                 if (FileManager.Instance.CurrentFile != null)
                 {
@@ -277,7 +277,7 @@ namespace EltaTix
         private static void Instance_OnDragImage(object sender, DragImageEventArgs e)
         {
             // Image drops are ignored in NdEditMode.
-            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.NdEditMode )
+            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.NORMALPLAY )
             {
                 return;
             }
@@ -374,7 +374,7 @@ namespace EltaTix
         private static void Instance_OnDragText(object sender, DragTextEventArgs e)
         {
             // Text drops are ignored in NdEditMode.
-            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.NdEditMode)
+            if (SylaTec.RunEnvironment.Instance.PlayModeType == SylaTec.PlayModeType.NORMALPLAY)
             {
                 return;
             }

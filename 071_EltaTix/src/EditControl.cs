@@ -113,7 +113,7 @@ namespace EltaTix
             // A null event is ignored. In play mode, every edit shortcut below is ignored.
             if (eventinfo != null)
             {
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                 {
                     return;
                 }
@@ -336,8 +336,8 @@ namespace EltaTix
                         // Scaling both opposite handles inside one bracket changes the width on
                         // both sides and leaves a single undo step. The second argument is true in
                         // the slow variants, and the third is true to expand and false to shrink.
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, false, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, false, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -347,8 +347,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, false, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, false, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -359,8 +359,8 @@ namespace EltaTix
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
                         // Height works the same way, using the upper and lower middle handles.
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, false, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, false, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -370,8 +370,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, false, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, false, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -381,8 +381,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, true, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, true, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -392,8 +392,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, true, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, true, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -403,8 +403,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, true, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, true, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -414,8 +414,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, true, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, true, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -524,7 +524,7 @@ namespace EltaTix
         private void OnMouseRightClickUp(MouseManager.ResonseInfo eventinfo)
         {
             // Play mode opens no context menus.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 return;
             }

@@ -74,7 +74,7 @@ namespace EltaTix
         private void OnBeforeOpenFile()
         {
             // 演示环境下才关闭：demo环境下的页面打开3dpx也要关闭相关的页面
-            if(RunEnvironment.Instance.PlayModeType == PlayModeType.DemoPlayer)
+            if(RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (GalroRo.FileManager.Instance.CurrentFile != null)
                 {

@@ -377,30 +377,30 @@ internal class FocusItemForm : FocusItemText
                                 {
                                     if (!copyCellData.IsSetTextBoldFormat)
                                     {
-                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.FontBold, itemDataForm.Style.TitleRowTextIsBold.ToString(), 0, cloneCopyCellData.Text.Length);
+                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.Bold, itemDataForm.Style.TitleRowTextIsBold.ToString(), 0, cloneCopyCellData.Text.Length);
                                     }
                                     if (!copyCellData.IsSetTextItalicFormat)
                                     {
-                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.FontItalic, "false", 0, cloneCopyCellData.Text.Length);
+                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.Italic, "false", 0, cloneCopyCellData.Text.Length);
                                     }
                                     if (!copyCellData.IsSetTextColor)
                                     {
-                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.FontColor, SylaTec.ColorTool.EncodeColor(itemDataForm.Style.TitleRowTextColor), 0, cloneCopyCellData.Text.Length);
+                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.Color, SylaTec.ColorTool.EncodeColor(itemDataForm.Style.TitleRowTextColor), 0, cloneCopyCellData.Text.Length);
                                     }
                                 }
                                 else
                                 {
                                     if (!copyCellData.IsSetTextBoldFormat)
                                     {
-                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.FontBold, itemDataForm.Style.OtherRowTextIsBold.ToString(), 0, cloneCopyCellData.Text.Length);
+                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.Bold, itemDataForm.Style.OtherRowTextIsBold.ToString(), 0, cloneCopyCellData.Text.Length);
                                     }
                                     if (!copyCellData.IsSetTextItalicFormat)
                                     {
-                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.FontItalic, "false", 0, cloneCopyCellData.Text.Length);
+                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.Italic, "false", 0, cloneCopyCellData.Text.Length);
                                     }
                                     if (!copyCellData.IsSetTextColor)
                                     {
-                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.FontColor, SylaTec.ColorTool.EncodeColor(itemDataForm.Style.OtherRowTextColor), 0, cloneCopyCellData.Text.Length);
+                                        SelectionRichEffect.SetSelectionRichEffect(cloneCopyCellData.ParagraphInfo, RichTextTagType.Color, SylaTec.ColorTool.EncodeColor(itemDataForm.Style.OtherRowTextColor), 0, cloneCopyCellData.Text.Length);
                                     }
                                 }
                                 // The explicit-format flags travel with the cell, so later

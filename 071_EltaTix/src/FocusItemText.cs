@@ -338,17 +338,17 @@ namespace EltaTix
 
         private void OnBlod()
         {
-            SetToggleRichEffect(RichTextTagType.bold);
+            SetToggleRichEffect(RichTextTagType.Bold);
         }
 
         private void OnItalic()
         {
-            SetToggleRichEffect(RichTextTagType.isItalic);
+            SetToggleRichEffect(RichTextTagType.Italic);
         }
 
         private void OnUnderline()
         {
-            SetToggleRichEffect(RichTextTagType.isUnderline);
+            SetToggleRichEffect(RichTextTagType.Underline);
         }
 
         private void OnSubscript()
@@ -361,16 +361,16 @@ namespace EltaTix
                 UndoRedoItemTextModify undoRedo = OnStartRecord(editItemTexts);
                 // The toggle follows the first selected char: if it is already subscript, the
                 // whole selection is cleared of it, otherwise it is set.
-                if (Text3DUtility.MultiItemTextFirstCharHasRichValue(editItemTexts, RichTextTagType.subscript, "True"))
+                if (Text3DUtility.MultiItemTextFirstCharHasRichValue(editItemTexts, RichTextTagType.Sub, "True"))
                 {
                     //如果是脚标就取消效果
-                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.subscript, "False");
+                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.Sub, "False");
                 }
                 else
                 {
-                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.subscript, "True");
+                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.Sub, "True");
                 }
-                OnEndRecord(RichTextTagType.subscript, editItemTexts, undoRedo);
+                OnEndRecord(RichTextTagType.Sub, editItemTexts, undoRedo);
             }
         }
 
@@ -382,16 +382,16 @@ namespace EltaTix
             {
                 UndoRedoItemTextModify undoRedo = OnStartRecord(editItemTexts);
                 // The toggle follows the first selected char, as for subscript.
-                if (Text3DUtility.MultiItemTextFirstCharHasRichValue(editItemTexts, RichTextTagType.superScript, "True"))
+                if (Text3DUtility.MultiItemTextFirstCharHasRichValue(editItemTexts, RichTextTagType.Sup, "True"))
                 {
                     //如果是上标就取消效果
-                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.superScript, "False");
+                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.Sup, "False");
                 }
                 else
                 {
-                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.superScript, "True");
+                    Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.Sup, "True");
                 }
-                OnEndRecord(RichTextTagType.superScript, editItemTexts, undoRedo);
+                OnEndRecord(RichTextTagType.Sup, editItemTexts, undoRedo);
             }
         }
 
@@ -470,7 +470,7 @@ namespace EltaTix
                     }
                 }
 
-                OnEndRecord(RichTextTagType.ChangeCase, editItemTexts, undoRedo);
+                OnEndRecord(RichTextTagType.Case, editItemTexts, undoRedo);
             }
         }
 
@@ -493,8 +493,8 @@ namespace EltaTix
             {
                 UndoRedoOperations.UndoRedoItemTextModify undoRedo = OnStartRecord(editItemTexts);
                 // "True" grows and "False" shrinks the font size of the selection.
-                Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.fontSize, addSize ? "True" : "False");
-                OnEndRecord(RichTextTagType.fontSize, editItemTexts, undoRedo);
+                Autofac.ResolutionExtensions.Resolve<RichText>(Autofac.DependencyInjection.Container).RichEffect(editItemTexts, RichTextTagType.Size, addSize ? "True" : "False");
+                OnEndRecord(RichTextTagType.Size, editItemTexts, undoRedo);
             }
         }
 
@@ -532,7 +532,7 @@ namespace EltaTix
                 {
                     paragraphList[i].justify = justify;
                 }
-                OnEndRecord(RichTextTagType.Justify, editItemTexts, undoRedo);
+                OnEndRecord(RichTextTagType.Align, editItemTexts, undoRedo);
             }
         }
 

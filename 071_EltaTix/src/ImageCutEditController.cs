@@ -1901,7 +1901,7 @@ namespace EltaTix
                     float deltaY = scalSize.y - prevScale.y;
                     switch (dragDirection)
                     {
-                        case GizmoOperateDirection.TopLeft:
+                        case GizmoOperateDirection.UpperLeft:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x + 0.5f * deltaX;
@@ -1909,13 +1909,13 @@ namespace EltaTix
                                     rectResult.y = rectResult.y - 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.Top:
+                        case GizmoOperateDirection.UpperCenter:
                             {
                                 if (deltaY < 0)
                                     rectResult.y = rectResult.y - 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.TopRight:
+                        case GizmoOperateDirection.UpperRight:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x - 0.5f * deltaX;
@@ -1923,7 +1923,7 @@ namespace EltaTix
                                     rectResult.y = rectResult.y - 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.BottomLeft:
+                        case GizmoOperateDirection.LowerLeft:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x + 0.5f * deltaX;
@@ -1931,13 +1931,13 @@ namespace EltaTix
                                     rectResult.y = rectResult.y + 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.Bottom:
+                        case GizmoOperateDirection.LowerCenter:
                             {
                                 if (deltaY < 0)
                                     rectResult.y = rectResult.y + 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.BottomRight:
+                        case GizmoOperateDirection.LowerRight:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x - 0.5f * deltaX;
@@ -1945,13 +1945,13 @@ namespace EltaTix
                                     rectResult.y = rectResult.y + 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.Left:
+                        case GizmoOperateDirection.MiddleLeft:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x + 0.5f * deltaX;
                                 break;
                             }
-                        case GizmoOperateDirection.Right:
+                        case GizmoOperateDirection.MiddleRight:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x - 0.5f * deltaX;
@@ -2612,7 +2612,7 @@ namespace EltaTix
             Vector3 leftTopB = new Vector3(0, -parentSizeDel.y, startPos.z);
             Vector3 rightBottomB = new Vector3(parentSizeDel.x, 0, startPos.z);
 
-            if (dragDirection == GizmoOperateDirection.TopLeft || dragDirection == GizmoOperateDirection.Left || dragDirection == GizmoOperateDirection.BottomLeft)
+            if (dragDirection == GizmoOperateDirection.UpperLeft || dragDirection == GizmoOperateDirection.MiddleLeft || dragDirection == GizmoOperateDirection.LowerLeft)
             {
                 if (startPos.x < leftBottomB.x)
                 {
@@ -2622,7 +2622,7 @@ namespace EltaTix
                 }
             }
 
-            if (dragDirection == GizmoOperateDirection.TopLeft || dragDirection == GizmoOperateDirection.Top || dragDirection == GizmoOperateDirection.TopRight)
+            if (dragDirection == GizmoOperateDirection.UpperLeft || dragDirection == GizmoOperateDirection.UpperCenter || dragDirection == GizmoOperateDirection.UpperRight)
             {
                 if (startPos.y > leftBottomB.y)
                 {
@@ -2632,7 +2632,7 @@ namespace EltaTix
                 }
             }
 
-            if (dragDirection == GizmoOperateDirection.TopRight || dragDirection == GizmoOperateDirection.Right || dragDirection == GizmoOperateDirection.BottomRight)
+            if (dragDirection == GizmoOperateDirection.UpperRight || dragDirection == GizmoOperateDirection.MiddleRight || dragDirection == GizmoOperateDirection.LowerRight)
             {
                 if (RightTop.x > rightBottomB.x)
                 {
@@ -2642,7 +2642,7 @@ namespace EltaTix
                 }
             }
 
-            if (dragDirection == GizmoOperateDirection.BottomRight || dragDirection == GizmoOperateDirection.Bottom || dragDirection == GizmoOperateDirection.BottomLeft)
+            if (dragDirection == GizmoOperateDirection.LowerRight || dragDirection == GizmoOperateDirection.LowerCenter || dragDirection == GizmoOperateDirection.LowerLeft)
             {
                 if (leftBottom.y < leftTopB.y)
                 {
@@ -2685,10 +2685,10 @@ namespace EltaTix
                         break;
                 }
             }
-            if (dragDirection == GizmoOperateDirection.TopRight ||
-                dragDirection == GizmoOperateDirection.BottomRight ||
-                dragDirection == GizmoOperateDirection.BottomLeft ||
-                dragDirection == GizmoOperateDirection.TopLeft)
+            if (dragDirection == GizmoOperateDirection.UpperRight ||
+                dragDirection == GizmoOperateDirection.LowerRight ||
+                dragDirection == GizmoOperateDirection.LowerLeft ||
+                dragDirection == GizmoOperateDirection.UpperLeft)
             {
                 if (prop != -1)
                 {
@@ -2713,7 +2713,7 @@ namespace EltaTix
 
                     float deltaW = rectArea.width - w;
                     float deltaH = rectArea.height - h;
-                    if (dragDirection == GizmoOperateDirection.BottomLeft || dragDirection == GizmoOperateDirection.TopLeft)
+                    if (dragDirection == GizmoOperateDirection.LowerLeft || dragDirection == GizmoOperateDirection.UpperLeft)
                     {
                         rectArea.x += 0.5f * deltaW;
                     }
@@ -2722,7 +2722,7 @@ namespace EltaTix
                         rectArea.x -= 0.5f * deltaW;
                     }
 
-                    if (dragDirection == GizmoOperateDirection.BottomLeft || dragDirection == GizmoOperateDirection.BottomRight)
+                    if (dragDirection == GizmoOperateDirection.LowerLeft || dragDirection == GizmoOperateDirection.LowerRight)
                     {
                         rectArea.y += 0.5f * deltaH;
                     }

@@ -134,7 +134,7 @@ namespace EltaTix
             // download leaves its result unused.
             if (_items[_selectedIndex].identifier == newItem.identifier)
             {
-                if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.INSTALLED)
+                if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.Complete)
                 {
                     string filePath = ResourcesCenterDataMgr.Instance.LoadFile("Image", _items[_selectedIndex].identifier);
                     _previewImage.texture = ImageLoader.Instance.LoadTexture2D(filePath);
@@ -146,7 +146,7 @@ namespace EltaTix
                         insertState = PreviewInsertState.Hide;
                     }
                 }
-                else if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.FAILED)
+                else if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.Error)
                 {
                     if (insertState == PreviewInsertState.DownLoad)
                     {

@@ -88,7 +88,7 @@ namespace EltaTix
             // Only a download for the page now on screen updates the image; others are ignored.
             if (_items[_selectedIndex].identifier == newItem.identifier)
             {
-                if (newItem.downloadStatus == DownloadStatus.DS_FINISHED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     string path = ResourcesCenterDataMgr.Instance.LoadFile("Image", _items[_selectedIndex].identifier);
                     _previewImage.texture = ImageLoader.Instance.LoadTexture2D(path);

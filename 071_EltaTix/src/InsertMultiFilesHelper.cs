@@ -70,7 +70,7 @@ namespace EltaTix
                         {
                             // Non-presentation files are inserted only in edit mode and are
                             // ignored otherwise.
-                            if (RunEnvironment.Instance.PlayModeType == PlayModeType.EditMode)
+                            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                             {
                                 listItemFiles.Add(path);
                             }

@@ -55,7 +55,7 @@ namespace EltaTix
 		{
 			if (newItem.identifier == _itemResourceEntity.Identifier)
 			{
-				if (newItem.downloadStatus == DownloadStatus.IsDownloaded)
+				if (newItem.downloadStatus == DownloadStatus.Complete)
 				{
 					ResSpot resSpot = ResFactorySync.Instance.GetResSpot(_resSpotGuid);
 					ResFactorySync.Instance.ClearResSpot(_resSpotGuid);
@@ -66,7 +66,7 @@ namespace EltaTix
 						_Insert(toPath, resSpot.File, resSpot.Page);
 					}
 				}
-				else if (newItem.downloadStatus == DownloadStatus.IsFaild)
+				else if (newItem.downloadStatus == DownloadStatus.Error)
 				{
 					onInsertComplete?.Invoke(false);
 				}

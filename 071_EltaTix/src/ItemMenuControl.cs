@@ -75,7 +75,7 @@ namespace EltaTix
             // The menu appears only in play mode, with a non-empty selection, while the AI
             // selection is off and no black screen is shown; otherwise the call does nothing and
             // leaves an open menu as it is.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play && items != null && items.Count > 0 && !AIManager.Instance.IsSelected && !ScreenEffectControl.Instance.IsBlackBackShow)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER && items != null && items.Count > 0 && !AIManager.Instance.IsSelected && !ScreenEffectControl.Instance.IsBlackBackShow)
             {
                 var dlgPlayItemMenu = UIManager.Instance.Open<DlgPlayItemMenu>();
                 dlgPlayItemMenu.SetItems(items, autoOpenMenu);

@@ -210,7 +210,7 @@ namespace EltaTix
 					// so the handler may not exist yet.
 					node.loadHandler = RCUtil.AttchLoadHandler(node.root);
 				}
-				if (newItem.downloadStatus == DownloadStatus.fininshed)
+				if (newItem.downloadStatus == DownloadStatus.Complete)
 				{
 					node.loadHandler.ShowSuccResult();
 					ResourcesCenterDataMgr.Instance.UpdateDownloadsAndLikes(newItem.identifier,
@@ -243,11 +243,11 @@ namespace EltaTix
 						}
 					});
 				}
-				else if (newItem.downloadStatus == DownloadStatus.failed)
+				else if (newItem.downloadStatus == DownloadStatus.Error)
 				{
 					node.loadHandler?.ShowFialedResult();
 				}
-				else if (newItem.downloadStatus == DownloadStatus.waiting)
+				else if (newItem.downloadStatus == DownloadStatus.Wait)
 				{
 					node.loadHandler?.Hide();
 				}

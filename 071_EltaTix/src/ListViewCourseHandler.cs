@@ -204,7 +204,7 @@ namespace EltaTix
             {
                 // Remembers the row so later parse or broken-file events can find its node.
                 _identifier = newItem.identifier;
-                if (newItem.downloadStatus == DownloadStatus.FINISHED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     node.downloadFinishIcon.gameObject.SetActive(true);
                     if (_subCategory == "LessonPlan")
@@ -217,7 +217,7 @@ namespace EltaTix
                     }
 
                 }
-                else if (newItem.downloadStatus == DownloadStatus.CANCELD)
+                else if (newItem.downloadStatus == DownloadStatus.Remove)
                 {
                     node.loadHandler?.Hide();
                 }

@@ -157,11 +157,11 @@ namespace EltaTix
 
             if (_flashNodes.TryGetValue(newItem.identifier, out Node node))
             {
-                if (newItem.downloadStatus == DownloadStatus.FINISHED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     node.downloadFinishIcon.gameObject.SetActive(true);
                 }
-                else if (newItem.downloadStatus == DownloadStatus.CANCELD)
+                else if (newItem.downloadStatus == DownloadStatus.Remove)
                 {
                     node.loadHandler?.Hide();
                 }

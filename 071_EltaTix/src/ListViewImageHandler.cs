@@ -154,11 +154,11 @@ namespace EltaTix
 
             if (_imageNodes.TryGetValue(newItem.identifier, out Node node))
             {
-                if (newItem.downloadStatus == DownloadStatus.FINISHED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     node.downloadFinishIcon.gameObject.SetActive(true);
                 }
-                else if (newItem.downloadStatus == DownloadStatus.CANCELD)
+                else if (newItem.downloadStatus == DownloadStatus.Remove)
                 {
                     node.loadHandler?.Hide();
                 }

@@ -192,13 +192,13 @@ namespace EltaTix
         {
             if (_threeDNodes.TryGetValue(newItem.identifier, out var node))
             {
-                if (newItem.downloadStatus == DownloadStatus.DS_COMPLETED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     // A completed download becomes the target for the next import event.
                     _identifier = newItem.identifier;
                     node.downloadFinishIcon.gameObject.SetActive(true);
                 }
-                else if (newItem.downloadStatus == DownloadStatus.DS_ERRING)
+                else if (newItem.downloadStatus == DownloadStatus.Error)
                 {
                     // A failed download just clears the overlay. No failure mark is shown.
                     node.loadHandler?.Hide();

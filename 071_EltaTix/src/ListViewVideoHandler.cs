@@ -155,11 +155,11 @@ namespace EltaTix
         {
             if (_videoNodes.TryGetValue(newItem.identifier, out var node))
             {
-                if (newItem.downloadStatus == DownloadStatus.DS_COMPLETED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     node.downloadFinishIcon.gameObject.SetActive(true);
                 }
-                else if (newItem.downloadStatus == DownloadStatus.DS_ERRING)
+                else if (newItem.downloadStatus == DownloadStatus.Error)
                 {
                     // On a download error the overlay is hidden and no failure mark is shown. That
                     // comes only from the placeholder callback.

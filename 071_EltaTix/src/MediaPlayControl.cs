@@ -397,7 +397,7 @@ namespace EltaTix
                     // window and not whether anything was paused.
                     isWindowMinimize = true;
                 }
-                else if (e.Style == WStyle.WINDOWED||e.Style == WStyle.DESKTOP)
+                else if (e.Style == WStyle.NORMAL||e.Style == WStyle.DESKTOP)
                 {
                     PlayPauseAudiosInPage();
                     PlayPauseVideosInPage();
@@ -887,7 +887,7 @@ namespace EltaTix
                                 // When the assistant is going to speak on video play, the video
                                 // waits; MakePlay starts it when speaking ends and then unhooks
                                 // itself.
-                                if (AITalkingDataManager.Instance.IsPerformTalk(AITalkingDataType.ON_VIDEO_PLAY))
+                                if (AITalkingDataManager.Instance.IsPerformTalk(AITalkingDataType.Talk))
                                 {
                                     video.CheckFullScreen();
                                     // Subscribed once per video, so a page with two videos adds

@@ -174,7 +174,7 @@ namespace EltaTix
         {
             // The current file is closed only in Edit mode and only when a file is open. In any
             // other play mode, the open goes ahead without closing anything.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Edit)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
             {
                 if (GalroRo.FileManager.Instance.CurrentFile != null)
                 {

@@ -65,7 +65,7 @@ namespace EltaTix
 		{
 			base.DoClick();
 			// BrushColorType.Default is the colour this entry selects.
-			PainterManager.Instance.SetBrushColor(BrushColorType.Default);
+			PainterManager.Instance.SetBrushColor(BrushColorType.None);
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace EltaTix
 		{
 			base.DoClick();
 			// BrushColorType.Dark_Blue is the colour this entry selects.
-			PainterManager.Instance.SetBrushColor(BrushColorType.Dark_Blue);
+			PainterManager.Instance.SetBrushColor(BrushColorType.Color_002060);
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace EltaTix
 		{
 			base.DoClick();
 			// BrushColorType.Sky_Blue is the colour this entry selects.
-			PainterManager.Instance.SetBrushColor(BrushColorType.Sky_Blue);
+			PainterManager.Instance.SetBrushColor(BrushColorType.Color_00B0F0);
 		}
 	}
 }

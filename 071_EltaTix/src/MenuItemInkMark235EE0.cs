@@ -64,7 +64,7 @@ namespace EltaTix
 		{
 			base.DoClick();
 			// BrushColorType.Blue is the colour this entry selects.
-			PainterManager.Instance.SetBrushColor(BrushColorType.Blue);
+			PainterManager.Instance.SetBrushColor(BrushColorType.Color_235EE0);
 		}
 	}
 }

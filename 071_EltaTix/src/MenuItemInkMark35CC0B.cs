@@ -64,7 +64,7 @@ namespace EltaTix
 		{
 			base.DoClick();
 			// BrushColorType.Green is the colour this entry selects.
-			PainterManager.Instance.SetBrushColor(BrushColorType.Green);
+			PainterManager.Instance.SetBrushColor(BrushColorType.Color_35CC0B);
 		}
 	}
 }

@@ -64,7 +64,7 @@ namespace EltaTix
 		{
 			base.DoClick();
 			// BrushColorType.Purple is the colour this entry selects.
-			PainterManager.Instance.SetBrushColor(BrushColorType.Purple);
+			PainterManager.Instance.SetBrushColor(BrushColorType.Color_7030A0);
 		}
 	}
 }

@@ -71,7 +71,7 @@ namespace EltaTix
 
             // Only the brush colour changes here; the mark on this menu instance stays as it was
             // built in Create.
-            PainterManager.Instance.SetBrushColor(BrushColorType.BrushColorType_92D050);   
+            PainterManager.Instance.SetBrushColor(BrushColorType.Color_92D050);   
         }
     }
 }

@@ -67,7 +67,7 @@ namespace EltaTix
             base.DoClick();
 
             // Sets the brush colour without refreshing the Select mark on already built swatches.
-            PainterManager.Instance.SetBrushColor(BrushColorType.BrushColorType_C00000);
+            PainterManager.Instance.SetBrushColor(BrushColorType.Color_C00000);
         }
     }
 }

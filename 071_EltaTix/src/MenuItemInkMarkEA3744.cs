@@ -68,7 +68,7 @@ namespace EltaTix
             base.DoClick();
 
             // Only the brush colour is changed; the Select mark is not updated on this instance.
-            PainterManager.Instance.SetBrushColor(BrushColorType.BrushColorType_EA3744);
+            PainterManager.Instance.SetBrushColor(BrushColorType.Color_EA3744);
         }
     }
 }

@@ -67,7 +67,7 @@ namespace EltaTix
             base.DoClick();
 
             // Only the brush colour changes; built swatches keep their current Select state.
-            PainterManager.Instance.SetBrushColor(BrushColorType.BrushColorType_F6EF1B);
+            PainterManager.Instance.SetBrushColor(BrushColorType.Color_F6EF1B);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace EltaTix
             base.DoClick();
 
             // Changes the brush colour but leaves this swatch's Select mark as built in Create.
-            PainterManager.Instance.SetBrushColor(BrushColorType.BrushColorType_FFC000);
+            PainterManager.Instance.SetBrushColor(BrushColorType.Color_FFC000);
         }
     }
 }

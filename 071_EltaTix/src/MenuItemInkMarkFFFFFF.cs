@@ -68,7 +68,7 @@ namespace EltaTix
 
             // Sets the brush colour; the Select mark on already created swatches is left as it
             // was.
-            PainterManager.Instance.SetBrushColor(BrushColorType.BrushColorType_FFFFFF);
+            PainterManager.Instance.SetBrushColor(BrushColorType.Color_FFFFFF);
         }
     }
 }

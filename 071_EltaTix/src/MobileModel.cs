@@ -780,7 +780,7 @@ namespace EltaTix
             {
                 AIManager.Instance.AISpeak(MultiLanguage.MultiLanguageManager.Instance.GetStringByID("AIAssistant_AppGoBackground"), () =>
                 {
-                    WindowController.Instance.ShowWnd(WStyle.Mini);
+                    WindowController.Instance.ShowWnd(WStyle.MINISIZE);
                     PresenterModeApi.Instance.MinPresenterWnd(PresenterViewController.Instance.HDCPresWnd);
                 });
             }
@@ -1319,7 +1319,7 @@ namespace EltaTix
         }
         private void OnWindowSytleChanage(WStyle e)
         {
-            if (e == WStyle.Mini)
+            if (e == WStyle.MINISIZE)
             {
                 if (!_isWindowMin)
                 {

@@ -82,18 +82,18 @@ namespace EltaTix
 					
 					// Every character gets its own size tag, with bold and italic only when set.
 					// For example, bold 'a' becomes size, bolddepth, a, /bolddepth, /size.
-					strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.size , charinfo.richInfo.size.ToString() ) );
-					listTagType.Insert( 0 , RichTextTagType.size );
+					strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.Size , charinfo.richInfo.size.ToString() ) );
+					listTagType.Insert( 0 , RichTextTagType.Size );
 					if( charinfo.richInfo.isBold )
 					{
-						strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.bolddepth , charinfo.richInfo.depth.ToString() ) );
-						listTagType.Insert(0 , RichTextTagType.bolddepth );
+						strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.Depth , charinfo.richInfo.depth.ToString() ) );
+						listTagType.Insert(0 , RichTextTagType.Depth );
 					}
 					
 					if( charinfo.richInfo.isItalic )
 					{
-						strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.italic , charinfo.richInfo.depth.ToString() ) );
-						listTagType.Insert(0 , RichTextTagType.italic );
+						strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.Italic , charinfo.richInfo.depth.ToString() ) );
+						listTagType.Insert(0 , RichTextTagType.Italic );
 					}
 
 					char ch = charinfo.charStr;
@@ -154,18 +154,18 @@ namespace EltaTix
 							listTagType.Clear();
 							CharInfo charinfo2 = tempList[i];
 							
-							strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.size , charinfo2.richInfo.size.ToString() ) );
-							listTagType.Insert( 0 , RichTextTagType.size );
+							strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.Size , charinfo2.richInfo.size.ToString() ) );
+							listTagType.Insert( 0 , RichTextTagType.Size );
 							if( charinfo2.richInfo.isBold )
 							{
-								strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.bolddepth , charinfo2.richInfo.depth.ToString() ) );
-								listTagType.Insert(0 , RichTextTagType.bolddepth );
+								strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.Depth , charinfo2.richInfo.depth.ToString() ) );
+								listTagType.Insert(0 , RichTextTagType.Depth );
 							}
 							
 							if( charinfo2.richInfo.isItalic )
 							{
-								strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.italic , charinfo2.richInfo.depth.ToString() ) );
-								listTagType.Insert(0 , RichTextTagType.italic );
+								strBuilder.Append( CmdRichText.GetHeadTag( RichTextTagType.Italic , charinfo2.richInfo.depth.ToString() ) );
+								listTagType.Insert(0 , RichTextTagType.Italic );
 							}
 							
 							char ch = charinfo2.charStr;

@@ -201,7 +201,7 @@ namespace EltaTix
         {
             // Nothing is queued in play mode, so the tip never appears there even after returning
             // to edit.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                 return;
             // Opening is deferred because the tip should only exist in EDIT state; from other
             // states it waits for OnStateTransitionEvent.

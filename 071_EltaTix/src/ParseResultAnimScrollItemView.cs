@@ -124,53 +124,53 @@ namespace EltaTix
             var list = new List<ParseReportAnimOptionData>();
 
             // None
-            list.Add(GetAnimByKey(ActionTypeID.NONE, null, "ShapeExpandPart_None", "Action_Item_None"));
+            list.Add(GetAnimByKey(ActionTypeID.None, null, "ShapeExpandPart_None", "Action_Item_None"));
 
             // 进入
             var animGroupName = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Animation_Text_Entrance");
-            list.Add(GetAnimByKey(ActionTypeID.APPEAR_IN, animGroupName, "Animation_Type_Appear", "Action_Item_Appear"));
-            list.Add(GetAnimByKey(ActionTypeID.FADE_IN, animGroupName, "Animation_Type_Fade_In", "Action_Item_FadeIn"));
-            list.Add(GetAnimByKey(ActionTypeID.FLY_IN, animGroupName, "Animation_Type_Fly_In", "Action_Item_FlyIn"));
-            list.Add(GetAnimByKey(ActionTypeID.WHEEL_IN, animGroupName, "Animation_Type_Wheel", "Action_Item_WheelIn"));
-            list.Add(GetAnimByKey(ActionTypeID.ROTATE_IN, animGroupName, "Animation_Type_Rotate", "Action_Item_RotateIn"));
-            list.Add(GetAnimByKey(ActionTypeID.JUMP_IN, animGroupName, "Animation_Type_Jump", "Action_Item_JumpIn"));
-            list.Add(GetAnimByKey(ActionTypeID.BLINDS_IN, animGroupName, "Animation_Type_Blinds", "ActionItemBlindIn"));
-            list.Add(GetAnimByKey(ActionTypeID.RHOMBUS_IN, animGroupName, "Animation_Type_Rombo", "ActionItemRhombusIn"));
-            list.Add(GetAnimByKey(ActionTypeID.CIRCLE_IN, animGroupName, "Animation_Type_CircularEextension", "ActionItemCircleIn"));
-            list.Add(GetAnimByKey(ActionTypeID.BOX_IN, animGroupName, "Animation_Type_Box", "ActionItemBoxIn"));
-            list.Add(GetAnimByKey(ActionTypeID.ROTATE_MOVE_IN, animGroupName, "Animation_Type_RotateMove", "ActionItemRotateMoveIn"));
-            list.Add(GetAnimByKey(ActionTypeID.TOY_CAR_IN, animGroupName, "Animation_Type_ToyCar", "ActionItemToyCar"));
+            list.Add(GetAnimByKey(ActionTypeID.Appear, animGroupName, "Animation_Type_Appear", "Action_Item_Appear"));
+            list.Add(GetAnimByKey(ActionTypeID.FadeIn, animGroupName, "Animation_Type_Fade_In", "Action_Item_FadeIn"));
+            list.Add(GetAnimByKey(ActionTypeID.FlyIn, animGroupName, "Animation_Type_Fly_In", "Action_Item_FlyIn"));
+            list.Add(GetAnimByKey(ActionTypeID.WheelIn, animGroupName, "Animation_Type_Wheel", "Action_Item_WheelIn"));
+            list.Add(GetAnimByKey(ActionTypeID.RotateIn, animGroupName, "Animation_Type_Rotate", "Action_Item_RotateIn"));
+            list.Add(GetAnimByKey(ActionTypeID.JumpIn, animGroupName, "Animation_Type_Jump", "Action_Item_JumpIn"));
+            list.Add(GetAnimByKey(ActionTypeID.BlindIn, animGroupName, "Animation_Type_Blinds", "ActionItemBlindIn"));
+            list.Add(GetAnimByKey(ActionTypeID.RhombusIn, animGroupName, "Animation_Type_Rombo", "ActionItemRhombusIn"));
+            list.Add(GetAnimByKey(ActionTypeID.CircleIn, animGroupName, "Animation_Type_CircularEextension", "ActionItemCircleIn"));
+            list.Add(GetAnimByKey(ActionTypeID.BoxIn, animGroupName, "Animation_Type_Box", "ActionItemBoxIn"));
+            list.Add(GetAnimByKey(ActionTypeID.RotateMoveIn, animGroupName, "Animation_Type_RotateMove", "ActionItemRotateMoveIn"));
+            list.Add(GetAnimByKey(ActionTypeID.ToyCar, animGroupName, "Animation_Type_ToyCar", "ActionItemToyCar"));
 
             // 强调
             animGroupName = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Animation_Emphasis");
-            list.Add(GetAnimByKey(ActionTypeID.ZOOM_FADE_BLINKS, animGroupName, "Animation_Type_Spin", "Action_Item_Gyroscope"));
-            list.Add(GetAnimByKey(ActionTypeID.ZOOM_IN_ZOOM_OUT, animGroupName, "Animation_Type_Zoom_In", "Action_Item_EnlargeShrink"));
-            list.Add(GetAnimByKey(ActionTypeID.BLINK_FONT, animGroupName, "Animation_Type_Bold_Flash", "Action_Item_BoldShow"));
+            list.Add(GetAnimByKey(ActionTypeID.Gyroscope, animGroupName, "Animation_Type_Spin", "Action_Item_Gyroscope"));
+            list.Add(GetAnimByKey(ActionTypeID.EnlargeShrink, animGroupName, "Animation_Type_Zoom_In", "Action_Item_EnlargeShrink"));
+            list.Add(GetAnimByKey(ActionTypeID.BoldShow, animGroupName, "Animation_Type_Bold_Flash", "Action_Item_BoldShow"));
 
             // 退出
             animGroupName = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Animation_Exit");
-            list.Add(GetAnimByKey(ActionTypeID.DISAPPEAR_OUT, animGroupName, "Animation_Type_Exit_Disappear", "Action_Item_Disappear"));
-            list.Add(GetAnimByKey(ActionTypeID.FADE_OUT, animGroupName, "Animation_Type_Fade_Out", "Action_Item_FadeOut"));
-            list.Add(GetAnimByKey(ActionTypeID.FLY_OUT, animGroupName, "Animation_Type_FlyOut", "Action_Item_FlyOut"));
+            list.Add(GetAnimByKey(ActionTypeID.Disappear, animGroupName, "Animation_Type_Exit_Disappear", "Action_Item_Disappear"));
+            list.Add(GetAnimByKey(ActionTypeID.FadeOut, animGroupName, "Animation_Type_Fade_Out", "Action_Item_FadeOut"));
+            list.Add(GetAnimByKey(ActionTypeID.FlyOut, animGroupName, "Animation_Type_FlyOut", "Action_Item_FlyOut"));
             // Wheel, Rotate, Jump and similar entries reuse entrance language keys; the group
             // prefix is what tells them apart, e.g. "Exit-Wheel".
-            list.Add(GetAnimByKey(ActionTypeID.WHEEL_OUT, animGroupName, "Animation_Type_Wheel", "Action_Item_WheelOut"));
-            list.Add(GetAnimByKey(ActionTypeID.ROTATE_OUT, animGroupName, "Animation_Type_Rotate", "Action_Item_RotateOut"));
-            list.Add(GetAnimByKey(ActionTypeID.JUMP_OUT, animGroupName, "Animation_Type_Jump", "Action_Item_JumpOut"));
-            list.Add(GetAnimByKey(ActionTypeID.BLINDS_OUT, animGroupName, "Animation_Type_Blinds", "ActionItemBlindsOut"));
-            list.Add(GetAnimByKey(ActionTypeID.RHOMBUS_OUT, animGroupName, "Animation_Type_Rombo", "ActionItemRhombusOut"));
-            list.Add(GetAnimByKey(ActionTypeID.CIRCLE_OUT, animGroupName, "Animation_Type_CircularEextension", "ActionItemCircleOut"));
-            list.Add(GetAnimByKey(ActionTypeID.BOX_OUT, animGroupName, "Animation_Type_Box", "ActionItemBoxOut"));
-            list.Add(GetAnimByKey(ActionTypeID.ROTATE_MOVE_OUT, animGroupName, "Animation_Type_RotateMove", "ActionItemRotateMoveOut"));
+            list.Add(GetAnimByKey(ActionTypeID.WheelOut, animGroupName, "Animation_Type_Wheel", "Action_Item_WheelOut"));
+            list.Add(GetAnimByKey(ActionTypeID.RotateOut, animGroupName, "Animation_Type_Rotate", "Action_Item_RotateOut"));
+            list.Add(GetAnimByKey(ActionTypeID.JumpOut, animGroupName, "Animation_Type_Jump", "Action_Item_JumpOut"));
+            list.Add(GetAnimByKey(ActionTypeID.BlindsOut, animGroupName, "Animation_Type_Blinds", "ActionItemBlindsOut"));
+            list.Add(GetAnimByKey(ActionTypeID.RhombusOut, animGroupName, "Animation_Type_Rombo", "ActionItemRhombusOut"));
+            list.Add(GetAnimByKey(ActionTypeID.CircleOut, animGroupName, "Animation_Type_CircularEextension", "ActionItemCircleOut"));
+            list.Add(GetAnimByKey(ActionTypeID.BoxOut, animGroupName, "Animation_Type_Box", "ActionItemBoxOut"));
+            list.Add(GetAnimByKey(ActionTypeID.RotateMoveOut, animGroupName, "Animation_Type_RotateMove", "ActionItemRotateMoveOut"));
 
             // 动作路径
             animGroupName = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Animation_Motion_Paths");
-            list.Add(GetAnimByKey(ActionTypeID.MOVE_UP, animGroupName, "Animation_Type_Up", "ActionItemMoveUp"));
-            list.Add(GetAnimByKey(ActionTypeID.MOVE_DOWN, animGroupName, "Animation_Type_Down", "ActionItemMoveDown"));
-            list.Add(GetAnimByKey(ActionTypeID.MOVE_LEFT, animGroupName, "Animation_Type_Left", "ActionItemMoveLeft"));
-            list.Add(GetAnimByKey(ActionTypeID.MOVE_RIGHT, animGroupName, "Animation_Type_Right", "ActionItemMoveRight"));
-            list.Add(GetAnimByKey(ActionTypeID.MOVE_RIGHT_UP, animGroupName, "Animation_Type_DiagonalUpRight", "Action_Item_MoveRightUp"));
-            list.Add(GetAnimByKey(ActionTypeID.MOVE_RIGHT_DOWN, animGroupName, "Animation_Type_DiagonalDownRight", "ActionItemMoveRightDown"));
+            list.Add(GetAnimByKey(ActionTypeID.MoveUp, animGroupName, "Animation_Type_Up", "ActionItemMoveUp"));
+            list.Add(GetAnimByKey(ActionTypeID.MoveDown, animGroupName, "Animation_Type_Down", "ActionItemMoveDown"));
+            list.Add(GetAnimByKey(ActionTypeID.MoveLeft, animGroupName, "Animation_Type_Left", "ActionItemMoveLeft"));
+            list.Add(GetAnimByKey(ActionTypeID.MoveRight, animGroupName, "Animation_Type_Right", "ActionItemMoveRight"));
+            list.Add(GetAnimByKey(ActionTypeID.MoveRightUp, animGroupName, "Animation_Type_DiagonalUpRight", "Action_Item_MoveRightUp"));
+            list.Add(GetAnimByKey(ActionTypeID.MoveRightDown, animGroupName, "Animation_Type_DiagonalDownRight", "ActionItemMoveRightDown"));
 
             return list;
         }

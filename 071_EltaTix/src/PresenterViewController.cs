@@ -93,7 +93,7 @@ namespace EltaTix
         private PlayActionData referActionData = null;
         //演示者模式开关
         private bool isUsePresenterView = false;
-        private WStyle curentWindowStyle = WStyle.MAXIMIZED;
+        private WStyle curentWindowStyle = WStyle.MAXSIZE;
         private bool isWindowMin = false;
         private List<BaseInstance> curPageMedias = new List<BaseInstance>();
         private Action onScreenEffectStartEvent = null;
@@ -435,7 +435,7 @@ namespace EltaTix
         {
             if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
-                if (ws != WStyle.TOPMOST && ws != WStyle.MINIMIZED)
+                if (ws != WStyle.TOPMOST && ws != WStyle.MINISIZE)
                 {
                     curentWindowStyle = ws;
                 }
@@ -755,7 +755,7 @@ namespace EltaTix
         {
             switch (e)
             {
-                case WStyle.MINIMIZED:
+                case WStyle.MINISIZE:
                     if (!isWindowMin)
                     {
                         isWindowMin = true;

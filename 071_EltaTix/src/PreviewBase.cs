@@ -20,7 +20,7 @@ namespace EltaTix
     {
         public class ItemEntity
         {
-            public DownloadStatus status = DownloadStatus.None;
+            public DownloadStatus status = DownloadStatus.Wait;
             public string title;
             public string category;
             public string identifier;

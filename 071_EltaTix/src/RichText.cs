@@ -194,7 +194,7 @@ namespace EltaTix
                     Justify justify = (Justify)Enum.Parse(typeof(Justify), tagValue);
                     itemText.ParagraphExtend.justify = justify;
                     break;
-                case RichTextTagType.CSpace:
+                case RichTextTagType.Kerning:
                     float cSpace;
                     if (float.TryParse(tagValue, out cSpace))
                     {
@@ -208,10 +208,10 @@ namespace EltaTix
                         itemText.RichInfo.isShadow = isShadow;
                     }
                     break;
-                case RichTextTagType.FONT:
+                case RichTextTagType.FontType:
                     itemText.RichInfo.fontFamilyName = tagValue;
                     break;
-                case RichTextTagType.LSpacing:
+                case RichTextTagType.LineSpacing:
                     float lSpacing;
                     if (float.TryParse(tagValue, out lSpacing))
                     {
@@ -227,14 +227,14 @@ namespace EltaTix
                         itemText.RichInfo.depth = depth;
                     }
                     break;
-                case RichTextTagType.OutlineExpand:
+                case RichTextTagType.OutlineWidth:
                     float outlineValue;
                     if (float.TryParse(tagValue, out outlineValue))
                     {
                         itemText.RichInfo.outlineFilling.expand = outlineValue;
                     }
                     break;
-                case RichTextTagType.WordArtTransform:
+                case RichTextTagType.WordArtType:
                     int wordArtType;
                      if (int.TryParse(tagValue, out wordArtType))
                     {
@@ -259,7 +259,7 @@ namespace EltaTix
                         itemText.RichInfo.outlineFilling.color = ColorTool.HexToColor(tagValue);
                     }
                     break;
-                case RichTextTagType.TextFillingType:
+                case RichTextTagType.FillType:
                     int textFilingType;
                     if (int.TryParse(tagValue, out textFilingType))
                     {
@@ -269,7 +269,7 @@ namespace EltaTix
                         itemText.RichInfo.textFilling.fillingType = fillingType;
                     }
                     break;
-                case RichTextTagType.OutlineFillingType:
+                case RichTextTagType.EdgeFillType:
                     int outlineFilingType;
                     if (int.TryParse(tagValue, out outlineFilingType))
                     {
@@ -289,71 +289,71 @@ namespace EltaTix
         {
             // Any size that falls through all branches below would stay 24; in practice the final
             // else always assigns a level, so this initial value is only a placeholder.
-            FontSizeEnum value = FontSizeEnum._24;
+            FontSizeEnum value = FontSizeEnum.二十四;
             // Checks run from largest to smallest, and each level catches sizes from its own value
             // up to just below the next level. So the size is rounded down to a listed level: 30
             // gives _28, 31.7 gives _31_5, 100 gives _96, and anything below 5.25, including zero
             // or negative values, gives _4_5.
             if (fontSize >= 96)
-                value = FontSizeEnum._96;
+                value = FontSizeEnum.九十六;
             else if (fontSize >= 88)
-                value = FontSizeEnum._88;
+                value = FontSizeEnum.八十八;
             else if (fontSize >= 80)
-                value = FontSizeEnum._80;
+                value = FontSizeEnum.八十;
             else if (fontSize >= 72)
-                value = FontSizeEnum._72;
+                value = FontSizeEnum.七十二;
             else if (fontSize >= 66)
-                value = FontSizeEnum._66;
+                value = FontSizeEnum.六十六;
             else if (fontSize >= 63)
-                value = FontSizeEnum._63;
+                value = FontSizeEnum.大特号;
             else if (fontSize >= 60)
-                value = FontSizeEnum._60;
+                value = FontSizeEnum.六十;
             else if (fontSize >= 54)
-                value = FontSizeEnum._54;
+                value = FontSizeEnum.特号;
             else if (fontSize >= 48)
-                value = FontSizeEnum._48;
+                value = FontSizeEnum.四十八;
             else if (fontSize >= 44)
-                value = FontSizeEnum._44;
+                value = FontSizeEnum.四十四;
             else if (fontSize >= 42)
-                value = FontSizeEnum._42;
+                value = FontSizeEnum.初号;
             else if (fontSize >= 40)
-                value = FontSizeEnum._40;
+                value = FontSizeEnum.四十;
             else if (fontSize >= 36)
-                value = FontSizeEnum._36;
+                value = FontSizeEnum.小初号;
             else if (fontSize >= 32)
-                value = FontSizeEnum._32;
+                value = FontSizeEnum.三十二;
             else if (fontSize >= 31.5)
-                value = FontSizeEnum._31_5;
+                value = FontSizeEnum.大一号;
             else if (fontSize >= 28)
-                value = FontSizeEnum._28;
+                value = FontSizeEnum.一号;
             else if (fontSize >= 24)
-                value = FontSizeEnum._24;
+                value = FontSizeEnum.二十四;
             else if (fontSize >= 21)
-                value = FontSizeEnum._21;
+                value = FontSizeEnum.二号;
             else if (fontSize >= 20)
-                value = FontSizeEnum._20;
+                value = FontSizeEnum.二十;
             else if (fontSize >= 18)
-                value = FontSizeEnum._18;
+                value = FontSizeEnum.小二号;
             else if (fontSize >= 16)
-                value = FontSizeEnum._16;
+                value = FontSizeEnum.三号;
             else if (fontSize >= 14)
-                value = FontSizeEnum._14;
+                value = FontSizeEnum.四号;
             else if (fontSize >= 12)
-                value = FontSizeEnum._12;
+                value = FontSizeEnum.小四号;
             else if (fontSize >= 11)
-                value = FontSizeEnum._11;
+                value = FontSizeEnum.十一;
             else if (fontSize >= 10.5)
-                value = FontSizeEnum._10_5;
+                value = FontSizeEnum.五号;
             else if (fontSize >= 9)
-                value = FontSizeEnum._9;
+                value = FontSizeEnum.小五号;
             else if (fontSize >= 8)
-                value = FontSizeEnum._8;
+                value = FontSizeEnum.六号;
             else if(fontSize >= 6.875)
-                value = FontSizeEnum._6_875;
+                value = FontSizeEnum.小六号;
             else if (fontSize >= 5.25)
-                value = FontSizeEnum._5_25;
+                value = FontSizeEnum.七号;
             else
-                value = FontSizeEnum._4_5;
+                value = FontSizeEnum.八号;
 
             // A round trip through ConvertSizeToPT returns the level's own value, not the input,
             // so an input of 30 comes back as 28.
@@ -373,36 +373,36 @@ namespace EltaTix
             {
                 // Each case returns exactly the point value named by the level, so this is the
                 // inverse of GetFontSize for values that sit on a level.
-                case FontSizeEnum._4_5: value = 4.5f; break;
-                case FontSizeEnum._5_25: value = 5.25f; break;
-                case FontSizeEnum._6_875: value = 6.875f; break;
-                case FontSizeEnum._8: value = 8; break;
-                case FontSizeEnum._9: value = 9; break;
-                case FontSizeEnum._10_5: value = 10.5f; break;
-                case FontSizeEnum._11: value = 11; break;
-                case FontSizeEnum._12: value = 12; break;
-                case FontSizeEnum._14: value = 14; break;
-                case FontSizeEnum._16: value = 16; break;
-                case FontSizeEnum._18: value = 18; break;
-                case FontSizeEnum._20: value = 20; break;
-                case FontSizeEnum._21: value = 21; break;
-                case FontSizeEnum._24: value = 24; break;
-                case FontSizeEnum._28: value = 28; break;
-                case FontSizeEnum._31_5: value = 31.5f; break;
-                case FontSizeEnum._32: value = 32; break;
-                case FontSizeEnum._36: value = 36; break;
-                case FontSizeEnum._40: value = 40; break;
-                case FontSizeEnum._42: value = 42; break;
-                case FontSizeEnum._44: value = 44; break;
-                case FontSizeEnum._48: value = 48; break;
-                case FontSizeEnum._54: value = 54; break;
-                case FontSizeEnum._60: value = 60; break;
-                case FontSizeEnum._63: value = 63; break;
-                case FontSizeEnum._66: value = 66; break;
-                case FontSizeEnum._72: value = 72; break;
-                case FontSizeEnum._80: value = 80; break;
-                case FontSizeEnum._88: value = 88; break;
-                case FontSizeEnum._96: value = 96; break;
+                case FontSizeEnum.八号: value = 4.5f; break;
+                case FontSizeEnum.七号: value = 5.25f; break;
+                case FontSizeEnum.小六号: value = 6.875f; break;
+                case FontSizeEnum.六号: value = 8; break;
+                case FontSizeEnum.小五号: value = 9; break;
+                case FontSizeEnum.五号: value = 10.5f; break;
+                case FontSizeEnum.十一: value = 11; break;
+                case FontSizeEnum.小四号: value = 12; break;
+                case FontSizeEnum.四号: value = 14; break;
+                case FontSizeEnum.三号: value = 16; break;
+                case FontSizeEnum.小二号: value = 18; break;
+                case FontSizeEnum.二十: value = 20; break;
+                case FontSizeEnum.二号: value = 21; break;
+                case FontSizeEnum.二十四: value = 24; break;
+                case FontSizeEnum.一号: value = 28; break;
+                case FontSizeEnum.大一号: value = 31.5f; break;
+                case FontSizeEnum.三十二: value = 32; break;
+                case FontSizeEnum.小初号: value = 36; break;
+                case FontSizeEnum.四十: value = 40; break;
+                case FontSizeEnum.初号: value = 42; break;
+                case FontSizeEnum.四十四: value = 44; break;
+                case FontSizeEnum.四十八: value = 48; break;
+                case FontSizeEnum.特号: value = 54; break;
+                case FontSizeEnum.六十: value = 60; break;
+                case FontSizeEnum.大特号: value = 63; break;
+                case FontSizeEnum.六十六: value = 66; break;
+                case FontSizeEnum.七十二: value = 72; break;
+                case FontSizeEnum.八十: value = 80; break;
+                case FontSizeEnum.八十八: value = 88; break;
+                case FontSizeEnum.九十六: value = 96; break;
             }
 
             return value;

@@ -94,11 +94,11 @@ namespace EltaTix
 				{
 					node.loadHandler = AttchLoadHandler(node.root);
 				}
-				if (newItem.downloadStatus == DownloadStatus.DOWNLOADED)
+				if (newItem.downloadStatus == DownloadStatus.Complete)
 				{
 					node.downloadFinishIcon.gameObject.SetActive(true);
 				}
-				else if (newItem.downloadStatus == DownloadStatus.PAUSED)
+				else if (newItem.downloadStatus == DownloadStatus.Pause)
 				{
 					// A paused download hides the overlay; a finished one leaves it as is and only
 					// shows the finished marker.

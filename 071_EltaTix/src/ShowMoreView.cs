@@ -736,11 +736,11 @@ namespace EltaTix
             var insertText = MultiLanguageDef.Ndr_Insert;
             if (node.insertText)
             {
-                if (downloadStatus == DownloadStatus.Completed)
+                if (downloadStatus == DownloadStatus.Complete)
                 {
                     insertText = MultiLanguageDef.Ndr_Insert;
                 }
-                else if (downloadStatus == DownloadStatus.Downing)
+                else if (downloadStatus == DownloadStatus.Downloading)
                 {
                     insertText = MultiLanguageDef.Ndr_Downloading;
                 }
@@ -773,12 +773,12 @@ namespace EltaTix
                     node.loadHandler = AttchLoadHandler(node.root);
                 }
 
-                if (newItem.downloadStatus == DownloadStatus.Completed)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     node.loadHandler.ShowMarkSuccResult(node.fullMask);
                     node.downloadFinishIcon.gameObject.SetActive(true);
                 }
-                else if (newItem.downloadStatus == DownloadStatus.Failed)
+                else if (newItem.downloadStatus == DownloadStatus.Error)
                 {
                     node.loadHandler.ShowMarkFialedResult(node.fullMask);
                 }
@@ -1022,7 +1022,7 @@ namespace EltaTix
 
                 node.downloadFinishIcon.gameObject.SetActive(true);
                 node.loadHandler.HideMark();
-                SetInsertText(node, DownloadStatus.Completed);
+                SetInsertText(node, DownloadStatus.Complete);
             }
         }
 
@@ -1124,7 +1124,7 @@ namespace EltaTix
                 node.SetupHoverEvent(entity);
                 node.root.Find("Selected").gameObject.SetActive(false);
                 //设置初始化文本样式
-                SetInsertText(node, DownloadStatus.Undefined);
+                SetInsertText(node, DownloadStatus.Wait);
                 // The local-file lookup runs off the main thread. The result is moved back with
                 // ObserveOnMainThread before any UI is touched.
                 Observable.Start(() =>
@@ -1139,7 +1139,7 @@ namespace EltaTix
                               {
                                   Debug.LogFormat("##############{0}", filePath);
                                   node.downloadFinishIcon.gameObject.SetActive(true);
-                                  SetInsertText(node, DownloadStatus.Completed);
+                                  SetInsertText(node, DownloadStatus.Complete);
                               }
                           });
                 node.insertBtn.onClick.AddListener(() =>

@@ -451,7 +451,7 @@ namespace EltaTix
                         // input.
                         if (isFind)
                         {
-                            input.RemoveInputRichTag(RichTextTagType.FontFamily);
+                            input.RemoveInputRichTag(RichTextTagType.FontType);
                         }
                     }
                 }

@@ -92,12 +92,12 @@ namespace EltaTix
                         filling.gradientColor = JsonUtility.FromJson<GradientColor>(richTagInfos[i].tagValue);
                         getGradientColor = true;
                     }
-                    else if (richTagInfos[i].tagType == RichTextTagType.FillingTexture)
+                    else if (richTagInfos[i].tagType == RichTextTagType.Texture)
                     {
                         filling.texture = JsonUtility.FromJson<FillingTexture>(richTagInfos[i].tagValue);
                         getTexture = true;
                     }
-                    else if (richTagInfos[i].tagType == RichTextTagType.TextFillingType)
+                    else if (richTagInfos[i].tagType == RichTextTagType.FillType)
                     {
                         int fillingType;
                         // A type tag that is not an integer is ignored, so getFillingType stays
@@ -116,17 +116,17 @@ namespace EltaTix
                         filling.color = ColorTool.HexToColor(richTagInfos[i].tagValue);
                         getColor = true;
                     }
-                    else if (richTagInfos[i].tagType == RichTextTagType.OutlineGradientColor)
+                    else if (richTagInfos[i].tagType == RichTextTagType.EdgeGradientColor)
                     {
                         filling.gradientColor = JsonUtility.FromJson<GradientColor>(richTagInfos[i].tagValue);
                         getGradientColor = true;
                     }
-                    else if (richTagInfos[i].tagType == RichTextTagType.OutlineFillingTexture)
+                    else if (richTagInfos[i].tagType == RichTextTagType.EdgeTexture)
                     {
                         filling.texture = JsonUtility.FromJson<FillingTexture>(richTagInfos[i].tagValue);
                         getTexture = true;
                     }
-                    else if (richTagInfos[i].tagType == RichTextTagType.OutlineFillingType)
+                    else if (richTagInfos[i].tagType == RichTextTagType.EdgeFillType)
                     {
                         int fillingType;
                         if (int.TryParse(richTagInfos[i].tagValue, out fillingType))

@@ -315,14 +315,14 @@ namespace EltaTix {
                     }
                     // isX tells AutoAdjustBorder which side stays fixed; only Down counts as the
                     // negative side here.
-                    isX = operateDirection != GizmoOperateDirection.Down;
+                    isX = operateDirection != GizmoOperateDirection.LowerCenter;
                     if (textObjectInfo.GetTextBoxHeight() < maxLineLength) {
                         textObjectInfo.height = maxLineLength + itemText.Padding.Vertical;
                         boxWidthOrHei = textObjectInfo.height - itemText.Height;
                         itemText.Height = textObjectInfo.height;
-                        if (operateDirection == GizmoOperateDirection.Up ||
-                            operateDirection == GizmoOperateDirection.LeftBottom ||
-                            operateDirection == GizmoOperateDirection.RightBottom) {
+                        if (operateDirection == GizmoOperateDirection.UpperCenter ||
+                            operateDirection == GizmoOperateDirection.LowerLeft ||
+                            operateDirection == GizmoOperateDirection.LowerRight) {
                             fix = -1;
                         }
                     }
@@ -331,14 +331,14 @@ namespace EltaTix {
                         maxLineLength = itemText.MinSize.x - itemText.Padding.Horizontal;
                     }
                     // Only Left counts as the negative side for horizontal text.
-                    isX = operateDirection != GizmoOperateDirection.Left;
+                    isX = operateDirection != GizmoOperateDirection.MiddleLeft;
                     if (textObjectInfo.GetTextBoxWidth() < maxLineLength) {
                         textObjectInfo.width = maxLineLength + itemText.Padding.Horizontal;
                         boxWidthOrHei = textObjectInfo.width - itemText.Width;
                         itemText.Width = textObjectInfo.width;
-                        if (operateDirection == GizmoOperateDirection.Right ||
-                            operateDirection == GizmoOperateDirection.RightTop ||
-                            operateDirection == GizmoOperateDirection.RightBottom) {
+                        if (operateDirection == GizmoOperateDirection.MiddleRight ||
+                            operateDirection == GizmoOperateDirection.UpperRight ||
+                            operateDirection == GizmoOperateDirection.LowerRight) {
                             fix = -1;
                         }
                     }

@@ -601,7 +601,7 @@ namespace EltaTix
                         case RichTextTagType.Strike:
                             CurrentTextSetting.Strike = true;
                             break;
-                        case RichTextTagType.CharacterSpacing:
+                        case RichTextTagType.Kerning:
                             float kerningValue;
                             if (float.TryParse(info.tagValue, out kerningValue))
                             {
@@ -611,20 +611,20 @@ namespace EltaTix
                         case RichTextTagType.Shadow:
                             CurrentTextSetting.Shadow = true;
                             break;
-                        case RichTextTagType.Supscript:
+                        case RichTextTagType.Sup:
                             CurrentTextSetting.Sup = true;
                             break;
-                        case RichTextTagType.Subscript:
+                        case RichTextTagType.Sub:
                             CurrentTextSetting.Sub = true;
                             break;
-                        case RichTextTagType.LayoutOffset:
+                        case RichTextTagType.Depth:
                             float layoutOffset;
                             if (float.TryParse(info.tagValue, out layoutOffset))
                             {
                                 CurrentTextSetting.FontDepth = layoutOffset;
                             }
                             break;
-                        case RichTextTagType.WordArt:
+                        case RichTextTagType.WordArtType:
                             int wordArtType;
                             if (int.TryParse(info.tagValue, out wordArtType))
                             {
@@ -1023,7 +1023,7 @@ namespace EltaTix
         {
             ProfilerLog.StartRecord("文本-字间距");
             CurrentTextSetting.CharacterSpacing = ConvertCharacterSpacing((CharacterSpacingType)value);
-            SetRichEffect(RichTextTagType.CharacterSpacing, CurrentTextSetting.CharacterSpacing.ToString(), true);
+            SetRichEffect(RichTextTagType.Kerning, CurrentTextSetting.CharacterSpacing.ToString(), true);
             var kerningValue = new Dictionary<string, string> { { "KerningValue", ((CharacterSpacingType)value).ToString() } };
             StatisticManager.Instance.StatisticEventMap(StatisticEventImpl.Instance.statisticData[StatisticEventType.TextPanel_TextKerning], kerningValue);
             ProfilerLog.EndRecord();
@@ -1035,7 +1035,7 @@ namespace EltaTix
             // refreshes still run while it is showing.
             _tempRecordInfo = TextPreviewHelper.RecordPreviewText();
             CurrentTextSetting.CharacterSpacing = ConvertCharacterSpacing((CharacterSpacingType)value);
-            SetRichEffect(RichTextTagType.CharacterSpacing, CurrentTextSetting.CharacterSpacing.ToString(), false);
+            SetRichEffect(RichTextTagType.Kerning, CurrentTextSetting.CharacterSpacing.ToString(), false);
         }
 
         private void OnCancelPreviewKerning(int value)
@@ -1122,7 +1122,7 @@ namespace EltaTix
                         // Transparent and gradient fills also set the word-art type 5 without
                         // recording, so only the OutlineColor change below is recorded. A plain
                         // Color choice changes no text.
-                        SetRichEffect(RichTextTagType.WordArt, 5.ToString(), false);
+                        SetRichEffect(RichTextTagType.WordArtType, 5.ToString(), false);
                         SetRichEffect(RichTextTagType.OutlineColor, ColorTool.EncodeColor(info.infoValue), state == DlgColorEdit.State.Set);
                         break;
                     default:

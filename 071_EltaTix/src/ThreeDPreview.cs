@@ -126,7 +126,7 @@ ResName = "DlgResourcePreview.prefab")]
                 if (_insertText && insertBtn)
                 {
                     var textContent = MultiLanguageDef.Ndr_Insert;
-                    if (entity.status == DownloadStatus.Downloaded)
+                    if (entity.status == DownloadStatus.Complete)
                     {
                         if (!_playModelStatus)
                         {
@@ -331,14 +331,14 @@ ResName = "DlgResourcePreview.prefab")]
                 entity1.identifier = item.Identifier;
                 entity1.thumImgUrl = item.CoverUrl;
                 entity1.previewImgUrl = item.Previews[0];
-                entity1.status = DownloadStatus.Undownload;
+                entity1.status = DownloadStatus.Wait;
                 entity1.category = "ThreeModel";
                 // A non-empty path from LoadFile means the file is already downloaded, so the item
                 // starts in the Downloaded state.
                 string path = ResourcesCenterDataMgr.Instance.LoadFile(entity1.category, entity1.identifier);
                 if (!string.IsNullOrEmpty(path))
                 {
-                    entity1.status = DownloadStatus.Downloaded;
+                    entity1.status = DownloadStatus.Complete;
                 }
 
                 entities.Add(entity1);
@@ -398,7 +398,7 @@ ResName = "DlgResourcePreview.prefab")]
 
                 if (!string.IsNullOrEmpty(path))
                 {
-                    UpdateItemEntityStatus(item.identifier, DownloadStatus.Downloaded);
+                    UpdateItemEntityStatus(item.identifier, DownloadStatus.Complete);
                     HideLoading();
                 }
             }
@@ -507,7 +507,7 @@ ResName = "DlgResourcePreview.prefab")]
         /// </summary>
         void DownloadModelStatusChanged(DownloadObjectItem arg0)
         {
-            if (arg0.downloadStatus == DownloadStatus.DownloadFailed)
+            if (arg0.downloadStatus == DownloadStatus.Error)
             {
                 HideLoading();
                 SetBtnStatus(true);
@@ -523,7 +523,7 @@ ResName = "DlgResourcePreview.prefab")]
                 }
 
                 _downloadStatus = false;
-                UpdateItemEntityStatus(arg0.identifier, DownloadStatus.Undownload);
+                UpdateItemEntityStatus(arg0.identifier, DownloadStatus.Wait);
                 SetInsertText(arg0.identifier);
             }
         }
@@ -569,7 +569,7 @@ ResName = "DlgResourcePreview.prefab")]
         {
             SetDownloadFinishIcon(identifier);
             _downloadStatus = false;
-            UpdateItemEntityStatus(identifier, DownloadStatus.Downloaded);
+            UpdateItemEntityStatus(identifier, DownloadStatus.Complete);
             SetInsertText(identifier);
             string curIdentifier = _entitys[_selectedIndex].Identifier;
             if (curIdentifier.Equals(identifier))

@@ -264,7 +264,7 @@ namespace EltaTix
                     {
                         // Pie charts colour by row, other chart types by column, so the selected
                         // cell's index is taken from the matching axis.
-                        int rowOrColumnIndex = chart.ChartInfo.chartType == ChartType.PieChart ? _currTableCell.RowIndex : _currTableCell.ColumnIndex;
+                        int rowOrColumnIndex = chart.ChartInfo.chartType == ChartType.Pie ? _currTableCell.RowIndex : _currTableCell.ColumnIndex;
 
                         ChartEditControl.Instance.SetAllChartItemColor(chart, rowOrColumnIndex - 1);
                     }
@@ -486,7 +486,7 @@ namespace EltaTix
                                 // slot 0 and every other type is shifted up by one, matching the
                                 // order built in SetChartTypeDropdown and read in
                                 // OnTemplateDropdownValueChanged.
-                                _chartTypeDropdown.value = _chartTable.ChartType == ChartType.PieChart ? 0 : (int)_chartTable.ChartType + 1;
+                                _chartTypeDropdown.value = _chartTable.ChartType == ChartType.Pie ? 0 : (int)_chartTable.ChartType + 1;
                             }
                             break;
                         }
@@ -532,7 +532,7 @@ namespace EltaTix
                 _canvasGroup.interactable = true;
                 _canvasGroup.blocksRaycasts = true;
                 // An empty chart type has no data to confirm.
-                ChartTable.ConfirmBtn.interactable = itemChart.ChartInfo.chartType == ChartType.Empty ? false : true;
+                ChartTable.ConfirmBtn.interactable = itemChart.ChartInfo.chartType == ChartType.None ? false : true;
 
                 SetChartTitleInputField(itemChart.ChartInfo.chartTitle.title.Text);
 
@@ -660,10 +660,10 @@ namespace EltaTix
             switch (value)
             {
                 case 0:
-                    LoadChartTemplate(isTwoColumn == 1 ? ChartType.PieChart : ChartType.Column);
+                    LoadChartTemplate(isTwoColumn == 1 ? ChartType.Pie : ChartType.Histogram);
                     break;
                 case 1:
-                    LoadChartTemplate(isTwoColumn == 1 ? ChartType.Column : ChartType.Line);
+                    LoadChartTemplate(isTwoColumn == 1 ? ChartType.Histogram : ChartType.Line);
                     break;
                 case 2: LoadChartTemplate(ChartType.Line); break;
                 default: break;
@@ -790,7 +790,7 @@ namespace EltaTix
                                 {
                                     // Same row-or-column rule as the apply-to-all button: a pie
                                     // slice follows the row, other series follow the column.
-                                    int rowOrColumnIndex = chart.ChartInfo.chartType == ChartType.PieChart ? _currTableCell.RowIndex : _currTableCell.ColumnIndex;
+                                    int rowOrColumnIndex = chart.ChartInfo.chartType == ChartType.Pie ? _currTableCell.RowIndex : _currTableCell.ColumnIndex;
                                     ChartEditControl.Instance.SetChartItemColor(chartColorItem, rowOrColumnIndex);
                                 }
 

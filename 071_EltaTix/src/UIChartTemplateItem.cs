@@ -240,7 +240,7 @@ namespace EltaTix
         {
             string chartStr = string.Empty;
             
-            if(_template.chartType == ChartType.Bar)
+            if(_template.chartType == ChartType.Histogram)
             {
                 chartStr = "3D柱状图";
             }

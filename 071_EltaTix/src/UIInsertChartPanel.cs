@@ -18,7 +18,7 @@ namespace EltaTix
     {
         Color blue = PriviZo.ThreeDChart.MathfHelper.ParseHexstringToColor("#368AC0FF");
         List<ChartTemplate> _currTemplateList;
-        ChartType _currShowType = ChartType.HISTOGRAM;
+        ChartType _currShowType = ChartType.Histogram;
         Toggle _histogramToggle;
         Toggle _lineToggle;
         Toggle _pieToggle;
@@ -73,15 +73,15 @@ namespace EltaTix
             _chartTemplateContent = transform.Find("ChartTemplate/ChartTemplateContent").gameObject;
             _histogramToggle = transform.Find("TabContent/HistogramToggle").GetComponent<Toggle>();
             _histogramToggle?.onValueChanged.RemoveAllListeners();
-            _histogramToggle?.onValueChanged.AddListener((bool isOn)=> { OnToggleClick(isOn, ChartType.HISTOGRAM); });
+            _histogramToggle?.onValueChanged.AddListener((bool isOn)=> { OnToggleClick(isOn, ChartType.Histogram); });
 
             _lineToggle = transform.Find("TabContent/LineToggle").GetComponent<Toggle>();
             _lineToggle?.onValueChanged.RemoveAllListeners();
-            _lineToggle?.onValueChanged.AddListener((bool isOn) => { OnToggleClick(isOn, ChartType.LINE); });
+            _lineToggle?.onValueChanged.AddListener((bool isOn) => { OnToggleClick(isOn, ChartType.Line); });
 
             _pieToggle = transform.Find("TabContent/PieToggle").GetComponent<Toggle>();
             _pieToggle?.onValueChanged.RemoveAllListeners();
-            _pieToggle?.onValueChanged.AddListener((bool isOn) => { OnToggleClick(isOn, ChartType.PIE); });
+            _pieToggle?.onValueChanged.AddListener((bool isOn) => { OnToggleClick(isOn, ChartType.Pie); });
 
             _histogramToggleText = transform.Find("TabContent/HistogramToggle/HistogramToggleTitle").GetComponent<Text>();
             _lineToggleText = transform.Find("TabContent/LineToggle/LineToggleTitle").GetComponent<Text>();
@@ -90,7 +90,7 @@ namespace EltaTix
             _templateItemPrefab = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(ChartEditControl.Instance.ABPath, "ChartTemplateItem", false, string.IsNullOrEmpty(ScreenResolutionHelper.ManifestPath) ? string.Empty : System.IO.Path.Combine(Application.streamingAssetsPath,ScreenResolutionHelper.ManifestPath));
 
             CreateTemplateItems();
-            LoadChartTemplate(ChartType.HISTOGRAM);
+            LoadChartTemplate(ChartType.Histogram);
             return true;
         }
 
@@ -138,13 +138,13 @@ namespace EltaTix
             {
                 switch (chartType)
                 {
-                    case ChartType.HISTOGRAM:
+                    case ChartType.Histogram:
                         _histogramToggleText.color = blue;
                         break;
-                    case ChartType.LINE:
+                    case ChartType.Line:
                         _lineToggleText.color = blue;
                         break;
-                    case ChartType.PIE:
+                    case ChartType.Pie:
                         _pieToggleText.color = blue;
                         break;
                 }
@@ -154,13 +154,13 @@ namespace EltaTix
             {
                 switch (chartType)
                 {
-                    case ChartType.HISTOGRAM:
+                    case ChartType.Histogram:
                         _histogramToggleText.color = Color.white;
                         break;
-                    case ChartType.LINE:
+                    case ChartType.Line:
                         _lineToggleText.color = Color.white;
                         break;
-                    case ChartType.PIE:
+                    case ChartType.Pie:
                         _pieToggleText.color = Color.white;
                         break;
                 }

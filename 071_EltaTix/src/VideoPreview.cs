@@ -136,7 +136,7 @@ namespace EltaTix
 			// Status events arrive for every download; only the one for this entity is handled.
 			if (_entity.Identifier == newItem.identifier)
 			{
-				if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.Downloaded)
+				if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.Complete)
 				{
                     string loaclPath = ResourcesCenterDataMgr.Instance.LoadFile("Video", _entity.Identifier, "");
 					videoPlayer.LoadVideo(loaclPath);
@@ -147,7 +147,7 @@ namespace EltaTix
 						insertState = PreviewInsertState.Hide;
 					}
 				}
-				else if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.DownloadError)
+				else if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.Error)
 				{
 					if (insertState == PreviewInsertState.DownLoad)
 					{

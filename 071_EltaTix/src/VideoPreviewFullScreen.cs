@@ -70,7 +70,7 @@ namespace EltaTix
             // on.
             if (_entity.Identifier == newItem.identifier)
             {
-                if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.INSTALLED)
+                if (newItem.downloadStatus == PriviZo.Network.ContentManager.DownloadStatus.Complete)
                 {
                     string filePath = ResourcesCenterDataMgr.Instance.LoadFile("Video", _entity.Identifier);
                     videoPlayer.LoadVideo(filePath);

@@ -293,13 +293,13 @@ namespace EltaTix
             // carry the previewed style.
             if (Text3DInputUtility.Instance.isFocus)
             {
-                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.TextColor);
-                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.TextFill);
+                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.Color);
+                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.FillType);
                 Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.EdgeColor);
-                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.EdgeFill);
-                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.GlyphType);
+                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.EdgeFillType);
+                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.WordArtGlyphType);
                 Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.WordArtType);
-                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.FreeAxisDeep);
+                Text3DInputUtility.Instance.input.RemoveInputRichTag(RichTextTagType.Depth);
             }
         }
 
@@ -322,18 +322,18 @@ namespace EltaTix
 
             UndoRedoItemTextModify undoRedo = OnStartChangeTextProperty(editItemTexts, recordChange);
 
-            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.TextColor, ColorTool.EncodeColor(wordArtInfo.textColor));
-            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.TextFill, ((int)wordArtInfo.textFillType).ToString());
+            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.Color, ColorTool.EncodeColor(wordArtInfo.textColor));
+            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.FillType, ((int)wordArtInfo.textFillType).ToString());
 
             DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.EdgeColor, ColorTool.EncodeColor(wordArtInfo.edgeColor));
-            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.EdgeFill, ((int)wordArtInfo.edgeFillType).ToString());
+            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.EdgeFillType, ((int)wordArtInfo.edgeFillType).ToString());
 
-            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.GlyphType, ((int)wordArtInfo.glyphType).ToString());
+            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.WordArtGlyphType, ((int)wordArtInfo.glyphType).ToString());
 
             DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.WordArtType, ((int)wordArtInfo.wordArtType).ToString());
 
             // The FreeAxisDeep value is fixed for every preset rather than read from wordArtInfo.
-            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.FreeAxisDeep, "3");
+            DependencyInjection.Container.Resolve<RichText>().RichEffect(editItemTexts, RichTextTagType.Depth, "3");
 
             OnEndChangeTextProperty(editItemTexts, undoRedo);
         }
@@ -343,16 +343,16 @@ namespace EltaTix
             Dictionary<BaseInstance, List<ItemText>> editItemTexts = DependencyInjection.Container.Resolve<TextSelection>().CollectEditItemText();
             UndoRedoItemTextModify undoRedo = OnStartChangeTextProperty(editItemTexts, true);
 
-            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.TextColor);
-            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.TextFill);
+            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.Color);
+            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.FillType);
 
             DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.EdgeColor);
-            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.EdgeFill);
+            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.EdgeFillType);
 
-            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.GlyphType);
+            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.WordArtGlyphType);
 
             DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.WordArtType);
-            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.FreeAxisDeep);
+            DependencyInjection.Container.Resolve<RichText>().ResetRichEffect(editItemTexts, RichTextTagType.Depth);
             OnEndChangeTextProperty(editItemTexts, undoRedo);
         }
 

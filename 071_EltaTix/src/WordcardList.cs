@@ -173,7 +173,7 @@ namespace EltaTix
                     node.loadHandler = AttchLoadHandler(node.root);
                 }
 
-                if (newItem.downloadStatus == DownloadStatus.SUCCEED)
+                if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     node.downloadFinishIcon.gameObject.SetActive(true);
                     // _isPreview is one flag for the whole list, so it reflects the last button
@@ -187,7 +187,7 @@ namespace EltaTix
                         node.loadHandler.ShowSuccResult();
                     }
                 }
-                else if (newItem.downloadStatus == DownloadStatus.FAILED)
+                else if (newItem.downloadStatus == DownloadStatus.Error)
                 {
                     node.loadHandler.ShowFialedResult();
                 }

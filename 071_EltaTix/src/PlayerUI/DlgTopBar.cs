@@ -113,13 +113,13 @@ namespace EltaTix.PlayerUI
 
         private void OnBtnMaxmizeClick()
         {
-            WindowController.Instance.ShowWnd(WStyle.MAX);
+            WindowController.Instance.ShowWnd(WStyle.MAXSIZE);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.SoftwareTitle_MaxWindow]);
         }
 
         private void OnBtnMinimizeClick()
         {
-            WindowController.Instance.ShowWnd(WStyle.MIN);
+            WindowController.Instance.ShowWnd(WStyle.MINISIZE);
             // The start of the minimized period is recorded so that minimized time can later be
             // subtracted from usage time.
             StatisticEventImpl.Instance.MinmizeSoftWareStartTime = Time.realtimeSinceStartup; //统计最小化开始时间
@@ -151,7 +151,7 @@ namespace EltaTix.PlayerUI
             // SaveFile_BatchSaveCompeleted.
             var bSave = true;
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.EditMode)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
             {
                 if (FileManager.Instance.FileCount > 0)
                 {
@@ -189,7 +189,7 @@ namespace EltaTix.PlayerUI
         {
             // Both the maximized style and style value 0x2711 count as maximized and show the
             // restore button.
-            if (ws == WStyle.MAX || (int)ws == 0x2711)
+            if (ws == WStyle.MAXSIZE || (int)ws == 0x2711)
             {
                 _btnMaxmize.gameObject.SetActive(false);
                 _btnWindowmize.gameObject.SetActive(true);

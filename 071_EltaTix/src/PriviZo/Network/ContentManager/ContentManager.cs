@@ -51,13 +51,13 @@ namespace PriviZo.Network.ContentManager
         /// <summary>
         /// 请求主机地址
         /// </summary>
-        public static string EspHost = UrlManager.GetCsUrl(UrlManager.CsUriType.EspHost);
+        public static string EspHost = UrlManager.GetCsUrl(UrlManager.CsUriType.Esp_Host);
         /// <summary>
         /// Hosts are read once, when the type is first used. Later changes in UrlManager are not
         /// picked up.
         /// </summary>
-        public static string QuestionHost = UrlManager.GetCsUrl(UrlManager.CsUriType.QuestionHost);
-        public static string ContentHost = UrlManager.GetCsUrl(UrlManager.CsUriType.ContentHost);
+        public static string QuestionHost = UrlManager.GetCsUrl(UrlManager.CsUriType.Question_Host);
+        public static string ContentHost = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_Host);
 
         /// <summary>
         /// 自增ID  针对三维素材备用的
@@ -276,7 +276,7 @@ namespace PriviZo.Network.ContentManager
             }
             else
             {
-                urlStr = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.CoursewaresList), "", 0, 1) + GetCurrRelation();
+                urlStr = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Courseware), "", 0, 1) + GetCurrRelation();
             }
 
             GetTotalCount(EspHost, urlStr, callback);
@@ -293,7 +293,7 @@ namespace PriviZo.Network.ContentManager
                 callback?.Invoke(0);
                 return;
             }
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Ebook), teachingMatCode, "", 0, 1);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Ebooks), teachingMatCode, "", 0, 1);
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -354,7 +354,7 @@ namespace PriviZo.Network.ContentManager
                 callback?.Invoke(0);
                 return;
             }
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.BaseExercises), "", 0, 1) + GetCurrRelation();
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Question), "", 0, 1) + GetCurrRelation();
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -375,7 +375,7 @@ namespace PriviZo.Network.ContentManager
                 callback?.Invoke(0);
                 return;
             }
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.GameQuestionList), "", 0, 1) + GetCurrRelation();
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_GameQuestion), "", 0, 1) + GetCurrRelation();
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -389,7 +389,7 @@ namespace PriviZo.Network.ContentManager
             }
             // The query suffixes in these four count methods repeat those in OnLoadMediaList for
             // the same type. Keep them equal, or the count will not match the list.
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.MediaList), "$RA0101", "", 0, 1) + GetCurrRelation() + "&category_exclude=CF0002000000&custom=ppts";
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Media), "$RA0101", "", 0, 1) + GetCurrRelation() + "&category_exclude=CF0002000000&custom=ppts";
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -400,7 +400,7 @@ namespace PriviZo.Network.ContentManager
                 callback?.Invoke(0);
                 return;
             }
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.MediaList), "$RA0103", "", 0, 1) + GetCurrRelation() + "&category_exclude=$F030043,CF0002000000&custom=ppts";
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Media), "$RA0103", "", 0, 1) + GetCurrRelation() + "&category_exclude=$F030043,CF0002000000&custom=ppts";
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -411,7 +411,7 @@ namespace PriviZo.Network.ContentManager
                 callback?.Invoke(0);
                 return;
             }
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.MediaList), "$RA0104", "", 0, 1) + GetCurrRelation() + "&custom=ppts";
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Media), "$RA0104", "", 0, 1) + GetCurrRelation() + "&custom=ppts";
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -424,7 +424,7 @@ namespace PriviZo.Network.ContentManager
                 callback?.Invoke(0);
                 return;
             }
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.MediaList), "$RA0102", "", 0, 1) + GetCurrRelation() + "&custom=ppts";
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Media), "$RA0102", "", 0, 1) + GetCurrRelation() + "&custom=ppts";
             GetTotalCount(EspHost, url, callback);
         }
 
@@ -566,7 +566,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callback"></param>
         public void LoadGrade(UnityAction<string> callback)
         {
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Grade) + "k12";
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_K12_Info) + "k12";
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.Connect(callback);
         }
@@ -580,7 +580,7 @@ namespace PriviZo.Network.ContentManager
         public void LoadSubject(string grade, string pattern_path, UnityAction<string> callback)
         {
             // The path is built as the Grade base, then pattern_path, then "/", then grade.
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Grade) + pattern_path + "/" + grade;
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_K12_Info) + pattern_path + "/" + grade;
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             Debug.Log("LoadSubject->" + task.host + task.url);
             task.Connect(callback);
@@ -594,7 +594,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callback"></param>
         public void LoadPublishing(string subjectType, string pattern_path, UnityAction<string> callback)
         {
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Grade) + pattern_path + "/" + subjectType;
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_K12_Info) + pattern_path + "/" + subjectType;
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             Debug.Log("获取教材版本数据-->" + task.host + task.url);
             task.Connect(callback);
@@ -609,7 +609,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callback"></param>
         public void loadTeachingMaterialInfo(string teachingMaterialCode, string ext, UnityAction<HTTPRequest, object[]> finalEvent, UnityAction<string> callback)
         {
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.TeachingMaterial) + teachingMaterialCode + ext;
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_Tech_Mat) + teachingMaterialCode + ext;
             NetworkRequest task = new NetworkRequest(EspHost, url, TeachingMaterialInfoCallback);
             task.onRequestFinishedFinal = finalEvent;
             Debug.Log("获取教材子版本数据:" + task.host + task.url);
@@ -646,7 +646,7 @@ namespace PriviZo.Network.ContentManager
         {
             // The path is built as the Chapters base, then the material ID, then "/chapters/", the
             // chapter ID and "/subitems".
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Chapters) + teachingMaterialID + "/chapters/" + chapterID + "/subitems";
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_Chapter_Info) + teachingMaterialID + "/chapters/" + chapterID + "/subitems";
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             Debug.Log("LoadChapters:" + task.host + task.url);
             task.Connect(callback);
@@ -676,7 +676,7 @@ namespace PriviZo.Network.ContentManager
             }
             else
             {
-                url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.CoursewaresList), words, startNum, count) + GetCurrRelation(isAll);
+                url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Courseware), words, startNum, count) + GetCurrRelation(isAll);
                 url += string.IsNullOrEmpty(categoryExclude) ? "" : "&category_exclude=" + categoryExclude;
             }
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
@@ -699,7 +699,7 @@ namespace PriviZo.Network.ContentManager
         public void OnLoadEbooksList(UnityAction<string> call, string teachingMatCode, int startNum = 0, int count = 20, string words = "", bool isAll = false)
         {
             words = UnityEngine.Networking.UnityWebRequest.EscapeURL(words, System.Text.Encoding.UTF8);
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Ebook), teachingMatCode, words, startNum, count);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Ebooks), teachingMatCode, words, startNum, count);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             Debug.Log("电子教材--->" + task.host + task.url);
             task.onRequestFinishedError = CommonCallBackError;
@@ -839,7 +839,7 @@ namespace PriviZo.Network.ContentManager
             }
             // words is URL-escaped so spaces and non-ASCII text survive in the query.
             words = UnityEngine.Networking.UnityWebRequest.EscapeURL(words, System.Text.Encoding.UTF8);
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.MediaList), mediaTypeStr, words, startNum, count) + GetCurrRelation(isAll) + mediaTypeWhere;
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Media), mediaTypeStr, words, startNum, count) + GetCurrRelation(isAll) + mediaTypeWhere;
             NetworkRequest task = new NetworkRequest(EspHost, url, MediaListCallBack);
             task.onRequestFinishedError = MediaListCallBackError;
             task.Headers.Add("Content-Type", "application/json");
@@ -902,7 +902,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="call"></param>
         public void OnLoad3DModelTypeList(UnityAction<string> call)
         {
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Model3DType);
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_3DModelType);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.Connect(call);
         }
@@ -924,7 +924,7 @@ namespace PriviZo.Network.ContentManager
             // With startNum 0 and count 20 this gives "&limit=(0,20)&category=". A modelType
             // outside 0 to 3 leaves the category empty. Here words goes into the URL as given,
             // without escaping.
-            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Model3DList) + words + "&limit=(" + startNum + "," + count + ")&category=";
+            string url = UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_3DModel) + words + "&limit=(" + startNum + "," + count + ")&category=";
             switch (modelType)
             {
                 case 0:
@@ -1016,7 +1016,7 @@ namespace PriviZo.Network.ContentManager
         public void OnLoadQuestionList(UnityAction<string> call, int startNum = 0, int count = 20, string words = "", bool isAll = false)
         {
             words = UnityEngine.Networking.UnityWebRequest.EscapeURL(words, System.Text.Encoding.UTF8);
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.BaseExercises), words, startNum, count) + GetCurrRelation(isAll);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_Question), words, startNum, count) + GetCurrRelation(isAll);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.Connect(call);
             task.onRequestFinishedError = CommonCallBackError;
@@ -1034,7 +1034,7 @@ namespace PriviZo.Network.ContentManager
         public void OnLoadGameQuestionList(UnityAction<string> call, int startNum = 0, int count = 20, string words = "", bool isAll = false)
         {
             words = UnityEngine.Networking.UnityWebRequest.EscapeURL(words, System.Text.Encoding.UTF8);
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.GameQuestionList), words, startNum, count) + GetCurrRelation(isAll);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_GameQuestion), words, startNum, count) + GetCurrRelation(isAll);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.onRequestFinishedError = CommonCallBackError;
             Debug.Log("趣味习题连接:" + task.host + task.url);
@@ -1051,7 +1051,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="isAll"></param>
         public void OnLoadCoursewareTemplateList(UnityAction<string> call, int startNum = 0, int count = 20, string words = "", bool isAll = false)
         {
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.CoursewareTemplateList), words, startNum, count);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_CoursewareTemplate), words, startNum, count);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.Connect(call);
         }
@@ -1066,7 +1066,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="isAll"></param>
         public void OnLoadVRResourceList(UnityAction<string> call, int startNum = 0, int count = 20, string words = "", bool isAll = false)
         {
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.VRResourceList), words, startNum, count);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_VRResource), words, startNum, count);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.Connect(call);
         }
@@ -1080,7 +1080,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="isAll"></param>
         public void OnLoadVRCoursewareList(UnityAction<string> call, int startNum = 0, int count = 20, string words = "", bool isAll = false)
         {
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.VRCoursewareList), words, startNum, count);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_VRCourseware), words, startNum, count);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.Connect(call);
         }
@@ -1097,7 +1097,7 @@ namespace PriviZo.Network.ContentManager
         {
             // The default count of 500 fetches a whole chapter's cards in one page. words is
             // inserted unescaped.
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.WordCardList), words, startNum, count) + GetCurrRelation(isAll);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Lc_Resource_WordCard), words, startNum, count) + GetCurrRelation(isAll);
             NetworkRequest task = new NetworkRequest(EspHost, url, CommonCallback);
             task.onRequestFinishedError = CommonCallBackError;
             Debug.LogWarning("获取生字卡数据:" + task.host + task.url);
@@ -1111,7 +1111,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="call"></param>
         public void OnLoadSubjectToolInfo(string subjectToolType, string body, UnityAction<string, string> call)
         {
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.LoadSchoolSubject), subjectToolType);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Local_Resource_Subject), subjectToolType);
             // Posts body to a local service on port 3001. Args order (call, subjectToolType) is
             // read back by SubjectToolInfoCallBack.
             NetworkRequest task = new NetworkRequest("localhost:3001", url, SubjectToolInfoCallBack, HTTPMethods.Post);
@@ -1200,7 +1200,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="words"></param>
         public string OnLoadThreedAnimation(string identifier, UnityAction<string> call, int startNum = 0, int count = 20, string words = "")
         {
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.ThreedAnimation), startNum, count, identifier);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.ThreeDModelAni), startNum, count, identifier);
             // Not cached and not passed to AddTask, so StopNetworkRequest never stops this
             // request.
             NetworkRequest task = new NetworkRequest(EspHost, url, ThreeDAniCallBack);
