@@ -30,7 +30,7 @@ namespace EltaTix
         {
             if (eventinfo==null)
                 return ;
-            if(RunEnvironment.Instance.PlayModeType==PlayModeType.Normal)
+            if(RunEnvironment.Instance.PlayModeType==PlayModeType.NORMALPLAY)
             {
                 if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ShowCurrentPage,eventinfo))
                 {
@@ -38,7 +38,7 @@ namespace EltaTix
                     // Play starts from the current page even without a deck. The state moves to
                     // PlayEnter only when a file and a current page exist.
                     if (GalroRo.FileManager.Instance.CurrentFile!=null&&GalroRo.FileManager.Instance.CurrentFile.CurrentPage!=null)
-                        PPTStateManager.Instance.Transite(FSMStateEnum.PlayEnter);
+                        PPTStateManager.Instance.Transite(FSMStateEnum.Play);
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_ShiftF5]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.Delete,eventinfo))
@@ -312,7 +312,7 @@ namespace EltaTix
                     bool flag = true;
                     // Files are gathered only in Normal play mode. In any other mode, the flag
                     // stays true and the cover step runs at once.
-                    if (RunEnvironment.Instance.PlayModeType == PlayModeType.Normal)
+                    if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                     {
                         if (GalroRo.FileManager.Instance.FileCount > 0)
                         {

@@ -52,6 +52,8 @@ using UnityEngine;
 using PriviZo.InputEvent;
 using UnityEngine.UI;
 using System.Linq;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
+using MouseEventHandler = BasicOperation.MouseEventHandler;
 
 namespace EltaTix
 {
@@ -59,8 +61,8 @@ namespace EltaTix
 	{
 		private void OnMouseRightClickUp(MouseManager.ResonseInfo eventinfo)																//鼠标右键事件Listener回调函数
 		{
-			if(RunEnvironment.Instance.PlayModeType == PlayModeType.none &&
-				PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+			if(RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY &&
+				PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 			{
 				// The dieout screen effect blocks right-click entirely, before any target checks.
 				if (ScreenEffectControl.Instance.IsScreenEffectDieoutMode)
@@ -109,7 +111,7 @@ namespace EltaTix
 
 					// The outer guard already requires the editing state, so the playing branch
 					// below cannot run from this handler as written.
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing && !foregroundPreviewManager.PreviewState)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit && !foregroundPreviewManager.PreviewState)
 					{
 						DlgContextMenu menu = UIManager.Instance.Open<DlgContextMenu>();
 						List<MenuElement> menuElements = new List<MenuElement>();
@@ -144,7 +146,7 @@ namespace EltaTix
 						}
 						menu?.CreateMenu(menuElements);
 					}
-					else if (PPTStateManager.Instance.CurState == FSMStateEnum.playing)
+					else if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
 					{
 						if (!TransitionPlayControl.Instance.CheckIsPlaying())
 						{
@@ -217,7 +219,7 @@ namespace EltaTix
 				if (item != null && item is IHyperlinkInstance)
 				{
 					IHyperlinkData cursorChangeData = null;
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 					{
 						// On mouse-down, hyperlinks are considered only with Ctrl held in editing.
 						// Outside editing, cursorChangeData stays null and nothing fires on press.
@@ -233,7 +235,7 @@ namespace EltaTix
 									// On press, switch-page links fire only for the "to cited"
 									// type. Other switch-page types are left for the mouse-up
 									// handler.
-									if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchPage_To_Cited))
+									if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
 									{
 										cursorChangeData = null;
 									}
@@ -242,7 +244,7 @@ namespace EltaTix
 							else      //如果不能替换数据，则使用静态单击替换鼠标指针数据 检测静态超链接数据
 							{
 								cursorChangeData = (item as IHyperlinkInstance).GetHyperlinkData();
-								if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchPage_To_Cited))
+								if (cursorChangeData is HyperlinkSwitchPageData && !(cursorChangeData as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
 								{
 									cursorChangeData = null;
 								}
@@ -331,7 +333,7 @@ namespace EltaTix
 		{
 			// The current file is closed only in plain editing mode, never while a play mode is
 			// active.
-			if (RunEnvironment.Instance.PlayModeType == PlayModeType.none)
+			if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
 			{
 				if (FileManager.Instance.CurrentFile != null)
 				{
@@ -348,7 +350,7 @@ namespace EltaTix
 				if (item != null && item is IHyperlinkInstance)
 				{
 					IHyperlinkData cursorChangeData = null;
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 					{
 						// Unlike mouse-down, release fires hyperlinks in editing without Ctrl and
 						// for every switch-page type.
@@ -447,7 +449,7 @@ namespace EltaTix
 				}
 				else if (AIManager.Instance.IsSelected)
 				{
-					if (PPTStateManager.Instance.CurState == FSMStateEnum.editing)
+					if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
 					{
 						AIManager.Instance.EnterEdit();
 					}
@@ -512,13 +514,13 @@ namespace EltaTix
 		//scroll mouse for switch page
 		private void OnScrollPage(MouseManager.ResonseInfo eventinfo)
 		{
-			if (eventinfo.mousekey == EMouseKey.MIDDLE_BUTTON && !(eventinfo.objTarget != null && eventinfo.objTarget.layer == LayerId.UI) && ModalProxy.Instance.Count == 0)
+			if (eventinfo.mousekey == EMouseKey.Middle && !(eventinfo.objTarget != null && eventinfo.objTarget.layer == LayerId.UI) && ModalProxy.Instance.Count == 0)
 			{
 				if (!Input.GetKey(KeyCode.LeftControl) && !Input.GetKey(KeyCode.RightControl) && !Input.GetKey(KeyCode.LeftShift) && !Input.GetKey(KeyCode.RightShift))
 				{
 					if (!eventinfo.isEventEnd && !eventinfo.isEventBegin && MouseInScreen())
 					{
-						if (PPTStateManager.Instance.CurState == FSMStateEnum.playing)
+						if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
 						{
 							if (UseMouseScrolSwitchPageInPlayState)
 							{
@@ -588,7 +590,7 @@ namespace EltaTix
 		{
 			if (itemText != null && itemText.Root != null)
 			{
-				if (PPTStateManager.Instance.CurState != FSMStateEnum.playing)
+				if (PPTStateManager.Instance.CurState != FSMStateEnum.Play)
 				{
 					TextObjectInfo textObjectInfo = itemText.Root.GetComponent<TextObjectInfo>();
 					if (textObjectInfo != null)
@@ -740,7 +742,7 @@ namespace EltaTix
 					}
 					// Real form items are collected only in play mode and reported as the edit
 					// selection list.
-					if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+					if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 					{
 						if (baseInstance != null && baseInstance is ItemFormComp)
 						{
@@ -752,7 +754,7 @@ namespace EltaTix
 						}
 					}
 				}
-				if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+				if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 				{
 					FormEventManager.Instance.OnEditSelectListChange(list);
 					if (list.Count == 0)
@@ -762,7 +764,7 @@ namespace EltaTix
 				}
 				else
 				{
-					if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+					if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 					{
 						FormEventManager.Instance.OnEditSelectListChange(null);
 						FormEventManager.Instance.OnGetSelectCurrentItem(null);
@@ -810,7 +812,7 @@ namespace EltaTix
 		{
 			if (item != null)
 			{
-				if (RunEnvironment.Instance.PlayModeType == PlayModeType.play)
+				if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
 				{
 					if (item is ItemFormComp)
 					{
@@ -924,7 +926,7 @@ namespace EltaTix
 			InitUpdateLanguageDic();
 			// UpdateLanguageDic is indexed by the enum's integer value, rebuilt just above. A
 			// language missing from that dictionary throws KeyNotFoundException.
-			PriviZo.Update.UpdateManager.Instance.SetOptionW(OptionType.Language, UpdateLanguageDic[language]);
+			PriviZo.Update.UpdateManager.Instance.SetOptionW(PriviZo.Update.OptionType.NET_UPDATE_CURRENT_LANG, UpdateLanguageDic[language]);
 
 			BasicOperationModule.Instance.EnableShortcut(e.Model.EnableBasicOperationShortcut);
 

@@ -128,7 +128,7 @@ namespace EltaTix
             yield return new WaitForEndOfFrame();
 
             {
-                WinodwsRect rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle);
+                RECT rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle, 0, 0);
 
                 if (Application.platform == RuntimePlatform.WindowsEditor)
                 {
@@ -186,10 +186,10 @@ namespace EltaTix
         {
             yield return new WaitForEndOfFrame();
 
-            if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.PLAY)
+            if (SylaTec.PPTStateManager.Instance.CurState == SylaTec.FSMStateEnum.Play)
                 yield break;
 
-            WinodwsRect rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle);
+            RECT rect = Win32Tools.QueryScreenResolution(AppManager.MainWindowHandle, 0, 0);
 
             // 在windows编辑下没有这样的平台
             if (Application.platform == RuntimePlatform.WindowsEditor)
@@ -299,7 +299,7 @@ namespace EltaTix
         /// </summary>
         public void ResetEffectCams()
         {
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.EDIT)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 if (_enterCamViewCanvasComp != null)
                     _enterCamViewCanvasComp.Release();

@@ -12,6 +12,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
 
 namespace EltaTix
 {
@@ -105,7 +107,7 @@ namespace EltaTix
                 pageThumbnailPanel = _thumbnailPanel.AddComponent<PageThumbnailPanel>();
             }
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (EditControl.Instance.isEnterEdit)
                 {
@@ -148,7 +150,7 @@ namespace EltaTix
                 _rightNextPageButton.onClick.AddListener(OnNextPageEvent);
             }
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (PPTStateManager.Instance.CurState != FSMStateEnum.Play)
                 {
@@ -173,8 +175,8 @@ namespace EltaTix
             PlayControl.Instance.SwitchLeaveTailPage += Instance_SwitchLeaveTailPage;
             PlayControl.Instance.OnSwitchTailPage += OnSwitchTailPageEvent;
             PPTStateManager.Instance.OnStateTransitionChanged += OnStateTransition;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.kUp, EMouseKey.kRight, OnMouseRightClickUp);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.kScrolled, EMouseKey.kMiddle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
             PPTStateManager.Instance.OnStateTransitionChanged += Instance_OnStateTransitionChanged;
 
             MediaModuleEvent.OnItemEnterFullScreenPlayEvent.AddListener(OnVideoEnterFullScreenEvent);
@@ -196,8 +198,8 @@ namespace EltaTix
             PlayControl.Instance.SwitchLeaveTailPage -= Instance_SwitchLeaveTailPage;
             PlayControl.Instance.OnSwitchTailPage -= OnSwitchTailPageEvent;
             PPTStateManager.Instance.OnStateTransitionChanged -= OnStateTransition;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.kUp, EMouseKey.kRight, OnMouseRightClickUp);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.kScrolled, EMouseKey.kMiddle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseScrollingEventListener);//鼠标滚轮上下按键事件
             PPTStateManager.Instance.OnStateTransitionChanged -= Instance_OnStateTransitionChanged;
 
             MediaModuleEvent.OnItemEnterFullScreenPlayEvent.RemoveListener(OnVideoEnterFullScreenEvent);
@@ -296,7 +298,7 @@ namespace EltaTix
 
             if (btnPlayOverTip.gameObject.activeSelf == true)
             {
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.Editor)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                 {
                     PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
                 }
@@ -319,7 +321,7 @@ namespace EltaTix
         {
             SetPlayOverTipVisiable(false);
 
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (!string.IsNullOrEmpty(e.CurrentFile?.FileName))
                 {
@@ -335,7 +337,7 @@ namespace EltaTix
 
         private void OnBtnPlayOverClick()
         {
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Editor)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
             {
                 if (RecorderUtility.IsRecording())
                 {
@@ -466,7 +468,7 @@ namespace EltaTix
 
         private void OnMouseScrollingEventListener(MouseManager.ResonseInfo eventinfo)
         {
-            if (eventinfo.mousekey == EMouseKey.kMiddle)//和PlayControlPanel中监听没有重复
+            if (eventinfo.mousekey == EMouseKey.Middle)//和PlayControlPanel中监听没有重复
             {
                 if (eventinfo.objTarget != null && (eventinfo.objTarget == btnPlayOverTip.gameObject
                                                     || eventinfo.objTarget.transform.IsChildOf(btnPlayOverTip.transform)))
@@ -508,7 +510,7 @@ namespace EltaTix
 
         private void Instance_OnStateTransitionChanged(object sender, StateTransitionEventArgs e)
         {
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.Play)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 ShowSwitchBtn(e.CurState == FSMStateEnum.Play);
                 if (e.CurState != FSMStateEnum.Play)

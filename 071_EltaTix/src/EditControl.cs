@@ -33,6 +33,8 @@ using System;
 using static BasicOperation.SelectionManager;
 using System.Linq;
 using BasicOperation;
+using EMouseEvent = PriviZo.InputEvent.EMouseEvent;
+using EMouseKey = PriviZo.InputEvent.EMouseKey;
 
 namespace EltaTix
 {
@@ -80,8 +82,8 @@ namespace EltaTix
             KeyboardInputControl.Instance.AddResponseKeyboardTarget(OnKeyboardEventListener);
             LOParseManager.Instance.OnParsePagesInsertCompletedEvent += Instance_OnParsePagesInsertCompletedEvent;
             LOParseManager.Instance.OnParseCompletedEvent += Instance_OnParseCompletedEvent;
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseButtonUp, EMouseKey.MouseButtonRight, OnMouseRightClickUp);
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MouseScrollWheel, EMouseKey.MouseButtonMid, OnMouseMiddleScrolling);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseMiddleScrolling);
             UndoRedoManager.Instance.OnOperationAdded += Instance_OnOperationAdded;
             UndoRedoManager.Instance.OnRedoCompeleted += Instance_OnRedoCompeleted;
             UndoRedoManager.Instance.OnUndoCompeleted += Instance_OnUndoCompeleted;
@@ -99,8 +101,8 @@ namespace EltaTix
             KeyboardInputControl.Instance.RemoveResponseKeyboardTarget(OnKeyboardEventListener);
             LOParseManager.Instance.OnParsePagesInsertCompletedEvent -= Instance_OnParsePagesInsertCompletedEvent;
             LOParseManager.Instance.OnParseCompletedEvent -= Instance_OnParseCompletedEvent;
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseButtonUp, EMouseKey.MouseButtonRight, OnMouseRightClickUp);
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MouseScrollWheel, EMouseKey.MouseButtonMid, OnMouseMiddleScrolling);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Right, OnMouseRightClickUp);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Scrolling, EMouseKey.Middle, OnMouseMiddleScrolling);
             UndoRedoManager.Instance.OnOperationAdded -= Instance_OnOperationAdded;
             UndoRedoManager.Instance.OnRedoCompeleted -= Instance_OnRedoCompeleted;
             UndoRedoManager.Instance.OnUndoCompeleted -= Instance_OnUndoCompeleted;
@@ -111,7 +113,7 @@ namespace EltaTix
             // A null event is ignored. In play mode, every edit shortcut below is ignored.
             if (eventinfo != null)
             {
-                if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+                if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                 {
                     return;
                 }
@@ -334,8 +336,8 @@ namespace EltaTix
                         // Scaling both opposite handles inside one bracket changes the width on
                         // both sides and leaves a single undo step. The second argument is true in
                         // the slow variants, and the third is true to expand and false to shrink.
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, false, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, false, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -345,8 +347,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, false, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, false, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -357,8 +359,8 @@ namespace EltaTix
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
                         // Height works the same way, using the upper and lower middle handles.
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, false, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, false, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, false, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -368,8 +370,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, false, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, false, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, false, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_ShiftlDirectionKey]);
                     }
@@ -379,8 +381,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, true, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, true, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -390,8 +392,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.RightMiddle, true, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LeftMiddle, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleRight, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleLeft, true, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -401,8 +403,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, true, true);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, true, true);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, true, true);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -412,8 +414,8 @@ namespace EltaTix
                     if (ResponseKeyboard())
                     {
                         ShortcutKeysManager.Instance.shorcutControlObj.SetOldProp();
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleUp, true, false);
-                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.MiddleDown, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.UpperCenter, true, false);
+                        ShortcutKeysManager.Instance.shorcutControlObj.ScaleObj(GizmoOperateDirection.LowerCenter, true, false);
                         ShortcutKeysManager.Instance.shorcutControlObj.SetUndoRedo();
                         StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortCut_Resource_CtrlShiftlDirectionKey]);
                     }
@@ -522,7 +524,7 @@ namespace EltaTix
         private void OnMouseRightClickUp(MouseManager.ResonseInfo eventinfo)
         {
             // Play mode opens no context menus.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 return;
             }
@@ -601,7 +603,7 @@ namespace EltaTix
                                     // Opening is disabled for page-switch links unless their
                                     // switch type is URLPage. Every other kind of link data stays
                                     // openable.
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -713,7 +715,7 @@ namespace EltaTix
                                     // explicitly, and the object menus pass nothing.
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance, true));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -824,7 +826,7 @@ namespace EltaTix
                                 {
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -953,7 +955,7 @@ namespace EltaTix
                                 {
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance, false));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -1137,7 +1139,7 @@ namespace EltaTix
                                 {
                                     menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance));
                                     menuItems.Add(new MenuItemSplitLine());
-                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                    if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                     {
                                         var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                         openHyper.IsActive = false;
@@ -1367,7 +1369,7 @@ namespace EltaTix
                                     {
                                         menuItems.Add(new MenuItemHyperlink(true, hyperlinkInstance, true));
                                         menuItems.Add(new MenuItemSplitLine());
-                                        if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.URLPage))
+                                        if (hyperlinkInstance.GetHyperlinkData() is HyperlinkSwitchPageData && !(hyperlinkInstance.GetHyperlinkData() as HyperlinkSwitchPageData).SwitchPageType.Equals(HyperlinkSwitchPageType.SwitchTitlePage))
                                         {
                                             var openHyper = new MenuItemHyperlinkOpen(hyperlinkInstance);
                                             openHyper.IsActive = false;

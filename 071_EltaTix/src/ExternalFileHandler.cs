@@ -18,13 +18,13 @@ namespace EltaTix
             base.OnEnable();
             // Registration follows OnEnable and OnDisable, so a disabled handler never reacts to
             // double-clicks.
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.LocalDoubleClick, EMouseKey.LeftKey, OnDoubleClick);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnDoubleClick);
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.LocalDoubleClick, EMouseKey.LeftKey, OnDoubleClick);
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.DoubleClick, EMouseKey.Left, OnDoubleClick);
         }
         private void OnDoubleClick(MouseManager.ResonseInfo eventinfo)
         {
@@ -74,7 +74,7 @@ namespace EltaTix
         private void OnBeforeOpenFile()
         {
             // 演示环境下才关闭：demo环境下的页面打开3dpx也要关闭相关的页面
-            if(RunEnvironment.Instance.PlayModeType == PlayModeType.DemoPlayer)
+            if(RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
             {
                 if (GalroRo.FileManager.Instance.CurrentFile != null)
                 {

@@ -24,6 +24,7 @@ using GizmoKind = BasicOperation.GizmoKind;
 
 namespace EltaTix
 {
+    using SylaTec;
     [RegisterAttribute(Singleton = true)]
     public class ImageCutEditController
     {
@@ -134,7 +135,7 @@ namespace EltaTix
             ImageCutModuleEvent.OnShowAlertEvent.AddListener(OnShowAlertBox);//剪裁：提示语事件
             OperationManager.Instance.RegisterCustomGizmoEventObjectsScaleStartListener(OnGameObjectsStartScale);//物体开始缩放
             OperationManager.Instance.RegisterCustomGizmoEventObjectsScaleListener(OnScalingShapeObject);//物体缩放
-            MouseManager.Instance.AddMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.CLICK_LEFT, this.OnMouseLeftClickDown);//鼠标左键按下
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Down, EMouseKey.Left, this.OnMouseLeftClickDown);//鼠标左键按下
 
             OperationManager.Instance.RegisterCustomGizmoEventObjectsControlOverListener(OnScaleControlOver);//缩放结束
             OperationManager.Instance.RegisterCustomGizmoEventObjectsMoveEndListener(OnGizmoObjMoveEnd);//物体移动结束
@@ -279,7 +280,7 @@ namespace EltaTix
             OperationManager.Instance.RemoveCustomGizmoEventObjectsScaleListener(OnScalingShapeObject);//物体缩放
             OperationManager.Instance.RemoveCustomGizmoEventObjectsControlOverListener(OnScaleControlOver);//缩放控制器
             OperationManager.Instance.RemoveCustomGizmoEventObjectsMoveEndListener(OnGizmoObjMoveEnd);//物体移动结束
-            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.MOUSE_DOWN, EMouseKey.CLICK_LEFT, this.OnMouseLeftClickDown);//鼠标左键按下
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Down, EMouseKey.Left, this.OnMouseLeftClickDown);//鼠标左键按下
 
             FileManager.Instance.OnItemRemoved -= Instance_OnItemRemoved;//移除监听
             FileManager.Instance.OnItemCreated -= Instance_OnItemCreated;//添加监听
@@ -1900,7 +1901,7 @@ namespace EltaTix
                     float deltaY = scalSize.y - prevScale.y;
                     switch (dragDirection)
                     {
-                        case GizmoOperateDirection.TopLeft:
+                        case GizmoOperateDirection.UpperLeft:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x + 0.5f * deltaX;
@@ -1908,13 +1909,13 @@ namespace EltaTix
                                     rectResult.y = rectResult.y - 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.Top:
+                        case GizmoOperateDirection.UpperCenter:
                             {
                                 if (deltaY < 0)
                                     rectResult.y = rectResult.y - 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.TopRight:
+                        case GizmoOperateDirection.UpperRight:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x - 0.5f * deltaX;
@@ -1922,7 +1923,7 @@ namespace EltaTix
                                     rectResult.y = rectResult.y - 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.BottomLeft:
+                        case GizmoOperateDirection.LowerLeft:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x + 0.5f * deltaX;
@@ -1930,13 +1931,13 @@ namespace EltaTix
                                     rectResult.y = rectResult.y + 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.Bottom:
+                        case GizmoOperateDirection.LowerCenter:
                             {
                                 if (deltaY < 0)
                                     rectResult.y = rectResult.y + 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.BottomRight:
+                        case GizmoOperateDirection.LowerRight:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x - 0.5f * deltaX;
@@ -1944,13 +1945,13 @@ namespace EltaTix
                                     rectResult.y = rectResult.y + 0.5f * deltaY;
                                 break;
                             }
-                        case GizmoOperateDirection.Left:
+                        case GizmoOperateDirection.MiddleLeft:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x + 0.5f * deltaX;
                                 break;
                             }
-                        case GizmoOperateDirection.Right:
+                        case GizmoOperateDirection.MiddleRight:
                             {
                                 if (deltaX < 0)
                                     rectResult.x = rectResult.x - 0.5f * deltaX;
@@ -2611,7 +2612,7 @@ namespace EltaTix
             Vector3 leftTopB = new Vector3(0, -parentSizeDel.y, startPos.z);
             Vector3 rightBottomB = new Vector3(parentSizeDel.x, 0, startPos.z);
 
-            if (dragDirection == GizmoOperateDirection.TopLeft || dragDirection == GizmoOperateDirection.Left || dragDirection == GizmoOperateDirection.BottomLeft)
+            if (dragDirection == GizmoOperateDirection.UpperLeft || dragDirection == GizmoOperateDirection.MiddleLeft || dragDirection == GizmoOperateDirection.LowerLeft)
             {
                 if (startPos.x < leftBottomB.x)
                 {
@@ -2621,7 +2622,7 @@ namespace EltaTix
                 }
             }
 
-            if (dragDirection == GizmoOperateDirection.TopLeft || dragDirection == GizmoOperateDirection.Top || dragDirection == GizmoOperateDirection.TopRight)
+            if (dragDirection == GizmoOperateDirection.UpperLeft || dragDirection == GizmoOperateDirection.UpperCenter || dragDirection == GizmoOperateDirection.UpperRight)
             {
                 if (startPos.y > leftBottomB.y)
                 {
@@ -2631,7 +2632,7 @@ namespace EltaTix
                 }
             }
 
-            if (dragDirection == GizmoOperateDirection.TopRight || dragDirection == GizmoOperateDirection.Right || dragDirection == GizmoOperateDirection.BottomRight)
+            if (dragDirection == GizmoOperateDirection.UpperRight || dragDirection == GizmoOperateDirection.MiddleRight || dragDirection == GizmoOperateDirection.LowerRight)
             {
                 if (RightTop.x > rightBottomB.x)
                 {
@@ -2641,7 +2642,7 @@ namespace EltaTix
                 }
             }
 
-            if (dragDirection == GizmoOperateDirection.BottomRight || dragDirection == GizmoOperateDirection.Bottom || dragDirection == GizmoOperateDirection.BottomLeft)
+            if (dragDirection == GizmoOperateDirection.LowerRight || dragDirection == GizmoOperateDirection.LowerCenter || dragDirection == GizmoOperateDirection.LowerLeft)
             {
                 if (leftBottom.y < leftTopB.y)
                 {
@@ -2684,10 +2685,10 @@ namespace EltaTix
                         break;
                 }
             }
-            if (dragDirection == GizmoOperateDirection.TopRight ||
-                dragDirection == GizmoOperateDirection.BottomRight ||
-                dragDirection == GizmoOperateDirection.BottomLeft ||
-                dragDirection == GizmoOperateDirection.TopLeft)
+            if (dragDirection == GizmoOperateDirection.UpperRight ||
+                dragDirection == GizmoOperateDirection.LowerRight ||
+                dragDirection == GizmoOperateDirection.LowerLeft ||
+                dragDirection == GizmoOperateDirection.UpperLeft)
             {
                 if (prop != -1)
                 {
@@ -2712,7 +2713,7 @@ namespace EltaTix
 
                     float deltaW = rectArea.width - w;
                     float deltaH = rectArea.height - h;
-                    if (dragDirection == GizmoOperateDirection.BottomLeft || dragDirection == GizmoOperateDirection.TopLeft)
+                    if (dragDirection == GizmoOperateDirection.LowerLeft || dragDirection == GizmoOperateDirection.UpperLeft)
                     {
                         rectArea.x += 0.5f * deltaW;
                     }
@@ -2721,7 +2722,7 @@ namespace EltaTix
                         rectArea.x -= 0.5f * deltaW;
                     }
 
-                    if (dragDirection == GizmoOperateDirection.BottomLeft || dragDirection == GizmoOperateDirection.BottomRight)
+                    if (dragDirection == GizmoOperateDirection.LowerLeft || dragDirection == GizmoOperateDirection.LowerRight)
                     {
                         rectArea.y += 0.5f * deltaH;
                     }

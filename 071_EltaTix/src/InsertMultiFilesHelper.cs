@@ -16,6 +16,7 @@ using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;
 using UnityEngine;
 using UnityEngine.UI;
+using ImageLoader = PriviZo.MediaComponent.ImageLoader;
 namespace EltaTix
 {
    
@@ -69,7 +70,7 @@ namespace EltaTix
                         {
                             // Non-presentation files are inserted only in edit mode and are
                             // ignored otherwise.
-                            if (RunEnvironment.Instance.PlayModeType == PlayModeType.EditMode)
+                            if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                             {
                                 listItemFiles.Add(path);
                             }

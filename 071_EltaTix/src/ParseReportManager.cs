@@ -184,13 +184,13 @@ namespace EltaTix
             // transition.
             switch (e.CurState)
             {
-                case FSMStateEnum.EDIT:
+                case FSMStateEnum.Edit:
                     {
                         _editModelCallback?.Invoke();
                         _editModelCallback = null;
                         break;
                     }
-                case FSMStateEnum.PLAY:
+                case FSMStateEnum.Play:
                     {
                         break;
                     }
@@ -201,7 +201,7 @@ namespace EltaTix
         {
             // Nothing is queued in play mode, so the tip never appears there even after returning
             // to edit.
-            if (RunEnvironment.Instance.PlayModeType == PlayModeType.PlayMode)
+            if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER)
                 return;
             // Opening is deferred because the tip should only exist in EDIT state; from other
             // states it waits for OnStateTransitionEvent.
@@ -229,7 +229,7 @@ namespace EltaTix
             };
 
             // Already in EDIT, no transition will come, so the callback runs now.
-            if (PPTStateManager.Instance.CurState == FSMStateEnum.EDIT)
+            if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
                 _editModelCallback?.Invoke();
                 _editModelCallback = null;

@@ -18,6 +18,8 @@ using PriviZo.ThreeDChart;
 using EffectBackGround;
 using PriviZo.ActionComponent;
 using PriviZo.Snapshot;
+using CameraManager = SylaTec.CameraManager;
+using MathfHelper = PriviZo.FlyingText3D.MathfHelper;
 
 namespace EltaTix
 {
@@ -449,7 +451,7 @@ namespace EltaTix
                         // input.
                         if (isFind)
                         {
-                            input.RemoveInputRichTag(RichTextTagType.FontFamily);
+                            input.RemoveInputRichTag(RichTextTagType.FontType);
                         }
                     }
                 }

@@ -10,6 +10,7 @@ using SylaTec;
 using UnityEngine;
 using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
 using PrevScaleInfo = PriviZo.ShapeComponent.PrevScaleInfo;
+using CursorManager = EltaTix.CursorSystem.CursorManager;
 
 namespace EltaTix {
     /// <summary>
@@ -146,7 +147,7 @@ namespace EltaTix {
             base.OnPointerEnterPrecisely(eventData);
             // Editing needs selection box lines drawn and must be off in move state;
             // OnStateTransition keeps this flag current while the pointer stays over the item.
-            _isCanEditText = SelectionManager.Instance.ISDrawBoxLineEnabled && PPTStateManager.Instance.CurState != FSMStateEnum.StateMove;
+            _isCanEditText = SelectionManager.Instance.ISDrawBoxLineEnabled && PPTStateManager.Instance.CurState != FSMStateEnum.Play;
         }
 
         public override void OnPointerExitPrecisely(UnityEngine.EventSystems.PointerEventData eventData) {
@@ -314,14 +315,14 @@ namespace EltaTix {
                     }
                     // isX tells AutoAdjustBorder which side stays fixed; only Down counts as the
                     // negative side here.
-                    isX = operateDirection != GizmoOperateDirection.Down;
+                    isX = operateDirection != GizmoOperateDirection.LowerCenter;
                     if (textObjectInfo.GetTextBoxHeight() < maxLineLength) {
                         textObjectInfo.height = maxLineLength + itemText.Padding.Vertical;
                         boxWidthOrHei = textObjectInfo.height - itemText.Height;
                         itemText.Height = textObjectInfo.height;
-                        if (operateDirection == GizmoOperateDirection.Up ||
-                            operateDirection == GizmoOperateDirection.LeftBottom ||
-                            operateDirection == GizmoOperateDirection.RightBottom) {
+                        if (operateDirection == GizmoOperateDirection.UpperCenter ||
+                            operateDirection == GizmoOperateDirection.LowerLeft ||
+                            operateDirection == GizmoOperateDirection.LowerRight) {
                             fix = -1;
                         }
                     }
@@ -330,14 +331,14 @@ namespace EltaTix {
                         maxLineLength = itemText.MinSize.x - itemText.Padding.Horizontal;
                     }
                     // Only Left counts as the negative side for horizontal text.
-                    isX = operateDirection != GizmoOperateDirection.Left;
+                    isX = operateDirection != GizmoOperateDirection.MiddleLeft;
                     if (textObjectInfo.GetTextBoxWidth() < maxLineLength) {
                         textObjectInfo.width = maxLineLength + itemText.Padding.Horizontal;
                         boxWidthOrHei = textObjectInfo.width - itemText.Width;
                         itemText.Width = textObjectInfo.width;
-                        if (operateDirection == GizmoOperateDirection.Right ||
-                            operateDirection == GizmoOperateDirection.RightTop ||
-                            operateDirection == GizmoOperateDirection.RightBottom) {
+                        if (operateDirection == GizmoOperateDirection.MiddleRight ||
+                            operateDirection == GizmoOperateDirection.UpperRight ||
+                            operateDirection == GizmoOperateDirection.LowerRight) {
                             fix = -1;
                         }
                     }
@@ -422,7 +423,7 @@ namespace EltaTix {
         /// Editing is only possible in selection state and only while box lines are drawn.
         /// </summary>
         private void OnStateTransition(object sender, StateTransitionEventArgs e) {
-            if (e.CurState == FSMStateEnum.StateSelection) {
+            if (e.CurState == FSMStateEnum.Edit) {
                 _isCanEditText = SelectionManager.Instance.ISDrawBoxLineEnabled;
             } else {
                 _isCanEditText = false;
