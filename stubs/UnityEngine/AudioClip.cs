@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         private int _samples;
         private int _frequency;
+        private float[] _data;
 
         public float length { get { return _frequency > 0 ? (float)_samples / _frequency : 0f; } }
 
@@ -18,6 +19,21 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback)
         {
             return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
+        }
+
+        /// <summary>Keeps the samples (channels interleaved) from offsetSamples on; nothing plays them.</summary>
+        public bool SetData(float[] data, int offsetSamples)
+        {
+            if (data == null || offsetSamples < 0)
+            {
+                return false;
+            }
+            if (_data == null || _data.Length < offsetSamples + data.Length)
+            {
+                Array.Resize(ref _data, offsetSamples + data.Length);
+            }
+            Array.Copy(data, 0, _data, offsetSamples, data.Length);
+            return true;
         }
 
         /// <summary>The clip a downloaded file holds, named after it; an unreadable file gives an empty clip.</summary>

@@ -6,7 +6,7 @@ namespace AIAssistant
     /// <summary>
     /// Fetches one stored object by component ID and object ID and hands the reply to onGetMessage.
     /// </summary>
-    public class ObjectStoreManager : Singleton<ObjectStoreManager>
+    public class ObjectStoreManager : DaldeTro.Common.Singleton<ObjectStoreManager>
     {
         public System.Action<string> onGetMessage;
         string strComponent_id;     //组件ID
