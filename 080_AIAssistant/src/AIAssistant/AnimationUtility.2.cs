@@ -600,7 +600,7 @@ namespace AIAssistant
 
             Action<string> load = (path) =>
             {
-                GarreLor.ResFactory.Instance.LoadResByPath(GarreLor.LoaderResType.TYPE_ANIMATIONCLIP, path, (GarreLor.ResLoaderData data) => {
+                GarreLor.ResFactory.Instance.LoadResByPath(GarreLor.LoaderResType.Animation, path, (GarreLor.ResLoaderData data) => {
                     if (string.IsNullOrEmpty(data.errorMsg))
                     {
                         AnimationClip ac = data.Get() as AnimationClip;

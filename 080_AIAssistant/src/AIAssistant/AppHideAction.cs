@@ -72,7 +72,7 @@ namespace AIAssistant
 			{
 				// A SpeekAction already in the command is reused and leaveSpeech is not added.
 				// That action gets the leave animation only if it has none.
-				if (command.ContainsAction<SpeekAction>(ref speekAction)) 
+				if (command.ContainsAction<SpeekAction>(out speekAction)) 
 				{
 					if (speekAction.animationAction == null && !string.IsNullOrEmpty(leaveAnim)) 
 					{
@@ -104,10 +104,10 @@ namespace AIAssistant
 				// AnimationAction. If a SpeekAction exists, the animation goes onto it instead of
 				// being added alone.
 				AnimationAction animAction = null;
-				if (!command.ContainsAction<AnimationAction>(ref animAction))
+				if (!command.ContainsAction<AnimationAction>(out animAction))
 				{
 					SpeekAction speechAction = null;
-					command.ContainsAction<SpeekAction>(ref speechAction);
+					command.ContainsAction<SpeekAction>(out speechAction);
 					if (speechAction == null) 
 					{
 						animAction = new AnimationAction (leaveAnim, "-1", 1);

@@ -40,7 +40,7 @@ namespace AIAssistant
         {
             // An existing SpeekAction is reused and greetText is ignored. It gets the entrance
             // animation only if it has none.
-            if (command.ContainsAction<SpeekAction>(ref speekAction))
+            if (command.ContainsAction<SpeekAction>(out speekAction))
             {
                 if (speekAction.animationAction == null)
                 {
@@ -73,7 +73,7 @@ namespace AIAssistant
                     // An empty greeting gives an animation-only command, unless the command
                     // already has an AnimationAction.
                     AnimationAction animAction = null;
-                    if (!command.ContainsAction<AnimationAction>(ref animAction))
+                    if (!command.ContainsAction<AnimationAction>(out animAction))
                     {
                         animAction = new AnimationAction(showAnim, "-1", 1);
                         command.AddAction(animAction);

@@ -263,7 +263,7 @@ namespace AIAssistant
             {
                 string pathAnimator = UnityEngine.Application.streamingAssetsPath + @"\ThirdPlugins\AIAssistant\AssetBundle\Windows";
                 string bundleNameAnimator = "normalanimatorcontroller";
-                if (characterData.CharacterPluginType == CharacterPluginEnum.Character2_0)
+                if (characterData.CharacterPluginType == CharacterPluginEnum.CHARACTERPLUGIN_2)
                 {
                     if(!characterData.Url.Equals("60b10226-6ad4-4c42-87fd-0476426782b8"))
                     bundleNameAnimator = "character2.0ab";

@@ -323,7 +323,7 @@ namespace AIAssistant
         {
             string strUrl = "";
             int pluginType = dataCharacter.GetPluginType();
-            if (pluginType == (int)CharacterPluginEnum.Character2_0)
+            if (pluginType == (int)CharacterPluginEnum.CHARACTERPLUGIN_2)
             {
                 if (dataCharacter.GetSex() == 1)
                     strUrl = "common_character20_male";

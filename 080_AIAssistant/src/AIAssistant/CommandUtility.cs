@@ -61,7 +61,7 @@ namespace AIAssistant
                 // When a command holds both a speech and an expression, both are replaced by one
                 // master/slave node, with the speech passed first. The node is added after the
                 // remaining actions.
-                if (command.ContainsAction(ref speekAction) && command.ContainsAction(ref expressionAction))
+                if (command.ContainsAction(out speekAction) && command.ContainsAction(out expressionAction))
                 {
                     MasterSlaveNodeAction masterSlaveNode = new MasterSlaveNodeAction(speekAction, expressionAction);
                     command.RemoveActionCoroutine(speekAction);
@@ -257,7 +257,7 @@ namespace AIAssistant
                     SpeekAction speekAction = null;
                     // If a speech was parsed earlier, the animation is attached to it instead of
                     // becoming a separate action, replacing any animation the speech held.
-                    if (command.ContainsAction(ref speekAction))
+                    if (command.ContainsAction(out speekAction))
                     {
                         speekAction.animationAction = new AnimationAction(name, type, loopTime);
                     }

@@ -89,7 +89,7 @@ namespace AIAssistant
         public void BuildCommand(ref MessageCommand command)
         {
             SpeekAction speekAction = null;
-            if (!command.ContainsAction<SpeekAction>(ref speekAction))
+            if (!command.ContainsAction<SpeekAction>(out speekAction))
             {
             }
             else

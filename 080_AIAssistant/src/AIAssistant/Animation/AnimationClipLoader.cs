@@ -24,7 +24,7 @@ namespace AIAssistant.Animation
             {
                 Action<string> load = (path) =>
                 {
-                    ResFactory.Instance.LoadResByPath(LoaderResType.LOADER_RESTYPE_ANIMATIONCLIP, path,
+                    ResFactory.Instance.LoadResByPath(LoaderResType.Animation, path,
                         (downloadInfo) =>
                         {
                             if (string.IsNullOrEmpty(downloadInfo.errorMsg))
