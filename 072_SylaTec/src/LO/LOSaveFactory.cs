@@ -281,7 +281,7 @@ namespace SylaTec.LO
         }
 
         /// <summary>
-        /// Layout: "RESOURCE_TAG ", a 4-byte big-endian JSON length, two spaces, the JSON header,
+        /// Appended after the page picture: "RESOURCE_TAG ", a 4-byte big-endian JSON length, two spaces, the JSON header,
         /// serializedData, then each resource file in the same order as its header entry. Readers
         /// split the payload using the data_length values in sequence.
         /// </summary>
@@ -289,7 +289,7 @@ namespace SylaTec.LO
         {
             try
             {
-                using (var fs = new FileStream(imagePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                using (var fs = new FileStream(imagePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
                 {
                     using (var writer = new BinaryWriter(fs))
                     {
