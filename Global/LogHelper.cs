@@ -44,8 +44,9 @@ public class LogHelper
     /// <summary>
     /// A timing line, as JSON: the module, class, method and description given, and the time span.
     /// </summary>
-    public static void Log(string moduleName, string className, string methodName, string desc, float timeSpan, LogType logType = LogType.Info)
+    public static void Log(string moduleName, string className, string methodName, string desc = null, float duration = 0f, LogType logType = LogType.Info)
     {
+        float timeSpan = duration;
         StringBuilder json = new StringBuilder("{");
         AppendField(json, "Module", moduleName);
         AppendField(json, "Class", className);
@@ -53,6 +54,12 @@ public class LogHelper
         AppendField(json, "Desc", desc);
         json.AppendFormat("\"TimeSpan\":\"{0}\"}}", timeSpan);
         Write(logType, json.ToString());
+    }
+
+    /// <summary>A timing line of a class's method: the time it took since realtimeSinceStartup was taken, and a message.</summary>
+    public static void Log(string className, string funcName, float realtimeSinceStartup, string message = null)
+    {
+        Log(null, className, funcName, message, realtimeSinceStartup);
     }
 
     public static void LogError(Exception e, string message = "")

@@ -171,7 +171,9 @@ namespace GarreLor
         /// Success and Failded are both terminal states.
         /// </summary>
         Success,    //结束
-        Failded    //结束
+        Failded,    //结束
+        /// <summary>The resource may not be downloaded (072's download works end on it as on the terminal states).</summary>
+        LIMITED
     }
 
     /// <summary>

@@ -1398,7 +1398,7 @@ namespace GarreLor
         /// 根据任务ID 停止下载
         /// </summary>
         /// <param name="taskID">要停止的任务ID</param>
-        public void DownloadTaskStop(string taskID, System.Action<bool> stopSuccessAction)
+        public void DownloadTaskStop(string taskID, System.Action<bool> stopSuccessAction = null)
         {
             // An empty id reports false to the callback and never reaches the queue.
             if (string.IsNullOrEmpty(taskID))
@@ -1417,7 +1417,7 @@ namespace GarreLor
         /// 暂停下载
         /// </summary>
         /// <param name="taskID">要暂停的任务ID</param>
-        public void DownloadTaskPause(string taskID, Action<bool> pauseSuccessAction)
+        public void DownloadTaskPause(string taskID, Action<bool> pauseSuccessAction = null)
         {
             if (string.IsNullOrEmpty(taskID))
             {
@@ -1435,7 +1435,7 @@ namespace GarreLor
         /// 继续下载
         /// 只有暂停下载之后资源才可以继续下载
         /// </summary>
-        public void DownloadTaskContinue(string taskID, GetDataFinished finished, Action<ProgressData> callbask)
+        public void DownloadTaskContinue(string taskID, GetDataFinished finished, Action<ProgressData> callbask = null)
         {
             // With an empty id, the progress callback gets a blank ProgressData and finished gets
             // a ContinueDatas with the error set.

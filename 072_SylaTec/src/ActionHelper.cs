@@ -346,19 +346,19 @@ namespace SylaTec
                     case ActionSpeedType.Fast:
                         speed = 10;
                         break;
-                    case ActionSpeedType.Norml:
+                    case ActionSpeedType.Normal:
                         speed = 5;
                         break;
-                    case ActionSpeedType.Slowly:
+                    case ActionSpeedType.Slow:
                         speed = 3;
                         break;
-                    case ActionSpeedType.VerySlowly:
+                    case ActionSpeedType.LittleSlow:
                         speed = 2;
                         break;
-                    case ActionSpeedType.ExtremelySlow:
+                    case ActionSpeedType.VerySlow:
                         speed = 1;
                         break;
-                    case ActionSpeedType.Lethargic:
+                    case ActionSpeedType.VeryVerySlow:
                         speed = 0.5f;
                         break;
                 }

@@ -57,9 +57,9 @@ namespace SylaTec
                 Status = status;
                 // ERROR and LIMITED end the work the same way FINISHED does; the queue reports
                 // success only for FINISHED.
-                if (Status == ResDownloadStatus.ERROR
+                if (Status == ResDownloadStatus.Failded
                     || Status == ResDownloadStatus.LIMITED
-                    || Status == ResDownloadStatus.FINISHED)
+                    || Status == ResDownloadStatus.Success)
                 {
                     Complete();
                 }

@@ -138,7 +138,7 @@ namespace SylaTec
                         {
                             // Success means FINISHED only. ERROR and LIMITED are reported as
                             // false.
-                            callback(result.Guid, result.Status==ResDownloadStatus.FINISHED);
+                            callback(result.Guid, result.Status==ResDownloadStatus.Success);
                         }
                     }
                     catch (Exception e)

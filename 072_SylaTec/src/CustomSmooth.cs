@@ -181,7 +181,7 @@ namespace SylaTec
 
             FileManager.Instance.CurrentFile.CurrentPage.SetActive(true);
             // Playing backwards doubles the step, so the base effect advances twice as fast.
-            _deltaTime = back ? Time.fixedDeltaTime * 2 : Time.fixedDeltaTime;
+            fixedDeltaTime = back ? Time.fixedDeltaTime * 2 : Time.fixedDeltaTime;
             _smoothEffectManager.Back = back;
             base.Play(back);
             _bPlay = true;

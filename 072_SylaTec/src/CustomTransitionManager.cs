@@ -320,7 +320,7 @@ namespace SylaTec
         /// </summary>
         private void OnTransEffectMid()
         {
-            if (TransitionEffectComponent.Instance.EffectMgr.CurEffectType == (int)EffectType.Rad)
+            if (TransitionEffectComponent.Instance.EffectMgr.CurEffectType == EffectType.ST_CamRadialBlurEffect)
             {
                 _lastPageInstance.Root.SetActive(false);
                 _currPageInstance.Root.SetActive(true);

@@ -39,8 +39,8 @@ namespace SylaTec
                     switch (textDirection)
                     {
                         case TextDirection.Vertical:
-                        case TextDirection.Stacked:
-                        case TextDirection.Downward:
+                        case TextDirection.Accumulation:
+                        case TextDirection.Rotate90:
                             init = 90 - angle;
                             offset += -textWidth * 0.5f;
                             break;
@@ -54,8 +54,8 @@ namespace SylaTec
                     switch (textDirection)
                     {
                         case TextDirection.Vertical:
-                        case TextDirection.Stacked:
-                        case TextDirection.Downward:
+                        case TextDirection.Accumulation:
+                        case TextDirection.Rotate90:
                             init = 90;
                             offset += textWidth * 0.5f;
                             break;
@@ -95,7 +95,7 @@ namespace SylaTec
                 {
                     switch (textDirection)
                     {
-                        case TextDirection.Default:
+                        case TextDirection.Horizontal:
                         default:
                             // dif is the vertex's place across the width in 0..1 from leftX; 1-dif
                             // makes the left edge land at angle+init and the right edge at init.
@@ -111,7 +111,7 @@ namespace SylaTec
                                     // original depth, so the middle of the text does not move.
                                     vertices[j].z = oris[j].z + posDif.y - spent;
                                     break;
-                                case BlendDirection.Backward:
+                                case BlendDirection.Back:
                                     vertices[j].x = posDif.x + offset;
                                     vertices[j].y = oris[j].y;
                                     vertices[j].z = oris[j].z - posDif.y + spent;
@@ -129,8 +129,8 @@ namespace SylaTec
                             }
                             break;
                         case TextDirection.Vertical:
-                        case TextDirection.Stacked:
-                        case TextDirection.Downward:
+                        case TextDirection.Accumulation:
+                        case TextDirection.Rotate90:
                             // For vertical layouts the position is measured along y, so the arc's
                             // x is written into y.
                             dif = 1 - Mathf.Abs((oris[j].y + leftX) * factor);
@@ -143,7 +143,7 @@ namespace SylaTec
                                     vertices[j].y = posDif.x + offset;
                                     vertices[j].z = oris[j].z + posDif.y - spent;
                                     break;
-                                case BlendDirection.Backward:
+                                case BlendDirection.Back:
                                     vertices[j].x = oris[j].x;
                                     vertices[j].y = posDif.x + offset;
                                     vertices[j].z = oris[j].z - posDif.y + spent;
@@ -160,7 +160,7 @@ namespace SylaTec
                                     break;
                             }
                             break;
-                        case TextDirection.Up:
+                        case TextDirection.Rotate270:
                             dif = 1 - Mathf.Abs((oris[j].y + leftX) * factor);
                             angleRad = ((1 - dif) * angle + init) * Mathf.Deg2Rad;
                             posDif = new Vector2(Mathf.Cos(angleRad) * spent, Mathf.Sin(angleRad) * spent);
@@ -171,7 +171,7 @@ namespace SylaTec
                                     vertices[j].y = posDif.x + offset;
                                     vertices[j].z = oris[j].z + posDif.y - spent;
                                     break;
-                                case BlendDirection.Backward:
+                                case BlendDirection.Back:
                                     vertices[j].x = oris[j].x;
                                     vertices[j].y = posDif.x + offset;
                                     vertices[j].z = oris[j].z - posDif.y + spent;

@@ -10,6 +10,14 @@ namespace SylaTec
     /// </summary>
     public static class ExtensionMethod
     {
+        /// <summary>
+        /// A new list holding the same elements.
+        /// </summary>
+        public static System.Collections.Generic.List<T> Clone<T>(this System.Collections.Generic.List<T> list)
+        {
+            return new System.Collections.Generic.List<T>(list);
+        }
+
         #region Transform拓展方法
 
         /// <summary>

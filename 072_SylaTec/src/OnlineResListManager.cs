@@ -83,7 +83,7 @@ namespace SylaTec
             // so waiting callers get no notification.
             if (!string.IsNullOrEmpty(AccessToken) && !string.IsNullOrEmpty(MacKey))
             {
-                Authentication.InitAuthorization(AccessToken, MacKey, LoginTime, DateTime.Now);
+                NorriFen.Authorization.Instance.Init(AccessToken, MacKey, LoginTime, DateTime.Now);
                 ResClassifyComponent.Instance.Init((bool finished) =>
                 {
                     if (!finished)

@@ -117,7 +117,7 @@ namespace SylaTec
                         ItemAudio itemAudio = pageItems[i] as ItemAudio;
                         if (itemAudio.ItemDataAudio.Id == actionData.itemId)
                         {
-                            if (itemAudio.StartType == AudioStartType.Auto && actionData.groupId == 1)
+                            if (itemAudio.StartType == AudioStartType.auto && actionData.groupId == 1)
                             {
                                 itemAudio.Pause();
                             }

@@ -121,7 +121,7 @@ namespace SylaTec
         /// </summary>
         private void Instance_OnModelEventImport(object sender, ModelEventArgs e)
         {
-            if (e.ImportType == ImportTypeEnum.End)
+            if (e.ImportType == ImportTypeEnum.Success)
             {
                 if (e.Item != null)
                 {

@@ -350,7 +350,7 @@ namespace SylaTec
                         {
                             // A local bundle is downloaded again only when the resource factory
                             // reports an update; otherwise the cached file is loaded.
-                            ResFactory.Instance.CheckResIsNeedUpdate(new BasicModel(sceneData.Guid, LODValue.normal, ResStyle.pc, FileCategory.scene3d), (isExist =>
+                            ResFactory.Instance.CheckResIsNeedUpdate(new BasicModel(sceneData.Guid, LODValue.LOD0, ResStyle.NONE, FileCategory.UNITY_PACKAGE), (isExist =>
                             {
                                 if (isExist)
                                 {
@@ -494,7 +494,7 @@ namespace SylaTec
                     string path = ResFactory.Instance.GetFilePathByResourceId(guid, "", "", "");
                     if (File.Exists(path))
                     {
-                        ResFactory.Instance.CheckResIsNeedUpdate(new BasicModel(guid, LODValue.normal, ResStyle.pc, FileCategory.scene3d), (isExist =>
+                        ResFactory.Instance.CheckResIsNeedUpdate(new BasicModel(guid, LODValue.LOD0, ResStyle.NONE, FileCategory.UNITY_PACKAGE), (isExist =>
                         {
                             if (isExist)
                             {
@@ -596,7 +596,7 @@ namespace SylaTec
             localGuids.ForEach((data =>
             {
                 string guid = data.Guid;
-                ResFactory.Instance.CheckResIsNeedUpdate(new BasicModel(guid, LODValue.normal, ResStyle.pc, FileCategory.scene3d), (isExist =>
+                ResFactory.Instance.CheckResIsNeedUpdate(new BasicModel(guid, LODValue.LOD0, ResStyle.NONE, FileCategory.UNITY_PACKAGE), (isExist =>
                 {
                     if(isExist)
                     {

@@ -301,7 +301,7 @@ namespace SylaTec
             _assetBundleDownloadWorkQueue.AddWorkListener(guid, finishCallback, progressCallback);
         }
 
-        public void DownloadAssetBundle(string guid, int order, Action<string, bool> finishCallback, Action<string, float> progressCallback)
+        public void DownloadAssetBundle(string guid, int order, Action<string, bool> finishCallback = null, Action<string, float> progressCallback = null)
         {
             _assetBundleDownloadWorkQueue.CreateWork(guid, order, finishCallback, progressCallback);
         }

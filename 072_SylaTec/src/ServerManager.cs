@@ -69,7 +69,7 @@ namespace SylaTec
         /// <param name="sceneId"></param>
         /// <param name="times"></param>
         /// <param name="callback"></param>
-        public void AddSceneUsedTimes(string sceneId, int times, Action<bool, string> callback)
+        public void AddSceneUsedTimes(string sceneId, int times = 1, Action<bool, string> callback = null)
         {
             var data = new JObject
             {

@@ -52,14 +52,14 @@ namespace SylaTec
                 {
                     // These two styles must return a bool, because the stop handler casts
                     // beforeEffectValue straight to bool for them.
-                    if (textEffectStyle == TextEffectStyle.中间线 || textEffectStyle == TextEffectStyle.下划线)
+                    if (textEffectStyle == TextEffectStyle.TextFontBold || textEffectStyle == TextEffectStyle.TextFontItalic)
                     {
-                        if (textEffectStyle == TextEffectStyle.中间线)
+                        if (textEffectStyle == TextEffectStyle.TextFontBold)
                             tempInfo = text.itemDataText.RichInfo.isBold;
                         else
                             tempInfo = text.itemDataText.RichInfo.isItalic;
                     }
-                    else if (textEffectStyle == TextEffectStyle.文字样式)
+                    else if (textEffectStyle == TextEffectStyle.TextFontStyle)
                     {
                         tempInfo = text.itemDataText.RichInfo.fontFamilyName;
                     }
@@ -94,9 +94,9 @@ namespace SylaTec
                     {
                         // The range 0..Text.Length covers the whole text in the chosen paragraphs;
                         // value must be non-null, since ToString is called on it.
-                        case TextEffectStyle.中间线: SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.删除线, value.ToString(), 0, text.Text.Length); break;
-                        case TextEffectStyle.下划线: SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.下划线, value.ToString(), 0, text.Text.Length); break;
-                        case TextEffectStyle.文字样式: SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.字体, value.ToString(), 0, text.Text.Length); break;
+                        case TextEffectStyle.TextFontBold: SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.Bold, value.ToString(), 0, text.Text.Length); break;
+                        case TextEffectStyle.TextFontItalic: SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.Italic, value.ToString(), 0, text.Text.Length); break;
+                        case TextEffectStyle.TextFontStyle: SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.FontType, value.ToString(), 0, text.Text.Length); break;
                     }
                     // The change only shows once the text is rebuilt, so this must run after the
                     // rich info is edited.
@@ -125,12 +125,12 @@ namespace SylaTec
 
                     switch (_curRunEffectStyle)
                     {
-                        case TextEffectStyle.中间线:
+                        case TextEffectStyle.TextFontBold:
                             // A true previous value re-applies the tag through the shared helper;
                             // otherwise the flag is cleared per character across the same
                             // whole-text range.
                             if ((bool)beforeEffectValue == true)
-                                SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.删除线, "true", 0, text.Text.Length);
+                                SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.Bold, "true", 0, text.Text.Length);
                             else
                             {
                                 var charInfos = ParagraphHelper.GetRangeCharInfos(objs, 0, text.Text.Length);
@@ -140,9 +140,9 @@ namespace SylaTec
                                 }
                             }
                             break;
-                        case TextEffectStyle.下划线:
+                        case TextEffectStyle.TextFontItalic:
                             if ((bool)beforeEffectValue == true)
-                                SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.下划线, "true", 0, text.Text.Length);
+                                SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.Italic, "true", 0, text.Text.Length);
                             else
                             {
 
@@ -153,10 +153,10 @@ namespace SylaTec
                                 }
                             }
                             break;
-                        case TextEffectStyle.文字样式:
+                        case TextEffectStyle.TextFontStyle:
                             // Restores the captured font family name, so beforeEffectValue must
                             // not be null for this style.
-                            SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.字体, beforeEffectValue.ToString(), 0, text.Text.Length);
+                            SelectionRichEffect.SetSelectionRichEffect(objs, RichTextTagType.FontType, beforeEffectValue.ToString(), 0, text.Text.Length);
                             break;
                     }
                     text.UpdateText(false, true);
@@ -174,7 +174,7 @@ namespace SylaTec
                 ItemText text = GalroRo.FileManager.Instance.GetItem(textObj) as ItemText;
                 if (text != null)
                 {
-                    SelectionRichEffect.SetSelectionRichEffect(text.ParagraphInfo, RichTextTagType.字体大小, textFontSize.ToString(), 0, text.Text.Length);
+                    SelectionRichEffect.SetSelectionRichEffect(text.ParagraphInfo, RichTextTagType.Size, textFontSize.ToString(), 0, text.Text.Length);
                     text.UpdateText(false, true);
                 }
             }

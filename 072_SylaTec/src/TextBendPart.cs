@@ -31,7 +31,7 @@ namespace SylaTec
                     if (lineInfo != null)
                     {
                         float adjustAlignOffset = 0;
-                        if (textInfo.textDirection == TextDirection.Downward)
+                        if (textInfo.textDirection == TextDirection.Rotate90)
                         {
                             // Downward text is centred in a cell 1.25 times the tallest line
                             // height.

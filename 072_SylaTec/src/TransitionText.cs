@@ -234,8 +234,8 @@ namespace SylaTec
                 bool hideToTran = true;
 
                 // Word art other than NONE and WORD_UNDERLINE counts as a background on the word.
-                bool fromWordHasBG = fromWordRelevantTran.Key.wordArtType != WordArtType.NONE && fromWordRelevantTran.Key.wordArtType != WordArtType.WORD_UNDERLINE;
-                bool toWordHasBG = toWordRelevantTran.Key.wordArtType != WordArtType.NONE && toWordRelevantTran.Key.wordArtType != WordArtType.WORD_UNDERLINE;
+                bool fromWordHasBG = fromWordRelevantTran.Key.wordArtType != WordArtType.None && fromWordRelevantTran.Key.wordArtType != WordArtType.WORD_UNDERLINE;
+                bool toWordHasBG = toWordRelevantTran.Key.wordArtType != WordArtType.None && toWordRelevantTran.Key.wordArtType != WordArtType.WORD_UNDERLINE;
                 
                 bool needChangeToChar = false;
                 bool needToFadeToChar = false;
@@ -295,12 +295,12 @@ namespace SylaTec
                 // Two plain solid-colour words with different colours: the source glyph is
                 // recoloured toward the target colour. hideAlpha stays 255 unless the branch above
                 // set it to 0.
-                if ((fromWordRelevantTran.Key.wordArtType == WordArtType.NONE ||
+                if ((fromWordRelevantTran.Key.wordArtType == WordArtType.None ||
                      fromWordRelevantTran.Key.wordArtType == WordArtType.WORD_UNDERLINE) &&
-                    (toWordRelevantTran.Key.wordArtType == WordArtType.NONE ||
+                    (toWordRelevantTran.Key.wordArtType == WordArtType.None ||
                      toWordRelevantTran.Key.wordArtType == WordArtType.WORD_UNDERLINE)
-                    && fromWordRelevantTran.Key.textFilling.fillingType == FillingType.SolidColor &&
-                    toWordRelevantTran.Key.textFilling.fillingType == FillingType.SolidColor
+                    && fromWordRelevantTran.Key.textFilling.fillingType == FillingType.TrueColor &&
+                    toWordRelevantTran.Key.textFilling.fillingType == FillingType.TrueColor
                      && !fromWordRelevantTran.Key.textFilling.color.Equals(toWordRelevantTran.Key.textFilling.color))
                 {
                     textHide = true;//字体颜色不一样

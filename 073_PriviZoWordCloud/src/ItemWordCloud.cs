@@ -50,5 +50,17 @@ namespace PriviZo.WordCloud
             }
             callback?.Invoke();
         }
+
+        /// <summary>
+        /// Lays the words out again on their sphere (after the element's transform was reset).
+        /// </summary>
+        public void RefreshTransfrom()
+        {
+            WordCloudBehaviour behaviour = Root != null ? Root.GetComponent<WordCloudBehaviour>() : null;
+            if (behaviour != null)
+            {
+                behaviour.RefreshTransform();
+            }
+        }
     }
 }

@@ -147,14 +147,14 @@ namespace SylaTec.UndoRedoOperations
                 (recordInfo.itemShape2D as BaseInstance).Root.GetComponent<RectTransform>().sizeDelta = new Vector2(recordInfo.width, recordInfo.height);
                 (recordInfo.itemShape2D as BaseInstance).Root.transform.localScale = recordInfo.scale;
 
-                recordInfo.itemShape2D.OnUpdateSvgFile(recordInfo.svgContent, recordInfo.shapeType, generateNewID: false, radius: false);
+                recordInfo.itemShape2D.OnUpdateSvgFile(recordInfo.svgContent, recordInfo.shapeType, needrecode: false, isChanged: false);
             }
             else
             {
                 recordInfo.itemShape2D.ItemDataShape2D.shapeStyleId = recordInfo.shapeStyleId;
                 // Cloned again on apply, so repeated undo and redo never hand the stored record to
                 // the shape.
-                recordInfo.itemShape2D.OnUpdateProperty(recordInfo.property.Clone(), recordInfo.shapeStyleId, undo: false, radius: true);
+                recordInfo.itemShape2D.OnUpdateProperty(recordInfo.property.Clone(), recordInfo.shapeStyleId, needRecord: false, needCaptureSnap: true);
             }
             // Snapshots the current page of the current file, which is not taken from the record.
             SnapshotHelper.SnapshotPage(FileManager.Instance.CurrentFile.CurrentPage);
