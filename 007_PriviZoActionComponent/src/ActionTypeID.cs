@@ -56,5 +56,16 @@ namespace PriviZo.ActionComponent
         MoveRight,
         MoveRightUp,
         MoveRightDown,
+
+        // 效果 (the effects whose options the effect dialog sets, 072's ActionEffectHelper)
+        RotateEffect,
+        RotateEffect2,
+        SwingEffect,
+        SplitEffect,
+        BreakEffect,
+        FlickerEffect,
+        Jump3DEffect,
+        Jump3DEffect2,
+        SpiralEffect,
     }
 }

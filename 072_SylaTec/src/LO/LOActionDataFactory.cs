@@ -11,7 +11,7 @@ namespace SylaTec.LO
         {
             // NONE means no mapping was found, so no action is created and callers must handle a
             // null result.
-            if (actionID == ActionTypeID.NONE)
+            if (actionID == ActionTypeID.None)
             {
                 return null;    
             }
@@ -120,7 +120,7 @@ namespace SylaTec.LO
         public ActionTypeID GetActionIdByType(string animPresetId, AnimType animType, out bool isSupport)
         {
             isSupport = true;
-            ActionTypeID actionTypeId = ActionTypeID.NONE;
+            ActionTypeID actionTypeId = ActionTypeID.None;
             switch (animType)
             {
                 case AnimType.ddppt_ani_type_enter:
@@ -146,7 +146,7 @@ namespace SylaTec.LO
         /// </summary>
         private ActionTypeID GetEnterActionIdByName(string actionName, out bool isSupport)
         {
-            ActionTypeID actionTypeId = ActionTypeID.NONE;
+            ActionTypeID actionTypeId = ActionTypeID.None;
             isSupport = true;
             if (string.IsNullOrEmpty(actionName))
             {
@@ -156,50 +156,50 @@ namespace SylaTec.LO
             switch (actionName)
             {
                 case "ooo-entrance-venetian-blinds":
-                    actionTypeId = ActionTypeID.ENTERANCE_BLINDS;
+                    actionTypeId = ActionTypeID.BlindIn;
                     break;
                 case "ooo-entrance-fly-in":
-                    actionTypeId = ActionTypeID.ENTERANCE_FLYIN;
+                    actionTypeId = ActionTypeID.FlyIn;
                     break;
                 case "ooo-entrance-diamond":
-                    actionTypeId = ActionTypeID.ENTERANCE_DIAMOND;
+                    actionTypeId = ActionTypeID.RhombusIn;
                     break;
                 case "ooo-entrance-wheel":
-                    actionTypeId = ActionTypeID.ENTERANCE_WHEEL;
+                    actionTypeId = ActionTypeID.WheelIn;
                     break;
                 case "ooo-entrance-circle":
-                    actionTypeId = ActionTypeID.ENTERANCE_CIRCLE;
+                    actionTypeId = ActionTypeID.CircleIn;
                     break;
                 case "ooo-entrance-box":
-                    actionTypeId = ActionTypeID.ENTERANCE_BOX;
+                    actionTypeId = ActionTypeID.BoxIn;
                     break;
                 case "ooo-entrance-bounce":
-                    actionTypeId = ActionTypeID.ENTERANCE_BOUNCE;
+                    actionTypeId = ActionTypeID.JumpIn;
                     break;
                 // Swivel borrows the boomerang action and is flagged unsupported, unlike the real
                 // boomerang preset just below it.
                 case "ooo-entrance-swivel":
-                    actionTypeId = ActionTypeID.ENTERANCE_BOOMERANG;
+                    actionTypeId = ActionTypeID.RotateMoveIn;
                     isSupport = false;
                     break;
                 case "ooo-entrance-boomerang":
-                    actionTypeId = ActionTypeID.ENTERANCE_BOOMERANG;
+                    actionTypeId = ActionTypeID.RotateMoveIn;
                     break;
                 case "ooo-entrance-pinwheel":
-                    actionTypeId = ActionTypeID.ENTERANCE_PINWHEEL;
+                    actionTypeId = ActionTypeID.RotateIn;
                     break;
                 case "ooo-entrance-fade-in-and-swivel":
-                    actionTypeId = ActionTypeID.ENTERANCE_FADE_IN_AND_SWIVEL;
+                    actionTypeId = ActionTypeID.EnterFade;
                     break;
                 case "ooo-entrance-fade-in":
-                    actionTypeId = ActionTypeID.ENTERANCE_FADE_IN;
+                    actionTypeId = ActionTypeID.FadeIn;
                     break;
                 case "ooo-entrance-appear":
-                    actionTypeId = ActionTypeID.ENTERANCE_APPEAR;
+                    actionTypeId = ActionTypeID.Appear;
                     break;
                 default:
                     isSupport = false;
-                    actionTypeId = ActionTypeID.ENTERANCE_APPEAR;
+                    actionTypeId = ActionTypeID.Appear;
                     break;
             }
 
@@ -213,7 +213,7 @@ namespace SylaTec.LO
         /// </summary>
         private ActionTypeID GetEmphasisActionIdByName(string actionName, out bool isSupport)
         {
-            ActionTypeID actionTypeId = ActionTypeID.NONE;
+            ActionTypeID actionTypeId = ActionTypeID.None;
             isSupport = true;
             if (string.IsNullOrEmpty(actionName))
             {
@@ -223,51 +223,51 @@ namespace SylaTec.LO
             switch (actionName)
             {
                 case "ooo-emphasis-grow-and-shrink":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     break;
                 case "ooo-emphasis-flash-bulb":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-flicker":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-desaturate":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-color-blend":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-teeter":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-fill-color":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-line-color":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-transparency":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-lighten":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-darken":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-complementary-color":
                 case "ooo-emphasis-complementary-color-2":
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
                 // These four presets fall back to spin rather than grow-and-shrink, and all are
@@ -276,53 +276,53 @@ namespace SylaTec.LO
                 case "ooo-emphasis-grow-with-color":
                 case "ooo-emphasis-shimmer":
                 case "ooo-emphasis-blink":
-                    actionTypeId = ActionTypeID.EMPHASIS_SPIN;
+                    actionTypeId = ActionTypeID.Turntable;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-spin":
-                    actionTypeId = ActionTypeID.EMPHASIS_SPIN;
+                    actionTypeId = ActionTypeID.Turntable;
                     break;
 
                 case "ooo-emphasis-font-size":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-font":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-font-style":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-color-over-by-word":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 // Bold-reveal is the only EMPHASIS_OTHER mapping reported as supported. The other
                 // text presets in this group are flagged unsupported.
                 case "ooo-emphasis-bold-reveal":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     break;
                 case "ooo-emphasis-font-color":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-reveal-underline":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-bold-flash":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 case "ooo-emphasis-wave":
-                    actionTypeId = ActionTypeID.EMPHASIS_OTHER;
+                    actionTypeId = ActionTypeID.BoldShow;
                     isSupport = false;
                     break;
                 // Unknown emphasis names fall back to grow-and-shrink and are flagged unsupported.
                 default:
-                    actionTypeId = ActionTypeID.EMPHASIS_GROW_AND_SHRINK;
+                    actionTypeId = ActionTypeID.EnlargeShrink;
                     isSupport = false;
                     break;
             }
@@ -336,7 +336,7 @@ namespace SylaTec.LO
         /// </summary>
         private ActionTypeID GetExitActionIdByName(string actionName, out bool isSupport)
         {
-            ActionTypeID actionTypeId = ActionTypeID.NONE;
+            ActionTypeID actionTypeId = ActionTypeID.None;
             isSupport = true;
             if (string.IsNullOrEmpty(actionName))
             {
@@ -346,49 +346,49 @@ namespace SylaTec.LO
             switch (actionName)
             {
                 case "ooo-exit-venetian-blinds":
-                    actionTypeId = ActionTypeID.EXIT_BLINDS;
+                    actionTypeId = ActionTypeID.BlindsOut;
                     break;
                 case "ooo-exit-fly-out":
-                    actionTypeId = ActionTypeID.EXIT_FLY_OUT;
+                    actionTypeId = ActionTypeID.FlyOut;
                     break;
                 case "ooo-exit-diamond":
-                    actionTypeId = ActionTypeID.EXIT_DIAMOND;
+                    actionTypeId = ActionTypeID.RhombusOut;
                     break;
                 case "ooo-exit-wheel":
-                    actionTypeId = ActionTypeID.EXIT_WHEEL;
+                    actionTypeId = ActionTypeID.WheelOut;
                     break;
                 case "ooo-exit-circle":
-                    actionTypeId = ActionTypeID.EXIT_CIRCLE;
+                    actionTypeId = ActionTypeID.CircleOut;
                     break;
                 case "ooo-exit-box":
-                    actionTypeId = ActionTypeID.EXIT_BOX;
+                    actionTypeId = ActionTypeID.BoxOut;
                     break;
                 case "ooo-exit-bounce":
-                    actionTypeId = ActionTypeID.EXIT_BOUNCE;
+                    actionTypeId = ActionTypeID.JumpOut;
                     break;
                 case "ooo-exit-boomerang":
-                    actionTypeId = ActionTypeID.EXIT_BOOMERANG;
+                    actionTypeId = ActionTypeID.RotateMoveOut;
                     break;
                 // Plain swivel shares the fade-out-and-swivel exit and stays marked supported.
                 // This differs from the entrance swivel, which is flagged unsupported.
                 case "ooo-exit-swivel":
                 case "ooo-exit-fade-out-and-swivel":
-                    actionTypeId = ActionTypeID.EXIT_FADE_OUT_AND_SWIVEL;
+                    actionTypeId = ActionTypeID.OutFade;
                     break;
                 case "ooo-exit-fade-out":
-                    actionTypeId = ActionTypeID.EXIT_FADE_OUT;
+                    actionTypeId = ActionTypeID.FadeOut;
                     break;
                 // Pinwheel exit has no equivalent, so it degrades to DISAPPEAR and is flagged
                 // unsupported.
                 case "ooo-exit-pinwheel":
-                    actionTypeId = ActionTypeID.EXIT_DISAPPEAR;
+                    actionTypeId = ActionTypeID.Disappear;
                     isSupport = false;
                     break;
                 case "ooo-exit-disappear":
-                    actionTypeId = ActionTypeID.EXIT_DISAPPEAR;
+                    actionTypeId = ActionTypeID.Disappear;
                     break;
                 default:
-                    actionTypeId = ActionTypeID.EXIT_DISAPPEAR;
+                    actionTypeId = ActionTypeID.Disappear;
                     isSupport = false;
                     break;
             }
@@ -404,7 +404,7 @@ namespace SylaTec.LO
         /// </summary>
         private ActionTypeID GetMotionPathActionIdByName(string actionName, out bool isSupport)
         {
-            ActionTypeID actionTypeId = ActionTypeID.NONE;
+            ActionTypeID actionTypeId = ActionTypeID.None;
             isSupport = true;
             if (string.IsNullOrEmpty(actionName))
             {
@@ -414,22 +414,22 @@ namespace SylaTec.LO
             switch (actionName)
             {
                 case "ooo-motionpath-up":
-                    actionTypeId = ActionTypeID.MOVEMENT_UP;
+                    actionTypeId = ActionTypeID.MoveUp;
                     break;
                 case "ooo-motionpath-down":
-                    actionTypeId = ActionTypeID.MOVEMENT_DOWN;
+                    actionTypeId = ActionTypeID.MoveDown;
                     break;
                 case "ooo-motionpath-left":
-                    actionTypeId = ActionTypeID.MOVEMENT_LEFT;
+                    actionTypeId = ActionTypeID.MoveLeft;
                     break;
                 case "ooo-motionpath-right":
-                    actionTypeId = ActionTypeID.MOVEMENT_RIGHT;
+                    actionTypeId = ActionTypeID.MoveRight;
                     break;
                 case "ooo-motionpath-diagonal-up-right":
-                    actionTypeId = ActionTypeID.MOVEMENT_DIAGONAL_UP_RIGHT;
+                    actionTypeId = ActionTypeID.MoveRightUp;
                     break;
                 case "ooo-motionpath-diagonal-down-right":
-                    actionTypeId = ActionTypeID.MOVEMENT_DIAGONAL_DOWN_RIGHT;
+                    actionTypeId = ActionTypeID.MoveRightDown;
                     break;
                 default:
                     isSupport = false;

@@ -958,7 +958,7 @@ namespace SylaTec.LO
                             // Double slashes in the cached path are collapsed, while thumbPath
                             // keeps the raw value.
                             itemModel.Data.AbsolutePath = current.Value.Replace("//", "/"); ;
-                            itemModel.ItemModelData.modelProgres = ItemDataModel.ModelProgres.LOADED;
+                            itemModel.ItemModelData.modelProgres = ItemDataModel.ModelProgres.NO;
 
                             itemModel.ItemModelData.thumbPath = current.Value; 
 
@@ -1429,13 +1429,13 @@ namespace SylaTec.LO
             switch (textInfo.textBoxArrangementType)
             {
                 case TextBoxArrangementType.ARRANGEMENT_NORMAL:
-                    itemDataText.TextAdaption = TextAdaption.Visible;
+                    itemDataText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                     break;
                 case TextBoxArrangementType.ARRANGEMENT_AUTOFIT:
-                    itemDataText.TextAdaption = TextAdaption.Visible;
+                    itemDataText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                     break;
                 case TextBoxArrangementType.ARRANGEMENT_SHAPETOFIT:
-                    itemDataText.TextAdaption = TextAdaption.ResizeShape;
+                    itemDataText.TextAdaption = TextAdaption.IndentWhenOverflowed;
                     break;
             }
             // When the whole text is one run, that run's size and colour replace the box-level
@@ -1470,13 +1470,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textHorizontalAlign)
                                 {
                                     case "left":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.LowerCenter;
                                         break;
                                     case "center":
                                         itemDataText.VerticalAlign = VerticalAlign.MiddleCenter;
                                         break;
                                     case "right":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.UpperCenter;
                                         break;
                                     default:
                                         break;
@@ -1487,13 +1487,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textHorizontalAlign)
                                 {
                                     case "left":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Lower;
                                         break;
                                     case "center":
-                                        itemDataText.VerticalAlign = VerticalAlign.MiddleLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Middle;
                                         break;
                                     case "right":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Upper;
                                         break;
                                     default:
                                         break;
@@ -1515,13 +1515,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textVerticalAlign)
                                 {
                                     case "top":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.UpperCenter;
                                         break;
                                     case "middle":
                                         itemDataText.VerticalAlign = VerticalAlign.MiddleCenter;
                                         break;
                                     case "bottom":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.LowerCenter;
                                         break;
                                     default:
                                         break;
@@ -1532,13 +1532,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textVerticalAlign)
                                 {
                                     case "top":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Upper;
                                         break;
                                     case "middle":
-                                        itemDataText.VerticalAlign = VerticalAlign.MiddleLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Middle;
                                         break;
                                     case "bottom":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Lower;
                                         break;
                                     default:
                                         break;
@@ -1559,13 +1559,13 @@ namespace SylaTec.LO
                             switch (textInfo.textVerticalAlign)
                             {
                                 case "top":
-                                    itemDataText.VerticalAlign = VerticalAlign.TopCenter;
+                                    itemDataText.VerticalAlign = VerticalAlign.UpperCenter;
                                     break;
                                 case "middle":
                                     itemDataText.VerticalAlign = VerticalAlign.MiddleCenter;
                                     break;
                                 case "bottom":
-                                    itemDataText.VerticalAlign = VerticalAlign.BottomCenter;
+                                    itemDataText.VerticalAlign = VerticalAlign.LowerCenter;
                                     break;
                                 default:
                                     break;
@@ -1576,13 +1576,13 @@ namespace SylaTec.LO
                             switch (textInfo.textVerticalAlign)
                             {
                                 case "top":
-                                    itemDataText.VerticalAlign = VerticalAlign.TopLeft;
+                                    itemDataText.VerticalAlign = VerticalAlign.Upper;
                                     break;
                                 case "middle":
-                                    itemDataText.VerticalAlign = VerticalAlign.MiddleLeft;
+                                    itemDataText.VerticalAlign = VerticalAlign.Middle;
                                     break;
                                 case "bottom":
-                                    itemDataText.VerticalAlign = VerticalAlign.BottomLeft;
+                                    itemDataText.VerticalAlign = VerticalAlign.Lower;
                                     break;
                                 default:
                                     break;
@@ -1871,7 +1871,7 @@ namespace SylaTec.LO
                 case "solid":
                     if (underLineType == "double")
                     {
-                        result = UnderLineType.Double;
+                        result = UnderLineType.DoubleSolid;
                     }
                     else
                     {
@@ -1949,10 +1949,10 @@ namespace SylaTec.LO
                         paragraph.justify = Justify.Right;
                         break;
                     case "justify":
-                        paragraph.justify = Justify.Fill;
+                        paragraph.justify = Justify.Block;
                         break;
                     case "distribute":
-                        paragraph.justify = Justify.Distibute;
+                        paragraph.justify = Justify.Stretch;
                         break;
                     default:
                         // Any unlisted adjust value centres the paragraph.
@@ -1964,12 +1964,12 @@ namespace SylaTec.LO
                 // are kept as positive magnitudes rounded to two decimals.
                 if (textParagraphInfo.textIndent > 0f)
                 {
-                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.Hanging;
+                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.HangingIndent;
                     specialValue = Clamp(textParagraphInfo.textIndent, 2);
                 }
                 else if (textParagraphInfo.textIndent < 0f)
                 {
-                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.FirstLine;
+                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.FirstLineIndent;
                     specialValue = Clamp(-textParagraphInfo.textIndent, 2);
                 }
                 else
@@ -1999,7 +1999,7 @@ namespace SylaTec.LO
                 paragraph.paragraphExtend.afterParagraphLineSpacing = marginBottomPixel;
                 if (textParagraphInfo.lineHeightIsFixedValue)
                 {
-                    paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Fixed;
+                    paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.FixedValue;
                     // Fixed line heights arrive in centimetres and are converted to pixels. Other
                     // line heights are kept as multiples.
                     paragraph.lineSpacing = ParagraphUnitConverter.CentimeterToPixel(textParagraphInfo.lineHeight);
@@ -2009,27 +2009,27 @@ namespace SylaTec.LO
                     paragraph.lineSpacing = textParagraphInfo.lineHeight;
                     if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 1f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Single;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_1_0;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 1.5f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat._1Point5Lines;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_1_5;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 2f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Double;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_2_0;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 2.5f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat._2Point5Lines;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_2_5;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 3f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat._3Lines;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_3_0;
                     }
                     else
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Multiple;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_Mulit;
                     }
                 }
                 list.Add(paragraph);
@@ -2044,13 +2044,13 @@ namespace SylaTec.LO
             {
                 Dictionary<int, int> dictionary = new Dictionary<int, int>();
                 int num = 0;
-                TextNumberType textNumberType = TextNumberType.none;
+                TextNumberType textNumberType = TextNumberType.None;
                 for (int i = 0; i < textInfo.textParagraphInfoList.Count; i++)
                 {
                     TextNumberInfo numberingInfo = textInfo.textParagraphInfoList[i].numberingInfo;
                     if (numberingInfo != null && !string.IsNullOrEmpty(numberingInfo.numberType))
                     {
-                        TextNumberType textNumberType2 = TextNumberType.none;
+                        TextNumberType textNumberType2 = TextNumberType.None;
                         char symbolChar = '\0';
                         switch (numberingInfo.numberType)
                         {
@@ -2070,7 +2070,7 @@ namespace SylaTec.LO
                                 textNumberType2 = TextNumberType.CircleNumber;
                                 break;
                             case "LowercaseRightParenthesis":
-                                textNumberType2 = TextNumberType.LowercaseRipaple;
+                                textNumberType2 = TextNumberType.LowercaseRightParenthesis;
                                 break;
                             case "NormalNumber":
                                 textNumberType2 = TextNumberType.NormalNumber;
@@ -2092,7 +2092,7 @@ namespace SylaTec.LO
                                 break;
                             default:
                                 {
-                                    textNumberType2 = TextNumberType.CustomSign;
+                                    textNumberType2 = TextNumberType.Symbol;
                                     string numberType = numberingInfo.numberType;
                                     if (numberType != null && numberType.Length > 0)
                                     {
@@ -2931,7 +2931,7 @@ namespace SylaTec.LO
             {
                 itemDataAudio.fileTitle = audioData.title;
                 itemDataAudio.isCrossPPTPlay = audioData.setting.isOverPage;
-                itemDataAudio.startType = audioData.setting.isAutoPlay ? AudioStartType.Auto : AudioStartType.Click;
+                itemDataAudio.startType = audioData.setting.isAutoPlay ? AudioStartType.auto : AudioStartType.click;
                 itemDataAudio.isLoop = audioData.setting.isLoop;
                 itemDataAudio.isHideWhenPlay = audioData.setting.isHideWhilePlay;
                 itemDataAudio.bCutAudio = audioData.ClipInfo.clipContent.is_cut;
@@ -2945,7 +2945,7 @@ namespace SylaTec.LO
                     itemDataAudio.isCrossPPTPlay = true;
                     itemDataAudio.isHideWhenPlay = true;
                     itemDataAudio.isLoop = true;
-                    itemDataAudio.startType = AudioStartType.Auto;
+                    itemDataAudio.startType = AudioStartType.auto;
                 }
             }
         }
@@ -3031,11 +3031,11 @@ namespace SylaTec.LO
                 data.nTotalNum = itemCount;
                 if (modelProcess)
                 {
-                    data.modelProgres = ItemDataModel.ModelProgres.PROCESS;
+                    data.modelProgres = ItemDataModel.ModelProgres.YES;
                 }
                 else
                 {
-                    data.modelProgres = ItemDataModel.ModelProgres.LOADED;
+                    data.modelProgres = ItemDataModel.ModelProgres.NO;
                 }
                 item = new ItemModel(data);
                 item.Data = data;

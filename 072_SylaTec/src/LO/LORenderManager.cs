@@ -256,9 +256,9 @@ namespace SylaTec.LO
                 }
 
                 bool isNotSupport;
-                // Animations whose type maps to ACTION_NULL have no equivalent and are skipped.
+                // Animations whose type maps to None have no equivalent and are skipped.
                 var actionTypeId = _loActionDataFactory.GetActionIdByType(anim.AnimPresetId, anim.AnimType, out isNotSupport);
-                if (actionTypeId == ActionTypeID.ACTION_NULL)
+                if (actionTypeId == ActionTypeID.None)
                 {
                     continue;
                 }
