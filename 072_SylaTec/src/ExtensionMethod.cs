@@ -18,14 +18,6 @@ namespace SylaTec
             return new System.Collections.Generic.List<T>(list);
         }
 
-        /// <summary>
-        /// The value rounded up to a whole number of at least 1 (a picture's size in pixels).
-        /// </summary>
-        public static int CeilingPositive(this float value)
-        {
-            return Math.Max(1, (int)Math.Ceiling(value));
-        }
-
         #region Transform拓展方法
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace PriviZo.PPTParseRender
 {
     /// <summary>
     /// An 8-bit ARGB colour as the fills and effects carry it; it converts to the GDI+ and Skia
-    /// colours where a brush or paint is made.
+    /// colours where a brush or paint is made, and to Unity's where the slide data keeps it.
     /// </summary>
     public struct PColor
     {
@@ -40,6 +40,11 @@ namespace PriviZo.PPTParseRender
         public static implicit operator SKColor(PColor color)
         {
             return new SKColor(color.r, color.g, color.b, color.a);
+        }
+
+        public static implicit operator UnityEngine.Color32(PColor color)
+        {
+            return new UnityEngine.Color32(color.r, color.g, color.b, color.a);
         }
 
         public override string ToString()

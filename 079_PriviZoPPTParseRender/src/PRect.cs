@@ -30,6 +30,12 @@ namespace PriviZo.PPTParseRender
 
         public float Height { get; }
 
+        /// <summary>The same rectangle as the slide data keeps it (x, y, width, height as they are).</summary>
+        public static implicit operator Rect(PRect rect)
+        {
+            return new Rect(rect.X, rect.Y, rect.Width, rect.Height);
+        }
+
         public float Left
         {
             get { return X; }

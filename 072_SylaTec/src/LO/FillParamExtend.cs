@@ -18,25 +18,25 @@ namespace SylaTec.LO
             FillData fill = null;
             switch (fillInfo.fillType)
             {
-                case FillType.FT_None:
+                case FillType.None:
                     fill = null;
                     break;
-                case FillType.FT_SolidFill:
+                case FillType.Solid:
                     fill = ToSolidFill(fillInfo.solidFillParam);
                     break;
-                case FillType.FT_GradientFill:
+                case FillType.Gradient:
                     fill = ToGradientFill(fillInfo.gradientFillParam);
                     break;
-                case FillType.FT_TextureFill:
+                case FillType.Texture:
                     fill = ToTextureFill(fillInfo.textureFillParam);
                     break;
-                case FillType.FT_HatchFill:
+                case FillType.Hatch:
                     fill = ToHatchFill(fillInfo.hatchFillParam);
                     break;
                 // A background fill stores the page's own fill together with the full page
                 // rectangle. This lets a shape show the part of the page background that lies
                 // behind it.
-                case FillType.FT_BackgroundFill:
+                case FillType.Background:
                     fill = new BackgroundFillData();
                     var backImageFill = fill as BackgroundFillData;
                     backImageFill.backgroundArea = new UnityEngine.Rect(0,0,pageWidth,pageHeight);
@@ -44,19 +44,19 @@ namespace SylaTec.LO
                     // leaves backgroundFillData null.
                     switch (backFill.fillType)
                     {
-                        case FillType.FT_None:
+                        case FillType.None:
                             backImageFill.backgroundFillData = null;
                             break;
-                        case FillType.FT_SolidFill:
+                        case FillType.Solid:
                             backImageFill.backgroundFillData = ToSolidFill(backFill.solidFillParam);
                             break;
-                        case FillType.FT_GradientFill:
+                        case FillType.Gradient:
                             backImageFill.backgroundFillData = ToGradientFill(backFill.gradientFillParam);
                             break;
-                        case FillType.FT_TextureFill:
+                        case FillType.Texture:
                             backImageFill.backgroundFillData = ToTextureFill(backFill.textureFillParam);
                             break;
-                        case FillType.FT_HatchFill:
+                        case FillType.Hatch:
                             backImageFill.backgroundFillData = ToHatchFill(backFill.hatchFillParam);
                             break;
                     }
@@ -86,22 +86,22 @@ namespace SylaTec.LO
             GradientFillData imageFill = new GradientFillData();
             switch (fillInfo.gradientType)
             {
-                case PriviZo.PPTParseRender.GradientType.GT_Linear:
+                case PriviZo.PPTParseRender.GradientType.Linear:
                     imageFill.type = PriviZo.DataProvider.BaseData.Fill.GradientType.GT_Linear;
                     break;
-                case PriviZo.PPTParseRender.GradientType.GT_Circle:
+                case PriviZo.PPTParseRender.GradientType.Radial:
                     imageFill.type = PriviZo.DataProvider.BaseData.Fill.GradientType.GT_Circle;
                     break;
-                case PriviZo.PPTParseRender.GradientType.GT_Roll:
+                case PriviZo.PPTParseRender.GradientType.Rectangle:
                     imageFill.type = PriviZo.DataProvider.BaseData.Fill.GradientType.GT_Roll;
                     break;
-                case PriviZo.PPTParseRender.GradientType.GT_Spread:
+                case PriviZo.PPTParseRender.GradientType.Path:
                     imageFill.type = PriviZo.DataProvider.BaseData.Fill.GradientType.GT_Spread;
                     break;
-                case PriviZo.PPTParseRender.GradientType.GT_Shade:
+                case PriviZo.PPTParseRender.GradientType.TitleShadowRect:
                     imageFill.type = PriviZo.DataProvider.BaseData.Fill.GradientType.GT_Shade;
                     break;
-                case PriviZo.PPTParseRender.GradientType.GT_Title:
+                case PriviZo.PPTParseRender.GradientType.TitleShadowEllipse:
                     imageFill.type = PriviZo.DataProvider.BaseData.Fill.GradientType.GT_Title;
                     break;
                 default:
@@ -124,44 +124,44 @@ namespace SylaTec.LO
 
         /// <summary>
         /// An unknown align value leaves alignment at its default value. Tiling is on only when
-        /// repeat is exactly R_True.
+        /// repeat is exactly Repeat.
         /// </summary>
         private static TextureFillData ToTextureFill(TextureFillParam fillInfo)
         {
             TextureFillData imageFill = new TextureFillData();
             switch (fillInfo.align)
             {
-                case Align.A_Pt:
+                case Align.RightTop:
                     imageFill.alignment = Alignment.RightTop;
                     break;
-                case Align.A_Bl:
+                case Align.LeftBottom:
                     imageFill.alignment = Alignment.LeftBottom;
                     break;
-                case Align.A_Bm:
+                case Align.Bottom:
                     imageFill.alignment = Alignment.CenterBottom;
                     break;
-                case Align.A_Br:
+                case Align.RightBottom:
                     imageFill.alignment = Alignment.RightBottom;
                     break;
-                case Align.A_Ml:
+                case Align.Left:
                     imageFill.alignment = Alignment.LeftCenter;
                     break;
-                case Align.A_Mm:
+                case Align.Center:
                     imageFill.alignment = Alignment.CenterCenter;
                     break;
-                case Align.A_Mr:
+                case Align.Right:
                     imageFill.alignment = Alignment.RightCenter;
                     break;
-                case Align.A_Tl:
+                case Align.LeftTop:
                     imageFill.alignment = Alignment.LeftTop;
                     break;
-                case Align.A_Tm:
+                case Align.Top:
                     imageFill.alignment = Alignment.CenterTop;
                     break;
                 default:
                     break;
             }
-            imageFill.tile = (fillInfo.repeat == RepeatType.R_True);
+            imageFill.tile = (fillInfo.repeat == RepeatType.Repeat);
             imageFill.mirrorType = GetMirrorType(fillInfo.mirrorInfo);
             imageFill.filePath = fillInfo.imagePath;
             imageFill.transparency = fillInfo.bitmapTransparency;

@@ -54,7 +54,7 @@ namespace SylaTec.LO
                     actionData.soundPath = animData.AnimAudioFilePath;
                     // The sound type is always CUSTOM, even when the animation has no audio file
                     // and soundPath is null or empty.
-                    actionData.soundType = ActionSoundType.CUSTOM;
+                    actionData.soundType = ActionSoundType.Custom;
                     actionData.itemId = itemId;
                 }
             }

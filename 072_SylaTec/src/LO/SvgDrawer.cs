@@ -69,7 +69,7 @@ public class SvgDrawer
         
         // A shape-fill shows the page background, so it gets the page fill and the full page rect,
         // plus the shape rect, to cut the matching part.
-        if (item.fillInfo.fillType == FillType.ShapeFill)
+        if (item.fillInfo.fillType == FillType.Background)
         {
             var bgFillInfo = pageData.fillParam;
             item.fillInfo.backgroundFillParam = new BackgroundFillParam()

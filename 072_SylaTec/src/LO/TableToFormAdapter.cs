@@ -114,7 +114,7 @@ namespace SylaTec.LO
 
                 celldata.IsSetTextBoldFormat = true;
                 celldata.IsSetTextItalicFormat = true;
-                celldata.Filling.fillingType = FillingType.PureColor;
+                celldata.Filling.fillingType = FillingType.Color;
                 celldata.IsSetTextColor = true;
                 celldata.CellFillStr.Text.BackColor = new UnityEngine.Color32(0, 0, 0, 0);
                 celldata.CellFillStr.Text.MaxWidth = tableData.tableCellList[remaingN].tableCellWidth;
