@@ -90,7 +90,7 @@ namespace SylaTec.LO
                     {
                         // A text box with a fill or line yields a background image plus the text,
                         // so it counts as 2.
-                        if (slide.FillInfo.type != FillType.FILL_TYPE_NONE || slide.LineInfo.fillType != FillType.FILL_TYPE_NONE)
+                        if (slide.FillInfo.type != FillType.None || slide.LineInfo.fillType != FillType.None)
                         {
                             num++;
                         }
@@ -436,7 +436,7 @@ namespace SylaTec.LO
                     }
                     // A filled or outlined text box is rendered as a unit square scaled to its
                     // rect, reported before the text.
-                    if (slide.FillInfo.type != FillType.FILL_TYPE_NONE || slide.LineInfo.fillType != FillType.FILL_TYPE_NONE)
+                    if (slide.FillInfo.type != FillType.None || slide.LineInfo.fillType != FillType.None)
                     {
                         GenerateRectangleSvger(slide);
                         RenderByImage(slideItem, callback);
@@ -496,31 +496,31 @@ namespace SylaTec.LO
                     var graphicInfo = slideItem as IGraphicInfo;
                     PaddingInfo paddingInfo = graphicInfo.PaddingInfo;
 
-                    // Padding is rotated along with the text direction. For Right, the box's
-                    // left/right padding becomes the text's top/bottom; for Top, right/left
-                    // becomes top/bottom. Bottom, Level and Left keep the box padding unchanged.
+                    // Padding is rotated along with the text direction. For Rotate270, the box's
+                    // left/right padding becomes the text's top/bottom; for Rotate90, right/left
+                    // becomes top/bottom. Horizontal, Accumulation and Vertical keep the box padding unchanged.
                     switch (itemDataText.TextDirection)
                     {
-                        case TextDirection.Bottom:
-                        case TextDirection.Level:
+                        case TextDirection.Horizontal:
+                        case TextDirection.Accumulation:
                             itemDataText.Padding.top = paddingInfo.paddingTop;
                             itemDataText.Padding.bottom = paddingInfo.paddingBottom;
                             itemDataText.Padding.left = paddingInfo.paddingLeft;
                             itemDataText.Padding.right = paddingInfo.paddingRight;
                             break;
-                        case TextDirection.Left:
+                        case TextDirection.Vertical:
                             itemDataText.Padding.top = paddingInfo.paddingTop;
                             itemDataText.Padding.bottom = paddingInfo.paddingBottom;
                             itemDataText.Padding.left = paddingInfo.paddingLeft;
                             itemDataText.Padding.right = paddingInfo.paddingRight;
                             break;
-                        case TextDirection.Right:
+                        case TextDirection.Rotate270:
                             itemDataText.Padding.top = paddingInfo.paddingLeft;
                             itemDataText.Padding.bottom = paddingInfo.paddingRight;
                             itemDataText.Padding.left = paddingInfo.paddingBottom;
                             itemDataText.Padding.right = paddingInfo.paddingTop;
                             break;
-                        case TextDirection.Top:
+                        case TextDirection.Rotate90:
                             itemDataText.Padding.top = paddingInfo.paddingRight;
                             itemDataText.Padding.bottom = paddingInfo.paddingLeft;
                             itemDataText.Padding.left = paddingInfo.paddingTop ;
@@ -537,18 +537,18 @@ namespace SylaTec.LO
                     {
                         switch (graphicInfo.FillInfo.type)    
                         {
-                            case FillType.FILL_TYPE_NONE:
+                            case FillType.None:
                                 break;
-                            case FillType.FILL_TYPE_SOLID:
+                            case FillType.Solid:
                                 itemDataText.effectBackTypeEnum = 0;
                                 break;
-                            case FillType.FILL_TYPE_GRADIENT:
+                            case FillType.Gradient:
                                 break;
-                            case FillType.FILL_TYPE_BITMAP:
+                            case FillType.Texture:
                                 break;
                             case FillType.FILL_TYPE_GRAPHIC:
                                 break;
-                            case FillType.FILL_TYPE_HATCH:
+                            case FillType.Hatch:
                                 break;
                         }
                     }
@@ -693,7 +693,7 @@ namespace SylaTec.LO
                 ParseCommonInfo(item, slideItem);
                 ParseHyperlink(item, slideItem);
                 ParseMirror(item, slideItem);
-                if (slideItem.LineInfo.fillType != FillType.FILL_TYPE_NONE && slideItem.LineInfo.width > 0)
+                if (slideItem.LineInfo.fillType != FillType.None && slideItem.LineInfo.width > 0)
                 {
                     // A visible outline grows the item by twice its width on each axis. Example:
                     // width 1.5 adds 3.
@@ -1358,27 +1358,27 @@ namespace SylaTec.LO
             {
                 case TextOrientationType.HORZ:
                     {
-                        itemDataText.TextDirection = TextDirection.Bottom;
+                        itemDataText.TextDirection = TextDirection.Horizontal;
                         break;
                     }
                 case TextOrientationType.ROTATE90:
                     {
-                        itemDataText.TextDirection = TextDirection.Left;
+                        itemDataText.TextDirection = TextDirection.Vertical;
                         break;
                     }
                 case TextOrientationType.ROTATE270:
                     {
-                        itemDataText.TextDirection = TextDirection.Top;
+                        itemDataText.TextDirection = TextDirection.Rotate90;
                         break;
                     }
                 case TextOrientationType.ROTATE180:
                     {
-                        itemDataText.TextDirection = TextDirection.Right;
+                        itemDataText.TextDirection = TextDirection.Rotate270;
                         break;
                     }
                 case TextOrientationType.STACKED:
                     {
-                        itemDataText.TextDirection = TextDirection.Level;
+                        itemDataText.TextDirection = TextDirection.Accumulation;
                         break;
                     }
             }
@@ -1423,7 +1423,7 @@ namespace SylaTec.LO
             // above.
             if (textInfo.textInfoLayout == TextVerticalLayoutType.VERTICAL_MAJOR)
             {
-                itemDataText.TextDirection = TextDirection.Left;
+                itemDataText.TextDirection = TextDirection.Vertical;
             }
             ParseTextInfoLayout(textInfo, itemDataText);
             switch (textInfo.textBoxArrangementType)
@@ -1640,14 +1640,14 @@ namespace SylaTec.LO
                 charInfo.richInfo.characterSpacing = ParagraphUnitConverter.CentimeterToPixel(charAttr.letterSpacing / 1000f);
                 switch (charAttr.FillInfo.type)
                 {
-                    case FillType.FILL_TYPE_NONE:
+                    case FillType.None:
                         charInfo.richInfo.textFilling.fillingType = FillingType.None;
                         break;
-                    case FillType.FILL_TYPE_SOLID:
+                    case FillType.Solid:
                         charInfo.richInfo.textFilling.fillingType = FillingType.TrueColor;
                         charInfo.richInfo.textFilling.color = charAttr.FillInfo.colorInfo.RealColor.ToUnityColor32();
                         break;
-                    case FillType.FILL_TYPE_GRADIENT:
+                    case FillType.Gradient:
                         {
                             charInfo.richInfo.textFilling.fillingType = FillingType.GradientColor;
                             GradientInfo gradientInfo = charAttr.FillInfo.gradientInfo;
@@ -1671,7 +1671,7 @@ namespace SylaTec.LO
                             }
                             break;
                         }
-                    case FillType.FILL_TYPE_BITMAP:
+                    case FillType.Texture:
                         {
                             charInfo.richInfo.textFilling.fillingType = FillingType.Texture;
                             string savePath = charAttr.FillInfo.imagePath;
@@ -1717,7 +1717,7 @@ namespace SylaTec.LO
                                 // The stored value is transparency, so it is inverted to alpha.
                                 // Example: 0.25 gives 0.75.
                                 fillingTexture.alpha = 1 - charAttr.FillInfo.bitmapTransparency;
-                                fillingTexture.repeat = (charAttr.FillInfo.repeat == RepeatType.REPEAT);
+                                fillingTexture.repeat = (charAttr.FillInfo.repeat == RepeatType.Repeat);
                                 if (fillingTexture.repeat)
                                 {
                                     // The tile scale is corrected for image dpi. Example: scaleX 1
@@ -1728,13 +1728,13 @@ namespace SylaTec.LO
                                     switch (charAttr.FillInfo.align)
                                     {
                                         case PriviZo.PPTParseRender.Align.LeftTop:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LeftTop;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.UpLeft;
                                             break;
                                         case PriviZo.PPTParseRender.Align.Top:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Top;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Up;
                                             break;
                                         case PriviZo.PPTParseRender.Align.RightTop:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.RightTop;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.UpRight;
                                             break;
                                         case PriviZo.PPTParseRender.Align.Left:
                                             fillingTexture.align = PriviZo.FlyingText3D.Align.Left;
@@ -1746,13 +1746,13 @@ namespace SylaTec.LO
                                             fillingTexture.align = PriviZo.FlyingText3D.Align.Right;
                                             break;
                                         case PriviZo.PPTParseRender.Align.LeftBottom:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LeftBottom;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LowerLeft;
                                             break;
                                         case PriviZo.PPTParseRender.Align.Bottom:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Bottom;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Lower;
                                             break;
                                         case PriviZo.PPTParseRender.Align.RightBottom:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.RightBottom;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LowerRight;
                                             break;
                                     }
                                 }
@@ -1812,16 +1812,16 @@ namespace SylaTec.LO
                     charInfo.richInfo.outlineFilling.expand = charAttr.LineInfo.width / charAttr.size;
                     switch (charAttr.LineInfo.fillType)
                     {
-                        case FillType.FILL_TYPE_NONE:
+                        case FillType.None:
                             charInfo.richInfo.outlineFilling.fillingType = FillingType.None;
                             // With no outline fill, the expand is reset so no outline width
                             // remains.
                             charInfo.richInfo.outlineFilling.expand = 0;
                             break;
-                        case FillType.FILL_TYPE_SOLID:
+                        case FillType.Solid:
                             charInfo.richInfo.outlineFilling.fillingType = FillingType.TrueColor;
                             break;
-                        case FillType.FILL_TYPE_GRADIENT:
+                        case FillType.Gradient:
                             charInfo.richInfo.outlineFilling.fillingType = FillingType.GradientColor;
                             break;
                     }
@@ -2247,12 +2247,12 @@ namespace SylaTec.LO
                 // A heart shape without an outline is given a solid 0.75-wide line with this
                 // colour before drawing.
                 if (shapeData.shapeType == "ooxml-heart"
-                    && shapeData.LineInfo.fillType == FillType.FILL_TYPE_NONE)
+                    && shapeData.LineInfo.fillType == FillType.None)
                 {
                     Debug.LogError("ooxml-heart");
                     shapeData.LineInfo = new LineInfo
                     {
-                        fillType = FillType.FILL_TYPE_SOLID,
+                        fillType = FillType.Solid,
                         solidFillParam = new SolidFillParam
                         {
                             solidColor = new RGBColor(1, 1, 1, 0).ToPColor()
@@ -2359,11 +2359,11 @@ namespace SylaTec.LO
             FillInfo fillInfo = lOSlideShapeData.FillInfo;
             // A linear gradient fill takes on the shape's mirror. A non-repeating picture fill on
             // a graphic-object shape swaps its crop offsets instead.
-            if (fillInfo.type == FillType.FILL_TYPE_GRADIENT && fillInfo.gradientInfo.gradient == GradientType.LINEAR)
+            if (fillInfo.type == FillType.Gradient && fillInfo.gradientInfo.gradient == GradientType.Linear)
             {
                 fillInfo.mirrorInfo = lOSlideShapeData.MirrorInfo;
             }
-            else if (fillInfo.type == FillType.FILL_TYPE_BITMAP && fillInfo.repeat == RepeatType.NO_REPEAT
+            else if (fillInfo.type == FillType.Texture && fillInfo.repeat == RepeatType.None
                 && lOSlideShapeData.OrigionService == "com.sun.star.drawing.GraphicObjectShape")
             {
                 if (lOSlideShapeData.MirrorInfo.horizontal)
@@ -2424,7 +2424,7 @@ namespace SylaTec.LO
         private void AddEffect(LOSlideShapeData lOSlideShapeData)
         {
             FillInfo fillInfo = lOSlideShapeData.FillInfo;
-            if (!string.IsNullOrEmpty(fillInfo.imagePath) && fillInfo.type == FillType.FILL_TYPE_BITMAP)
+            if (!string.IsNullOrEmpty(fillInfo.imagePath) && fillInfo.type == FillType.Texture)
             {
                 using (PImage image = PImage.FromFile(fillInfo.imagePath))
                 {
@@ -2958,7 +2958,7 @@ namespace SylaTec.LO
                 if (!string.IsNullOrEmpty(iconImagePath) && File.Exists(iconImagePath))
                 {
                     itemDataAudio.iconPath = iconImagePath;
-                    if (audioData.FillInfo.type != FillType.FILL_TYPE_NONE)
+                    if (audioData.FillInfo.type != FillType.None)
                     {
                         // The fill is drawn at its own size at the origin, and the icon is
                         // stretched over the whole bitmap, sized as the rect times ImageDpiRatio.
