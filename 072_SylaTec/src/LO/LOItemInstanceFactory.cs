@@ -90,7 +90,7 @@ namespace SylaTec.LO
                     {
                         // A text box with a fill or line yields a background image plus the text,
                         // so it counts as 2.
-                        if (slide.FillInfo.type != FillType.FILL_TYPE_NONE || slide.LineInfo.fillType != FillType.FILL_TYPE_NONE)
+                        if (slide.FillInfo.type != FillType.None || slide.LineInfo.fillType != FillType.None)
                         {
                             num++;
                         }
@@ -436,7 +436,7 @@ namespace SylaTec.LO
                     }
                     // A filled or outlined text box is rendered as a unit square scaled to its
                     // rect, reported before the text.
-                    if (slide.FillInfo.type != FillType.FILL_TYPE_NONE || slide.LineInfo.fillType != FillType.FILL_TYPE_NONE)
+                    if (slide.FillInfo.type != FillType.None || slide.LineInfo.fillType != FillType.None)
                     {
                         GenerateRectangleSvger(slide);
                         RenderByImage(slideItem, callback);
@@ -496,31 +496,31 @@ namespace SylaTec.LO
                     var graphicInfo = slideItem as IGraphicInfo;
                     PaddingInfo paddingInfo = graphicInfo.PaddingInfo;
 
-                    // Padding is rotated along with the text direction. For Right, the box's
-                    // left/right padding becomes the text's top/bottom; for Top, right/left
-                    // becomes top/bottom. Bottom, Level and Left keep the box padding unchanged.
+                    // Padding is rotated along with the text direction. For Rotate270, the box's
+                    // left/right padding becomes the text's top/bottom; for Rotate90, right/left
+                    // becomes top/bottom. Horizontal, Accumulation and Vertical keep the box padding unchanged.
                     switch (itemDataText.TextDirection)
                     {
-                        case TextDirection.Bottom:
-                        case TextDirection.Level:
+                        case TextDirection.Horizontal:
+                        case TextDirection.Accumulation:
                             itemDataText.Padding.top = paddingInfo.paddingTop;
                             itemDataText.Padding.bottom = paddingInfo.paddingBottom;
                             itemDataText.Padding.left = paddingInfo.paddingLeft;
                             itemDataText.Padding.right = paddingInfo.paddingRight;
                             break;
-                        case TextDirection.Left:
+                        case TextDirection.Vertical:
                             itemDataText.Padding.top = paddingInfo.paddingTop;
                             itemDataText.Padding.bottom = paddingInfo.paddingBottom;
                             itemDataText.Padding.left = paddingInfo.paddingLeft;
                             itemDataText.Padding.right = paddingInfo.paddingRight;
                             break;
-                        case TextDirection.Right:
+                        case TextDirection.Rotate270:
                             itemDataText.Padding.top = paddingInfo.paddingLeft;
                             itemDataText.Padding.bottom = paddingInfo.paddingRight;
                             itemDataText.Padding.left = paddingInfo.paddingBottom;
                             itemDataText.Padding.right = paddingInfo.paddingTop;
                             break;
-                        case TextDirection.Top:
+                        case TextDirection.Rotate90:
                             itemDataText.Padding.top = paddingInfo.paddingRight;
                             itemDataText.Padding.bottom = paddingInfo.paddingLeft;
                             itemDataText.Padding.left = paddingInfo.paddingTop ;
@@ -537,18 +537,18 @@ namespace SylaTec.LO
                     {
                         switch (graphicInfo.FillInfo.type)    
                         {
-                            case FillType.FILL_TYPE_NONE:
+                            case FillType.None:
                                 break;
-                            case FillType.FILL_TYPE_SOLID:
+                            case FillType.Solid:
                                 itemDataText.effectBackTypeEnum = 0;
                                 break;
-                            case FillType.FILL_TYPE_GRADIENT:
+                            case FillType.Gradient:
                                 break;
-                            case FillType.FILL_TYPE_BITMAP:
+                            case FillType.Texture:
                                 break;
                             case FillType.FILL_TYPE_GRAPHIC:
                                 break;
-                            case FillType.FILL_TYPE_HATCH:
+                            case FillType.Hatch:
                                 break;
                         }
                     }
@@ -693,7 +693,7 @@ namespace SylaTec.LO
                 ParseCommonInfo(item, slideItem);
                 ParseHyperlink(item, slideItem);
                 ParseMirror(item, slideItem);
-                if (slideItem.LineInfo.fillType != FillType.FILL_TYPE_NONE && slideItem.LineInfo.width > 0)
+                if (slideItem.LineInfo.fillType != FillType.None && slideItem.LineInfo.width > 0)
                 {
                     // A visible outline grows the item by twice its width on each axis. Example:
                     // width 1.5 adds 3.
@@ -958,7 +958,7 @@ namespace SylaTec.LO
                             // Double slashes in the cached path are collapsed, while thumbPath
                             // keeps the raw value.
                             itemModel.Data.AbsolutePath = current.Value.Replace("//", "/"); ;
-                            itemModel.ItemModelData.modelProgres = ItemDataModel.ModelProgres.LOADED;
+                            itemModel.ItemModelData.modelProgres = ItemDataModel.ModelProgres.NO;
 
                             itemModel.ItemModelData.thumbPath = current.Value; 
 
@@ -1358,27 +1358,27 @@ namespace SylaTec.LO
             {
                 case TextOrientationType.HORZ:
                     {
-                        itemDataText.TextDirection = TextDirection.Bottom;
+                        itemDataText.TextDirection = TextDirection.Horizontal;
                         break;
                     }
                 case TextOrientationType.ROTATE90:
                     {
-                        itemDataText.TextDirection = TextDirection.Left;
+                        itemDataText.TextDirection = TextDirection.Vertical;
                         break;
                     }
                 case TextOrientationType.ROTATE270:
                     {
-                        itemDataText.TextDirection = TextDirection.Top;
+                        itemDataText.TextDirection = TextDirection.Rotate90;
                         break;
                     }
                 case TextOrientationType.ROTATE180:
                     {
-                        itemDataText.TextDirection = TextDirection.Right;
+                        itemDataText.TextDirection = TextDirection.Rotate270;
                         break;
                     }
                 case TextOrientationType.STACKED:
                     {
-                        itemDataText.TextDirection = TextDirection.Level;
+                        itemDataText.TextDirection = TextDirection.Accumulation;
                         break;
                     }
             }
@@ -1423,19 +1423,19 @@ namespace SylaTec.LO
             // above.
             if (textInfo.textInfoLayout == TextVerticalLayoutType.VERTICAL_MAJOR)
             {
-                itemDataText.TextDirection = TextDirection.Left;
+                itemDataText.TextDirection = TextDirection.Vertical;
             }
             ParseTextInfoLayout(textInfo, itemDataText);
             switch (textInfo.textBoxArrangementType)
             {
                 case TextBoxArrangementType.ARRANGEMENT_NORMAL:
-                    itemDataText.TextAdaption = TextAdaption.Visible;
+                    itemDataText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                     break;
                 case TextBoxArrangementType.ARRANGEMENT_AUTOFIT:
-                    itemDataText.TextAdaption = TextAdaption.Visible;
+                    itemDataText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                     break;
                 case TextBoxArrangementType.ARRANGEMENT_SHAPETOFIT:
-                    itemDataText.TextAdaption = TextAdaption.ResizeShape;
+                    itemDataText.TextAdaption = TextAdaption.IndentWhenOverflowed;
                     break;
             }
             // When the whole text is one run, that run's size and colour replace the box-level
@@ -1470,13 +1470,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textHorizontalAlign)
                                 {
                                     case "left":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.LowerCenter;
                                         break;
                                     case "center":
                                         itemDataText.VerticalAlign = VerticalAlign.MiddleCenter;
                                         break;
                                     case "right":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.UpperCenter;
                                         break;
                                     default:
                                         break;
@@ -1487,13 +1487,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textHorizontalAlign)
                                 {
                                     case "left":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Lower;
                                         break;
                                     case "center":
-                                        itemDataText.VerticalAlign = VerticalAlign.MiddleLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Middle;
                                         break;
                                     case "right":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Upper;
                                         break;
                                     default:
                                         break;
@@ -1515,13 +1515,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textVerticalAlign)
                                 {
                                     case "top":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.UpperCenter;
                                         break;
                                     case "middle":
                                         itemDataText.VerticalAlign = VerticalAlign.MiddleCenter;
                                         break;
                                     case "bottom":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomCenter;
+                                        itemDataText.VerticalAlign = VerticalAlign.LowerCenter;
                                         break;
                                     default:
                                         break;
@@ -1532,13 +1532,13 @@ namespace SylaTec.LO
                                 switch (textInfo.textVerticalAlign)
                                 {
                                     case "top":
-                                        itemDataText.VerticalAlign = VerticalAlign.TopLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Upper;
                                         break;
                                     case "middle":
-                                        itemDataText.VerticalAlign = VerticalAlign.MiddleLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Middle;
                                         break;
                                     case "bottom":
-                                        itemDataText.VerticalAlign = VerticalAlign.BottomLeft;
+                                        itemDataText.VerticalAlign = VerticalAlign.Lower;
                                         break;
                                     default:
                                         break;
@@ -1559,13 +1559,13 @@ namespace SylaTec.LO
                             switch (textInfo.textVerticalAlign)
                             {
                                 case "top":
-                                    itemDataText.VerticalAlign = VerticalAlign.TopCenter;
+                                    itemDataText.VerticalAlign = VerticalAlign.UpperCenter;
                                     break;
                                 case "middle":
                                     itemDataText.VerticalAlign = VerticalAlign.MiddleCenter;
                                     break;
                                 case "bottom":
-                                    itemDataText.VerticalAlign = VerticalAlign.BottomCenter;
+                                    itemDataText.VerticalAlign = VerticalAlign.LowerCenter;
                                     break;
                                 default:
                                     break;
@@ -1576,13 +1576,13 @@ namespace SylaTec.LO
                             switch (textInfo.textVerticalAlign)
                             {
                                 case "top":
-                                    itemDataText.VerticalAlign = VerticalAlign.TopLeft;
+                                    itemDataText.VerticalAlign = VerticalAlign.Upper;
                                     break;
                                 case "middle":
-                                    itemDataText.VerticalAlign = VerticalAlign.MiddleLeft;
+                                    itemDataText.VerticalAlign = VerticalAlign.Middle;
                                     break;
                                 case "bottom":
-                                    itemDataText.VerticalAlign = VerticalAlign.BottomLeft;
+                                    itemDataText.VerticalAlign = VerticalAlign.Lower;
                                     break;
                                 default:
                                     break;
@@ -1640,14 +1640,14 @@ namespace SylaTec.LO
                 charInfo.richInfo.characterSpacing = ParagraphUnitConverter.CentimeterToPixel(charAttr.letterSpacing / 1000f);
                 switch (charAttr.FillInfo.type)
                 {
-                    case FillType.FILL_TYPE_NONE:
+                    case FillType.None:
                         charInfo.richInfo.textFilling.fillingType = FillingType.None;
                         break;
-                    case FillType.FILL_TYPE_SOLID:
+                    case FillType.Solid:
                         charInfo.richInfo.textFilling.fillingType = FillingType.TrueColor;
                         charInfo.richInfo.textFilling.color = charAttr.FillInfo.colorInfo.RealColor.ToUnityColor32();
                         break;
-                    case FillType.FILL_TYPE_GRADIENT:
+                    case FillType.Gradient:
                         {
                             charInfo.richInfo.textFilling.fillingType = FillingType.GradientColor;
                             GradientInfo gradientInfo = charAttr.FillInfo.gradientInfo;
@@ -1671,7 +1671,7 @@ namespace SylaTec.LO
                             }
                             break;
                         }
-                    case FillType.FILL_TYPE_BITMAP:
+                    case FillType.Texture:
                         {
                             charInfo.richInfo.textFilling.fillingType = FillingType.Texture;
                             string savePath = charAttr.FillInfo.imagePath;
@@ -1717,7 +1717,7 @@ namespace SylaTec.LO
                                 // The stored value is transparency, so it is inverted to alpha.
                                 // Example: 0.25 gives 0.75.
                                 fillingTexture.alpha = 1 - charAttr.FillInfo.bitmapTransparency;
-                                fillingTexture.repeat = (charAttr.FillInfo.repeat == RepeatType.REPEAT);
+                                fillingTexture.repeat = (charAttr.FillInfo.repeat == RepeatType.Repeat);
                                 if (fillingTexture.repeat)
                                 {
                                     // The tile scale is corrected for image dpi. Example: scaleX 1
@@ -1728,13 +1728,13 @@ namespace SylaTec.LO
                                     switch (charAttr.FillInfo.align)
                                     {
                                         case PriviZo.PPTParseRender.Align.LeftTop:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LeftTop;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.UpLeft;
                                             break;
                                         case PriviZo.PPTParseRender.Align.Top:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Top;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Up;
                                             break;
                                         case PriviZo.PPTParseRender.Align.RightTop:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.RightTop;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.UpRight;
                                             break;
                                         case PriviZo.PPTParseRender.Align.Left:
                                             fillingTexture.align = PriviZo.FlyingText3D.Align.Left;
@@ -1746,13 +1746,13 @@ namespace SylaTec.LO
                                             fillingTexture.align = PriviZo.FlyingText3D.Align.Right;
                                             break;
                                         case PriviZo.PPTParseRender.Align.LeftBottom:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LeftBottom;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LowerLeft;
                                             break;
                                         case PriviZo.PPTParseRender.Align.Bottom:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Bottom;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.Lower;
                                             break;
                                         case PriviZo.PPTParseRender.Align.RightBottom:
-                                            fillingTexture.align = PriviZo.FlyingText3D.Align.RightBottom;
+                                            fillingTexture.align = PriviZo.FlyingText3D.Align.LowerRight;
                                             break;
                                     }
                                 }
@@ -1812,16 +1812,16 @@ namespace SylaTec.LO
                     charInfo.richInfo.outlineFilling.expand = charAttr.LineInfo.width / charAttr.size;
                     switch (charAttr.LineInfo.fillType)
                     {
-                        case FillType.FILL_TYPE_NONE:
+                        case FillType.None:
                             charInfo.richInfo.outlineFilling.fillingType = FillingType.None;
                             // With no outline fill, the expand is reset so no outline width
                             // remains.
                             charInfo.richInfo.outlineFilling.expand = 0;
                             break;
-                        case FillType.FILL_TYPE_SOLID:
+                        case FillType.Solid:
                             charInfo.richInfo.outlineFilling.fillingType = FillingType.TrueColor;
                             break;
-                        case FillType.FILL_TYPE_GRADIENT:
+                        case FillType.Gradient:
                             charInfo.richInfo.outlineFilling.fillingType = FillingType.GradientColor;
                             break;
                     }
@@ -1871,7 +1871,7 @@ namespace SylaTec.LO
                 case "solid":
                     if (underLineType == "double")
                     {
-                        result = UnderLineType.Double;
+                        result = UnderLineType.DoubleSolid;
                     }
                     else
                     {
@@ -1949,10 +1949,10 @@ namespace SylaTec.LO
                         paragraph.justify = Justify.Right;
                         break;
                     case "justify":
-                        paragraph.justify = Justify.Fill;
+                        paragraph.justify = Justify.Block;
                         break;
                     case "distribute":
-                        paragraph.justify = Justify.Distibute;
+                        paragraph.justify = Justify.Stretch;
                         break;
                     default:
                         // Any unlisted adjust value centres the paragraph.
@@ -1964,12 +1964,12 @@ namespace SylaTec.LO
                 // are kept as positive magnitudes rounded to two decimals.
                 if (textParagraphInfo.textIndent > 0f)
                 {
-                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.Hanging;
+                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.HangingIndent;
                     specialValue = Clamp(textParagraphInfo.textIndent, 2);
                 }
                 else if (textParagraphInfo.textIndent < 0f)
                 {
-                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.FirstLine;
+                    paragraph.paragraphExtend.specialFormatType = SpecialFormat.FirstLineIndent;
                     specialValue = Clamp(-textParagraphInfo.textIndent, 2);
                 }
                 else
@@ -1999,7 +1999,7 @@ namespace SylaTec.LO
                 paragraph.paragraphExtend.afterParagraphLineSpacing = marginBottomPixel;
                 if (textParagraphInfo.lineHeightIsFixedValue)
                 {
-                    paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Fixed;
+                    paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.FixedValue;
                     // Fixed line heights arrive in centimetres and are converted to pixels. Other
                     // line heights are kept as multiples.
                     paragraph.lineSpacing = ParagraphUnitConverter.CentimeterToPixel(textParagraphInfo.lineHeight);
@@ -2009,27 +2009,27 @@ namespace SylaTec.LO
                     paragraph.lineSpacing = textParagraphInfo.lineHeight;
                     if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 1f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Single;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_1_0;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 1.5f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat._1Point5Lines;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_1_5;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 2f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Double;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_2_0;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 2.5f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat._2Point5Lines;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_2_5;
                     }
                     else if (Mathf.Approximately(paragraph.paragraphExtend.lineSpacing, 3f))
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat._3Lines;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_3_0;
                     }
                     else
                     {
-                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Multiple;
+                        paragraph.paragraphExtend.lineSpacingFormat = LineSpacingFormat.Ratio_Mulit;
                     }
                 }
                 list.Add(paragraph);
@@ -2044,13 +2044,13 @@ namespace SylaTec.LO
             {
                 Dictionary<int, int> dictionary = new Dictionary<int, int>();
                 int num = 0;
-                TextNumberType textNumberType = TextNumberType.none;
+                TextNumberType textNumberType = TextNumberType.None;
                 for (int i = 0; i < textInfo.textParagraphInfoList.Count; i++)
                 {
                     TextNumberInfo numberingInfo = textInfo.textParagraphInfoList[i].numberingInfo;
                     if (numberingInfo != null && !string.IsNullOrEmpty(numberingInfo.numberType))
                     {
-                        TextNumberType textNumberType2 = TextNumberType.none;
+                        TextNumberType textNumberType2 = TextNumberType.None;
                         char symbolChar = '\0';
                         switch (numberingInfo.numberType)
                         {
@@ -2070,7 +2070,7 @@ namespace SylaTec.LO
                                 textNumberType2 = TextNumberType.CircleNumber;
                                 break;
                             case "LowercaseRightParenthesis":
-                                textNumberType2 = TextNumberType.LowercaseRipaple;
+                                textNumberType2 = TextNumberType.LowercaseRightParenthesis;
                                 break;
                             case "NormalNumber":
                                 textNumberType2 = TextNumberType.NormalNumber;
@@ -2092,7 +2092,7 @@ namespace SylaTec.LO
                                 break;
                             default:
                                 {
-                                    textNumberType2 = TextNumberType.CustomSign;
+                                    textNumberType2 = TextNumberType.Symbol;
                                     string numberType = numberingInfo.numberType;
                                     if (numberType != null && numberType.Length > 0)
                                     {
@@ -2247,12 +2247,12 @@ namespace SylaTec.LO
                 // A heart shape without an outline is given a solid 0.75-wide line with this
                 // colour before drawing.
                 if (shapeData.shapeType == "ooxml-heart"
-                    && shapeData.LineInfo.fillType == FillType.FILL_TYPE_NONE)
+                    && shapeData.LineInfo.fillType == FillType.None)
                 {
                     Debug.LogError("ooxml-heart");
                     shapeData.LineInfo = new LineInfo
                     {
-                        fillType = FillType.FILL_TYPE_SOLID,
+                        fillType = FillType.Solid,
                         solidFillParam = new SolidFillParam
                         {
                             solidColor = new RGBColor(1, 1, 1, 0).ToPColor()
@@ -2359,11 +2359,11 @@ namespace SylaTec.LO
             FillInfo fillInfo = lOSlideShapeData.FillInfo;
             // A linear gradient fill takes on the shape's mirror. A non-repeating picture fill on
             // a graphic-object shape swaps its crop offsets instead.
-            if (fillInfo.type == FillType.FILL_TYPE_GRADIENT && fillInfo.gradientInfo.gradient == GradientType.LINEAR)
+            if (fillInfo.type == FillType.Gradient && fillInfo.gradientInfo.gradient == GradientType.Linear)
             {
                 fillInfo.mirrorInfo = lOSlideShapeData.MirrorInfo;
             }
-            else if (fillInfo.type == FillType.FILL_TYPE_BITMAP && fillInfo.repeat == RepeatType.NO_REPEAT
+            else if (fillInfo.type == FillType.Texture && fillInfo.repeat == RepeatType.None
                 && lOSlideShapeData.OrigionService == "com.sun.star.drawing.GraphicObjectShape")
             {
                 if (lOSlideShapeData.MirrorInfo.horizontal)
@@ -2424,7 +2424,7 @@ namespace SylaTec.LO
         private void AddEffect(LOSlideShapeData lOSlideShapeData)
         {
             FillInfo fillInfo = lOSlideShapeData.FillInfo;
-            if (!string.IsNullOrEmpty(fillInfo.imagePath) && fillInfo.type == FillType.FILL_TYPE_BITMAP)
+            if (!string.IsNullOrEmpty(fillInfo.imagePath) && fillInfo.type == FillType.Texture)
             {
                 using (PImage image = PImage.FromFile(fillInfo.imagePath))
                 {
@@ -2931,7 +2931,7 @@ namespace SylaTec.LO
             {
                 itemDataAudio.fileTitle = audioData.title;
                 itemDataAudio.isCrossPPTPlay = audioData.setting.isOverPage;
-                itemDataAudio.startType = audioData.setting.isAutoPlay ? AudioStartType.Auto : AudioStartType.Click;
+                itemDataAudio.startType = audioData.setting.isAutoPlay ? AudioStartType.auto : AudioStartType.click;
                 itemDataAudio.isLoop = audioData.setting.isLoop;
                 itemDataAudio.isHideWhenPlay = audioData.setting.isHideWhilePlay;
                 itemDataAudio.bCutAudio = audioData.ClipInfo.clipContent.is_cut;
@@ -2945,7 +2945,7 @@ namespace SylaTec.LO
                     itemDataAudio.isCrossPPTPlay = true;
                     itemDataAudio.isHideWhenPlay = true;
                     itemDataAudio.isLoop = true;
-                    itemDataAudio.startType = AudioStartType.Auto;
+                    itemDataAudio.startType = AudioStartType.auto;
                 }
             }
         }
@@ -2958,7 +2958,7 @@ namespace SylaTec.LO
                 if (!string.IsNullOrEmpty(iconImagePath) && File.Exists(iconImagePath))
                 {
                     itemDataAudio.iconPath = iconImagePath;
-                    if (audioData.FillInfo.type != FillType.FILL_TYPE_NONE)
+                    if (audioData.FillInfo.type != FillType.None)
                     {
                         // The fill is drawn at its own size at the origin, and the icon is
                         // stretched over the whole bitmap, sized as the rect times ImageDpiRatio.
@@ -3031,11 +3031,11 @@ namespace SylaTec.LO
                 data.nTotalNum = itemCount;
                 if (modelProcess)
                 {
-                    data.modelProgres = ItemDataModel.ModelProgres.PROCESS;
+                    data.modelProgres = ItemDataModel.ModelProgres.YES;
                 }
                 else
                 {
-                    data.modelProgres = ItemDataModel.ModelProgres.LOADED;
+                    data.modelProgres = ItemDataModel.ModelProgres.NO;
                 }
                 item = new ItemModel(data);
                 item.Data = data;
