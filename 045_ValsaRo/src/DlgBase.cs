@@ -1,6 +1,7 @@
 using System;
 using MultiLanguage;
 using UnityEngine;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

@@ -6,6 +6,7 @@ using PriviZo.Snapshot;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

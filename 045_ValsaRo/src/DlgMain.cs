@@ -2,6 +2,7 @@ using UnityEngine;
 using GalroRo;
 using System;
 using System.Collections.Generic;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

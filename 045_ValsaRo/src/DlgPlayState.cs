@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using UIManager = ValsaRo.BaseUIManager;
 
 
 namespace ValsaRo
@@ -87,7 +88,7 @@ namespace ValsaRo
         void OnExitPlayState()
         {
             UIManager.Instance.Close(this);
-            PPTStateManager.Instance.Transite(FSMStateEnum.Design);
+            PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
         }
 
         void OnToggleTopBar()
@@ -135,7 +136,7 @@ namespace ValsaRo
         /// </summary>
         bool MouseHoverUI()
         {
-            var uiHovers = Tools.GetPointerOverUIObject();
+            var uiHovers = PriviZo.FlyingText3D.FlyingText3DInput.GetPointerOverUIObject();
             var uiLayer = LayerId.UI;
             for (int i = 0; i < uiHovers.Count; i++)
             {

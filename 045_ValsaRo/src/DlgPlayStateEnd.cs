@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using GalroRo;
 using SylaTec;
 using HedgehogTeam.EasyTouch;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {
@@ -32,7 +33,7 @@ namespace ValsaRo
             // The dialog is closed before the state change, so it is gone before edit mode starts.
             UIManager.Instance.Close(this);
 
-            PPTStateManager.Instance.Transite(FSMStateEnum.STATE_EDIT); 
+            PPTStateManager.Instance.Transite(FSMStateEnum.Edit); 
         }
 
         private void OnSwipeEnd(Gesture gesture)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SylaTec;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

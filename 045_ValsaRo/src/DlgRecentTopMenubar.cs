@@ -40,7 +40,7 @@ namespace ValsaRo
             if (PlatformUtility.IsWindows)
             {
                 // PC平台打开文件夹
-                var filePath = FilePicker.OpenFilePicker("PPT File(*.pptx;*.3dpx)\0*.pptx;*.3dpx", "");
+                var filePath = EltaTix.FilePickerUtility.OpenFilePicker("PPT File(*.pptx;*.3dpx)\0*.pptx;*.3dpx", "");
                 // A cancelled dialog gives an empty path, so nothing is opened.
                 if (!string.IsNullOrEmpty(filePath))
                 {

@@ -1,6 +1,7 @@
 using GalroRo;
 using SylaTec;
 using UnityEngine;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

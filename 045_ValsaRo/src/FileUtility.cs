@@ -1,5 +1,6 @@
 using GalroRo;
 using SylaTec;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

@@ -7,6 +7,7 @@ using PriviZo.PPTSceneModule;
 using ND3DPPTCommon;
 using System;
 using System.Linq;
+using UIManager = ValsaRo.BaseUIManager;
 
 /// <summary>
 /// 播放状态控件管理

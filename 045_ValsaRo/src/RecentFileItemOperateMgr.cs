@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UIManager = ValsaRo.BaseUIManager;
 
 namespace ValsaRo
 {

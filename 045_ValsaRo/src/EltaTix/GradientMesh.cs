@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using SylaTec;
+using MathfHelper = PriviZo.FlyingText3D.MathfHelper;
 
 namespace EltaTix
 {
