@@ -99,9 +99,9 @@ namespace Tests.ActionSystemCommonParts
             Application.logMessageReceivedThreaded += log;
             try
             {
-                using (new FtpPeer(server, 21, "secret"))
+                using (var peer = new FtpPeer(server, 0, "secret"))
                 {
-                    FTPController.SetConfig("127.0.0.1", "user1", "secret", 1, 1);
+                    FTPController.SetConfig("127.0.0.1:" + peer.Port, "user1", "secret", 1, 1);
                     var ftp = new FTPController("map");
                     Assert.False(ftp.DownloadFile(local, "Scene1", "nobody", 7));
                     Assert.True(new FTPController("map").DownloadFile(local, "Scene1", "user1", 7));

@@ -25,6 +25,11 @@ namespace Tests.ActionSystemCommonParts
             new Thread(Accept) { IsBackground = true }.Start();
         }
 
+        public int Port
+        {
+            get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+        }
+
         public void Dispose()
         {
             listener.Stop();

@@ -31,7 +31,8 @@ namespace ActionSystemCommon.Recast
             {
                 path = path.Length == 0 ? name : path + "/" + name;
             }
-            return "ftp://" + RemoteHost + ":" + RemotePort + "/" + path;
+            // A host given as "host:port" names its own port.
+            return "ftp://" + (RemoteHost.Contains(":") ? RemoteHost : RemoteHost + ":" + RemotePort) + "/" + path;
         }
 
         private FtpWebRequest Request(string url, string method)
