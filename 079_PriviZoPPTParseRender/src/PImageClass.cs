@@ -47,6 +47,22 @@ namespace PriviZo.PPTParseRender
         }
 
         /// <summary>
+        /// The picture's size as GDI+ gives it: in pixels for a bitmap, in hundredths of a millimetre for a metafile.
+        /// </summary>
+        public Vector2 PhysicalDimension
+        {
+            get { return new Vector2(GdiImage.PhysicalDimension.Width, GdiImage.PhysicalDimension.Height); }
+        }
+
+        /// <summary>
+        /// The picture drawn as a bitmap of the given size (a metafile rasterised).
+        /// </summary>
+        public PImage Vector2Bitmap(int drawWidth, int drawHeight)
+        {
+            return PImageAdapter.ImageFormatHandler.Vector2Bitmap(this, drawWidth, drawHeight);
+        }
+
+        /// <summary>
         /// A new fully transparent 2x2 image.
         /// </summary>
         public static PImage Clear

@@ -2391,7 +2391,7 @@ namespace SylaTec.LO
                 {
                     using (PImage pimage = PImage.FromFile(fillInfo.imagePath))
                     {
-                        PImageFormat imageFormat = ImageFileReader.GetImageFormat(fillInfo.imagePath);
+                        PImageFormat imageFormat = (PImageFormat)_3DPPT_IMAGE.ImageInfoReader.GetImageFormat(fillInfo.imagePath);
                         PImage image = null;
                         if (imageFormat == PImageFormat.Wmf || imageFormat == PImageFormat.Emf)
                         {
@@ -2428,7 +2428,7 @@ namespace SylaTec.LO
             {
                 using (PImage image = PImage.FromFile(fillInfo.imagePath))
                 {
-                    PImageFormat imageFormat = ImageFileReader.GetImageFormat(fillInfo.imagePath);
+                    PImageFormat imageFormat = (PImageFormat)_3DPPT_IMAGE.ImageInfoReader.GetImageFormat(fillInfo.imagePath);
                     PImageEffect effectInfo = new PImageEffect
                     {
                         imageColorMode = lOSlideShapeData.colorMode,
