@@ -56,6 +56,16 @@ namespace SylaTec
         AWSCA,          //亚马逊
         DYEJIA,
         UCWJT,
+        // The product channels the private resource search signs in for (PrivateResourcesManager).
+        Pico,
+        EChina,
+        OverSea,
+        Eacon,
+        TaiYu,
+        MiniSoftware,
+        ND,
+        ND2,
+        ND3,
     }
 
     public enum LanguageType

@@ -19,9 +19,9 @@ namespace SylaTec
             ActionFlipEffect.Init();
             ActionFadeEffect.Init();
             ActionTextFlowLightEffect.Init();
-            // Both types are cast into ActionTypeID so they can share one list.
-            MultiTypeActions.Add((ActionTypeID) ActionAniTypeID.ShowFlowText);
-            MultiTypeActions.Add((ActionTypeID) ActionFlowLightTypeID.TextFlowLight);
+            // The text effects that models take too: their icons differ by target.
+            MultiTypeActions.Add(ActionTypeID.OpenText);
+            MultiTypeActions.Add(ActionTypeID.TextFlowLight);
         }
 
         public static void Release()

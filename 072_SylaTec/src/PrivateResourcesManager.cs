@@ -218,14 +218,14 @@ namespace SylaTec
                 case BuildType.EChina:
                 case BuildType.OverSea:
                 case BuildType.Eacon:
-                    LoginManager.Instance.Login("YOUR_USER_NAME_1", "YOUR_PASSWORD_1", "YOUR_ORG_1", OnLoginCompleteEvent, null);
+                    LoginModule.Instance.CLoginS("YOUR_USER_NAME_1", "YOUR_PASSWORD_1", "YOUR_ORG_1", OnLoginCompleteEvent, null);
                     break;
                 case BuildType.TaiYu:
                 case BuildType.MiniSoftware:
                 case BuildType.ND:
                 case BuildType.ND2:
                 case BuildType.ND3:
-                    LoginManager.Instance.Login("YOUR_USER_NAME_2", "YOUR_PASSWORD_2", "YOUR_ORG_2", OnLoginCompleteEvent, null);
+                    LoginModule.Instance.CLoginS("YOUR_USER_NAME_2", "YOUR_PASSWORD_2", "YOUR_ORG_2", OnLoginCompleteEvent, null);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

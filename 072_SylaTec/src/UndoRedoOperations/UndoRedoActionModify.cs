@@ -28,8 +28,8 @@ namespace SylaTec.UndoRedoOperations
         private string newSoundId;
         private string oldSoundPath;
         private string newSoundPath;
-        private ActionSoundType oldSoundType = ActionSoundType.DefaultSound;
-        private ActionSoundType newSoundType = ActionSoundType.DefaultSound;
+        private ActionSoundType oldSoundType = ActionSoundType.None;
+        private ActionSoundType newSoundType = ActionSoundType.None;
 
         /// <summary>
         /// Start and speed types arrive as ints and are cast to their enums only when applied.
