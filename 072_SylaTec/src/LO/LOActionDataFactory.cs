@@ -123,16 +123,16 @@ namespace SylaTec.LO
             ActionTypeID actionTypeId = ActionTypeID.None;
             switch (animType)
             {
-                case AnimType.ddppt_ani_type_enter:
+                case AnimType.Entrance:
                     actionTypeId = GetEnterActionIdByName(animPresetId, out isSupport);
                     break;
-                case AnimType.ddppt_ani_type_emphasis:
+                case AnimType.Emphasis:
                     actionTypeId = GetEmphasisActionIdByName(animPresetId, out isSupport);
                     break;
-                case AnimType.ddppt_ani_type_exit:
+                case AnimType.Exit:
                     actionTypeId = GetExitActionIdByName(animPresetId, out isSupport);
                     break;
-                case AnimType.ddppt_ani_type_motion_path:
+                case AnimType.MotionPath:
                     actionTypeId = GetMotionPathActionIdByName(animPresetId, out isSupport);
                     break;
             }

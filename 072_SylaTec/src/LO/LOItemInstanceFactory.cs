@@ -1356,27 +1356,27 @@ namespace SylaTec.LO
             itemDataText.ColumnInterval = textInfo.textColumnSpace;
             switch (textInfo.textOrientation)
             {
-                case TextOrientationType.HORZ:
+                case TextOrientationType.None:
                     {
                         itemDataText.TextDirection = TextDirection.Horizontal;
                         break;
                     }
-                case TextOrientationType.ROTATE90:
+                case TextOrientationType.EA_Vert:
                     {
                         itemDataText.TextDirection = TextDirection.Vertical;
                         break;
                     }
-                case TextOrientationType.ROTATE270:
+                case TextOrientationType.Vert:
                     {
                         itemDataText.TextDirection = TextDirection.Rotate90;
                         break;
                     }
-                case TextOrientationType.ROTATE180:
+                case TextOrientationType.Vert270:
                     {
                         itemDataText.TextDirection = TextDirection.Rotate270;
                         break;
                     }
-                case TextOrientationType.STACKED:
+                case TextOrientationType.WordArtVert:
                     {
                         itemDataText.TextDirection = TextDirection.Accumulation;
                         break;
@@ -1421,20 +1421,20 @@ namespace SylaTec.LO
             }
             // A vertical-major layout forces Left direction and overrides the orientation set
             // above.
-            if (textInfo.textInfoLayout == TextVerticalLayoutType.VERTICAL_MAJOR)
+            if (textInfo.textInfoLayout == TextVerticalLayoutType.Vertical)
             {
                 itemDataText.TextDirection = TextDirection.Vertical;
             }
             ParseTextInfoLayout(textInfo, itemDataText);
             switch (textInfo.textBoxArrangementType)
             {
-                case TextBoxArrangementType.ARRANGEMENT_NORMAL:
+                case TextBoxArrangementType.NoArrangement:
                     itemDataText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                     break;
-                case TextBoxArrangementType.ARRANGEMENT_AUTOFIT:
+                case TextBoxArrangementType.IndentationText:
                     itemDataText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                     break;
-                case TextBoxArrangementType.ARRANGEMENT_SHAPETOFIT:
+                case TextBoxArrangementType.ChangeTextBoxByContent:
                     itemDataText.TextAdaption = TextAdaption.IndentWhenOverflowed;
                     break;
             }
@@ -1457,7 +1457,7 @@ namespace SylaTec.LO
             // VerticalAlign keeps its default.
             if (Path.GetExtension(FilePath) == ".ppt")
             {
-                if (textInfo.textInfoLayout == TextVerticalLayoutType.VERTICAL_MAJOR)
+                if (textInfo.textInfoLayout == TextVerticalLayoutType.Vertical)
                 {
                     if (!string.IsNullOrEmpty(textInfo.textHorizontalAlign))
                     {
