@@ -36,6 +36,28 @@ namespace PriviZo.FlyingText3D
         /// </summary>
         public bool isBreakEnPhraseInLineEnd;
 
+        /// <summary>
+        /// The paragraph's character range in its whole text, and the id that its paragraph animations name, as an
+        /// imported deck gives them (072's import).
+        /// </summary>
+        public int startIndex;
+        public int endIndex;
+        public string animationId;
+
+        [Regardless]
+        public float beforeParagraphLineSpacing
+        {
+            get { return paragraphExtend.beforeParagraphLineSpacing; }
+            set { paragraphExtend.beforeParagraphLineSpacing = value; }
+        }
+
+        [Regardless]
+        public float afterParagraphLineSpacing
+        {
+            get { return paragraphExtend.afterParagraphLineSpacing; }
+            set { paragraphExtend.afterParagraphLineSpacing = value; }
+        }
+
         [Regardless]
         public int charCount
         {
