@@ -17,6 +17,9 @@ namespace Tests.HDAvatarEditer
     /// </summary>
     public sealed class AvatarFixture : IDisposable
     {
+        // One module a process: the tests that build roles share this fixture (a second InitModule finds the style started).
+        public const string Collection = "HD avatar module";
+
         public const string Style = "Realistic";
         public static readonly string[] Bones = { "Bip_root", "Bip001", "Bip001 Pelvis", "Bip001 Spine" };
 
@@ -181,5 +184,10 @@ namespace Tests.HDAvatarEditer
         {
             Res.Dispose();
         }
+    }
+
+    [Xunit.CollectionDefinition(AvatarFixture.Collection)]
+    public class AvatarCollection : Xunit.ICollectionFixture<AvatarFixture>
+    {
     }
 }
