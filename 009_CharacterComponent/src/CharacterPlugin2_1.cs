@@ -124,7 +124,7 @@ namespace CharacterComponent
             SceneNodeDescriptor sceneNode = null;
             bool success = false;
             SceneMgr.Scene newScene = SceneManager.Instance.CreateScene(false);
-            newScene.CreateSceneNode(buildParam, SceneNodeType.Editor, (node, isSuccess) =>
+            newScene.CreateSceneNode(buildParam, SceneNodeType.Character, (node, isSuccess) =>
             {
                 sceneNode = node;
                 success = isSuccess;
