@@ -877,7 +877,8 @@ namespace SceneMgr
                 {
                     // A substring match on the assembly's full name, so "Foo" also matches an
                     // assembly named "FooBar". The first matching class in list order is taken.
-                    if (!type.IsInterface && type.Assembly.FullName.Contains(assName))
+                    // The parts are built as one assembly here, so a plug-in module is also found by its namespace.
+                    if (!type.IsInterface && (type.Assembly.FullName.Contains(assName) || type.Namespace == assName))
                     {
                         object[] attributes = type.Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), false);
 
