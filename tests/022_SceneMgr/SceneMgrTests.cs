@@ -34,6 +34,7 @@ namespace Tests.SceneMgrParts
         [Fact]
         public void AScenePackageIsSavedAndLoadedBackWithItsTreeAndScripts()
         {
+            SceneManager.Instance.Clear();
             SceneMgr.Scene scene = SceneManager.Instance.CreateScene(true);
             scene.SetInfo("PageNum", "3");
             SceneNodeDescriptor door = scene.CreateSceneNode("", SceneNodeType.Empty);

@@ -74,9 +74,7 @@ namespace AgentSystem
             _lua.LoadCLRPackage();
             _lua.DoString(
                 "luanet.load_assembly('Assembly-CSharp') luanet.load_assembly('UnityEngine') " +
-                "CBaseAPI = luanet.import_type('AgentSystem.CBaseAPI') " +
-                "Vector3 = luanet.import_type('UnityEngine.Vector3') Quaternion = luanet.import_type('UnityEngine.Quaternion') " +
-                "GameObject = luanet.import_type('UnityEngine.GameObject') Debug = luanet.import_type('UnityEngine.Debug')", "engine");
+                "CBaseAPI = luanet.import_type('AgentSystem.CBaseAPI') Vector3 = luanet.import_type('UnityEngine.Vector3')", "engine");
 
             if (libPaths != null)
             {
