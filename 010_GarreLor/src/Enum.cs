@@ -223,6 +223,7 @@ namespace GarreLor
     }
     public enum CachePath
     {
-        NONE, File,LocalFile,LoGo,Other,Plugin,Temp
+        NONE, File,LocalFile,LoGo,Other,Plugin,Temp,
+        PPTSCENE // the 3D PPT scenes' archives
     };
 }

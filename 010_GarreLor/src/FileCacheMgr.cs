@@ -152,6 +152,7 @@ namespace GarreLor
         public readonly string CACHE_PLUGIN_PATH = CACHE_PATH + "plugin/";
         public readonly string CACHE_OTHER_PATH = CACHE_PATH + "other/";
         public readonly string CACHE_LOCALFILE_PATH = CACHE_PATH + "localfile/";
+        public readonly string CACHE_PPTSCENE_PATH = CACHE_PATH + "pptscene/";
 
         /// <summary>
         /// 得到缓存base路径
@@ -178,6 +179,15 @@ namespace GarreLor
         public string GetLocalFileCacheFloder() 
         {
             return _fileCacheClient.GetDataPath() + CACHE_LOCALFILE_PATH;
+        }
+        /// <summary>
+        /// The 3D PPT scenes' packed archives (created when first asked for).
+        /// </summary>
+        public string GetPPTSceneCacheFloder()
+        {
+            string path = _fileCacheClient.GetDataPath() + CACHE_PPTSCENE_PATH;
+            System.IO.Directory.CreateDirectory(path);
+            return path;
         }
         public string GetTempCacheFloder()
         {

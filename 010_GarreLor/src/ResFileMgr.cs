@@ -2406,6 +2406,9 @@ namespace GarreLor
                 case CachePath.Temp:
                     chePath = _cacheMgr.GetTempCacheFloder();
                     break;
+                case CachePath.PPTSCENE:
+                    chePath = _cacheMgr.GetPPTSceneCacheFloder();
+                    break;
                 default:
                     break;
 
