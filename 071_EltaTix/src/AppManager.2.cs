@@ -390,8 +390,8 @@ namespace EltaTix
 
                 //PPT模式初始化
                 Dictionary<FSMStateEnum, FSMState> _statesDict = new Dictionary<FSMStateEnum, FSMState>();
-                _statesDict[FSMStateEnum.Edit] = new global::EditState();
-                _statesDict[FSMStateEnum.Play] = new global::PlayState();
+                _statesDict[FSMStateEnum.Edit] = new EditState();
+                _statesDict[FSMStateEnum.Play] = new PlayState();
                 PPTStateManager.Instance.Initialize(_statesDict);
 
                 // These are subscribed after Initialize. Release_PPTMode removes both with the
@@ -656,7 +656,7 @@ namespace EltaTix
                 string appKey = "YOUR_STATISTIC_APP_KEY_RELEASE";//频次限制default
                 // Release builds use the release key, and every other build type uses the debug
                 // key.
-                if (RunEnvironment.Instance.BuildType == BuildType.Release)
+                if (RunEnvironment.Instance.BuildType == BuildType.PRODUCTION)
                 {
                     appKey = "YOUR_STATISTIC_APP_KEY_RELEASE";//release
                 }
@@ -710,7 +710,7 @@ namespace EltaTix
                 {
                     StatisticEventImpl.Instance.ReadInstallInfo();
                     string appName = StatisticEventImpl.Instance.GetInstallInfoValue("name");
-                    PriviZo.Statistic.StatisticManager.Instance.Initialize(pluginPath, appKey, appVersion, appName, true, PriviZo.Statistic.StatisticEnvType.FormalEnvironment);
+                    PriviZo.Statistic.StatisticManager.Instance.Initialize(pluginPath, appKey, appVersion, appName, true, PriviZo.Statistic.StatisticEnvType.Produce);
                 }
             }
             catch (Exception e)

@@ -54,7 +54,7 @@ namespace EltaTix
                     // The argument 10 is passed straight to TextureTaskManager.
                     TextureTaskManager.Instance.Initialize(10);
 
-                    _3DPPT_WORLD.CameraFunction.CameraController.Instance.Initialize();
+                    CameraController.Instance.Initialize();
 
                     PPTSceneController.Instance.OnSceneLoadStart += OnSceneLoadStart;
                     PPTSceneController.Instance.OnSceneLoadCompleted += OnPPTSceneLoadCompleted;
@@ -86,7 +86,7 @@ namespace EltaTix
             {
                 ImageBgComponent.ImageScene.Instance.Release();              
                 TextureTaskManager.Instance.Release();             
-                _3DPPT_WORLD.CameraFunction.CameraController.Instance.Release();
+                CameraController.Instance.Release();
 
                 // These handlers must be removed with the same method groups that were added in
                 // Init_PPTSceneModule, or they stay attached to the singletons.

@@ -145,7 +145,7 @@ namespace EltaTix {
                                 item.Root.GetOrAddComponent<ItemFormHyperlinkOperation>();
                                 // The form-specific cursor is attached only in PlayAll mode. It
                                 // then replaces the generic ItemMouseCursor added further down.
-                                if (RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
+                                if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY) {
                                     var formMouseCursor = item.Root.GetOrAddComponent<FormMouseCursor>();
                                     formMouseCursor.Init(item as ItemFormComp);
                                     itemMouseCursor = formMouseCursor;
@@ -404,7 +404,7 @@ namespace EltaTix {
 
                         // Edit controls are switched only in PlayAll mode. Other play modes leave
                         // the editor's controls as they are.
-                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
+                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY) {
                             EditControl.Instance.ExitControl();
                         }
 
@@ -479,7 +479,7 @@ namespace EltaTix {
                         // exited before the edit controls are re-entered.
                         PlayControl.Instance.ExitControl();
 
-                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.SIMPLEPLAYER) {
+                        if(RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY) {
                             EditControl.Instance.EnterControl();
                         }
                         

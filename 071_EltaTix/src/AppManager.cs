@@ -695,7 +695,7 @@ namespace EltaTix
 
         void Init_RunEnvironment()
         {
-            if (RunEnvironment.Instance.BuildType == BuildType.Study)
+            if (RunEnvironment.Instance.BuildType == BuildType.DEVELOPMENT)
             {
                 string jsonPath = Path.Combine(Application.streamingAssetsPath, "ResFactory/ResManagerDevConfig.json");
                 JObject json = JsonHelper.ParseConfig(jsonPath);

@@ -226,7 +226,7 @@ namespace EltaTix
         /// The cancel callback also serves as the close-button callback. Returns null and only logs
         /// when the dialog cannot be opened.
         /// </summary>
-        public static DlgAlertBox Show(AlertType type, string title, string message, Action confirmAction, Action negateAction, Action cancelAction)
+        public static DlgAlertBox Show(AlertType type, string title, string message, Action confirmAction = null, Action negateAction = null, Action cancelAction = null)
         {
             var dlg = UIManager.Instance.Open<DlgAlertBox>();
             if (dlg != null)

@@ -19,7 +19,7 @@ namespace EltaTix
         /// <summary>
         /// canChangeText is passed to the dialog when it opens; item is the target of every click.
         /// </summary>
-        public MenuItemHyperlink(bool isEdit, IHyperlinkInstance item, bool canChangeText)
+        public MenuItemHyperlink(bool isEdit, IHyperlinkInstance item, bool canChangeText = false)
         {
             HyperlinkItem = item;
             this.isEdit = isEdit;

@@ -181,7 +181,7 @@ namespace EltaTix
         }   
 
         //根据是否存在下个动画来判断是否显示动画下一步
-        public void SetNextPageShowMark(int pageIndex, bool checkPageAnima)
+        public void SetNextPageShowMark(int pageIndex, bool checkPageAnima = false)
         {
             var page = FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, pageIndex);
             if (page != null)

@@ -379,7 +379,7 @@ namespace EltaTix
         /// Sends the selection to ShortcutAxisRotate as one gizmo operation, using the first object
         /// as the control object and the on-screen bounds of all objects.
         /// </summary>
-        public void RotateObj(GizmoControlType controlType, bool addAngle, bool rotateSlowly)
+        public void RotateObj(GizmoControlType controlType, bool addAngle = false, bool rotateSlowly = false)
         {
             ShortcutRotateGizmoInfo info = new ShortcutRotateGizmoInfo();
             if (listSelectedItems != null && listSelectedItems.Count > 0)
@@ -444,7 +444,7 @@ namespace EltaTix
         /// from 100 to 96. Nothing is recorded here; callers wrap this in SetOldProp and
         /// SetUndoRedo to make it undoable.
         /// </summary>
-        public void MoveObj(ShortcutMoveObjDirection direction, bool isSlowly)
+        public void MoveObj(ShortcutMoveObjDirection direction, bool isSlowly = false)
         {
             if (listSelectedItems != null && listSelectedItems.Count > 0)
             {

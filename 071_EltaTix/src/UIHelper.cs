@@ -9,7 +9,7 @@ namespace EltaTix
         /// <summary>
         /// 创建一个全屏的透明的Image,增加遮挡功能,用于模态对话框
         /// </summary>
-        public static GameObject CreateBlocker(Transform trans, UnityAction action)
+        public static GameObject CreateBlocker(Transform trans, UnityAction action = null)
         {
             GameObject blockObj = null;
 

@@ -185,7 +185,7 @@ namespace EltaTix
             BaseUIManager.Instance.ShowDlg(dlg, isShow);
         }
 
-        public void ShowDlg<T>(bool isShow) where T : DlgBase
+        public void ShowDlg<T>(bool isShow = true) where T : DlgBase
         {
             BaseUIManager.Instance.ShowDlg<T>(isShow);
         }

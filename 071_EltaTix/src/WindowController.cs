@@ -137,7 +137,7 @@ namespace EltaTix
         /// <param name="hWnd">窗口句柄</param>
         /// <param name="bfullscreen">是否全屏</param>
         /// <param name="bshow">是否有阴影</param>
-        public void Initialize(IntPtr hWnd, bool bfullscreen, bool bshow)
+        public void Initialize(IntPtr hWnd, bool bfullscreen, bool bshow = true)
         {
             if (!Application.isEditor)
             {

@@ -1103,7 +1103,7 @@ namespace EltaTix
         /// <summary>
         /// Waits for the end of the frame so the panel opens after the current layout has settled.
         /// </summary>
-        public System.Collections.IEnumerator WaitShowEditTextPanel(bool showAnimation)
+        public System.Collections.IEnumerator WaitShowEditTextPanel(bool showAnimation = true)
         {
             yield return new WaitForEndOfFrame();
             ShowEditTextPanel(showAnimation);
