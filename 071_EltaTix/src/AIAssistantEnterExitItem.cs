@@ -64,7 +64,7 @@ namespace EltaTix
                 transform.FindComponent<Button>("Top/UpLoadAudio", OnUploadAudioClick);
             _deletBtn =
                 transform.FindComponent<Button>("Delete", OnDeleteButtonClick);
-            _previewButton.gameObject.AddMouseHoverTip(MultiLanguage.MultiLanguageManager.Instance.GetStringByID("AIAssistantEdit_Tip_Preview"), TextAnchor.MiddleLeft);
+            MouseHoverTip.AddMouseHoverTip(_previewButton.gameObject, MultiLanguage.MultiLanguageManager.Instance.GetStringByID("AIAssistantEdit_Tip_Preview"), TextAnchor.MiddleLeft);
             // Any object name other than "Enter" binds to the exit talk, so renaming the enter row
             // silently makes it edit the exit data.
             if (transform.name.Equals("Enter"))

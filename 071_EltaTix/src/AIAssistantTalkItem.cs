@@ -60,9 +60,9 @@ namespace EltaTix
 			_text = _input.textComponent;
 			_numberUI = transform.FindComponent<Text>("Left/Number");
 			_dragUI = transform.Find("Left/DragUI").gameObject;
-			_deleteBtn = transform.FindComponent<Button>("InputField/Right/DeleteButton",onclick: OnDeleteButtonClick);
+			_deleteBtn = transform.FindComponent<Button>("InputField/Right/DeleteButton",action: OnDeleteButtonClick);
 			MouseHoverTip.AddMouseHoverTip(_deleteBtn.gameObject, MultiLanguageManager.Instance.GetStringByID("AIAssistantEdit_Tip_DeleteTalk"));
-			_previewBtn = transform.FindComponent<Button>("InputField/Right/PreviewButton",onclick: OnPreviewButtonClick);
+			_previewBtn = transform.FindComponent<Button>("InputField/Right/PreviewButton",action: OnPreviewButtonClick);
 			MouseHoverTip.AddMouseHoverTip(_previewBtn.gameObject, MultiLanguageManager.Instance.GetStringByID("AIAssistantEdit_Tip_Preview"));
 			_line = transform.Find("InputField/Right/line");
 

@@ -8,6 +8,7 @@ using PriviZo.UndoRedo;
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
+using FileManager = GalroRo.FileManager;
 
 namespace EltaTix
 {

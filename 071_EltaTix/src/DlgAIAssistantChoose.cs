@@ -52,9 +52,9 @@ namespace EltaTix
             verticalFitter.MaxValue = (_container.transform as RectTransform).sizeDelta.y;
             _UIFitterGroup.AddVerticalFitter(verticalFitter);
 
-            _closeBtn = _container.FindComponent<Button>("Window/CloseButton", onclick: OnCloseButtonClick);
-			_searchBtn = _container.FindComponent<Button>("Top/Search/SearchBar/SearchButton", onclick:OnSearchButtonClick);
-			_nextBtn = _container.FindComponent<Button>("Top/Bottom/NextButton", onclick: OnNextButtonClick);
+            _closeBtn = _container.FindComponent<Button>("Window/CloseButton", action: OnCloseButtonClick);
+			_searchBtn = _container.FindComponent<Button>("Top/Search/SearchBar/SearchButton", action: OnSearchButtonClick);
+			_nextBtn = _container.FindComponent<Button>("Top/Bottom/NextButton", action: OnNextButtonClick);
 			_input = _container.FindComponent<InputField>("Top/Search/SearchBar/InputField");
 			_inputPlaceHolder = _input.placeholder.gameObject;
 			_input.onEndEdit.AddListener(OnEndEdit);

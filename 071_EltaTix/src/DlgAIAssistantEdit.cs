@@ -422,7 +422,7 @@ namespace EltaTix
         {
             // Entering play mode from the edit state closes the dialog through the same path as
             // the close button.
-            if (e.TargetState == FSMStateEnum.Play && e.CurState == StateFactory.EditPPTState)
+            if (e.TargetState == FSMStateEnum.Play && e.CurState == FSMStateEnum.Edit)
             {
                 OnCloseButtonClick();
             }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System;
 using System.Collections;
 using ND3DPPTCommon;
+using SylaTec;
 
 namespace EltaTix
 {

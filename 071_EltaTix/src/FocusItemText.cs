@@ -38,68 +38,68 @@ namespace EltaTix
                 if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.Bold , eventinfo))
                 {
                     OnBlod();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_B]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_B]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.Italics , eventinfo))
                 {
                     OnItalic();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_I]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_I]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.UnderLine , eventinfo))
                 {
                     OnUnderline();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_U]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_U]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ParagraphLeft , eventinfo))
                 {
                     OnLeftAlign();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_L]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_L]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ParagraphCenter , eventinfo))
                 {
                     OnMiddleAlign();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_E]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_E]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ParagraphRight , eventinfo))
                 {
                     OnRightAlign();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_R]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_R]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ParagraphAlignment , eventinfo))
                 {
                     OnBlockAlign();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_J]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_J]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ChangeLetterCase , eventinfo))
                 {
                     OnCaseSize();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Shift_F3]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Shift_F3]);
                 }
 
                 if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ShrinkFontSize , eventinfo))
                 {
                     OnDecreaseFontSize();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_Min_WordSize]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_Min_WordSize]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ExpandFontSize , eventinfo))
                 {
                     OnIncreaseFontSize();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_Add_WordSize]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_Add_WordSize]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.SuperscriptFormat , eventinfo))
                 {
                     OnSuperscript();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_Shift_Add]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_Shift_Add]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.SubscriptFormat , eventinfo))
                 {
                     OnSubscript();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_Equals]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_Equals]);
                 }
                 else if(ShortcutKeysManager.Instance.GetShortcutKeysPressed(ShortcutKeysManager.ShortcutKeysFunctionName.ClearFormat , eventinfo))
                 {
                     ClearStyle();
-                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(PriviZo.ND3DPPT.StatisticEventImpl.Instance.statisticData[PriviZo.ND3DPPT.StatisticEventType.ShortcutKey_Ctrl_Space]);
+                    PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ShortcutKey_Ctrl_Space]);
                 }
             }
         }

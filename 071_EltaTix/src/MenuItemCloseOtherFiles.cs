@@ -3,6 +3,7 @@ using PriviZo.PPTFile;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using FileManager = GalroRo.FileManager;
 
 namespace EltaTix
 {

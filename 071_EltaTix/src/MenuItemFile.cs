@@ -1,6 +1,7 @@
 using PriviZo.PPTFile;
 using UnityEngine;
 using UnityEngine.UI;
+using FileManager = GalroRo.FileManager;
 
 namespace EltaTix
 {

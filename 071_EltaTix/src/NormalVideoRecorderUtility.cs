@@ -45,7 +45,7 @@ namespace EltaTix {
                 AIManager.Instance.RoleCamera,
                 MediaResources.MediaCamera,
                 PostProcessingController.Instance.SceneCam,
-                DependencyInjection.Container.Resolve<global::ForegroundControl>().ForegroundCamera
+                DependencyInjection.Container.Resolve<ForegroundControl>().ForegroundCamera
                 };
 
             return cameras;
@@ -53,7 +53,7 @@ namespace EltaTix {
 
         internal static void DealRecorderCameras(List<Camera> cameras) {
             if (cameras != null) {
-                Camera foregroundCamera = DependencyInjection.Container.Resolve<global::ForegroundControl>().ForegroundCamera;
+                Camera foregroundCamera = DependencyInjection.Container.Resolve<ForegroundControl>().ForegroundCamera;
                 for (int i = 0; i < cameras.Count; i++) {
                     // The main camera is skipped; only the other cameras' VideoCamera children are
                     // changed.

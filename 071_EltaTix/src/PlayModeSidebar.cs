@@ -1070,23 +1070,23 @@ namespace EltaTix
         /// </summary>
         private void SetLanguage()
         {
-            this.toggleLeftArrow.gameObject.AddMouseHoverTip(MultiLanguageDef.Arrow);
-            this.toggleLeftEraser.gameObject.AddMouseHoverTip(MultiLanguageDef.Erase);
-            this.toggleLeftLaser.gameObject.AddMouseHoverTip(MultiLanguageDef.LaserPen);
-            this.toggleLeftBrush.gameObject.AddMouseHoverTip(MultiLanguageDef.Brush);
-            this.toggleLeftMobileConnect.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("PlayModeTools_ConnectPhone"));
-            this.toggleLeftPlayOver.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("PlayModeTools_EndShow"));
-            this.toggleLeftTools.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("PlayModeTools_Tool"));
-            this.toggleLeftAI.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("Dlgplaymode_SideBar_AIAssistant"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftArrow.gameObject, MultiLanguageDef.Arrow);
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftEraser.gameObject, MultiLanguageDef.Erase);
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftLaser.gameObject, MultiLanguageDef.LaserPen);
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftBrush.gameObject, MultiLanguageDef.Brush);
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftMobileConnect.gameObject, MultiLanguageManager.Instance.GetStringByID("PlayModeTools_ConnectPhone"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftPlayOver.gameObject, MultiLanguageManager.Instance.GetStringByID("PlayModeTools_EndShow"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftTools.gameObject, MultiLanguageManager.Instance.GetStringByID("PlayModeTools_Tool"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleLeftAI.gameObject, MultiLanguageManager.Instance.GetStringByID("Dlgplaymode_SideBar_AIAssistant"));
 
-            this.toggleRightArrow.gameObject.AddMouseHoverTip(MultiLanguageDef.Arrow);
-            this.toggleRightEraser.gameObject.AddMouseHoverTip(MultiLanguageDef.Erase);
-            this.toggleRightLaser.gameObject.AddMouseHoverTip(MultiLanguageDef.LaserPen);
-            this.toggleRightBrush.gameObject.AddMouseHoverTip(MultiLanguageDef.Brush);
-            this.toggleRightMobileConnect.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("PlayModeTools_ConnectPhone"));
-            this.toggleRightPlayOver.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("PlayModeTools_EndShow"));
-            this.toggleRightTools.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("PlayModeTools_Tool"));
-            this.toggleRightAI.gameObject.AddMouseHoverTip(MultiLanguageManager.Instance.GetStringByID("Dlgplaymode_SideBar_AIAssistant"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightArrow.gameObject, MultiLanguageDef.Arrow);
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightEraser.gameObject, MultiLanguageDef.Erase);
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightLaser.gameObject, MultiLanguageDef.LaserPen);
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightBrush.gameObject, MultiLanguageDef.Brush);
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightMobileConnect.gameObject, MultiLanguageManager.Instance.GetStringByID("PlayModeTools_ConnectPhone"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightPlayOver.gameObject, MultiLanguageManager.Instance.GetStringByID("PlayModeTools_EndShow"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightTools.gameObject, MultiLanguageManager.Instance.GetStringByID("PlayModeTools_Tool"));
+            MouseHoverTip.AddMouseHoverTip(this.toggleRightAI.gameObject, MultiLanguageManager.Instance.GetStringByID("Dlgplaymode_SideBar_AIAssistant"));
         }
 
         //播放状态发生变化时触发

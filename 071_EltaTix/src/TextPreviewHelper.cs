@@ -51,25 +51,25 @@ namespace EltaTix
             }
 
             //结束输入状态 点空白处时记录文本预览内容-修Bug0074603
-            if (global::NoteModel.NotePanel != null)
+            if (NoteModel.NotePanel != null)
             {
                 // Only a visible panel that is not in note-entry mode has its input field ended.
-                if (global::NoteModel.NotePanel.Root != null && global::NoteModel.NotePanel.Root.gameObject.activeSelf)
+                if (NoteModel.NotePanel.Root != null && NoteModel.NotePanel.Root.gameObject.activeSelf)
                 {
-                    if (!global::NoteModel.NotePanel.IsEnterNote)
+                    if (!NoteModel.NotePanel.IsEnterNote)
                     {
-                        global::NoteModel.NotePanel.DeactivateInputField();
+                        NoteModel.NotePanel.DeactivateInputField();
                     }
                 }
             }
 
-            if (global::NoteNarrowModel.NoteNarrowPanel != null)
+            if (NoteNarrowModel.NoteNarrowPanel != null)
             {
-                if (global::NoteNarrowModel.NoteNarrowPanel.Root != null && global::NoteNarrowModel.NoteNarrowPanel.Root.gameObject.activeSelf)
+                if (NoteNarrowModel.NoteNarrowPanel.Root != null && NoteNarrowModel.NoteNarrowPanel.Root.gameObject.activeSelf)
                 {
-                    if (!global::NoteNarrowModel.NoteNarrowPanel.IsEnterNoteNarrow)
+                    if (!NoteNarrowModel.NoteNarrowPanel.IsEnterNoteNarrow)
                     {
-                        global::NoteNarrowModel.NoteNarrowPanel.DeactivateInputField();
+                        NoteNarrowModel.NoteNarrowPanel.DeactivateInputField();
                     }
                 }
             }

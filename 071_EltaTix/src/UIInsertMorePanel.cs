@@ -6,6 +6,7 @@ using SylaTec;
 using UnityEngine;
 using UnityEngine.UI;
 using static EltaTix.UI.ScreenAdapt.HoriAdaptShortcutInsert;
+using EventBus = ND3DPPTEventBus.EventBus;
 
 namespace EltaTix
 {

@@ -4,6 +4,7 @@ using PriviZo.PPTPage;
 using PriviZo.PPTSceneModule;
 using SylaTec;
 using UnityEngine.Events;
+using FileManager = GalroRo.FileManager;
 
 namespace EltaTix
 {

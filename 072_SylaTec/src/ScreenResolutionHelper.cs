@@ -13,7 +13,7 @@ namespace SylaTec
         /// <summary>
         /// The factor UI sizes designed in pixels are multiplied by.
         /// </summary>
-        public static float ScaleRatio { get; private set; } = 1f;
+        public static int ScaleRatio { get; private set; } = 1;
 
         /// <summary>
         /// Appended to a bundle's folder name for the bundles made for ScaleRatio; empty for the plain ones.

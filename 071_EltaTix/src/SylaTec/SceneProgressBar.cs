@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using GarreLor;
+using EltaTix;
 
 namespace SylaTec
 {
