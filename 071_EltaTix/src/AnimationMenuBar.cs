@@ -545,7 +545,7 @@ namespace EltaTix
                             int dropDownValue = -1;
                             switch (type)
                             {
-                                case ActionSoundType.NoSound:
+                                case ActionSoundType.None:
                                     dropDownValue = 0;
                                     break;
                                 case ActionSoundType.Explode:
@@ -557,7 +557,7 @@ namespace EltaTix
                                 case ActionSoundType.Hammer:
                                     dropDownValue = 3;
                                     break;
-                                case ActionSoundType.Other:
+                                case ActionSoundType.Custom:
                                     dropDownValue = 4;
                                     break;
                                 // Any sound type other than the five listed throws here.
@@ -1045,7 +1045,7 @@ namespace EltaTix
                     int dropDownValue = -1;
                     switch (soundType)
                     {
-                        case ActionSoundType.NoSound:
+                        case ActionSoundType.None:
                             dropDownValue = 0;
                             break;
                         case ActionSoundType.Explode:
@@ -1057,7 +1057,7 @@ namespace EltaTix
                         case ActionSoundType.Hammer:
                             dropDownValue = 3;
                             break;
-                        case ActionSoundType.Other:
+                        case ActionSoundType.Custom:
                             dropDownValue = 4;
                             break;
                         default:
@@ -1285,13 +1285,13 @@ namespace EltaTix
             if (listActions != null && listActions.Count > 0)
             {
                 ShowDropDown(listActions[0].soundType);
-                ActionSoundType type = ActionSoundType.NoSound;
+                ActionSoundType type = ActionSoundType.None;
                 bool needOpenResourceToLoc = true;
                 // Dropdown indices 0 to 4 must stay in the same order as the sound options
                 // labelled in OnInitialise and SetLanguage.
                 if (value == 0)
                 {
-                    type = ActionSoundType.NoSound;
+                    type = ActionSoundType.None;
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.ActionPanel_ConfigureSoundType_None]);
                 }
                 else if (value == 1)
@@ -1316,7 +1316,7 @@ namespace EltaTix
                     // the cache callback, after a file has been picked and saved. If the picker is
                     // cancelled or the file does not exist, the actions stay as they are.
                     needOpenResourceToLoc = false;
-                    type = ActionSoundType.Other;
+                    type = ActionSoundType.Custom;
                     if (!_isAutoSetSound)
                     {
                         //弹出文件选择对话框

@@ -903,7 +903,7 @@ namespace EltaTix
 					// old-format setting and replaced with ChineseSimplifiedPoint. This happens
 					// after the first-install override, so an installed language stored as a plain
 					// number would also be replaced.
-					e.Model.language = LanguageType.ChineseSimplifiedPoint;
+					e.Model.language = LanguageType.SimplifiedChinese;
 				}
 				/*适应老版本，设置默认资源区域*/
 				if (int.TryParse(e.Model.resourceRegion.ToString(), out languageInt))

@@ -151,7 +151,7 @@ namespace EltaTix
         {
             switch (command.Type)
             {
-                case CommandType.Toast:
+                case CommandType.ShowToast:
                     {
                         if (command.Param is string)
                         {
@@ -160,7 +160,7 @@ namespace EltaTix
 
                         break;
                     }
-                case CommandType.OpenDialog:
+                case CommandType.ShowDlg:
                     {
                         if (command.Param is string)
                         {
@@ -177,7 +177,7 @@ namespace EltaTix
 
                         break;
                     }
-                case CommandType.CustomType:
+                case CommandType.Custom:
                     {
                         // Unregister and register mirror each other: drag-drop, shortcut keys, box
                         // selection, dragging, 2D gizmos and object selection are all turned off

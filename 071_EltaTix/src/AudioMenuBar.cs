@@ -344,7 +344,7 @@ namespace EltaTix
                     itemAudio.IsLoop = false;
                     itemAudio.IsCrossPPTPlay = false;
                     itemAudio.IsHideWhenPlay = false;
-                    itemAudio.StartType = AudioStartType.CLICK;
+                    itemAudio.StartType = AudioStartType.click;
                     OnEndChangeAudio(itemAudio, undoRedo);
 
                     // Pushes the preset values back into the dropdown and toggles without firing
@@ -396,7 +396,7 @@ namespace EltaTix
                     itemAudio.IsLoop = true;
                     itemAudio.IsCrossPPTPlay = true;
                     itemAudio.IsHideWhenPlay = true;
-                    itemAudio.StartType = AudioStartType.AUTO;
+                    itemAudio.StartType = AudioStartType.auto;
                     OnEndChangeAudio(itemAudio, undoRedo);
 
                     RefreshUIByItem(itemAudio);

@@ -229,7 +229,7 @@ namespace EltaTix
                     ItemVideo item = page.ListItems[i] as ItemVideo;
                     if (item != null)
                     {
-                        if ((int)PLAYING_SETTING.PLAYING_AUTO == item.GetMediaPlrStartMode())
+                        if ((int)PLAYING_SETTING.AUTO_PLAY == item.GetMediaPlrStartMode())
                         {
                             hasAutoVideo = true;
                             if (item.GetMediaPlrVideoDuration() > videoItemDur)
@@ -259,7 +259,7 @@ namespace EltaTix
                     ItemVideo item = page.ListItems[i] as ItemVideo;
                     if (item != null)
                     {
-                        if (item.ItemVideoData.StartSetting == PLAYING_SETTING.PLAYING_AUTO)
+                        if (item.ItemVideoData.StartSetting == PLAYING_SETTING.AUTO_PLAY)
                         {
                             maxStayTime = item.GetMediaPlrVideoDuration() > maxStayTime ? item.GetMediaPlrVideoDuration() : maxStayTime;
                         }

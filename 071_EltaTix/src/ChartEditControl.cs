@@ -304,7 +304,7 @@ namespace EltaTix
                         for(int i = oldInfo.materials.Count; i < oldInfo.table.rowCount - 1; i++)
                         {
                             ChartMaterialInfo info = new ChartMaterialInfo();
-                            info.materialType = ChartMaterialType.Solid;
+                            info.materialType = ChartMaterialType.Color;
                             info.color1 = ChartUtility.DataColumnSolidColor(i);
                             oldInfo.materials.Add(info);
                         }
@@ -404,7 +404,7 @@ namespace EltaTix
                 mat.materialType = (ChartMaterialType)chartColorItem.ChartColor.colorType;
                 switch (mat.materialType)
                 {
-                    case ChartMaterialType.Solid:
+                    case ChartMaterialType.Color:
                         // A solid material uses the same colour for both ends.
                         mat.color1 = (Color32)MathfHelper.ParseHexstringToColor(chartColorItem.ChartColor.colorData);
                         mat.color2 = (Color32)MathfHelper.ParseHexstringToColor(chartColorItem.ChartColor.colorData);
@@ -482,7 +482,7 @@ namespace EltaTix
                 for (int i = info.materials.Count; i < length; i++)
                 {
                     ChartMaterialInfo mat = new ChartMaterialInfo();
-                    mat.materialType = ChartMaterialType.Solid;
+                    mat.materialType = ChartMaterialType.Color;
                     mat.color1 = ChartUtility.DataColumnSolidColor(i);
                     info.materials.Add(mat);
                 }

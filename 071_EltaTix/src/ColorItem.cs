@@ -62,11 +62,11 @@ namespace EltaTix
             _chartColor = data;
             switch ((ChartMaterialType)data.colorType)
             {
-                case ChartMaterialType.SolidColor:
+                case ChartMaterialType.Color:
                     Color color = MathfHelper.ParseHexstringToColor(data.colorData);
                     _rawImage.color = color;
                     break;
-                case ChartMaterialType.GradientColor:
+                case ChartMaterialType.Gradient:
                     // For gradients colorData is comma-separated and only the first field names
                     // the texture loaded from the asset bundle.
                     var pixes = _chartColor.colorData.Split(',');
@@ -74,7 +74,7 @@ namespace EltaTix
                         string.IsNullOrEmpty(ScreenResolutionHelper.ManifestPath) ? string.Empty : Path.Combine(Application.streamingAssetsPath, ScreenResolutionHelper.ManifestPath));
                     _rawImage.texture = tex2d;
                     break;
-                case ChartMaterialType.Material:
+                case ChartMaterialType.Texture:
                     // The material case passes colorData whole as the asset name and relies on the
                     // loader's default arguments.
                     var tex2dT = LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<Texture2D>(ChartEditControl.Instance.ABPath, data.colorData);

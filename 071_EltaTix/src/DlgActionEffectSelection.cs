@@ -548,13 +548,13 @@ namespace EltaTix
                                 case BlendDirection.BlendDirection_Down:
                                     _swingTextDirectionDown.isOn = true;
                                     break;
-                                case BlendDirection.BlendDirection_Back:
+                                case BlendDirection.Back:
                                     _swingTextDirectionBack.isOn = true;
                                     break;
                                 case BlendDirection.BlendDirection_Up:
                                     _swingTextDirectionUp.isOn = true;
                                     break;
-                                case BlendDirection.BlendDirection_Forward:
+                                case BlendDirection.Forward:
                                     _swingTextDirectionForward.isOn = true;
                                     break;
                             }
@@ -849,7 +849,7 @@ namespace EltaTix
 
         private void OnSwingTextDirectionForwardEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendDirection.BlendDirection_Forward);
+            if (value && !_initSelection) SetSelectionByType(BlendDirection.Forward);
         }
 
         private void OnSwingTextDirectionUpEvent(bool value)
@@ -859,7 +859,7 @@ namespace EltaTix
 
         private void OnSwingTextDirectionBackEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendDirection.BlendDirection_Back);
+            if (value && !_initSelection) SetSelectionByType(BlendDirection.Back);
         }
 
         private void OnSwingTextDirectionDownEvent(bool value)

@@ -82,7 +82,7 @@ namespace EltaTix
             // marked for it.
             switch (defaultFilling.fillType)
             {
-                case FillingType.Solid:
+                case FillingType.None:
                     break;
                 case FillingType.Color:
                     _colorFilling?.Highlight(defaultFilling.color);

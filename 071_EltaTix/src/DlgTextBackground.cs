@@ -59,7 +59,7 @@ namespace EltaTix
 
         internal TextBackgroundItem _currentClickItem = null;
 
-        private EffectBackGround.EffectBackTypeEnum selectedEffectType = EffectBackGround.EffectBackTypeEnum.undefined;
+        private EffectBackGround.EffectBackTypeEnum selectedEffectType = EffectBackGround.EffectBackTypeEnum.None;
 
         /// <summary>
         /// Setting the clicked item keeps selectedEffectType in step with it. Null maps to
@@ -73,7 +73,7 @@ namespace EltaTix
                 _currentClickItem = value;
                 if (value == null)
                 {
-                    selectedEffectType = EffectBackGround.EffectBackTypeEnum.undefined;
+                    selectedEffectType = EffectBackGround.EffectBackTypeEnum.None;
                 }
                 else
                 {
@@ -255,7 +255,7 @@ namespace EltaTix
                 {
                     // Only the first text of each group is checked. A group counts as having a
                     // background when that text has one.
-                    if (editItemTexts.ElementAt(i).Value[0].effectBackTypeEnum != (int)EffectBackTypeEnum.undefined)
+                    if (editItemTexts.ElementAt(i).Value[0].effectBackTypeEnum != (int)EffectBackTypeEnum.None)
                     {
                         haveBGItemText = true;
                         break;
@@ -430,7 +430,7 @@ namespace EltaTix
 
             // This holds the background type shared by every edited text. It stays undefined when
             // there are no texts or when any two texts differ, so no item is highlighted.
-            EffectBackGround.EffectBackTypeEnum index = EffectBackGround.EffectBackTypeEnum.undefined;
+            EffectBackGround.EffectBackTypeEnum index = EffectBackGround.EffectBackTypeEnum.None;
             Dictionary<BaseInstance, List<ItemText>> editItemTexts = GetEditItemTexts();
             if (editItemTexts != null)
             {
@@ -452,7 +452,7 @@ namespace EltaTix
                         {
                             if (index != temp)
                             {
-                                index = EffectBackGround.EffectBackTypeEnum.undefined;
+                                index = EffectBackGround.EffectBackTypeEnum.None;
                                 caculatedIndex = true;
                                 break;
                             }
@@ -672,7 +672,7 @@ namespace EltaTix
                 for (int j = 0; j < items.Count; j++)
                 {
                     ItemText item = items[j];
-                    item.itemDataText.effectBackTypeEnum = (int)EffectBackGround.EffectBackTypeEnum.undefined;
+                    item.itemDataText.effectBackTypeEnum = (int)EffectBackGround.EffectBackTypeEnum.None;
                     item.TextAdaption = TextAdaption.Iterative;
                     item.VerticalAlign = Text3DSetting.VerticalAlign;
                     if (item.Text == MultiLanguageDef.STR_INPUT_TIP)
@@ -682,7 +682,7 @@ namespace EltaTix
                     }
 
                     TextInfo textInfo = TextInfo.ParseTextInfo(item);
-                    (item.effectBackItem as EffectBackItem).ChangeStyle(EffectBackTypeEnum.undefined,
+                    (item.effectBackItem as EffectBackItem).ChangeStyle(EffectBackTypeEnum.None,
                         item.effectBackItem as EffectBackItem, ref textInfo, item.Root, () => { item.UpdateText(false); });
                     item.SetTextInfo(textInfo);
                 }
@@ -875,7 +875,7 @@ namespace EltaTix
                     // An empty text gets the input-tip placeholder so the background has content
                     // to fit. Clearing removes that placeholder again.
                     if (string.IsNullOrEmpty(item.Text) && effectBackData.EffectBackTypeEnum !=
-                        EffectBackTypeEnum.undefined)
+                        EffectBackTypeEnum.None)
                     {
                         item.Text = MultiLanguageDef.STR_INPUT_TIP;
                         item.ParagraphInfo = new List<Paragraph>();
@@ -1026,7 +1026,7 @@ namespace EltaTix
                     }
                 }
 
-                if (results[0] == EffectBackGround.EffectBackTypeEnum.undefined)
+                if (results[0] == EffectBackGround.EffectBackTypeEnum.None)
                 {
                     if (currentClickItem != null)
                     {

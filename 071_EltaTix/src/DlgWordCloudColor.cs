@@ -31,9 +31,9 @@ namespace EltaTix
             IsAutoClose = true;
             _containerRT = transform.Find("Container") as RectTransform;
             _toggleGroup = _containerRT.FindDeepChildComponent<ToggleGroup>("Content");
-            _toggles[WordCloudColorType.StandardColor] = _containerRT.FindDeepChildComponent<Toggle>("Content/ItemStandard");
-            _toggles[WordCloudColorType.Skyblue] = _containerRT.FindDeepChildComponent<Toggle>("Content/ItemBlue");
-            _toggles[WordCloudColorType.VibrantOrange] = _containerRT.FindDeepChildComponent<Toggle>("Content/ItemOrange");
+            _toggles[WordCloudColorType.Standard] = _containerRT.FindDeepChildComponent<Toggle>("Content/ItemStandard");
+            _toggles[WordCloudColorType.SkyBlue] = _containerRT.FindDeepChildComponent<Toggle>("Content/ItemBlue");
+            _toggles[WordCloudColorType.Orange] = _containerRT.FindDeepChildComponent<Toggle>("Content/ItemOrange");
 
             // Each toggle gets a WordCloudColorItem carrying its colour key, so pointer events
             // report the colour directly instead of reading toggle state.
@@ -59,7 +59,7 @@ namespace EltaTix
             base.OnExit();
             if (!_isSet)
             {
-                onGroupColor.Invoke(State.CancelAndClosePanel, WordCloudColorType.None);
+                onGroupColor.Invoke(State.CancelAndClosePanel, WordCloudColorType.Unknow);
             }
             UnregisterModal();
         }
@@ -67,13 +67,13 @@ namespace EltaTix
         {
             // Switch-off is allowed only for None; otherwise the group must always keep one toggle
             // on.
-            _toggleGroup.allowSwitchOff = colorType == WordCloudColorType.None;
+            _toggleGroup.allowSwitchOff = colorType == WordCloudColorType.Unknow;
             if (_toggles.TryGetValue(colorType, out var item))
             {
                 item.isOn = true;
             }
             // None has no toggle, so every toggle is cleared to show that nothing is selected.
-            if(colorType == WordCloudColorType.None)
+            if(colorType == WordCloudColorType.Unknow)
             {
                 _toggleGroup.SetAllTogglesOff();
             }
@@ -140,13 +140,13 @@ namespace EltaTix
                 var text = toggle.GetComponentInChildren<Text>();
                 switch (colorType)
                 {
-                    case WordCloudColorType.StandardColor:
+                    case WordCloudColorType.Standard:
                         text.text = Standard_Color;
                         break;
-                    case WordCloudColorType.Skyblue:
+                    case WordCloudColorType.SkyBlue:
                         text.text = WordCloud_Skyblue;
                         break;
-                    case WordCloudColorType.VibrantOrange:
+                    case WordCloudColorType.Orange:
                         text.text = WordCloud_VibrantOrange;
                         break;
                 }

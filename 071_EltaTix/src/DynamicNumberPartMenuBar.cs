@@ -231,7 +231,7 @@ namespace EltaTix
 				DynamicNumberPlayType type = GetStartPlayType(_editDynamicNumbers);
 				// Dropdown index 0 is Auto and index 1 is Manual. OnStartPlayTypeValueChange uses
 				// the same mapping.
-				_dropdownStartPlay.value = type == DynamicNumberPlayType.Manual ? 1 : 0;
+				_dropdownStartPlay.value = type == DynamicNumberPlayType.ClickPlay ? 1 : 0;
 				_dropdownStartPlay.onValueChanged.AddListener(OnStartPlayTypeValueChange);
 			}
 
@@ -241,7 +241,7 @@ namespace EltaTix
 				DynamicNumberPlayOver type = GetPlayOverType(_editDynamicNumbers);
 				// The rewind toggle and the end dropdown both write endPlayDo. Both are refreshed
 				// from the same value here.
-				_togglePlayEndRewind.isOn = type == DynamicNumberPlayOver.Rewind;
+				_togglePlayEndRewind.isOn = type == DynamicNumberPlayOver.ReturnStart;
 				_togglePlayEndRewind.onValueChanged.AddListener(OnPlayOverValueChange);
 			}
 
@@ -896,7 +896,7 @@ namespace EltaTix
 				_editDynamicNumbers.ForEach(delegate (PriviZo.DynamicNumber.ItemDynamicNumber x)
 				{
 					// Index 0 is Auto and every other index is Manual.
-					x.ItemData.startPlayType = index == 0 ? DynamicNumberPlayType.Auto : DynamicNumberPlayType.Manual;
+					x.ItemData.startPlayType = index == 0 ? DynamicNumberPlayType.AutoPlay : DynamicNumberPlayType.ClickPlay;
 				});
 				EndRecord(_editDynamicNumbers, undoRedo);
 			}
@@ -910,7 +910,7 @@ namespace EltaTix
 				_editDynamicNumbers.ForEach(delegate (PriviZo.DynamicNumber.ItemDynamicNumber x)
 				{
 					// Off means Stop and on means Rewind.
-					x.ItemData.endPlayDo = b ? DynamicNumberPlayOver.Rewind : DynamicNumberPlayOver.Stop;
+					x.ItemData.endPlayDo = b ? DynamicNumberPlayOver.ReturnStart : DynamicNumberPlayOver.StopEnd;
 				});
 				EndRecord(_editDynamicNumbers, undoRedo);
 			}

@@ -127,7 +127,7 @@ namespace EltaTix
             // the disappear end action is shown again so it is visible on return.
             if (GetPageIndex() == data.switchFromPage)
             {
-                if (ItemNumber.ItemData.endPlayDo == DynamicNumberPlayOver.disappear)
+                if (ItemNumber.ItemData.endPlayDo == DynamicNumberPlayOver.Hide)
                 {
                     ItemNumber.Root.gameObject.SetActive(true);
                 }
@@ -205,11 +205,11 @@ namespace EltaTix
                 // editing.
                 if (e.PreState == FSMStateEnum.Play)
                 {
-                    if (ItemNumber.ItemData.endPlayDo != DynamicNumberPlayOver.showLastNumber)
+                    if (ItemNumber.ItemData.endPlayDo != DynamicNumberPlayOver.StopEnd)
                     {
                         ItemNumber.ShowStartText();
                     }
-                    if (ItemNumber.ItemData.endPlayDo == DynamicNumberPlayOver.disappear)
+                    if (ItemNumber.ItemData.endPlayDo == DynamicNumberPlayOver.Hide)
                     {
                         ItemNumber.Root.gameObject.SetActive(true);
                     }
@@ -278,10 +278,10 @@ namespace EltaTix
             itemDN.onPlayOver -= OnPlayOver;
             switch (itemDN.ItemData.endPlayDo)
             {
-                case DynamicNumberPlayOver.nextPage: // 回到下一页
+                case DynamicNumberPlayOver.JumpToNextPage: // 回到下一页
                     PlayControl.Instance.SwitchNextPage();
                     break;
-                case DynamicNumberPlayOver.disappear: //消失  
+                case DynamicNumberPlayOver.Hide: //消失  
                     itemDN.Root.gameObject.SetActive(false);
                     // A disappeared item is dropped from the selection, and the shortened list is
                     // selected again so the selection no longer holds an item that is not visible.
@@ -292,10 +292,10 @@ namespace EltaTix
                         DependencyInjection.Container.Resolve<ItemSelection>().Select(list);
                     }
                     break;
-                case DynamicNumberPlayOver.showFirstNumber: //停留在当前页
+                case DynamicNumberPlayOver.ReturnStart: //停留在当前页
 
                     break;
-                case DynamicNumberPlayOver.showLastNumber: //回到开始样式
+                case DynamicNumberPlayOver.StopEnd: //回到开始样式
                     itemDN.ShowStartText();
                     break;
             }

@@ -233,7 +233,7 @@ internal class FocusItemForm : FocusItemText
                             // change.
                             formItemList.ForEach(x => x.ClearItemFormCellData());
                             FormDisplayManager.Instance.RefCellTextHeight(itemformcomp);
-                            FormDisplayManager.Instance.ReCalcFormPosition(itemformcomp, FormDisplayManager.eFixedFormCorner.TopLeft, false, false);
+                            FormDisplayManager.Instance.ReCalcFormPosition(itemformcomp, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, false);
                             FormOperation.EndRecord(undoRedoRecord);
                         }
                     }
@@ -299,7 +299,7 @@ internal class FocusItemForm : FocusItemText
                                 cellData.CellFillStr.Text.ParagraphInfo = ParagraphHelper.CloneListParagraph(sourceItem.ParagraphInfo);
                             }
                             FormDisplayManager.Instance.RefCellTextHeight(oldItemForm);
-                            FormDisplayManager.Instance.ReCalcFormPosition(oldItemForm, FormDisplayManager.eFixedFormCorner.TopLeft, false, false);
+                            FormDisplayManager.Instance.ReCalcFormPosition(oldItemForm, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, false);
                             FormDisplayManager.Instance.ShowFormSelectBehaviour(oldItemForm);
                             OnEndRecord(undoRedoRecord);
                         }
@@ -331,7 +331,7 @@ internal class FocusItemForm : FocusItemText
                         // measured from endRow, while writing later starts from startRow.
                         if (itemFormComp.FormRowCount < (itemDataForm.FormRowCount + (endRow - 1)))
                         {
-                            formOperation.InsertMoreRow(itemFormComp, endRow + 1, itemDataForm.FormRowCount + endRow - itemFormComp.FormRowCount - 1, endRow, FormInsertDirection.Down, false);
+                            formOperation.InsertMoreRow(itemFormComp, endRow + 1, itemDataForm.FormRowCount + endRow - itemFormComp.FormRowCount - 1, endRow, FormInsertDirection.UnderSide, false);
                         }
                         // This is the column counterpart of the row growth above. New columns take
                         // the width of column endCol, read at index endCol-1, so endCol must be at
@@ -416,7 +416,7 @@ internal class FocusItemForm : FocusItemText
                         // Row heights must be recomputed from the new text before the position is
                         // recalculated. TopLeft keeps that corner fixed while the table grows.
                         FormDisplayManager.Instance.RefCellTextHeight(itemFormComp);
-                        FormDisplayManager.Instance.ReCalcFormPosition(itemFormComp, FormDisplayManager.eFixedFormCorner.TopLeft, false, false);
+                        FormDisplayManager.Instance.ReCalcFormPosition(itemFormComp, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, false);
                         FormDisplayManager.Instance.ShowFormSelectBehaviour(itemFormComp);
                         OnEndRecord(undoRedoRecord);
                     }

@@ -408,12 +408,12 @@ namespace EltaTix
 
         private void OnMiddleAlign()
         {
-            SetAlign(Justify.MiddleAlignment);
+            SetAlign(Justify.Center);
         }
 
         private void OnBlockAlign()
         {
-            SetAlign(Justify.BlockAlign);
+            SetAlign(Justify.Block);
         }
 
         private void OnCaseSize()

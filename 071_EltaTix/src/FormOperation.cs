@@ -172,7 +172,7 @@ namespace EltaTix
             // Text heights are refreshed before the layout is recalculated from the fixed top-left
             // corner, so the layout uses the current row heights.
             FormDisplayManager.Instance.RefCellTextHeight(itemForm);
-            FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.TOP_LEFT, false, true);
+            FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, true);
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace EltaTix
                 itemForm.FormItemDrag.SelectedCellData = selectedData;
             }
             FormDisplayManager.Instance.RefCellTextHeight(itemForm);
-            FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.TOP_LEFT, false, true);
+            FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, true);
         }
 
         public void InsertColumn(FormInsertDirection direction)
@@ -440,7 +440,7 @@ namespace EltaTix
             float with;
             switch (direction)
             {
-                case FormInsertDirection.LEFT:
+                case FormInsertDirection.Left:
                     // LEFT inserts in front of the first selected column and copies its cells.
                     with = itemForm.itemDataForm.ColumnWidthList[startCol - 1];
                     InsertMoreCol(itemForm,
@@ -450,7 +450,7 @@ namespace EltaTix
                                    startCol,
                                    direction);
                     break;
-                case FormInsertDirection.RIGHT:
+                case FormInsertDirection.Right:
                     // RIGHT inserts after the last selected column. The index startCol +
                     // containsColNum - 2 is that last column, 0-based.
                     with = itemForm.itemDataForm.ColumnWidthList[startCol + containsColNum - 2];
@@ -546,7 +546,7 @@ namespace EltaTix
             if (isUpdateData)
             {
                 FormDisplayManager.Instance.RefCellTextHeight(itemForm);
-                FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.TOP_LEFT, false, false);
+                FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, false);
                 VerticalContent vcTemp = itemForm.VerticalContentList[startCol - 1];
                 FormItem tempItem = vcTemp.FormItemList[0];
                 if (tempItem != null)
@@ -590,14 +590,14 @@ namespace EltaTix
             {
                 // ABOVE inserts at the first selected row and copies that row. BELOW inserts after
                 // the last selected row and copies it.
-                case FormInsertDirection.ABOVE:
+                case FormInsertDirection.UpSide:
                     InsertMoreRow(itemForm,
                                    startRow,
                                    containsRowNum,
                                    startRow,
                                    direction);
                     break;
-                case FormInsertDirection.BELOW:
+                case FormInsertDirection.UnderSide:
                     int tempStartRow = startRow + containsRowNum;
                     InsertMoreRow(itemForm,
                                    tempStartRow,
@@ -667,7 +667,7 @@ namespace EltaTix
                         }
 
                         vData.FormCellDataList.Insert(startRow - 1, tempCell);
-                        if (direction == FormInsertDirection.ABOVE)
+                        if (direction == FormInsertDirection.UpSide)
                             tempRowIndex++;
                     }
                     else
@@ -684,7 +684,7 @@ namespace EltaTix
             if (isUpdateData)
             {
                 FormDisplayManager.Instance.RefCellTextHeight(itemForm);
-                FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.TOP_LEFT, false, false);
+                FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, false);
                 VerticalContent vcTemp = itemForm.VerticalContentList[0];
                 FormItem tempItem = vcTemp.FormItemList[startRow - 1];
                 if (tempItem != null)
@@ -824,7 +824,7 @@ namespace EltaTix
                         // ChangeCellBackGroundColor uses this colour and not an earlier gradient
                         // or texture.
                         tempItem.cellData.Filling.color = color;
-                        tempItem.cellData.Filling.fillingType = FillingType.COLOR;
+                        tempItem.cellData.Filling.fillingType = FillingType.Color;
                         tempItem.ChangeCellBackGroundColor();
                     }
                 }
@@ -837,7 +837,7 @@ namespace EltaTix
                     {
                         FormItem temp = itemForm.VerticalContentList[i].FormItemList[j];
                         temp.cellData.Filling.color = color;
-                        temp.cellData.Filling.fillingType = FillingType.COLOR;
+                        temp.cellData.Filling.fillingType = FillingType.Color;
                         temp.ChangeCellBackGroundColor();
                     }
                 }
@@ -857,7 +857,7 @@ namespace EltaTix
                             formItem = item.VerticalContentList[formItem.cellData.FatheCol - 1].FormItemList[formItem.cellData.FatherRow - 1];
 
                         formItem.cellData.Filling.color = color;
-                        formItem.cellData.Filling.fillingType = FillingType.COLOR;
+                        formItem.cellData.Filling.fillingType = FillingType.Color;
                         formItem.ChangeCellBackGroundColor();
                     }
                 }
@@ -904,7 +904,7 @@ namespace EltaTix
                             tempItem = itemForm.VerticalContentList[tempItem.cellData.FatheCol - 1].FormItemList[tempItem.cellData.FatherRow - 1];
 
                         tempItem.cellData.Filling.gradientColor = gradient;
-                        tempItem.cellData.Filling.fillingType = FillingType.GRADIENT;
+                        tempItem.cellData.Filling.fillingType = FillingType.Gradient;
                         tempItem.ChangeCellBackGroundColor();
                     }
                 }
@@ -917,7 +917,7 @@ namespace EltaTix
                     {
                         FormItem temp = itemForm.VerticalContentList[i].FormItemList[j];
                         temp.cellData.Filling.gradientColor = gradient;
-                        temp.cellData.Filling.fillingType = FillingType.GRADIENT;
+                        temp.cellData.Filling.fillingType = FillingType.Gradient;
                         temp.ChangeCellBackGroundColor();
                     }
                 }
@@ -937,7 +937,7 @@ namespace EltaTix
                             formItem = item.VerticalContentList[formItem.cellData.FatheCol - 1].FormItemList[formItem.cellData.FatherRow - 1];
 
                         formItem.cellData.Filling.gradientColor = gradient;
-                        formItem.cellData.Filling.fillingType = FillingType.GRADIENT;
+                        formItem.cellData.Filling.fillingType = FillingType.Gradient;
                         formItem.ChangeCellBackGroundColor();
                     }
                 }
@@ -984,7 +984,7 @@ namespace EltaTix
                             tempItem = itemForm.VerticalContentList[tempItem.cellData.FatheCol - 1].FormItemList[tempItem.cellData.FatherRow - 1];
 
                         tempItem.cellData.Filling.texture = texutre;
-                        tempItem.cellData.Filling.fillingType = FillingType.TEXTURE;
+                        tempItem.cellData.Filling.fillingType = FillingType.Texture;
                         tempItem.ChangeCellBackGroundColor();
                     }
                 }
@@ -997,7 +997,7 @@ namespace EltaTix
                     {
                         FormItem temp = itemForm.VerticalContentList[i].FormItemList[j];
                         temp.cellData.Filling.texture = texutre;
-                        temp.cellData.Filling.fillingType = FillingType.TEXTURE;
+                        temp.cellData.Filling.fillingType = FillingType.Texture;
                         temp.ChangeCellBackGroundColor();
                     }
                 }
@@ -1017,7 +1017,7 @@ namespace EltaTix
                             formItem = item.VerticalContentList[formItem.cellData.FatheCol - 1].FormItemList[formItem.cellData.FatherRow - 1];
 
                         formItem.cellData.Filling.texture = texture;
-                        formItem.cellData.Filling.fillingType = FillingType.TEXTURE;
+                        formItem.cellData.Filling.fillingType = FillingType.Texture;
                         formItem.ChangeCellBackGroundColor();
                     }
                 }
@@ -1049,7 +1049,7 @@ namespace EltaTix
                         }
                     }
 
-                    FormDisplayManager.Instance.ReCalcFormPosition(itemForms[i], FormDisplayManager.eFixedFormCorner.TOP_LEFT, false, true);
+                    FormDisplayManager.Instance.ReCalcFormPosition(itemForms[i], FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, true);
                 }
             }
         }

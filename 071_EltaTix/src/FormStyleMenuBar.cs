@@ -173,7 +173,7 @@ namespace EltaTix
                     var itemForm = _undoRedo.StartRecordInfo.formData[i].Clone() as ItemDataForm;
                     Tools.CopyField<ItemDataForm>(itemForm, _undoRedo.StartRecordInfo.formItem[i].itemDataForm);
                     FormDisplayManager.Instance.RefCellTextHeight(_undoRedo.StartRecordInfo.formItem[i]);
-                    FormDisplayManager.Instance.ReCalcFormPosition(_undoRedo.StartRecordInfo.formItem[i], FormDisplayManager.eFixedFormCorner.LeftTop, false, true);
+                    FormDisplayManager.Instance.ReCalcFormPosition(_undoRedo.StartRecordInfo.formItem[i], FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, true);
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace EltaTix
                                     isCrossPPTPlay = false,
                                     isHideWhenPlay = false,
                                     isLoop = false,
-                                    startType = AudioStartType.PlayImmediately,
+                                    startType = AudioStartType.auto,
                                     volume = 1,
                                     controlTimer = 0,
                                     LocalPosition = Vector3.zero,

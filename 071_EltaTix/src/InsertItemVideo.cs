@@ -60,7 +60,7 @@ namespace EltaTix
                                 ItemDataVideo itemDataVideo = new ItemDataVideo()
                                 {
                                     AbsolutePath = dicRes[res],
-                                    StartSetting = PLAYING_SETTING.PLAY,
+                                    StartSetting = PLAYING_SETTING.CLICK_TO_PLAY,
                                     MediaMode = MEDIA_MODE.Audio,
                                     LocalPosition = Vector3.zero,
                                     LocalRotation = Vector3.zero,

@@ -780,7 +780,7 @@ namespace EltaTix
             // once text has been added.
             ItemDataWordCloud data = new ItemDataWordCloud();
             data.Type = WordCloudType.Surd_3;
-            data.ColorType = WordCloudColorType.General;
+            data.ColorType = WordCloudColorType.Standard;
             data.Repeat = true;
             data.FontName = Text3DSetting.FontName;
             data.Radius = 10;

@@ -330,7 +330,7 @@ namespace EltaTix
             {
                 ItemDataVideo itemData = new ItemDataVideo();
                 itemData.AbsolutePath = resPath;
-                itemData.StartSetting = PLAYING_SETTING.PLAY;
+                itemData.StartSetting = PLAYING_SETTING.CLICK_TO_PLAY;
                 itemData.MediaMode = MEDIA_MODE.CLEAVAGE;
                 itemData.LocalPosition = Vector3.zero;
                 itemData.LocalRotation = Vector3.zero;
@@ -357,7 +357,7 @@ namespace EltaTix
                 itemData.isCrossPPTPlay = false;
                 itemData.isHideWhenPlay = false;
                 itemData.isLoop = false;
-                itemData.startType = AudioStartType.Manual;
+                itemData.startType = AudioStartType.click;
                 itemData.volume = 1f;
                 itemData.controlTimer = 0f;
                 itemData.LocalPosition = Vector3.zero;

@@ -42,7 +42,7 @@ namespace EltaTix
         /// <summary>
         /// Stays none until GetInstallLanguage reads a known language code.
         /// </summary>
-        private LanguageType _installLanguage = LanguageType.none;
+        private LanguageType _installLanguage = LanguageType.None;
 
         private InstallMultiLanguageConfig()
         {
@@ -157,17 +157,17 @@ namespace EltaTix
         /// </summary>
         private LanguageType GteLanTypeByStr(string type)
         {
-            LanguageType lanType = LanguageType.none;
+            LanguageType lanType = LanguageType.None;
             switch (type)
             {
                 case "zh_CN":
-                    lanType = LanguageType.cn;
+                    lanType = LanguageType.SimplifiedChinese;
                     break;
                 case "en_US":
-                    lanType = LanguageType.en;
+                    lanType = LanguageType.English;
                     break;
                 case "zh_HK":
-                    lanType = LanguageType.tw;
+                    lanType = LanguageType.TraditionalChinese;
                     break;
             }
             return lanType;
@@ -181,13 +181,13 @@ namespace EltaTix
             string str = string.Empty;
             switch (type)
             {
-                case LanguageType.cn:
+                case LanguageType.SimplifiedChinese:
                     str = "zh_CN";
                     break;
-                case LanguageType.en:
+                case LanguageType.English:
                     str = "en_US";
                     break;
-                case LanguageType.tw:
+                case LanguageType.TraditionalChinese:
                     str = "zh_HK";
                     break;
             }

@@ -11,9 +11,9 @@ namespace EltaTix
     {
         public static Dictionary<SylaTec.LanguageType, string> LanguageDic = new Dictionary<SylaTec.LanguageType, string>()
         {
-            {SylaTec.LanguageType.cn,"简体中文"},
-            {SylaTec.LanguageType.tw,"繁體中文"},
-            {SylaTec.LanguageType.en, "English"}
+            {SylaTec.LanguageType.SimplifiedChinese,"简体中文"},
+            {SylaTec.LanguageType.TraditionalChinese,"繁體中文"},
+            {SylaTec.LanguageType.English, "English"}
         };
     }
 }

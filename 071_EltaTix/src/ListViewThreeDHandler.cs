@@ -157,12 +157,12 @@ namespace EltaTix
 
                 // Other import types leave the subscription in place, so a later event can still
                 // settle the entry.
-                if (e.ImportType == ImportTypeEnum.SUCCESS)
+                if (e.ImportType == ImportTypeEnum.Success)
                 {
                     node.loadHandler?.ShowMarkSuccResult(node.fullMask);
                     ModelEventManager.Instance.OnModelEventImport -= OnModelEventImport;
                 }
-                else if (e.ImportType == ImportTypeEnum.FAIL || e.ImportType == ImportTypeEnum.WRONGFUL)
+                else if (e.ImportType == ImportTypeEnum.Fail || e.ImportType == ImportTypeEnum.Abnormal)
                 {
                     node.loadHandler?.ShowMarkFialedResult(node.fullMask);
                     ModelEventManager.Instance.OnModelEventImport -= OnModelEventImport;

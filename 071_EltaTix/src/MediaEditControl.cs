@@ -115,7 +115,7 @@ namespace EltaTix
                         // this change would add a second one, the dropdown goes back to the item's
                         // current start setting and the handler returns, so no later item is
                         // changed and no statistic or EndRecord runs.
-                        if (index ==(int)PLAYING_SETTING.IMMEDIATELY && (itemVideo.Data as ItemDataVideo).FullScreenMode== 0)
+                        if (index ==(int)PLAYING_SETTING.AUTO_PLAY && (itemVideo.Data as ItemDataVideo).FullScreenMode== 0)
                         {
                             PageInstance currentPage = FileManager.Instance.CurrentFile.CurrentPage;
                             if (!CanAddThisVideo(currentPage, itemVideo))
@@ -231,14 +231,14 @@ namespace EltaTix
             {
                 // With CheckSelf set, NewItem.Data must be an ItemDataVideo; a null cast here
                 // throws.
-                if (SelfItemDataVideo.FullScreenMode != 0 || SelfItemDataVideo.StartSetting != PLAYING_SETTING.IMMEDIATELY) return Add;
+                if (SelfItemDataVideo.FullScreenMode != 0 || SelfItemDataVideo.StartSetting != PLAYING_SETTING.AUTO_PLAY) return Add;
             }
             for (int k = 0; k < page.ListItems.Count; k++)
             {
                 if (page.ListItems[k] is ItemVideo)
                 {
                     ItemDataVideo ItemDataVideoTemp = (page.ListItems[k] as ItemVideo).Data as ItemDataVideo;
-                    if (ItemDataVideoTemp.FullScreenMode == 0 && ItemDataVideoTemp.StartSetting == PLAYING_SETTING.IMMEDIATELY)
+                    if (ItemDataVideoTemp.FullScreenMode == 0 && ItemDataVideoTemp.StartSetting == PLAYING_SETTING.AUTO_PLAY)
                     {
                         Add = false;
                         break;
@@ -329,7 +329,7 @@ namespace EltaTix
 
             if (item != null)
             {
-                if (bcheck == false && (item.Data as ItemDataVideo).StartSetting == PLAYING_SETTING.IMMEDIATELY)
+                if (bcheck == false && (item.Data as ItemDataVideo).StartSetting == PLAYING_SETTING.AUTO_PLAY)
                 {
                     PageInstance currentPage = FileManager.Instance.CurrentFile.CurrentPage;
                     if (!CanAddThisVideo(currentPage, item))

@@ -574,7 +574,7 @@ namespace EltaTix
                 {
                     ItemVideo video = item as ItemVideo;
                     ItemDataVideo mediaData = video.ItemVideoData;
-                    bool isAuto = mediaData.StartSetting == PLAYING_SETTING.AUTO;
+                    bool isAuto = mediaData.StartSetting == PLAYING_SETTING.AUTO_PLAY;
                     // Only hidden-until-played videos get hover handlers, and only when hiding;
                     // every other case shows the panel.
                     if (mediaData.bHideWithoutPlaying && !isShow)
@@ -914,7 +914,7 @@ namespace EltaTix
                             {
                                 if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                                 {
-                                    if (audio.StartType == AudioStartType.AUTO)
+                                    if (audio.StartType == AudioStartType.auto)
                                     {
                                         if (!CheckMediaAutoPlayWichAction(pageInst, audio))
                                         {
@@ -947,11 +947,11 @@ namespace EltaTix
             bool isAuto = false;
             if (item is ItemAudio)
             {
-                isAuto = (item as ItemAudio).ItemDataAudio.StartType == AudioStartType.AUTO;
+                isAuto = (item as ItemAudio).ItemDataAudio.StartType == AudioStartType.auto;
             }
             if (item is ItemVideo)
             {
-                isAuto = (item as ItemVideo).ItemVideoData.StartSetting == PLAYING_SETTING.AUTO;
+                isAuto = (item as ItemVideo).ItemVideoData.StartSetting == PLAYING_SETTING.AUTO_PLAY;
             }
             if (isAuto)
             {
@@ -1114,7 +1114,7 @@ namespace EltaTix
                             if (e.Page == targetPage)
                             {
                                 ItemAudio itemAudio = item as ItemAudio;
-                                if (itemAudio.StartType == AudioStartType.AUTO)
+                                if (itemAudio.StartType == AudioStartType.auto)
                                 {
                                     // 先播放，若未创建成功，先注册OnAudioCreateCompletedCallback
                                     if (!itemAudio.Play())
@@ -1260,7 +1260,7 @@ namespace EltaTix
             // Waiting one frame lets the player finish setting up after load before Play is
             // called.
             yield return null;
-            if (item.ItemVideoData.StartSetting == PLAYING_SETTING.AUTO)
+            if (item.ItemVideoData.StartSetting == PLAYING_SETTING.AUTO_PLAY)
             {
                 item.Play();
             }
@@ -1665,7 +1665,7 @@ namespace EltaTix
                         {
                             // The start mode is read as an int and matched against the AUTO value,
                             // so only autoplay videos start.
-                            if ((int)PLAYING_SETTING.AUTO == video.GetMediaPlrStartMode())
+                            if ((int)PLAYING_SETTING.AUTO_PLAY == video.GetMediaPlrStartMode())
                             {
                                 video.PrePlay();
                             }
@@ -1691,7 +1691,7 @@ namespace EltaTix
                         MediaPlayStates playStates = video.GetMediaPlayState();
                         if (playStates != MediaPlayStates.mpsPlay)
                         {
-                            if ((int)PLAYING_SETTING.AUTO == video.GetMediaPlrStartMode())
+                            if ((int)PLAYING_SETTING.AUTO_PLAY == video.GetMediaPlrStartMode())
                             {
                                 // Adds only autoplay videos that are not playing, so
                                 // PlayPauseVideosInPage can start them later, Stopped ones through

@@ -63,7 +63,7 @@ namespace EltaTix
             try
             {
                 FormOperation opr = new FormOperation();
-                opr.InsertRow(PriviZo.Form.FormInsertDirection.Down);
+                opr.InsertRow(PriviZo.Form.FormInsertDirection.UnderSide);
             }
             catch (Exception ex)
             {

@@ -76,7 +76,7 @@ namespace EltaTix
             try
             {
                 var formOperation = new FormOperation();
-                formOperation.InsertRow(FormInsertDirection.Up);
+                formOperation.InsertRow(FormInsertDirection.UpSide);
             }
             catch (System.Exception ex)
             {

@@ -513,7 +513,7 @@ namespace EltaTix
             {
                 if (int.TryParse(json["telecontrol"].ToString(), out int value))
                 {
-                    var item = Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().GetBiggestItem(GalroRo.FileManager.Instance.CurrentFile.CurrentPage, PLAYING_SETTING.Manual);
+                    var item = Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().GetBiggestItem(GalroRo.FileManager.Instance.CurrentFile.CurrentPage, PLAYING_SETTING.CLICK_TO_PLAY);
                     if (item == null)
                     {
                         item = Autofac.DependencyInjection.Container.Resolve<MediaPlayControl>().GetBiggestItem(GalroRo.FileManager.Instance.CurrentFile.CurrentPage);

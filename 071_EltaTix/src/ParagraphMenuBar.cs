@@ -166,11 +166,11 @@ namespace EltaTix
         {
             //文本对齐
             Justify align = GetSelectTextAlign(editItemTexts);
-            SelectButton(_btnAlignLeft,     align == Justify.LEFT_ALIGN    && SupportFunc(supports, TextMenuBarSupport.LeftAlign));
-            SelectButton(_btnAlignMiddle,   align == Justify.CENTER_ALIGN  && SupportFunc(supports, TextMenuBarSupport.CenterAlign));
-            SelectButton(_btnAlignRight,    align == Justify.RIGHT_ALIGN   && SupportFunc(supports, TextMenuBarSupport.RightAlign));
-            SelectButton(_btnAlignBlock,    align == Justify.BLOCK_ALIGN   && SupportFunc(supports, TextMenuBarSupport.BlockAlign));
-            SelectButton(_btnAlignStretch,  align == Justify.STRETCH_ALIGN && SupportFunc(supports, TextMenuBarSupport.StretchAlign));
+            SelectButton(_btnAlignLeft,     align == Justify.Left    && SupportFunc(supports, TextMenuBarSupport.LeftAlign));
+            SelectButton(_btnAlignMiddle,   align == Justify.Center  && SupportFunc(supports, TextMenuBarSupport.CenterAlign));
+            SelectButton(_btnAlignRight,    align == Justify.Right   && SupportFunc(supports, TextMenuBarSupport.RightAlign));
+            SelectButton(_btnAlignBlock,    align == Justify.Block   && SupportFunc(supports, TextMenuBarSupport.BlockAlign));
+            SelectButton(_btnAlignStretch,  align == Justify.Stretch && SupportFunc(supports, TextMenuBarSupport.StretchAlign));
             //项目编号
             TextNumberType numberType = GetSelectTextNumberType();
             SelectButton(_btnMarks,           IsMarks(numberType)      && SupportFunc(supports, TextMenuBarSupport.ItemMark));
@@ -237,7 +237,7 @@ namespace EltaTix
         private void OnAlignLeft()
         {
             ProfilerLog.StartRecord("文本-左对齐");
-            SetAlign(Justify.LEFT_ALIGN);
+            SetAlign(Justify.Left);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.TextPanel_LeftAlign]);
             ProfilerLog.EndRecord();
         }
@@ -248,7 +248,7 @@ namespace EltaTix
         private void OnAlignMiddle()
         {
             ProfilerLog.StartRecord("文本-居中对齐");
-            SetAlign(Justify.CENTER_ALIGN);
+            SetAlign(Justify.Center);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.TextPanel_CenterAlign]);
             ProfilerLog.EndRecord();
         }
@@ -259,7 +259,7 @@ namespace EltaTix
         private void OnAlignRight()
         {
             ProfilerLog.StartRecord("文本-右对齐");
-            SetAlign(Justify.RIGHT_ALIGN);
+            SetAlign(Justify.Right);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.TextPanel_RightAlign]);
             ProfilerLog.EndRecord();
         }
@@ -270,7 +270,7 @@ namespace EltaTix
         private void OnAlignBlock()
         {
             ProfilerLog.StartRecord("文本-两端对齐");
-            SetAlign(Justify.BLOCK_ALIGN);
+            SetAlign(Justify.Block);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.TextPanel_BlockAlign]);
             ProfilerLog.EndRecord();
         }
@@ -281,7 +281,7 @@ namespace EltaTix
         private void OnAlignStretch()
         {
             ProfilerLog.StartRecord("文本-分散对齐");
-            SetAlign(Justify.STRETCH_ALIGN);
+            SetAlign(Justify.Stretch);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.TextPanel_StretchAlign]);
             ProfilerLog.EndRecord();
         }

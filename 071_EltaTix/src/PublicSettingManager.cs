@@ -135,7 +135,7 @@ namespace EltaTix
                 // save runs.
                 if (_publicSettingModel != null)
                 {
-                    _publicSettingModel.language = LanguageType.cn;
+                    _publicSettingModel.language = LanguageType.SimplifiedChinese;
                 }
             }
 
@@ -225,7 +225,7 @@ namespace EltaTix
                 model.downloadDirectory = Path.Combine(ApplicationEnviromentHelper.GetMaxHardDiskFreeSpace(), "LanveTia\\");
             }
             model.saveThemeFlag = true;
-            model.language = LanguageType.cn;
+            model.language = LanguageType.SimplifiedChinese;
             model.resourceRegion = ResourceType.China;
             // 30 frames per second, and level 0 is the first recorder resolution level.
             model.FrameRate = 30;

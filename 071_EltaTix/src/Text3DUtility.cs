@@ -71,7 +71,7 @@ namespace EltaTix
             }
             // Defaults to a plain colour fill when no tag and no selected character give a type.
             filling = new Filling();
-            filling.fillingType = FillingType.Color;
+            filling.fillingType = FillingType.TrueColor;
             getFillingType = false;
             bool getColor = false;
             bool getGradientColor = false;

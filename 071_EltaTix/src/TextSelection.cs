@@ -184,7 +184,7 @@ namespace EltaTix
                         if (itemForm.itemDataForm.IsRealItem)
                         {
                             FormDisplayManager.Instance.RefCellTextHeight(itemForm);
-                            FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.LeftBottom);
+                            FormDisplayManager.Instance.ReCalcFormPosition(itemForm, FormDisplayManager.eFixedFormCorner.eFixedLowerLeft);
                             var tChangedChartForms = itemForm.GetSelectedFormItemList();
                             if (tChangedChartForms != null && tChangedChartForms.Count > 0)
                             {

@@ -162,7 +162,7 @@ ResName = "DlgResourcePreview.prefab")]
         /// </summary>
         void OnModelImportListener(object sender, ModelEventArgs e)
         {
-            if (e.ImportType == ImportTypeEnum.Complete)
+            if (e.ImportType == ImportTypeEnum.Success)
             {
                 if (_playModelStatus)
                 {
@@ -210,7 +210,7 @@ ResName = "DlgResourcePreview.prefab")]
                     OnInsertComplete(true);
                 }
             }
-            else if (e.ImportType == ImportTypeEnum.ModelLoadingProgress)
+            else if (e.ImportType == ImportTypeEnum.Importing)
             {
                 if (_playModelStatus)
                 {
@@ -228,7 +228,7 @@ ResName = "DlgResourcePreview.prefab")]
                     SetLoadingProcess(process);
                 }
             }
-            else if (e.ImportType == ImportTypeEnum.LoadError || e.ImportType == ImportTypeEnum.AllResFail)
+            else if (e.ImportType == ImportTypeEnum.Fail || e.ImportType == ImportTypeEnum.AllResFail)
             {
                 if (_playModelStatus)
                 {

@@ -764,9 +764,9 @@ namespace EltaTix
                     {
                         // Each outer list index selects which panel its colours go into; unknown
                         // indexes fall back to the solid colour panel.
-                        case (int)ChartMaterialType.SolidColor: go = CreateColorItem(_solidColorPanel); break;
+                        case (int)ChartMaterialType.Color: go = CreateColorItem(_solidColorPanel); break;
                         case (int)ChartMaterialType.Gradient: go = CreateColorItem(_gradientColorPanel); break;
-                        case (int)ChartMaterialType.Material: go = CreateColorItem(_materialColorPanel); break;
+                        case (int)ChartMaterialType.Texture: go = CreateColorItem(_materialColorPanel); break;
                         default: go = CreateColorItem(_solidColorPanel); break;
                     }
 

@@ -531,7 +531,7 @@ namespace EltaTix
             for (int i = chartInfo.materials.Count; i < next; i++)
             {
                 ChartMaterialInfo mi = new ChartMaterialInfo();
-                mi.materialType = ChartMaterialType.SOLID;
+                mi.materialType = ChartMaterialType.Color;
                 mi.color1 = ChartUtility.DataColumnSolidColor(i);
                 chartInfo.materials.Add(mi);
             }

@@ -383,13 +383,13 @@ namespace EltaTix
             string colorKey = string.Empty;
             switch (colorType)
             {
-                case WordCloudColorType.StandardColor:
+                case WordCloudColorType.Standard:
                     colorKey = "Standard_Color";
                     break;
-                case WordCloudColorType.WordCloud_Skyblue:
+                case WordCloudColorType.SkyBlue:
                     colorKey = "WordCloud_Skyblue";
                     break;
-                case WordCloudColorType.WordCloud_VibrantOrange:
+                case WordCloudColorType.Orange:
                     colorKey = "WordCloud_VibrantOrange";
                     break;
             }

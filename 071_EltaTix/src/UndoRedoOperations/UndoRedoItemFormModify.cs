@@ -156,7 +156,7 @@ namespace EltaTix.UndoRedoOperations
                 FormDisplayManager.Instance.RefCellTextHeight(info.formItem[i]);
                 // Cell heights and the form position are recalculated before the transform is set.
                 // The stored position, rotation and scale then win over the recalculated ones.
-                FormDisplayManager.Instance.ReCalcFormPosition(info.formItem[i], FormDisplayManager.eFixedFormCorner.FixedCenter, false, true);
+                FormDisplayManager.Instance.ReCalcFormPosition(info.formItem[i], FormDisplayManager.eFixedFormCorner.eFixedNone, false, true);
 
                 var trans = info.formItem[i].Root.transform;
                 trans.localPosition = dataForm.LocalPosition;
