@@ -383,13 +383,13 @@ namespace EltaTix
             string colorKey = string.Empty;
             switch (colorType)
             {
-                case WordCloudColorType.StandardColor:
+                case WordCloudColorType.Standard:
                     colorKey = "Standard_Color";
                     break;
-                case WordCloudColorType.WordCloud_Skyblue:
+                case WordCloudColorType.SkyBlue:
                     colorKey = "WordCloud_Skyblue";
                     break;
-                case WordCloudColorType.WordCloud_VibrantOrange:
+                case WordCloudColorType.Orange:
                     colorKey = "WordCloud_VibrantOrange";
                     break;
             }
@@ -1103,7 +1103,7 @@ namespace EltaTix
         /// <summary>
         /// Waits for the end of the frame so the panel opens after the current layout has settled.
         /// </summary>
-        public System.Collections.IEnumerator WaitShowEditTextPanel(bool showAnimation)
+        public System.Collections.IEnumerator WaitShowEditTextPanel(bool showAnimation = true)
         {
             yield return new WaitForEndOfFrame();
             ShowEditTextPanel(showAnimation);
