@@ -3,11 +3,11 @@
  * spaces and punctuation), pitched, paced and loud as the session's pitch, speed and volume parameters (0 to 100, 50
  * by default) ask. Nothing is recognisable speech. The login always succeeds: no account is checked. Only the calls
  * 025's FlyTTS makes are here; one session at a time, as FlyTTS runs them. */
-#include <math.h>
 #include <stdlib.h>
 #include <string.h>
 
 #define SAMPLE_RATE 16000
+#define PI 3.14159265358979323846
 #define FLAG_DATA_END 2
 
 static int s_pitch = 50, s_speed = 50, s_volume = 50;
@@ -28,6 +28,19 @@ static int is_pause(unsigned short c)
 {
     return c <= ' ' || (c < 128 && strchr(".,;:!?'\"()-", c) != NULL) || c == 0x3000 || c == 0x3001 || c == 0x3002 ||
            c == 0xFF0C || c == 0xFF01 || c == 0xFF1F;
+}
+
+/* sin(x) for any x: reduced to [-pi, pi], then a 9th-order Taylor polynomial (no libm needed). */
+static double wave(double x)
+{
+    double x2;
+    x -= 2 * PI * (double)(long)(x / (2 * PI));
+    if (x > PI) x -= 2 * PI;
+    if (x < -PI) x += 2 * PI;
+    if (x > PI / 2) x = PI - x;
+    if (x < -PI / 2) x = -PI - x;
+    x2 = x * x;
+    return x * (1 - x2 / 6 * (1 - x2 / 20 * (1 - x2 / 42 * (1 - x2 / 72))));
 }
 
 static void reset(void)
@@ -77,7 +90,7 @@ const void *QTTSAudioGet(const unsigned short *sessionID, int *audioLen, int *sy
             double freq = base * (1.0 + (s_text[i] % 12) / 24.0);
             for (j = 0; j < n; j++, k++) {
                 if (!is_pause(s_text[i]))
-                    s_pcm[k] = (short)(32767 * gain * sin(M_PI * j / n) * sin(2 * M_PI * freq * j / SAMPLE_RATE));
+                    s_pcm[k] = (short)(32767 * gain * wave(PI * j / n) * wave(2 * PI * freq * j / SAMPLE_RATE));
             }
         }
     }
