@@ -53,6 +53,7 @@ namespace SceneMgr
                     node = new RootNode(type);
                     break;
                 case SceneNodeType.Empty:
+                case SceneNodeType.LightMap:
                     node = new EmptyNode(type);
                     break;
                 default:

@@ -35,5 +35,6 @@ namespace SceneMgr
         Module = 23,
         Instance = 24,
         PartScene = 25,
+        LightMap = 26,
     }
 }

@@ -94,6 +94,8 @@ namespace SceneMgr
                     return SceneNodeType.Instance;
                 case "PartScene":
                     return SceneNodeType.PartScene;
+                case "LightMap":
+                    return SceneNodeType.LightMap;
                 // Null also lands here, since switching on a null string matches no case.
                 default:
                     return SceneNodeType.Unknown;
@@ -163,6 +165,8 @@ namespace SceneMgr
                     return "Instance";
                 case SceneNodeType.PartScene:
                     return "PartScene";
+                case SceneNodeType.LightMap:
+                    return "LightMap";
                 // Unknown returns "UNKNOWN", which String2SceneNodeType does not list and so maps
                 // back to Unknown through its default.
                 default:

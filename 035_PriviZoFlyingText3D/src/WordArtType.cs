@@ -31,6 +31,10 @@ namespace PriviZo.FlyingText3D
         /// <summary>
         /// 咏网罗名
         /// </summary>
-        SimpleTangent
+        SimpleTangent,
+        /// <summary>
+        /// 下划线（不是背景艺术字）
+        /// </summary>
+        WORD_UNDERLINE
     }
 }

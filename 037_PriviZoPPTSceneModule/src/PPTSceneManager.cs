@@ -427,7 +427,7 @@ namespace PriviZo.PPTSceneModule
         /// <summary>
         /// 加载部分的场景
         /// </summary>
-        public void LoadPartScene(string dataId, string guid, Action<ItemScene> startCallback, Action<ItemScene, bool> completeCallback, Action<float> loadingCallback)
+        public void LoadPartScene(string dataId, string guid, Action<ItemScene> startCallback, Action<ItemScene, bool> completeCallback, Action<float> loadingCallback = null)
         {
             if (!string.IsNullOrEmpty(dataId) && !string.IsNullOrEmpty(guid))
             {

@@ -12,6 +12,8 @@ namespace _3DPPT_IMAGE
         Bmp,
         Gif,
         Emf,
-        Wmf
+        Wmf,
+        WebP,
+        TiffCMYK
     }
 }

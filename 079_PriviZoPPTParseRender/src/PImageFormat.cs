@@ -12,6 +12,8 @@ namespace PriviZo.PPTParseRender
         Bmp,
         Gif,
         Emf,
-        Wmf
+        Wmf,
+        WebP,
+        TiffCMYK
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the native LoSdkToCSharp_u.dll's exports that 093's LoSdkApi looks up (SetLogDirectory, SetPpExePath,
-// Init, Init_new, UnInit, CreateParseTask, StopParseTask), as a managed plug-in: strings come in as UTF-16 bytes, the
+// Init, Init_new, UnInit, CreateParseTask, StopParseTask, SaveAsPptx_new), as a managed plug-in: strings come in as UTF-16 bytes, the
 // conversion of a deck runs as a ParseTask on its own thread and reports to the message callback.
 using System;
 using System.Collections.Generic;
@@ -113,9 +113,19 @@ namespace NativePlugins
         }
 
         /// <summary>
+        /// Starts saving the ODP at srcPath as the .pptx the save message (JSON) names in "output"; progress and the
+        /// answer come through the callbacks.
+        /// </summary>
+        public static bool SaveAsPptx_new(byte[] srcPath, byte[] saveCallBackMessage, Delegate processCallback, Delegate completedCallback)
+        {
+            new SaveTask(ToLocalPath(Encoding.Unicode.GetString(srcPath)), Encoding.Unicode.GetString(saveCallBackMessage), processCallback, completedCallback).Start();
+            return true;
+        }
+
+        /// <summary>
         /// The SDK is given Windows paths; here they are this system's.
         /// </summary>
-        private static string ToLocalPath(string path)
+        internal static string ToLocalPath(string path)
         {
             return Path.DirectorySeparatorChar == '\\' ? path : path.Replace('\\', Path.DirectorySeparatorChar);
         }

@@ -34,7 +34,7 @@ namespace SylaTec.LO
                     actionData.actionTemplateId = defautInfo.actionTemplateId;
                     actionData.groupId = defautInfo.groupId;
                     actionData.startType = GetActionDataStartType(animData.AnimStartType);
-                    actionData.speedType = animData.SpeedType;
+                    if (System.Enum.TryParse(animData.SpeedType.ToString(), out PriviZo.ActionComponent.ActionSpeedType speedType)) actionData.speedType = speedType;
                     actionData.animPresetSubType = animData.AnimPresetSubType;
                     actionData.isPlayOverHide = animData.isPlayOverHide;
 

@@ -546,8 +546,6 @@ namespace SylaTec.LO
                                 break;
                             case FillType.Texture:
                                 break;
-                            case FillType.FILL_TYPE_GRAPHIC:
-                                break;
                             case FillType.Hatch:
                                 break;
                         }
@@ -717,11 +715,12 @@ namespace SylaTec.LO
             // when a shadow is present, otherwise white.
             if (slideItemInfo.ImageEffectInfo.hasShadow || slideItemInfo.ImageEffectInfo.hasShape3dRotation || slideItemInfo.ImageEffectInfo.hasSoftedge || slideItemInfo.ImageEffectInfo.hasGlow)
             {
-                ShadowInfo shadowInfo = slideItemInfo.ShadowInfo;
+                ShadowInfo shadowInfo = slideItemInfo.ImageEffectInfo.shadowInfo;
+                var shapeInfo = slideItem as LOSlideShapeData;
                 PColor theColor = PColor.White;
                 if (slideItemInfo.ImageEffectInfo.hasShadow)
                 {
-                    var color = shadowInfo.colorInfo.color.ToPColor;
+                    SkiaSharp.SKColor color = shadowInfo.color.HexToColor().ToPColor();
                     theColor = new PColor(color.Alpha, color.Red, color.Green, color.Blue);
                 }
 
@@ -731,9 +730,9 @@ namespace SylaTec.LO
                 PImage image = null;
                 // Preset shapes other than the listed rectangle kinds are redrawn from geometry.
                 // Rectangles and images reuse the base image with alpha.
-                if (!string.IsNullOrEmpty(slideItemInfo.drawPrstgeomPrst) && !slideItemInfo.isWordArt && (slideItemInfo.drawPrstgeomPrst != "rect" && slideItemInfo.drawPrstgeomPrst != "round1Rect" && slideItemInfo.drawPrstgeomPrst != "round2SameRect" && slideItemInfo.drawPrstgeomPrst != "snip1Rect" && slideItemInfo.drawPrstgeomPrst != "snip2SameRect" && slideItemInfo.drawPrstgeomPrst != "snipRoundRect"))
+                if (!string.IsNullOrEmpty(shapeInfo?.drawPrstgeomPrst) && !shapeInfo.isWordArt && (shapeInfo.drawPrstgeomPrst != "rect" && shapeInfo.drawPrstgeomPrst != "round1Rect" && shapeInfo.drawPrstgeomPrst != "round2SameRect" && shapeInfo.drawPrstgeomPrst != "snip1Rect" && shapeInfo.drawPrstgeomPrst != "snip2SameRect" && shapeInfo.drawPrstgeomPrst != "snipRoundRect"))
                 {
-                    var drawShape = SvgDrawer.GetDrawShape(slideItem, PageData);
+                    var drawShape = SvgDrawer.GetDrawShape(shapeInfo, PageData);
                     if (!drawShape.IsValid)
                     {
                         return;
@@ -1759,14 +1758,14 @@ namespace SylaTec.LO
                             }
                             break;
                         }
-                    case FillType.FILL_TYPE_GRAPHIC:
+                    case FillType.Hatch:
                         {
                             charInfo.richInfo.textFilling.fillingType = PriviZo.FlyingText3D.FillingType.Texture;
                             var fillingTexture = new PriviZo.FlyingText3D.FillingTexture();
                             fillingTexture.repeat = true;
                             fillingTexture.scale = Vector2.one;
                             FillParam fillParam = new FillParam();
-                            fillParam.fillType = FillType.FILL_TYPE_GRAPHIC;
+                            fillParam.fillType = FillType.Hatch;
                             // The graphic fill is drawn as a 100x100 hatch tile and repeated at
                             // scale 1.
                             HatchFillParam hach = new HatchFillParam();

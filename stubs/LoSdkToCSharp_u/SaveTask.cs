@@ -1,0 +1,121 @@
+// Stands in for the SDK's save of a deck to .pptx (SaveAsPptx_new): LibreOffice headless converts the ODP it is given
+// (soffice --convert-to pptx), the result is moved to the save message's "output", and the completion callback gets
+// the save message back with "code" 1 (saved) or 0 and the error in "message", as the SDK answers.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+namespace NativePlugins
+{
+    internal class SaveTask
+    {
+        private const int ConvertTimeoutMs = 180000;
+
+        private readonly string _srcPath;
+        private readonly string _message;
+        private readonly Delegate _progressCallback;
+        private readonly Delegate _completedCallback;
+
+        public SaveTask(string srcPath, string message, Delegate progressCallback, Delegate completedCallback)
+        {
+            _srcPath = srcPath;
+            _message = message;
+            _progressCallback = progressCallback;
+            _completedCallback = completedCallback;
+        }
+
+        public void Start()
+        {
+            new Thread(Run) { IsBackground = true, Name = "LoSdk SaveTask" }.Start();
+        }
+
+        private void Run()
+        {
+            string error = null;
+            try
+            {
+                Match output = Regex.Match(_message, "\"output\"\\s*:\\s*\"((?:[^\"\\\\]|\\\\.)*)\"");
+                string outputPath = output.Success ? LoSdk.ToLocalPath(Regex.Unescape(output.Groups[1].Value)) : null;
+                if (string.IsNullOrEmpty(outputPath))
+                {
+                    error = "the save message names no output";
+                }
+                else if (!File.Exists(_srcPath))
+                {
+                    error = "file not found: " + _srcPath;
+                }
+                else
+                {
+                    _progressCallback?.DynamicInvoke(10);
+                    error = Convert(outputPath);
+                }
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            _progressCallback?.DynamicInvoke(100);
+            string reply = _message.TrimEnd().TrimEnd('}') + (_message.Contains(":") ? "," : "") +
+                "\"code\":" + (error == null ? 1 : 0) + ",\"message\":\"" + (error ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}";
+            _completedCallback?.DynamicInvoke(reply);
+        }
+
+        /// <summary>null when the .pptx is written to outputPath, else why not.</summary>
+        private string Convert(string outputPath)
+        {
+            string office = ParseTask.FindOffice();
+            if (office == null)
+            {
+                return "LibreOffice is not installed";
+            }
+            string workDir = Path.Combine(Path.GetTempPath(), "LoSdkSave-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(workDir);
+            try
+            {
+                string profile = Path.Combine(Path.GetTempPath(), "LoSdkToCSharp_u-profile");
+                var info = new ProcessStartInfo(office,
+                    "--headless --norestore --nologo -env:UserInstallation=" + new Uri(profile).AbsoluteUri +
+                    " --convert-to pptx --outdir \"" + workDir + "\" \"" + _srcPath + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                    CreateNoWindow = true,
+                };
+                lock (ParseTask.OfficeLock)
+                {
+                    using (var process = Process.Start(info))
+                    {
+                        process.OutputDataReceived += (s, e) => { };
+                        process.ErrorDataReceived += (s, e) => { };
+                        process.BeginOutputReadLine();
+                        process.BeginErrorReadLine();
+                        if (!process.WaitForExit(ConvertTimeoutMs))
+                        {
+                            process.Kill();
+                            return "LibreOffice timed out";
+                        }
+                    }
+                }
+                string converted = Path.Combine(workDir, Path.GetFileNameWithoutExtension(_srcPath) + ".pptx");
+                if (!File.Exists(converted))
+                {
+                    return "LibreOffice did not convert " + _srcPath;
+                }
+                string dir = Path.GetDirectoryName(outputPath);
+                if (!string.IsNullOrEmpty(dir))
+                {
+                    Directory.CreateDirectory(dir);
+                }
+                File.Copy(converted, outputPath, true);
+                return null;
+            }
+            finally
+            {
+                Directory.Delete(workDir, true);
+            }
+        }
+    }
+}
