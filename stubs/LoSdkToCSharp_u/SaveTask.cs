@@ -57,7 +57,9 @@ namespace NativePlugins
                 error = e.Message;
             }
             _progressCallback?.DynamicInvoke(100);
-            string reply = _message.TrimEnd().TrimEnd('}') + (_message.Contains(":") ? "," : "") +
+            // The message's own code and text (if any) give way to the answer's.
+            string reply = Regex.Replace(_message, "\"(code|message)\"\\s*:\\s*(\"(?:[^\"\\\\]|\\\\.)*\"|-?\\d+)\\s*,?", "").TrimEnd().TrimEnd('}').TrimEnd().TrimEnd(',');
+            reply += (reply.Contains(":") ? "," : "") +
                 "\"code\":" + (error == null ? 1 : 0) + ",\"message\":\"" + (error ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}";
             _completedCallback?.DynamicInvoke(reply);
         }
