@@ -3,7 +3,6 @@ using System.Text;
 using CharacterComponent;
 using ND3DPPTCommon;
 using AnimationEndType = CharacterComponent.AnimationEndType;
-using Tests.HDAvatarEditer;
 using Tests.Resources;
 using UnityEngine;
 using Xunit;
@@ -11,11 +10,11 @@ using Character = CharacterComponent.Character;
 
 namespace Tests.CharacterComponent
 {
-    public class CharacterModuleTests : IClassFixture<AvatarFixture>
+    public class CharacterModuleTests : IClassFixture<ResFactoryFixture>
     {
-        private readonly AvatarFixture fixture;
+        private readonly ResFactoryFixture fixture;
 
-        public CharacterModuleTests(AvatarFixture fixture)
+        public CharacterModuleTests(ResFactoryFixture fixture)
         {
             this.fixture = fixture;
         }
@@ -26,7 +25,7 @@ namespace Tests.CharacterComponent
         private Character Download(string name)
         {
             string bundle = "{\"" + name + "\":{\"name\":\"" + name + "\",\"children\":[{\"name\":\"Body\",\"components\":[{\"type\":\"UnityEngine.Animator\"}]}]}}";
-            string id = fixture.Res.Platform.Publish(name, name + ".assetbundle", Encoding.UTF8.GetBytes(bundle));
+            string id = fixture.Platform.Publish(name, name + ".assetbundle", Encoding.UTF8.GetBytes(bundle));
             Character character = null;
             string error = null;
             var data = new CharacterData { Url = id, CharacterPluginType = CharacterPluginEnum.CHARACTERPLUGIN_2 };
@@ -50,7 +49,7 @@ namespace Tests.CharacterComponent
             Character character = Download("Tesla");
 
             Assert.Equal("Tesla(Clone)", character.CharacterObj.name);
-            Assert.Equal(fixture.Res.Download(character.Data.Url).LocalPath, character.Data.filePath);
+            Assert.Equal(fixture.Download(character.Data.Url).LocalPath, character.Data.filePath);
             Assert.NotNull(character.CharacterObj.transform.Find("Body").GetComponent<Animator>());
         }
 

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using AIAssistant;
+using MessageCommandFrame;
+using Tests.Resources;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.AIAssistant
+{
+    public class AIAssistantTests : IClassFixture<AIAssistantFixture>
+    {
+        private readonly AIAssistantFixture fixture;
+
+        public AIAssistantTests(AIAssistantFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void ThePresentersGreetingMoveAndSpeechRunInTurn()
+        {
+            CharacterEx ada = CharacterModuleManager.Instance.CurCharacter;
+            Assert.Equal("Ada", ada.DataEx.Name);
+            var log = new List<string>();
+            CommandInternal.PlayAnimation("Greet", "0", "", c => log.Add("greet start"), c => log.Add("greet end"));
+            ResourceServerFixture.RunFramesUntil(() => ada.AnimBehaviour.CurAnimation?.ID == AIAssistantFixture.Wave.ToString());
+            // The greeting's clip events, as the Animator raises them while the clip plays.
+            ada.AnimBehaviour.gameObject.SendMessage("OnAnimEvent", "wave_start", SendMessageOptions.RequireReceiver);
+            ada.AnimBehaviour.gameObject.SendMessage("OnAnimEvent", "wave_end", SendMessageOptions.RequireReceiver);
+            ResourceServerFixture.RunFramesUntil(() => log.Contains("greet end"));
+            var move = new MessageCommandFrame.MessageCommand();
+            move.AddAction(new CharacterPositionChangeAction(new Vector3(2f, 0f, 1f)));
+            move.OnCommandComplete += c => log.Add("moved");
+            move.Build();
+            MessageCommandInvoker.Instance.CommandEnqueue(move, "");
+            CommandInternal.Speek("Hello, I am Ada.", false, "", "", () => log.Add("speech start"), c => log.Add("speech end"), e => log.Add(e));
+            ResourceServerFixture.RunFramesUntil(() => log.Contains("speech end"));
+
+            Assert.Equal(new List<string> { "greet start", "greet end", "moved", "speech start", "speech end" }, log);
+            Assert.Equal(new Vector3(2f, 0f, 1f), ada.CharacterObj.transform.localPosition);
+            Assert.True(ada.CharacterObj.GetComponent<AudioSource>().clip.length > 0.5f);
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndReadBack()
+        {
+            SettingData settings = ConfigManager.Instance.SettingData;
+            Assert.False(settings.InitCharacterModule);
+            Assert.Equal("ada", settings.UserName);
+            settings.UserName = "grace";
+            settings.DefaultCharacterID = 12;
+            settings.EnablePolling = true;
+
+            ConfigManager.Instance.SaveSettingData();
+            ConfigManager.Instance.LoadConfigData();
+
+            Assert.NotSame(settings, ConfigManager.Instance.SettingData);
+            Assert.Equal("grace", ConfigManager.Instance.SettingData.UserName);
+            Assert.Equal(12, ConfigManager.Instance.SettingData.DefaultCharacterID);
+            Assert.True(ConfigManager.Instance.SettingData.EnablePolling);
+            Assert.False(ConfigManager.Instance.SettingData.InitCharacterModule);
+        }
+    }
+}
