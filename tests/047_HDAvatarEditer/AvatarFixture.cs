@@ -17,6 +17,11 @@ namespace Tests.HDAvatarEditer
     /// </summary>
     public sealed class AvatarFixture : IDisposable
     {
+        /// <summary>
+        /// The module is started once a process: the test classes that build roles share one fixture.
+        /// </summary>
+        public const string Collection = "HD avatar module";
+
         public const string Style = "Realistic";
         public static readonly string[] Bones = { "Bip_root", "Bip001", "Bip001 Pelvis", "Bip001 Spine" };
 
@@ -181,5 +186,10 @@ namespace Tests.HDAvatarEditer
         {
             Res.Dispose();
         }
+    }
+
+    [Xunit.CollectionDefinition(AvatarFixture.Collection)]
+    public class AvatarCollection : Xunit.ICollectionFixture<AvatarFixture>
+    {
     }
 }

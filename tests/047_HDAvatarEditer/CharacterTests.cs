@@ -9,7 +9,8 @@ using CharacterInfo = HDAvatarEditer.CharacterInfo;
 
 namespace Tests.HDAvatarEditer
 {
-    public class CharacterTests : IClassFixture<AvatarFixture>
+    [Collection(AvatarFixture.Collection)]
+    public class CharacterTests
     {
         private readonly AvatarFixture fixture;
 

@@ -86,7 +86,7 @@ namespace AgentSystemExtension
             if (m_Audio != null && _lastPlayState && !m_Audio.isPlaying)
             {
                 _lastPlayState = false;
-                Status = ActionStatus.Over;
+                Status = ActionStatus.Stop;
             }
         }
 

@@ -44,7 +44,7 @@ namespace AgentSystemExtension
             {
                 if (_playAudio == null)
                 {
-                    _playAudio = Common.GetAction<PlayRoleAudioAction>(Owner, true);
+                    _playAudio = AgentSystemAction.Common.GetAction<PlayRoleAudioAction>(Owner, true);
                 }
                 return _playAudio;
             }
@@ -56,7 +56,7 @@ namespace AgentSystemExtension
             {
                 if (_audioVolume == null)
                 {
-                    _audioVolume = Common.GetAction<AudioSetVolumeAction>(Owner, true);
+                    _audioVolume = AgentSystemAction.Common.GetAction<AudioSetVolumeAction>(Owner, true);
                 }
                 return _audioVolume;
             }
