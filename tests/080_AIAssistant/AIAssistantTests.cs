@@ -60,5 +60,39 @@ namespace Tests.AIAssistant
             Assert.True(ConfigManager.Instance.SettingData.EnablePolling);
             Assert.False(ConfigManager.Instance.SettingData.InitCharacterModule);
         }
+
+        [Fact]
+        public void AMessageIsParsedIntoASpeechThatPlaysItsAnimation()
+        {
+            CharacterEx ada = CharacterModuleManager.Instance.CurCharacter;
+            string message = "{\"rc\":0,\"text\":\"hi\",\"service\":\"3D\",\"semantic\":["
+                + "{\"intent\":\"3D_Character_Speech\",\"slots\":[{\"key\":\"speechText\",\"normValue\":\"Nice to meet you.\"}]},"
+                + "{\"intent\":\"3D_Character_Animation\",\"slots\":[{\"key\":\"name\",\"normValue\":\"Greet\"}]}]}";
+            string spoken = null;
+            var played = new List<string>();
+            bool done = false;
+            AudioPlayerManager.Instance.OnSpeakStart += OnSpeak;
+            void OnSpeak(string text, float length) => spoken = text;
+            try
+            {
+                CommandInternal.ExecuteMessage(message, "", null, c => done = true);
+                // The animations played while the speech is heard.
+                ResourceServerFixture.RunFramesUntil(() =>
+                {
+                    if (spoken != null)
+                    {
+                        played.Add(ada.AnimBehaviour.CurAnimation?.ID);
+                    }
+                    return done;
+                });
+            }
+            finally
+            {
+                AudioPlayerManager.Instance.OnSpeakStart -= OnSpeak;
+            }
+
+            Assert.Equal("Nice to meet you.", spoken);
+            Assert.Contains(AIAssistantFixture.Wave.ToString(), played);
+        }
     }
 }
