@@ -876,8 +876,8 @@ namespace SceneMgr
                 foreach (Type type in types)
                 {
                     // A substring match on the assembly's full name, so "Foo" also matches an
-                    // assembly named "FooBar", or the module's namespace, where the modules are
-                    // built into one assembly. The first matching class in list order is taken.
+                    // assembly named "FooBar". The first matching class in list order is taken.
+                    // The parts are built as one assembly here, so a plug-in module is also found by its namespace.
                     if (!type.IsInterface && (type.Assembly.FullName.Contains(assName) || type.Namespace == assName))
                     {
                         object[] attributes = type.Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), false);

@@ -17,9 +17,7 @@ namespace Tests.HDAvatarEditer
     /// </summary>
     public sealed class AvatarFixture : IDisposable
     {
-        /// <summary>
-        /// The module is started once a process: the test classes that build roles share one fixture.
-        /// </summary>
+        // One module a process: the tests that build roles share this fixture (a second InitModule finds the style started).
         public const string Collection = "HD avatar module";
 
         public const string Style = "Realistic";
