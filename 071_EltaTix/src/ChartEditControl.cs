@@ -266,11 +266,11 @@ namespace EltaTix
                         PieChartType typeNew = (PieChartType)chartTemplate.chartId;
                         if (typeOld != typeNew)
                         {
-                            if (typeNew == PieChartType.Normal_Pie)
+                            if (typeNew == PieChartType.NormalPieChartType)
                             {
                                 CurrItemChart.ChartInfo.innerCircleRadius = 0;
                             }
-                            else if(typeNew==PieChartType.Ring_Figure)
+                            else if(typeNew==PieChartType.PaddingPieChartType)
                             {
                                 // A ring's inner radius is one fifth of the outer radius. For
                                 // example, an outer radius of 100 gives an inner radius of 20.
@@ -285,11 +285,11 @@ namespace EltaTix
                         // ring then gets an inner radius of 40.
                         CurrItemChart.ChartInfo.outerCircleRadius = CurrItemChart.ChartInfo.width * 0.5f;
                         PieChartType typeNew = (PieChartType)chartTemplate.chartId;
-                        if (typeNew == PieChartType.Normal_Pie)
+                        if (typeNew == PieChartType.NormalPieChartType)
                         {
                             CurrItemChart.ChartInfo.innerCircleRadius = 0;
                         }
-                        else if (typeNew == PieChartType.Ring_Figure)
+                        else if (typeNew == PieChartType.PaddingPieChartType)
                         {
                             CurrItemChart.ChartInfo.innerCircleRadius = CurrItemChart.ChartInfo.outerCircleRadius * 0.2f;
                         }

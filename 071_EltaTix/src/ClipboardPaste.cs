@@ -541,8 +541,8 @@ namespace EltaTix
                     paragraph.index = i;
                     paragraph.paragraphExtend.justify = Text3DSetting.Justify;
                     paragraph.paragraphExtend.lineSpacing = Text3DSetting.LineSpacing;
-                    paragraph.textNumberInfo.NumberType = TextNumberType.NONE;
-                    paragraph.paragraphExtend.numberType = TextNumberType.NONE;
+                    paragraph.textNumberInfo.NumberType = TextNumberType.None;
+                    paragraph.paragraphExtend.numberType = TextNumberType.None;
                     paragraph.InsertCharInfo(charInfoGroupList[i]);
                     paragraphList.Add(paragraph);
                 }

@@ -361,7 +361,7 @@ namespace EltaTix
             // model. Any model in the selection hides both rows.
             if (status.HasText && !status.HasModel)
             {
-                _pointItem.SetActive(types.Contains(ActionEffectSelectionType.EnterPoint));
+                _pointItem.SetActive(types.Contains(ActionEffectSelectionType.Point));
                 if (_pointItem.activeSelf)
                 {
                     // The title text is chosen by the same Action_Tj test as the tips in
@@ -407,11 +407,11 @@ namespace EltaTix
                 // This changes the list held in _currentSelectionTypes. ShowSelectEffect then
                 // restores the model-direction toggles instead of the text ones, so ShowEffectType
                 // must run first.
-                types.Remove(ActionEffectSelectionType.TextDirection);
+                types.Remove(ActionEffectSelectionType.Direction);
                 types.Add(ActionEffectSelectionType.ModelDirection);
             }
 
-            _directionItem.SetActive(types.Contains(ActionEffectSelectionType.TextDirection));
+            _directionItem.SetActive(types.Contains(ActionEffectSelectionType.Direction));
 
             _modelDirectionItem.SetActive(types.Contains(ActionEffectSelectionType.ModelDirection));
 
@@ -440,7 +440,7 @@ namespace EltaTix
             {
                 switch (type)
                 {
-                    case ActionEffectSelectionType.EnterPoint:
+                    case ActionEffectSelectionType.Point:
                         var enterPoint = GetSelectionByType(typeof(ActionEnterPoint));
                         if (enterPoint == null)
                         {
@@ -451,10 +451,10 @@ namespace EltaTix
                         {
                             switch ((ActionEnterPoint)enterPoint)
                             {
-                                case ActionEnterPoint.ActionEnterPoint_Near:
+                                case ActionEnterPoint.NearPoint:
                                     _pointNear.isOn = true;
                                     break;
-                                case ActionEnterPoint.ActionEnterPoint_Far:
+                                case ActionEnterPoint.FarPoint:
                                     _pointFar.isOn = true;
                                     break;
                             }
@@ -496,7 +496,7 @@ namespace EltaTix
                             }
                         }
                         break;
-                    case ActionEffectSelectionType.TextDirection:
+                    case ActionEffectSelectionType.Direction:
                         var textDirection = GetSelectionByType(typeof(ActionRotateAxis));
                         if (textDirection == null)
                         {
@@ -637,13 +637,13 @@ namespace EltaTix
                         {
                             switch ((ActionStrength)strength)
                             {
-                                case ActionStrength.ActionStrength_Level_1:
+                                case ActionStrength.Low:
                                     _strengthLow.isOn = true;
                                     break;
-                                case ActionStrength.ActionStrength_Level_2:
+                                case ActionStrength.Middle:
                                     _strengthMiddle.isOn = true;
                                     break;
-                                case ActionStrength.ActionStrength_Level_3:
+                                case ActionStrength.High:
                                     _strengthHigh.isOn = true;
                                     break;
                             }
@@ -764,12 +764,12 @@ namespace EltaTix
         {
             // Only the toggle that turns on writes a value. The toggle that turns off in the same
             // group also fires, but with false.
-            if (value && !_initSelection) SetSelectionByType(ActionEnterPoint.ActionEnterPoint_Near);
+            if (value && !_initSelection) SetSelectionByType(ActionEnterPoint.NearPoint);
         }
 
         private void OnPointFarEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionEnterPoint.ActionEnterPoint_Far);
+            if (value && !_initSelection) SetSelectionByType(ActionEnterPoint.FarPoint);
         }
 
         private void OnDirectionRightEvent(bool value)
@@ -914,7 +914,7 @@ namespace EltaTix
 
         private void OnStrengthLowEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionStrength.ActionStrength_Level_1);
+            if (value && !_initSelection) SetSelectionByType(ActionStrength.Low);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -926,7 +926,7 @@ namespace EltaTix
 
         private void OnStrengthMiddleEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionStrength.ActionStrength_Level_2);
+            if (value && !_initSelection) SetSelectionByType(ActionStrength.Middle);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -938,7 +938,7 @@ namespace EltaTix
 
         private void OnStrengthHighEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(ActionStrength.ActionStrength_Level_3);
+            if (value && !_initSelection) SetSelectionByType(ActionStrength.High);
             if (!_initSelection && value)
             {
                 Dictionary<string, string> dic = new Dictionary<string, string>();

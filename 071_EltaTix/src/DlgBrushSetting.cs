@@ -276,7 +276,7 @@ namespace EltaTix
 
             // Same guard for widths; without it the width handler would call SetBrushWidth for a
             // width that is already current.
-            if (currentBrushWidthType == BrushWidthType.Type_1)
+            if (currentBrushWidthType == BrushWidthType.Small)
             {
                 if (togglePenSmall != null)
                 {
@@ -286,7 +286,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushWidthType == BrushWidthType.Type_2)
+            else if (currentBrushWidthType == BrushWidthType.Normal)
             {
                 if (togglePenNormal != null)
                 {
@@ -296,7 +296,7 @@ namespace EltaTix
                     }
                 }
             }
-            else if (currentBrushWidthType == BrushWidthType.Type_3)
+            else if (currentBrushWidthType == BrushWidthType.Big)
             {
                 if (togglePenBig != null)
                 {
@@ -403,17 +403,17 @@ namespace EltaTix
         /// </summary>
         void OnTogglePenBigValueChanged(bool isOn)
         {
-            PainterManager.Instance.SetBrushWidth(BrushWidthType.Type_3);
+            PainterManager.Instance.SetBrushWidth(BrushWidthType.Big);
         }
 
         void OnTogglePenNormalValueChanged(bool isOn)
         {
-            PainterManager.Instance.SetBrushWidth(BrushWidthType.Type_2);
+            PainterManager.Instance.SetBrushWidth(BrushWidthType.Normal);
         }
 
         void OnTogglePenSmallValueChanged(bool isOn)
         {
-            PainterManager.Instance.SetBrushWidth(BrushWidthType.Type_1);
+            PainterManager.Instance.SetBrushWidth(BrushWidthType.Small);
         }
 
         /// <summary>

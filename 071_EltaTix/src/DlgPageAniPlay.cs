@@ -957,7 +957,7 @@ namespace EltaTix
             ItemWordCloud item = GetItemWordCloud(wordCloudObj);
             if (item != null)
             {
-                if (item.playType == WordCloudPlayType.AutoPlay)
+                if (item.playType == WordCloudPlayType.Auto)
                 {
                     item.Play();
                 }

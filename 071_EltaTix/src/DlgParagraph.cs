@@ -575,7 +575,7 @@ namespace EltaTix
             _dictDropdowns[OptionType.SpecialFormat].SetValue((int)specialFormat);
             // A measurement is loaded only for format types other than NONE and FIRSRIGHT. For
             // those two types the Measurements box keeps its reset state.
-            if (specialFormat != SpecialFormat.NONE && specialFormat != SpecialFormat.FIRSRIGHT)
+            if (specialFormat != SpecialFormat.None && specialFormat != SpecialFormat.FIRSRIGHT)
             {
                 _dictInputs[OptionType.Measurements].SetInitValue(LO.ParagraphUnitConverter.PixelToCentimeter(specialPadding));
             }
@@ -587,7 +587,7 @@ namespace EltaTix
             // AT_LEAST and TABLE_FIXED all show as "multiple" (4), format 5 shows as "fixed" (3),
             // and any other format uses its own integer as the index. SaveParagraphSetup applies
             // the inverse mapping, 3→5 and 4→6.
-            var rowSpacingIndexVal = rowSpacingIndex == LineSpacingFormat.MULTIPLE || rowSpacingIndex == LineSpacingFormat.AT_LEAST || rowSpacingIndex == LineSpacingFormat.TABLE_FIXED ? 4 : (int)rowSpacingIndex == 5 ? 3 : (int)rowSpacingIndex;
+            var rowSpacingIndexVal = rowSpacingIndex == LineSpacingFormat.Ratio_Mulit || rowSpacingIndex == LineSpacingFormat.AT_LEAST || rowSpacingIndex == LineSpacingFormat.FixedValue ? 4 : (int)rowSpacingIndex == 5 ? 3 : (int)rowSpacingIndex;
             // 设置下拉菜单值行距菜单
             _dictDropdowns[OptionType.RowSpacing].SetValue(rowSpacingIndexVal);
             if (rowSpacingIndexVal == 3)

@@ -480,7 +480,7 @@ namespace EltaTix
                                     itemDataPhotoWall.LocalPosition = new Vector3(0, 0, 0);
                                     itemDataPhotoWall.LocalScale = Vector3.one;
                                     itemDataPhotoWall.LocalRotation = Vector3.zero;
-                                    itemDataPhotoWall.PlayMode = PhotoWallPlayMode.Automatic;
+                                    itemDataPhotoWall.PlayMode = PhotoWallPlayMode.AutoPlay;
                                     itemDataPhotoWall.ImgPathList = finalPaths;
                                     itemDataPhotoWall.ScreenSize = new Vector2(500, 500);
                                     itemDataPhotoWall.ResFiles.AddRange(resFiles);

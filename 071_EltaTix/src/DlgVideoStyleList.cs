@@ -80,7 +80,7 @@ namespace EltaTix
             // Clones copy the template's active state, so it is made active first; otherwise every
             // instantiated item would start hidden.
             _styleItemPrefab.gameObject.SetActive(true);
-            List<VideoStyle> listStyleNone = VideoStyleData.Instance.getStyleByType(VideoStyleType.NONE);
+            List<VideoStyle> listStyleNone = VideoStyleData.Instance.getStyleByType(VideoStyleType.NoneStyle);
             for (int i = 0; i < listStyleNone.Count; i++)
             {
                 GameObject obj = GameObject.Instantiate(_styleItemPrefab.gameObject);
@@ -97,7 +97,7 @@ namespace EltaTix
                 item.OnChoose = ChooseVideoStyle;
                 _listStyleItem.Add(item);
             }
-            List<VideoStyle> listStyleEntity = VideoStyleData.Instance.getStyleByType(VideoStyleType.ENTITY);
+            List<VideoStyle> listStyleEntity = VideoStyleData.Instance.getStyleByType(VideoStyleType.Entity);
             for (int i = 0; i < listStyleEntity.Count; i++)
             {
                 GameObject obj = GameObject.Instantiate(_styleItemPrefab.gameObject);
@@ -112,7 +112,7 @@ namespace EltaTix
                 item.OnChoose = ChooseVideoStyle;
                 _listStyleItem.Add(item);
             }
-            List<VideoStyle> listStyleConcept = VideoStyleData.Instance.getStyleByType(VideoStyleType.CONCEPT);
+            List<VideoStyle> listStyleConcept = VideoStyleData.Instance.getStyleByType(VideoStyleType.Concept);
             for (int i = 0; i < listStyleConcept.Count; i++)
             {
                 GameObject obj = GameObject.Instantiate(_styleItemPrefab.gameObject);

@@ -155,8 +155,8 @@ namespace EltaTix
             // The priority decides which queued cursor style wins. Dequeue by style relies on
             // _curStyle matching what was enqueued.
             cursorInfo.priority = 53;
-            cursorInfo.cursorStyle = CursorSystem.CursorStyle.CursorForKeyboard;
-            _curStyle = CursorSystem.CursorStyle.CursorForKeyboard;
+            cursorInfo.cursorStyle = CursorSystem.CursorStyle.Input_H;
+            _curStyle = CursorSystem.CursorStyle.Input_H;
             CursorSystem.CursorManager.Enqueue(cursorInfo);
         }
 

@@ -146,8 +146,8 @@ namespace EltaTix
         {
             CursorSystem.CursorInfo cursorInfo = new CursorSystem.CursorInfo();
             cursorInfo.priority = 53;
-            cursorInfo.cursorStyle = CursorSystem.CursorStyle.CursorForKeyboard;
-            _curStyle = CursorSystem.CursorStyle.CursorForKeyboard;
+            cursorInfo.cursorStyle = CursorSystem.CursorStyle.Input_H;
+            _curStyle = CursorSystem.CursorStyle.Input_H;
             CursorSystem.CursorManager.Enqueue(cursorInfo);
         }
 

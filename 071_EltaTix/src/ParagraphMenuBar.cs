@@ -324,7 +324,7 @@ namespace EltaTix
             // removed; otherwise CIRCULAR_LETTER is applied.
             if (IsMarks(GetSelectTextNumberType()))
             {
-                SetTextNumber(TextNumberType.NONE, true);
+                SetTextNumber(TextNumberType.None, true);
             }
             else
             {
@@ -377,7 +377,7 @@ namespace EltaTix
             // NONE_BEFORE_CHARACTER.
             if (IsIdentifier(GetSelectTextNumberType()))
             {
-                SetTextNumber(TextNumberType.NONE, true);
+                SetTextNumber(TextNumberType.None, true);
             }
             else
             {
@@ -478,9 +478,9 @@ namespace EltaTix
                         
                         // Bullets and numbering can't be combined with hanging or first-line
                         // indents, so the special format is cleared whenever the type is not NONE.
-                        if (numberType != TextNumberType.NONE)    //如果设置了编码，悬挂/首行缩进失效
+                        if (numberType != TextNumberType.None)    //如果设置了编码，悬挂/首行缩进失效
                         {
-                            pair.Value[i].paragraphExtend.specialFormatType = SpecialFormat.NONE;
+                            pair.Value[i].paragraphExtend.specialFormatType = SpecialFormat.None;
                             //如果折叠了编辑列表层级，重置
                             if (pair.Value[i].textNumberInfo.ListLevel == 0)
                             {
@@ -508,7 +508,7 @@ namespace EltaTix
                     {
                         TextNumber textNumber = pair.Value[i].textNumberInfo;
                         //如果段落没有编号，（有编号不会影响上级编号，只会影响下级编号或同级编号）继续
-                        if (!textNumber.IsProjectNumberFunc() || textNumber.NumberType == TextNumberType.NONE)
+                        if (!textNumber.IsProjectNumberFunc() || textNumber.NumberType == TextNumberType.None)
                             continue;
                         //传递下级编号或同级编号
                         SyncSameListLevelTextNumber(textNumber, pair.Key, minIndex, maxIndex);
@@ -602,13 +602,13 @@ namespace EltaTix
                     // values close to them are tagged with a preset format. Any other value keeps
                     // the None format.
                     if (Mathf.Approximately(lineSpacing, 1.5f))
-                        format = LineSpacingFormat.OneAndHalf;
+                        format = LineSpacingFormat.Ratio_1_5;
                     else if (Mathf.Approximately(lineSpacing, 2))
-                        format = LineSpacingFormat.Double;
+                        format = LineSpacingFormat.Ratio_2_0;
                     else if (Mathf.Approximately(lineSpacing, 2.5f))
-                        format = LineSpacingFormat.Double_AndHalf;
+                        format = LineSpacingFormat.Ratio_2_5;
                     else if (Mathf.Approximately(lineSpacing, 3))
-                        format = LineSpacingFormat.Triple;
+                        format = LineSpacingFormat.Ratio_3_0;
                     for (int i = 0; i < selectParagraphs.Count; ++i)
                     {
                         // Writes the spacing to the paragraph and to its extend data so both stay
@@ -707,7 +707,7 @@ namespace EltaTix
                     {
                         TextNumber textNumber = pair.Key.ParagraphInfo[i].textNumberInfo;
                         //如果段落没有编号，继续
-                        if(!textNumber.IsProjectNumberFunc() || textNumber.NumberType == TextNumberType.NONE)
+                        if(!textNumber.IsProjectNumberFunc() || textNumber.NumberType == TextNumberType.None)
                             continue;
                         //跨层级同步编号
                         bool isSync = false;
@@ -1025,7 +1025,7 @@ namespace EltaTix
         {
             // A mixed selection reports NONE, the same as an unnumbered one. The toggle buttons
             // then apply a style instead of removing it.
-            TextNumberType type = TextNumberType.NONE;
+            TextNumberType type = TextNumberType.None;
             //获取此时属性获取集中模式的渲染参数
             Dictionary<BaseInstance, List<ItemText>> editItemTexts = DependencyInjection.Container.Resolve<TextSelection>().CollectEditItemText();
             List<Paragraph> paragraphs = ParagraphUtility.GetSelectParagraph(editItemTexts.Values.ToList());
@@ -1039,7 +1039,7 @@ namespace EltaTix
                 {
                     if (type != paragraphs[i].textNumberInfo.NumberType)
                     {
-                        type = TextNumberType.NONE;
+                        type = TextNumberType.None;
                         break;
                     }
                 }

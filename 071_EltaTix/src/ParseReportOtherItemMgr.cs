@@ -103,7 +103,7 @@ namespace EltaTix
                                     continue;
                                 // A plain single underline is supported, so only the heavy variant
                                 // is reported.
-                                case UnderLineType.SingleLine:
+                                case UnderLineType.Solid:
                                     if (info.isUnderLineBold)
                                     {
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_HeavyLine");
@@ -111,7 +111,7 @@ namespace EltaTix
                                     else
                                         continue;
                                     break;
-                                case UnderLineType.DoubleLine:
+                                case UnderLineType.DoubleSolid:
                                     icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_DoubleLine");
                                     break;
                                 case UnderLineType.Dash:
@@ -138,19 +138,19 @@ namespace EltaTix
                                     else
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_DottedLine");
                                     break;
-                                case UnderLineType.DashLong:
+                                case UnderLineType.LongDash:
                                     if (info.isUnderLineBold)
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_DashLongHeavyLine");
                                     else
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_DashLoneLine");
                                     break;
-                                case UnderLineType.Wavy:
+                                case UnderLineType.Wave:
                                     if (info.isUnderLineBold)
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_WavyHeavyLine");
                                     else
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_WavyLine");
                                     break;
-                                case UnderLineType.WavyDouble:
+                                case UnderLineType.DoubleWave:
                                     icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_WavyDoubleLine");
                                     break;
                             }
@@ -177,9 +177,9 @@ namespace EltaTix
                                 case StrikeLineType.None:
                                 // None and single strikethrough are supported, so they add no row;
                                 // only the double line is reported.
-                                case StrikeLineType.SingleLine:
+                                case StrikeLineType.Single:
                                     continue;
-                                case StrikeLineType.DoubleLine:
+                                case StrikeLineType.Double:
                                     {
                                         string splitStr = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("TEXT_TITLE_STRIKELINE");
                                         sContent = splitStr + "-" + MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Strikethrough_Double");
@@ -339,7 +339,7 @@ namespace EltaTix
                     case UnderLineType.None:
                         underLine = false;
                         break;
-                    case UnderLineType.SingleLine:
+                    case UnderLineType.Solid:
                         if (charInfo.isUnderLineBold)
                         {
                             underLine = true;
@@ -362,7 +362,7 @@ namespace EltaTix
                     switch (charInfo.richInfo.strikeLineType)
                     {
                         case StrikeLineType.None:
-                        case StrikeLineType.SingleLine:
+                        case StrikeLineType.Single:
                             break;
                         default:
                             underLine = true;

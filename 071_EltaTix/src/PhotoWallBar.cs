@@ -243,7 +243,7 @@ namespace EltaTix
                                 // Toggle index 0 is Auto and 1 is CenterClick; any other index is
                                 // ignored.
                                 case 0:
-                                    pwComp.SetPhotoWallPlayMode(PhotoWallPlayMode.Auto);
+                                    pwComp.SetPhotoWallPlayMode(PhotoWallPlayMode.AutoPlay);
                                     break;
                                 case 1:
                                     pwComp.SetPhotoWallPlayMode(PhotoWallPlayMode.CenterClick);

@@ -183,35 +183,35 @@ namespace EltaTix
             {
                 case "Left":
                 case "Right":
-                    _curStyle = CursorStyle.WindowScaledOfLeftAndRight;
-                    info.cursorStyle = CursorStyle.WindowScaledOfLeftAndRight;
+                    _curStyle = CursorStyle.Size_WE;
+                    info.cursorStyle = CursorStyle.Size_WE;
                     info.priority = 51;
                     CursorManager.Enqueue(info);
                     break;
                 case "Top":
                 case "Bottom":
-                    _curStyle = CursorStyle.WindowScaledOfTopAndBottom;
-                    info.cursorStyle = CursorStyle.WindowScaledOfTopAndBottom;
+                    _curStyle = CursorStyle.Size_NS;
+                    info.cursorStyle = CursorStyle.Size_NS;
                     info.priority = 51;
                     CursorManager.Enqueue(info);
                     break;
                 case "LeftAndTop":
                 case "RightAndBottom":
-                    _curStyle = CursorStyle.WindowScaledOfTopLeftAndBottomRight;
-                    info.cursorStyle = CursorStyle.WindowScaledOfTopLeftAndBottomRight;
+                    _curStyle = CursorStyle.Size_NWSE;
+                    info.cursorStyle = CursorStyle.Size_NWSE;
                     info.priority = 51;
                     CursorManager.Enqueue(info);
                     break;
                 case "RightAndTop":
                 case "LeftAndBottom":
-                    _curStyle = CursorStyle.WindowScaledOfTopRightAndBottomLeft;
-                    info.cursorStyle = CursorStyle.WindowScaledOfTopRightAndBottomLeft;
+                    _curStyle = CursorStyle.Szie_NESW;
+                    info.cursorStyle = CursorStyle.Szie_NESW;
                     info.priority = 51;
                     CursorManager.Enqueue(info);
                     break;
                 case "MoveArea":
-                    _curStyle = CursorStyle.WindowMove;
-                    info.cursorStyle = CursorStyle.WindowMove;
+                    _curStyle = CursorStyle.SizeAll;
+                    info.cursorStyle = CursorStyle.SizeAll;
                     info.priority = 50;
                     CursorManager.Enqueue(info);
                     break;

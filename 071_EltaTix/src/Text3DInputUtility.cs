@@ -427,7 +427,7 @@ namespace EltaTix
                         string fontFamilyName = "Calibri";
                         for (int i = 0; i < chars.Count; i++)
                         {
-                            if (chars[i].charType == CharType.Normal)
+                            if (chars[i].charType == CharType.Char)
                             {
                                 if (info.allFullName.ContainsValue(chars[i].fontFamilyName))
                                 {

@@ -271,7 +271,7 @@ namespace EltaTix
         /// </summary>
         internal static ItemText CreateTextByTight(string textStr, List<Paragraph> listParagraphInfo, TextInfo textInfo)
         {
-            textInfo.textDirection = TextDirection.Horizontale;
+            textInfo.textDirection = TextDirection.Horizontal;
             textInfo.text = textStr;
             // Paragraph numbering is refreshed before the paragraphs are attached, so list markers
             // match the new order.
@@ -895,7 +895,7 @@ namespace EltaTix
         /// </summary>
         public static bool IsCanAutoAdjustBorder(ItemText itemText)
         {
-            return itemText.TextAdaption != TextAdaption.None && itemText.VerticalAlign == VerticalAlign.Top;
+            return itemText.TextAdaption != TextAdaption.None && itemText.VerticalAlign == VerticalAlign.Upper;
         }
 
         #region drag create text

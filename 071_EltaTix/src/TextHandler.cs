@@ -192,7 +192,7 @@ namespace EltaTix {
             _isPrevMouseEnterEditArea = true;
             _isPrevMouseOutEditArea = false;
 
-            CursorStyle cursor = FlyingText.IsVertical( textInfo.textDirection) ? CursorStyle.VerDapingText : CursorStyle.HorDaPingText;
+            CursorStyle cursor = FlyingText.IsVertical( textInfo.textDirection) ? CursorStyle.Input_V : CursorStyle.Input_H;
             // Priority 1 with a bound object lets the cursor manager tie the style to this item;
             // over UI the arrow is shown instead.
             CursorManager.Enqueue(new CursorInfo() { cursorStyle = cursor, bindObj = gameObject, priority = 1, enterUIAction = OnEditAreaCursorEnterUI });
@@ -204,7 +204,7 @@ namespace EltaTix {
 
             // The style is worked out again from the current direction to remove the same entry
             // that was queued on enter.
-            CursorStyle cursor = FlyingText.IsVertical( textInfo.textDirection) ? CursorStyle.VerDapingText : CursorStyle.HorDaPingText;
+            CursorStyle cursor = FlyingText.IsVertical( textInfo.textDirection) ? CursorStyle.Input_V : CursorStyle.Input_H;
             CursorManager.Dequeue(cursor);
         }
 
@@ -368,7 +368,7 @@ namespace EltaTix {
                 // alignment, then the alignment is put back.
                 if (itemText.TextAdaption != TextAdaption.OnlyFont) { // 调整边框后再次缩放字号 因为底层设定自动调整字号时 垂直方向变换方式是BoundsAlignment.Up
                     var verticalAlign = textObjectInfo.verticalAlign;
-                    textObjectInfo.verticalAlign = VerticalAlign.Center;
+                    textObjectInfo.verticalAlign = VerticalAlign.Middle;
                     FlyingText3DInput.AdjustBorder(textObjectInfo, textObjectInfo.transform, ref preTextSize);
                     textObjectInfo.verticalAlign = verticalAlign;
                 }

@@ -731,11 +731,11 @@ namespace EltaTix
                 // land at or below -1.4 as Tight. Any custom value is snapped to the nearest band.
                 if (kerningValue <= -2.9f)
                 {
-                    _dropdownKerning.value = (int)CharacterSpacingType.VeryTightly;
+                    _dropdownKerning.value = (int)CharacterSpacingType.VeryTight;
                 }
                 else if (kerningValue <= -1.4f)
                 {
-                    _dropdownKerning.value = (int)CharacterSpacingType.Tight;
+                    _dropdownKerning.value = (int)CharacterSpacingType.CloseTogether;
                 }
                 else if (kerningValue <= 0.1f)
                 {
@@ -1896,9 +1896,9 @@ namespace EltaTix
         {
             switch (type)
             {
-                case CharacterSpacingType.VeryTightly:
+                case CharacterSpacingType.VeryTight:
                     return (-3f).PoundToPixel();
-                case CharacterSpacingType.Tight:
+                case CharacterSpacingType.CloseTogether:
                     return (-1.5f).PoundToPixel();
                 case CharacterSpacingType.Sparse:
                     return 3f.PoundToPixel();

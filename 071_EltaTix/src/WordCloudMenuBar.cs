@@ -409,7 +409,7 @@ namespace EltaTix
 
             switch (playType)
             {
-                case WordCloudPlayType.ByClicked:
+                case WordCloudPlayType.Click:
                     colorKey = _playSettingDropdown.options[0].text;
                     playIndex = 0;
                     break;

@@ -112,7 +112,7 @@ namespace EltaTix {
                 // click suppresses playback.
                 if (eventinfo.objTarget == this.gameObject && _mouseDownPosition == eventinfo.curPostion) {
                     ItemWordCloud itemWordCloud = GetItemWordCloud();
-                    if (itemWordCloud!=null&&itemWordCloud.playType == WordCloudPlayType.CLICK_TRIGGER) {
+                    if (itemWordCloud!=null&&itemWordCloud.playType == WordCloudPlayType.Click) {
                         var mouse = itemWordCloud.Root.GetComponent<WordCloudSphereMouse>();
                         // When the pointer is over a word in the sphere, the click is left to that
                         // word and the cloud is not replayed.

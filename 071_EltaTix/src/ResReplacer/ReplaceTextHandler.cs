@@ -59,7 +59,7 @@ namespace EltaTix.ResReplacer
                     else
                     {
                         itemText.Text = ParagraphHelper.GetText(itemText.ParagraphInfo);
-                        itemText.UpdateText(false, itemText.VerticalAlign == VerticalAlign.TOP);
+                        itemText.UpdateText(false, itemText.VerticalAlign == VerticalAlign.Upper);
                     }
                 }
             }
