@@ -5,6 +5,7 @@ using PriviZo.PPTPage;
 using PriviZo.DataProvider.BaseData;
 using PriviZo.FlyingText3D.ItemText;
 using PriviZo.FlyingText3D;
+using Tools = SylaTec.Tools;
 
 namespace EltaTix
 {

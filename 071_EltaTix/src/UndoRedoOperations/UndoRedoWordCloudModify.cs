@@ -7,6 +7,7 @@ using PriviZo.WordCloud;
 using System.Linq;
 using Newtonsoft.Json;
 using GalroRo;
+using Tools = SylaTec.Tools;
 
 namespace EltaTix.UndoRedoOperations
 {
