@@ -1793,7 +1793,7 @@ namespace EltaTix
                 PageInstance newPage = FileManager.Instance.CreateBlankPage(FileManager.Instance.CurrentFile);
                 if (newPage != null)
                 {
-                    UndoRedoPageAdd uneoData = new UndoRedoPageAdd(FileManager.Instance.CurrentFile, newPage);
+                    UndoRedoPageAdd uneoData = new UndoRedoPageAdd(FileManager.Instance.CurrentFile, new List<PageInstance> { newPage });
                     UndoRedoManager.Instance.AddOperation(uneoData);
                 }
             }

@@ -745,7 +745,7 @@ namespace EltaTix
                 if (page != null)
                 {
                     //添加Undo/Redo
-                    UndoRedoOperations.UndoRedoPageAdd undoRedoAdd = new UndoRedoOperations.UndoRedoPageAdd(FileManager.Instance.CurrentFile, page);
+                    UndoRedoOperations.UndoRedoPageAdd undoRedoAdd = new UndoRedoOperations.UndoRedoPageAdd(FileManager.Instance.CurrentFile, new List<PageInstance> { page });
                     UndoRedoManager.Instance.AddOperation(undoRedoAdd);
                 }
             }

@@ -14,5 +14,13 @@ public class UIResolutionHelper
     public UIResolutionHelper()
     {
     }
+
+    /// <summary>
+    /// A UI length designed for a screen referenceWidth pixels wide, for the width of the screen the window is on.
+    /// </summary>
+    public static float CalUILengthByRes(System.IntPtr windowHandle, float length, float referenceWidth)
+    {
+        return length * SylaTec.ScreenResolutionHelper.ScreenWidth / referenceWidth;
+    }
 }
 }

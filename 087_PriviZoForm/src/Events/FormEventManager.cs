@@ -154,7 +154,7 @@ namespace PriviZo.Form.Events
         /// isCtrlA and isDeSelect are forwarded exactly as given; this hub gives them no meaning of
         /// its own.
         /// </summary>
-        public void OnEditSelectListChange(List<ItemFormComp> itemList, bool isCtrlA, bool isDeSelect)
+        public void OnEditSelectListChange(List<ItemFormComp> itemList, bool isCtrlA = false, bool isDeSelect = false)
         {
             if (OnEditSelectListChangeEvent != null)
             {
