@@ -2269,7 +2269,7 @@ namespace GarreLor
         /// <param name="resPath">本地的资源文件路径（单个资源）</param>
         /// <param name="finish">本地保存成功之后的回调函数  返回本地存放的文件名和路径键值对</param>
         /// <param name="progressAction">进度的回调函数</param>
-        public void SaveLocalResourceToCache(string resPath, AddLocalResourcesFinish finish, Action<float> progressAction)
+        public void SaveLocalResourceToCache(string resPath, AddLocalResourcesFinish finish, Action<float> progressAction = null)
         {
             if (string.IsNullOrEmpty(resPath))
             {
@@ -2335,7 +2335,7 @@ namespace GarreLor
         /// <param name="listRes">本地的资源文件路径集合（多个资源）</param>
         /// <param name="finish">本地保存成功之后的回调函数  返回本地存放的文件名和路径键值对</param>
         /// <param name="progressAction">进度的回调函数</param>
-        public void SaveLocalResourcesToCache(List<string> listRes, AddLocalResourcesFinish finish, Action<float> progressAction)
+        public void SaveLocalResourcesToCache(List<string> listRes, AddLocalResourcesFinish finish, Action<float> progressAction = null)
         {
             if (listRes == null || listRes.Count == 0)
             {
@@ -2501,7 +2501,7 @@ namespace GarreLor
         /// <param name="fileRes"></param>
         /// <param name="finish"></param>
         /// <param name="progressAction"></param>
-        public void SaveLocalResAndInfoToCache(List<BasicModel> fileRes, LocalResourcesInfoAddFinishs finish, Action<float> progressAction)
+        public void SaveLocalResAndInfoToCache(List<BasicModel> fileRes, LocalResourcesInfoAddFinishs finish, Action<float> progressAction = null)
         {
             if (fileRes == null || fileRes.Count == 0)
             {

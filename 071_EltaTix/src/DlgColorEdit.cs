@@ -244,7 +244,7 @@ namespace EltaTix
         /// Returns the laid-out panel size so the caller can position around it, or zero when the
         /// dialog could not be opened.
         /// </summary>
-        public static Vector2 ShowColorEditPanel(Vector2 anchorPos,List<ColorItemResources> resList,Color32 defaultColor,Color32 selectColor, SetColorEvent setColorEvent,bool showAlpha)
+        public static Vector2 ShowColorEditPanel(Vector2 anchorPos,List<ColorItemResources> resList,Color32 defaultColor,Color32 selectColor, SetColorEvent setColorEvent,bool showAlpha = false)
         {
             var pannelDlg = UIManager.Instance.Open<DlgColorEdit>();
             if(pannelDlg != null)

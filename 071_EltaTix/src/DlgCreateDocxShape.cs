@@ -414,7 +414,7 @@ namespace EltaTix
             Ray ray = CameraManager.MainCamera.ScreenPointToRay(screenPoint);
             // Intersects the camera ray with the plane through the shape's start position, facing
             // the camera's forward direction, so all sizing happens in that plane.
-            MathfHelper.CalPlaneLineIntersectPoint(CameraManager.MainCamera.transform.forward, _panelPoint, ray.direction, ray.origin, ref itemPanelPoint);
+            MathfHelper.CalPlaneLineIntersectPoint(CameraManager.MainCamera.transform.forward, _panelPoint, ray.direction, ray.origin, out itemPanelPoint);
             return itemPanelPoint;
         }
 

@@ -52,7 +52,7 @@ internal class ItemSelectAdjustGizmo : MonoBehaviour
         for (int i = 0; i < realSizePos.Length; i++)
         {
             Vector3 crossPoint = Vector3.zero;
-            if (MathfHelper.CalPlaneLineIntersectPoint(aimDir, aimPos, aimDir, realSizePos[i], ref crossPoint))
+            if (MathfHelper.CalPlaneLineIntersectPoint(aimDir, aimPos, aimDir, realSizePos[i], out crossPoint))
             {
                 float dis = Vector3.Distance(realSizePos[i], crossPoint);
                 if (dis > maxDis)
@@ -79,7 +79,7 @@ internal class ItemSelectAdjustGizmo : MonoBehaviour
         float worldWidth = Vector2.Distance(control.upperLeft, control.upperRight);
         float worldHeight = Vector2.Distance(control.upperLeft, control.lowerLeft);
         Vector3 crossPoint2 = Vector3.zero;
-        if (MathfHelper.CalPlaneLineIntersectPoint(aimDir, realSizePos[maxPosIndex], aimDir, aimPos, ref crossPoint2))
+        if (MathfHelper.CalPlaneLineIntersectPoint(aimDir, realSizePos[maxPosIndex], aimDir, aimPos, out crossPoint2))
         {
             float dis = Vector3.Distance(crossPoint2, aimPos);
             Vector3[] screenScale = AppUtility.GetCorners(_camera, dis);

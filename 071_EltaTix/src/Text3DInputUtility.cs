@@ -599,7 +599,7 @@ namespace EltaTix
             Vector3 pagePos = FileManager.Instance.CurrentFile.CurrentPage.Root.transform.TransformPoint(Vector3.zero);
             Camera camera = CameraManager.MainCamera;
             Vector3 cameraEndPos = Vector3.zero;
-            MathfHelper.CalPlaneLineIntersectPoint(camera.transform.forward, camera.transform.position, camera.transform.forward, pagePos, ref cameraEndPos);
+            MathfHelper.CalPlaneLineIntersectPoint(camera.transform.forward, camera.transform.position, camera.transform.forward, pagePos, out cameraEndPos);
             // 获取相机距离下层物体插入的长度
             float lineLength = Vector3.Distance(pagePos, cameraEndPos);
             Text3DUtility.LocationBySelectBox(cloneItemText.Root.transform, Input.mousePosition, lineLength);
