@@ -645,7 +645,7 @@ namespace EltaTix
             {
                 // The current clip is paused and rewound to the start before the new clip is
                 // requested, so the old clip does not keep playing during the load.
-                if (_smashPlayController.player.playState == SmashPlayer.Src.PlayState.Playing)
+                if (_smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.Play)
                 {
                     _smashPlayController.player.Pause();
                 }
@@ -1059,13 +1059,13 @@ namespace EltaTix
                 // In the states before a clip is ready, playback is deferred with playOnLoaded, so
                 // it starts when loading completes. A player that is already playing is left
                 // alone.
-                if (_smashPlayController.player.playState == SmashPlayer.Src.PlayState.NotInit
-                   || _smashPlayController.player.playState == SmashPlayer.Src.PlayState.StoppedUninit
-                    || _smashPlayController.player.playState == SmashPlayer.Src.PlayState.Loaded)
+                if (_smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.None
+                   || _smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.Stop
+                    || _smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.Initialized)
                 {
                     _smashPlayController.playOnLoaded = true;
                 }
-                else if (_smashPlayController.player.playState != SmashPlayer.Src.PlayState.Playing)
+                else if (_smashPlayController.player.playState != SmashPlayer.Src.Core.Base.PlayState.Play)
                 {
                     _smashPlayController.Play();
                 }
@@ -1140,7 +1140,7 @@ namespace EltaTix
                 // Once the player has gone past its uninitialised states, it is shown straight
                 // away for the new clip. A fresh player stays transparent until OnVideoInitialized
                 // runs.
-                if (_smashPlayController != null && _smashPlayController.player.playState != SmashPlayer.Src.PlayState.NotInit && _smashPlayController.player.playState != SmashPlayer.Src.PlayState.StoppedUninit)
+                if (_smashPlayController != null && _smashPlayController.player.playState != SmashPlayer.Src.Core.Base.PlayState.None && _smashPlayController.player.playState != SmashPlayer.Src.Core.Base.PlayState.Stop)
                 {
                     ShowVideo(true);
                 }
@@ -1243,14 +1243,14 @@ namespace EltaTix
         {
             // Any running clip is paused and rewound first. A load that is still pending has its
             // auto-play cancelled, so moving the pointer away does not start a clip unexpectedly.
-            if (_smashPlayController != null && _smashPlayController.player.playState == SmashPlayer.Src.PlayState.Playing)
+            if (_smashPlayController != null && _smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.Play)
             {
                 _smashPlayController.Pause();
                 _smashPlayController.Seek(0);
             }
 
-            if (_smashPlayController != null && (_smashPlayController.player.playState == SmashPlayer.Src.PlayState.Loading
-                || _smashPlayController.player.playState == SmashPlayer.Src.PlayState.Loaded))
+            if (_smashPlayController != null && (_smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.Initializing
+                || _smashPlayController.player.playState == SmashPlayer.Src.Core.Base.PlayState.Initialized))
             {
                 _smashPlayController.playOnLoaded = false;
             }
