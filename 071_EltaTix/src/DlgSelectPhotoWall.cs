@@ -123,15 +123,15 @@ namespace EltaTix
                 AllTypes.Add(item.Key);
                 switch (item.Value.photoItemParentType)
                 {
-                    case PhotoItemParentType.Order:
+                    case PhotoItemParentType.order:
                         orderTypes.Add(item.Key);
                         break;
-                    case PhotoItemParentType.Contrast:
+                    case PhotoItemParentType.contrast:
 
                         contrastTypes.Add(item.Key);
 
                         break;
-                    case PhotoItemParentType.OrderContrast:
+                    case PhotoItemParentType.psType:
 
                         psTypes.Add(item.Key);
                         break;

@@ -141,10 +141,10 @@ namespace EltaTix
                     // them. Paused items resume where they stopped.
                     switch (_playingDN[i].AniState)
                     {
-                        case AnimationState.NotStart:
+                        case AnimationState.Stop:
                             _playingDN[i].Play();
                             break;
-                        case AnimationState.Playing:
+                        case AnimationState.Play:
                             break;
                         case AnimationState.Pause:
                             _playingDN[i].Resume();

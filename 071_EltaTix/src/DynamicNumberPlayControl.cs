@@ -80,7 +80,7 @@ namespace EltaTix
                 var itemDN = ItemNumber;
                 // A running animation is not restarted, and only items set to start on interaction
                 // react to clicks.
-                if (itemDN != null && itemDN.AniState != AnimationState.playing && itemDN.ItemData.startPlayType == DynamicNumberPlayType.useInteraction)
+                if (itemDN != null && itemDN.AniState != AnimationState.Play && itemDN.ItemData.startPlayType == DynamicNumberPlayType.useInteraction)
                 {
                     // Every Play is paired with one subscription, which OnPlayOver or
                     // StopPlayAnimation removes, so the handler never stacks up.

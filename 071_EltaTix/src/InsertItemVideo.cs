@@ -61,7 +61,7 @@ namespace EltaTix
                                 {
                                     AbsolutePath = dicRes[res],
                                     StartSetting = PLAYING_SETTING.CLICK_TO_PLAY,
-                                    MediaMode = MEDIA_MODE.Audio,
+                                    MediaMode = MEDIA_MODE.ONLY_AUDIO,
                                     LocalPosition = Vector3.zero,
                                     LocalRotation = Vector3.zero,
                                     LocalScale = Vector3.one,                                   

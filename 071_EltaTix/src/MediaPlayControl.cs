@@ -512,7 +512,7 @@ namespace EltaTix
             // 放映切编辑:FullScreenMode按记录放映模式重置
             if (e.CurState == FSMStateEnum.Play)
             {
-                MediaModule.Instance.CurPPTState = PPT_MODE.PLAY;
+                MediaModule.Instance.CurPPTState = PPT_MODE.PLAY_MODE;
                 SaveVideosFullScreenMode();
             }
             else
@@ -521,7 +521,7 @@ namespace EltaTix
                 // dropped on any state other than PLAY.
                 listPlayingVideos?.Clear();
                 listPlayingAudios?.Clear();
-                MediaModule.Instance.CurPPTState = PPT_MODE.EDIT;
+                MediaModule.Instance.CurPPTState = PPT_MODE.EDIT_MODE;
                 ResetVideosFullScreenMode();
             }
             if (FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile.CurrentPage != null)

@@ -228,10 +228,10 @@ namespace EltaTix
                                 // Toggle index 0 is WhOrg and 1 is WhAuto; any other index is
                                 // ignored.
                                 case 0:
-                                    pwComp.SetAllImageSize(ItemImageShowType.WhOrg);
+                                    pwComp.SetAllImageSize(ItemImageShowType.RealSize);
                                     break;
                                 case 1:
-                                    pwComp.SetAllImageSize(ItemImageShowType.WhAuto);
+                                    pwComp.SetAllImageSize(ItemImageShowType.SelfAdaption);
                                     break;
                                 default:
                                     break;
