@@ -123,15 +123,15 @@ namespace EltaTix
                 AllTypes.Add(item.Key);
                 switch (item.Value.photoItemParentType)
                 {
-                    case PhotoItemParentType.Order:
+                    case PhotoItemParentType.order:
                         orderTypes.Add(item.Key);
                         break;
-                    case PhotoItemParentType.Contrast:
+                    case PhotoItemParentType.contrast:
 
                         contrastTypes.Add(item.Key);
 
                         break;
-                    case PhotoItemParentType.OrderContrast:
+                    case PhotoItemParentType.psType:
 
                         psTypes.Add(item.Key);
                         break;
@@ -480,7 +480,7 @@ namespace EltaTix
                                     itemDataPhotoWall.LocalPosition = new Vector3(0, 0, 0);
                                     itemDataPhotoWall.LocalScale = Vector3.one;
                                     itemDataPhotoWall.LocalRotation = Vector3.zero;
-                                    itemDataPhotoWall.PlayMode = PhotoWallPlayMode.Automatic;
+                                    itemDataPhotoWall.PlayMode = PhotoWallPlayMode.AutoPlay;
                                     itemDataPhotoWall.ImgPathList = finalPaths;
                                     itemDataPhotoWall.ScreenSize = new Vector2(500, 500);
                                     itemDataPhotoWall.ResFiles.AddRange(resFiles);
