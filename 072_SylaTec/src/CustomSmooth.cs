@@ -422,14 +422,14 @@ namespace SylaTec
             {
                 if (_lastPageItems[i] != null && !_lastPageItems[i].Root.CompareTag("NPC"))
                 {
-                    Tools.SetLayerForEntireHierarchy(_lastPageItems[i].Root, lastPageLayer);
+                    PriviZo.TransitionEffect.Tools.SetLayerForEntireHierarchy(_lastPageItems[i].Root, lastPageLayer);
                 }
             }
             for (int i = 0; i < _currPageItems.Count; i++)
             {
                 if (_currPageItems[i] != null && !_currPageItems[i].Root.CompareTag("NPC"))
                 {
-                    Tools.SetLayerForEntireHierarchy(_currPageItems[i].Root, currPageLayer);
+                    PriviZo.TransitionEffect.Tools.SetLayerForEntireHierarchy(_currPageItems[i].Root, currPageLayer);
                 }
             }
         }
@@ -449,7 +449,7 @@ namespace SylaTec
             Vector3 item2startRot = item2.Data.LocalRotation;
             Vector3 item2startScale = item2.Data.LocalScale;
 
-            Tools.SetLayerForEntireHierarchy(item2.Root, smoothLayer);
+            PriviZo.TransitionEffect.Tools.SetLayerForEntireHierarchy(item2.Root, smoothLayer);
             item2.Root.transform.localPosition = item1.Data.LocalPosition;
             item2.Root.transform.localPosition = item1OffsetPos;
 

@@ -14,6 +14,9 @@ namespace Tests.AIAssistant
     /// </summary>
     public sealed class AIAssistantFixture : IDisposable
     {
+        /// <summary>The tests that share the one started AI assistant (a second start would re-initialise it against another server).</summary>
+        public const string Collection = "AI assistant";
+
         public const int Idle = 1, Talk = 2, Wave = 3;
 
         public AIAssistantFixture()
@@ -116,5 +119,10 @@ namespace Tests.AIAssistant
             AIAssistantManager.Instance.Release();
             Res.Dispose();
         }
+    }
+
+    [Xunit.CollectionDefinition(AIAssistantFixture.Collection)]
+    public class AIAssistantCollection : Xunit.ICollectionFixture<AIAssistantFixture>
+    {
     }
 }

@@ -7,7 +7,8 @@ using Xunit;
 
 namespace Tests.AIAssistant
 {
-    public class AIAssistantTests : IClassFixture<AIAssistantFixture>
+    [Collection(AIAssistantFixture.Collection)]
+    public class AIAssistantTests
     {
         private readonly AIAssistantFixture fixture;
 

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GalroRo;
+using PriviZo.PPTFile;
+using PriviZo.PPTParse;
+using SylaTec.LO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.SylaTec
+{
+    // The LO parse manager as the editor starts it (LOParseManager.Initialize with its temp folder): a two-page deck
+    // saved to .pptx (the pages' pictures and notes in an ODP that the LO SDK has LibreOffice convert), then read back
+    // page by page through 093's import.
+    public class LOSaveTests : IClassFixture<Tests.Resources.ResFactoryFixture>
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "losave_" + Guid.NewGuid().ToString("N"));
+
+        [Fact]
+        public void ADeckSavedAsPptxIsReadBackPageByPage()
+        {
+            global::AssemblyManager.AssemblyMgr.Instance.AddAssembly(typeof(FileManager).Assembly);
+            Autofac.DependencyInjection.Init();
+            // The editor's start (071 AppManager) reads Loom.Current, which makes the main-thread dispatcher.
+            Assert.NotNull(ND3DPPTCommon.Loom.Current);
+            // The editor scene's main camera, which the page pictures are taken through.
+            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            FileManager files = FileManager.Instance;
+            files.Initialize("");
+            LOParseManager.Instance.Initialize(Path.Combine(dir, "Temp"));
+            FileInstance deck = null;
+            files.OnFileCreateCompeleted += (s, e) => deck = e.File;
+            files.Create(true);
+            files.CreateBlankPage(deck);
+            deck.GetPage(0).NoteContent = "First page notes";
+            bool? saved = null;
+            files.OnFileSaveCompeleted += (s, e) => saved = e.Result;
+            string path = Path.Combine(dir, "deck.pptx");
+
+            LOParseManager.Instance.SaveStart(deck, path);
+            DateTime end = DateTime.Now.AddMinutes(3);
+            while (saved == null && DateTime.Now < end)
+            {
+                PlayerLoopHost.RunFrame();
+                Thread.Sleep(5);
+            }
+            files.CloseFile(deck);
+            UnityEngine.Object.DestroyImmediate(camera);
+            PlayerLoopHost.RunFrame();
+
+            Assert.True(saved);
+            var pages = new List<ParsePageCompeletedEventArgs>();
+            var done = new ManualResetEvent(false);
+            var parser = new LOPPTParser("{\"log_path\":\"" + dir + "/Log/\",\"cache_dir\":\"" + dir + "/lo_cache/\"}", Path.Combine(dir, "PPTEditor"), Path.Combine(dir, "Read"), Path.Combine(dir, "pp"), Path.Combine(dir, "Log"));
+            var client = new LOParseClient(Path.Combine(dir, "PPTEditor"), Path.Combine(dir, "Read"), null);
+            client.OnParsePageCompletedEvent += (s, e) => { lock (pages) pages.Add(e); };
+            client.OnParseCompletedEvent += (s, e) => done.Set();
+            parser.FileCreator = new LOFileCreator();
+            parser.ParseClient = client;
+            parser.Initialize();
+            parser.ParseStart(path, -1);
+            Assert.True(done.WaitOne(TimeSpan.FromMinutes(3)));
+            Assert.Equal(2, pages.Count);
+            // Each page comes back as its picture over the whole slide (28 cm wide, 720 points at 16:9 as 093 reads it).
+            foreach (var page in pages)
+            {
+                var picture = page.SlidePageData.pageItemList.OfType<LOSlideImageData>().Single(i => !(i is LOSlideBackgroundData));
+                Assert.Equal(28f / 2.54f * 72f, picture.rect.width, 0);
+                Assert.True(File.Exists(picture.imagePath), picture.imagePath);
+            }
+            Directory.Delete(dir, true);
+        }
+    }
+}
