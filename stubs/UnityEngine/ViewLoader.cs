@@ -12,7 +12,8 @@
 // materials, shaders, sounds, fonts...) is never drawn: a blank placeholder of the asked type stands in for it; a field of
 // an art type given a string (e.g. a renderer's "sharedMaterials": ["Body"]) gets a placeholder of that name; one given an
 // asset entry ({"type": "UnityEngine.Mesh", "fields": {"vertices": [[0, 0, 0], ...]}}) gets that asset, and a struct field
-// given an object ({"boneIndex0": 0, "weight0": 1}) gets a struct with those fields.
+// given an object ({"boneIndex0": 0, "weight0": 1}) gets a struct with those fields. An event field given a list gets those
+// persistent calls, e.g. a Toggle's "onValueChanged": [{"target": {"ref": "Panel"}, "method": "SetActive"}].
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -204,7 +205,13 @@ namespace UnityEngine
                     {
                         FieldInfo f = t.GetField(field.Key, AnyInstance);
                         PropertyInfo p = f == null ? t.GetProperty(field.Key, AnyInstance) : null;
-                        if (f != null)
+                        Type memberType = f != null ? f.FieldType : p != null ? p.PropertyType : null;
+                        if (memberType != null && typeof(Events.UnityEventBase).IsAssignableFrom(memberType) && field.Value is List<object>)
+                        {
+                            AddPersistentCalls((Events.UnityEventBase)(f != null ? f.GetValue(target) : p.GetValue(target, null)), (List<object>)field.Value, root);
+                            set = true;
+                        }
+                        else if (f != null)
                         {
                             f.SetValue(target, ToValue(field.Value, f.FieldType, root));
                             set = true;
@@ -225,6 +232,31 @@ namespace UnityEngine
                 {
                     Debug.LogError(target.GetType().FullName + " has no field " + field.Key);
                 }
+            }
+        }
+
+        /// <summary>An event's persistent calls: each {"target": {"ref": "path"}, "method": "SetActive"} calls the method of the
+        /// GameObject at that path (of its component when "type" names one), with "arg" when given, else with the event's arguments.</summary>
+        private static void AddPersistentCalls(Events.UnityEventBase unityEvent, List<object> calls, Transform root)
+        {
+            foreach (Dictionary<string, object> spec in calls)
+            {
+                object type;
+                Type targetType = spec.TryGetValue("type", out type) ? FindType(Convert.ToString(type, CultureInfo.InvariantCulture)) : typeof(GameObject);
+                Events.PersistentCall call = new Events.PersistentCall
+                {
+                    target = ToValue(spec["target"], targetType, root) as Object,
+                    methodName = Convert.ToString(spec["method"], CultureInfo.InvariantCulture)
+                };
+                object arg;
+                if (spec.TryGetValue("arg", out arg))
+                {
+                    call.hasArgument = true;
+                    Dictionary<string, object> reference = arg as Dictionary<string, object>;
+                    call.objectArgument = reference != null ? ToValue(reference, typeof(Object), root) as Object : null;
+                    call.argument = reference != null ? null : Convert.ToString(arg, CultureInfo.InvariantCulture);
+                }
+                unityEvent.AddPersistentCall(call);
             }
         }
 

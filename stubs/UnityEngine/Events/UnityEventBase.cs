@@ -7,6 +7,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> calls = new List<Delegate>();
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         protected void AddCall(Delegate call)
         {
@@ -21,10 +22,25 @@ namespace UnityEngine.Events
             calls.RemoveAll(c => c.Equals(call));
         }
 
-        /// <summary>The listeners as they stand when an Invoke starts (a listener may add or remove others).</summary>
+        internal void AddPersistentCall(PersistentCall call)
+        {
+            m_PersistentCalls.Add(call);
+        }
+
+        /// <summary>The listeners as they stand when an Invoke starts (a listener may add or remove others): the persistent calls first.</summary>
         protected Delegate[] GetCalls()
         {
-            return calls.ToArray();
+            List<Delegate> all = new List<Delegate>();
+            foreach (PersistentCall call in m_PersistentCalls)
+            {
+                Delegate listener = call.ToDelegate(GetType());
+                if (listener != null)
+                {
+                    all.Add(listener);
+                }
+            }
+            all.AddRange(calls);
+            return all.ToArray();
         }
 
         public void RemoveAllListeners()
