@@ -11,7 +11,9 @@ using Character = CharacterComponent.Character;
 
 namespace Tests.CharacterComponent
 {
-    public class CharacterModuleTests : IClassFixture<AvatarFixture>
+    // The avatar module starts once a process (a second fixture would find its style started on the first one's server).
+    [Collection(AvatarFixture.Collection)]
+    public class CharacterModuleTests
     {
         private readonly AvatarFixture fixture;
 

@@ -34,7 +34,7 @@ namespace Tests.AgentSystemExtension
             CharacterFactory.LoadRole(xml, 0, true, (ok, r, e) => role = r);
             ResourceServerFixture.RunFramesUntil(() => role != null);
             GameObject hat = new GameObject("Hat");
-            AgentSystemMaster.singleton.Init();
+            AgentSystemMaster.singleton.ReStart();
             try
             {
                 AgentScriptBinder script = AgentScriptBinder.AddBinder(role.gameObject,
@@ -66,7 +66,7 @@ namespace Tests.AgentSystemExtension
             }
             finally
             {
-                AgentSystemMaster.singleton.Release();
+                AgentSystemMaster.singleton.ReStart();
                 Object.Destroy(role.gameObject);
                 PlayerLoopHost.RunFrame();
             }
