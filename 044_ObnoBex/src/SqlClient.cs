@@ -313,11 +313,15 @@ namespace ObnoBex
             }
             try
             {
-                dbCommand = dbConnection.CreateCommand();
-                dbCommand.CommandText = queryString;
+                // Under the database lock, as the queued commands' threads set the same command.
+                lock (locker)
+                {
+                    dbCommand = dbConnection.CreateCommand();
+                    dbCommand.CommandText = queryString;
 
-                dataReader = dbCommand.ExecuteReader();
-                return dataReader;
+                    dataReader = dbCommand.ExecuteReader();
+                    return dataReader;
+                }
             }
             catch (Exception e)
             {

@@ -87,6 +87,12 @@ namespace PriviZo.TcpModule
                 _connectThread.Abort();
             }
 
+            // The port is let go, so that a later Setup (or another program) can listen on it again.
+            if (_tcpListener != null)
+            {
+                _tcpListener.Stop();
+            }
+
             if (_clientSet != null)
             {
                 for (int i = 0; i < _clientSet.Count; i++) {
