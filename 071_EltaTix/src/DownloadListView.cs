@@ -1092,7 +1092,7 @@ namespace EltaTix
 
             //重新下载
             HttpDownloadBigFileManager.Instance.LoadObjects(item.TitleName,item.itemName, item.identifier, item.url, item.fileSavePath
-            , DownloadPriority.LOW, item.coverUrl, item.subCategory, item.formatType, item.customParam, item.tip,ResourcesCenterDataMgr.IsIgnoreDownloaded(item.subCategory));
+            , DownloadPriority.Low, item.coverUrl, item.subCategory, item.formatType, item.customParam, item.tip,ResourcesCenterDataMgr.IsIgnoreDownloaded(item.subCategory));
 
             //删除下载好的节点
             DelLoadednItemCallBack(new object[] { item, node }, true , false);

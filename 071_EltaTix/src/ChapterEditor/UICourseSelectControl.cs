@@ -345,7 +345,7 @@ namespace EltaTix.ChapterEditor
 
         public bool IsEvbetorSelect()
         {
-            return _chapterDataManager.IsEvbetorSelect();
+            return _chapterDataManager.IsNdlibSelect();
         }
 
         public BookTypeModel IsSelectedInFree(List<BookTypeModel> primarys, List<BookTypeModel> middles)

@@ -96,7 +96,7 @@ namespace PriviZo.Network.ContentManager
             }
             else
             {
-                string relation = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.ChapterID), ChapterID);
+                string relation = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.Relation), ChapterID);
                 return relation;
             }
         }
@@ -738,7 +738,7 @@ namespace PriviZo.Network.ContentManager
                 // The "${ref-path}" placeholder is stripped before the href is appended as the
                 // path value.
                 path = path.Replace("${ref-path}", string.Empty);
-                string imageXmlUrl = UrlManager.GetCsUrl(UrlManager.CsUriType.EbookImageXml) + "path=" + path;
+                string imageXmlUrl = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_Download) + "path=" + path;
                 OnLoadEbooksImageXml(imageXmlUrl);
             }
         }
@@ -1168,7 +1168,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="words"></param>
         public string OnLoadVLRes(string category, UnityAction<string> call, int startNum = 0, int count = 20, string words = "")
         {
-            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.VRScene), startNum, count, words, category);
+            string url = string.Format(UrlManager.GetCsUrl(UrlManager.CsUriType.VL_Resource), startNum, count, words, category);
             // Same in-flight and cache rules as OnLoad3DModelList, and they share the same list
             // and cache. The URL is returned even when the call was dropped as a duplicate or
             // answered from cache.
@@ -1367,7 +1367,7 @@ namespace PriviZo.Network.ContentManager
             string Password = EltaTix.UI.ChapterEditor.ContentUrlManager._password;
             string orgName = EltaTix.UI.ChapterEditor.ContentUrlManager._organization;
             // The UC host has to be set before CLoginS is called.
-            LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v1_0, LoginModule.UCHostEnvironment.product);
+            LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v1_0, LoginModule.UCHostEnvironment.PROD);
             LoginModule.Instance.CLoginS(userName, Password, orgName,
                 logindata =>
                 {
