@@ -130,11 +130,11 @@ namespace EltaTix
             // run safely from Awake.
             if (_fialedText)
             {
-                _fialedText.text = MultiLanguageDef.Quanonex_InsertFail;
+                _fialedText.text = MultiLanguageDef.Ndr_InsertFail;
             }
             if (_succText)
             {
-                _succText.text = MultiLanguageDef.Quanonex_InsertSuccess;
+                _succText.text = MultiLanguageDef.Ndr_InsertSuccess;
             }
         }
         

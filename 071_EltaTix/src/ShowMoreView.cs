@@ -969,12 +969,12 @@ namespace EltaTix
                     node.loadHandler = RCUtil.AttchLoadHandler(node.root);
                 }
 
-                if (e.ImportType == ImportTypeEnum.PlaceHolderInsertSuccess)
+                if (e.ImportType == ImportTypeEnum.Success)
                 {
                     node.loadHandler?.ShowMarkSuccResult(node.fullMask);
                 }
-                else if (e.ImportType == ImportTypeEnum.PlaceHolderInsertFail
-                         || e.ImportType == ImportTypeEnum.PlaceHolderDownloadFail)
+                else if (e.ImportType == ImportTypeEnum.Fail
+                         || e.ImportType == ImportTypeEnum.Abnormal)
                 {
                     node.loadHandler?.ShowMarkFialedResult(node.fullMask);
                 }

@@ -228,7 +228,7 @@ ResName = "DlgResourcePreview.prefab")]
                     SetLoadingProcess(process);
                 }
             }
-            else if (e.ImportType == ImportTypeEnum.Fail || e.ImportType == ImportTypeEnum.AllResFail)
+            else if (e.ImportType == ImportTypeEnum.Fail || e.ImportType == ImportTypeEnum.Abnormal)
             {
                 if (_playModelStatus)
                 {
