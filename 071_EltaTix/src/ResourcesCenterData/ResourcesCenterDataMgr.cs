@@ -457,7 +457,17 @@ namespace EltaTix.ResourcesCenterData
             {
                 return path;
             }
-            return string.Format("http://{0}/v0.1/static{1}?size={2}", ContentManager.ContentHost, path.Replace("${ref-path}", string.Empty), size);
+            return string.Format("{0}?size={1}", FileUrl(path), size);
+        }
+
+        // A content server file's address (a ${ref-path} location) in full size.
+        private static string FileUrl(string location)
+        {
+            if (string.IsNullOrEmpty(location) || location.StartsWith("http://") || location.StartsWith("https://"))
+            {
+                return location;
+            }
+            return string.Format("http://{0}/v0.1/static{1}", ContentManager.ContentHost, location.Replace("${ref-path}", string.Empty));
         }
 
         public void AddDownloadFinishEventListener(UnityAction<string, List<string>> listener)
@@ -587,7 +597,13 @@ namespace EltaTix.ResourcesCenterData
                 callback?.Invoke(cached);
                 return;
             }
-            new HTTPRequest(new Uri(url), (request, response) =>
+            Uri address;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out address))
+            {
+                Debug.LogError("thumbnail address not valid: " + url);
+                return;
+            }
+            new HTTPRequest(address, (request, response) =>
             {
                 if (response == null || !response.IsSuccess)
                 {
@@ -889,7 +905,7 @@ namespace EltaTix.ResourcesCenterData
                 string location = file.Value.location ?? string.Empty;
                 entity.Source[file.Key] = new SourceEntity
                 {
-                    TitleName = original.title, Identifier = file.Key, Path = GetCsDownloadUrl(location, 0).Replace("?size=0", string.Empty),
+                    TitleName = original.title, Identifier = file.Key, Path = FileUrl(location),
                     FileName = Path.GetFileName(location.Split('?')[0]), FileSize = file.Value.size
                 };
                 entity.TotalSourceSize += file.Value.size;
@@ -897,7 +913,7 @@ namespace EltaTix.ResourcesCenterData
             }
             foreach (KeyValuePair<string, string> preview in original.preview ?? new Dictionary<string, string>())
             {
-                string url = GetCsDownloadUrl(preview.Value, 0).Replace("?size=0", string.Empty);
+                string url = FileUrl(preview.Value);
                 entity.Previews.Add(url);
                 entity.PreviewsSmall.Add(GetCsDownloadUrl(preview.Value, 240));
                 entity.Source[url] = new SourceEntity
