@@ -555,7 +555,7 @@ namespace EltaTix
 
                 itemText = new ItemText();
                 itemText.Text = textStringBuilder.ToString();
-                itemText.TextAdaption = TextAdaption.NONE;
+                itemText.TextAdaption = TextAdaption.NoAdaption;
                 // The first layout uses zero width and unlimited line width, so the measured line
                 // count reflects the text's own breaks.
                 itemText.Width = 0;

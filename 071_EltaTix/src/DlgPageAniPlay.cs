@@ -957,7 +957,7 @@ namespace EltaTix
             ItemWordCloud item = GetItemWordCloud(wordCloudObj);
             if (item != null)
             {
-                if (item.playType == WordCloudPlayType.Auto)
+                if (item.ItemData.PlayType == WordCloudPlayType.Auto)
                 {
                     item.Play();
                 }

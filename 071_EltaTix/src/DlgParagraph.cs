@@ -573,9 +573,9 @@ namespace EltaTix
             // 缩进
             _dictInputs[OptionType.IndentBeforeText].SetInitValue(LO.ParagraphUnitConverter.PixelToCentimeter(leftPadding));
             _dictDropdowns[OptionType.SpecialFormat].SetValue((int)specialFormat);
-            // A measurement is loaded only for format types other than NONE and FIRSRIGHT. For
+            // A measurement is loaded only for format types other than None and Null (no special format). For
             // those two types the Measurements box keeps its reset state.
-            if (specialFormat != SpecialFormat.None && specialFormat != SpecialFormat.FIRSRIGHT)
+            if (specialFormat != SpecialFormat.None && specialFormat != SpecialFormat.Null)
             {
                 _dictInputs[OptionType.Measurements].SetInitValue(LO.ParagraphUnitConverter.PixelToCentimeter(specialPadding));
             }

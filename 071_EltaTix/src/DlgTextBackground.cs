@@ -673,7 +673,7 @@ namespace EltaTix
                 {
                     ItemText item = items[j];
                     item.itemDataText.effectBackTypeEnum = (int)EffectBackGround.EffectBackTypeEnum.None;
-                    item.TextAdaption = TextAdaption.Iterative;
+                    item.TextAdaption = TextAdaption.IndentWhenOverflowed;
                     item.VerticalAlign = Text3DSetting.VerticalAlign;
                     if (item.Text == MultiLanguageDef.STR_INPUT_TIP)
                     {
@@ -835,7 +835,7 @@ namespace EltaTix
         {
             TextInfo textInfo = TextInfo.DefaultTextInfo();
             textInfo.effectBackTypeEnum = (int)effectBackData.EffectBackTypeEnum;
-            textInfo.textAdaption = TextAdaption.FitTextBg;
+            textInfo.textAdaption = TextAdaption.IndentWhenOverflowed;
             textInfo.paragraphExtend.justify = Justify.Center;
             textInfo.verticalAlign = VerticalAlign.MiddleCenter;
             textInfo.isInfinityLineWidth = false;
@@ -888,7 +888,7 @@ namespace EltaTix
                     // Only the alpha channel of the text's own back color is set to 0, so it does
                     // not cover the effect background. The RGB channels are kept.
                     item.BackColor = new Color32(item.BackColor.r, item.BackColor.g, item.BackColor.b, 0);
-                    item.TextAdaption = TextAdaption.FitTextBg;
+                    item.TextAdaption = TextAdaption.IndentWhenOverflowed;
                     item.VerticalAlign = VerticalAlign.MiddleCenter;
                     item.IsInfinityLineWidth = false;
                 }

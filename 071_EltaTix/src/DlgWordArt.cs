@@ -105,7 +105,7 @@ namespace EltaTix
 
             if (paragraphInfo != null)
             {
-                var charInfos = paragraphInfo.GetRangeCharInfos(start, end);
+                var charInfos = ParagraphHelper.GetRangeCharInfos(paragraphInfo, start, end);
                 for (int i = 0; i < charInfos.Count; i++)
                 {
                     if (charInfos[i].richInfo.wordArtType != WordArtType.None)

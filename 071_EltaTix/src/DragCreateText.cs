@@ -285,18 +285,18 @@ namespace EltaTix
                 itemText.IsInfinityLineWidth = infinityLineWidth;
                 itemText.Width = worldWidth;
                 itemText.Height = worldHeight;
-                itemText.TextAdaption = itemText.itemDataText.effectBackTypeEnum == TextBackgroundEffectType.None ? TextAdaption.HeightAutoFix : TextAdaption.FullFixed;
+                itemText.TextAdaption = itemText.itemDataText.effectBackTypeEnum == TextBackgroundEffectType.None ? TextAdaption.AdaptionByWord : TextAdaption.NoAdaptionButWrapText;
 
                 // The centre of the drag is projected onto the plane through the current root, so
                 // the box keeps its depth from the camera.
                 itemText.Root.transform.position = GetTextPanelPoint((startPoint + endPoint) * 0.5f, itemText.Root.transform.position);
                 //赋予默认数据
                 itemText.effectBackTypeEnum = TextBackgroundJson.ReadJson();
-                // FullFixed is forced when the default background read from JSON is not None.
+                // A fixed box (NoAdaptionButWrapText) is forced when the default background read from JSON is not None.
                 // Otherwise the adaption chosen from the copied data stays.
                 if (itemText.effectBackTypeEnum != TextBackgroundEffectType.None)
                 {
-                    itemText.TextAdaption = TextAdaption.FullFixed;
+                    itemText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                 }
                 itemText.UpdateText();
                 itemText.SyncData();

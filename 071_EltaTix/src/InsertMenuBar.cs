@@ -351,7 +351,7 @@ namespace EltaTix
         /// </summary>
         private void OnBtnInsertTextClick()
         {
-            Text3DUtility.CreateTextByDirection(TextDirection.Normal);
+            Text3DUtility.CreateTextByDirection(TextDirection.Horizontal);
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.InsertMenu_TextClick]);
         }
 
@@ -779,7 +779,7 @@ namespace EltaTix
             // Default word cloud settings are radius 10 and loop time 8. The radius is recomputed
             // once text has been added.
             ItemDataWordCloud data = new ItemDataWordCloud();
-            data.Type = WordCloudType.Surd_3;
+            data.Type = WordCloudType.Sphere;
             data.ColorType = WordCloudColorType.Standard;
             data.Repeat = true;
             data.FontName = Text3DSetting.FontName;

@@ -321,14 +321,14 @@ namespace EltaTix
         private void OnTextMark()
         {
             // Acts as a toggle. If every selected paragraph already has a bullet type, bullets are
-            // removed; otherwise CIRCULAR_LETTER is applied.
+            // removed; otherwise the Symbol bullet is applied.
             if (IsMarks(GetSelectTextNumberType()))
             {
                 SetTextNumber(TextNumberType.None, true);
             }
             else
             {
-                SetTextNumber(TextNumberType.CIRCULAR_LETTER, true);
+                SetTextNumber(TextNumberType.Symbol, true);
             }
         }
 
@@ -374,14 +374,14 @@ namespace EltaTix
         private void OnTextNumber()
         {
             // Acts as a toggle, like OnTextMark. The default numbering type applied is
-            // NONE_BEFORE_CHARACTER.
+            // LowercaseRightParenthesis.
             if (IsIdentifier(GetSelectTextNumberType()))
             {
                 SetTextNumber(TextNumberType.None, true);
             }
             else
             {
-                SetTextNumber(TextNumberType.NONE_BEFORE_CHARACTER, true);
+                SetTextNumber(TextNumberType.LowercaseRightParenthesis, true);
             }
         }
 
@@ -1056,13 +1056,14 @@ namespace EltaTix
         {
             switch (numberType)
             {
-                case TextNumberType.STAR:
-                case TextNumberType.SQUARE:
-                case TextNumberType.SMALL_SQUARE:
-                case TextNumberType.CIRCULAR_LETTER:
-                case TextNumberType.COLOR_CIRCULAR:
-                case TextNumberType.VERY_BIG_ROUND:
-                case TextNumberType.BLOT:
+                case TextNumberType.FillBigCircle:
+                case TextNumberType.FillSquare:
+                case TextNumberType.FillDiamond:
+                case TextNumberType.HollowSquare:
+                case TextNumberType.Mark:
+                case TextNumberType.Arrow:
+                case TextNumberType.FillCircle:
+                case TextNumberType.Symbol:
                     return true;
             }
             return false;
@@ -1077,13 +1078,13 @@ namespace EltaTix
         {
             switch (numberType)
             {
-                case TextNumberType.NUMBER_END_POINT:
-                case TextNumberType.NUMBER_BEFORE_NEXT_PAGE:
-                case TextNumberType.NONE_BEFORE_NUMBER:
-                case TextNumberType.NUMBER_BEFORE_NUMBER:
-                case TextNumberType.NONE_BEFORE_CHARACTER:
-                case TextNumberType.NUMBER_BEFORE_CHARACTER:
-                case TextNumberType.CHINESE_BEFORE_END_POINT:
+                case TextNumberType.NormalNumber:
+                case TextNumberType.CircleNumber:
+                case TextNumberType.RomanNumeral:
+                case TextNumberType.Capital:
+                case TextNumberType.LowercaseRightParenthesis:
+                case TextNumberType.Lowercase:
+                case TextNumberType.ChineseNumerals:
                     return true;
             }
             return false;

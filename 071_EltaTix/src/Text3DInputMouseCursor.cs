@@ -227,7 +227,7 @@ namespace EltaTix
         {
             // The double-arrow style follows the text direction, so vertical text gets the
             // vertical variant.
-            var mouseArrowStyle = (CursorStyle)(textInfo.textDirection.IsVertical() ? CursorStyle.Size_NS : CursorStyle.Size_WE);
+            var mouseArrowStyle = (CursorStyle)(FlyingText.IsVertical(textInfo.textDirection) ? CursorStyle.Size_NS : CursorStyle.Size_WE);
             if (!_showingCursorList.Contains(mouseArrowStyle))
             {
                 _showingCursorList.Add(mouseArrowStyle);
@@ -253,7 +253,7 @@ namespace EltaTix
 
             // The direction is checked again at exit. If it changed while the mouse was inside,
             // the other variant is dequeued.
-            var mouseArrowStyle = (CursorStyle)(textInfo.textDirection.IsVertical() ? CursorStyle.Size_NS : CursorStyle.Size_WE);
+            var mouseArrowStyle = (CursorStyle)(FlyingText.IsVertical(textInfo.textDirection) ? CursorStyle.Size_NS : CursorStyle.Size_WE);
             if (_showingCursorList.Contains(mouseArrowStyle))
             {
                 _showingCursorList.Remove(mouseArrowStyle);

@@ -278,7 +278,7 @@ namespace EltaTix
             ParagraphHelper.UpdateTextNumber(listParagraphInfo);
             // Only the EffectError path forces wrap-and-tight with unlimited line width; other
             // paths keep their own adaption and width.
-            textInfo.textAdaption = textInfo.effectBackTypeEnum == EffectBackTypeEnum.EffectError ? TextAdaption.WrapAndTight : textInfo.textAdaption;
+            textInfo.textAdaption = textInfo.effectBackTypeEnum == EffectBackTypeEnum.EffectError ? TextAdaption.AdaptionByWord : textInfo.textAdaption;
             // This temporary limit of 680 applies only while the first layout is built; it is
             // cleared to 0 once the item is sized.
             textInfo.maxWidth = 680;
@@ -370,7 +370,7 @@ namespace EltaTix
                     // Resetting while an input box is focused clears only the bold, italic and
                     // colour flags of the edited cells, and leaves the table's own selection type
                     // as it is.
-                    if (tagType == RichTextTagType.Reset && Text3DInputUtility.Instance.isFocus)
+                    if (tagType == RichTextTagType.None && Text3DInputUtility.Instance.isFocus)
                     {//如果是重置样式.则要判断输入框是否生效此时即使表格有选中则不改变表格选中的类型
                         for (int j = 0; j < item.Value.Count; j++)
                         {
@@ -895,7 +895,7 @@ namespace EltaTix
         /// </summary>
         public static bool IsCanAutoAdjustBorder(ItemText itemText)
         {
-            return itemText.TextAdaption != TextAdaption.None && itemText.VerticalAlign == VerticalAlign.Upper;
+            return itemText.TextAdaption != TextAdaption.NoAdaption && itemText.VerticalAlign == VerticalAlign.Upper;
         }
 
         #region drag create text

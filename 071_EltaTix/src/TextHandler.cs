@@ -291,7 +291,7 @@ namespace EltaTix {
                 if (!_dicScalingText.ContainsKey(itemText)) {
                     _dicScalingText[itemText] = itemText.TextAdaption;
                 }
-                itemText.TextAdaption = TextAdaption.OnlyFont;
+                itemText.TextAdaption = TextAdaption.IndentWhenOverflowed;
                 itemText.UpdateText(true);
             }
         }
@@ -366,7 +366,7 @@ namespace EltaTix {
                 itemText.UpdateText(false);
                 // With auto font sizing the border is adjusted again with centre vertical
                 // alignment, then the alignment is put back.
-                if (itemText.TextAdaption != TextAdaption.OnlyFont) { // 调整边框后再次缩放字号 因为底层设定自动调整字号时 垂直方向变换方式是BoundsAlignment.Up
+                if (itemText.TextAdaption != TextAdaption.IndentWhenOverflowed) { // 调整边框后再次缩放字号 因为底层设定自动调整字号时 垂直方向变换方式是BoundsAlignment.Up
                     var verticalAlign = textObjectInfo.verticalAlign;
                     textObjectInfo.verticalAlign = VerticalAlign.Middle;
                     FlyingText3DInput.AdjustBorder(textObjectInfo, textObjectInfo.transform, ref preTextSize);

@@ -883,7 +883,7 @@ namespace EltaTix
                         if (input != null && input.IsFocus)
                         {
                             // 本质上，无特殊富文本的部分时不存储任何富文本内容，在此上的变动是没意义的。这个处理的主要目的是为了保存回退所用。
-                            ResetAllRichEffect(input.ParagraphInfo.GetRangeCharInfos(input.selectionAnchorPosition, input.selectionFocusPosition));
+                            ResetAllRichEffect(ParagraphHelper.GetRangeCharInfos(input.ParagraphInfo, input.selectionAnchorPosition, input.selectionFocusPosition));
                         }
                     }
                 }
@@ -904,7 +904,7 @@ namespace EltaTix
                         }
                         itemText.RichInfo.SetDefautValue();
                         // The range runs from 0 to Text.Length, which covers the whole text.
-                        ResetAllRichEffect(itemText.ParagraphInfo.GetRangeCharInfos(0,itemText.Text.Length));
+                        ResetAllRichEffect(ParagraphHelper.GetRangeCharInfos(itemText.ParagraphInfo, 0,itemText.Text.Length));
                     }
                 }
             }
@@ -952,7 +952,7 @@ namespace EltaTix
                 }
             }
 
-            OnEndChangeTextProperty(RichTextTagType.TextDirection, container, undoRedo);
+            OnEndChangeTextProperty(RichTextTagType.Unknow, container, undoRedo);
 
             // The statistic branches on the dropdown's shown value rather than on the value
             // argument.
@@ -1897,13 +1897,13 @@ namespace EltaTix
             switch (type)
             {
                 case CharacterSpacingType.VeryTight:
-                    return (-3f).PoundToPixel();
+                    return SylaTec.LO.ParagraphUnitConverter.PoundToPixel(-3f);
                 case CharacterSpacingType.CloseTogether:
-                    return (-1.5f).PoundToPixel();
+                    return SylaTec.LO.ParagraphUnitConverter.PoundToPixel(-1.5f);
                 case CharacterSpacingType.Sparse:
-                    return 3f.PoundToPixel();
+                    return SylaTec.LO.ParagraphUnitConverter.PoundToPixel(3f);
                 case CharacterSpacingType.VeryLoose:
-                    return 6f.PoundToPixel();
+                    return SylaTec.LO.ParagraphUnitConverter.PoundToPixel(6f);
             }
 
             return 0;
@@ -1998,7 +1998,7 @@ namespace EltaTix
                         if (input != null && input.IsFocus)
                         {
                             // 本质上，无特殊富文本的部分时不存储任何富文本内容，在此上的变动是没意义的。这个处理的主要目的是为了保存回退所用。
-                            SelectionRichEffect.ResetRichTag(input.ParagraphInfo.GetRangeCharInfos(input.selectionAnchorPosition, input.selectionFocusPosition), tagType);
+                            SelectionRichEffect.ResetRichTag(ParagraphHelper.GetRangeCharInfos(input.ParagraphInfo, input.selectionAnchorPosition, input.selectionFocusPosition), tagType);
                         }
                     }
                 }
@@ -2018,7 +2018,7 @@ namespace EltaTix
                             continue;
                         }
 
-                        SelectionRichEffect.ResetRichTag(itemText.ParagraphInfo.GetRangeCharInfos(0, itemText.Text.Length), tagType);
+                        SelectionRichEffect.ResetRichTag(ParagraphHelper.GetRangeCharInfos(itemText.ParagraphInfo, 0, itemText.Text.Length), tagType);
                     }
                 }
             }

@@ -385,13 +385,13 @@ namespace EltaTix
             bool isHori = true;
             switch (itemText.TextDirection)
             {
-                case TextDirection.Left2Right:
+                case TextDirection.Horizontal:
                     directionUp = itemText.TransModel.TransformDirection(Vector3.up);
                     isHori = false;
                     break;
-                case TextDirection.Right2Left:
-                case TextDirection.Arch:
-                case TextDirection.ReArch:
+                case TextDirection.Rotate90:
+                case TextDirection.Rotate270:
+                case TextDirection.Accumulation:
                     directionUp = itemText.TransModel.TransformDirection(Vector3.right);
                     isHori = true;
                     break;

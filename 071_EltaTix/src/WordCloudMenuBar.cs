@@ -514,7 +514,7 @@ namespace EltaTix
 
                 for (int i = 0; i < currentWrodCloud.Count; i++)
                 {
-                    currentWrodCloud[i].fontName = fontName;
+                    currentWrodCloud[i].ItemData.FontName = fontName;
                     currentWrodCloud[i].RefreshWordCloud();
                 }
 
@@ -755,7 +755,7 @@ namespace EltaTix
             {
                 for (int i = 0; i < items.Count; i++)
                 {
-                    _fontRecordPreview[items[i]] = items[i].fontName;
+                    _fontRecordPreview[items[i]] = items[i].ItemData.FontName;
                 }
             }
         }
@@ -772,7 +772,7 @@ namespace EltaTix
                         string font;
                         if (_fontRecordPreview.TryGetValue(items[i], out font))
                         {
-                            items[i].fontName = font;
+                            items[i].ItemData.FontName = font;
                             if (needUpdateModel)
                             {
                                 items[i].RefreshWordCloud();
@@ -839,7 +839,7 @@ namespace EltaTix
                 UndoRedoWordCloudModify undoRedo = recordChange ? StartRecord(currWordCloud, true, false) : null;
                 for (int i = 0; i < currWordCloud.Count; i++)
                 {
-                    currWordCloud[i].colorType = colorType;
+                    currWordCloud[i].ItemData.ColorType = colorType;
                     currWordCloud[i].RefreshWordCloud();
                 }
                 EndRecord(currWordCloud, undoRedo);
@@ -857,9 +857,9 @@ namespace EltaTix
                 {
                     if (i == 0)
                     {
-                        type = wordClouds[i].colorType;
+                        type = wordClouds[i].ItemData.ColorType;
                     }
-                    else if (type != wordClouds[i].colorType)
+                    else if (type != wordClouds[i].ItemData.ColorType)
                     {
                         type = (WordCloudColorType)(-1);
                         break;
@@ -880,9 +880,9 @@ namespace EltaTix
                 {
                     if (i == 0)
                     {
-                        type = wordClouds[i].playType;
+                        type = wordClouds[i].ItemData.PlayType;
                     }
-                    else if (type != wordClouds[i].playType)
+                    else if (type != wordClouds[i].ItemData.PlayType)
                     {
                         type = (WordCloudPlayType)(-1);
                         break;
@@ -1004,10 +1004,10 @@ namespace EltaTix
                 {
                     if (i == 0)
                     {
-                        alpha = wordClouds[i].bgAlpha;
+                        alpha = wordClouds[i].ItemData.BGAlpha;
                         isAllSame = true;
                     }
-                    else if (!Mathf.Approximately(alpha, wordClouds[i].bgAlpha))
+                    else if (!Mathf.Approximately(alpha, wordClouds[i].ItemData.BGAlpha))
                     {
                         alpha = 1f;
                         isAllSame = false;
@@ -1025,7 +1025,7 @@ namespace EltaTix
                 UndoRedoWordCloudModify undoRedo = StartRecord(currentWordCloud, true, false);
                 for (int i = 0; i < currentWordCloud.Count; i++)
                 {
-                    currentWordCloud[i].bgAlpha = alpha;
+                    currentWordCloud[i].ItemData.BGAlpha = alpha;
                     currentWordCloud[i].RefreshWordCloud();
                 }
                 EndRecord(currentWordCloud, undoRedo);
@@ -1044,10 +1044,10 @@ namespace EltaTix
                 {
                     if (i == 0)
                     {
-                        fontName = wordClouds[i].fontName;
+                        fontName = wordClouds[i].ItemData.FontName;
                         isAllSame = true;
                     }
-                    else if (fontName != wordClouds[i].fontName)
+                    else if (fontName != wordClouds[i].ItemData.FontName)
                     {
                         fontName = PriviZo.FlyingText3D.Text3DSetting.FontName;
                         isAllSame = false;
@@ -1128,7 +1128,7 @@ namespace EltaTix
                 }
                 else
                 {
-                    wordCloudText = wordCloudList[0].itemDataWordCloud.Texts;
+                    wordCloudText = wordCloudList[0].ItemData.Texts;
                 }
 
                 DlgWordCloudEditText dlgEditText = UIManager.Instance.Open<DlgWordCloudEditText>();
@@ -1171,7 +1171,7 @@ namespace EltaTix
             {
                 // If the texts are unchanged by content and size, the edit is only kept as the
                 // temporary text, and no undo step is recorded.
-                if (CheckTextEqual(editWordCloud[0].itemDataWordCloud.Texts, data))
+                if (CheckTextEqual(editWordCloud[0].ItemData.Texts, data))
                 {
                     editWordCloud[0].TempWordCloudText = data;
                     return;
@@ -1182,18 +1182,18 @@ namespace EltaTix
                     // Item count 0 with radius 10 is treated as a cloud that has not been sized
                     // yet, so the radius is computed only when it first receives words. An empty
                     // list puts the radius back to 10.
-                    if (editWordCloud[0].wordCloudItemCount == 0 && editWordCloud[0].radius == 10f)
+                    if (editWordCloud[0].ItemData.Texts.Count == 0 && editWordCloud[0].radius == 10f)
                     {
                         WordCloudUtility.CalcWordCloudRadius(editWordCloud[0]);
                     }
                 }
                 else
                 {
-                    editWordCloud[0].radius = 10f;
+                    editWordCloud[0].ItemData.Radius = 10f;
                 }
                 // The applied list becomes both the stored texts and the temporary texts, so
                 // reopening the editor shows exactly what was applied.
-                editWordCloud[0].itemDataWordCloud.Texts = data;// 改变原始值
+                editWordCloud[0].ItemData.Texts = data;// 改变原始值
                 editWordCloud[0].UpdateWordCloud();
                 editWordCloud[0].TempWordCloudText = data; // 设置临时值
                 EndRecord(editWordCloud, undoRedo);
@@ -1259,7 +1259,7 @@ namespace EltaTix
                 UndoRedoWordCloudModify undoRedo = StartRecord(editWordCloud, false, false);
                 for (int i = 0; i < editWordCloud.Count; i++)
                 {
-                    editWordCloud[i].playType = playType;
+                    editWordCloud[i].ItemData.PlayType = playType;
                 }
                 EndRecord(editWordCloud, undoRedo);
             }
@@ -1351,23 +1351,23 @@ namespace EltaTix
         {
             return new PreviewRecordInfo()
             {
-                alpha = itemWordCloud.bgAlpha,
-                colorType = itemWordCloud.colorType,
-                playType = itemWordCloud.playType,
-                repeat = itemWordCloud.repeat,
-                wordCloudType = itemWordCloud.wordCloudType,
-                fontName = itemWordCloud.fontName
+                alpha = itemWordCloud.ItemData.BGAlpha,
+                colorType = itemWordCloud.ItemData.ColorType,
+                playType = itemWordCloud.ItemData.PlayType,
+                repeat = itemWordCloud.ItemData.Repeat,
+                wordCloudType = itemWordCloud.ItemData.Type,
+                fontName = itemWordCloud.ItemData.FontName
             };
         }
 
         void SetRecordInfoToWordCloud(PreviewRecordInfo info, ItemWordCloud itemWordCloud)
         {
-            itemWordCloud.bgAlpha = info.alpha;
-            itemWordCloud.colorType = info.colorType;
-            itemWordCloud.playType = info.playType;
-            itemWordCloud.repeat = info.repeat;
-            itemWordCloud.wordCloudType = info.wordCloudType;
-            itemWordCloud.fontName = info.fontName;
+            itemWordCloud.ItemData.BGAlpha = info.alpha;
+            itemWordCloud.ItemData.ColorType = info.colorType;
+            itemWordCloud.ItemData.PlayType = info.playType;
+            itemWordCloud.ItemData.Repeat = info.repeat;
+            itemWordCloud.ItemData.Type = info.wordCloudType;
+            itemWordCloud.ItemData.FontName = info.fontName;
         }
 
         void SetFocus(List<ItemWordCloud> wordClouds)
@@ -1391,10 +1391,10 @@ namespace EltaTix
                 {
                     if (i == 0)
                     {
-                        isRepeat = wordClouds[i].repeat;
+                        isRepeat = wordClouds[i].ItemData.Repeat;
                         isAllSame = true;
                     }
-                    else if (isRepeat != wordClouds[i].repeat)
+                    else if (isRepeat != wordClouds[i].ItemData.Repeat)
                     {
                         isRepeat = false;
                         isAllSame = false;
@@ -1420,7 +1420,7 @@ namespace EltaTix
                     UndoRedoWordCloudModify undoRedo = StartRecord(wordClouds, false, true);
                     for (int i = 0; i < wordClouds.Count; i++)
                     {
-                        wordClouds[i].repeat = repeat;
+                        wordClouds[i].ItemData.Repeat = repeat;
                         wordClouds[i].UpdateWordCloud();
                     }
                     EndRecord(wordClouds, undoRedo);
@@ -1478,7 +1478,7 @@ namespace EltaTix
             {
                 SetPreviewPlayState(true);
             }
-            else if (playType == PlayEventType.Start)
+            else if (playType == PlayEventType.Play)
             {
                 SetPreviewPlayState(false);
             }

@@ -112,7 +112,7 @@ namespace EltaTix {
                 // click suppresses playback.
                 if (eventinfo.objTarget == this.gameObject && _mouseDownPosition == eventinfo.curPostion) {
                     ItemWordCloud itemWordCloud = GetItemWordCloud();
-                    if (itemWordCloud!=null&&itemWordCloud.playType == WordCloudPlayType.Click) {
+                    if (itemWordCloud!=null&&itemWordCloud.ItemData.PlayType == WordCloudPlayType.Click) {
                         var mouse = itemWordCloud.Root.GetComponent<WordCloudSphereMouse>();
                         // When the pointer is over a word in the sphere, the click is left to that
                         // word and the cloud is not replayed.
@@ -145,12 +145,12 @@ namespace EltaTix {
 
         #region Helper
         /// <summary>
-        /// Only REPERT clouds play on their own; CLICK_TRIGGER clouds wait for a click.
+        /// Only Auto clouds play on their own; Click clouds wait for a click.
         /// </summary>
         private void AutoPlayAnimation() {
             if (gameObject.activeInHierarchy) {
                 ItemWordCloud itemWordCloud = GetItemWordCloud();
-                if (itemWordCloud!=null && itemWordCloud.playType == WordCloudPlayType.REPERT) {
+                if (itemWordCloud!=null && itemWordCloud.ItemData.PlayType == WordCloudPlayType.Auto) {
                     itemWordCloud.Play();
                 }
             }

@@ -19,7 +19,7 @@ namespace EltaTix {
             Vector3 out_pos;
             // Projects the cloud onto the line through the camera along its forward vector; the
             // radius is left unchanged when there is no intersection.
-            if (SylaTec.MathfHelper.CalPlaneLineIntersectPoint(SylaTec.CameraManager.MainCamera.transform.forward, cameraPos, SylaTec.CameraManager.MainCamera.transform.forward, itemWordCloud.Root.transform.position, out out_pos)) {
+            if (BasicOperation.MathfHelper.CalPlaneLineIntersectPoint(SylaTec.CameraManager.MainCamera.transform.forward, cameraPos, SylaTec.CameraManager.MainCamera.transform.forward, itemWordCloud.Root.transform.position, out out_pos)) {
                 float hypotenuse = Vector3.Distance(out_pos, itemWordCloud.Root.transform.position);
                 Vector3[] points = SylaTec.Tools.GetCorners(SylaTec.CameraManager.MainCamera.transform, 
                     SylaTec.CameraManager.MainCamera.fieldOfView,
@@ -41,7 +41,7 @@ namespace EltaTix {
 
                 // A quarter of the diagonal, converted to page units, with a 0.8 margin; for
                 // example, a diagonal of 4 and a scale of 0.5 give 4*0.25/0.5*0.8 = 1.6.
-                itemWordCloud.radius = distance * 0.25f / unitDistance *  0.8f;
+                itemWordCloud.ItemData.Radius = distance * 0.25f / unitDistance *  0.8f;
             }
         }
     }

@@ -53,7 +53,7 @@ namespace EltaTix.ResReplacer
                     if (input != null && input.IsFocus)
                     {
                         input.RefreshTextString();
-                        input.MoveTextEnd();
+                        input.MoveTextEnd(false);
                         input.SendOnValueChangedAndUpdateLabel();
                     }
                     else

@@ -77,8 +77,8 @@ namespace EltaTix.UndoRedoOperations
                     // Converts the snapshot again before copying, so the stored record is never
                     // changed and can be replayed many times.
                     var old = DataConvertUtility.ConvertToInstance(val.Value) as ItemDataWordCloud;
-                    Tools.CopyField(old, val.Key.itemDataWordCloud);
-                    val.Key.TempWordCloudText = val.Key.itemDataWordCloud.Texts;
+                    Tools.CopyField(old, val.Key.ItemData);
+                    val.Key.TempWordCloudText = val.Key.ItemData.Texts;
                     // A text change triggers a full update and takes priority over a
                     // behaviour-only refresh. If neither flag is set, only the data is copied.
                     if (_isTextChange)
