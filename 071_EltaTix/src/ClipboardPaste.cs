@@ -398,7 +398,7 @@ namespace EltaTix
                         // Actions are attached together with the items in the same AddItem call.
                         FileManager.Instance.AddItem(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, itemList, listActions);
                         //延迟生成页面快照
-                        SnapshotHelper.SnapshotPageDelay(FileManager.Instance.CurrentFile.CurrentPage);
+                        SnapshotHelper.SnapshotPageDelay(FileManager.Instance.CurrentFile.CurrentPage, 0.1f);
                         //人工操作日志记录
                         DependencyInjection.Container.Resolve<ArtificialOperationItem>().OnAddItems(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, itemList);
                     }
@@ -453,7 +453,7 @@ namespace EltaTix
                                 var actions = FileManager.Instance.GetActions(FileManager.Instance.CurrentFile, pageInstance);
                                 FileManager.Instance.AddItem(FileManager.Instance.CurrentFile, pageInstance, tempList, actions);
                                 //延迟生成页面快照
-                                SnapshotHelper.SnapshotPageDelay(pageInstance);
+                                SnapshotHelper.SnapshotPageDelay(pageInstance, 0.1f);
                             }
                         }
                         PagePasteEventArgs pagePasteEventArgs = new PagePasteEventArgs();

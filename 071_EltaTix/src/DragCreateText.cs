@@ -285,7 +285,7 @@ namespace EltaTix
                 itemText.IsInfinityLineWidth = infinityLineWidth;
                 itemText.Width = worldWidth;
                 itemText.Height = worldHeight;
-                itemText.TextAdaption = itemText.itemDataText.effectBackTypeEnum == TextBackgroundEffectType.None ? TextAdaption.AdaptionByWord : TextAdaption.NoAdaptionButWrapText;
+                itemText.TextAdaption = itemText.itemDataText.effectBackTypeEnum == (int)EffectBackGround.EffectBackTypeEnum.None ? TextAdaption.AdaptionByWord : TextAdaption.NoAdaptionButWrapText;
 
                 // The centre of the drag is projected onto the plane through the current root, so
                 // the box keeps its depth from the camera.
@@ -294,7 +294,7 @@ namespace EltaTix
                 itemText.effectBackTypeEnum = TextBackgroundJson.ReadJson();
                 // A fixed box (NoAdaptionButWrapText) is forced when the default background read from JSON is not None.
                 // Otherwise the adaption chosen from the copied data stays.
-                if (itemText.effectBackTypeEnum != TextBackgroundEffectType.None)
+                if (itemText.effectBackTypeEnum != (int)EffectBackGround.EffectBackTypeEnum.None)
                 {
                     itemText.TextAdaption = TextAdaption.NoAdaptionButWrapText;
                 }

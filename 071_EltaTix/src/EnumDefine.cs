@@ -145,6 +145,7 @@ namespace EltaTix
         None,
         Color,
         Alpha,
+        Gradient,
     }
 
     /// <summary>

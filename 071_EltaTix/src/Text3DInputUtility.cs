@@ -135,7 +135,7 @@ namespace EltaTix
             }
 
             //如果没有输入任何内容使用空文本对象，在创建文本后重新设置为空
-            if (_itemText != null && string.IsNullOrEmpty(_itemText.Text) && _itemText.itemDataText.effectBackTypeEnum != EffectBackGround.EffectBackTypeEnum.None)
+            if (_itemText != null && string.IsNullOrEmpty(_itemText.Text) && _itemText.itemDataText.effectBackTypeEnum != (int)EffectBackGround.EffectBackTypeEnum.None)
             {
                 itemText.Text = MultiLanguageDef.STR_INPUT_TIP;//文本内容设置为提示语
                 itemText.ParagraphInfo = new List<Paragraph>();

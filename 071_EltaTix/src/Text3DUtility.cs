@@ -415,7 +415,7 @@ namespace EltaTix
                         for (int j = lineInfo.wordInfos.Count - 1; j >= 0; j--)
                         {
                             WordInfo wordInfo = lineInfo.wordInfos[j];
-                            if (wordInfo.charType != CharType.None || (wordInfo.character != ' ' && wordInfo.character != '\n'))
+                            if (wordInfo.charType != CharType.Char || (wordInfo.character != ' ' && wordInfo.character != '\n'))
                             {
                                 maxIndex = j;
                                 break;
@@ -425,7 +425,7 @@ namespace EltaTix
                         {
                             WordInfo wordInfo = lineInfo.wordInfos[j];
                             List<Transform> child = new List<Transform>();
-                            if (wordInfo.charType == CharType.None)
+                            if (wordInfo.charType == CharType.Char)
                             {
                                 // A character child exists only when a glyph mesh was generated;
                                 // blanks and empty glyphs consume no CharRoot index.
@@ -475,7 +475,7 @@ namespace EltaTix
                 for (int j = lineInfo.wordInfos.Count - 1; j >= 0; j--)
                 {
                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                    if (wordInfo.charType != CharType.None || (wordInfo.character != ' ' && wordInfo.character != '\n'))
+                    if (wordInfo.charType != CharType.Char || (wordInfo.character != ' ' && wordInfo.character != '\n'))
                     {
                         maxIndex = j;
                         break;
@@ -484,7 +484,7 @@ namespace EltaTix
                 for (int j = 0; j < lineInfo.wordInfos.Count; j++)
                 {
                     WordInfo wordInfo = lineInfo.wordInfos[j];
-                    if (wordInfo.charType == CharType.None)
+                    if (wordInfo.charType == CharType.Char)
                     {
                         if (GenerateText.IsCanCreateMesh(wordInfo.character) && wordInfo.glyphData.verticeCount > 0)
                         {

@@ -722,7 +722,7 @@ namespace EltaTix
                 // Only the choose-value listener is removed. Setting value may still raise
                 // onPreview or other events on this dropdown.
                 _dropdownKerning.RemoveChooseValueListener(OnKerningValueChanged);
-                var kerningValue = CurrentTextSetting.CharacterSpacing.PixelToPound();
+                var kerningValue = SylaTec.LO.ParagraphUnitConverter.PixelToPound(CurrentTextSetting.CharacterSpacing);
 
                 // The thresholds sit between the preset values that ConvertCharacterSpacing
                 // produces (-3, -1.5, 0, 3 and 6 points), so each preset maps back to its own
@@ -1117,7 +1117,7 @@ namespace EltaTix
                 {
                     case CommonColorInfoType.Color:
                         break;
-                    case CommonColorInfoType.Transparent:
+                    case CommonColorInfoType.Alpha:
                     case CommonColorInfoType.Gradient:
                         // Transparent and gradient fills also set the word-art type 5 without
                         // recording, so only the OutlineColor change below is recorded. A plain

@@ -175,7 +175,7 @@ namespace EltaTix.UndoRedoOperations
                         {
                             recordItemInfo[itemText] = new RecordInfo()
                             {
-                                textInfo = TextInfo.ParseTextInfo(itemText.itemDataText).Clone() as TextInfo,
+                                textInfo = (TextInfo)TextInfo.ParseTextInfo(itemText.itemDataText).Clone(),
                                 inputType = input.GetType(),
                                 inputing = true,
                                 selectAnchor = input.selectionAnchorPosition,
@@ -189,7 +189,7 @@ namespace EltaTix.UndoRedoOperations
                         {
                             recordItemInfo[itemText] = new RecordInfo()
                             {
-                                textInfo = TextInfo.ParseTextInfo(itemText.itemDataText).Clone() as TextInfo,
+                                textInfo = (TextInfo)TextInfo.ParseTextInfo(itemText.itemDataText).Clone(),
                                 inputing = false,
                                 selectedCellData = selectedCellData,
                                 isEditTitle = isEditTitle,
@@ -277,7 +277,7 @@ namespace EltaTix.UndoRedoOperations
                                 input.enabled = true;
                             }
                             var recordInfo = pair.Value;
-                            var info = recordInfo.textInfo.Clone() as TextInfo;
+                            var info = (TextInfo)recordInfo.textInfo.Clone();
                             // Text goes to the input and the item before the refresh; the caret is
                             // set last so the refresh cannot overwrite it.
                             input.SetTextObjectInfo(info, false);
@@ -294,7 +294,7 @@ namespace EltaTix.UndoRedoOperations
                                 input.DeactivateInputField();
                             }
                             var recordInfo = pair.Value;
-                            pair.Key.SetTextInfo(recordInfo.textInfo.Clone() as TextInfo);
+                            pair.Key.SetTextInfo((TextInfo)recordInfo.textInfo.Clone());
                         }
                     }
                     // Runs for every record, even one with a null key.
