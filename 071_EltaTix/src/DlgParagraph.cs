@@ -583,11 +583,11 @@ namespace EltaTix
             // 间距
             _dictInputs[OptionType.SpacingBeforePara].SetInitValue(LO.ParagraphUnitConverter.PixelToPound(paragraphSpacingBeforePixelVal));
             _dictInputs[OptionType.SpacingAfterPara].SetInitValue(LO.ParagraphUnitConverter.PixelToPound(paragraphSpacingAfterPixelVal));
-            // Maps the stored LineSpacingFormat to the five-entry row-spacing dropdown. MULTIPLE,
-            // AT_LEAST and TABLE_FIXED all show as "multiple" (4), format 5 shows as "fixed" (3),
+            // Maps the stored LineSpacingFormat to the five-entry row-spacing dropdown. Ratio_Mulit
+            // shows as "multiple" (4), format 5 (FixedValue, also an imported at-least height) shows as "fixed" (3),
             // and any other format uses its own integer as the index. SaveParagraphSetup applies
             // the inverse mapping, 3→5 and 4→6.
-            var rowSpacingIndexVal = rowSpacingIndex == LineSpacingFormat.Ratio_Mulit || rowSpacingIndex == LineSpacingFormat.AT_LEAST || rowSpacingIndex == LineSpacingFormat.FixedValue ? 4 : (int)rowSpacingIndex == 5 ? 3 : (int)rowSpacingIndex;
+            var rowSpacingIndexVal = rowSpacingIndex == LineSpacingFormat.Ratio_Mulit ? 4 : (int)rowSpacingIndex == 5 ? 3 : (int)rowSpacingIndex;
             // 设置下拉菜单值行距菜单
             _dictDropdowns[OptionType.RowSpacing].SetValue(rowSpacingIndexVal);
             if (rowSpacingIndexVal == 3)

@@ -90,11 +90,11 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Slide show only pauses; no style here resumes, so the timer stays stopped until a
+        /// Full screen (the show) only pauses; no style here resumes, so the timer stays stopped until a
         /// restore after minimising or a return to Preview.
         /// </summary>
         void OnWindowStyleChanged(object sender,WindowStyleEventArgs e) {
-            if(e.Style == WStyle.SlideShow)
+            if(e.Style == WStyle.FULLSCREEN)
             {
                 Pause();
             }

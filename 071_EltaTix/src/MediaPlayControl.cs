@@ -397,7 +397,7 @@ namespace EltaTix
                     // window and not whether anything was paused.
                     isWindowMinimize = true;
                 }
-                else if (e.Style == WStyle.NORMAL||e.Style == WStyle.DESKTOP)
+                else if (e.Style == WStyle.NORMAL||e.Style == WStyle.MAXSIZE)
                 {
                     PlayPauseAudiosInPage();
                     PlayPauseVideosInPage();

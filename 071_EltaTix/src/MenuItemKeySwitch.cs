@@ -142,7 +142,7 @@ namespace EltaTix
                 // giving the external program time to come up.
                 Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(_ =>
                   {
-                      WindowController.Instance.ShowWnd(WStyle.WS_MINIMIZEBOX);
+                      WindowController.Instance.ShowWnd(WStyle.MINISIZE);
                   });
             }
         }

@@ -769,10 +769,10 @@ namespace EltaTix
         {
             if (_isWindowMin)
             {
-                WindowController.Instance.ShowWnd(WStyle.Editor2);
+                WindowController.Instance.ShowWnd(WStyle.NORMAL);
                 if (PPTStateManager.Instance.CurState == FSMStateEnum.Play)
                 {
-                    WindowController.Instance.ShowWnd(WStyle.Presenter);
+                    WindowController.Instance.ShowWnd(WStyle.FULLSCREEN);
                     PresenterModeApi.Instance.MaxPresenterWnd(PresenterViewController.Instance.HDCPresWnd);
                 }
             }

@@ -390,7 +390,7 @@ namespace EltaTix
             // the first detection.
             if (PPTStateManager.Instance.CurState == FSMStateEnum.Play && !initRefershNum)
             {
-                WindowController.Instance.ShowWnd(WStyle.UMPLAYER_SLOT_OPEN_PPSTREAM);
+                WindowController.Instance.ShowWnd(WStyle.FULLSCREEN);
             }
             initRefershNum = false;
         }

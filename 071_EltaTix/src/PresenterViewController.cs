@@ -331,10 +331,10 @@ namespace EltaTix
                             if (mainWindowInfo != null)
                             {
                                 // The first move sizes the window to the full target screen; the
-                                // second reapplies topmost at the same corner with zero size, and
+                                // second makes it full screen where it now stands, and
                                 // the trailing true appears to leave the size unchanged.
                                 WinWindow.DoMoveWindow(hdcMainWnd, WStyle.NORMAL, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, mainWindowInfo.screenWidth, mainWindowInfo.screenHeight, 5);
-                                WinWindow.DoMoveWindow(hdcMainWnd, WStyle.TOPMOST, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, 0, 0, 5, true);
+                                WinWindow.DoMoveWindow(hdcMainWnd, WStyle.FULLSCREEN, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, 0, 0, 5, true);
                             }
                             else
                             {
@@ -428,14 +428,14 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Only records styles outside a show, and never TOPMOST or MINIMIZED, so the style
+        /// Only records styles outside a show, and never FULLSCREEN or MINISIZE, so the style
         /// restored after play is one the user picked, not one the show forced.
         /// </summary>
         private void OnWindowModeChangeNotify(WStyle ws)
         {
             if (PPTStateManager.Instance.CurState == FSMStateEnum.Edit)
             {
-                if (ws != WStyle.TOPMOST && ws != WStyle.MINISIZE)
+                if (ws != WStyle.FULLSCREEN && ws != WStyle.MINISIZE)
                 {
                     curentWindowStyle = ws;
                 }
@@ -1192,7 +1192,7 @@ namespace EltaTix
             if (mainWindowInfo != null)
             {
                 WinWindow.DoMoveWindow(Instance.hdcMainWnd, WStyle.NORMAL, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, mainWindowInfo.screenWidth, mainWindowInfo.screenHeight, 5, false);
-                WinWindow.DoMoveWindow(Instance.hdcMainWnd, WStyle.TOPMOST, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, 0, 0, 5, true);
+                WinWindow.DoMoveWindow(Instance.hdcMainWnd, WStyle.FULLSCREEN, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, 0, 0, 5, true);
             }
             else
             {
@@ -1225,7 +1225,7 @@ namespace EltaTix
                 MonitorMsgHandler.ScreenInfo mainWindowInfo = MonitorSetControl.Instance.GetDisplayInfo(MonitorSetControl.EnumWindowType.MainPlayWindow);
                 if (mainWindowInfo != null)
                 {
-                    WinWindow.DoMoveWindow(Instance.hdcMainWnd, WStyle.TOPMOST, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, 0, 0, 5, true);
+                    WinWindow.DoMoveWindow(Instance.hdcMainWnd, WStyle.FULLSCREEN, mainWindowInfo.screenLeft, mainWindowInfo.screenTop, 0, 0, 5, true);
                 }
             }
         }

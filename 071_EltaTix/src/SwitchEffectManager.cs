@@ -176,8 +176,8 @@ namespace EltaTix
 
         void OnWindowStyleChanged(object sender, WindowStyleEventArgs e)
         {
-            // Opening the sample window stops a transition sound that is still playing.
-            if (e.Style == WStyle.OpenSample && _audioSource != null)
+            // Minimising the window stops a transition sound that is still playing.
+            if (e.Style == WStyle.MINISIZE && _audioSource != null)
             {
                 _audioSource.Stop();
             }

@@ -108,7 +108,7 @@ namespace EltaTix.PlayerUI
 
         private void OnBtnWindowmizeClick()
         {
-            WindowController.Instance.ShowWnd(WStyle.Default_NOSIZE_NOMOVE);
+            WindowController.Instance.ShowWnd(WStyle.NORMAL);
         }
 
         private void OnBtnMaxmizeClick()
@@ -194,7 +194,7 @@ namespace EltaTix.PlayerUI
                 _btnMaxmize.gameObject.SetActive(false);
                 _btnWindowmize.gameObject.SetActive(true);
             }
-            else if (ws == WStyle.Default_NOSIZE_NOMOVE)
+            else if (ws == WStyle.NORMAL)
             {
                 _btnMaxmize.gameObject.SetActive(true);
                 _btnWindowmize.gameObject.SetActive(false);
