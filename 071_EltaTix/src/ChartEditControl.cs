@@ -382,9 +382,9 @@ namespace EltaTix
                 else
                 {
                     itemChart.ChartInfo.chartTitle.isShow = true;
-                    text = ChartUtility.GetTextInfo(itemChart.ChartInfo.chartTitle.fontSize,itemChart.ChartInfo.chartTitle.title.Text);
+                    text = ChartUtility.GetTextInfo(itemChart.ChartInfo.chartTitle.fontSize,itemChart.ChartInfo.chartTitle.title.Text, Justify.Center);
                 }
-                text = ChartUtility.ParseText(title,text);
+                text = ChartUtility.ParseText(title,text, text.paragraphExtend.justify);
 
                 itemChart.ChartInfo.chartTitle.title.CopyFrom(text);
                 itemChart.UpdateChart();
