@@ -508,7 +508,7 @@ namespace EltaTix
             _previewCtemChart.IsImage = false;
             // A file must be open, because the preview is built under the current page root. It
             // has a fixed size of 400×300×10 and sits at the page origin.
-            _previewCtemChart.Create(FileManager.Instance.CurrentFile.CurrentPage.Root);
+            _previewCtemChart.Create(FileManager.Instance.CurrentFile.CurrentPage.Root, null);
             _previewCtemChart.Root.transform.localPosition = Vector3.zero;
             _previewCtemChart.Root.transform.localScale = Vector3.one;
             _previewCtemChart.Root.transform.localEulerAngles = data.LocalRotation;
