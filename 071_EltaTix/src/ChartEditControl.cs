@@ -382,9 +382,9 @@ namespace EltaTix
                 else
                 {
                     itemChart.ChartInfo.chartTitle.isShow = true;
-                    text = ChartUtility.GetTextInfo(itemChart.ChartInfo.chartTitle.fontSize,itemChart.ChartInfo.chartTitle.title.Text);
+                    text = ChartUtility.GetTextInfo(itemChart.ChartInfo.chartTitle.fontSize,itemChart.ChartInfo.chartTitle.title.Text, Justify.Center);
                 }
-                text = ChartUtility.ParseText(title,text);
+                text = ChartUtility.ParseText(title,text, text.paragraphExtend.justify);
 
                 itemChart.ChartInfo.chartTitle.title.CopyFrom(text);
                 itemChart.UpdateChart();
@@ -508,7 +508,7 @@ namespace EltaTix
             _previewCtemChart.IsImage = false;
             // A file must be open, because the preview is built under the current page root. It
             // has a fixed size of 400×300×10 and sits at the page origin.
-            _previewCtemChart.Create(FileManager.Instance.CurrentFile.CurrentPage.Root);
+            _previewCtemChart.Create(FileManager.Instance.CurrentFile.CurrentPage.Root, null);
             _previewCtemChart.Root.transform.localPosition = Vector3.zero;
             _previewCtemChart.Root.transform.localScale = Vector3.one;
             _previewCtemChart.Root.transform.localEulerAngles = data.LocalRotation;
