@@ -17,7 +17,7 @@ namespace Player
     ///   type &lt;path&gt; &lt;text&gt;    a click on the input field, then the text typed ("quote" a path that has spaces)
     ///   key &lt;KeyCode&gt;         the key pressed and released
     ///   frames &lt;n&gt;           n frames
-    ///   choose &lt;path&gt;         one more file for the next open-file dialog to answer with (none: the dialog is cancelled)
+    ///   choose &lt;path&gt;         one more file for the next open-file dialog to answer with, a folder for a folder dialog (none: the dialog is cancelled)
     ///   quit                   the end (as is the end of the input)
     /// The log (Debug.Log) goes to standard output.
     /// </summary>

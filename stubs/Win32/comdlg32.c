@@ -7,6 +7,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/stat.h>
+#include "desktop.h"
 
 #define OFN_ALLOWMULTISELECT 0x00000200
 #define OFN_FILEMUSTEXIST 0x00001000
@@ -77,14 +78,24 @@ static int file_exists(const uint16_t *path)
     return stat(utf8, &st) == 0 && S_ISREG(st.st_mode);
 }
 
-static void clear_choice(void)
+void clear_choice(void)
 {
     int i;
     for (i = 0; i < s_chosenCount; i++) free(s_chosen[i]);
     s_chosenCount = 0;
 }
 
-/* The Player's side: the user names one more file for the next open-file dialog. */
+int chosen_count(void)
+{
+    return s_chosenCount;
+}
+
+const uint16_t *chosen_path(int index)
+{
+    return index >= 0 && index < s_chosenCount ? s_chosen[index] : 0;
+}
+
+/* The Player's side: the user names one more file (or folder) for the next open-file (or folder) dialog. */
 void UserChoosesFile(const uint16_t *path)
 {
     size_t n;

@@ -1,7 +1,10 @@
 /* Stands in for Windows' user32.dll (mapped by Assembly-CSharp.dll.config): the screen metrics of the player's screen,
-   the window list (the player's window, owned by this process), focus, foreground and show state kept as set, and the
-   screen device context that gdi32.c answers for. Only the entry points the scripts declare. */
+   its one monitor (no second one), the window list (the player's window, owned by this process), focus, foreground,
+   show state, place, size, z-order, styles and layering kept as set, messages to it handled as a window without a
+   handler of its own does, and the screen device context that gdi32.c answers for. Only the entry points the scripts
+   declare. */
 #include <stdint.h>
+#include <string.h>
 #include <unistd.h>
 #include "desktop.h"
 
@@ -11,13 +14,68 @@
 
 typedef int (*WNDENUMPROC)(intptr_t hwnd, intptr_t lParam);
 
+#define ERROR_INVALID_PARAMETER 87
+#define ERROR_INVALID_WINDOW_HANDLE 1400
+#define ERROR_INVALID_INDEX 1413
+#define ERROR_INVALID_MONITOR_HANDLE 1461
+
+#define GWL_EXSTYLE (-20)
+#define GWL_STYLE (-16)
+#define WS_MAXIMIZE 0x01000000
+#define WS_VISIBLE 0x10000000
+#define WS_MINIMIZE 0x20000000
+#define WS_EX_TOPMOST 0x00000008
+#define WS_EX_LAYERED 0x00080000
+#define SWP_NOSIZE 0x0001
+#define SWP_NOMOVE 0x0002
+#define SWP_NOZORDER 0x0004
+#define SWP_SHOWWINDOW 0x0040
+#define SWP_HIDEWINDOW 0x0080
+#define HWND_TOPMOST (-1)
+#define HWND_NOTOPMOST (-2)
+#define MONITORINFOF_PRIMARY 1
+
+typedef struct
+{
+    int32_t left, top, right, bottom;
+} RECT;
+
+typedef struct
+{
+    uint32_t cbSize;
+    RECT rcMonitor;
+    RECT rcWork;
+    uint32_t dwFlags;
+    char szDevice[32]; /* MONITORINFOEXA only */
+} MONITORINFOEXA;
+
+/* As the C# declaration has it: the monitor's rectangle by value. */
+typedef int (*MONITORENUMPROC)(intptr_t monitor, int hdcMonitor, RECT monitorRect, int data);
+
 static intptr_t s_focus = PLAYER_WINDOW;
 static intptr_t s_foreground = PLAYER_WINDOW;
 static int s_showCmd = 1; /* SW_SHOWNORMAL */
+/* The player's window: Unity's (WS_OVERLAPPEDWINDOW, WS_CLIPCHILDREN, WS_CLIPSIBLINGS; WS_VISIBLE, WS_MINIMIZE and
+   WS_MAXIMIZE follow the show state), over the whole screen. */
+static uint32_t s_style = 0x06CF0000;
+static uint32_t s_exStyle = 0x00040100; /* WS_EX_APPWINDOW, WS_EX_WINDOWEDGE */
+static RECT s_rect = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
+static uint32_t s_layerKey, s_layerFlags;
+static uint8_t s_layerAlpha = 255;
 
 static int is_window(intptr_t hwnd)
 {
+    if (hwnd != PLAYER_WINDOW) set_last_error(ERROR_INVALID_WINDOW_HANDLE);
     return hwnd == PLAYER_WINDOW;
+}
+
+static uint32_t shown_style(void)
+{
+    uint32_t style = s_style & ~(WS_VISIBLE | WS_MINIMIZE | WS_MAXIMIZE);
+    if (s_showCmd != 0) style |= WS_VISIBLE;                                                          /* not SW_HIDE */
+    if (s_showCmd == 2 || s_showCmd == 6 || s_showCmd == 7 || s_showCmd == 11) style |= WS_MINIMIZE; /* minimised */
+    if (s_showCmd == 3) style |= WS_MAXIMIZE;                                                         /* SW_MAXIMIZE */
+    return style;
 }
 
 int GetSystemMetrics(int index)
@@ -102,5 +160,133 @@ int ReleaseDC(intptr_t hwnd, intptr_t hdc)
 
 int SetProcessDPIAware(void)
 {
+    return 1;
+}
+
+int IsWindowVisible(intptr_t hwnd)
+{
+    return hwnd == PLAYER_WINDOW && (shown_style() & WS_VISIBLE) != 0;
+}
+
+int MoveWindow(intptr_t hwnd, int x, int y, int width, int height, int repaint)
+{
+    (void)repaint;
+    if (!is_window(hwnd)) return 0;
+    s_rect.left = x;
+    s_rect.top = y;
+    s_rect.right = x + width;
+    s_rect.bottom = y + height;
+    return 1;
+}
+
+int SetWindowPos(intptr_t hwnd, intptr_t insertAfter, int x, int y, int cx, int cy, int flags)
+{
+    if (!is_window(hwnd)) return 0;
+    if (!(flags & SWP_NOMOVE))
+    {
+        s_rect.right += x - s_rect.left;
+        s_rect.bottom += y - s_rect.top;
+        s_rect.left = x;
+        s_rect.top = y;
+    }
+    if (!(flags & SWP_NOSIZE))
+    {
+        s_rect.right = s_rect.left + cx;
+        s_rect.bottom = s_rect.top + cy;
+    }
+    if (!(flags & SWP_NOZORDER))
+    {
+        if (insertAfter == HWND_TOPMOST) s_exStyle |= WS_EX_TOPMOST;
+        else if (insertAfter == HWND_NOTOPMOST) s_exStyle &= ~WS_EX_TOPMOST;
+    }
+    if (flags & SWP_SHOWWINDOW) s_showCmd = 5; /* SW_SHOW */
+    if (flags & SWP_HIDEWINDOW) s_showCmd = 0; /* SW_HIDE */
+    return 1;
+}
+
+int GetWindowLongA(intptr_t hwnd, int index)
+{
+    if (!is_window(hwnd)) return 0;
+    switch (index)
+    {
+    case GWL_STYLE: return (int)shown_style();
+    case GWL_EXSTYLE: return (int)s_exStyle;
+    default: set_last_error(ERROR_INVALID_INDEX); return 0;
+    }
+}
+
+/* Returns the value before. A style's WS_VISIBLE shows or hides the window. */
+int SetWindowLongA(intptr_t hwnd, int index, int value)
+{
+    int previous;
+    if (!is_window(hwnd)) return 0;
+    previous = GetWindowLongA(hwnd, index);
+    switch (index)
+    {
+    case GWL_STYLE:
+        s_style = (uint32_t)value;
+        if (!(s_style & WS_VISIBLE)) s_showCmd = 0;
+        else if (s_showCmd == 0) s_showCmd = 5;
+        break;
+    case GWL_EXSTYLE:
+        s_exStyle = (uint32_t)value;
+        break;
+    default:
+        return 0;
+    }
+    set_last_error(0);
+    return previous;
+}
+
+/* Only for a layered window (WS_EX_LAYERED). */
+int SetLayeredWindowAttributes(intptr_t hwnd, uint32_t key, uint8_t alpha, uint32_t flags)
+{
+    if (!is_window(hwnd)) return 0;
+    if (!(s_exStyle & WS_EX_LAYERED))
+    {
+        set_last_error(ERROR_INVALID_PARAMETER);
+        return 0;
+    }
+    s_layerKey = key;
+    s_layerAlpha = alpha;
+    s_layerFlags = flags;
+    return 1;
+}
+
+/* The player's window has no handler of its own here (its proc is the default one, which answers 0 to the messages
+   the scripts send, WM_COPYDATA's "not taken"); another window is not on this desktop. */
+intptr_t SendMessageA(intptr_t hwnd, int message, intptr_t wParam, void *lParam)
+{
+    (void)message; (void)wParam; (void)lParam;
+    is_window(hwnd);
+    return 0;
+}
+
+int EnumDisplayMonitors(int hdc, int clipRect, MONITORENUMPROC proc, int data)
+{
+    RECT screen = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
+    (void)clipRect;
+    if (!proc) return 0;
+    return proc(PLAYER_MONITOR, hdc, screen, data) != 0;
+}
+
+/* MONITORINFO, or MONITORINFOEXA with the device's name, as cbSize says. */
+int GetMonitorInfoA(intptr_t monitor, MONITORINFOEXA *info)
+{
+    RECT screen = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
+    if (monitor != PLAYER_MONITOR)
+    {
+        set_last_error(ERROR_INVALID_MONITOR_HANDLE);
+        return 0;
+    }
+    if (!info || (info->cbSize != 40 && info->cbSize != sizeof(MONITORINFOEXA)))
+    {
+        set_last_error(ERROR_INVALID_PARAMETER);
+        return 0;
+    }
+    info->rcMonitor = screen;
+    info->rcWork = screen;
+    info->dwFlags = MONITORINFOF_PRIMARY;
+    if (info->cbSize == sizeof(MONITORINFOEXA)) strcpy(info->szDevice, "\\\\.\\DISPLAY1");
     return 1;
 }
