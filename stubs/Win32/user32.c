@@ -1,6 +1,6 @@
 /* Stands in for Windows' user32.dll (mapped by Assembly-CSharp.dll.config): the screen metrics of the player's screen,
    its one monitor (no second one), the window list (the player's window, owned by this process), focus, foreground,
-   show state, place, size, z-order, styles and layering kept as set, messages to it handled as a window without a
+   show state, place, size, z-order, styles, class style, layering and the drop-shadow setting kept as set, messages to it handled as a window without a
    handler of its own does, and the screen device context that gdi32.c answers for. Only the entry points the scripts
    declare. */
 #include <stdint.h>
@@ -34,6 +34,9 @@ typedef int (*WNDENUMPROC)(intptr_t hwnd, intptr_t lParam);
 #define HWND_TOPMOST (-1)
 #define HWND_NOTOPMOST (-2)
 #define MONITORINFOF_PRIMARY 1
+#define MONITOR_DEFAULTTONULL 0
+#define GCL_STYLE (-26)
+#define SPI_SETDROPSHADOW 0x1025
 
 typedef struct
 {
@@ -49,8 +52,9 @@ typedef struct
     char szDevice[32]; /* MONITORINFOEXA only */
 } MONITORINFOEXA;
 
-/* As the C# declaration has it: the monitor's rectangle by value. */
-typedef int (*MONITORENUMPROC)(intptr_t monitor, int hdcMonitor, RECT monitorRect, int data);
+/* Windows' MONITORENUMPROC: the monitor's rectangle by pointer (105 declares it so; 071 takes it by value, which Win64
+   passes as that pointer, and reads only the monitor). */
+typedef int (*MONITORENUMPROC)(intptr_t monitor, intptr_t hdcMonitor, RECT *monitorRect, intptr_t data);
 
 static intptr_t s_focus = PLAYER_WINDOW;
 static intptr_t s_foreground = PLAYER_WINDOW;
@@ -62,6 +66,8 @@ static uint32_t s_exStyle = 0x00040100; /* WS_EX_APPWINDOW, WS_EX_WINDOWEDGE */
 static RECT s_rect = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
 static uint32_t s_layerKey, s_layerFlags;
 static uint8_t s_layerAlpha = 255;
+static uint32_t s_classStyle = 0x000B; /* CS_VREDRAW, CS_HREDRAW, CS_DBLCLKS */
+static int s_dropShadow;
 
 static int is_window(intptr_t hwnd)
 {
@@ -179,7 +185,8 @@ int MoveWindow(intptr_t hwnd, int x, int y, int width, int height, int repaint)
     return 1;
 }
 
-int SetWindowPos(intptr_t hwnd, intptr_t insertAfter, int x, int y, int cx, int cy, int flags)
+/* insertAfter is read as 32 bits: 071 passes it as a handle, 105 as an int (a window handle's significant bits). */
+int SetWindowPos(intptr_t hwnd, int insertAfter, int x, int y, int cx, int cy, int flags)
 {
     if (!is_window(hwnd)) return 0;
     if (!(flags & SWP_NOMOVE))
@@ -267,7 +274,7 @@ int EnumDisplayMonitors(int hdc, int clipRect, MONITORENUMPROC proc, int data)
     RECT screen = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
     (void)clipRect;
     if (!proc) return 0;
-    return proc(PLAYER_MONITOR, hdc, screen, data) != 0;
+    return proc(PLAYER_MONITOR, hdc, &screen, data) != 0;
 }
 
 /* MONITORINFO, or MONITORINFOEXA with the device's name, as cbSize says. */
@@ -289,4 +296,58 @@ int GetMonitorInfoA(intptr_t monitor, MONITORINFOEXA *info)
     info->dwFlags = MONITORINFOF_PRIMARY;
     if (info->cbSize == sizeof(MONITORINFOEXA)) strcpy(info->szDevice, "\\\\.\\DISPLAY1");
     return 1;
+}
+
+int GetWindowRect(intptr_t hwnd, RECT *rect)
+{
+    if (!is_window(hwnd) || !rect) return 0;
+    *rect = s_rect;
+    return 1;
+}
+
+typedef struct
+{
+    int32_t x, y;
+} POINT;
+
+/* The one monitor; a point off it has none when none is asked for, else the nearest: this one. */
+intptr_t MonitorFromPoint(POINT point, uint32_t flags)
+{
+    int on = point.x >= 0 && point.y >= 0 && point.x < SCREEN_WIDTH && point.y < SCREEN_HEIGHT;
+    return on || flags != MONITOR_DEFAULTTONULL ? PLAYER_MONITOR : 0;
+}
+
+uint32_t GetClassLongA(intptr_t hwnd, int index)
+{
+    if (!is_window(hwnd)) return 0;
+    if (index != GCL_STYLE) { set_last_error(ERROR_INVALID_INDEX); return 0; }
+    return s_classStyle;
+}
+
+/* Returns the value before. */
+uint32_t SetClassLongA(intptr_t hwnd, int index, uint32_t value)
+{
+    uint32_t previous = GetClassLongA(hwnd, index);
+    if (hwnd != PLAYER_WINDOW || index != GCL_STYLE) return 0;
+    s_classStyle = value;
+    return previous;
+}
+
+/* The settings the scripts set: the drop shadow under windows (its value given in pvParam). */
+int SystemParametersInfoA(uint32_t action, uint32_t param, int pvParam, uint32_t winIni)
+{
+    (void)param; (void)winIni;
+    if (action != SPI_SETDROPSHADOW)
+    {
+        set_last_error(ERROR_INVALID_PARAMETER);
+        return 0;
+    }
+    s_dropShadow = pvParam != 0;
+    return 1;
+}
+
+/* 64-bit SetWindowLong: the styles are 32-bit values. */
+intptr_t SetWindowLongPtrA(intptr_t hwnd, int index, intptr_t value)
+{
+    return SetWindowLongA(hwnd, index, (int)value);
 }
