@@ -17,11 +17,7 @@ namespace Tests.ObleRoParts
     {
         private static void RunFramesUntil(Func<bool> done)
         {
-            for (int i = 0; i < 500 && !done(); i++)
-            {
-                PlayerLoopHost.RunFrame();
-                System.Threading.Thread.Sleep(2);
-            }
+            Tests.Resources.ResourceServerFixture.RunFramesUntil(done);
             Assert.True(done());
         }
 
