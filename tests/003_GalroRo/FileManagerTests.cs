@@ -18,6 +18,9 @@ namespace Tests.GalroRoParts
         {
             global::AssemblyManager.AssemblyMgr.Instance.AddAssembly(typeof(FileManager).Assembly);
             Autofac.DependencyInjection.Init();
+            // The file manager is made after the container, as at the program's start: it listens to the adapter of the
+            // container it was made with, and other tests build containers of their own.
+            typeof(FileManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             FileManager.Instance.Initialize("");
             Directory.CreateDirectory(dir);
         }
