@@ -12,5 +12,8 @@ namespace PriviZo.ActionComponent
         Normal,
         Fast,
         VeryFast,
+        Auto, // none chosen yet (as ActionStartType.Auto)
+        SlowDown,
+        Speed,
     }
 }

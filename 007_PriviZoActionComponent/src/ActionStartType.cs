@@ -8,5 +8,6 @@ namespace PriviZo.ActionComponent
         SingleClick,
         WithPrevious,
         AfterPrevious,
+        Auto, // none chosen yet: the editor's start value while it compares the selected actions
     }
 }

@@ -214,7 +214,7 @@ namespace EltaTix
             LoadConfig();
             LaunchParams AIAssistantParams = new LaunchParams
             {
-                launchType = LaunchType.Mobile,
+                launchType = LaunchType.Android,
                 roleLayerID = _aiConfig.LayerID,
                 useBlender = _aiConfig.UseBlender,
             };
@@ -1017,7 +1017,7 @@ namespace EltaTix
 
             // When the state is Exit or the data is not audio, nothing happens and the callback is
             // not invoked.
-            if (_aiState != EAIState.Exit && data.ContentType == AIContentType.Audio)
+            if (_aiState != EAIState.Exit && data.ContentType == AIContentType.File)
             {
                 string content = string.Empty;
                 if (data.Type == AITalkingDataType.Enter)
@@ -1049,7 +1049,7 @@ namespace EltaTix
                 {
                     AISpeak(data.Content, callBack);
                 }
-                else if (data.ContentType == AIContentType.Audio)
+                else if (data.ContentType == AIContentType.File)
                 {
                     AISpeakWithAudio(data, callBack);
                 }
@@ -1230,7 +1230,7 @@ namespace EltaTix
                             OnActionEnd?.Invoke();
                         }, false);
                     }
-                    else if (data.ContentType == AIContentType.Audio)
+                    else if (data.ContentType == AIContentType.File)
                     {
                         // For audio the content is a resource id, resolved here to a local file
                         // path before playback.
@@ -1267,7 +1267,7 @@ namespace EltaTix
                             OnActionEnd?.Invoke();
                         }, false);
                     }
-                    else if (data.ContentType == AIContentType.Audio)
+                    else if (data.ContentType == AIContentType.File)
                     {
                         string url = ResFactory.Instance.GetFilePathByResourceId(data.Content, "");
                         CommandInternal.Hide(url, "default", null, (message) =>

@@ -312,12 +312,12 @@ namespace EltaTix
             {
                 // Releases the old audio resource before the new one is registered, so both are
                 // not held at once.
-                if(data.ContentType == AIContentType.Audio)
+                if(data.ContentType == AIContentType.File)
                 {
                     FileManager.Instance.RemoveRes(ai, data.Content);
                     ai.RemoveResId(data);
                 }
-                if(afterData.ContentType == AIContentType.Audio)
+                if(afterData.ContentType == AIContentType.File)
                 {
                     FileManager.Instance.AddRes(ai, afterData.Content);
                     var audioPath = ResFactory.Instance.GetFilePathByResourceId(afterData.Content, "", "", "");

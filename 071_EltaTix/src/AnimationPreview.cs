@@ -82,7 +82,7 @@ namespace EltaTix
             });
             var sourceEntity = ResourcesCenterDataMgr.Instance.GetSourceEntity(entity);
             // 804 x 438 matches the base's viewContentRect size for the preview area.
-            cefPlayer.OpenUrl(sourceEntity.Path, 804, 438, CEF.UrlType.FILE);
+            cefPlayer.OpenUrl(sourceEntity.Path, 804, 438, CEF.UrlType.Custom);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace EltaTix
                 if (newItem.downloadStatus == DownloadStatus.Complete)
                 {
                     var file = ResourcesCenterDataMgr.Instance.LoadFile("Animation", _entity.Identifier, "");
-                    cefPlayer.OpenUrl(file, 804, 438, CEF.UrlType.FILE);
+                    cefPlayer.OpenUrl(file, 804, 438, CEF.UrlType.Custom);
                     // Only clears the spinner if this dialog started the download; a finished or
                     // failed insert state is left showing.
                     if (insertState == PreviewInsertState.DownLoad)

@@ -96,9 +96,9 @@ namespace EltaTix
         {
             var entryJson = new DynamicNumberEntryJson();
             entryJson.datas = new List<DynamicNumberItemBaseJson>();
-            entryJson.datas.Add(new DynamicNumberItemBaseJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_IMAK.gif", name = "倒计时", tip = "数字以单位时间1S进行倒计时变化", numberType = DynamicNumber.DynamicNumberType.Countdown1S});
-            entryJson.datas.Add(new DynamicNumberItemBaseJson() { iconPath = @"ThirdPlugins/DynamicNumber/Growth_Normal.gif", name = "自然增减", tip = "数字在一定时间内递增/递减到目标数字", numberType = DynamicNumber.DynamicNumberType.Normal });
-            entryJson.datas.Add(new DynamicNumberItemBaseJson() { iconPath = @"ThirdPlugins/DynamicNumber/Dislocation_Normal.gif", name = "错位滚动", tip = "数字位交错滚动变化到目标数字", numberType = DynamicNumber.DynamicNumberType.Combination});
+            entryJson.datas.Add(new DynamicNumberItemBaseJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_IMAK.gif", name = "倒计时", tip = "数字以单位时间1S进行倒计时变化", numberType = DynamicNumber.DynamicNumberType.CountDown_IMAX});
+            entryJson.datas.Add(new DynamicNumberItemBaseJson() { iconPath = @"ThirdPlugins/DynamicNumber/Growth_Normal.gif", name = "自然增减", tip = "数字在一定时间内递增/递减到目标数字", numberType = DynamicNumber.DynamicNumberType.Growth_Normal });
+            entryJson.datas.Add(new DynamicNumberItemBaseJson() { iconPath = @"ThirdPlugins/DynamicNumber/Dislocation_Normal.gif", name = "错位滚动", tip = "数字位交错滚动变化到目标数字", numberType = DynamicNumber.DynamicNumberType.Dislocation_Normal});
 
             // JsonUtility writes only public fields of the Serializable classes, so these field
             // names are the keys the loaders read back.
@@ -130,22 +130,22 @@ namespace EltaTix
             json.datas = new List<DynamicNumberItemJson>();
             // Countdown entries run from 10 down to 1 and share the group CountDown, which is the
             // groupId that selects them in the group popup.
-            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_IMAK.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StayThree,
-                                                        name = "IMAX倒计时", tip = "IMAX倒计时", group = "CountDown", numberType = DynamicNumber.DynamicNumberType.Countdown1S, 
+            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_IMAK.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StopEnd,
+                                                        name = "IMAX倒计时", tip = "IMAX倒计时", group = "CountDown", numberType = DynamicNumber.DynamicNumberType.CountDown_IMAX, 
                                                          data = new DynamicNumber.DynamicNumberData()
-                                                         {type = DynamicNumber.DynamicNumberType.Countdown1S, startValue = "10", endValue = "1", isSound = false, soundPath = @"ThirdPlugins/DynamicNumber/Sound/Countdown.wav", textInfo = info1 } });
-            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_Shock.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StayThree,
-                                                        name = "震撼倒计时", tip = "震撼倒计时", group = "CountDown", numberType = DynamicNumber.DynamicNumberType.Cumulative1S, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Cumulative1S, startValue = "10", endValue = "1", isSound = false, soundPath = @"ThirdPlugins/DynamicNumber/Sound/Countdown.wav", textInfo = info1 } });
-            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_Clock.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StayThree,
-                                                        name = "时钟翻页", tip = "时钟翻页", group = "CountDown", numberType = DynamicNumber.DynamicNumberType.NormalClock ,data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.NormalClock, startValue = "10", endValue = "1", isSound = false, soundPath = @"ThirdPlugins/DynamicNumber/Sound/Countdown.wav", textInfo = info2 }  });
+                                                         {type = DynamicNumber.DynamicNumberType.CountDown_IMAX, startValue = "10", endValue = "1", isSound = false, soundPath = @"ThirdPlugins/DynamicNumber/Sound/Countdown.wav", textInfo = info1 } });
+            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_Shock.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StopEnd,
+                                                        name = "震撼倒计时", tip = "震撼倒计时", group = "CountDown", numberType = DynamicNumber.DynamicNumberType.CountDown_Shock, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.CountDown_Shock, startValue = "10", endValue = "1", isSound = false, soundPath = @"ThirdPlugins/DynamicNumber/Sound/Countdown.wav", textInfo = info1 } });
+            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Countdown_Clock.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StopEnd,
+                                                        name = "时钟翻页", tip = "时钟翻页", group = "CountDown", numberType = DynamicNumber.DynamicNumberType.CountDown_Clock ,data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.CountDown_Clock, startValue = "10", endValue = "1", isSound = false, soundPath = @"ThirdPlugins/DynamicNumber/Sound/Countdown.wav", textInfo = info2 }  });
             // Growth entries count from 1 to 100 over a time of 1.
-            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Growth_Normal.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StayThree,
-                                                        name = "滚动", tip = "滚动", group = "Growth", numberType = DynamicNumber.DynamicNumberType.Normal, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Normal, startValue = "1", endValue = "100", time = 1, textInfo = info1 } });
-            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Growth_Clock.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StayThree,
-                                                        name = "翻页", tip = "翻页", group = "Growth", numberType = DynamicNumber.DynamicNumberType.Clock, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Clock, startValue = "1", endValue = "100", time = 1, textInfo = info2 } });
+            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Growth_Normal.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StopEnd,
+                                                        name = "滚动", tip = "滚动", group = "Growth", numberType = DynamicNumber.DynamicNumberType.Growth_Normal, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Growth_Normal, startValue = "1", endValue = "100", time = 1, textInfo = info1 } });
+            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Growth_Clock.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StopEnd,
+                                                        name = "翻页", tip = "翻页", group = "Growth", numberType = DynamicNumber.DynamicNumberType.Growth_Clock, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Growth_Clock, startValue = "1", endValue = "100", time = 1, textInfo = info2 } });
             // This entry rolls from 0 to 999 over a time of 2.
-            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Dislocation_Normal.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StayThree,
-                                                        name = "无边框", tip = "无边框", group = "Dislocation", numberType = DynamicNumber.DynamicNumberType.Combination, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Combination, startValue = "0", endValue = "999", time = 2f, textInfo = info1 } });
+            json.datas.Add(new DynamicNumberItemJson() { iconPath = @"ThirdPlugins/DynamicNumber/Dislocation_Normal.gif", startPlayType = DynamicNumber.DynamicNumberPlayType.AutoPlay, endPlayDo = DynamicNumber.DynamicNumberPlayOver.StopEnd,
+                                                        name = "无边框", tip = "无边框", group = "Dislocation", numberType = DynamicNumber.DynamicNumberType.Dislocation_Normal, data = new DynamicNumber.DynamicNumberData(){ type = DynamicNumber.DynamicNumberType.Dislocation_Normal, startValue = "0", endValue = "999", time = 2f, textInfo = info1 } });
 
             jsonStr = JsonUtility.ToJson(json);
             path = Path.Combine(Application.streamingAssetsPath, @"ThirdPlugins/DynamicNumber/DynamicNumber.json");

@@ -201,7 +201,7 @@ namespace EltaTix
                 // turning it off leaves the per-page times as they are.
                 ApplyAllTime();
             }
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_NormalVideo_ApplyAll_ValueChanged, new Dictionary<string, string>
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_NormalVideo_Time_ApplyAll, new Dictionary<string, string>
             {
                 {"ison", ison.ToString()}
             });

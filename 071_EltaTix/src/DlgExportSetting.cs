@@ -55,21 +55,21 @@ namespace EltaTix
             // Only the normal movie opens a follow-up dialog here; the other two kinds rely on
             // whoever handles OnClickExit.
             UIManager.Instance.Open<DlgExportMovie>();
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.ClickVideoRecordButton,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_NormalVideo,
                 new Dictionary<string, string> { { "Enter", this.EnterName } });
             CloseAndNotifyEvent();
         }
 
         private void ExportInteractionsMovie()
         {
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.ClickInteractionVideoRecordButton,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_InteractionsMovie,
                 new Dictionary<string, string> { { "Enter", this.EnterName } });
             CloseAndNotifyEvent();
         }
 
         public void ExportThreeDInteractionsFile()
         {
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.Click3DInteractionVideoButton,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ThreeDInteractionsFile,
                 new Dictionary<string, string> { { "Enter", this.EnterName } });
 
             CloseAndNotifyEvent();

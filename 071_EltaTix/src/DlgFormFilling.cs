@@ -142,7 +142,7 @@ namespace EltaTix
         /// Gradient预览
         /// </summary>
         /// <param name="value"></param>
-        private void OnPreviewGradient(GradientColor value)
+        private void OnPreviewGradient(PriviZo.Form.GradientColor value)
         {
             onPreview?.Invoke(new FillingData() { fillType = FillingType.Gradient, gradient = value });
         }
@@ -150,7 +150,7 @@ namespace EltaTix
         /// Gradient取消预览
         /// </summary>
         /// <param name="value"></param>
-        private void OnCancelPreviewGradient(GradientColor value)
+        private void OnCancelPreviewGradient(PriviZo.Form.GradientColor value)
         {
             onCancelPreview?.Invoke(new FillingData() { fillType = FillingType.Gradient, gradient = value });
         }
@@ -158,7 +158,7 @@ namespace EltaTix
         /// Gradient选中
         /// </summary>
         /// <param name="value"></param>
-        private void OnSelectGradient(GradientColor value)
+        private void OnSelectGradient(PriviZo.Form.GradientColor value)
         {
             CloseSelf();
             onSelect?.Invoke(new FillingData() { fillType = FillingType.Gradient, gradient = value });
@@ -212,7 +212,7 @@ namespace EltaTix
         {
             public FillingType fillType;
             public Color32 color;
-            public GradientColor gradient;
+            public PriviZo.Form.GradientColor gradient;
             public FillingTexture texture;
             public float alpha;
         }

@@ -64,7 +64,7 @@ namespace EltaTix
                               "/../CefTools/formula/index.html";
                 _webComponent.OpenUrl(path,
                     (int) _webContentTr.rect.width,
-                    (int) _webContentTr.rect.height,UrlType.Local);
+                    (int) _webContentTr.rect.height,UrlType.Custom);
                 LogHelper.Log("## InitWeb: "+path, LogHelper.LogType.Info);
             }
 

@@ -131,7 +131,7 @@ namespace EltaTix
                 dlg.SetCurrForeground();
             }
 
-            var eventType = _curStyle == 0 ? StatisticEventType.Foreground_Btn1_Clear_Curr : StatisticEventType.Foreground_Btn2_Clear_Curr;
+            var eventType = _curStyle == 0 ? StatisticEventType.Foreground_ClearForeground : StatisticEventType.DlgForeground_ClearCurrentForegound;
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(eventType));
         }
 
@@ -159,7 +159,7 @@ namespace EltaTix
 
             // The statistic is sent when the confirmation is shown, not when the clear is
             // confirmed, so it counts cancelled requests too.
-            var eventType = _curStyle == 0 ? StatisticEventType.Foreground_Btn1_Clear_All : StatisticEventType.Foreground_Btn2_Clear_All;
+            var eventType = _curStyle == 0 ? StatisticEventType.Foreground_ClearAllForeground : StatisticEventType.DlgForeground_ClearAllForegound;
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(eventType));
 
         }

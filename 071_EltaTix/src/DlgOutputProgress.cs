@@ -142,7 +142,7 @@ namespace EltaTix
                 _onCancel();
             }
 
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.OutputProgressDialog_Click_Cancel,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ExportProgress_Cancel,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
         }
 

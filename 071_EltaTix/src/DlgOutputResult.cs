@@ -29,7 +29,7 @@ namespace EltaTix
             Button btnClose = contain.Find("BtnClose").GetComponent<Button>();
             btnClose.onClick.AddListener(() =>
             {
-                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.OutputResultDialog_Click_Close,
+                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ExportResult_Close,
                 new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                 CloseSelf();
             });
@@ -44,7 +44,7 @@ namespace EltaTix
             Button btnQuit = _failNode.Find("BtnQuit").GetComponent<Button>();
             btnQuit.onClick.AddListener(()=> 
             {
-                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.OutputResultDialog_Click_Quit,
+                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ExportResult_Exit,
                 new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                 CloseSelf();
             });            
@@ -88,7 +88,7 @@ namespace EltaTix
                 DlgToast.ShowToast(SylaTec.MultiLanguageDef.VideoRecord_DlgOutputResult_Toast_Tips);
             }
 
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.OutputResultDialog_Click_OpenFolder,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ExportResult_Explorer,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
         }
 
@@ -106,7 +106,7 @@ namespace EltaTix
                 DlgToast.ShowToast(SylaTec.MultiLanguageDef.VideoRecord_DlgOutputResult_Toast_Tips);
             }
 
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.OutputResultDialog_Click_OpenFile,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ExportResult_PlayVideo,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
         }
 
@@ -121,7 +121,7 @@ namespace EltaTix
                 _onReOutput();
             }
 
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.OutputResultDialog_Click_Reoutput,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_ExportResult_ReExport,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
         }
 

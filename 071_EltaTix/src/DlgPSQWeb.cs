@@ -238,7 +238,7 @@ namespace EltaTix
                 LogHelper.Log("## InitWeb: " + url, LogHelper.LogType.Info);
                 // The browser size is taken from the content rect at open time, truncated to whole
                 // pixels; later resizes do not reach this call.
-                _webComponent.OpenUrl(url, (int) (_webContentTr.rect.width), (int) (_webContentTr.rect.height), CEF.UrlType.Application_Default);
+                _webComponent.OpenUrl(url, (int) (_webContentTr.rect.width), (int) (_webContentTr.rect.height), CEF.UrlType.Custom);
             }
         }
 

@@ -199,7 +199,7 @@ namespace EltaTix
                             PageAnimationManager.Instance.SetCurrentPageAnimation(null);
                         }
                         // 退出效果页要进行页面动效
-                        AIManager.Instance.PerformAction(AIAssistantComponent.AITalkingDataType.None);
+                        AIManager.Instance.PerformAction(AIAssistantComponent.AITalkingDataType.Talk);
                     }
                 }
             }

@@ -120,15 +120,15 @@ namespace EltaTix
                 switch (index)
                 {
                     case 0:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_ResolutionRatio_Perfect,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Resolution_Big,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                     case 1:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_ResolutionRatio_Standard,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Resolution_Middle,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                     case 2:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_ResolutionRatio_Smooth,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Resolution_Small,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                 }
@@ -143,15 +143,15 @@ namespace EltaTix
                 switch (index)
                 {
                     case 0:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_Kbps_Perfect,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Kbps_High,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                     case 1:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_Kbps_Standard,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Kbps_Middle,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                     case 2:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_Kbps_Smooth,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Kbps_Low,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                 }
@@ -166,15 +166,15 @@ namespace EltaTix
                 switch (index)
                 {
                     case 0:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_Fps_Perfect,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Fps_High,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                     case 1:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_Fps_Standard,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Fps_Middle,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                     case 2:
-                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Selected_Fps_Smooth,
+                        StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Quality_Fps_Low,
                             new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
                         break;
                 }
@@ -206,7 +206,7 @@ namespace EltaTix
             {
                 SetQualityPlan(VideoRecorderQualityType.Clearly);
 
-                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Select_TypeClearly,
+                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Plan_Clearly,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
             }
         }
@@ -217,7 +217,7 @@ namespace EltaTix
             {
                 SetQualityPlan(VideoRecorderQualityType.Fluency);
 
-                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Select_TypeFluency,
+                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Plan_Fluency,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
             }
         }
@@ -228,7 +228,7 @@ namespace EltaTix
             {
                 SetQualityPlan(VideoRecorderQualityType.HighQuality);
 
-                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Select_TypeHighQuality,
+                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Plan_HighQuality,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
             }
         }
@@ -239,7 +239,7 @@ namespace EltaTix
             {
                 SetQualityPlan(VideoRecorderQualityType.UserDefined);
 
-                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Select_TypeUserDefined,
+                StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Plan_UserDefine,
                     new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
             }
         }
@@ -310,7 +310,7 @@ namespace EltaTix
                 }
             }
 
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Click_Back,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Back,
                 new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
             CloseSelf();
         }
@@ -320,7 +320,7 @@ namespace EltaTix
             // Reset restores the UI to Clearly but stores nothing until Return is pressed.
             SetQualityPlan(VideoRecorderQualityType.Clearly);
 
-            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.QualitySetting_Click_ResetRecovery,
+            StatisticEventImpl.Instance.SendStatisticMap(StatisticEventType.VideoRecord_QualitySetting_Restore,
                 new Dictionary<string, string>() { { "Enter", PreDialog?.Name } });
         }
 

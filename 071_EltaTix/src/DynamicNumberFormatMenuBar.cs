@@ -258,7 +258,7 @@ namespace EltaTix
 
             if (dlg != null)
             {
-                DynamicNumberType type = DynamicNumberType.None;
+                DynamicNumberType type = DynamicNumberType.Unknow;
                 //为了在二维码弹板中显示当前数字样式的类型，进行此项处理
                 var selectedDynamicNumbers = DynamicNumberUtility.GetEditDynamicNumber();
                 if (selectedDynamicNumbers != null)
@@ -279,7 +279,7 @@ namespace EltaTix
                             //如果数字样式类型不相等
                             if (type != selectedDynamicNumbers[i].ItemData.numberData.type)
                             {
-                                type = DynamicNumberType.None;//置空
+                                type = DynamicNumberType.Unknow;//置空
                                 break;
                             }
                         }
@@ -401,16 +401,16 @@ namespace EltaTix
             switch (type)
             {
                 // None and any unlisted type map to Unkow.
-                case DynamicNumberType.None:
+                case DynamicNumberType.Unknow:
                     break;
-                case DynamicNumberType.NumberFontCamera:
-                case DynamicNumberType.NumberFontLeft:
-                case DynamicNumberType.NumberFontLeftTop:
+                case DynamicNumberType.CountDown_IMAX:
+                case DynamicNumberType.CountDown_Shock:
+                case DynamicNumberType.CountDown_Clock:
                     return DynamicNumberKind.Countdown;
-                case DynamicNumberType.NumberFontProcessBarBar1:
-                case DynamicNumberType.NumberFontProcessBarBar2:
+                case DynamicNumberType.Growth_Normal:
+                case DynamicNumberType.Growth_Clock:
                     return DynamicNumberKind.Growth;
-                case DynamicNumberType.NumberFontScrollNumber:
+                case DynamicNumberType.Dislocation_Normal:
                     return DynamicNumberKind.Dislocation;
             }
             return DynamicNumberKind.Unkow;

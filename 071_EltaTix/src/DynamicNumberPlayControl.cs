@@ -80,7 +80,7 @@ namespace EltaTix
                 var itemDN = ItemNumber;
                 // A running animation is not restarted, and only items set to start on interaction
                 // react to clicks.
-                if (itemDN != null && itemDN.AniState != AnimationState.Play && itemDN.ItemData.startPlayType == DynamicNumberPlayType.useInteraction)
+                if (itemDN != null && itemDN.AniState != AnimationState.Play && itemDN.ItemData.startPlayType == DynamicNumberPlayType.ClickPlay)
                 {
                     // Every Play is paired with one subscription, which OnPlayOver or
                     // StopPlayAnimation removes, so the handler never stacks up.
@@ -225,7 +225,7 @@ namespace EltaTix
             var itemDN = ItemNumber;
             // Only items set to start with the slide show auto-play; interaction items wait for a
             // click.
-            if (itemDN != null && itemDN.ItemData.startPlayType == DynamicNumberPlayType.usePPTPlay)
+            if (itemDN != null && itemDN.ItemData.startPlayType == DynamicNumberPlayType.AutoPlay)
             {
                 itemDN.onPlayOver += OnPlayOver;
                 itemDN.Play();

@@ -9,11 +9,11 @@ namespace EltaTix
     /// Gradient section, built from GradientFillingConfig. A null config leaves no items but still
     /// reserves one row of height.
     /// </summary>
-    internal class FormGradientFillingGroup : FormFillingGroup<GradientColor>
+    internal class FormGradientFillingGroup : FormFillingGroup<PriviZo.Form.GradientColor>
     {
         private RectTransform _root;
 
-        private List<GradientColor> _configs = null;
+        private List<PriviZo.Form.GradientColor> _configs = null;
         private List<FormGradientFillingItem> _items = new List<FormGradientFillingItem>();
 
         public RectTransform Root { get { return _root; } }
@@ -21,7 +21,7 @@ namespace EltaTix
         public override void Init(RectTransform root)
         {
             _root = root;
-            _configs = ReadConfig<List<GradientColor>>("GradientFillingConfig");
+            _configs = ReadConfig<List<PriviZo.Form.GradientColor>>("GradientFillingConfig");
             CreateItems();
         }
 
@@ -80,7 +80,7 @@ namespace EltaTix
         /// <summary>
         /// Every item gets the value and marks itself only if its gradient matches.
         /// </summary>
-        public override void Highlight(GradientColor data)
+        public override void Highlight(PriviZo.Form.GradientColor data)
         {
             _items.ForEach(x => x.Highlight(data));
         }

@@ -7,7 +7,7 @@ namespace EltaTix
     /// <summary>
     /// Swatch for one preset gradient, drawn as a generated 40 by 40 texture in a RawImage.
     /// </summary>
-    internal class FormGradientFillingItem : FormFillingItemBase<GradientColor>
+    internal class FormGradientFillingItem : FormFillingItemBase<PriviZo.Form.GradientColor>
     {
         private Sprite _temHighlightedSprite = null;
         private RawImage _imgIcon;
@@ -23,7 +23,7 @@ namespace EltaTix
         /// 设置数据
         /// </summary>
         /// <param name="data"></param>
-        public override void SetData(GradientColor data)
+        public override void SetData(PriviZo.Form.GradientColor data)
         {
             base.SetData(data);
             // A new texture is generated for each item whenever its data is set.
@@ -34,7 +34,7 @@ namespace EltaTix
         /// 标记当前颜色
         /// </summary>
         /// <param name="data"></param>
-        public override void Highlight(GradientColor data)
+        public override void Highlight(PriviZo.Form.GradientColor data)
         {
             base.Highlight(data);
 
@@ -65,7 +65,7 @@ namespace EltaTix
 
         }
 
-        private bool EqualGradientColor(GradientColor compare1, GradientColor compare2)
+        private bool EqualGradientColor(PriviZo.Form.GradientColor compare1, PriviZo.Form.GradientColor compare2)
         {
             bool res = false;
             // Gradients match only with the same angle and stop count, and with equal colour and

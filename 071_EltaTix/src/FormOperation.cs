@@ -864,11 +864,11 @@ namespace EltaTix
             }
         }
 
-        public void SetFormCellGradient(GradientColor gradient)
+        public void SetFormCellGradient(PriviZo.Form.GradientColor gradient)
         {
             // A clone is made once per call, so the caller's gradient is not held by the cells.
             // Every cell in this call shares that one clone.
-            gradient = gradient.Clone() as GradientColor;
+            gradient = gradient.Clone() as PriviZo.Form.GradientColor;
             var forms = GetSelectForms();
             if (forms.Count > 1)
             {
@@ -924,7 +924,7 @@ namespace EltaTix
             }
         }
 
-        private void SetMultiFormGradient(List<ItemFormComp> list, GradientColor gradient)
+        private void SetMultiFormGradient(List<ItemFormComp> list, PriviZo.Form.GradientColor gradient)
         {
             foreach (var item in list)
             {

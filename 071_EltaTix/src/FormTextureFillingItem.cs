@@ -136,7 +136,7 @@ namespace EltaTix
         /// </summary>
         /// <param name="compare1">第一个渐变色数据</param>
         /// <param name="compare2">第二个渐变色数据</param>
-        bool EqualGradientColor(GradientColor compare1, GradientColor compare2)
+        bool EqualGradientColor(PriviZo.Form.GradientColor compare1, PriviZo.Form.GradientColor compare2)
         {
             bool result = false;
             // Different angle or stop count means not equal; two gradients with no stops and the

@@ -83,7 +83,7 @@ namespace EltaTix
         {
             CommandQueueManager.Instance.CreateWork(new CommandBody()
             {
-                Type = CommandType.InnerCall,
+                Type = CommandType.Custom,
                 CustomType = "UnRegisterShortcutOperation"
             });
         }
@@ -92,7 +92,7 @@ namespace EltaTix
         {
             CommandQueueManager.Instance.CreateWork(new CommandBody()
             {
-                Type = CommandType.InnerCall,
+                Type = CommandType.Custom,
                 CustomType = "RegisterShortcutOperation"
             });
         }

@@ -851,7 +851,7 @@ namespace EltaTix
                 // No offset, unlike the table and text dropdowns. The dialog is positioned exactly
                 // at the button's bottom edge, measured from the top of the screen.
                 screenPoint.y -= (Screen.height);
-                dlg.SetData(screenPoint, DynamicNumberType.Number, OnSelectDynamicNumber);
+                dlg.SetData(screenPoint, DynamicNumberType.Unknow, OnSelectDynamicNumber);
             }
         }
 

@@ -1871,7 +1871,7 @@ namespace EltaTix
                     {
                         ItemAudio.AudioPlayBackState playState = audio.GetPlayState();
                         //正在播放可暂停
-                        if (playState == ItemAudio.AudioPlayBackState.Play)
+                        if (playState == ItemAudio.AudioPlayBackState.playing)
                         {
                             audio.Pause();
                             // Added without a duplicate check; a second minimise before restore

@@ -647,7 +647,7 @@ namespace EltaTix
                         ret = true;
                         ItemAudio itemAudio = selectMedias[0] as ItemAudio;
                         LogHelper.Log("OnMediaAreaClick itemState:" + itemAudio.GetPlayState());
-                        if (itemAudio.GetPlayState() == ItemAudio.AudioPlayBackState.PLAYING)
+                        if (itemAudio.GetPlayState() == ItemAudio.AudioPlayBackState.playing)
                         {
                             itemAudio.Pause();
                         }

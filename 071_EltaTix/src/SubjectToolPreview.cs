@@ -73,7 +73,7 @@ namespace EltaTix
                 }
                 else
                 {
-                    cefPlayer.OpenUrl(_entity.SubjectToolLocalPath, (int)cefSize.x, (int)cefSize.y, UrlType.LOCALURL);
+                    cefPlayer.OpenUrl(_entity.SubjectToolLocalPath, (int)cefSize.x, (int)cefSize.y, UrlType.Custom);
                 }
             }
         }
@@ -81,7 +81,7 @@ namespace EltaTix
         private void OnLoadResEnd(ResourceEntity entity)
         {
             // Reads the path from the stored entity, which the load is expected to have filled in.
-            cefPlayer.OpenUrl(_entity.SubjectToolLocalPath, (int)cefSize.x, (int)cefSize.y, UrlType.LOCALURL);
+            cefPlayer.OpenUrl(_entity.SubjectToolLocalPath, (int)cefSize.x, (int)cefSize.y, UrlType.Custom);
         }
 
         protected override void OnInsertBtn()

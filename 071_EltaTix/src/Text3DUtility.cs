@@ -89,7 +89,7 @@ namespace EltaTix
                     }
                     else if (richTagInfos[i].tagType == RichTextTagType.GradientColor)
                     {
-                        filling.gradientColor = JsonUtility.FromJson<GradientColor>(richTagInfos[i].tagValue);
+                        filling.gradientColor = JsonUtility.FromJson<PriviZo.FlyingText3D.GradientColor>(richTagInfos[i].tagValue);
                         getGradientColor = true;
                     }
                     else if (richTagInfos[i].tagType == RichTextTagType.Texture)
@@ -118,7 +118,7 @@ namespace EltaTix
                     }
                     else if (richTagInfos[i].tagType == RichTextTagType.EdgeGradientColor)
                     {
-                        filling.gradientColor = JsonUtility.FromJson<GradientColor>(richTagInfos[i].tagValue);
+                        filling.gradientColor = JsonUtility.FromJson<PriviZo.FlyingText3D.GradientColor>(richTagInfos[i].tagValue);
                         getGradientColor = true;
                     }
                     else if (richTagInfos[i].tagType == RichTextTagType.EdgeTexture)

@@ -370,19 +370,19 @@ namespace EltaTix
             SetDropDown(info.chartType);
             switch (info.chartType)
             {
-                case ChartType.HISTOGRAM:
+                case ChartType.Histogram:
                     // The starting size is the larger of the default and the stored size. For
                     // example, 12 stored rows give 12, and 3 stored rows give the default 10.
                     int initHistogramRow = _inititalHistogramRow > info.table.rowCount ? _inititalHistogramRow : info.table.rowCount;
                     int initHistogramColumn = _inititalHistogramColumn > info.table.columnCount ? _inititalHistogramColumn : info.table.columnCount;
                      CreateTable(LimitHistogramRow, LimitHistogramColumn, initHistogramRow, initHistogramColumn);
                     break;
-                case ChartType.LINE:
+                case ChartType.Line:
                     int initLineRow = _inititalLineRow > info.table.rowCount ? _inititalLineRow : info.table.rowCount;
                     int initLineColumn = _inititalLineColumn > info.table.columnCount ? _inititalLineColumn : info.table.columnCount;
                     CreateTable(LimitLineRow, LimitLineColumn, initLineRow, initLineColumn);
                     break;
-                case ChartType.PIE:
+                case ChartType.Pie:
                     int initPieRow = _inititalPieRow > info.table.rowCount ? _inititalPieRow : info.table.rowCount;
                     int initPieColumn = _inititalPieColumn > info.table.columnCount ? _inititalPieColumn: info.table.columnCount;
                     CreateTable(LimitPieRow, LimitPieColumn, initPieRow, initPieColumn);
@@ -518,7 +518,7 @@ namespace EltaTix
             // Pie charts take one material per data row after the label row; other charts take one
             // per data column after the label column. For example, a pie with 5 data rows needs 4
             // materials.
-            if (chartInfo.chartType == ChartType.PIE)
+            if (chartInfo.chartType == ChartType.Pie)
             {
                 next = _dataRowCount - 1;
             }
@@ -1011,12 +1011,12 @@ namespace EltaTix
         {
             switch (type)
             {
-                case ChartType.HISTOGRAM:
-                case ChartType.LINE:
+                case ChartType.Histogram:
+                case ChartType.Line:
                     _addTypeDropdown.gameObject.SetActive(true);
                     _rowObj?.gameObject.SetActive(false);
                     break;
-                case ChartType.PIE:
+                case ChartType.Pie:
                     // Pie charts hide the dropdown and force it to rows. A change of value also
                     // refreshes the Add button through onValueChanged.
                     _addTypeDropdown.value = 0;

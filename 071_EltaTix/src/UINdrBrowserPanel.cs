@@ -178,7 +178,7 @@ public class UINdrBrowserPanel : MonoBehaviour
     private void OnBtnFlashClick()
     {
         string szUrl = ndrTools + "/Ndr/test.swf";
-        webComponent.OpenUrl(szUrl, browser_width, browser_height, CEF.UrlType.swf);
+        webComponent.OpenUrl(szUrl, browser_width, browser_height, CEF.UrlType.Swf);
     }
 
     private void OnBtnExecriseClick()
@@ -187,7 +187,7 @@ public class UINdrBrowserPanel : MonoBehaviour
         // Media type 74 maps to CoursePlay, so this opens the player page with the exercise's
         // main.xml.
         string playUrl = NdrUtil.Url(szExecrise, 74);
-        webComponent.OpenUrl(playUrl, browser_width, browser_height, CEF.UrlType.ndr);
+        webComponent.OpenUrl(playUrl, browser_width, browser_height, CEF.UrlType.Custom);
     }
 
     private void OnBtnSubjectToolClick()
@@ -195,7 +195,7 @@ public class UINdrBrowserPanel : MonoBehaviour
         string szExecrise = ndrTools + "/Ndr/SubTool/75525b06-a637-4418-a660-de1c9bcfc1f1.pkg";
         // Media type 72 also maps to CoursePlay.
         string playUrl = NdrUtil.Url(szExecrise, 72);
-        webComponent.OpenUrl(playUrl, browser_width, browser_height, CEF.UrlType.ndr);
+        webComponent.OpenUrl(playUrl, browser_width, browser_height, CEF.UrlType.Custom);
     }
 
     private void OnBtnWordCardClick()
@@ -236,7 +236,7 @@ public class UINdrBrowserPanel : MonoBehaviour
     {
         url = inputField.text;
         // Opens a fresh browser at the current size for the typed URL.
-        webComponent.OpenUrl(url, browser_width, browser_height, CEF.UrlType.go);
+        webComponent.OpenUrl(url, browser_width, browser_height, CEF.UrlType.Custom);
     }
 
     private void OnBtnGoForwardClick()

@@ -160,7 +160,7 @@ namespace EltaTix
             if (mediaPlayer)
             {
                 mediaPlayer.Stop();
-                UpdateState(MediaPlayStates.Stop);
+                UpdateState(MediaPlayStates.mpsNone);
             }
         }
 
@@ -169,7 +169,7 @@ namespace EltaTix
             if (mediaPlayer)
             {
                 mediaPlayer.Play();
-                UpdateState(MediaPlayStates.Playing);
+                UpdateState(MediaPlayStates.mpsPlay);
             }
         }
 
@@ -178,7 +178,7 @@ namespace EltaTix
             if (mediaPlayer)
             {
                 mediaPlayer.Pause();
-                UpdateState(MediaPlayStates.Pause);
+                UpdateState(MediaPlayStates.mpsPause);
             }
         }
 
@@ -187,7 +187,7 @@ namespace EltaTix
             if (mediaPlayer)
             {
                 mediaPlayer.Stop();
-                UpdateState(MediaPlayStates.Stop);
+                UpdateState(MediaPlayStates.mpsNone);
             }
         }
 
@@ -284,11 +284,11 @@ namespace EltaTix
             if (mediaPlayer == null)
                 return;
             //恢复视频播放状态
-            if (mediaPlayer.CurrentStates == MediaPlayStates.Pause)
+            if (mediaPlayer.CurrentStates == MediaPlayStates.mpsPause)
             {
                 OnPlayBtn();
             }
-            if (mediaPlayer.CurrentStates == MediaPlayStates.Stop)
+            if (mediaPlayer.CurrentStates == MediaPlayStates.mpsNone)
             {
                 //有可能视频放完了
                 progressSlider.value = 0;
@@ -326,7 +326,7 @@ namespace EltaTix
                     stopBtn.interactable = false;
                     progressSlider.interactable = false;
                     break;
-                case MediaPlayStates.Playing:
+                case MediaPlayStates.mpsPlay:
                     playBtn.gameObject.SetActive(false);
                     pauseBtn.gameObject.SetActive(true);
                     pasueMask.gameObject.SetActive(false);
@@ -334,7 +334,7 @@ namespace EltaTix
                     stopBtn.interactable = true;
                     progressSlider.interactable = true;
                     break;
-                case MediaPlayStates.Pause:
+                case MediaPlayStates.mpsPause:
                     playBtn.gameObject.SetActive(true);
                     pauseBtn.gameObject.SetActive(false);
                     pasueMask.gameObject.SetActive(true);
@@ -342,7 +342,7 @@ namespace EltaTix
                     stopBtn.interactable = true;
                     progressSlider.interactable = true;
                     break;
-                case MediaPlayStates.Stop:
+                case MediaPlayStates.mpsNone:
                     playBtn.gameObject.SetActive(true);
                     pauseBtn.gameObject.SetActive(false);
                     pasueMask.gameObject.SetActive(true);
@@ -366,7 +366,7 @@ namespace EltaTix
                 // this.
                 mediaPlayer.Play();   //强制播放状态。配合暂停   
                 videoImage.rectTransform.sizeDelta = RCUtil.ContentSizeContain(new Vector2(mediaPlayer.Width, mediaPlayer.Height), contentSize);
-                UpdateState(MediaPlayStates.Playing);
+                UpdateState(MediaPlayStates.mpsPlay);
 
                 // From here on SetTex is ignored, so a late cover load cannot cover the video.
                 isVideoLoad = true;

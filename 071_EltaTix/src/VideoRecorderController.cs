@@ -282,7 +282,7 @@ namespace EltaTix
             #region 注销快捷键
             var commandBody = new SylaTec.CommandBody()
             {
-                Type = SylaTec.CommandType.Shortcut,
+                Type = SylaTec.CommandType.Custom,
                 CustomType = "UnRegisterShortcutOperation",
             };
             SylaTec.CommandQueueManager.Instance.CreateWork(commandBody);
@@ -345,7 +345,7 @@ namespace EltaTix
             #region 恢复快捷键
             var commandBody = new SylaTec.CommandBody()
             {
-                Type = SylaTec.CommandType.Shortcut,
+                Type = SylaTec.CommandType.Custom,
                 CustomType = "RegisterShortcutOperation",
             };
             SylaTec.CommandQueueManager.Instance.CreateWork(commandBody);

@@ -34,7 +34,7 @@ namespace EltaTix
         {
             Debug.LogFormat("OpenUrl:{0}", url);
             // The size is cut to whole pixels, so 799.9 × 600.5 becomes 799 × 600.
-            _webComp.OpenUrl(url, (int)width, (int)height, UrlType.Web);
+            _webComp.OpenUrl(url, (int)width, (int)height, UrlType.Custom);
         }
 
         private void ResponseMessage(UrlResponse message)

@@ -66,6 +66,9 @@ namespace SylaTec
         ND,
         ND2,
         ND3,
+        // The editor's (071) recovery and native builds.
+        Release3_Recovery,
+        Native,
     }
 
     public enum LanguageType
@@ -82,6 +85,8 @@ namespace SylaTec
     {
         SIMPLEPLAYER,        // 简单播放模式
         NORMALPLAY,          // 普通播放
+        // The editor's other start modes (071), none of which this build starts in.
+        Auto, Current, Guide, Preview, Student, Web, Bob, PlayForEditor, Mobile, LessonOffice,
     }
 
 

@@ -6,6 +6,7 @@ namespace QUASABEX.MediaPlayer {
     public enum MediaPlayStates {
         mpsNone,
         mpsPlay,
-        mpsPause
+        mpsPause,
+        Unkown // not yet known: the editor's preview before its movie reports ready
     }
 }
