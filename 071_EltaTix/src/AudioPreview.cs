@@ -132,7 +132,7 @@ namespace EltaTix
             }
             // SeekTimeMs is in milliseconds, so 12500 becomes 12.5 seconds before formatting.
             time = time /1000;
-            string res = Helper.GetTimeString(time, false);
+            string res = PriviZo.MediaComponent.Helper.GetTimeString(time, false);
             return res;
         }
 
@@ -146,7 +146,7 @@ namespace EltaTix
             // Duration is divided by 1000 like the seek time; if no media info exists the result
             // is zero.
             time = time / 1000;
-            string res = Helper.GetTimeString(time, false);
+            string res = PriviZo.MediaComponent.Helper.GetTimeString(time, false);
             return res;
         }
     }

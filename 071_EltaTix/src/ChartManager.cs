@@ -298,7 +298,7 @@ namespace EltaTix {
                     //纯色
                     if (color.colorType == 0)
                     {
-                        _solidColors.Add(color.colorData.ParseHexstringToColor());
+                        _solidColors.Add(MathfHelper.ParseHexstringToColor(color.colorData));
                     }
                     else if (color.colorType == 1)
                     {
@@ -308,8 +308,8 @@ namespace EltaTix {
                         if (parts.Length == 3)
                         {
                             GradientColor gColor = default(GradientColor);
-                            gColor.color1 = parts[1].ParseHexstringToColor();
-                            gColor.color2 = parts[2].ParseHexstringToColor();
+                            gColor.color1 = MathfHelper.ParseHexstringToColor(parts[1]);
+                            gColor.color2 = MathfHelper.ParseHexstringToColor(parts[2]);
                             _gradientColors.Add(gColor);
                         }
                     }

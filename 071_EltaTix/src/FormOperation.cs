@@ -6,6 +6,7 @@ using PriviZo.Form.Drag;
 using PriviZo.UndoRedo;
 using SylaTec;
 using System.Collections.Generic;
+using MathfHelper = BasicOperation.MathfHelper;
 
 namespace EltaTix
 {

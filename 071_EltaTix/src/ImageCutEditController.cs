@@ -2567,7 +2567,7 @@ namespace EltaTix
             Vector3 itemPos = objTras.position;
             Transform cmeraTrans = SylaTec.CameraManager.MainCamera.transform;
             float result = limitSize;
-            if (SylaTec.MathfHelper.CalPlaneLineIntersectPoint(cmeraTrans.forward, cmeraTrans.position, cmeraTrans.forward, itemPos, ref vex))
+            if (BasicOperation.MathfHelper.CalPlaneLineIntersectPoint(cmeraTrans.forward, cmeraTrans.position, cmeraTrans.forward, itemPos, out vex))
             {
                 float areaDistance = Vector3.Distance(vex, itemPos);
                 Vector3[] fourCornersArray = SylaTec.Tools.GetCorners(cmeraTrans, SylaTec.CameraManager.MainCamera.fieldOfView,

@@ -17,6 +17,7 @@ using PriviZo.PPTSceneModule;
 using UnityEngine;
 using UnityEngine.UI;
 using ImageLoader = PriviZo.MediaComponent.ImageLoader;
+using MathfHelper = BasicOperation.MathfHelper;
 namespace EltaTix
 {
    

@@ -101,7 +101,7 @@ namespace EltaTix
         {
             // Rectangle is only a fallback value; no icon is marked unless exactly one selected
             // item is an ItemShape2D.
-            ShapeBasicType basicType = ShapeBasicType.Rectangle;
+            ShapeBasicType basicType = ShapeBasicType.rectangle;
             ItemShape2D itemShape = GetCurrentItemShape();
             if (itemShape != null)
             {

@@ -163,7 +163,7 @@ namespace EltaTix
                 // Double forward slashes are turned into a backslash before the path reaches the
                 // Windows icon lookup; the same conversion is used before opening files below.
                 filePath = filePath.Replace("//", "\\");
-                Icon icon = IconFileHelper.GetFileIcon(filePath, true);
+                Icon icon = PriviZo.ExtendFileData.FileIconHelper.Instance.GetFileIcon(filePath, true);
                 if (icon != null)
                 {
                     // The icon is disposed right after conversion, and the bitmap is disposed

@@ -352,7 +352,7 @@ namespace EltaTix
         {
             bool isLine = 
                    group == ShapeTypeGroup.Line 
-                || type == ShapeBasicType.Line 
+                || type == ShapeBasicType.line 
                 || type == ShapeBasicType.CurveLine 
                 || type == ShapeBasicType.BrokenLine 
                 || type == ShapeBasicType.Bend 
@@ -506,7 +506,7 @@ namespace EltaTix
         /// </summary>
         private void OpenShapePanel()
         {
-            ShapeBasicType curShapeType = ShapeBasicType.Square;
+            ShapeBasicType curShapeType = ShapeBasicType.rectangle;
             ItemShape2D shape = GetCurrentItemShape();
             if (shape != null)
             {

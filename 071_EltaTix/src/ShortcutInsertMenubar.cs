@@ -469,7 +469,7 @@ namespace EltaTix
 
         DlgBase OnBtnInsertShapeClick()
         {
-            DlgGeometryView dlgShape = DlgGeometryView.OpenShapeViewPanel((btnInsertShape.transform as RectTransform), true, ShapeBasicType.Rectangle, OnShapeStateChange);
+            DlgGeometryView dlgShape = DlgGeometryView.OpenShapeViewPanel((btnInsertShape.transform as RectTransform), true, ShapeBasicType.rectangle, OnShapeStateChange);
             dlgShape.OnButtonClickEvent += HideInsertMorePanel;
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.StartMenu_ShapeClick]);
 
