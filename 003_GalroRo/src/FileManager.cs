@@ -24,6 +24,13 @@ namespace GalroRo
         private static FileManager instance = null;
 
         private static object locker = new object();
+
+        /// <summary>
+        /// The media instances (a document's PDFInstance...) by media instance id, which a
+        /// hyperlink to a document page names (AppManager's cursor handler).
+        /// </summary>
+        public Dictionary<string, object> CachedMediaInstances { get; } = new Dictionary<string, object>();
+
         public static FileManager Instance
         {
             get

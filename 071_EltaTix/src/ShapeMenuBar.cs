@@ -575,7 +575,7 @@ namespace EltaTix
                         Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
                         cloneProperty.FillProperty.FillData.FillType = FillType.None;
                         //设置属性到形状
-                        shape.OnUpdateProperty(cloneProperty);
+                        shape.OnUpdateProperty(cloneProperty, -1);
 
                         OnEndChangeShape(shape, undoRedo);
                     }
@@ -590,7 +590,7 @@ namespace EltaTix
                     // Only the colour is set; the fill opacity from the shape is kept.
                     cloneProperty.FillProperty.FillData.SvgColor = new SVGColor(_defaultFillColor);
                     //设置属性到形状
-                    shape.OnUpdateProperty(cloneProperty);
+                    shape.OnUpdateProperty(cloneProperty, -1);
 
                     OnEndChangeShape(shape, undoRedo);
                 }               
@@ -766,7 +766,7 @@ namespace EltaTix
                 cloneProperty.FillProperty.FillData.FillType = FillType.None;
 
                 //设置属性到形状
-                shape.OnUpdateProperty(cloneProperty);
+                shape.OnUpdateProperty(cloneProperty, -1);
 
                 OnEndChangeShape(shape, undoRedo);
                 RrefreshImageColor(_fillColorImg, _defaultFillColor, _defaultNullFillColor);
@@ -830,7 +830,7 @@ namespace EltaTix
                         Shape2DProperty cloneProperty = shape.CurrentType.Property.Clone();
                         cloneProperty.LineStyleProperty.LineData.PropertyLineType = PropertyLineType.NoLine;
                         //设置属性到形状
-                        shape.OnUpdateProperty(cloneProperty);
+                        shape.OnUpdateProperty(cloneProperty, -1);
 
                         OnEndChangeShape(shape, undoRedo);
                     }
@@ -844,7 +844,7 @@ namespace EltaTix
                     cloneProperty.LineStyleProperty.LineData.PropertyLineType = PropertyLineType.HaveLine;
                     cloneProperty.LineStyleProperty.LineData.Color = new SVGColor(_defaultOutlineColor);
                     //设置属性到形状
-                    shape.OnUpdateProperty(cloneProperty);
+                    shape.OnUpdateProperty(cloneProperty, -1);
 
                     OnEndChangeShape(shape, undoRedo);
                 }
@@ -1056,7 +1056,7 @@ namespace EltaTix
                 cloneProperty.LineStyleProperty.LineData.PropertyLineType = PropertyLineType.NoLine;
 
                 //设置属性到形状
-                shape.OnUpdateProperty(cloneProperty);
+                shape.OnUpdateProperty(cloneProperty, -1);
 
                 OnEndChangeShape(shape, undoRedo);
                 RrefreshImageColor(_outlineColorImg, _defaultOutlineColor, _defaultNullOutline);

@@ -2,7 +2,8 @@
    file(s) the user chose. The user here is the Player's input: each `choose <path>` line names one more file for the
    next dialog (UserChoosesFile, the Player's side); with none named the dialog is cancelled. As the real dialog, it
    takes an existing file only when it must exist, and gives one file as its full path, several as the folder then
-   each name. Only the entry points the scripts declare, and the Player's. */
+   each name. The save-file dialog takes the first file named, existing or not, and adds the default extension to a
+   name without one. Only the entry points the scripts declare, and the Player's. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
@@ -152,6 +153,38 @@ int GetOpenFileNameW(OPENFILENAMEW *ofn)
         }
         ofn->lpstrFile[at] = 0;
     }
+    clear_choice();
+    return 1;
+}
+
+int GetSaveFileNameW(OPENFILENAMEW *ofn)
+{
+    size_t n, ext = 0, folder, dot, at;
+    if (!ofn || !ofn->lpstrFile || s_chosenCount == 0)
+    {
+        clear_choice();
+        return 0; /* cancelled */
+    }
+    n = wlen(s_chosen[0]);
+    folder = name_start(s_chosen[0]);
+    for (dot = 0, at = n; at > folder; at--)
+        if (s_chosen[0][at - 1] == '.') { dot = at; break; }
+    if (!dot && ofn->lpstrDefExt && ofn->lpstrDefExt[0]) ext = wlen(ofn->lpstrDefExt) + 1;
+    if (n + ext + 1 > ofn->nMaxFile)
+    {
+        clear_choice();
+        return 0;
+    }
+    memcpy(ofn->lpstrFile, s_chosen[0], n * sizeof(uint16_t));
+    if (ext)
+    {
+        ofn->lpstrFile[n] = '.';
+        memcpy(ofn->lpstrFile + n + 1, ofn->lpstrDefExt, (ext - 1) * sizeof(uint16_t));
+        dot = n + 1;
+    }
+    ofn->lpstrFile[n + ext] = 0;
+    ofn->nFileOffset = (uint16_t)folder;
+    ofn->nFileExtension = (uint16_t)(dot ? dot : n + ext);
     clear_choice();
     return 1;
 }

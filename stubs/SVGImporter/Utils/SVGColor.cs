@@ -15,7 +15,7 @@ namespace SVGImporter.Utils
             color = Parse(colorString);
         }
 
-        internal SVGColor(Color color)
+        public SVGColor(Color color)
         {
             this.color = color;
         }
