@@ -6,6 +6,7 @@ using PriviZo.Statistic;
 
 using SylaTec;
 using GalroRo;
+using FrameworkCore;
 
 namespace EltaTix
 {

@@ -236,8 +236,8 @@ namespace EltaTix
 
                     foreach (SwitchSettingEnum.TimeSettingEnum e in System.Enum.GetValues(typeof(SwitchSettingEnum.TimeSettingEnum)))
                     {
-                        _timeSettingOptions.Add(e.GetDescription());
-                        _dropdownTimeSetting.options.Add(new Dropdown.OptionData(e.GetDescription()));
+                        _timeSettingOptions.Add(EnumUtility.GetDescription(e));
+                        _dropdownTimeSetting.options.Add(new Dropdown.OptionData(EnumUtility.GetDescription(e)));
                     }
                     // The index is found from the text still shown in the old language; the text
                     // is reformatted only at the end of this method, so the lookup may miss after
@@ -250,8 +250,8 @@ namespace EltaTix
                     _dropdownTimeSetting.ClearOptions();
                     foreach (SwitchSettingEnum.TimeSettingEnEnum e in System.Enum.GetValues(typeof(SwitchSettingEnum.TimeSettingEnEnum)))
                     {
-                        _timeSettingOptions.Add(e.GetDescription());
-                        _dropdownTimeSetting.options.Add(new Dropdown.OptionData(e.GetDescription()));
+                        _timeSettingOptions.Add(EnumUtility.GetDescription(e));
+                        _dropdownTimeSetting.options.Add(new Dropdown.OptionData(EnumUtility.GetDescription(e)));
                     }
                     _dropdownTimeSetting.RealValue = EnumUtility.GetIndexByDescription<SwitchSettingEnum.TimeSettingEnEnum>(_inputTimeSetting.text);
                 }
@@ -434,11 +434,11 @@ namespace EltaTix
             string setting = string.Empty;
             if (MultiLanguageDef.CurrentLanguage != "en-US")
             {
-                setting = ((SwitchSettingEnum.TimeSettingEnum)value).GetDescription();
+                setting = EnumUtility.GetDescription((SwitchSettingEnum.TimeSettingEnum)value);
             }
             else
             {
-                setting = ((SwitchSettingEnum.TimeSettingEnEnum)value).GetDescription();
+                setting = EnumUtility.GetDescription((SwitchSettingEnum.TimeSettingEnEnum)value);
             }
             SetTextTime(setting);
 

@@ -58,7 +58,7 @@ public class WndProcController
     public static bool OnWinProc(uint message, IntPtr wParam, IntPtr lParam)
     {
         bool b = true;
-        if (message == (int)WinWindow.EWINMSG.EWM_COPYDATA)
+        if (message == WindowsAPI.WM_COPYDATA)
         {
 
             try
@@ -85,11 +85,11 @@ public class WndProcController
                 LogHelper.LogError(e, "");
             }
         }
-        else if (message == (int)WinWindow.EWINMSG.EWM_CLOSE)
+        else if (message == Win32Tools.WM_CLOSE)
         {
             LogHelper.Log(string.Format("WM_CLOSE"));
         }
-        else if (message == (int)WinWindow.EWINMSG.EWM_DESTROY)
+        else if (message == Win32Tools.WM_DESTROY)
         {
             LogHelper.Log(string.Format("WM_DESTROY"));
         }

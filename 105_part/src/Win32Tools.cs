@@ -29,6 +29,7 @@ public static class Win32Tools
 
 	public const int WM_SIZE = 0x0005;
 	public const int WM_CLOSE = 0x0010;
+	public const int WM_DESTROY = 0x0002;
 	public const int WM_GETMINMAXINFO = 0x0024;
 	public const int WM_NCCALCSIZE = 0x0083;
 	public const int WM_NCPAINT = 0x0085;
