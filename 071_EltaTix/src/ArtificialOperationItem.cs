@@ -99,7 +99,7 @@ namespace EltaTix
 
         public void InvokeDeleteItem(FileInstance file, PageInstance page, List<BaseInstance> items)
         {
-            DependencyInjection.Container.Resolve<ItemSelection>().InvokeSelectedItemsChanged();
+            DependencyInjection.Container.Resolve<SylaTec.ItemSelection>().InvokeSelectedItemsChanged();
             if (onDeleteItemAction != null)
             {
                 onDeleteItemAction.Invoke(file, page, items);
@@ -161,7 +161,7 @@ namespace EltaTix
                 }
             }
 
-            DependencyInjection.Container.Resolve<ItemSelection>().Select(listSelectable);
+            DependencyInjection.Container.Resolve<SylaTec.ItemSelection>().Select(listSelectable);
         }
     }
 }

@@ -108,7 +108,7 @@ namespace EltaTix
 
             // Two text styles of the same size and padding: info1 with depth 8, info2 with depth
             // 0.1, which the clock-style entries use.
-            PriviZo.FlyingText3D.TextInfo info1 = FlyingText3D.TextInfo.DefaultTextInfo();
+            PriviZo.FlyingText3D.TextInfo info1 = PriviZo.FlyingText3D.TextInfo.DefaultTextInfo();
             info1.textWidth = 0;
             info1.textHeight = 0;
             info1.size = 60;
@@ -118,7 +118,7 @@ namespace EltaTix
             // The current padding is copied into defaultPadding after it is set, so both start
             // equal.
             info1.defaultPadding = info1.padding;
-            PriviZo.FlyingText3D.TextInfo info2 = FlyingText3D.TextInfo.DefaultTextInfo();
+            PriviZo.FlyingText3D.TextInfo info2 = PriviZo.FlyingText3D.TextInfo.DefaultTextInfo();
             info2.textWidth = 0;
             info2.textHeight = 0;
             info2.size = 60;

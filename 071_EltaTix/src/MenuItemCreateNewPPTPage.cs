@@ -111,7 +111,7 @@ namespace EltaTix
                 // leaves the undo history unchanged.
                 if (newPage != null)
                 {
-                    UndoRedoPageAdd undoRedo = new UndoRedoPageAdd(FileManager.Instance.CurrentFile, newPage);
+                    UndoRedoPageAdd undoRedo = new UndoRedoPageAdd(FileManager.Instance.CurrentFile, new System.Collections.Generic.List<PageInstance> { newPage });
                     UndoRedoManager.Instance.AddOperation(undoRedo);
                 }
             }

@@ -28,6 +28,7 @@ namespace EltaTix
         System.Action OnClickFunc = null;
         System.Action OnEnterFunc = null;
         System.Action OnExitFunc = null;
+        bool isEnter = false;
 
         /// <param name="name">菜单名称。</param>
         /// <param name="iconName">亮图标。</param>

@@ -167,7 +167,7 @@ namespace EltaTix
         void AddGroupItem(ShapeGroup groupInfo)
         {
             // The clone is activated because the prefab was deactivated in InitItem.
-            GameObject groupObj = Instantiate(_groupItemPrefab);
+            GameObject groupObj = UnityEngine.Object.Instantiate(_groupItemPrefab);
             groupObj.SetActive(true);
             groupObj.transform.SetParent(_groupItemRoot, false);
             groupObj.transform.localScale = Vector3.one;
@@ -198,7 +198,7 @@ namespace EltaTix
 
         UIGeometryItem AddItemToGroup(Shape itemInfo, Transform parent, bool isHistoryItem = false)
         {
-            GameObject shapeItemObj = Instantiate(_geometryItemPrefab);
+            GameObject shapeItemObj = UnityEngine.Object.Instantiate(_geometryItemPrefab);
             shapeItemObj.gameObject.SetActive(true);
             shapeItemObj.transform.SetParent(parent, false);
             shapeItemObj.transform.localScale = Vector3.one;

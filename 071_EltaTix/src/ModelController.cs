@@ -75,7 +75,7 @@ namespace EltaTix
                         // not the scene's own objects.
                         if (sNode != null)
                         {
-                            SceneManager.Instance.DeleteScene(sNode as Scene);
+                            SceneManager.Instance.DeleteScene(sNode as SceneMgr.Scene);
                         }
                     });                
                 });
@@ -137,7 +137,7 @@ namespace EltaTix
         /// </summary>
         void AsyncCreateModel(string id, System.Action<int, GameObject, object, string> callback)
         {
-            Scene fileScene = SceneManager.Instance.CreateScene(false);
+            SceneMgr.Scene fileScene = SceneManager.Instance.CreateScene(false);
             fileScene.CreateSceneNode(id, SceneNodeType.LodModel,
                 (sceneNode, isSuccess) =>
                 {

@@ -70,9 +70,9 @@ namespace EltaTix
 
             switch (rotateGizmoInfo.controlType)
             {
-                case GizmoControlTypeEnum.RotateArrowX: PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MainStageArea_RoteteItemByX]); break;
-                case GizmoControlTypeEnum.RotateArrowY: PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MainStageArea_RoteteItemByY]); break;
-                case GizmoControlTypeEnum.RotateArrowZ: PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MainStageArea_RoteteItemByZ]); break;
+                case GizmoControlType.XAxis: PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MainStageArea_RoteteItemByX]); break;
+                case GizmoControlType.YAxis: PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MainStageArea_RoteteItemByY]); break;
+                case GizmoControlType.ZAxis: PriviZo.Statistic.StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MainStageArea_RoteteItemByZ]); break;
             }
         }
         #endregion

@@ -73,5 +73,22 @@ namespace EltaTix
                 _data.LeftMenuRatio = val;
             }
         }
+        /// <summary>
+        /// Writes the keys Parse reads to folder/fileName (PPTRatioController.Release), making the
+        /// folder when needed. The data already holds the resolution of the window's screen.
+        /// </summary>
+        public void Save(IntPtr hwnd, string folder, string fileName)
+        {
+            JObject jobj = new JObject
+            {
+                { "ScreenResolutionW", _data.ScreenResWidth },
+                { "ScreenResolutionH", _data.ScreenResHeight },
+                { "PageViewListWidth", _data.PgViewListWidth },
+                { "PageViewListHeight", _data.PgViewListHeight },
+                { "LeftMenuRatio", _data.LeftMenuRatio },
+            };
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, fileName), jobj.ToString());
+        }
     }
 }

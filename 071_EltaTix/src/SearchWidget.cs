@@ -13,7 +13,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using ND3DPPTCommon.Extension;
 using UnityEngine.UI;
-using UIEventListen = global::UIEventListen;
 
 namespace EltaTix
 {

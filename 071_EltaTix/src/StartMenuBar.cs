@@ -519,7 +519,7 @@ namespace EltaTix
                         FileManager.Instance.CurrentFile.CurrentPageIndex + 1);
                 if (page != null)
                 {
-                    var oper = new UndoRedoPageAdd(FileManager.Instance.CurrentFile, page);
+                    var oper = new UndoRedoPageAdd(FileManager.Instance.CurrentFile, new List<PageInstance> { page });
                     UndoRedoManager.Instance.AddOperation(oper);
 
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.MenuPanel_StartMenu_NewCreate]);

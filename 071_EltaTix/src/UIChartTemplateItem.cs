@@ -228,7 +228,7 @@ namespace EltaTix
                 return;
             }
 
-            ChartEditControl.Instance.ChangeChartTemplate(_template, true);
+            ChartEditControl.Instance.ChangeChartTemplate(_template, 1);
             _isPreviewOpen = true;
         }
 

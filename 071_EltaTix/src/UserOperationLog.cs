@@ -97,7 +97,7 @@ namespace EltaTix
                     UpLoadFailedEvent();
                 }
             }
-            _logfile.Exit();
+            _logfile.Abort();
         }
 
         IEnumerator DeleteFilePerFrame()

@@ -125,6 +125,20 @@ namespace SylaTec
             }
         }
 
+        ///<summary>Puts each showing item back at its index's place (after the item size changed);
+        /// refreshShowing also shows the items the new layout brings into view and recycles the rest.</summary>
+        protected void RefreshItemPosition(bool refreshShowing)
+        {
+            for (int i = 0; i < ShowingItems.Count; i++)
+            {
+                PlaceItem(ShowingItems[i].transform as RectTransform, ShowingItems[i].GetIndex());
+            }
+            if (refreshShowing)
+            {
+                RefreshItem();
+            }
+        }
+
         ///<summary>把数据重新交给正在显示的 Item</summary>
         protected virtual void RefreshItemData()
         {
