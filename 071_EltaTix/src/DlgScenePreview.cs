@@ -698,7 +698,7 @@ namespace EltaTix
                 case SceneDataSortType.Comprehensive:
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.Scene_DlgScenePreview_Sort_Comprehensive));
                     break;
-                case SceneDataSortType.Common:
+                case SceneDataSortType.Hot:
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.Scene_DlgScenePreview_Sort_Hot));
                     break;
                 case SceneDataSortType.UpdateTime:

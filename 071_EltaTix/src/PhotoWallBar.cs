@@ -246,7 +246,7 @@ namespace EltaTix
                                     pwComp.SetPhotoWallPlayMode(PhotoWallPlayMode.AutoPlay);
                                     break;
                                 case 1:
-                                    pwComp.SetPhotoWallPlayMode(PhotoWallPlayMode.CenterClick);
+                                    pwComp.SetPhotoWallPlayMode(PhotoWallPlayMode.ClickPlay);
                                     break;
                                 default:
                                     break;
