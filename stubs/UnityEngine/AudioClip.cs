@@ -8,7 +8,12 @@ namespace UnityEngine
     {
         private int _samples;
         private int _frequency;
+        private int _channels = 1;
         private float[] _data;
+
+        public int samples { get { return _samples; } }
+        public int frequency { get { return _frequency; } }
+        public int channels { get { return _channels; } }
 
         public float length { get { return _frequency > 0 ? (float)_samples / _frequency : 0f; } }
 
@@ -18,7 +23,7 @@ namespace UnityEngine
         /// <summary>An empty clip of the given length in samples a channel, at the given rate.</summary>
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback)
         {
-            return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
+            return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency, _channels = channels };
         }
 
         /// <summary>Keeps the samples (channels interleaved) from offsetSamples on; nothing plays them.</summary>
@@ -33,6 +38,21 @@ namespace UnityEngine
                 Array.Resize(ref _data, offsetSamples + data.Length);
             }
             Array.Copy(data, 0, _data, offsetSamples, data.Length);
+            return true;
+        }
+
+        /// <summary>The samples (channels interleaved) from offsetSamples on, as SetData kept them; silence where none were set.</summary>
+        public bool GetData(float[] data, int offsetSamples)
+        {
+            if (data == null || offsetSamples < 0)
+            {
+                return false;
+            }
+            Array.Clear(data, 0, data.Length);
+            if (_data != null && offsetSamples < _data.Length)
+            {
+                Array.Copy(_data, offsetSamples, data, 0, Math.Min(data.Length, _data.Length - offsetSamples));
+            }
             return true;
         }
 
@@ -74,6 +94,7 @@ namespace UnityEngine
                 int size = BitConverter.ToInt32(d, pos + 4);
                 if (Tag(d, pos, "fmt "))
                 {
+                    _channels = BitConverter.ToInt16(d, pos + 10);
                     _frequency = BitConverter.ToInt32(d, pos + 12);
                     bytesPerFrame = BitConverter.ToInt16(d, pos + 20);
                 }
