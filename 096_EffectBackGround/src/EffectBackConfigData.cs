@@ -4,7 +4,7 @@ namespace EffectBackGround
 {
     /// <summary>
     /// 背景配置: one background of EffectBackDataConfig.json: its type, the prefab in the background bundle, how it
-    /// is shown, its minimum size, the padding it gives the text and its scale.
+    /// is shown, its minimum size, the padding it gives the text and its scale, its page and thumbnail.
     /// </summary>
     [Serializable]
     public class EffectBackData
@@ -20,5 +20,11 @@ namespace EffectBackGround
         public float padding_top;
         public float padding_bottom;
         public float scale = 1f;
+        // The editor's (071) background dialog: which page lists the background (static, dynamic,
+        // particles), and its thumbnail in the bundle, a sheet of tumbrow x tumbcol frames.
+        public BackAnimStyleEnum BackAnimStyleEnum;
+        public string tumbpath;
+        public int tumbrow;
+        public int tumbcol;
     }
 }

@@ -33,17 +33,42 @@ namespace EffectBackGround
 
         public Dictionary<EffectBackTypeEnum, EffectBackData> AllConfForEnums = new Dictionary<EffectBackTypeEnum, EffectBackData>();
 
+        /// <summary>The backgrounds of each page of the editor's background dialog, in config order.</summary>
+        public List<EffectBackData> StaticBackConf = new List<EffectBackData>();
+        public List<EffectBackData> DynamicBackConf = new List<EffectBackData>();
+        public List<EffectBackData> ParticlesBackConf = new List<EffectBackData>();
+
+        /// <summary>The page (static, dynamic, particles) each background type is listed on.</summary>
+        public Dictionary<EffectBackTypeEnum, BackAnimStyleEnum> EffectBackTypeEnumForStyles = new Dictionary<EffectBackTypeEnum, BackAnimStyleEnum>();
+
         private readonly Dictionary<EffectBackTypeEnum, Type> _controls = new Dictionary<EffectBackTypeEnum, Type>();
 
         public void InitData()
         {
             AllConfForEnums.Clear();
+            StaticBackConf.Clear();
+            DynamicBackConf.Clear();
+            ParticlesBackConf.Clear();
+            EffectBackTypeEnumForStyles.Clear();
             string path = Path.Combine(Application.streamingAssetsPath, EffectStyleData.EffectBackDataConfigFile);
             if (File.Exists(path))
             {
                 foreach (EffectBackData data in JsonConvert.DeserializeObject<List<EffectBackData>>(File.ReadAllText(path)))
                 {
                     AllConfForEnums[data.EffectBackTypeEnum] = data;
+                    EffectBackTypeEnumForStyles[data.EffectBackTypeEnum] = data.BackAnimStyleEnum;
+                    switch (data.BackAnimStyleEnum)
+                    {
+                        case BackAnimStyleEnum.StaticBack:
+                            StaticBackConf.Add(data);
+                            break;
+                        case BackAnimStyleEnum.DynamicBack:
+                            DynamicBackConf.Add(data);
+                            break;
+                        case BackAnimStyleEnum.ParticlesBack:
+                            ParticlesBackConf.Add(data);
+                            break;
+                    }
                 }
             }
             else
