@@ -472,7 +472,7 @@ namespace EltaTix
             else if (_actionMenu != null && eventinfo.objTarget.transform.IsChildOf(_btnSayHelloText.transform.parent))
             {
                 // 问候动作
-                AIManager.Instance.PrivibexGreet();
+                AIManager.Instance.TeslaGreet();
             }
             else if (_actionMenu != null && eventinfo.objTarget.transform.IsChildOf(_btnIdleActionText.transform.parent))
             {

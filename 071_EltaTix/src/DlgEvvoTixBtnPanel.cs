@@ -461,7 +461,7 @@ namespace EltaTix
             // The filter uses the Win32 format: pairs of label and pattern, each ending with a
             // null character.
             string filter = "(*.jpg;*.jpeg;*.png;*.bmp;*.gif)\0*.jpg;*.jpeg;*.png;*.bmp;*.gif\0";
-            var filePath = ImageBgComponent.Utils.OpenFilePicker(filter, "", null);
+            var filePath = FilePickerUtility.OpenFilePicker(filter, "");
             if (!string.IsNullOrEmpty(filePath))
             {
             }

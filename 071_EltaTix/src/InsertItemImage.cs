@@ -308,7 +308,7 @@ namespace EltaTix
         {
             // Out-of-memory failures get their own message. Every other error type shows the
             // generic load error.
-            if (arg0 == ErrorType.NotEnoughMemory)
+            if (arg0 == ErrorType.OutOfMemory)
             {
                 DlgAlertBox.Show(DlgAlertBox.AlertType.Yes, MultiLanguageDef.COMMON_NOTIFY, MultiLanguageDef.Load_Res_Error_Memory);
             }

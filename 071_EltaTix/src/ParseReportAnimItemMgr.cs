@@ -190,7 +190,7 @@ namespace EltaTix
                     animName = GetExitAnimName(animPresetId);
                     break;
 
-                case AnimType.Path:
+                case AnimType.MotionPath:
                     animType = MultiLanguageManager.Instance.GetStringByID("Animation_Motion_Paths");
                     animName = GetMotionPathAnimName(animPresetId);
                     break;

@@ -124,7 +124,7 @@ public class UINdrBrowserPanel : MonoBehaviour
             LogHelper.Log("OnUrlResponse: " + resp.action + ", data: " + resp.data);
             // Loading-state responses show the back and forward buttons only while the page has
             // history in that direction.
-            if (resp.action == CEF.ResponseAct.loading_state)
+            if (resp.action == CEF.ResponseAct.UpdateLoadingState)
             {
                 var state = resp.data as CEF.RespLoadingState;
                 btnGoBack.gameObject.SetActive(state.canGoBack);

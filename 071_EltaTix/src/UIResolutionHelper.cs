@@ -22,5 +22,13 @@ public class UIResolutionHelper
     {
         return length * SylaTec.ScreenResolutionHelper.ScreenWidth / referenceWidth;
     }
+
+    /// <summary>
+    /// The width/height ratio of the screen the window is on (16:9 gives about 1.78).
+    /// </summary>
+    public static float GetResWidthNHeightRatio(System.IntPtr windowHandle)
+    {
+        return (float)SylaTec.ScreenResolutionHelper.ScreenWidth / SylaTec.ScreenResolutionHelper.ScreenHeight;
+    }
 }
 }

@@ -46,7 +46,7 @@ namespace EltaTix
                 return;
             }
 
-            if (message.action == ResponseAct.action_question)
+            if (message.action == ResponseAct.QuestionAction)
             {
                 var info = ResourcesCenterDataMgr.Instance.ParseExercisesData((string)message.data);
                 Debug.LogFormat("Cef resp:{0},{1}", info.message, info.phycisPath);
