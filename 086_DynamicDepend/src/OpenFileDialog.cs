@@ -20,7 +20,7 @@ namespace DynamicDepend
         private const int BUFFER_CHARS = 32768;
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-        private struct OpenFileName
+        internal struct OpenFileName
         {
             public int lStructSize;
             public IntPtr hwndOwner;

@@ -17,36 +17,8 @@ namespace _FilePickerComponent
         private const int OFN_EXPLORER = 0x00080000;
         private const int BUFFER_CHARS = 32768;
 
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-        private struct OpenFileName
-        {
-            public int lStructSize;
-            public IntPtr hwndOwner;
-            public IntPtr hInstance;
-            public string lpstrFilter;
-            public string lpstrCustomFilter;
-            public int nMaxCustFilter;
-            public int nFilterIndex;
-            public IntPtr lpstrFile;
-            public int nMaxFile;
-            public string lpstrFileTitle;
-            public int nMaxFileTitle;
-            public string lpstrInitialDir;
-            public string lpstrTitle;
-            public int Flags;
-            public short nFileOffset;
-            public short nFileExtension;
-            public string lpstrDefExt;
-            public IntPtr lCustData;
-            public IntPtr lpfnHook;
-            public string lpTemplateName;
-            public IntPtr pvReserved;
-            public int dwReserved;
-            public int FlagsEx;
-        }
-
         [DllImport("comdlg32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern bool GetSaveFileName(ref OpenFileName ofn);
+        private static extern bool GetSaveFileName(ref DynamicDepend.OpenFileDialog.OpenFileName ofn);
 
         private readonly IntPtr _owner;
 
@@ -71,8 +43,8 @@ namespace _FilePickerComponent
         /// </summary>
         public string SaveFilePicker(string filter, string fileName, string defaultExtension, string defaultPath, string title)
         {
-            OpenFileName ofn = new OpenFileName();
-            ofn.lStructSize = Marshal.SizeOf(typeof(OpenFileName));
+            var ofn = new DynamicDepend.OpenFileDialog.OpenFileName();
+            ofn.lStructSize = Marshal.SizeOf(typeof(DynamicDepend.OpenFileDialog.OpenFileName));
             ofn.hwndOwner = _owner;
             ofn.lpstrFilter = filter;
             ofn.lpstrFile = Marshal.AllocHGlobal(BUFFER_CHARS * 2);
