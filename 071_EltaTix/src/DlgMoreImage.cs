@@ -223,7 +223,7 @@ namespace EltaTix
                         data.LocalPosition = UnityEngine.Vector3.zero;
                         data.LocalScale = UnityEngine.Vector3.one;
                         data.LocalRotation = UnityEngine.Vector3.zero;
-                        data.PlayMode = PhotoWallPlayMode.Freedom;
+                        data.PlayMode = PhotoWallPlayMode.ClickPlay;
                         data.ImgPathList = imgPathList;
                         data.ScreenSize = new Vector2(1148f, 748f);
                         data.ResFiles.AddRange(resFileList);

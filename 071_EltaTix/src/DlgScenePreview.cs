@@ -795,7 +795,7 @@ namespace EltaTix
                 list = dataList;
             }
             _scenePreviewLayout.SetTopPadding((int)topPaddingOffset);
-            _scenePreviewLayout.SetDataList(list.Sort(_sortType));
+            _scenePreviewLayout.SetDataList(SceneDataSortHelper.Sort(list, _sortType));
             _scenePreviewLayout.SetPageControlBarActive(!noSceneData);
 
             _refreshSceneListFlag = false;

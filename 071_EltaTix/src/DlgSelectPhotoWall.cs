@@ -48,7 +48,7 @@ namespace EltaTix
         /// <summary>
         /// 中转：右侧选中
         /// </summary>
-        private PhotoWallShowType currentShowType = PhotoWallShowType.GIFPHOTOWALL_1_GRID;
+        private PhotoWallShowType currentShowType = PhotoWallShowType.TypeExtend;
 
         private int currentCenterId = 0;
         private Transform _gifContent;

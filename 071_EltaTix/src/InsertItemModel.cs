@@ -90,7 +90,7 @@ namespace EltaTix
                                     {
                                         AbsolutePath = path,
                                         ResFile = res,
-                                        modelProgres = ItemDataModel.ModelProgres.MODELPROGRES_LOAD__IM,
+                                        modelProgres = ItemDataModel.ModelProgres.YES,
                                     };
                                     ItemModel item = new ItemModel(itemDataModel);
                                     item.Data = itemDataModel;
@@ -136,7 +136,7 @@ namespace EltaTix
                 {
                     if (!string.IsNullOrEmpty(resPaths[i]))
                     {
-                        BasicModel tempBasic = new BasicModel(resPaths[i], LODValue.RAW, ResStyle.O3DP, FileCategory.BasicModel, false);
+                        BasicModel tempBasic = new BasicModel(resPaths[i], LODValue.LOD0, ResStyle.NONE, FileCategory.NONE, false);
                         listBasic.Add(tempBasic);
                     }
                 }
@@ -184,7 +184,7 @@ namespace EltaTix
                                     AbsolutePath = path,
                                     ResFile = data.m_ResourceId,
                                     nTotalNum = filePaths.Length,
-                                    modelProgres = ItemDataModel.ModelProgres.MODELPROGRES_LOAD__IM,
+                                    modelProgres = ItemDataModel.ModelProgres.YES,
                                 };
                                 ItemModel item = new ItemModel(itemDataModel);
                                 item.Data = itemDataModel;

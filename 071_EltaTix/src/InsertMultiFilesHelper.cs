@@ -91,7 +91,7 @@ namespace EltaTix
                     List<BasicModel> listResModel = new List<BasicModel>();
                     for (int i = 0; i < listItemFiles.Count; i++)
                     {
-                        BasicModel model = new BasicModel(listItemFiles[i], LODValue.ORIGINAL, ResStyle.VLRESOURCES, FileCategory.MaterialLib);
+                        BasicModel model = new BasicModel(listItemFiles[i], LODValue.LOD0, ResStyle.NONE, FileCategory.NONE);
                         listResModel.Add(model);
                     }
 
@@ -332,7 +332,7 @@ namespace EltaTix
                 ItemDataVideo itemData = new ItemDataVideo();
                 itemData.AbsolutePath = resPath;
                 itemData.StartSetting = PLAYING_SETTING.CLICK_TO_PLAY;
-                itemData.MediaMode = MEDIA_MODE.CLEAVAGE;
+                itemData.MediaMode = MEDIA_MODE.ONLY_AUDIO;
                 itemData.LocalPosition = Vector3.zero;
                 itemData.LocalRotation = Vector3.zero;
                 itemData.LocalScale = Vector3.one;
@@ -405,7 +405,7 @@ namespace EltaTix
                 item.ResFile = resId;
                 // nTotalNum is the count of every dropped item file, not only models.
                 item.nTotalNum = nTotalNum;
-                item.modelProgres = ItemDataModel.ModelProgres.Model_GET_ZIP;
+                item.modelProgres = ItemDataModel.ModelProgres.YES;
                 baseInstance = ItemInstanceFactory.CreateItemInstanceByItemData(item, nTotalNum, false);
             }
             return baseInstance;

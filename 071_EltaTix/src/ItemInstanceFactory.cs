@@ -47,13 +47,13 @@ namespace EltaTix
             {
                 ItemDataModel modelData = itemData as ItemDataModel;
                 // Writes into the caller's data object before the model is built. modelProgres is
-                // reset to None on every call unless modelProcess is true.
+                // reset to NO on every call unless modelProcess is true.
                 modelData.nTotalNum = itemCount;
-                modelData.modelProgres = ItemDataModel.ModelProgres.None;
+                modelData.modelProgres = ItemDataModel.ModelProgres.NO;
 
                 if (modelProcess)
                 {
-                    modelData.modelProgres = ItemDataModel.ModelProgres.Increment;
+                    modelData.modelProgres = ItemDataModel.ModelProgres.YES;
                 }
 
                 item = new ItemModel(modelData);

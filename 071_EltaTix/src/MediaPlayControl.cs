@@ -1910,7 +1910,7 @@ namespace EltaTix
                 {
                     ItemVideo video = page.ListItems[i] as ItemVideo;
                     if (video != null &&
-                        video.ItemVideoData.MediaMode == MEDIA_MODE.AtuoStop)
+                        video.ItemVideoData.MediaMode == MEDIA_MODE.STOP_ENDFRAME)
                     {
                         video.Play();
                     }

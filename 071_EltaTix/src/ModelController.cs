@@ -138,7 +138,7 @@ namespace EltaTix
         void AsyncCreateModel(string id, System.Action<int, GameObject, object, string> callback)
         {
             SceneMgr.Scene fileScene = SceneManager.Instance.CreateScene(false);
-            fileScene.CreateSceneNode(id, SceneNodeType.LodModel,
+            fileScene.CreateSceneNode(id, SceneNodeType.MultiPrecisionModel,
                 (sceneNode, isSuccess) =>
                 {
                     GameObject rootRe = null;

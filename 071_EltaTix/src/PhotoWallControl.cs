@@ -246,7 +246,7 @@ public class PhotoWallControl : MonoBehaviour, IBaseControl
                     _isSelectedImage = true;
                     if (Inst != null)
                     {
-                        (Inst as PhotoWallComp).SetPhotoWallPlayMode(PhotoWallPlayMode.AUTO_OR_STOP);
+                        (Inst as PhotoWallComp).SetPhotoWallPlayMode(PhotoWallPlayMode.ClickPlay);
                     }
                 }
             }

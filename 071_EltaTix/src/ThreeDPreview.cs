@@ -593,7 +593,7 @@ ResName = "DlgResourcePreview.prefab")]
             {
                 ItemDataModel model = new ItemDataModel();
                 model.AbsolutePath = path;
-                model.modelProgres = ItemDataModel.ModelProgres.EndToStart;
+                model.modelProgres = ItemDataModel.ModelProgres.NO;
                 model.LocalScale = new UnityEngine.Vector3(1.2f, 1.2f, 1.2f);
                 model.LocalPosition = new UnityEngine.Vector3(0, 0, 1);
                 model.LocalRotation = new UnityEngine.Vector3(0, 180, 0);

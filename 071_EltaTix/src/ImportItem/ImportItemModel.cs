@@ -29,7 +29,7 @@ namespace EltaTix.ImportItem
         public event UnityAction<string> OnModelSureEvent;
         public void Instance_OnModelImport(object sender, ModelEventArgs e)
         {
-            if (e.ImportType == ImportTypeEnum.Open)
+            if (e.ImportType == ImportTypeEnum.StartImport)
             {
                 if (_VisableSure == false)
                 {
@@ -43,11 +43,11 @@ namespace EltaTix.ImportItem
                 string strNotify = string.Format(SylaTec.MultiLanguageDef.TTP_InsertMulti3DModel, e.nTotalNum);
                 DlgImportModel.OpenModel(strNotify, On3DImportModelCancle);
             }
-            else if (e.ImportType == ImportTypeEnum.Load)
+            else if (e.ImportType == ImportTypeEnum.Importing)
             {
                 DlgImportModel.UpdateProgress(e.Progress);
             }
-            else if (e.ImportType == ImportTypeEnum.Cancle)
+            else if (e.ImportType == ImportTypeEnum.Success)
             {
                 DlgImportModel.UpdateProgress(1);
                 //解决模型加载过快     
@@ -73,12 +73,12 @@ namespace EltaTix.ImportItem
                     
                 });
             }
-            else if (e.ImportType == ImportTypeEnum.CancleError)
+            else if (e.ImportType == ImportTypeEnum.Fail)
             {
                 DlgImportModel.ClearModel();
                 LoadModelError(e.Item);
             }
-            else if (e.ImportType == ImportTypeEnum.CancleCollect)
+            else if (e.ImportType == ImportTypeEnum.Abnormal)
             {
                 DlgImportModel.ClearModel();
                 LoadModelError(e.Item);
@@ -92,7 +92,7 @@ namespace EltaTix.ImportItem
 
             if (null != itemModel)
             {
-                if(_VisableSure && itemModel.ItemModelData.modelProgres == ItemDataModel.ModelProgres.Error)
+                if(_VisableSure && itemModel.ItemModelData.modelProgres == ItemDataModel.ModelProgres.YES)
                 {
                     DlgAlertBox.Show(DlgAlertBox.AlertType.Yes, MultiLanguageDef.COMMON_NOTIFY, MultiLanguageDef.Load_Res_Error, null, null, null);
                 }
