@@ -479,7 +479,7 @@ namespace EltaTix
                 itemData.Height = 0f;
                 itemData.CurrentGroup = shape.GroupType;
 
-                var go = ShapeModule.Instance.CreateShape(itemData);
+                var go = ShapeModule.Instance.CreateShape(itemData, null);
                 _itemShape2D = ShapeModule.Instance.GetShape(go);
                 if (bClosedTag == false)
                 {

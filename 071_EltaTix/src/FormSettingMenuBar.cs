@@ -304,7 +304,7 @@ namespace EltaTix
                     Tools.CopyField(dataForm, _undoRedo.StartRecordInfo.formItem[i].itemDataForm);
                     //undo还原显示
                     FormDisplayManager.Instance.RefCellTextHeight(_undoRedo.StartRecordInfo.formItem[i]);
-                    FormDisplayManager.Instance.ReCalcFormPosition(_undoRedo.StartRecordInfo.formItem[i]);
+                    FormDisplayManager.Instance.ReCalcFormPosition(_undoRedo.StartRecordInfo.formItem[i], FormDisplayManager.eFixedFormCorner.eFixedUpperLeft, false, true);
                 }
             }
         }

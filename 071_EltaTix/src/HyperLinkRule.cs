@@ -77,7 +77,7 @@ namespace EltaTix
                     }
                     else if (item is ItemFormComp)
                     {
-                        CharInfo charInfo = (item as ItemFormComp).GetMousePositionCharHyperlink(ref hyperlinkData);
+                        CharInfo charInfo = (item as ItemFormComp).GetMousePositionCharHyperlink(out hyperlinkData);
                         if (hyperlinkData != null)
                             isRootHyperlinkData = false;
                     }
@@ -146,7 +146,7 @@ namespace EltaTix
                             if (input != null && input.IsFocus)
                             {
                                 IHyperlinkData hyperlinkData = null;
-                                PriviZo.FlyingText3D.CharInfo charInfo = (item as ItemFormComp).GetMousePositionCharHyperlink(ref hyperlinkData);
+                                PriviZo.FlyingText3D.CharInfo charInfo = (item as ItemFormComp).GetMousePositionCharHyperlink(out hyperlinkData);
                                 if (hyperlinkData != null)
                                 {
                                     if (input.hasSelection)
@@ -164,7 +164,7 @@ namespace EltaTix
                             else
                             {
                                 IHyperlinkData hyperlinkData = null;
-                                (item as ItemFormComp).GetMousePositionCharHyperlink(ref hyperlinkData);
+                                (item as ItemFormComp).GetMousePositionCharHyperlink(out hyperlinkData);
                                 if (hyperlinkData != null)
                                     isCanInvokeHyperlinkInEditState = true;
                             }

@@ -159,7 +159,7 @@ namespace EltaTix
                             }
                         }
 
-                        ItemHelper.AdaptionSize(itemImage, new Vector2(width, height));
+                        ItemHelper.AdaptionSize(itemImage, new Vector2(width, height), null);
                     }
                 }
             }

@@ -552,7 +552,7 @@ namespace EltaTix
         {
             // Opens the shape picker anchored under the shape button, showing the basic shape
             // group. OnShapeStateChange reacts to the choice.
-            return DlgGeometryView.OpenShapeViewPanel(btnInsertShape.transform as RectTransform, true, groupList: ShapeBasicType.Basis, onStateChange: OnShapeStateChange);
+            return DlgGeometryView.OpenShapeViewPanel(btnInsertShape.transform as RectTransform, true, ShapeBasicType.rectangle, OnShapeStateChange);
         }
 
         private void OnShapeStateChange(Shape shape, DlgGeometryView.State state)
@@ -910,7 +910,7 @@ namespace EltaTix
         private void OnBtnForeground()
         {
             var dlg = UIManager.Instance.Open<DlgMoreForeground>();
-            dlg.SetStyle(DlgMoreForeground.Style.WordCloud);
+            dlg.SetStyle(0);
             dlg.SetPosByRect(_btnForeground.GetComponent<RectTransform>());
 
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.Foreground_EntranceClick));

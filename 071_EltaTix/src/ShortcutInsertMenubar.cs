@@ -297,7 +297,7 @@ namespace EltaTix
         #endregion
         private void Instance_OnFileCloseStart(object sender, FileCloseEventArgs e)
         {
-            PPTFile file = FileManager.Instance.CurrentFile;
+            PriviZo.PPTFile.FileInstance file = FileManager.Instance.CurrentFile;
             // Only the close of the file that is currently shown disables the buttons. Closing a
             // background file leaves them as they are.
             if (e.File == file)

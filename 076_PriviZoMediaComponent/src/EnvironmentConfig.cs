@@ -13,6 +13,11 @@ namespace PriviZo.MediaComponent
 
         public static string ABStyleModelPath;
 
+        /// <summary>
+        /// Whether the editor's video bar offers the frame styles; off, as its style panel starts hidden.
+        /// </summary>
+        public static bool IsUseMediaStyle;
+
         public static string TempDirectoryPath
         {
             get

@@ -55,6 +55,10 @@ namespace PriviZo.MediaComponent
         NoneStyle = 0,          //没有任何特效
         Entity = 1,             //实体
         Concept = 2,            //概念
+        // The editor's: a style whose tile plays its gif frames, and the two groups its video bar fills its first page from.
+        STATIC_GIF = 3,
+        defaultCommonStyle = 4,
+        defaultWithTextStyle = 5,
     }
 
 

@@ -87,7 +87,7 @@ namespace PriviZo.MediaComponent {
 		}
 
 		/// <summary>
-		/// Throws KeyNotFoundException for a type outside the three buckets.
+		/// Throws KeyNotFoundException for a type with no bucket in loadConfig.
 		/// </summary>
 		public List<VideoStyle> getStyleByType(VideoStyleType type) {
 			return _dicShape[type];
@@ -116,6 +116,9 @@ namespace PriviZo.MediaComponent {
 			_dicShape.Add(VideoStyleType.NoneStyle, new List<VideoStyle>());
 			_dicShape.Add(VideoStyleType.Entity, new List<VideoStyle>());
 			_dicShape.Add(VideoStyleType.Concept, new List<VideoStyle>());
+			// The video bar's two groups: no style of this catalogue is in either, so its first page takes them in catalogue order.
+			_dicShape.Add(VideoStyleType.defaultCommonStyle, new List<VideoStyle>());
+			_dicShape.Add(VideoStyleType.defaultWithTextStyle, new List<VideoStyle>());
 
 			//新加(恢复无格式效果)
 			VideoStyle noneStyle = new VideoStyle(0, "无样式", VideoStyleType.NoneStyle, "normal", new Vector3(1, 1, 0), Vector2.one, Vector3.zero, "");

@@ -125,7 +125,24 @@ namespace PriviZo.ShapeComponent {
         bubble_Rectangle,//方形
         bubble_RoundedRectangle,//圆角方形
         bubble_ellipse,//椭圆
-        bubble_Cloud//云朵
+        bubble_Cloud,//云朵
+
+        // The editor's line kinds (ShapeMenuBar.IsLineShape) and its docx shapes (DragCreateShape), after the rest so
+        // that no earlier value moves.
+        CurveLine,
+        BrokenLine,
+        Bend,
+        SectionArrow,
+        FreeCurve,
+        ThreeSquareU,
+        TipS,
+        ThreeArrowTag,
+        GeneralFresh,
+        ProfessionFresh,
+        CurveLeftUp,
+        RollInside,
+        Branch,
+        Bubble
     }
 
     public enum Shape2DFillType {

@@ -51,7 +51,7 @@ namespace EltaTix.ResReplacer
                                 h = image.Height;
                             }
 
-                            ItemHelper.AdaptionSize(itemImageComp, new Vector2(w, h));
+                            ItemHelper.AdaptionSize(itemImageComp, new Vector2(w, h), null);
                         }
                         itemImageComp.ReflushImage();
                         ItemInstance = itemImageComp;
@@ -105,7 +105,7 @@ namespace EltaTix.ResReplacer
                             {
                                 // Sizing waits for load because the video's dimensions are unknown
                                 // until then.
-                                ItemHelper.AdaptionSize(newItem, newItem.VideoPlayer.GetVideoSize());
+                                ItemHelper.AdaptionSize(newItem, newItem.VideoPlayer.GetVideoSize(), null);
                                 newItem.VideoPlayer.OnLoadMovieCompletedEvent -= loadMovieCompletedAct;
                                 if (callback != null) {
                                     callback(newItem);

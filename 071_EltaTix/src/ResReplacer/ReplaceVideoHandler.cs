@@ -37,7 +37,7 @@ namespace EltaTix.ResReplacer
                         w = image.Width;
                         h = image.Height;
                     }
-                    ItemHelper.AdaptionSize(newItem, new Vector2(w, h));
+                    ItemHelper.AdaptionSize(newItem, new Vector2(w, h), null);
 
                     if (callback != null) {
                         callback(newItem);
