@@ -67,5 +67,10 @@ namespace PriviZo.ActionComponent
         Jump3DEffect,
         Jump3DEffect2,
         SpiralEffect,
+
+        // The templates the effect dialog (071) tells apart: the one whose point row names an
+        // enter point, and the other 3D flip whose models take the model directions with it.
+        Action_Tj,
+        Action_ghmcflhl,
     }
 }

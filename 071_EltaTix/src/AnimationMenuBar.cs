@@ -1878,7 +1878,7 @@ namespace EltaTix
                 }
                 else
                 {
-                    UIManager.Instance.ShowDlg(dlg);
+                    UIManager.Instance.ShowDlg(dlg, true);
                     showOrClose = true;
                 }
             }

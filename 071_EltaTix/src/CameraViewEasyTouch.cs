@@ -181,6 +181,19 @@ namespace EltaTix
             _isBeginMove = false;
         }
 
+        /// <summary>
+        /// A one-finger swipe turns the camera round the target by the finger's move since the last frame, its
+        /// vertical part as the first delta and its horizontal part as the second, as GestureRoation passes them.
+        /// </summary>
+        private void OnRotationSwipe(Gesture gesture)
+        {
+            if (gesture.touchCount > 1)
+            {
+                return;
+            }
+            RotationByDelta(gesture.deltaPosition.y, gesture.deltaPosition.x);
+        }
+
         private void RotationByDelta(float deltaX, float deltaY)
         {
             // Vertical deltas turn yaw and horizontal deltas turn pitch. Pitch is the first Euler

@@ -545,13 +545,13 @@ namespace EltaTix
                         {
                             switch ((BlendDirection)swingTextDirection)
                             {
-                                case BlendDirection.BlendDirection_Down:
+                                case BlendDirection.Right:
                                     _swingTextDirectionDown.isOn = true;
                                     break;
                                 case BlendDirection.Back:
                                     _swingTextDirectionBack.isOn = true;
                                     break;
-                                case BlendDirection.BlendDirection_Up:
+                                case BlendDirection.Left:
                                     _swingTextDirectionUp.isOn = true;
                                     break;
                                 case BlendDirection.Forward:
@@ -608,13 +608,13 @@ namespace EltaTix
                         {
                             switch ((BlendAnchor)openDirection)
                             {
-                                case BlendAnchor.BlendAnchor_Default:
+                                case BlendAnchor.Center:
                                     _openDirectionCenter.isOn = true;
                                     break;
-                                case BlendAnchor.BlendAnchor_Left:
+                                case BlendAnchor.Top:
                                     _openDirectionLeft.isOn = true;
                                     break;
-                                case BlendAnchor.BlendAnchor_Right:
+                                case BlendAnchor.Bottom:
                                     _openDirectionRight.isOn = true;
                                     break;
                                 default:
@@ -854,7 +854,7 @@ namespace EltaTix
 
         private void OnSwingTextDirectionUpEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendDirection.BlendDirection_Up);
+            if (value && !_initSelection) SetSelectionByType(BlendDirection.Left);
         }
 
         private void OnSwingTextDirectionBackEvent(bool value)
@@ -864,7 +864,7 @@ namespace EltaTix
 
         private void OnSwingTextDirectionDownEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendDirection.BlendDirection_Down);
+            if (value && !_initSelection) SetSelectionByType(BlendDirection.Right);
         }
 
         private void OnFlowDirectionRightEvent(bool value)
@@ -899,17 +899,17 @@ namespace EltaTix
 
         private void OnOpenDirectionCenterEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendAnchor.BlendAnchor_Default);
+            if (value && !_initSelection) SetSelectionByType(BlendAnchor.Center);
         }
 
         private void OnOpenDirectionRightEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendAnchor.BlendAnchor_Right);
+            if (value && !_initSelection) SetSelectionByType(BlendAnchor.Bottom);
         }
 
         private void OnOpenDirectionLeftEvent(bool value)
         {
-            if (value && !_initSelection) SetSelectionByType(BlendAnchor.BlendAnchor_Left);
+            if (value && !_initSelection) SetSelectionByType(BlendAnchor.Top);
         }
 
         private void OnStrengthLowEvent(bool value)

@@ -922,8 +922,8 @@ namespace EltaTix
 
                         // A single undo operation covers every action created by this click, so
                         // one undo removes the whole batch across all selected items.
-                        UndoRedoOperations.UndoRedoActionAdd op = new UndoRedoOperations.UndoRedoActionAdd(FileManager.Instance.CurrentFile,
-                                FileManager.Instance.CurrentFile.CurrentPage, actionUndoRedoInfoList);
+                        UndoRedoOperations.UndoRedoActionMix op = new UndoRedoOperations.UndoRedoActionMix(FileManager.Instance.CurrentFile,
+                                FileManager.Instance.CurrentFile.CurrentPage, actionUndoRedoInfoList, null);
                         UndoRedoManager.Instance.AddOperation(op);
                     }
 

@@ -842,7 +842,7 @@ namespace EltaTix
             textInfo.textWidth = 500f;
             textInfo.textHeight = 84f;
             //修改文本的位置
-            ItemTextInfoUtility.ItemTextFitTextBackground(ref textInfo, effectBackData.EffectBackTypeEnum);
+            IEffectBackControl.ItemTextFitTextBackground(ref textInfo, effectBackData.EffectBackTypeEnum);
             return textInfo;
         }
 

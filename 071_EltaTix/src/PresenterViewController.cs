@@ -1429,8 +1429,8 @@ namespace EltaTix
 
         /// <summary>
         /// Rich-text tags are parsed out of the notes, with noteContent updated by reference, and
-        /// each MARK head tag present turns on its background; with no page the notes pane is
-        /// cleared.
+        /// each bold, italic or underline head tag present turns that style on in the presenter's
+        /// notes; with no page the notes pane is cleared.
         /// </summary>
         private void SetNoteContent(FileInstance file)
         {
@@ -1450,15 +1450,15 @@ namespace EltaTix
                         {
                             if (item.isHeadTag)
                             {
-                                if (item.tagType == RichTextTagType.MARK0)
+                                if (item.tagType == RichTextTagType.Bold)
                                 {
                                     showMark0Bg = true;
                                 }
-                                if (item.tagType == RichTextTagType.MARK1)
+                                if (item.tagType == RichTextTagType.Italic)
                                 {
                                     showMark1Bg = true;
                                 }
-                                if (item.tagType == RichTextTagType.MARK2)
+                                if (item.tagType == RichTextTagType.Underline)
                                 {
                                     showMark2Bg = true;
                                 }

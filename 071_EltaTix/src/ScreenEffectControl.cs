@@ -244,7 +244,7 @@ namespace EltaTix
 
             LogHelper.Log(" SaveScreenEffectImage curPageIndex:" + curPageIndex + ";playedActionNum:" + playedCompledActionNum + ";pageActionNum:" + pageActionNum);
             PresenterModeApi.Instance.SetPresenterThumbnail(PresenterViewController.Instance.HDCPresWnd, curPageIndex,
-                playedCompledActionNum, pageActionNum, imgFilePath, imgStopFilePath);
+                playedCompledActionNum, pageActionNum, imgFilePath, imgStopFilePath, isStop);
         }
 
         //保存一张黑屏图片

@@ -340,7 +340,7 @@ namespace EltaTix
                     DependencyInjection.Container.Resolve<TextSelection>().AdjustTextBorder(dictInfo);
                     RefreshAdjustRecordInfo();
                 }
-                EffectCommon.OnEndUpdate(_itemText);
+                DlgTextBackground.OnEndUpdate(_itemText);
             }
             _valueChangeAction.Invoke(transform, text);
         }

@@ -278,11 +278,11 @@ namespace EltaTix
             ParagraphHelper.UpdateTextNumber(listParagraphInfo);
             // Only the EffectError path forces wrap-and-tight with unlimited line width; other
             // paths keep their own adaption and width.
-            textInfo.textAdaption = textInfo.effectBackTypeEnum == EffectBackTypeEnum.EffectError ? TextAdaption.AdaptionByWord : textInfo.textAdaption;
+            textInfo.textAdaption = textInfo.effectBackTypeEnum == (int)EffectBackGround.EffectBackTypeEnum.EffectError ? TextAdaption.AdaptionByWord : textInfo.textAdaption;
             // This temporary limit of 680 applies only while the first layout is built; it is
             // cleared to 0 once the item is sized.
             textInfo.maxWidth = 680;
-            textInfo.isInfinityLineWidth = textInfo.effectBackTypeEnum == EffectBackTypeEnum.EffectError;
+            textInfo.isInfinityLineWidth = textInfo.effectBackTypeEnum == (int)EffectBackGround.EffectBackTypeEnum.EffectError;
             textInfo.textWidth = textInfo.isInfinityLineWidth ? 0 : textInfo.textWidth;
             textInfo.paragraphInfo = listParagraphInfo;
             ItemText itemText = new ItemText();
@@ -294,7 +294,7 @@ namespace EltaTix
             // After layout, unlimited width is kept only for a single-line EffectError text. Two
             // or more laid-out lines, or any other effect type, switch it off so the text wraps.
             if (textObjectInfo != null && textObjectInfo.lineInfos.Count >= 2 ||
-                textInfo.effectBackTypeEnum != EffectBackTypeEnum.EffectError)
+                textInfo.effectBackTypeEnum != (int)EffectBackGround.EffectBackTypeEnum.EffectError)
             {
                 itemText.IsInfinityLineWidth = false;
             }

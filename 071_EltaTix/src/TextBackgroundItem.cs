@@ -18,7 +18,7 @@ namespace EltaTix
         public UnityEngine.Events.UnityAction<EffectBackGround.BackAnimStyleEnum, EffectBackGround.EffectBackData,int, bool> onClickItemCall;
         public UnityEngine.Events.UnityAction<EffectBackGround.BackAnimStyleEnum, EffectBackGround.EffectBackData,int, bool> onIsHoverCall;
         private Button _btn;
-        private EffectBackGround.BackAnimStyleEnum _backAnimStyleEnum = EffectBackGround.BackAnimStyleEnum.InAnimation;
+        private EffectBackGround.BackAnimStyleEnum _backAnimStyleEnum = EffectBackGround.BackAnimStyleEnum.None;
         [HideInInspector]
         public EffectBackGround.EffectBackData _data = null;
         private Image _icon;
@@ -102,7 +102,7 @@ namespace EltaTix
                     else 
                     {
                         //获取shader进行动态修改 ;
-                        if (effectBackData.BackAnimStyleEnum == EffectBackGround.BackAnimStyleEnum.InAnimation)
+                        if (effectBackData.BackAnimStyleEnum == EffectBackGround.BackAnimStyleEnum.None)
                         {
                             _icon.material.DisableKeyword("Key_DoAnim");
                         }

@@ -4,7 +4,7 @@ namespace EffectBackGround
 {
     /// <summary>
     /// 背景配置: one background of EffectBackDataConfig.json: its type, the prefab in the background bundle, how it
-    /// is shown, its minimum size, the padding it gives the text and its scale, its page and thumbnail.
+    /// is shown, its minimum size, the padding it gives the text and its scale, its page, category and thumbnail.
     /// </summary>
     [Serializable]
     public class EffectBackData
@@ -23,6 +23,8 @@ namespace EffectBackGround
         // The editor's (071) background dialog: which page lists the background (static, dynamic,
         // particles), and its thumbnail in the bundle, a sheet of tumbrow x tumbcol frames.
         public BackAnimStyleEnum BackAnimStyleEnum;
+        // Its category in the page's dropdown, an id of ClassificationConfig.json.
+        public int classification;
         public string tumbpath;
         public int tumbrow;
         public int tumbcol;

@@ -49,6 +49,11 @@ namespace EffectBackGround
         DotFlow2 = 5,
         Fire= 6,
 
+        // The editor's (071) names: the two particle backgrounds whose density its slider sets,
+        // and the type a text cut out by dragging is laid out tight for.
+        Particles_Handwriting = 7,
+        Dynamic_Particle = 8,
+        EffectError = -1,
     }
 
     /// <summary>

@@ -38,6 +38,13 @@ namespace EffectBackGround
         public List<EffectBackData> DynamicBackConf = new List<EffectBackData>();
         public List<EffectBackData> ParticlesBackConf = new List<EffectBackData>();
 
+        /// <summary>The categories of the dialog's dropdowns (ClassificationConfig.json): id to the language key of its name.</summary>
+        public Dictionary<int, string> ClassiFicationConf = new Dictionary<int, string>();
+
+        /// <summary>The static and the dynamic backgrounds by category id, the categories in ClassiFicationConf's order, empty ones left out.</summary>
+        public Dictionary<int, List<EffectBackData>> StaticBackDrops = new Dictionary<int, List<EffectBackData>>();
+        public Dictionary<int, List<EffectBackData>> DynamicBackDrops = new Dictionary<int, List<EffectBackData>>();
+
         /// <summary>The page (static, dynamic, particles) each background type is listed on.</summary>
         public Dictionary<EffectBackTypeEnum, BackAnimStyleEnum> EffectBackTypeEnumForStyles = new Dictionary<EffectBackTypeEnum, BackAnimStyleEnum>();
 
@@ -50,6 +57,14 @@ namespace EffectBackGround
             DynamicBackConf.Clear();
             ParticlesBackConf.Clear();
             EffectBackTypeEnumForStyles.Clear();
+            ClassiFicationConf.Clear();
+            StaticBackDrops.Clear();
+            DynamicBackDrops.Clear();
+            string classificationPath = Path.Combine(Application.streamingAssetsPath, EffectStyleData.ClassificationFile);
+            if (File.Exists(classificationPath))
+            {
+                ClassiFicationConf = JsonConvert.DeserializeObject<Dictionary<int, string>>(File.ReadAllText(classificationPath));
+            }
             string path = Path.Combine(Application.streamingAssetsPath, EffectStyleData.EffectBackDataConfigFile);
             if (File.Exists(path))
             {
@@ -74,6 +89,19 @@ namespace EffectBackGround
             else
             {
                 LogHelper.Log("dll:EffectBackGround  Can't find " + path, LogHelper.LogType.Error);
+            }
+            foreach (int category in ClassiFicationConf.Keys)
+            {
+                List<EffectBackData> statics = StaticBackConf.FindAll(data => data.classification == category);
+                if (statics.Count > 0)
+                {
+                    StaticBackDrops[category] = statics;
+                }
+                List<EffectBackData> dynamics = DynamicBackConf.FindAll(data => data.classification == category);
+                if (dynamics.Count > 0)
+                {
+                    DynamicBackDrops[category] = dynamics;
+                }
             }
 
             _controls.Clear();

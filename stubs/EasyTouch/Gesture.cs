@@ -6,5 +6,6 @@ namespace HedgehogTeam.EasyTouch
         public int touchCount;
         public float deltaPinch;
         public EasyTouch.SwipeDirection swipe;
+        public UnityEngine.Vector2 deltaPosition;
     }
 }

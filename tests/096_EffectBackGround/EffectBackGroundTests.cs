@@ -53,6 +53,21 @@ namespace Tests.EffectBackGround
         }
 
         [Fact]
+        public void TheDialogsCategoriesListTheirPagesBackgroundsInConfigOrder()
+        {
+            // The editor's background dialog fills its dropdowns from these (ClassificationConfig.json).
+            EffectCommon.Instance.InitData();
+            EffectCommon common = EffectCommon.Instance;
+
+            Assert.Equal(new[] { 1, 2 }, common.StaticBackDrops.Keys);
+            Assert.Equal(new[] { EffectBackTypeEnum.StaticType1, EffectBackTypeEnum.StaticType2, EffectBackTypeEnum.StaticType3, EffectBackTypeEnum.StaticType4 },
+                common.StaticBackDrops[1].ConvertAll(data => data.EffectBackTypeEnum).ToArray());
+            Assert.Equal(new[] { 3 }, common.DynamicBackDrops.Keys);
+            Assert.Equal(EffectBackTypeEnum.SloshingFire, Assert.Single(common.DynamicBackDrops[3]).EffectBackTypeEnum);
+            Assert.Equal("TextBack_Category_3", common.ClassiFicationConf[3]);
+        }
+
+        [Fact]
         public void AFireBackgroundEmitsOverMostOfTheTextAndAsksForARender()
         {
             EffectCommon.Instance.InitData();
