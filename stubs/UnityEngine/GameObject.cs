@@ -214,6 +214,7 @@ namespace UnityEngine
                 return null;
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
+            SerializedFields.FillNulls(component);
             AttachComponent(component);
             MonoBehaviour mb = component as MonoBehaviour;
             if ((object)mb != null && activeInHierarchy)

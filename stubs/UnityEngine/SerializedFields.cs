@@ -87,6 +87,30 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Gives a script's serialized fields that are null what Unity's serializer gives them: an empty array or list,
+        /// a new instance of a [Serializable] class (its fields filled the same way, to Unity's depth limit).</summary>
+        internal static void FillNulls(object target, int depth = 0)
+        {
+            if (depth > 7 || target.GetType().Assembly == typeof(Object).Assembly)
+            {
+                return;
+            }
+            foreach (FieldInfo f in Of(target.GetType()))
+            {
+                Type type = f.FieldType;
+                if (f.GetValue(target) != null || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || type.IsValueType)
+                {
+                    continue;
+                }
+                object value = type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Create(type);
+                if (ElementType(type) == null)
+                {
+                    FillNulls(value, depth + 1);
+                }
+                f.SetValue(target, value);
+            }
+        }
+
         /// <summary>A new instance of a serializable class (its constructor runs, as Unity's does).</summary>
         internal static object Create(Type type)
         {
