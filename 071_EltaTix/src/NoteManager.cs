@@ -251,7 +251,7 @@ namespace EltaTix
                         showOrHidePanel = togShowOrHideNote.transform.Find("Background");
                         if (null != showOrHidePanel)
                         {
-                            menuIcon = showOrHidePanel.GetComponentsInChildren<Image>();
+                            menuIcon = showOrHidePanel.GetComponentsInChildren<Image>(true);
                             if (null != menuIcon)
                             {
                                 menuIcon[2].gameObject.SetActive(false);

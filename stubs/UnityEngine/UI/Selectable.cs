@@ -44,7 +44,26 @@ namespace UnityEngine.UI
 
         public SpriteState spriteState { get; set; }
 
-        public Graphic targetGraphic { get; set; }
+        private Graphic m_TargetGraphic;
+        private bool m_TargetGraphicGiven;
+
+        /// <summary>Unless given, the Graphic on the same object, as the editor sets it when the control is added to a prefab.</summary>
+        public Graphic targetGraphic
+        {
+            get
+            {
+                if (!m_TargetGraphicGiven && (object)gameObject != null && (m_TargetGraphic = GetComponent<Graphic>()) != null)
+                {
+                    m_TargetGraphicGiven = true;
+                }
+                return m_TargetGraphic;
+            }
+            set
+            {
+                m_TargetGraphic = value;
+                m_TargetGraphicGiven = true;
+            }
+        }
 
         public Image image
         {
@@ -119,7 +138,7 @@ namespace UnityEngine.UI
         {
             if (targetGraphic == null)
             {
-                targetGraphic = GetComponent<Graphic>();
+                m_TargetGraphic = GetComponent<Graphic>();
             }
         }
 
