@@ -13,7 +13,7 @@ namespace Tests.PluginList
         public void ThePluginConfigDialogChangesTheModuleListAndWritesLauncherConfig()
         {
             const string dialog = "Canvas/DlgConfigPlugin(Clone)/Background/";
-            // Rows: the ticked modules in launch order (AssemblyPlugin, PluginList, DynamicDepend, WeatherPlugin), then the others.
+            // Rows: the ticked modules in launch order (AssemblyPlugin, PluginList, DynamicDepend, WeatherPlugin, 3DPPTEditor), then the others.
             StartedProgram.Input(
                 "click Canvas/Menu/插件管理",
                 "click Canvas/Menu/插件管理/插件配置",
@@ -24,7 +24,7 @@ namespace Tests.PluginList
             Assert.Null(FrameworkUIManager.GetInstance().GetPDType<DlgConfigPlugin>());
             VLPrefabDataMgr saved = VLPrefabDataMgr.ReadTemplateFile(StartedProgram.ConfigPath("Launcher.config"));
             VLComponentData dllImport = saved.GetComponentDataList(VLComponentType.VLComponent, "RenleNix.DllImportBehaviour")[0];
-            Assert.Equal(new[] { "DynamicDepend", "PluginList", "WeatherPlugin" }, Names(dllImport));
+            Assert.Equal(new[] { "DynamicDepend", "PluginList", "WeatherPlugin", "3DPPTEditor" }, Names(dllImport));
         }
 
         private static string[] Names(VLComponentData data)
