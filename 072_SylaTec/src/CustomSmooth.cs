@@ -125,7 +125,8 @@ namespace SylaTec
         private void Awake()
         {
             string bundlePath = EffectManager.DefaultAssetBundleFolder + "/TransitionEffect/3dppt_transition.ab";
-            var ab = AssetBundleLoader.Instance.LoadAssetBundle(bundlePath);
+            // The effects' bundle through the transition effects' own loader, which keeps it loaded for all of them.
+            var ab = PriviZo.TransitionEffect.AssetBundleLoader.Instance.LoadAssetBundle(bundlePath);
 
             _shader = ab.LoadAsset<Shader>("Assets/Resources/Shaders/TransitionEffect/SmoothChange.shader");
             _material = new Material(_shader);

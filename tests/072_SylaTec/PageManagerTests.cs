@@ -110,7 +110,8 @@ namespace Tests.SylaTec
             }
             finally
             {
-                PPTStateManager.Instance.Transite(FSMStateEnum.Edit);
+                // As the editor does on closing: back to None, so a later start's Transite(Edit) enters the edit state.
+                PPTStateManager.Instance.Transite(FSMStateEnum.None);
                 PPTStateManager.Instance.OnStateTransitionChanged -= changed;
                 PlaySwitch.Instance.OnSwithToPlayState -= switched;
                 FileManager.Instance.CloseFile(deck);
