@@ -98,7 +98,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame in Unity's order: Start of new scripts, FixedUpdate steps, Update, Invokes, coroutines, LateUpdate,
-        /// destroys, end-of-frame coroutines. Game time advances by the real time since the last frame, at least 1/60 s and at most 1/3 s
+        /// destroys, end-of-frame coroutines. Game time advances by the real time since the last frame, at least 1/60 s and at most 1/3 s (1/Time.captureFramerate when set)
         /// (scaled by Time.timeScale); the loop never sleeps, so a caller that wants real pacing waits between frames itself.</summary>
         public static void RunFrame()
         {
@@ -108,7 +108,7 @@ namespace UnityEngine
             }
             Start(null);
             float now = Time.realtimeSinceStartup;
-            float delta = Math.Min(Math.Max(now - s_LastFrameRealtime, MinFrameTime), MaxFrameTime);
+            float delta = Time.captureFramerate > 0 ? 1f / Time.captureFramerate : Math.Min(Math.Max(now - s_LastFrameRealtime, MinFrameTime), MaxFrameTime);
             s_LastFrameRealtime = now;
             Time.BeginFrame(delta);
             Input.BeginFrame();

@@ -44,6 +44,9 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
 
+        /// <summary>When above 0, each frame lasts 1/captureFramerate s of game time whatever the real time (as Unity's).</summary>
+        public static int captureFramerate { get; set; }
+
         public static int frameCount { get; private set; }
 
         public static float realtimeSinceStartup

@@ -56,6 +56,8 @@ namespace Tests.SylaTec
             bool completed = false;
             EventHandler done = (s, e) => completed = true;
             TransitionPlayControl.Instance.OnTransitCompleted += done;
+            // Frames of 1/60 s whatever the setup's real time, so the first frame moves the item by as little each run.
+            Time.captureFramerate = 60;
             try
             {
                 TransitionPlayControl.Instance.Init();
@@ -91,6 +93,7 @@ namespace Tests.SylaTec
                 FileManager.Instance.CloseFile(deck);
                 UnityEngine.Object.DestroyImmediate(camera);
                 PlayerLoopHost.RunFrame();
+                Time.captureFramerate = 0;
             }
         }
     }
