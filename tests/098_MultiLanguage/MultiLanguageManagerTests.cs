@@ -16,8 +16,6 @@ namespace Tests.Language
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "zh.ini"), "#comment=skip\nFILE_OPEN=打开\nFORMULA=a=b\nno separator\n", Encoding.GetEncoding("GB2312"));
             File.WriteAllText(Path.Combine(folder, "en.ini"), "FILE_OPEN=Open\n", Encoding.GetEncoding("GB2312"));
-            // A fresh manager: the editor's start (the program's tests) leaves its language loaded in the one instance.
-            MultiLanguageManager.Instance.Release();
             MultiLanguageManager manager = MultiLanguageManager.Instance;
             int changed = 0;
             EventHandler onChanged = (s, e) => changed++;

@@ -21,9 +21,6 @@ namespace Tests.DisplayTemplate
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "boardA.assetbundle"), "{\"BoardA\": {\"children\": [{\"name\": \"Screen\"}]}}");
             File.WriteAllText(Path.Combine(folder, "boardB.assetbundle"), "{\"BoardB\": {}}");
-            // A fresh manager and its one parent object, whatever the editor's start (the program's tests) left.
-            TemplateManager.Instance.Release();
-            for (GameObject old; (old = GameObject.Find("DisplayTemplate")) != null;) UnityEngine.Object.DestroyImmediate(old);
             TemplateManager manager = TemplateManager.Instance;
             GameObject parent = GameObject.Find("DisplayTemplate");
             var loaded = new List<string>();
