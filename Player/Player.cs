@@ -36,6 +36,11 @@ namespace Player
 
         public static int Main(string[] args)
         {
+            // One argument names the launcher file the start reads instead of Launcher.config (MobileLauncher.config: the mobile editor).
+            if (args.Length > 0)
+            {
+                FrameworkShell.FrameworkShellBehaviour.LauncherName = args[0];
+            }
             Start();
             string line;
             while ((line = Console.ReadLine()) != null && Execute(line))

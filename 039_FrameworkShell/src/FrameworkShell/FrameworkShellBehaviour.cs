@@ -26,6 +26,11 @@ namespace FrameworkShell
         const string DLLIMPORTNAME = "Launcher.config";
         private const string CONFIG_PATH = "/3DFramework/Config/";
 
+        /// <summary>
+        /// The launcher file under Config/ the start reads; the Player's argument names another (MobileLauncher.config: the mobile editor).
+        /// </summary>
+        public static string LauncherName = DLLIMPORTNAME;
+
         private string dllImportPath = string.Empty;
         private Stopwatch mStopWatch;
 
@@ -108,7 +113,7 @@ namespace FrameworkShell
 
             if (string.IsNullOrEmpty(path))
             {
-                path = Application.streamingAssetsPath + "/3DFramework/Config/Launcher.config";
+                path = Application.streamingAssetsPath + CONFIG_PATH + LauncherName;
             }
 
             VLPrefabDataMgr vlPrefabDataMgr = VLPrefabDataMgr.ReadTemplateFile(path);
