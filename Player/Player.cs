@@ -120,7 +120,13 @@ namespace Player
                         UserChoosesFile(argument);
                         break;
                     case "key":
-                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), argument, true);
+                        // "LeftShift+F5": the keys before the last are held down with it.
+                        string[] keys = argument.Split('+');
+                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), keys[keys.Length - 1], true);
+                        for (int i = 0; i < keys.Length - 1; i++)
+                        {
+                            PlayerLoopHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keys[i], true), true);
+                        }
                         PlayerLoopHost.SetKey(key, true);
                         // The character the key types, as a keyboard sends it with the press.
                         if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
@@ -133,6 +139,10 @@ namespace Player
                         }
                         RunFrames(1);
                         PlayerLoopHost.SetKey(key, false);
+                        for (int i = 0; i < keys.Length - 1; i++)
+                        {
+                            PlayerLoopHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keys[i], true), false);
+                        }
                         RunFrames(1);
                         break;
                     default:
