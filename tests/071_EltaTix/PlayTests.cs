@@ -9,6 +9,7 @@ namespace Tests.EltaTix
     [Collection("Program")]
     public class PlayTests
     {
+        private const string Sidebar = "Canvas/DlgPlayMode(Clone)/SidebarContainer/Left/Container/FunctionList/Scroll View/Viewport/Content/";
         private const string PageList = "Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)";
 
         [Fact]
@@ -31,6 +32,22 @@ namespace Tests.EltaTix
             StartedProgram.Input("key F5", "frames 20");
             Assert.Equal(FSMStateEnum.Play, PPTStateManager.Instance.CurState);
             Assert.Equal(0, FileManager.Instance.CurrentFile.CurrentPageIndex);
+            StartedProgram.Input("key Escape", "frames 20");
+            Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+        }
+    
+        [Fact]
+        public void ThePenAndTheLaserPanelAreToggledFromThePlaySidebar()
+        {
+            StartedProgram.Input("frames 60", "key F5", "frames 20", "click " + Sidebar + "ToggleBrush", "frames 5");
+            Assert.True(global::CYBEVIO.VREditor.Paint.VLSurfacePaintMgr.Instance.IsPainting);
+            Assert.NotNull(Player.Player.Find("Canvas/DlgBrushSetting(Clone)"));
+
+            StartedProgram.Input("click " + Sidebar + "ToggleLaser", "frames 5");
+            Assert.NotNull(Player.Player.Find("Canvas/DlgLaserSetting(Clone)"));
+            StartedProgram.Input("click " + Sidebar + "ToggleLaser", "click " + Sidebar + "ToggleBrush", "frames 5");
+            Assert.Null(Player.Player.Find("Canvas/DlgLaserSetting(Clone)"));
+            Assert.False(global::CYBEVIO.VREditor.Paint.VLSurfacePaintMgr.Instance.IsPainting);
             StartedProgram.Input("key Escape", "frames 20");
             Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
         }
