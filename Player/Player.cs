@@ -113,6 +113,10 @@ namespace Player
                         Click(argument);
                         RunFrames(1);
                         break;
+                    case "point":
+                        Point(argument);
+                        RunFrames(1);
+                        break;
                     case "type":
                         Type(argument);
                         break;
@@ -188,6 +192,24 @@ namespace Player
             RunFrames(1);
             PlayerLoopHost.TypeText(text);
             RunFrames(1);
+        }
+
+        /// <summary>
+        /// What the input module does when the mouse comes over the object: pointer enter to the handlers at and above it.
+        /// </summary>
+        private static void Point(string path)
+        {
+            GameObject target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+            {
+                Debug.LogError("Nothing shown at " + path);
+                return;
+            }
+            PointerEventData pointer = new PointerEventData(EventSystem.current);
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                ExecuteEvents.Execute(t.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+            }
         }
 
         /// <summary>

@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using EltaTix;
 using GalroRo;
 using SylaTec;
@@ -50,6 +53,55 @@ namespace Tests.EltaTix
             Assert.False(global::CYBEVIO.VREditor.Paint.VLSurfacePaintMgr.Instance.IsPainting);
             StartedProgram.Input("key Escape", "frames 20");
             Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+        }
+    
+        [Fact]
+        public void TheRecordedShowIsExportedAsAMovieOnceItsFolderExists()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string movie = Path.Combine(folder, "show.mp4");
+            const string Result = "Canvas/DlgOutputResult(Clone)/Container/";
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10");
+            Assert.Equal(1, FileManager.Instance.CurrentFile.PageCount);
+
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/BtnMenuPanel/BtnSavePanel/BtnSaveMore", "point Canvas/DlgSaveMenu(Clone)/ExportMovie",
+                "click Canvas/DlgSaveMenu(Clone)/ExportMovie/DlgExportSetting(Clone)/container/NormalMovie", "choose " + movie,
+                "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
+            for (int i = 0; i < 200 && Player.Player.Find(Result + "Fail")?.activeInHierarchy != true; i++)
+            {
+                StartedProgram.Input("frames 10");
+            }
+            Assert.True(Player.Player.Find(Result + "Fail").activeInHierarchy);
+            Assert.False(File.Exists(movie));
+
+            Directory.CreateDirectory(folder);
+            StartedProgram.Input("click " + Result + "Fail/BtnReOutput");
+            for (int i = 0; i < 200 && !(File.Exists(movie) && Player.Player.Find(Result + "Success")?.activeInHierarchy == true); i++)
+            {
+                StartedProgram.Input("frames 10");
+            }
+            StartedProgram.Input("click " + Result + "BtnClose");
+
+            // One page shown for its default 5 s, recorded at the default quality (1920x1080, 30 fps).
+            string[] probe = Probe(movie).Split(',');
+            Assert.Equal(new[] { "1920", "1080" }, new[] { probe[0], probe[1] });
+            Assert.InRange(int.Parse(probe[2]), 150, 180);
+            Assert.True(new FileInfo(movie).Length > 0);
+        }
+
+        private static string Probe(string movie)
+        {
+            var start = new ProcessStartInfo("ffprobe", "-v error -count_frames -select_streams v:0 -show_entries stream=width,height,nb_read_frames -of csv=p=0 \"" + movie + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            using (Process probe = Process.Start(start))
+            {
+                string output = probe.StandardOutput.ReadToEnd().Trim();
+                probe.WaitForExit();
+                return output;
+            }
         }
     }
 }
