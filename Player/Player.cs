@@ -118,6 +118,10 @@ namespace Player
                         Click(argument);
                         RunFrames(1);
                         break;
+                    case "point":
+                        Point(argument);
+                        RunFrames(1);
+                        break;
                     case "type":
                         Type(argument);
                         break;
@@ -125,7 +129,13 @@ namespace Player
                         UserChoosesFile(argument);
                         break;
                     case "key":
-                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), argument, true);
+                        // "LeftShift+F5": the keys before the last are held down with it.
+                        string[] keys = argument.Split('+');
+                        KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), keys[keys.Length - 1], true);
+                        for (int i = 0; i < keys.Length - 1; i++)
+                        {
+                            PlayerLoopHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keys[i], true), true);
+                        }
                         PlayerLoopHost.SetKey(key, true);
                         // The character the key types, as a keyboard sends it with the press.
                         if (key == KeyCode.Return || key == KeyCode.KeypadEnter)
@@ -138,6 +148,10 @@ namespace Player
                         }
                         RunFrames(1);
                         PlayerLoopHost.SetKey(key, false);
+                        for (int i = 0; i < keys.Length - 1; i++)
+                        {
+                            PlayerLoopHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keys[i], true), false);
+                        }
                         RunFrames(1);
                         break;
                     default:
@@ -183,6 +197,24 @@ namespace Player
             RunFrames(1);
             PlayerLoopHost.TypeText(text);
             RunFrames(1);
+        }
+
+        /// <summary>
+        /// What the input module does when the mouse comes over the object: pointer enter to the handlers at and above it.
+        /// </summary>
+        private static void Point(string path)
+        {
+            GameObject target = Find(path);
+            if (target == null || !target.activeInHierarchy)
+            {
+                Debug.LogError("Nothing shown at " + path);
+                return;
+            }
+            PointerEventData pointer = new PointerEventData(EventSystem.current);
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                ExecuteEvents.Execute(t.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+            }
         }
 
         /// <summary>
