@@ -162,7 +162,7 @@ namespace EltaTix
                 // overlapping uploads.
                 _btnUploadLog.interactable = false;
                 ChangeLoadingTip(true, TIP_MESSAGE_COLOR[1], TIP_MESSAGE[1]);
-                CrashManager.Instance.UploadLogFile();
+                _userOperationLog.UploadFile(_serverVersion);
             }
         }
 

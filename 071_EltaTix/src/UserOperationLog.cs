@@ -22,7 +22,8 @@ namespace EltaTix
         /// </summary>
         const int ClearInterval = 30;
         const string LOGKEY = "UserOperationLogKEY";
-        const string UpLoadURL = "http://logs.example/ppt/errorLog3DPPT.php";
+        // The log server's address: LOG_UPLOAD of the network settings file (HelperNetUrl.ini).
+        static string UpLoadURL { get { PriviZo.Network.UrlManager.GetCsUrl(PriviZo.Network.UrlManager.CsUriType.None); return PriviZo.Network.UrlManager.dicNet["LOG_UPLOAD"]; } }
         LogFile _logfile;
         string LogPath
         {

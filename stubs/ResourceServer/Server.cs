@@ -17,6 +17,7 @@ namespace ResourceServer
         private readonly Repository repository;
         private readonly ContentStore content;
         private readonly SignIn signIn = new SignIn();
+        private readonly LogStore logs;
 
         private Server(string root, int port)
         {
@@ -24,6 +25,7 @@ namespace ResourceServer
             Url = "http://127.0.0.1:" + port;
             repository = new Repository(Path.Combine(root, "assets"), Path.Combine(root, "categories"));
             content = new ContentStore(Path.Combine(root, "files"));
+            logs = new LogStore(Path.Combine(root, "logs"));
             listener.Prefixes.Add(Url + "/");
         }
 
@@ -95,6 +97,10 @@ namespace ResourceServer
                 if (path.StartsWith("/uc/"))
                 {
                     signIn.Handle(exchange, path.Substring(3));
+                }
+                else if (path == "/ppt/errorLog3DPPT.php")
+                {
+                    logs.Handle(exchange);
                 }
                 else if (path.StartsWith("/v0.1/"))
                 {

@@ -1,9 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using EltaTix;
 using MultiLanguage;
 using Newtonsoft.Json;
+using PriviZo.Network;
 using SylaTec;
 using Tests.FrameworkShell;
+using Tests.Resources;
 using Xunit;
 
 namespace Tests.EltaTix
@@ -30,6 +35,45 @@ namespace Tests.EltaTix
             finally
             {
                 ChooseLanguage(0, "简体中文");
+            }
+        }
+
+        [Fact]
+        public void CheckingForUpdatesByHandHearsNothingNewAndClearsTheBadge()
+        {
+            AppManager.SetSettingShowTip(true);
+
+            StartedProgram.Input("frames 2", "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnCheckUpdate", "frames 2");
+
+            Assert.False(AppManager.GetSettingShowTip());
+            Assert.Null(UIManager.Instance.GetExistDlg<UIUpdateTipPanel>());
+            Assert.Null(UIManager.Instance.GetExistDlg<Dlg3DPPTSetting>());
+        }
+
+        [Fact]
+        public void TheAboutDialogUploadsTheUsersLogsToTheLogServer()
+        {
+            var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            string configured = settings["LOG_UPLOAD"];
+            using (var platform = new ResourceServerFixture())
+            {
+                settings["LOG_UPLOAD"] = platform.Server.Url + "/ppt/errorLog3DPPT.php";
+                File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, "acct" + DateTime.Now.Year + ".log"), "opened the about dialog");
+                string logs = Path.Combine(platform.Folder, "logs");
+                try
+                {
+                    StartedProgram.Input("frames 2", "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnAboutUs",
+                        "click Canvas/DlgAboutUs(Clone)/Background/BtnUploadLog");
+                    ResourceServerFixture.RunFramesUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs).Length > 0);
+
+                    string zip = Assert.Single(Directory.GetFiles(logs, "*_userLog.zip"));
+                    Assert.Equal((byte)'P', File.ReadAllBytes(zip)[0]);
+                }
+                finally
+                {
+                    settings["LOG_UPLOAD"] = configured;
+                    StartedProgram.Input("frames 2", "click Canvas/DlgAboutUs(Clone)/Background/BtnClose");
+                }
             }
         }
 
