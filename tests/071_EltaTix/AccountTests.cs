@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using EltaTix;
+using EltaTix.ResourcesCenterData;
 using MultiLanguage;
 using Newtonsoft.Json;
 using PriviZo.Network;
@@ -58,7 +59,7 @@ namespace Tests.EltaTix
             using (var platform = new ResourceServerFixture())
             {
                 settings["LOG_UPLOAD"] = platform.Server.Url + "/ppt/errorLog3DPPT.php";
-                File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, "acct" + DateTime.Now.Year + ".log"), "opened the about dialog");
+                File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, "acct" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".log"), "opened the about dialog");
                 string logs = Path.Combine(platform.Folder, "logs");
                 try
                 {
@@ -74,6 +75,29 @@ namespace Tests.EltaTix
                     settings["LOG_UPLOAD"] = configured;
                     StartedProgram.Input("frames 2", "click Canvas/DlgAboutUs(Clone)/Background/BtnClose");
                 }
+            }
+        }
+
+        [Fact]
+        public void ASearchWithNoWordsAsksNothingAndShowsTheStartIcon()
+        {
+            const string resources = "Canvas/DlgMain(Clone)/OptionPanel/Right/RightContainer/EduResList(Clone)/";
+            const string search = "Canvas/DlgMain(Clone)/OptionPanel/Right/RightContainer/SearchList(Clone)/";
+            if (!Player.Player.Find(resources + "EduResTypesContainer").activeInHierarchy)
+            {
+                StartedProgram.Input("click " + resources + "PanelControl/BtnExpand");
+            }
+            StartedProgram.Input("click " + resources + "EduResTypesContainer/SearchContainer/BtnSearch", "frames 2",
+                "click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchBtn", "frames 2");
+            try
+            {
+                Assert.True(Player.Player.Find(search + "T4/DefaultIcon").activeSelf);
+                Assert.False(Player.Player.Find(search + "T4/Grid/PageWidget").activeSelf);
+                Assert.Equal(string.Empty, ResourcesCenterDataMgr.Instance._searchKeyword);
+            }
+            finally
+            {
+                StartedProgram.Input("click " + search + "T1/BackBtn", "frames 2");
             }
         }
 
