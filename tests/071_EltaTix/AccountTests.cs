@@ -55,7 +55,7 @@ namespace Tests.EltaTix
         public void TheAboutDialogUploadsTheUsersLogsToTheLogServer()
         {
             var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            string configured = settings["LOG_UPLOAD"];
+            settings.TryGetValue("LOG_UPLOAD", out string configured);
             using (var platform = new ResourceServerFixture())
             {
                 settings["LOG_UPLOAD"] = platform.Server.Url + "/ppt/errorLog3DPPT.php";
@@ -72,7 +72,11 @@ namespace Tests.EltaTix
                 }
                 finally
                 {
-                    settings["LOG_UPLOAD"] = configured;
+                    settings.Remove("LOG_UPLOAD");
+                    if (configured != null)
+                    {
+                        settings["LOG_UPLOAD"] = configured;
+                    }
                     StartedProgram.Input("frames 2", "click Canvas/DlgAboutUs(Clone)/Background/BtnClose");
                 }
             }
