@@ -10,6 +10,7 @@ using PriviZo.Network;
 using SylaTec;
 using Tests.FrameworkShell;
 using Tests.Resources;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests.EltaTix
@@ -54,31 +55,55 @@ namespace Tests.EltaTix
         [Fact]
         public void TheAboutDialogUploadsTheUsersLogsToTheLogServer()
         {
-            var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            settings.TryGetValue("LOG_UPLOAD", out string configured);
             using (var platform = new ResourceServerFixture())
             {
-                settings["LOG_UPLOAD"] = platform.Server.Url + "/ppt/errorLog3DPPT.php";
-                File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, "acct" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".log"), "opened the about dialog");
-                string logs = Path.Combine(platform.Folder, "logs");
-                try
-                {
-                    StartedProgram.Input("frames 2", "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnAboutUs",
-                        "click Canvas/DlgAboutUs(Clone)/Background/BtnUploadLog");
-                    ResourceServerFixture.RunFramesUntil(() => Directory.Exists(logs) && Directory.GetFiles(logs).Length > 0);
+                string tip = UploadLogs(platform.Server.Url);
 
-                    string zip = Assert.Single(Directory.GetFiles(logs, "*_userLog.zip"));
-                    Assert.Equal((byte)'P', File.ReadAllBytes(zip)[0]);
-                }
-                finally
+                string zip = Assert.Single(Directory.GetFiles(Path.Combine(platform.Folder, "logs"), "*_userLog.zip"));
+                Assert.Equal((byte)'P', File.ReadAllBytes(zip)[0]);
+                Assert.Equal(MultiLanguageDef.AboutUs_UpLoadLogSuccess, tip);
+            }
+        }
+
+        [Fact]
+        public void AnUnreachableLogServerIsReportedAndTheUploadCanBeTriedAgain()
+        {
+            string address;
+            using (var platform = new ResourceServerFixture())
+            {
+                address = platform.Server.Url;
+            }
+
+            Assert.Equal(MultiLanguageDef.AboutUs_UpLoadLogFail, UploadLogs(address));
+        }
+
+        /// <summary>
+        /// A new log of the user's, then the about dialog's upload to the log server at the address (the LOG_UPLOAD
+        /// setting) until the dialog hears back (its button usable again); the tip it shows then.
+        /// </summary>
+        private static string UploadLogs(string address)
+        {
+            var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            settings.TryGetValue("LOG_UPLOAD", out string configured);
+            settings["LOG_UPLOAD"] = address + "/ppt/errorLog3DPPT.php";
+            File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, "acct" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".log"), "opened the about dialog");
+            const string about = "Canvas/DlgAboutUs(Clone)/Background/";
+            try
+            {
+                StartedProgram.Input("frames 2", "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnAboutUs",
+                    "click " + about + "BtnUploadLog");
+                Button upload = Player.Player.Find(about + "BtnUploadLog").GetComponent<Button>();
+                ResourceServerFixture.RunFramesUntil(() => upload.interactable);
+                return Player.Player.Find(about + "LoadingTips").GetComponent<Text>().text;
+            }
+            finally
+            {
+                settings.Remove("LOG_UPLOAD");
+                if (configured != null)
                 {
-                    settings.Remove("LOG_UPLOAD");
-                    if (configured != null)
-                    {
-                        settings["LOG_UPLOAD"] = configured;
-                    }
-                    StartedProgram.Input("frames 2", "click Canvas/DlgAboutUs(Clone)/Background/BtnClose");
+                    settings["LOG_UPLOAD"] = configured;
                 }
+                StartedProgram.Input("frames 2", "click " + about + "BtnClose");
             }
         }
 
