@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 
@@ -96,7 +97,8 @@ namespace ResourceServer
                 string path = exchange.Path;
                 if (path.StartsWith("/uc/"))
                 {
-                    signIn.Handle(exchange, path.Substring(3));
+                    // The UC's versioned paths (/v0.93/tokens, /v1.0/tokens) are the same sign-in.
+                    signIn.Handle(exchange, Regex.Replace(path.Substring(3), "^/v[0-9.]+/", "/"));
                 }
                 else if (path == "/ppt/errorLog3DPPT.php")
                 {

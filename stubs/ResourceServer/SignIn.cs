@@ -28,7 +28,7 @@ namespace ResourceServer
             Match action = Regex.Match(path, "^/tokens/([^/]+)/actions/(valid|refresh)$");
             if (path == "/tokens" && exchange.Method == "POST")
             {
-                string loginName = (string)exchange.JsonBody["login_Name"];
+                string loginName = (string)exchange.JsonBody.GetValue("login_name", StringComparison.OrdinalIgnoreCase); // login_Name (062) or login_name (085)
                 if (string.IsNullOrEmpty(loginName))
                 {
                     exchange.Error(400, "UC/LOGIN_NAME_REQUIRED", "login_name is required");

@@ -6,7 +6,9 @@ using EltaTix;
 using EltaTix.ResourcesCenterData;
 using MultiLanguage;
 using Newtonsoft.Json;
+using PriviZo.NetMonitor;
 using PriviZo.Network;
+using PriviZo.Network.Login;
 using SylaTec;
 using Tests.FrameworkShell;
 using Tests.Resources;
@@ -37,6 +39,47 @@ namespace Tests.EltaTix
             finally
             {
                 ChooseLanguage(0, "简体中文");
+            }
+        }
+
+        [Fact]
+        public void TheOnlineResourceListSignsInAtTheSignInServiceItsSettingsName()
+        {
+            var settings = Settings();
+            settings.TryGetValue("UC_Host093", out string host);
+            settings.TryGetValue("UC_SCHEME", out string scheme);
+            using (var platform = new ResourceServerFixture())
+            {
+                var requests = new List<string>();
+                platform.Server.Logged += line => { lock (requests) requests.Add(line); };
+                settings["UC_Host093"] = platform.Server.Url.Substring("http://".Length) + "/uc";
+                settings["UC_SCHEME"] = "http://";
+                LoginModule.Instance.SetUCHost();
+                // The network is up: the monitor finds the server's file.
+                Directory.CreateDirectory(Path.Combine(platform.Folder, "files"));
+                File.WriteAllText(Path.Combine(platform.Folder, "files", "up.txt"), "up");
+                PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
+                monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { platform.Server.Url + "/v0.1/static/up.txt" }, 0.2f));
+                ResourceServerFixture.RunFramesUntil(() => monitor.HasNetwork);
+                try
+                {
+                    bool done = false;
+                    OnlineResListManager.Instance.Initialize(() => done = true);
+                    ResourceServerFixture.RunFramesUntil(() => done);
+
+                    lock (requests)
+                    {
+                        Assert.Contains(requests, line => line.StartsWith("POST /uc/v0.93/tokens -> 201"));
+                    }
+                    Assert.StartsWith("MAC id=", global::NorriFen.Authorization.Instance.GetAuthorization("GET", "/v0.6/assets/list", "127.0.0.1"));
+                }
+                finally
+                {
+                    Restore(settings, "UC_Host093", host);
+                    Restore(settings, "UC_SCHEME", scheme);
+                    LoginModule.Instance.SetUCHost();
+                    monitor.CreateChecker(new UnityNetCheckerFactory());
+                }
             }
         }
 
@@ -83,7 +126,7 @@ namespace Tests.EltaTix
         /// </summary>
         private static string UploadLogs(string address)
         {
-            var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var settings = Settings();
             settings.TryGetValue("LOG_UPLOAD", out string configured);
             settings["LOG_UPLOAD"] = address + "/ppt/errorLog3DPPT.php";
             File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, "acct" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".log"), "opened the about dialog");
@@ -98,11 +141,7 @@ namespace Tests.EltaTix
             }
             finally
             {
-                settings.Remove("LOG_UPLOAD");
-                if (configured != null)
-                {
-                    settings["LOG_UPLOAD"] = configured;
-                }
+                Restore(settings, "LOG_UPLOAD", configured);
                 StartedProgram.Input("frames 2", "click " + about + "BtnClose");
             }
         }
@@ -127,6 +166,22 @@ namespace Tests.EltaTix
             finally
             {
                 StartedProgram.Input("click " + search + "T1/BackBtn", "frames 2");
+            }
+        }
+
+        /// <summary>The network settings the program read (HelperNetUrl.ini), which the tests point at their own server.</summary>
+        private static Dictionary<string, string> Settings()
+        {
+            UrlManager.GetCsUrl(UrlManager.CsUriType.None);
+            return (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        private static void Restore(Dictionary<string, string> settings, string key, string value)
+        {
+            settings.Remove(key);
+            if (value != null)
+            {
+                settings[key] = value;
             }
         }
 

@@ -27,7 +27,9 @@ namespace PriviZo.Network.Login
                 }
             }, HTTPMethods.Post);
             request.data = JsonConvert.ToJson(loginData.loginRequestData);
-            request.scheme = "https://";
+            // The sign-in's scheme: UC_SCHEME of the network settings file (HelperNetUrl.ini), else https.
+            UrlManager.GetCsUrl(UrlManager.CsUriType.None);
+            request.scheme = UrlManager.dicNet.TryGetValue("UC_SCHEME", out string scheme) ? scheme : "https://";
             request.onRequestFinishedError += error;
             LoginTool.AddHeaders(request);
             return request;
