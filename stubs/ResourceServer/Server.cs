@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 
@@ -17,6 +18,7 @@ namespace ResourceServer
         private readonly Repository repository;
         private readonly ContentStore content;
         private readonly SignIn signIn = new SignIn();
+        private readonly LogStore logs;
 
         private Server(string root, int port)
         {
@@ -24,6 +26,7 @@ namespace ResourceServer
             Url = "http://127.0.0.1:" + port;
             repository = new Repository(Path.Combine(root, "assets"), Path.Combine(root, "categories"));
             content = new ContentStore(Path.Combine(root, "files"));
+            logs = new LogStore(Path.Combine(root, "logs"));
             listener.Prefixes.Add(Url + "/");
         }
 
@@ -94,7 +97,12 @@ namespace ResourceServer
                 string path = exchange.Path;
                 if (path.StartsWith("/uc/"))
                 {
-                    signIn.Handle(exchange, path.Substring(3));
+                    // The UC's versioned paths (/v0.93/tokens, /v1.0/tokens) are the same sign-in.
+                    signIn.Handle(exchange, Regex.Replace(path.Substring(3), "^/v[0-9.]+/", "/"));
+                }
+                else if (path == "/ppt/errorLog3DPPT.php")
+                {
+                    logs.Handle(exchange);
                 }
                 else if (path.StartsWith("/v0.1/"))
                 {
