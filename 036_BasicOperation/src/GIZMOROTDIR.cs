@@ -9,8 +9,10 @@ namespace BasicOperation
         Right,
         Up,
         Forward,
-        HORIZONTAL,
-        VERTICAL,
-        DANGLE,
+        // The editor's shortcut names (071's ShortcutControlObj) for the same axes: a horizontal turn is about the
+        // camera's up, a vertical one about its right, the remaining one about its forward (in the view's plane).
+        HORIZONTAL = Up,
+        VERTICAL = Right,
+        DANGLE = Forward,
     }
 }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using EltaTix;
 using GalroRo;
+using PriviZo.DataProvider.BaseData;
 using PriviZo.PPTFile;
+using PriviZo.PPTPage;
 using Tests.FrameworkShell;
 using UnityEngine;
 using Xunit;
@@ -25,25 +27,65 @@ namespace Tests.EltaTix
             Assert.Equal(0, file.CurrentPageIndex);
             // The mouse press on the list gives it the keyboard (FocusControl); the Player's click reaches the UI handlers only.
             FocusControl.Instance.SetFocus(UIManager.Instance.GetExistDlg<PageViewList>());
-            Ctrl("C");
-            Ctrl("V");
+            With(KeyCode.LeftControl, "C");
+            With(KeyCode.LeftControl, "V");
             string copy = file.GetPage(1).Data.Id;
             Assert.Equal(count + 1, file.PageCount);
-            Ctrl("DownArrow");
+            With(KeyCode.LeftControl, "DownArrow");
             Assert.Equal(copy, file.GetPage(2).Data.Id);
             StartedProgram.Input("key Delete", "frames 5");
             Assert.Equal(count, file.PageCount);
             Assert.DoesNotContain(copy, Ids(file));
-            Ctrl("Z");
+            With(KeyCode.LeftControl, "Z");
             Assert.Equal(count + 1, file.PageCount);
         }
 
-        /// <summary>The key pressed with Ctrl held.</summary>
-        private static void Ctrl(string key)
+        [Fact]
+        public void AnInsertedTextBoxIsMovedRotatedScaledAndDeletedByItsShortcutsAndTheStepsUndoneAndRedone()
         {
-            PlayerLoopHost.SetKey(KeyCode.LeftControl, true);
+            BaseInstance item = InsertTextBox();
+            Transform root = item.Root.transform;
+            Vector3 at = root.localPosition;
+            StartedProgram.Input("key LeftArrow");
+            Assert.Equal(at.x - 10f, root.localPosition.x, 3);
+            With(KeyCode.LeftAlt, "RightArrow");
+            Assert.Equal(345f, root.localEulerAngles.y, 3);
+            float width = item.Data.Width;
+            With(KeyCode.LeftShift, "RightArrow");
+            Assert.True(item.Data.Width > width);
+            With(KeyCode.LeftControl, "Z");
+            Assert.Equal(width, item.Data.Width);
+            With(KeyCode.LeftControl, "Y");
+            Assert.True(item.Data.Width > width);
+
+            PageInstance page = FileManager.Instance.CurrentFile.CurrentPage;
+            StartedProgram.Input("key Delete", "frames 5");
+            Assert.DoesNotContain(item, page.ListItems);
+            With(KeyCode.LeftControl, "Z");
+            Assert.Single(page.ListItems);
+        }
+
+        /// <summary>A text box from the insert menu, placed by a press on the scene, then left for the box itself (Esc).</summary>
+        private static BaseInstance InsertTextBox()
+        {
+            StartedProgram.Input("click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/InsertToggle",
+                "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertText/BtnInsertText", "frames 5");
+            PlayerLoopHost.SetMousePosition(300f, 300f);
+            StartedProgram.Input("frames 1");
+            PlayerLoopHost.SetMouseButton(0, true);
+            StartedProgram.Input("frames 1");
+            PlayerLoopHost.SetMouseButton(0, false);
+            StartedProgram.Input("frames 10", "key Escape", "frames 5");
+            return Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems);
+        }
+
+        /// <summary>The key pressed with a modifier held.</summary>
+        private static void With(KeyCode modifier, string key)
+        {
+            PlayerLoopHost.SetKey(modifier, true);
             StartedProgram.Input("frames 1", "key " + key);
-            PlayerLoopHost.SetKey(KeyCode.LeftControl, false);
+            PlayerLoopHost.SetKey(modifier, false);
             StartedProgram.Input("frames 5");
         }
 
