@@ -213,7 +213,7 @@ namespace UnityEngine
                 Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");
                 return null;
             }
-            Component component = (Component)Activator.CreateInstance(componentType, true);
+            Component component = CreateComponent(componentType);
             SerializedFields.FillNulls(component);
             AttachComponent(component);
             MonoBehaviour mb = component as MonoBehaviour;
@@ -222,6 +222,28 @@ namespace UnityEngine
                 mb.Activate();
             }
             return component;
+        }
+
+        /// <summary>
+        /// A script as Unity makes it: through its parameterless constructor; a script that has none (only
+        /// constructors with parameters) is made without running one, its engine side (the nearest base class
+        /// with a parameterless constructor) set up.
+        /// </summary>
+        private static Component CreateComponent(Type componentType)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (componentType.GetConstructor(any, null, Type.EmptyTypes, null) != null)
+            {
+                return (Component)Activator.CreateInstance(componentType, true);
+            }
+            object made = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(componentType);
+            Type engine = componentType.BaseType;
+            while (engine.GetConstructor(any, null, Type.EmptyTypes, null) == null)
+            {
+                engine = engine.BaseType;
+            }
+            engine.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(made, null);
+            return (Component)made;
         }
 
         internal void AddRequiredComponents(Type componentType)

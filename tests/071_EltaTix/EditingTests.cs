@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using EltaTix;
 using GalroRo;
 using PriviZo.DataProvider.BaseData;
+using PriviZo.Hyperlink;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using Tests.FrameworkShell;
@@ -63,6 +64,29 @@ namespace Tests.EltaTix
             Assert.DoesNotContain(item, page.ListItems);
             With(KeyCode.LeftControl, "Z");
             Assert.Single(page.ListItems);
+        }
+
+        [Fact]
+        public void HyperlinksToAWebAddressAndToAPageByItsNumberAreSetOnATextBox()
+        {
+            var item = (IHyperlinkInstance)InsertTextBox();
+            SetLink("type " + Link + "RightPanel/Content/FileMidPanel/PathContainer/PathInputField https://example.org/a");
+            Assert.Equal("https://example.org/a", Assert.IsType<HyperlinkOpenURLData>(item.GetHyperlinkData()).Url);
+
+            SetLink("type " + Link + "RightPanel/Content/FileMidPanel/PathContainer/PathInputField #1");
+            var page = Assert.IsType<HyperlinkSwitchPageData>(item.GetHyperlinkData());
+            Assert.Equal(0, page.PageIndex);
+            Assert.Equal(FileManager.Instance.CurrentFile.GetPage(0).PageID, page.PageId);
+        }
+
+        private const string Link = "Canvas/DlgHyperlinkMain(Clone)/Container/Content/";
+
+        /// <summary>Ctrl+K on the selected item, the dialog's input, then OK.</summary>
+        private static void SetLink(params string[] input)
+        {
+            With(KeyCode.LeftControl, "K");
+            StartedProgram.Input(input);
+            StartedProgram.Input("click " + Link + "RightPanel/BottomPanel/BtnSubmit", "frames 5");
         }
 
         /// <summary>A text box from the insert menu, placed by a press on the scene, then left for the box itself (Esc).</summary>
