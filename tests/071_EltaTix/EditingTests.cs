@@ -79,6 +79,18 @@ namespace Tests.EltaTix
             Assert.Equal(FileManager.Instance.CurrentFile.GetPage(0).PageID, page.PageId);
         }
 
+        [Fact]
+        public void ASpeakerNoteTypedInTheNotePanelIsKeptOnItsPage()
+        {
+            StartedProgram.Input("click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            PageInstance page = FileManager.Instance.CurrentFile.CurrentPage;
+            With(KeyCode.LeftAlt, "M");
+            StartedProgram.Input("type Canvas/DlgMain(Clone)/OptionPanel/NotePanelView(Clone)/DlgNotePanel/ScrollView/Viewport/Content/InputFieldMod Say hello first",
+                "key Return", "frames 5");
+            Assert.Equal("Say hello first", page.NoteContent);
+            With(KeyCode.LeftAlt, "M");
+        }
+
         private const string Link = "Canvas/DlgHyperlinkMain(Clone)/Container/Content/";
 
         /// <summary>Ctrl+K on the selected item, the dialog's input, then OK.</summary>

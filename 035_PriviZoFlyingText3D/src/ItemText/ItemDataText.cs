@@ -11,7 +11,7 @@ namespace PriviZo.FlyingText3D.ItemText
     {
         public int Version;
         public string Text = string.Empty;
-        public RichInfo RichInfo;
+        public RichInfo RichInfo = new RichInfo();
         public Color32 BackColor = Text3DSetting.BackColor;
         public bool HasBackColor = Text3DSetting.HasBackColor;
         public TextDirection TextDirection;
