@@ -1,10 +1,14 @@
 using System.Collections.Generic;
+using Autofac;
 using EltaTix;
+using EltaTix.ResReplacer;
 using GalroRo;
 using PriviZo.DataProvider.BaseData;
+using PriviZo.FlyingText3D.ItemText;
 using PriviZo.Hyperlink;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
+using SylaTec;
 using Tests.FrameworkShell;
 using UnityEngine;
 using Xunit;
@@ -77,6 +81,26 @@ namespace Tests.EltaTix
             var page = Assert.IsType<HyperlinkSwitchPageData>(item.GetHyperlinkData());
             Assert.Equal(0, page.PageIndex);
             Assert.Equal(FileManager.Instance.CurrentFile.GetPage(0).PageID, page.PageId);
+
+            // A lone "#" names no page: OK stays disabled and the link is kept.
+            SetLink("type " + Link + "RightPanel/Content/FileMidPanel/PathContainer/PathInputField #");
+            Assert.Same(page, item.GetHyperlinkData());
+            StartedProgram.Input("click " + Link + "RightPanel/BottomPanel/BtnCancel", "frames 5");
+        }
+
+        [Fact]
+        public void ReplaceAllInTheTextReplacerReplacesEveryMatchInTheSelectedTextBox()
+        {
+            var item = (ItemText)InsertTextBox();
+            item.ReplaceText("one two one");
+            // As the replace menu item (MenuItemReplaceRes) opens it for the selection.
+            List<BaseInstance> selected = DependencyInjection.Container.Resolve<ItemSelection>().GetSelectedItems();
+            new ItemResReplacer { ResReplacerFactory = new ResReplacerFactory(selected) }.Execute(ReplaceResUtility.GetSelfTarget(selected));
+            const string dialog = "Canvas/DlgTextReplacer(Clone)/PnlContent/";
+            StartedProgram.Input("frames 5", "type " + dialog + "PnlSearchContent/InputSearch one", "type " + dialog + "PnlReplacer/InputReplacer three",
+                "click " + dialog + "PnlButton/BtnReplaceAll", "frames 5");
+            Assert.Equal("three two three", item.Text);
+            StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmRight", "click Canvas/DlgTextReplacer(Clone)/PnlTitleBar/BtnClose", "frames 5");
         }
 
         [Fact]
