@@ -89,6 +89,23 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ItemsAreCopiedAndPastedAllSelectedCutAndPastedBackByTheirShortcuts()
+        {
+            var item = (ItemText)InsertTextBox();
+            item.ReplaceText("kept");
+            List<BaseInstance> items = FileManager.Instance.CurrentFile.CurrentPage.ListItems;
+            With(KeyCode.LeftControl, "C");
+            With(KeyCode.LeftControl, "V");
+            Assert.Equal(2, items.Count);
+            With(KeyCode.LeftControl, "A");
+            Assert.Equal(2, DependencyInjection.Container.Resolve<ItemSelection>().GetSelectedItems().Count);
+            With(KeyCode.LeftControl, "X");
+            Assert.Empty(items);
+            With(KeyCode.LeftControl, "V");
+            Assert.Equal(new[] { "kept", "kept" }, items.ConvertAll(i => ((ItemText)i).Text));
+        }
+
+        [Fact]
         public void ReplaceAllInTheTextReplacerReplacesEveryMatchInTheSelectedTextBox()
         {
             var item = (ItemText)InsertTextBox();
