@@ -46,6 +46,24 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void CtrlMAddsAPageAfterTheCurrentOneAndPageUpAndPageDownSwitchBetweenThem()
+        {
+            FileInstance file = FileManager.Instance.CurrentFile;
+            StartedProgram.Input("click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            Press(new Vector2(300f, 300f));
+            PageInstance current = file.CurrentPage;
+            int count = file.PageCount;
+            With(KeyCode.LeftControl, "M");
+            Assert.Equal(count + 1, file.PageCount);
+            Assert.Equal(file.GetPageIndex(current) + 1, file.CurrentPageIndex);
+            PageInstance added = file.CurrentPage;
+            StartedProgram.Input("key PageUp", "frames 2");
+            Assert.Same(current, file.CurrentPage);
+            StartedProgram.Input("key PageDown", "frames 2");
+            Assert.Same(added, file.CurrentPage);
+        }
+
+        [Fact]
         public void AnInsertedTextBoxIsMovedRotatedScaledAndDeletedByItsShortcutsAndTheStepsUndoneAndRedone()
         {
             BaseInstance item = InsertTextBox();
@@ -148,13 +166,20 @@ namespace Tests.EltaTix
             StartedProgram.Input("click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5",
                 "click Canvas/DlgMain(Clone)/ToggleMenuPanel/InsertToggle",
                 "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertText/BtnInsertText", "frames 5");
-            PlayerLoopHost.SetMousePosition(300f, 300f);
+            Press(new Vector2(300f, 300f));
+            StartedProgram.Input("frames 10", "key Escape", "frames 5");
+            return Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems);
+        }
+
+        /// <summary>The left mouse button pressed and released at a point of the scene (the Player's click reaches the UI only).</summary>
+        private static void Press(Vector2 at)
+        {
+            PlayerLoopHost.SetMousePosition(at.x, at.y);
             StartedProgram.Input("frames 1");
             PlayerLoopHost.SetMouseButton(0, true);
             StartedProgram.Input("frames 1");
             PlayerLoopHost.SetMouseButton(0, false);
-            StartedProgram.Input("frames 10", "key Escape", "frames 5");
-            return Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems);
+            StartedProgram.Input("frames 2");
         }
 
         /// <summary>The key pressed with a modifier held.</summary>
