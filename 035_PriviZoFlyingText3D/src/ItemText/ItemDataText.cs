@@ -11,7 +11,7 @@ namespace PriviZo.FlyingText3D.ItemText
     {
         public int Version;
         public string Text = string.Empty;
-        public RichInfo RichInfo = new RichInfo();
+        public RichInfo RichInfo = DefaultRichInfo();
         public Color32 BackColor = Text3DSetting.BackColor;
         public bool HasBackColor = Text3DSetting.HasBackColor;
         public TextDirection TextDirection;
@@ -85,6 +85,14 @@ namespace PriviZo.FlyingText3D.ItemText
             TabWidth = textInfo.tabWidth;
             BendAngle = textInfo.bendAngle;
             FillFull = textInfo.fillFull;
+        }
+
+        /// <summary>The rich info a new text starts with (as Compatible gives saved data without one).</summary>
+        private static RichInfo DefaultRichInfo()
+        {
+            RichInfo richInfo = new RichInfo();
+            richInfo.SetDefautValue();
+            return richInfo;
         }
 
         /// <summary>
