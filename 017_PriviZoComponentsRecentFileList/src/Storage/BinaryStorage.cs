@@ -34,7 +34,7 @@ namespace PriviZo.Components.RecentFileList.Storage
             using (FileStream fs = File.Open(savePath, FileMode.OpenOrCreate))
             {
                 var bf = new BinaryFormatter();
-                // Only RecentFile and a List of it may be deserialized; any other type throws.
+                // Only RecentFile (or a subclass of it) and a List of it may be deserialized; any other type throws.
                 bf.Binder = new RecentFileBinder();
                 var items = (List<RecentFile>)bf.Deserialize(fs);
                 return items;
@@ -49,13 +49,16 @@ namespace PriviZo.Components.RecentFileList.Storage
         }
 
         /// <summary>
-        /// Matches on type name only, ignoring the assembly name.
+        /// Matches on type name only, ignoring the assembly name. An entry may be a RecentFile subclass
+        /// of the same assembly (the editor stores its RecentlyFileInfo).
         /// </summary>
         private sealed class RecentFileBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
                 if (typeName == typeof(RecentFile).FullName) return typeof(RecentFile);
+                Type entry = typeof(RecentFile).Assembly.GetType(typeName);
+                if (entry != null && typeof(RecentFile).IsAssignableFrom(entry)) return entry;
                 if (typeName != null && typeName.StartsWith("System.Collections.Generic.List`1[[" + typeof(RecentFile).FullName + ",", StringComparison.Ordinal))
                     return typeof(List<RecentFile>);
                 throw new SerializationException("Unexpected type " + typeName + " in recent file storage.");
