@@ -53,13 +53,36 @@ namespace Tests.EltaTix
             return FileManager.Instance.CurrentFile;
         }
 
-        /// <summary>The close button on the file's tab.</summary>
+        /// <summary>The close button on the file's tab (the tabs stand in the files' order).</summary>
         private static void CloseTab(FileInstance file)
         {
-            Transform list = Player.Player.Find(Tabs).transform;
-            int index = Enumerable.Range(0, list.childCount).Select(list.GetChild).Where(t => t.name == "FileTab(Clone)").ToList()
-                .FindIndex(t => FileManager.Instance.GetFileIndex(file) == FileManager.Instance.GetFileIndex(file) && t.GetComponentInChildren<UnityEngine.UI.Text>().text == file.FileName);
-            StartedProgram.Input("click " + Tabs + "FileTab(Clone)[" + index + "]/Container/BtnCloseFile", "frames 3");
+            StartedProgram.Input("click " + Tabs + "FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 3");
+        }
+
+        /// <summary>A change to the deck: a page added from the page list's button.</summary>
+        private static void AddPage()
+        {
+            Transform list = UIManager.Instance.GetExistDlg<PageViewList>().transform;
+            string path = list.name;
+            for (Transform parent = list.parent; parent != null; parent = parent.parent)
+            {
+                path = parent.name + "/" + path;
+            }
+            StartedProgram.Input("click " + path + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 3");
+        }
+
+        /// <summary>A two-page deck that LibreOffice makes from a flat ODP, as tests/093 make theirs (a text box, a shape).</summary>
+        private static string MakePptx()
+        {
+            const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
+            File.WriteAllText(Path.Combine(Dir, "made.fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
+                "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout></office:automatic-styles>" +
+                "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame></draw:page>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:custom-shape svg:x=\"3cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"4cm\"><draw:enhanced-geometry svg:viewBox=\"0 0 21600 21600\" draw:type=\"rectangle\" draw:enhanced-path=\"M 0 0 L 21600 0 21600 21600 0 21600 0 0 Z N\"/></draw:custom-shape></draw:page>" +
+                "</office:presentation></office:body></office:document>");
+            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + Dir + "/profile --convert-to pptx --outdir " + Dir + " " + Dir + "/made.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
+            return Path.Combine(Dir, "made.pptx");
         }
 
         /// <summary>The deck imported from the .pptx at path, once the import has ended: the current file.</summary>
@@ -92,6 +115,101 @@ namespace Tests.EltaTix
             Assert.Equal(1, opened.PageCount);
             Assert.Null(Player.Player.Find("Canvas/Dlg3DPPTSetting(Clone)"));
             CloseTab(opened);
+        }
+
+        [Fact]
+        public void APptxOpenedFromTheFileMenuIsImportedWithItsPages()
+        {
+            string path = MakePptx();
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnOpenFile");
+            FileInstance opened = Opened(path);
+            Assert.Equal(2, opened.PageCount);
+            CloseTab(opened);
+            Assert.Null(PPTFileRecord.Instance.GetFile(path));
+        }
+
+        [Fact]
+        public void ClosingAChangedDeckAsksFirstCancelKeepsItNoClosesItUnsaved()
+        {
+            FileInstance deck = NewDeck();
+            AddPage();
+            Assert.Equal(2, deck.PageCount);
+            Assert.True(FileManager.Instance.GetFileIsDirty(deck));
+
+            CloseTab(deck);
+            StartedProgram.Input("click " + Alert + "BtnConfirmRight", "frames 3");
+            Assert.Null(Player.Player.Find(Alert));
+            Assert.NotEqual(-1, FileManager.Instance.GetFileIndex(deck));
+
+            CloseTab(deck);
+            StartedProgram.Input("click " + Alert + "BtnConfirmCenter", "frames 3");
+            Assert.Equal(-1, FileManager.Instance.GetFileIndex(deck));
+            Assert.Null(Player.Player.Find(Alert));
+        }
+
+        [Fact]
+        public void ClosingAChangedDeckAndAnsweringYesSavesItThenClosesIt()
+        {
+            FileInstance deck = NewDeck();
+            AddPage();
+            string path = Path.Combine(Dir, "closed.pptx");
+
+            CloseTab(deck);
+            StartedProgram.Input("choose " + path, "click " + Alert + "BtnConfirmLeft");
+            Until(() => FileManager.Instance.GetFileIndex(deck) == -1);
+            Assert.True(File.Exists(path));
+        }
+
+        [Fact]
+        public void AMissingFileOpensNothingAndACancelledSaveAsLeavesTheDeckUnsaved()
+        {
+            FileInstance deck = NewDeck();
+            string name = deck.FileName;
+            int files = FileManager.Instance.FileCount;
+            string missing = Path.Combine(Dir, "missing.pptx");
+            StartedProgram.Input("choose " + missing);
+            FileMenu("BtnOpenFile");
+            StartedProgram.Input("frames 10");
+            Assert.Equal(files, FileManager.Instance.FileCount);
+            Assert.Same(deck, FileManager.Instance.CurrentFile);
+            Assert.False(FileOpeningCache.Instance.Contains(missing));
+
+            // No file named: the save-file dialog is cancelled, its path empty.
+            FileMenu("BtnSaveOther");
+            StartedProgram.Input("frames 10");
+            Assert.Equal(name, deck.FileName);
+            Assert.True(string.IsNullOrEmpty(deck.FilePath));
+            CloseTab(deck);
+        }
+
+        [Fact]
+        public void AChangedDeckIsBackedUpOnTheBackupTimerAndRestoresFromTheBackupList()
+        {
+            FileInstance deck = NewDeck();
+            AddPage();
+            // The backup timer's interval (20 minutes of the editor's time) passes quickly.
+            UnityEngine.Time.timeScale = 2000f;
+            try
+            {
+                Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0);
+            }
+            finally
+            {
+                UnityEngine.Time.timeScale = 1f;
+            }
+            BackupModel backup = SqliteManager.SelectBackups(deck.Data.Id)[0];
+            Assert.Equal(2, backup.pageCount);
+
+            FileMenu("BtnBackup");
+            int row = SqliteManager.SelectBackupModel("").FindIndex(m => m.backupId == backup.backupId);
+            StartedProgram.Input("click Canvas/DlgAutoBackup(Clone)/ShowPanel/ContentPanel/ListViewPanel/ListDataPanel/Scroll View/Viewport/Content/BackupListItem(Clone)[" + row + "]/BtnRestore");
+            FileInstance restored = Opened(backup.filePath);
+            Assert.Equal(2, restored.PageCount);
+            StartedProgram.Input("click Canvas/DlgAutoBackup(Clone)/ShowPanel/TopPanel/BtnClose");
+            CloseTab(restored);
+            CloseTab(deck);
+            StartedProgram.Input("click " + Alert + "BtnConfirmCenter", "frames 3");
         }
     }
 }

@@ -34,6 +34,15 @@ namespace PriviZo.FlyingText3D.ItemText
         public bool FillFull;
         public IHyperlinkData HyperLinkData;
 
+        /// <summary>
+        /// A new text starts with the default rich info and margins, which the importer (072's
+        /// LOItemInstanceFactory) sets its values on.
+        /// </summary>
+        public ItemDataText()
+        {
+            Compatible();
+        }
+
         [Regardless]
         public RichInfo richInfo
         {
