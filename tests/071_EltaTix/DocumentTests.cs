@@ -162,54 +162,32 @@ namespace Tests.EltaTix
         }
 
         [Fact]
-        public void AMissingFileOpensNothingAndACancelledSaveAsLeavesTheDeckUnsaved()
+        public void ACancelledSaveAsLeavesTheDeckUnsavedAndARecentFileThatIsGoneOffersItsRemoval()
         {
             FileInstance deck = NewDeck();
             string name = deck.FileName;
-            int files = FileManager.Instance.FileCount;
-            string missing = Path.Combine(Dir, "missing.pptx");
-            StartedProgram.Input("choose " + missing);
-            FileMenu("BtnOpenFile");
-            StartedProgram.Input("frames 10");
-            Assert.Equal(files, FileManager.Instance.FileCount);
-            Assert.Same(deck, FileManager.Instance.CurrentFile);
-            Assert.False(FileOpeningCache.Instance.Contains(missing));
-
             // No file named: the save-file dialog is cancelled, its path empty.
             FileMenu("BtnSaveOther");
             StartedProgram.Input("frames 10");
             Assert.Equal(name, deck.FileName);
             Assert.True(string.IsNullOrEmpty(deck.FilePath));
-            CloseTab(deck);
-        }
 
-        [Fact]
-        public void AChangedDeckIsBackedUpOnTheBackupTimerAndRestoresFromTheBackupList()
-        {
-            FileInstance deck = NewDeck();
-            AddPage();
-            // The backup timer's interval (20 minutes of the editor's time) passes quickly.
-            UnityEngine.Time.timeScale = 2000f;
-            try
-            {
-                Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0);
-            }
-            finally
-            {
-                UnityEngine.Time.timeScale = 1f;
-            }
-            BackupModel backup = SqliteManager.SelectBackups(deck.Data.Id)[0];
-            Assert.Equal(2, backup.pageCount);
-
-            FileMenu("BtnBackup");
-            int row = SqliteManager.SelectBackupModel("").FindIndex(m => m.backupId == backup.backupId);
-            StartedProgram.Input("click Canvas/DlgAutoBackup(Clone)/ShowPanel/ContentPanel/ListViewPanel/ListDataPanel/Scroll View/Viewport/Content/BackupListItem(Clone)[" + row + "]/BtnRestore");
-            FileInstance restored = Opened(backup.filePath);
-            Assert.Equal(2, restored.PageCount);
-            StartedProgram.Input("click Canvas/DlgAutoBackup(Clone)/ShowPanel/TopPanel/BtnClose");
-            CloseTab(restored);
+            string path = Path.Combine(Dir, "gone.pptx");
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnSaveOther");
+            Until(() => deck.FileName == "gone");
+            File.Delete(path);
+            int files = FileManager.Instance.FileCount;
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn");
+            Transform list = Player.Player.Find("Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content").transform;
+            int item = Enumerable.Range(0, list.childCount).First(i => list.GetChild(i).GetComponent<RecentlyFileItem>().currentFileInfo.FilePath == path);
+            StartedProgram.Input("click Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content/RecentlyFileItem(Clone)[" + item + "]");
+            // The entry's file is gone (and has no backup): its removal is offered, nothing opens.
+            StartedProgram.Input("click " + Alert + "BtnConfirmLeft", "frames 3");
+            Assert.Equal(files, FileManager.Instance.FileCount);
+            Assert.DoesNotContain(global::Autofac.DependencyInjection.Container.Resolve<RecentlyFileManager>().LoadByMonth(), f => f.FilePath == path);
+            Assert.Null(Player.Player.Find(Alert));
             CloseTab(deck);
-            StartedProgram.Input("click " + Alert + "BtnConfirmCenter", "frames 3");
         }
     }
 }

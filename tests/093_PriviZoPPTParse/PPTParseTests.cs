@@ -13,7 +13,8 @@ namespace Tests.PPTParse
 {
     /// <summary>
     /// A two-page deck made by LibreOffice from a small flat ODP, imported once as LOParseManager sets the import up
-    /// (LOPPTParser with LOParseClient and LOFileCreator, handed to PPTParseModule): the pages it reports.
+    /// (LOPPTParser with LOParseClient and LOFileCreator, as PPTParseModule starts it; the process-wide module is left to the
+    /// editor, which the program's tests start later): the pages it reports.
     /// </summary>
     public class ImportedDeck
     {
@@ -58,8 +59,8 @@ namespace Tests.PPTParse
             client.OnParseCompletedEvent += (s, e) => { Completed = e; Done.Set(); };
             Parser.FileCreator = new LOFileCreator();
             Parser.ParseClient = client;
-            PPTParseModule.Instance.Initialize(Parser, null);
-            PPTParseModule.Instance.Parse(Path.Combine(Dir, "deck.pptx"), -1);
+            Parser.Initialize();
+            Parser.ParseStart(Path.Combine(Dir, "deck.pptx"), -1);
             Done.WaitOne(TimeSpan.FromMinutes(3));
             Imported = Completed;
         }
@@ -130,7 +131,7 @@ namespace Tests.PPTParse
             deck.Parser.OnParseStartEvent += onStart;
             try
             {
-                PPTParseModule.Instance.Parse(Path.Combine(deck.Dir, "missing.pptx"), -1);
+                deck.Parser.ParseStart(Path.Combine(deck.Dir, "missing.pptx"), -1);
             }
             finally
             {
@@ -149,7 +150,7 @@ namespace Tests.PPTParse
             File.WriteAllText(path, "not a deck");
             deck.Done.Reset();
 
-            PPTParseModule.Instance.Parse(path, -1);
+            deck.Parser.ParseStart(path, -1);
 
             Assert.True(deck.Done.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.False(deck.Completed.Result);
