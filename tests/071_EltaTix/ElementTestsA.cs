@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using GalroRo;
+using PriviZo.FlyingText3D;
+using PriviZo.FlyingText3D.ItemText;
+using PriviZo.Form;
+using PriviZo.ShapeComponent;
+using Tests.FrameworkShell;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    // The editor's elements, each inserted from its menu on the current page and formatted with its own dialog.
+    [Collection("Program")]
+    public class ElementTestsA
+    {
+        private const string Main = "Canvas/DlgMain(Clone)/";
+        private const string Insert = Main + "EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/";
+
+        [Fact]
+        public void ATextIsInsertedAndGivenAWordArt()
+        {
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertText/BtnInsertText",
+                "key Mouse0", "frames 5");
+            var text = (ItemDataText)Page().ListItems.Last().Data;
+            Assert.Equal(before + 1, Page().ListItems.Count);
+            Assert.NotNull(Page().ListItems.Last().Root.GetComponentInChildren<TextObjectInfo>());
+
+            StartedProgram.Input("click " + Main + "EditPanelMask/EditPanel/FormatMenuBar/TextFormatMenuBar(Clone)/WordArtMenuBar(Clone)/Top/WordArt/TurnPage/BtnMore",
+                "frames 3", "click Canvas/DlgWordArt(Clone)/Container/Group/WordArtPrefab(Clone)", "frames 3");
+            Assert.Equal(WordArtType.Magma, text.RichInfo.wordArtType);
+        }
+
+        [Fact]
+        public void AShapeIsChosenInTheGeometryViewAndDrawnOnThePage()
+        {
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertShape/BtnInsertShape", "frames 3",
+                "click Canvas/DlgGeometryView(Clone)/Containter/Scroll View/Viewport/Content/PresetPart/rectangle/ItemGroup/2_4", "frames 3",
+                "key Mouse0", "frames 5");
+
+            Assert.Equal(before + 1, Page().ListItems.Count);
+            var shape = Assert.IsType<ItemShape2D>(Page().ListItems.Last());
+            var data = (ItemDataShape2D)shape.Data;
+            Assert.Equal(ShapeBasicType.rectangle, data.CurrentShape);
+            Assert.NotNull(shape.Root);
+            Assert.Null(Player.Player.Find("Canvas/DlgGeometryView(Clone)"));
+        }
+
+        [Fact]
+        public void ATableIsPickedTwoRowsByThreeColumns()
+        {
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertTable/BtnInsertTable", "frames 3",
+                "click Canvas/DlgFormEdit(Clone)/Container/Content/ItemPrefab(Clone)[12]", "frames 3");
+
+            Assert.Equal(before + 1, Page().ListItems.Count);
+            var table = (ItemDataForm)Page().ListItems.Last().Data;
+            Assert.Equal(2, table.FormRowCount);
+            Assert.Equal(3, table.FormColumnCount);
+            Assert.Null(Player.Player.Find("Canvas/DlgFormEdit(Clone)"));
+        }
+
+        private static PriviZo.PPTPage.PageInstance Page()
+        {
+            return FileManager.Instance.CurrentFile.CurrentPage;
+        }
+    }
+}
