@@ -27,6 +27,8 @@ namespace Tests.EltaTix
             var text = (ItemDataText)Page().ListItems.Last().Data;
             Assert.Equal(before + 1, Page().ListItems.Count);
             Assert.NotNull(Page().ListItems.Last().Root.GetComponentInChildren<TextObjectInfo>());
+            // The Format tab, which the new text's selection shows.
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3");
 
             StartedProgram.Input("click " + Main + "EditPanelMask/EditPanel/FormatMenuBar/TextFormatMenuBar(Clone)/WordArtMenuBar(Clone)/Top/WordArt/TurnPage/BtnMore",
                 "frames 3", "click Canvas/DlgWordArt(Clone)/Container/Group/WordArtPrefab(Clone)", "frames 3");
