@@ -3,6 +3,7 @@ using System.Linq;
 using GalroRo;
 using PriviZo.FlyingText3D;
 using PriviZo.FlyingText3D.ItemText;
+using PriviZo.DynamicNumber;
 using PriviZo.Form;
 using PriviZo.ShapeComponent;
 using Tests.FrameworkShell;
@@ -65,6 +66,21 @@ namespace Tests.EltaTix
             Assert.Equal(2, table.FormRowCount);
             Assert.Equal(3, table.FormColumnCount);
             Assert.Null(Player.Player.Find("Canvas/DlgFormEdit(Clone)"));
+        }
+
+        [Fact]
+        public void ADynamicNumberIsPickedFromItsEntryList()
+        {
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Second/InsertDynamicNumber/BtnInsertDynamicNumber", "frames 3",
+                "click Canvas/DlgDynamicNumber(Clone)/Container/Content/Items/Prefab(Clone)", "frames 3");
+
+            Assert.Equal(before + 1, Page().ListItems.Count);
+            var number = (ItemDynamicNumberData)Page().ListItems.Last().Data;
+            Assert.Equal(DynamicNumberType.CountDown_IMAX, number.numberData.type);
+            Assert.Equal("10", number.numberData.startValue);
+            Assert.NotNull(Page().ListItems.Last().Root);
         }
 
         private static PriviZo.PPTPage.PageInstance Page()
