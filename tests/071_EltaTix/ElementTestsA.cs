@@ -83,6 +83,23 @@ namespace Tests.EltaTix
             Assert.NotNull(Page().ListItems.Last().Root);
         }
 
+        [Fact]
+        public void TheRightClickMenuOpensOnAShapeAndClosesOnAPressElsewhere()
+        {
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertShape/BtnInsertShape", "frames 3",
+                "click Canvas/DlgGeometryView(Clone)/Containter/Scroll View/Viewport/Content/PresetPart/rectangle/ItemGroup/2_4", "frames 3",
+                "key Mouse0", "frames 5", "key Mouse1", "frames 3");
+            Assert.Equal(before + 1, Page().ListItems.Count);
+
+            // The shape's menu: copy, cut, paste, delete | format, ... ; a press elsewhere closes it.
+            var menu = Player.Player.Find("Canvas/DlgContextMenu(Clone)").transform;
+            Assert.Equal(8, Enumerable.Range(0, menu.childCount).Count(i => menu.GetChild(i).name == "ContextMenuItemPrefabWithoutChildMenu(Clone)"));
+            StartedProgram.Input("key Mouse0", "frames 3");
+            Assert.Null(Player.Player.Find("Canvas/DlgContextMenu(Clone)"));
+        }
+
         private static PriviZo.PPTPage.PageInstance Page()
         {
             return FileManager.Instance.CurrentFile.CurrentPage;
