@@ -69,6 +69,26 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ATableOfTheInsertDialogKeepsItsRowsWithinTheLimit()
+        {
+            const string Dlg = "Canvas/DlgFormInsert(Clone)/Container/";
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertTable/BtnInsertTable", "frames 3",
+                "click Canvas/DlgFormEdit(Clone)/Container/Button", "frames 3",
+                "type " + Dlg + "InputGroup/RowInputField 40", "key Return");
+            // At most 25 rows: the row count typed past it is brought back to 25.
+            Assert.Equal("25", Player.Player.Find(Dlg + "InputGroup/RowInputField").GetComponent<UnityEngine.UI.InputField>().text);
+            int columns = int.Parse(Player.Player.Find(Dlg + "InputGroup/ColumnInputField").GetComponent<UnityEngine.UI.InputField>().text);
+            StartedProgram.Input("click " + Dlg + "InputGroup/ColumnInputField/BtnUp", "click " + Dlg + "BtnSure", "frames 3");
+
+            Assert.Equal(before + 1, Page().ListItems.Count);
+            var table = (ItemDataForm)Page().ListItems.Last().Data;
+            Assert.Equal(25, table.FormRowCount);
+            Assert.Equal(columns + 1, table.FormColumnCount);
+        }
+
+        [Fact]
         public void ADynamicNumberIsPickedFromItsEntryList()
         {
             StartedProgram.Input("frames 60");
