@@ -6,6 +6,7 @@ using PriviZo.FlyingText3D.ItemText;
 using PriviZo.DynamicNumber;
 using PriviZo.Form;
 using PriviZo.ShapeComponent;
+using PriviZo.WordCloud;
 using Tests.FrameworkShell;
 using Xunit;
 
@@ -86,6 +87,23 @@ namespace Tests.EltaTix
             var table = (ItemDataForm)Page().ListItems.Last().Data;
             Assert.Equal(25, table.FormRowCount);
             Assert.Equal(columns + 1, table.FormColumnCount);
+        }
+
+        [Fact]
+        public void AWordCloudIsInsertedAndItsWordsEditedInItsTextDialog()
+        {
+            const string Dlg = "Canvas/DlgWordCloudEditText(Clone)/Container/Content/";
+            StartedProgram.Input("frames 60");
+            int before = Page().ListItems.Count;
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Second/WordCloud/InsertWordCloud", "frames 5");
+            Assert.Equal(before + 1, Page().ListItems.Count);
+            var cloud = (ItemDataWordCloud)Page().ListItems.Last().Data;
+            Assert.Equal(WordCloudType.Sphere, cloud.Type);
+            Assert.Single(cloud.Texts);
+
+            StartedProgram.Input("type " + Dlg + "Form/Body/Viewport/Content/Row(Clone)/Column0/InputField Cloud", "key Return", "frames 3",
+                "click " + Dlg + "Bottom/BtnApply", "frames 5");
+            Assert.Contains(cloud.Texts, t => t.text.EndsWith("Cloud"));
         }
 
         [Fact]
