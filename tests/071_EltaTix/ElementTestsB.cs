@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using _3DPPT_IMAGE;
+using GalroRo;
+using PriviZo.DataProvider.BaseData;
+using PriviZo.MediaComponent;
+using PriviZo.Model;
+using PriviZo.PPTFile;
+using PriviZo.PPTPage;
+using Tests.FrameworkShell;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// The editor's elements, each inserted on a new deck from the Start tab's buttons (the file dialog answered by
+    /// the Player's choose line), saved with the deck by the title bar's save button and read back.
+    /// </summary>
+    [Collection("Program")]
+    public class ElementTestsB : IDisposable
+    {
+        private const string Insert = "Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/";
+        private const string Titlebar = "Canvas/DlgMain(Clone)/Titlebar/";
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "elements-" + Guid.NewGuid().ToString("N"));
+
+        public ElementTestsB()
+        {
+            Directory.CreateDirectory(_folder);
+            int files = FileManager.Instance.FileCount;
+            StartedProgram.Input("frames 10", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2");
+            Assert.Equal(files + 1, FileManager.Instance.FileCount);
+        }
+
+        /// <summary>The test's deck (saved or unchanged) closed by its tab's close button.</summary>
+        public void Dispose()
+        {
+            FileInstance file = FileManager.Instance.CurrentFile;
+            Transform tabs = Player.Player.Find(Titlebar + "FilesPanel/FileTabList").transform;
+            int tab = Enumerable.Range(1, tabs.childCount - 1).First(i => ShowsFile(tabs.GetChild(i), file)) - 1;
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + tab + "]/Container/BtnCloseFile", "frames 5");
+        }
+
+        private static bool ShowsFile(Transform tab, FileInstance file)
+        {
+            MonoBehaviour fileTab = tab.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == "FileTab");
+            return (bool)fileTab.GetType().GetMethod("CheckSameFile").Invoke(fileTab, new object[] { file });
+        }
+
+        private static PageInstance Page
+        {
+            get { return FileManager.Instance.CurrentFile.CurrentPage; }
+        }
+
+        [Fact]
+        public void APictureIsInsertedAndSavedWithTheDeck()
+        {
+            string png = Path.Combine(_folder, "picture.png");
+            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+
+            StartedProgram.Input("choose " + png, "click " + Insert + "InsertImage/BtnInsertImage", "frames 10");
+
+            ItemImageComp image = Assert.IsType<ItemImageComp>(Assert.Single(Page.ListItems));
+            Assert.Equal(40, image.Root.GetComponent<RawImage>().texture.width);
+            Assert.Equal(File.ReadAllBytes(png), File.ReadAllBytes(image.Data.AbsolutePath));
+
+            SaveDeck();
+        }
+
+        [Fact]
+        public void AMissingPictureFileInsertsNothing()
+        {
+            StartedProgram.Input("choose " + Path.Combine(_folder, "gone.png"), "click " + Insert + "InsertImage/BtnInsertImage", "frames 10");
+
+            Assert.Empty(Page.ListItems);
+        }
+
+        [Fact]
+        public void AModelIsInsertedFromAnObjFileAndSavedWithTheDeck()
+        {
+            string obj = Path.Combine(_folder, "box.obj");
+            File.WriteAllText(obj, "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3\nf 1 3 4\n");
+
+            StartedProgram.Input("click " + Insert + "ThreeModelResources/BtnMoreModel", "frames 2", "choose " + obj,
+                "click Canvas/DlgMoreModel(Clone)/Items/BtnInsertLocal", "frames 60");
+
+            ItemModel model = Assert.IsType<ItemModel>(Assert.Single(Page.ListItems));
+            Assert.Equal(File.ReadAllText(obj), File.ReadAllText(model.Data.AbsolutePath));
+            Assert.Equal(6, Assert.Single(model.Root.GetComponentsInChildren<MeshFilter>(true)).sharedMesh.triangles.Length);
+            SaveDeck();
+        }
+
+        [Fact]
+        public void AnAudioIsInsertedFromAWavFileAndSavedWithTheDeck()
+        {
+            string wav = Path.Combine(_folder, "tone.wav");
+            using (var writer = new BinaryWriter(File.Create(wav)))
+            {
+                short[] samples = Enumerable.Range(0, 8000).Select(i => (short)(8000 * Math.Sin(i * 0.3))).ToArray();
+                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + samples.Length * 2);
+                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16);
+                writer.Write((short)1);
+                writer.Write((short)1);
+                writer.Write(8000);
+                writer.Write(16000);
+                writer.Write((short)2);
+                writer.Write((short)16);
+                writer.Write(Encoding.ASCII.GetBytes("data"));
+                writer.Write(samples.Length * 2);
+                foreach (short sample in samples)
+                {
+                    writer.Write(sample);
+                }
+            }
+
+            StartedProgram.Input("choose " + wav, "click " + Insert + "InsertAudio/BtnInsertAudio", "frames 30");
+
+            ItemAudio audio = Assert.IsType<ItemAudio>(Assert.Single(Page.ListItems));
+            Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(audio.Data.AbsolutePath));
+            Assert.NotNull(audio.Root);
+            SaveDeck();
+        }
+
+        /// <summary>
+        /// Saves the deck through the title bar's save button (the save dialog answered with a .pptx in the test's
+        /// folder) and waits for the save to complete.
+        /// </summary>
+        private void SaveDeck()
+        {
+            string deck = Path.Combine(_folder, "deck.pptx");
+            FileSavedEventArgs saved = null;
+            EventHandler<FileSavedEventArgs> onSaved = (sender, e) => saved = e;
+            FileManager.Instance.OnFileSaveCompeleted += onSaved;
+            StartedProgram.Input("choose " + deck, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
+            RunUntil(() => saved != null);
+            FileManager.Instance.OnFileSaveCompeleted -= onSaved;
+            Assert.True(saved.Result);
+            Assert.Equal(deck, FileManager.Instance.CurrentFile.FilePath);
+            Assert.False(FileManager.Instance.GetFileIsDirty(FileManager.Instance.CurrentFile));
+        }
+
+        private static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 600 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+                StartedProgram.Input("frames 1");
+            }
+            Assert.True(done());
+        }
+    }
+}
