@@ -52,6 +52,23 @@ namespace Tests.EltaTix
             return (bool)fileTab.GetType().GetMethod("CheckSameFile").Invoke(fileTab, new object[] { file });
         }
 
+        /// <summary>The path of the shown child of the shown menu bar (or dialog) of that name.</summary>
+        private static string Shown(string bar, string child)
+        {
+            Transform found = Player.Player.Find("Canvas").GetComponentsInChildren<Transform>()
+                .First(t => t.name.Replace("(Clone)", "") == bar && t.Find(child) != null && t.Find(child).gameObject.activeInHierarchy)
+                .Find(child);
+            string path = null;
+            for (Transform t = found; t != null; t = t.parent)
+            {
+                Transform at = t;
+                int index = t.parent == null ? 0 : Enumerable.Range(0, at.GetSiblingIndex()).Count(i => at.parent.GetChild(i).name == at.name);
+                string segment = index > 0 ? t.name + "[" + index + "]" : t.name;
+                path = path == null ? segment : segment + "/" + path;
+            }
+            return path;
+        }
+
         private static PageInstance Page
         {
             get { return FileManager.Instance.CurrentFile.CurrentPage; }
@@ -72,6 +89,28 @@ namespace Tests.EltaTix
             Assert.Equal(40, image.Root.GetComponent<RawImage>().texture.width);
             Assert.Equal(File.ReadAllBytes(png), File.ReadAllBytes(image.Data.AbsolutePath));
 
+            SaveDeck();
+        }
+
+        [Fact]
+        public void AVideoIsInsertedFormattedToLoopAndSavedWithTheDeck()
+        {
+            string film = Path.Combine(_folder, "film.mp4");
+            using (var ffmpeg = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ffmpeg",
+                "-v error -y -f lavfi -i testsrc=size=64x48:rate=10 -t 1 -c:v mpeg4 " + film) { UseShellExecute = false }))
+            {
+                ffmpeg.WaitForExit();
+            }
+
+            StartedProgram.Input("choose " + film, "click " + Insert + "InsertVedio/BtnInsertVedio", "frames 30");
+
+            ItemVideo video = Assert.IsType<ItemVideo>(Assert.Single(Page.ListItems));
+            Assert.Equal(File.ReadAllBytes(film), File.ReadAllBytes(video.Data.AbsolutePath));
+            Assert.False(video.GetMediaPlrLoop());
+
+            StartedProgram.Input("click " + Shown("VideoMenuBar", "VideoMainPanel/LoopToggle"), "frames 2");
+
+            Assert.True(video.GetMediaPlrLoop());
             SaveDeck();
         }
 
@@ -128,6 +167,11 @@ namespace Tests.EltaTix
             ItemAudio audio = Assert.IsType<ItemAudio>(Assert.Single(Page.ListItems));
             Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(audio.Data.AbsolutePath));
             Assert.NotNull(audio.Root);
+            Assert.False(audio.IsLoop);
+
+            StartedProgram.Input("click " + Shown("AudioMenuBar", "AudioMainPanel/LoopToggle"), "frames 2");
+
+            Assert.True(((ItemDataAudio)audio.Data).isLoop);
             SaveDeck();
         }
 
