@@ -115,6 +115,24 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void APageTransitionIsChosenInDlgTransitionAndSavedWithTheDeck()
+        {
+            const string List = "Canvas/DlgTransition(Clone)/Container/MainContainer/TransitionContainer/";
+            const string Item = List + "Left/Scroll View/Viewport/Content/ItemPrefab(Clone)[3]";
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/RightContainer/BtnTransition", "frames 5");
+            MonoBehaviour item = Player.Player.Find(Item).GetComponents<MonoBehaviour>().First(c => c.GetType().Name == "TransitionItem");
+            int effect = ((global::SylaTec.TransitionData)item.GetType().GetProperty("Data").GetValue(item)).EffectID;
+            Assert.NotEqual(effect, Page.pageData.EffectType);
+
+            StartedProgram.Input("click " + Item + "/Main/Icon",
+                "click " + List + "Right/Bottom/BtnApplyCurrent", "frames 5");
+
+            Assert.Equal(effect, Page.pageData.EffectType);
+            Assert.Null(Player.Player.Find("Canvas/DlgTransition(Clone)"));
+            SaveDeck();
+        }
+
+        [Fact]
         public void AMissingPictureFileInsertsNothing()
         {
             StartedProgram.Input("choose " + Path.Combine(_folder, "gone.png"), "click " + Insert + "InsertImage/BtnInsertImage", "frames 10");
