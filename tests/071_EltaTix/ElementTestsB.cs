@@ -133,6 +133,26 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void AGifIsInsertedAsAnAnimatedPictureAndSavedWithTheDeck()
+        {
+            string gif = Path.Combine(_folder, "moving.gif");
+            using (var ffmpeg = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ffmpeg",
+                "-v error -y -f lavfi -i testsrc=size=32x24:rate=5 -t 1 " + gif) { UseShellExecute = false }))
+            {
+                ffmpeg.WaitForExit();
+            }
+
+            StartedProgram.Input("choose " + gif, "click " + Insert + "InsertImage/BtnInsertImage", "frames 30");
+
+            ItemImageComp image = Assert.IsType<ItemImageComp>(Assert.Single(Page.ListItems));
+            Assert.True(image.IsGifImage());
+            Assert.Equal(File.ReadAllBytes(gif), File.ReadAllBytes(image.Data.AbsolutePath));
+            RunUntil(() => image.GifCompl != null && image.GifCompl.RawImgCompl.texture != null);
+            Assert.Equal(32, image.GifCompl.RawImgCompl.texture.width);
+            SaveDeck();
+        }
+
+        [Fact]
         public void AMissingPictureFileInsertsNothing()
         {
             StartedProgram.Input("choose " + Path.Combine(_folder, "gone.png"), "click " + Insert + "InsertImage/BtnInsertImage", "frames 10");
