@@ -278,12 +278,13 @@ namespace UnityEngine
                 return type.IsInstanceOfType(found) ? found : found.GetComponent(type);
             }
             // An asset described in place (e.g. a renderer's "sharedMesh": {"type": "UnityEngine.Mesh", "fields": {...}}), or a
-            // struct by its fields (e.g. a BoneWeight {"boneIndex0": 0, "weight0": 1}).
+            // struct or a serialized plain class by its fields (e.g. a BoneWeight {"boneIndex0": 0, "weight0": 1}, a
+            // dropdown's option {"text": "Fast"}).
             if (reference != null && reference.ContainsKey("type"))
             {
                 return Make(reference, type.Name, null);
             }
-            if (reference != null && type.IsValueType)
+            if (reference != null && (type.IsValueType || (!typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)))
             {
                 object boxed = Activator.CreateInstance(type);
                 SetFields(boxed, reference, root);

@@ -46,6 +46,17 @@ namespace Tests.EltaTix
             StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + tab + "]/Container/BtnCloseFile", "frames 5");
         }
 
+        /// <summary>A 40x20 PNG in the test's folder.</summary>
+        private string Picture()
+        {
+            string png = Path.Combine(_folder, "picture.png");
+            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return png;
+        }
+
         private static bool ShowsFile(Transform tab, FileInstance file)
         {
             MonoBehaviour fileTab = tab.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == "FileTab");
@@ -77,11 +88,7 @@ namespace Tests.EltaTix
         [Fact]
         public void APictureIsInsertedAndSavedWithTheDeck()
         {
-            string png = Path.Combine(_folder, "picture.png");
-            using (var bitmap = new System.Drawing.Bitmap(40, 20))
-            {
-                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
-            }
+            string png = Picture();
 
             StartedProgram.Input("choose " + png, "click " + Insert + "InsertImage/BtnInsertImage", "frames 10");
 
@@ -149,6 +156,20 @@ namespace Tests.EltaTix
             Assert.Equal(File.ReadAllBytes(gif), File.ReadAllBytes(image.Data.AbsolutePath));
             RunUntil(() => image.GifCompl != null && image.GifCompl.RawImgCompl.texture != null);
             Assert.Equal(32, image.GifCompl.RawImgCompl.texture.width);
+            SaveDeck();
+        }
+
+        [Fact]
+        public void AnAnimationIsGivenToAPictureFromTheAnimationTabAndSavedWithTheDeck()
+        {
+            StartedProgram.Input("choose " + Picture(), "click " + Insert + "InsertImage/BtnInsertImage", "frames 10",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/ActionToggle", "frames 2");
+            BaseInstance image = Assert.Single(Page.ListItems);
+            StartedProgram.Input("click " + Shown("AnimationMenuBar", "Left/ActionListContainer/Top/ActionListPanel/ActionContainer/Viewport/Content/ActionItemFadeIn"), "frames 5");
+
+            var action = Assert.Single(Page.pageData.ActionDatas);
+            Assert.Equal(image.Data.Id, action.itemId);
+            Assert.Equal("FadeIn", action.actionTemplateId);
             SaveDeck();
         }
 
