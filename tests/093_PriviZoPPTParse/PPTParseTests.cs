@@ -58,8 +58,10 @@ namespace Tests.PPTParse
             client.OnParseCompletedEvent += (s, e) => { Completed = e; Done.Set(); };
             Parser.FileCreator = new LOFileCreator();
             Parser.ParseClient = client;
-            PPTParseModule.Instance.Initialize(Parser, null);
-            PPTParseModule.Instance.Parse(Path.Combine(Dir, "deck.pptx"), -1);
+            // The parser as the parse module runs it (Initialize, ParseStart), without replacing the one module's
+            // parser and saver, which the editor's start gives its own.
+            Parser.Initialize();
+            Parser.ParseStart(Path.Combine(Dir, "deck.pptx"), -1);
             Done.WaitOne(TimeSpan.FromMinutes(3));
             Imported = Completed;
         }
@@ -149,7 +151,7 @@ namespace Tests.PPTParse
             File.WriteAllText(path, "not a deck");
             deck.Done.Reset();
 
-            PPTParseModule.Instance.Parse(path, -1);
+            deck.Parser.ParseStart(path, -1);
 
             Assert.True(deck.Done.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.False(deck.Completed.Result);
