@@ -36,7 +36,8 @@ namespace Tests.BasicOperation
         {
             SelectionManager.Instance.ClearSelection();
             Object.DestroyImmediate(BasicOperationPlugin.Instance.BasicOperationRoot.gameObject);
-            foreach (MonoBehaviour singleton in new MonoBehaviour[] { EditorObjectSelection.Instance, EditorGizmoSystem.Instance, EasyGizmoManager.Instance, HandlerManager.Instance })
+            // The gizmo system first: its OnDisable reaches EditorObjectSelection.Instance, which would make a new one that outlives the fixture.
+            foreach (MonoBehaviour singleton in new MonoBehaviour[] { EditorGizmoSystem.Instance, EditorObjectSelection.Instance, EasyGizmoManager.Instance, HandlerManager.Instance })
             {
                 if (singleton != null)
                 {

@@ -168,9 +168,6 @@ namespace Tests.EltaTix
                 "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertText/BtnInsertText", "frames 5");
             Press(new Vector2(300f, 300f));
             StartedProgram.Input("frames 10", "key Escape", "frames 5");
-            // What BasicOperationModule.SelectionChange does on the selection's change: after 036's tests (their fixture) the editor's
-            // listener is not on the live EditorObjectSelection, so the shortcuts would not hear of the selection.
-            DependencyInjection.Container.Resolve<ItemSelection>().InvokeSelectedItemsChanged();
             return Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems);
         }
 
