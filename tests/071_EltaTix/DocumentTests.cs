@@ -1,0 +1,193 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using EltaTix;
+using GalroRo;
+using PriviZo.PPTFile;
+using Tests.FrameworkShell;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// The editor's documents, from its file menu (the logo button), the recent files beside it and the file tabs.
+    /// </summary>
+    [Collection("Program")]
+    public class DocumentTests
+    {
+        private const string Menu = "Canvas/Dlg3DPPTSetting(Clone)/container/";
+        private const string Tabs = "Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/";
+        private const string Alert = "Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/";
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "documents-" + Guid.NewGuid().ToString("N"));
+
+        public DocumentTests()
+        {
+            Directory.CreateDirectory(Dir);
+            // The editor's deferred start (the LibreOffice import and save among it) has run.
+            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+        }
+
+        private static void FileMenu(string button)
+        {
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + button, "frames 3");
+        }
+
+        private static void Until(Func<bool> done, int seconds = 120)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                StartedProgram.Input("frames 5");
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>A new deck from the file menu: the editor's current file.</summary>
+        private static FileInstance NewDeck()
+        {
+            int files = FileManager.Instance.FileCount;
+            FileMenu("BtnNewFile");
+            Assert.Equal(files + 1, FileManager.Instance.FileCount);
+            return FileManager.Instance.CurrentFile;
+        }
+
+        /// <summary>The close button on the file's tab (the tabs stand in the files' order).</summary>
+        private static void CloseTab(FileInstance file)
+        {
+            StartedProgram.Input("click " + Tabs + "FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 3");
+        }
+
+        /// <summary>A change to the deck: a page added from the page list's button.</summary>
+        private static void AddPage()
+        {
+            Transform list = UIManager.Instance.GetExistDlg<PageViewList>().transform;
+            string path = list.name;
+            for (Transform parent = list.parent; parent != null; parent = parent.parent)
+            {
+                path = parent.name + "/" + path;
+            }
+            StartedProgram.Input("click " + path + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 3");
+        }
+
+        /// <summary>A two-page deck that LibreOffice makes from a flat ODP, as tests/093 make theirs (a text box, a shape).</summary>
+        private static string MakePptx()
+        {
+            const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
+            File.WriteAllText(Path.Combine(Dir, "made.fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
+                "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout></office:automatic-styles>" +
+                "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame></draw:page>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:custom-shape svg:x=\"3cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"4cm\"><draw:enhanced-geometry svg:viewBox=\"0 0 21600 21600\" draw:type=\"rectangle\" draw:enhanced-path=\"M 0 0 L 21600 0 21600 21600 0 21600 0 0 Z N\"/></draw:custom-shape></draw:page>" +
+                "</office:presentation></office:body></office:document>");
+            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + Dir + "/profile --convert-to pptx --outdir " + Dir + " " + Dir + "/made.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
+            return Path.Combine(Dir, "made.pptx");
+        }
+
+        /// <summary>The deck imported from the .pptx at path, once the import has ended: the current file.</summary>
+        private static FileInstance Opened(string path)
+        {
+            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path), 60);
+            return PPTFileRecord.Instance.GetFile(path);
+        }
+
+        [Fact]
+        public void ANewDeckSavedAsIsListedInTheRecentFilesAndOpensFromThere()
+        {
+            FileInstance deck = NewDeck();
+            Assert.Equal(1, deck.PageCount);
+            string path = Path.Combine(Dir, "saved.pptx");
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnSaveOther");
+            // The save completes with the deck named after the file.
+            Until(() => deck.FileName == "saved");
+            Assert.True(new FileInfo(path).Length > 0);
+
+            CloseTab(deck);
+            Assert.Equal(-1, FileManager.Instance.GetFileIndex(deck));
+
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn");
+            Transform list = Player.Player.Find("Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content").transform;
+            int item = Enumerable.Range(0, list.childCount).First(i => list.GetChild(i).GetComponent<RecentlyFileItem>().currentFileInfo.FilePath == path);
+            StartedProgram.Input("click Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content/RecentlyFileItem(Clone)[" + item + "]");
+            FileInstance opened = Opened(path);
+            Assert.Equal(1, opened.PageCount);
+            Assert.Null(Player.Player.Find("Canvas/Dlg3DPPTSetting(Clone)"));
+            CloseTab(opened);
+        }
+
+        [Fact]
+        public void APptxOpenedFromTheFileMenuIsImportedWithItsPages()
+        {
+            string path = MakePptx();
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnOpenFile");
+            FileInstance opened = Opened(path);
+            Assert.Equal(2, opened.PageCount);
+            CloseTab(opened);
+            Assert.Null(PPTFileRecord.Instance.GetFile(path));
+        }
+
+        [Fact]
+        public void ClosingAChangedDeckAsksFirstCancelKeepsItNoClosesItUnsaved()
+        {
+            FileInstance deck = NewDeck();
+            AddPage();
+            Assert.Equal(2, deck.PageCount);
+            Assert.True(FileManager.Instance.GetFileIsDirty(deck));
+
+            CloseTab(deck);
+            StartedProgram.Input("click " + Alert + "BtnConfirmRight", "frames 3");
+            Assert.Null(Player.Player.Find(Alert));
+            Assert.NotEqual(-1, FileManager.Instance.GetFileIndex(deck));
+
+            CloseTab(deck);
+            StartedProgram.Input("click " + Alert + "BtnConfirmCenter", "frames 3");
+            Assert.Equal(-1, FileManager.Instance.GetFileIndex(deck));
+            Assert.Null(Player.Player.Find(Alert));
+        }
+
+        [Fact]
+        public void ClosingAChangedDeckAndAnsweringYesSavesItThenClosesIt()
+        {
+            FileInstance deck = NewDeck();
+            AddPage();
+            string path = Path.Combine(Dir, "closed.pptx");
+
+            CloseTab(deck);
+            StartedProgram.Input("choose " + path, "click " + Alert + "BtnConfirmLeft");
+            Until(() => FileManager.Instance.GetFileIndex(deck) == -1);
+            Assert.True(File.Exists(path));
+        }
+
+        [Fact]
+        public void ACancelledSaveAsLeavesTheDeckUnsavedAndARecentFileThatIsGoneOffersItsRemoval()
+        {
+            FileInstance deck = NewDeck();
+            string name = deck.FileName;
+            // No file named: the save-file dialog is cancelled, its path empty.
+            FileMenu("BtnSaveOther");
+            StartedProgram.Input("frames 10");
+            Assert.Equal(name, deck.FileName);
+            Assert.True(string.IsNullOrEmpty(deck.FilePath));
+
+            string path = Path.Combine(Dir, "gone.pptx");
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnSaveOther");
+            Until(() => deck.FileName == "gone");
+            File.Delete(path);
+            int files = FileManager.Instance.FileCount;
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn");
+            Transform list = Player.Player.Find("Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content").transform;
+            int item = Enumerable.Range(0, list.childCount).First(i => list.GetChild(i).GetComponent<RecentlyFileItem>().currentFileInfo.FilePath == path);
+            StartedProgram.Input("click Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content/RecentlyFileItem(Clone)[" + item + "]");
+            // The entry's file is gone (and has no backup): its removal is offered, nothing opens.
+            StartedProgram.Input("click " + Alert + "BtnConfirmLeft", "frames 3");
+            Assert.Equal(files, FileManager.Instance.FileCount);
+            Assert.DoesNotContain(global::Autofac.DependencyInjection.Container.Resolve<RecentlyFileManager>().LoadByMonth(), f => f.FilePath == path);
+            Assert.Null(Player.Player.Find(Alert));
+            CloseTab(deck);
+        }
+    }
+}
