@@ -40,7 +40,8 @@ namespace Tests.EltaTix
         [Fact]
         public void AShapeIsChosenInTheGeometryViewAndDrawnOnThePage()
         {
-            StartedProgram.Input("frames 60");
+            // A new page of its own: a press on an earlier test's item would select it instead of drawing.
+            StartedProgram.Input("frames 60", "click " + Main + "OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
             int before = Page().ListItems.Count;
             StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertShape/BtnInsertShape", "frames 3",
                 "click Canvas/DlgGeometryView(Clone)/Containter/Scroll View/Viewport/Content/PresetPart/rectangle/ItemGroup/2_4", "frames 3",
@@ -124,7 +125,8 @@ namespace Tests.EltaTix
         [Fact]
         public void TheRightClickMenuOpensOnAShapeAndClosesOnAPressElsewhere()
         {
-            StartedProgram.Input("frames 60");
+            // A new page of its own: a press on an earlier test's item would select it instead of drawing.
+            StartedProgram.Input("frames 60", "click " + Main + "OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
             int before = Page().ListItems.Count;
             StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertShape/BtnInsertShape", "frames 3",
                 "click Canvas/DlgGeometryView(Clone)/Containter/Scroll View/Viewport/Content/PresetPart/rectangle/ItemGroup/2_4", "frames 3",
