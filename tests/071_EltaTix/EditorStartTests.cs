@@ -12,7 +12,7 @@ namespace Tests.EltaTix
     public class EditorStartTests
     {
         [Fact]
-        public void TheEditorStartsWithItsMainWindowAndADeck()
+        public void TheEditorStartsWithItsMainWindowAndAnEmptyDeck()
         {
             StartedProgram.Input("frames 30");
 
