@@ -1,8 +1,10 @@
 // Stands in for the SDK's page split: the flat ODP LibreOffice wrote, its embedded pictures and objects
 // (office:binary-data) written out as files under the SDK's lobin folder and named there, then one flat ODP file a
-// page (the whole document with that draw:page alone in the presentation).
+// page (the whole document with that draw:page alone in the presentation), each page with the editor's data the
+// save kept in the .pptx (entry nd/e3d<page>) as its nd:e3d.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -13,11 +15,31 @@ namespace NativePlugins
         private static readonly XNamespace Office = "urn:oasis:names:tc:opendocument:xmlns:office:1.0";
         private static readonly XNamespace Draw = "urn:oasis:names:tc:opendocument:xmlns:drawing:1.0";
 
+        private static readonly XNamespace Nd = "urn:lo3d:nd";
+
         private readonly XDocument _document;
 
-        public FodpSplitter(string fodpPath, string binDir)
+        public FodpSplitter(string fodpPath, string binDir, string deckPath)
         {
             _document = XDocument.Load(fodpPath);
+            using (var deck = File.OpenRead(deckPath))
+            {
+                if (deck.ReadByte() == 'P' && deck.ReadByte() == 'K')
+                {
+                    deck.Position = 0;
+                    var zip = new ZipArchive(deck, ZipArchiveMode.Read);
+                    var pages = Presentation.Elements(Draw + "page").ToList();
+                    _document.Root.SetAttributeValue(XNamespace.Xmlns + "nd", Nd.NamespaceName);
+                    for (int i = 0; i < pages.Count; i++)
+                    {
+                        ZipArchiveEntry entry = zip.GetEntry("nd/e3d" + i);
+                        if (entry != null)
+                        {
+                            pages[i].SetAttributeValue(Nd + "e3d", new StreamReader(entry.Open()).ReadToEnd());
+                        }
+                    }
+                }
+            }
             Directory.CreateDirectory(binDir);
             int count = 0;
             foreach (XElement binary in _document.Descendants(Office + "binary-data"))

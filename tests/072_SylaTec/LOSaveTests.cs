@@ -47,6 +47,7 @@ namespace Tests.SylaTec
                 PlayerLoopHost.RunFrame();
                 Thread.Sleep(5);
             }
+            var ids = new[] { deck.GetPage(0).PageID, deck.GetPage(1).PageID };
             files.CloseFile(deck);
             UnityEngine.Object.DestroyImmediate(camera);
             PlayerLoopHost.RunFrame();
@@ -64,13 +65,8 @@ namespace Tests.SylaTec
             parser.ParseStart(path, -1);
             Assert.True(done.WaitOne(TimeSpan.FromMinutes(3)));
             Assert.Equal(2, pages.Count);
-            // Each page comes back as its picture over the whole slide (28 cm wide, 720 points at 16:9 as 093 reads it).
-            foreach (var page in pages)
-            {
-                var picture = page.SlidePageData.pageItemList.OfType<LOSlideImageData>().Single(i => !(i is LOSlideBackgroundData));
-                Assert.Equal(28f / 2.54f * 72f, picture.rect.width, 0);
-                Assert.True(File.Exists(picture.imagePath), picture.imagePath);
-            }
+            // Each page comes back with the editor's own data of it (nd:e3d, the page picture's appended copy that the SDK keeps).
+            Assert.Equal(ids, pages.OrderBy(p => p.PageIndex).Select(p => LOParseManager.Instance.ConvertStr2PageData(((LOSlidePageData)p.SlidePageData).NdE3dStr).PageID));
             Directory.Delete(dir, true);
         }
     }
