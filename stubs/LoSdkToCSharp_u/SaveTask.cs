@@ -83,7 +83,7 @@ namespace NativePlugins
                 {
                     string image = LoSdk.ToLocalPath((string)images[i]);
                     byte[] bytes = File.Exists(image) ? File.ReadAllBytes(image) : new byte[0];
-                    int tag = Encoding.ASCII.GetString(bytes).LastIndexOf("RESOURCE_TAG ", StringComparison.Ordinal);
+                    int tag = Encoding.ASCII.GetString(bytes).IndexOf("RESOURCE_TAG ", StringComparison.Ordinal);
                     if (tag < 0)
                     {
                         continue;

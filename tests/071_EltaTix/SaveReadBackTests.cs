@@ -59,7 +59,7 @@ namespace Tests.EltaTix
             // The item is the one the editor made (its data; the open gives it a new id), not the slide's picture.
             Assert.Equal(inserted.Data.AbsolutePath, image.Data.AbsolutePath);
             Assert.Equal(inserted.Data.Width, image.Data.Width);
-            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(opened) + "]/Container/BtnCloseFile", "frames 5");
+            // The opened deck stays the current file for the tests after this one.
         }
     }
 }
