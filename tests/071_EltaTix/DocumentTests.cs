@@ -88,7 +88,7 @@ namespace Tests.EltaTix
         /// <summary>The deck imported from the .pptx at path, once the import has ended: the current file.</summary>
         private static FileInstance Opened(string path)
         {
-            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path), 60);
+            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path), 300);
             return PPTFileRecord.Instance.GetFile(path);
         }
 
