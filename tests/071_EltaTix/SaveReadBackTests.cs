@@ -14,7 +14,7 @@ namespace Tests.EltaTix
 {
     /// <summary>
     /// A deck saved as .pptx through LibreOffice keeps the editor's own data of each page (the LO SDK's nd:e3d): opened
-    /// again, its items (a picture, a text, a rectangle) come back as the editor made them.
+    /// again, its items (a cut picture, a text, a rectangle) come back as the editor made them.
     /// </summary>
     [Collection("Program")]
     public class SaveReadBackTests
@@ -37,7 +37,7 @@ namespace Tests.EltaTix
             string folder = Path.Combine(Path.GetTempPath(), "readback-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string png = Path.Combine(folder, "picture.png");
-            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+            using (var bitmap = new System.Drawing.Bitmap(200, 100))
             {
                 bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
             }
@@ -47,6 +47,11 @@ namespace Tests.EltaTix
                 "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/InsertImage/BtnInsertImage", "frames 10");
             FileInstance deck = FileManager.Instance.CurrentFile;
             ItemImageComp inserted = Assert.IsType<ItemImageComp>(Assert.Single(deck.CurrentPage.ListItems));
+            // The picture cut (its Format tab's cut button: entered, then confirmed).
+            const string Cut = "Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/FormatMenuBar/ImageMenuBar(Clone)/ImageCut/BtnImageCut";
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/ToggleMenuPanel/FormatToggle", "frames 3", "click " + Cut, "frames 5", "click " + Cut, "frames 5");
+            string cut = ((ItemDataImage)inserted.itemDataImage).CutImageData;
+            Assert.NotEmpty(cut);
             // A text and a rectangle drawn by presses on the scene away from the picture.
             const string Insert = "Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/";
             StartedProgram.Input("click Canvas/DlgMain(Clone)/ToggleMenuPanel/InsertToggle", "click " + Insert + "InsertText/BtnInsertText", "frames 5");
@@ -73,6 +78,8 @@ namespace Tests.EltaTix
             // The item is the one the editor made (its data; the open gives it a new id), not the slide's picture.
             Assert.Equal(inserted.Data.AbsolutePath, image.Data.AbsolutePath);
             Assert.Equal(inserted.Data.Width, image.Data.Width);
+            Assert.Equal(cut, ((ItemDataImage)image.itemDataImage).CutImageData);
+            Assert.NotNull(image.Root.GetComponentsInChildren<UnityEngine.Transform>(true).SingleOrDefault(t => t.name.StartsWith("Shape2D=")));
             Assert.Equal("kept", Assert.Single(items.OfType<ItemText>()).Text);
             Assert.Equal(ShapeBasicType.rectangle, ((ItemDataShape2D)Assert.Single(items.OfType<ItemShape2D>()).Data).CurrentShape);
             // The opened deck stays the current file for the tests after this one.
