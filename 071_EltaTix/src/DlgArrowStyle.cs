@@ -32,16 +32,13 @@ namespace EltaTix
             base.OnEnter();
             IsAutoClose = true;
             _containerRT = transform.Find("Container") as RectTransform;
-            GameObject itemPrefab = transform.Find("Container/ItemPrefab").gameObject;
-            itemPrefab.SetActive(false);
             List<ShapeArrowData> arrows = ShapeInfo.Instance.ListShapeArrow;
+            List<GameObject> clones = CloneItems(arrows.Count * arrows.Count);
             for (int i = 0; i < arrows.Count; i++)
             {
                 for (int j = 0; j < arrows.Count; j++)
                 {
-                    GameObject itemGO = Instantiate(itemPrefab);
-                    itemGO.SetActive(true);
-                    itemGO.transform.SetParent(_containerRT, false);
+                    GameObject itemGO = clones[i * arrows.Count + j];
                     ArrowStyleItem item = itemGO.AddComponent<ArrowStyleItem>();
                     item.SetData(arrows[i].arrowType, arrows[j].arrowType, arrows[i].description + " - " + arrows[j].description);
                     item.onMouseEnter += (front, back) => onMouseEnter.Invoke(front, back);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PriviZo.InputEvent;
 using UnityEngine;
 
@@ -41,6 +42,26 @@ namespace EltaTix
                 base.AutoCloseSelf(eventinfo);
 
         }
+        /// <summary>
+        /// The outline panels' entries: the item template (Container/ItemPrefab) stays hidden, and count active clones
+        /// of it stand in the container, in order.
+        /// </summary>
+        protected List<GameObject> CloneItems(int count)
+        {
+            Transform container = transform.Find("Container");
+            GameObject itemPrefab = container.Find("ItemPrefab").gameObject;
+            itemPrefab.SetActive(false);
+            List<GameObject> clones = new List<GameObject>();
+            for (int i = 0; i < count; i++)
+            {
+                GameObject itemGO = Instantiate(itemPrefab);
+                itemGO.SetActive(true);
+                itemGO.transform.SetParent(container, false);
+                clones.Add(itemGO);
+            }
+            return clones;
+        }
+
         public void RegisterModal()
         {
             ModalProxy.Instance.RegisterModal(this);

@@ -30,15 +30,12 @@ namespace EltaTix
             base.OnEnter();
             IsAutoClose = true;
             _containerRT = transform.Find("Container") as RectTransform;
-            // The template stays hidden; each dash type gets an active clone of it.
-            GameObject itemPrefab = transform.Find("Container/ItemPrefab").gameObject;
-            itemPrefab.SetActive(false);
+            // Each dash type gets an entry.
             List<DashedLineData> listData = ShapeInfo.Instance.ListDashedLineData;
+            List<GameObject> clones = CloneItems(listData.Count);
             for (int i = 0; i < listData.Count; i++)
             {
-                GameObject itemGO = Instantiate(itemPrefab);
-                itemGO.SetActive(true);
-                itemGO.transform.SetParent(_containerRT, false);
+                GameObject itemGO = clones[i];
                 itemGO.transform.FindDeepChildComponent<Text>("Text").text = listData[i].description;
                 UIShapeItemBase item = itemGO.AddComponent<UIShapeItemBase>();
                 item.Init(listData[i]);

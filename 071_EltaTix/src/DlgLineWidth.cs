@@ -31,15 +31,11 @@ namespace EltaTix
             base.OnEnter();
             IsAutoClose = true;
             _containerRT = transform.Find("Container") as RectTransform;
-            // The template stays hidden; each width gets an active clone of it, a menu entry like the line-spacing
-            // menu's.
-            GameObject itemPrefab = transform.Find("Container/ItemPrefab").gameObject;
-            itemPrefab.SetActive(false);
+            // Each width gets an entry, a menu entry like the line-spacing menu's.
+            List<GameObject> clones = CloneItems(Widths.Length);
             for (int i = 0; i < Widths.Length; i++)
             {
-                GameObject itemGO = Instantiate(itemPrefab);
-                itemGO.SetActive(true);
-                itemGO.transform.SetParent(_containerRT, false);
+                GameObject itemGO = clones[i];
                 LineSpacingItem item = itemGO.AddComponent<LineSpacingItem>();
                 item.SetData(Widths[i], Widths[i].ToString());
                 item.onMouseEnter += OnMouseEnter;
