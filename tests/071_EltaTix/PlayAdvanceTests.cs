@@ -1,0 +1,68 @@
+using System.Linq;
+using Autofac;
+using GalroRo;
+using PriviZo.PPTFile;
+using SylaTec;
+using Tests.FrameworkShell;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    [Collection("Program")]
+    public class PlayAdvanceTests
+    {
+        [Fact]
+        public void ATwoPageShowAdvancesOnAClickAndOnTheKeysThroughTheDefaultTransition()
+        {
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "key LeftControl+M", "frames 10");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            Assert.Equal(2, deck.PageCount);
+            // The default scene's theme gives the default transition the pages' own "-1" plays.
+            CustomTransitionManager transitions = DependencyInjection.Container.Resolve<CustomTransitionManager>();
+            Assert.NotNull(transitions.CurrDefaultTransition);
+
+            StartedProgram.Input("key F5", "frames 30");
+            Assert.Equal(FSMStateEnum.Play, PPTStateManager.Instance.CurState);
+            Shown(deck, 0);
+            StartedProgram.Input("key Mouse0", "frames 60");
+            Shown(deck, 1);
+            Assert.Same(deck.GetPage(0), transitions.LastPageInstance);
+            Assert.Same(deck.GetPage(1), transitions.CurrPageInstance);
+            StartedProgram.Input("key PageUp", "frames 60");
+            Shown(deck, 0);
+            StartedProgram.Input("key Space", "frames 60");
+            Shown(deck, 1);
+            StartedProgram.Input("key LeftArrow", "frames 60", "key PageDown", "frames 60");
+            Shown(deck, 1);
+            StartedProgram.Input("key Escape", "frames 20");
+            Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+            Close(deck);
+        }
+
+        /// <summary>The test's deck closed by its tab's close button, unsaved (the editor keeps three decks open at most).</summary>
+        private static void Close(FileInstance deck)
+        {
+            const string Tabs = "Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList";
+            Transform tabs = Player.Player.Find(Tabs).transform;
+            int tab = Enumerable.Range(1, tabs.childCount - 1).First(i =>
+            {
+                MonoBehaviour fileTab = tabs.GetChild(i).GetComponents<MonoBehaviour>().First(c => c.GetType().Name == "FileTab");
+                return (bool)fileTab.GetType().GetMethod("CheckSameFile").Invoke(fileTab, new object[] { deck });
+            }) - 1;
+            StartedProgram.Input("click " + Tabs + "/FileTab(Clone)[" + tab + "]/Container/BtnCloseFile", "frames 5");
+            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
+            {
+                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
+            }
+            Assert.DoesNotContain(deck, Enumerable.Range(0, FileManager.Instance.FileCount).Select(FileManager.Instance.GetFile));
+        }
+
+        private static void Shown(FileInstance deck, int page)
+        {
+            Assert.Equal(page, deck.CurrentPageIndex);
+            Assert.True(deck.GetPage(page).Root.activeSelf);
+            Assert.False(deck.GetPage(1 - page).Root.activeSelf);
+        }
+    }
+}
