@@ -1,5 +1,7 @@
+using System.IO;
 using System.Linq;
 using Autofac;
+using EltaTix;
 using GalroRo;
 using PriviZo.PPTFile;
 using SylaTec;
@@ -38,6 +40,62 @@ namespace Tests.EltaTix
             StartedProgram.Input("key Escape", "frames 20");
             Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
             Close(deck);
+        }
+
+        [Fact]
+        public void AnItemsAnimationPlaysOnTheFirstStepAndThePageAdvancesOnTheNext()
+        {
+            string png = Path.Combine(Path.GetTempPath(), "play-" + System.Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2",
+                "choose " + png, "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/InsertImage/BtnInsertImage", "frames 10",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/ActionToggle", "frames 2");
+            Transform fadeIn = Player.Player.Find("Canvas").GetComponentsInChildren<Transform>().First(t => t.name == "ActionItemFadeIn" && t.gameObject.activeInHierarchy);
+            StartedProgram.Input("click " + PathOf(fadeIn), "frames 5", "key LeftControl+M", "frames 10");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            Assert.Single(deck.GetPage(0).pageData.ActionDatas);
+
+            StartedProgram.Input("key F5", "frames 30");
+            Shown(deck, 0);
+            Assert.Equal(0, PlayActionControl.Instance.GetPlayedCompletedActionNum(deck.GetPage(0)));
+            StartedProgram.Input("key Space", "frames 120");
+            Shown(deck, 0);
+            Assert.Equal(1, PlayActionControl.Instance.GetPlayedCompletedActionNum(deck.GetPage(0)));
+            StartedProgram.Input("key Space", "frames 60");
+            Shown(deck, 1);
+            StartedProgram.Input("key Escape", "frames 20");
+            Close(deck);
+        }
+
+        [Fact]
+        public void AnEmptyDeckDoesNotPlay()
+        {
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10",
+                "click Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)/Top/Scroll View/Viewport/Content/Item(Clone)[0]", "frames 5");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            // The mouse press on the list gives it the keyboard (FocusControl); the Player's click reaches the UI handlers only.
+            FocusControl.Instance.SetFocus(UIManager.Instance.GetExistDlg<PageViewList>());
+            StartedProgram.Input("key Delete", "frames 5");
+            Assert.Equal(0, deck.PageCount);
+
+            StartedProgram.Input("key F5", "frames 20");
+            Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+            Close(deck);
+        }
+
+        private static string PathOf(Transform found)
+        {
+            string path = null;
+            for (Transform t = found; t != null; t = t.parent)
+            {
+                Transform at = t;
+                int index = t.parent == null ? 0 : Enumerable.Range(0, at.GetSiblingIndex()).Count(i => at.parent.GetChild(i).name == at.name);
+                path = (index > 0 ? t.name + "[" + index + "]" : t.name) + (path == null ? "" : "/" + path);
+            }
+            return path;
         }
 
         /// <summary>The test's deck closed by its tab's close button, unsaved (the editor keeps three decks open at most).</summary>
