@@ -4,7 +4,7 @@
 //    "components": [{"type": "UnityEngine.UI.Button"},
 //                   {"type": "Full.Name.Of.Script", "fields": {"title": {"ref": "Top/Title"}, "count": 3, "size": [1, 2]}}],
 //    "children": [{"name": "Top", "children": [{"name": "Title", "components": [{"type": "UnityEngine.UI.Text"}]}]}]}
-// Component types are found by full name among the loaded assemblies. A field value is a string, number or bool, an array
+// Component types are found by full name among the loaded assemblies and those they reference. A field value is a string, number or bool, an array
 // (a list, or the floats of a Vector2/3/4, Color, Rect or Quaternion), or {"ref": "path"}: the object at that path from the
 // view's root ("" is the root), as a GameObject, Transform or component by the field's type. Fields and settable properties
 // of any access are set, before any script of the copy runs. Any other asset is {"type": "Full.Type.Name"} with optional
@@ -46,6 +46,20 @@ namespace UnityEngine
                     if (found != null)
                     {
                         break;
+                    }
+                }
+                // Unity loads all of the player's assemblies at its start: one not loaded yet is loaded by the reference to it.
+                foreach (Assembly assembly in found == null ? AppDomain.CurrentDomain.GetAssemblies() : new Assembly[0])
+                {
+                    foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
+                    {
+                        try
+                        {
+                            found = found ?? Assembly.Load(reference).GetType(fullName);
+                        }
+                        catch (System.IO.IOException)
+                        {
+                        }
                     }
                 }
                 s_Types[fullName] = found;
