@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using EltaTix;
 using GalroRo;
 using PriviZo.PPTPage;
@@ -63,6 +66,45 @@ namespace Tests.EltaTix
             Assert.Null(Player.Player.Find("Canvas/DlgForeground(Clone)"));
             Assert.Null(ForegroundControl.GetForegroundDecorationFromPage(Page));
             Assert.Null(Player.Player.Find("Canvas/DlgLoadingForeground(Clone)"));
+        }
+        [Fact]
+        public void TheActionWindowListsTheAnimationGivenToAPicture()
+        {
+            const string Window = "Canvas/DlgMain(Clone)/OptionPanel/Right/DlgActionWindow(Clone)/";
+            string png = Path.Combine(Path.GetTempPath(), "actions-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            StartedProgram.Input("frames 60", "click Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage", "frames 5",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2", "choose " + png,
+                "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/InsertImage/BtnInsertImage", "frames 10",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/ActionToggle", "frames 2");
+            Transform bar = Player.Player.Find("Canvas").GetComponentsInChildren<Transform>()
+                .First(t => t.name.StartsWith("AnimationMenuBar") && t.gameObject.activeInHierarchy);
+            StartedProgram.Input("click " + PathOf(bar) + "/Left/ActionListContainer/Top/ActionListPanel/ActionContainer/Viewport/Content/ActionItemFadeIn", "frames 5",
+                "click " + PathOf(bar) + "/Left/ActionOperationPanel/BtnActionWindow", "frames 5");
+
+            Assert.Equal("FadeIn", Assert.Single(Page.pageData.ActionDatas).actionTemplateId);
+            // One row (the template row stays hidden), named after the animation.
+            ActionWindowTreeItem row = Assert.Single(Player.Player.Find(Window + "Container/Scroll View/Viewport/Content").GetComponentsInChildren<ActionWindowTreeItem>());
+            Assert.Equal(ActionHelper.GetActionName("FadeIn"), row.transform.Find("Name").GetComponent<Text>().text);
+            Assert.Equal("1", row.transform.Find("Number").GetComponent<Text>().text);
+            StartedProgram.Input("click " + Window + "Container/Title/BtnCloseForm", "frames 2");
+            Assert.Null(Player.Player.Find(Window));
+        }
+
+        private static string PathOf(Transform shown)
+        {
+            string path = null;
+            for (Transform t = shown; t != null; t = t.parent)
+            {
+                Transform at = t;
+                int index = t.parent == null ? 0 : Enumerable.Range(0, t.GetSiblingIndex()).Count(i => at.parent.GetChild(i).name == at.name);
+                string segment = index > 0 ? t.name + "[" + index + "]" : t.name;
+                path = path == null ? segment : segment + "/" + path;
+            }
+            return path;
         }
     }
 }
