@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using EffectBackGround;
 using EltaTix;
 using GalroRo;
+using PriviZo.DataProvider.BaseData;
+using PriviZo.FlyingText3D.ItemText;
 using PriviZo.PPTPage;
 using SylaTec;
 using Tests.FrameworkShell;
@@ -92,6 +95,32 @@ namespace Tests.EltaTix
             Assert.Equal("1", row.transform.Find("Number").GetComponent<Text>().text);
             StartedProgram.Input("click " + Window + "Container/Title/BtnCloseForm", "frames 2");
             Assert.Null(Player.Player.Find(Window));
+        }
+
+        [Fact]
+        public void ATextBackgroundIsChosenForANewTextInDlgTextBackground()
+        {
+            const string Main = "Canvas/DlgMain(Clone)/";
+            const string Dlg = "Canvas/DlgMain(Clone)/OptionPanel/Right/DlgTextBackground(Clone)/Root/";
+            StartedProgram.Input("frames 60", "click " + Main + "ToggleMenuPanel/InsertToggle",
+                "click " + Main + "EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertText/BtnInsertText", "key Mouse0", "frames 5",
+                "click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3",
+                "click " + Main + "EditPanelMask/EditPanel/FormatMenuBar/TextFormatMenuBar(Clone)/WordArtMenuBar(Clone)/Top/BtnTextBG", "frames 5");
+            const string Item = Dlg + "TabPage/StaticPage/ScrollView/Viewport/Content/TextBackgroundItem(Clone)[2]/root";
+            BaseInstance text = Page.ListItems.Last();
+            Type json = typeof(DlgTextBackground).Assembly.GetType("EltaTix.TextBackgroundJson");
+            object chosen = json.GetMethod("ReadJson").Invoke(null, null);
+            StartedProgram.Input("click " + Item, "frames 5");
+
+            Assert.Equal((int)EffectBackTypeEnum.StaticType3, ((ItemDataText)text.Data).effectBackTypeEnum);
+            Assert.Equal(EffectBackTypeEnum.StaticType3, Assert.Single(text.Root.GetComponentsInChildren<EffectObject>()).EffectType);
+            Assert.False(Player.Player.Find(Item).GetComponentInParent<Button>().interactable);
+            StartedProgram.Input("click " + Dlg + "TabPage/Bottom/BtnClear", "frames 5");
+            Assert.Equal((int)EffectBackTypeEnum.None, ((ItemDataText)text.Data).effectBackTypeEnum);
+            Assert.Empty(text.Root.GetComponentsInChildren<EffectObject>());
+            StartedProgram.Input("click " + Dlg + "Title/BtnClose", "frames 2");
+            // New texts take the last background chosen: none again for the tests after this one.
+            json.GetMethod("WriteJson").Invoke(null, new[] { chosen });
         }
 
         private static string PathOf(Transform shown)
