@@ -6,7 +6,8 @@ using Tomato.Modularity;
 namespace PriviZo.FlyingText3DPlugin
 {
     /// <summary>
-    /// A text's effect background (096): after each update of a text, the background its data names
+    /// A text's effect background (096): once a text is built (a new one, or one read from a file) and after each
+    /// of its updates, the background its data names
     /// (effectBackTypeEnum, set by the editor's text background dialog) is built under the text's root,
     /// as the dynamic number plugin does for numbers; kept in the text's effectBackItem.
     /// </summary>
@@ -15,10 +16,11 @@ namespace PriviZo.FlyingText3DPlugin
     {
         public void Initialize(object parameter)
         {
-            ItemText.onEndUpdate += OnEndUpdate;
+            ItemText.onEndCreate += OnBuilt;
+            ItemText.onEndUpdate += OnBuilt;
         }
 
-        private static void OnEndUpdate(ItemText text)
+        private static void OnBuilt(ItemText text)
         {
             var effectBackItem = text.effectBackItem as EffectBackItem;
             var targetTypeEnum = (EffectBackTypeEnum)text.effectBackTypeEnum;
