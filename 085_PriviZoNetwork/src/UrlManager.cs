@@ -564,7 +564,7 @@ namespace PriviZo.Network
         }
 
         // A host named in the settings file (a "UC_Host093|host:port" line) instead of the built-in one.
-        private static bool TryGetSetting(string key, out string value)
+        internal static bool TryGetSetting(string key, out string value)
         {
             if (dicNet == null || dicNet.Count == 0)
             {

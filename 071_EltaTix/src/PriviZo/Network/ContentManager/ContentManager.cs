@@ -58,6 +58,12 @@ namespace PriviZo.Network.ContentManager
         /// </summary>
         public static string QuestionHost = UrlManager.GetCsUrl(UrlManager.CsUriType.Question_Host);
         public static string ContentHost = UrlManager.GetCsUrl(UrlManager.CsUriType.Cs_Host);
+        /// <summary>
+        /// The category gateway, the statistics (lifecycle) and the search suggestion hosts, as HelperNetUrl.ini names them.
+        /// </summary>
+        public static string GatewayHost = UrlManager.TryGetSetting("GATEWAYHOST", out string gateway) ? gateway : "gateway.content.example";
+        public static string LifecycleHost = UrlManager.TryGetSetting("LIFECYCLEHOST", out string lifecycle) ? lifecycle : "lifecycle.content.example";
+        public static string PptServiceHost = UrlManager.TryGetSetting("PPTSERVICEHOST", out string pptService) ? pptService : "pptservice.content.example";
 
         /// <summary>
         /// 自增ID  针对三维素材备用的
@@ -218,7 +224,7 @@ namespace PriviZo.Network.ContentManager
                     break;
             }
 
-            string host = "gateway.content.example";
+            string host = GatewayHost;
             string url = "/v0.6/categories/relations?include=TI&words=&limit=(0,200)&coverage=Org/nd/&patternPath=CC/" + mediaTypeStr;
             NetworkRequest task = new NetworkRequest(host, url, MediaListCallBack);
             task.onRequestFinishedError = MediaListCallBackError;
@@ -463,7 +469,7 @@ namespace PriviZo.Network.ContentManager
         public void GetDownloadsAndLikes(string guid, UnityAction<string, string> callback)
         {
             string url = string.Format("/v0.6/resources/statisticals/tolist?custom=ppts&key=downloads&key=likes&rid={0}", guid);
-            string host = "lifecycle.content.example";
+            string host = LifecycleHost;
             NetworkRequest task = new NetworkRequest(host, url, (response, args) =>
             {
                 string responseData = System.Text.Encoding.UTF8.GetString(response.Response.Data);
@@ -488,7 +494,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callback"></param>
         public void UpdataCumulative(string guid, List<EltaTix.ResourcesCenterData.DataModel.StatisticalsCumulative> staticticalsCums, string resType, LoginData loginData, UnityAction<HTTPRequest, object[]> callback)
         {
-            string host = "lifecycle.content.example";
+            string host = LifecycleHost;
             string urlAddr = string.Format("/v0.6/{0}/{1}/statisticals/cumulative?custom=ppts", resType, guid);
             // The body is a JSON array of StatisticalsCumulative entries.
             string datas = JsonConvert.SerializeObject(staticticalsCums);//序列化数据
@@ -508,7 +514,7 @@ namespace PriviZo.Network.ContentManager
         public void LoadGroup(UnityAction<string> callback)
         {
             string url = "/v0.6/categories_group_configs/groups?groups=101PPT_dev&global_lang=zh-CN";
-            string host = "gateway.content.example";
+            string host = GatewayHost;
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
             Debug.Log("LoadGroup->" + task.host + task.url);
             task.Connect(callback);
@@ -522,7 +528,7 @@ namespace PriviZo.Network.ContentManager
         public void LoadGradeNew(string parentnName, UnityAction<string> callback)
         {
             string url = string.Format("/v0.6/categories/relations?&patternPath={0}&enable=true", parentnName);
-            string host = "gateway.content.example";
+            string host = GatewayHost;
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
             Debug.Log("LoadGradeNew->" + task.host + task.url);
             task.Connect(callback);
@@ -537,7 +543,7 @@ namespace PriviZo.Network.ContentManager
         public void LoadSubjectNew(string pattern_path, string grade, UnityAction<string> callback)
         {
             string url = string.Format("/v0.6/categories/relations?patternPath={0}/{1}", pattern_path, grade);
-            string host = "gateway.content.example";
+            string host = GatewayHost;
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
             Debug.Log("LoadSubjectNew->" + task.host + task.url);
             task.Connect(callback);
@@ -554,7 +560,7 @@ namespace PriviZo.Network.ContentManager
             // For example, pattern_path "A" and subjectType "B" give patternPath=A/B. An empty
             // subjectType gives patternPath=A with no trailing slash.
             string url = string.Format("/v0.6/categories/relations?patternPath={0}{1}", pattern_path, string.IsNullOrEmpty(subjectType) ? "" : "/" + subjectType);
-            string host = "gateway.content.example";
+            string host = GatewayHost;
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
             Debug.Log("获取新教材版本数据-->" + task.host + task.url);
             task.Connect(callback);
@@ -1456,7 +1462,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callBack"></param>
         public void LoadThreeModeOtherInfo(List<string> guids, UnityAction<string> callBack)
         {
-            string host = "lifecycle.content.example";
+            string host = LifecycleHost;
             System.Text.StringBuilder build = new System.Text.StringBuilder();
             foreach (string guid in guids)
             {
@@ -1479,7 +1485,7 @@ namespace PriviZo.Network.ContentManager
         public int OnSearchAssoicate(string words, UnityAction<string> callBack, int limit = 3)
         {
             words = UnityEngine.Networking.UnityWebRequest.EscapeURL(words, System.Text.Encoding.UTF8);
-            string host = "pptservice.content.example";
+            string host = PptServiceHost;
             // $offset is fixed at 0, so only the first `limit` suggestions come back.
             string url = string.Format("/v0.1/visitor/searchkeys?key={0}&$offset=0&$limit={1}&$count=true&os_type=4", words,limit);
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
@@ -1496,7 +1502,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callBack"></param>
         public void LoadeBaseExercisesInfo(string guid, UnityAction<string> callBack)
         {
-            string host = "lifecycle.content.example";
+            string host = LifecycleHost;
             string url = string.Format("/v0.6/questions/list?custom=ppts&include=TI,LC,CG&rid={0}&global_lang=zh-CN", guid);
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
             task.onRequestFinishedError = CommonCallBackError;
@@ -1510,7 +1516,7 @@ namespace PriviZo.Network.ContentManager
         /// <param name="callBack"></param>
         public void LoadeColorfulExercisesInfo(string guid, UnityAction<string> callBack)
         {
-            string host = "lifecycle.content.example";
+            string host = LifecycleHost;
             string url = string.Format("/v0.6/coursewareobjects/list?custom=ppts&include=TI,LC,CG&rid={0}&global_lang=zh-CN", guid);
             NetworkRequest task = new NetworkRequest(host, url, CommonCallback);
             task.onRequestFinishedError = CommonCallBackError;
