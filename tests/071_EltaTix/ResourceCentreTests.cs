@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Linq;
+using _3DPPT_IMAGE;
+using EltaTix;
+using EltaTix.ResourcesCenterData;
+using GalroRo;
+using Newtonsoft.Json.Linq;
+using PriviZo.Network.ContentManager;
+using Tests.FrameworkShell;
+using Tests.Resources;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// The resource centre against the local resource server, by the Player's input on the started editor.
+    /// </summary>
+    [Collection("Program")]
+    public class ResourceCentreTests
+    {
+        private const string Resources = "Canvas/DlgMain(Clone)/OptionPanel/Right/RightContainer/EduResList(Clone)/";
+        private const string Preview = "Canvas/DlgResourcePreview(Clone)/ResourcePreview/";
+
+        [Fact]
+        public void AnImageFoundBySearchIsPreviewedDownloadedAndInsertedOnThePage()
+        {
+            using (var platform = new ResourceServerFixture())
+            using (PointedAt(platform.Server.Url))
+            {
+                string id = PublishImage(platform.Folder, "apple" + Guid.NewGuid().ToString("N"), out byte[] picture);
+                string search = SearchImages(id);
+                try
+                {
+                    string item = search + "T4/Grid/GridDataGrid/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
+                    StartedProgram.Input("click " + item + "Bottom/Menu/PreViewBtn");
+                    ResourceServerFixture.RunFramesUntil(() => ResourcesCenterDataMgr.Instance.LoadFile("Image", id) != string.Empty);
+                    string file = ResourcesCenterDataMgr.Instance.LoadFile("Image", id);
+                    Assert.Equal(picture, File.ReadAllBytes(file));
+
+                    int before = FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count;
+                    StartedProgram.Input("click " + Preview + "Content/InfoPanel/OptPanel/InsertBtn", "frames 5");
+                    ResourceServerFixture.RunFramesUntil(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > before);
+
+                    Assert.Equal(before + 1, FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count);
+                    Assert.IsType<ItemDataImage>(FileManager.Instance.CurrentFile.CurrentPage.ListItems.Last().Data);
+                }
+                finally
+                {
+                    StartedProgram.Input("click " + Preview + "TitlePanel/BtnClose", "click " + search + "T1/BackBtn", "frames 2");
+                }
+            }
+        }
+
+        [Fact]
+        public void ASearchWithoutTheServerShowsTheNetworkError()
+        {
+            string address;
+            using (var platform = new ResourceServerFixture())
+            {
+                address = platform.Server.Url;
+            }
+            using (PointedAt(address))
+            {
+                string search = SearchImages("pear");
+                try
+                {
+                    Assert.True(Player.Player.Find(search + "T4/Wiferror").activeSelf);
+                    Assert.False(Player.Player.Find(search + "T4/Loading").activeSelf);
+                }
+                finally
+                {
+                    StartedProgram.Input("click " + search + "T1/BackBtn", "frames 2");
+                }
+            }
+        }
+
+        /// <summary>
+        /// A picture of the media kind ($RA0101) on the server, its file and preview the same small PNG; its id.
+        /// </summary>
+        private static string PublishImage(string folder, string title, out byte[] picture)
+        {
+            var texture = new Texture2D(4, 4);
+            picture = texture.EncodeToPNG();
+            string id = title;
+            string location = "${ref-path}/assets/" + id + "/pc/" + id + ".png";
+            Directory.CreateDirectory(Path.Combine(folder, "files", "assets", id, "pc"));
+            File.WriteAllBytes(Path.Combine(folder, "files", "assets", id, "pc", id + ".png"), picture);
+            Directory.CreateDirectory(Path.Combine(folder, "assets"));
+            File.WriteAllText(Path.Combine(folder, "assets", id + ".json"), new JObject
+            {
+                ["identifier"] = id,
+                ["title"] = title,
+                ["categories"] = new JObject { ["res_type"] = new JArray(new JObject { ["taxoncode"] = "$RA0101" }) },
+                ["tech_info"] = new JObject { ["href"] = new JObject { ["format"] = "image/png", ["location"] = location, ["size"] = picture.Length } },
+                ["preview"] = new JObject { ["png"] = location }
+            }.ToString());
+            return id;
+        }
+
+        /// <summary>
+        /// The search list opened from the resource list, its media tab's pictures searched for the words until they are
+        /// shown (or the search ends); the search list's path.
+        /// </summary>
+        private static string SearchImages(string words)
+        {
+            if (!Player.Player.Find(Resources + "EduResTypesContainer").activeInHierarchy)
+            {
+                StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
+            }
+            StartedProgram.Input("click " + Resources + "EduResTypesContainer/SearchContainer/BtnSearch", "frames 2");
+            string search = PathOf(UIManager.Instance.GetExistDlg<SearchListView>().transform) + "/";
+            StartedProgram.Input("click " + search + "T2/CategoryPanel/Viewport/Content/SubCategoryItem(Clone)[4]", "frames 2",
+                "type " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchArea/InputField " + words,
+                "click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchBtn");
+            ResourceServerFixture.RunFramesUntil(() => !Player.Player.Find(search + "T4/Loading").activeSelf);
+            return search;
+        }
+
+        private static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+        }
+
+        /// <summary>
+        /// The resource centre's hosts (read once from HelperNetUrl.ini) pointed at the address until disposed.
+        /// </summary>
+        private static IDisposable PointedAt(string url)
+        {
+            string[] hosts = { ContentManager.EspHost, ContentManager.ContentHost, ContentManager.LifecycleHost, ContentManager.PptServiceHost };
+            string host = url.Substring("http://".Length);
+            ContentManager.EspHost = ContentManager.ContentHost = ContentManager.LifecycleHost = ContentManager.PptServiceHost = host;
+            return new Restore(() =>
+            {
+                ContentManager.EspHost = hosts[0];
+                ContentManager.ContentHost = hosts[1];
+                ContentManager.LifecycleHost = hosts[2];
+                ContentManager.PptServiceHost = hosts[3];
+            });
+        }
+
+        private sealed class Restore : IDisposable
+        {
+            private readonly Action undo;
+
+            public Restore(Action undo)
+            {
+                this.undo = undo;
+            }
+
+            public void Dispose()
+            {
+                undo();
+            }
+        }
+    }
+}
