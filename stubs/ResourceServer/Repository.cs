@@ -171,14 +171,14 @@ namespace ResourceServer
         }
 
         // words (in title, description, keywords, tags), category (a taxon code), prop ("field eq value", e.g. status, title),
-        // relation (assets/{id}/: what relates to id), tags, coverage (a prefix of one of the resource's); limit=(offset,size).
+        // relation (assets/{id}/ or chapters/{id}: what relates to that resource or chapter), tags, coverage (a prefix of one of the resource's); limit=(offset,size).
         private void Search(Exchange exchange)
         {
             string words = (exchange.Query["words"] ?? "").Trim();
             string category = exchange.Query["category"];
             string coverage = exchange.Query["coverage"];
             string tags = exchange.Query["tags"];
-            Match relation = Regex.Match(exchange.Query["relation"] ?? "", "^assets/([^/]+)/?$");
+            Match relation = Regex.Match(exchange.Query["relation"] ?? "", "^(?:assets|chapters)/([^/]+)/?$");
             List<string[]> props = new List<string[]>();
             foreach (string prop in exchange.Query.GetValues("prop") ?? new string[0])
             {

@@ -6,6 +6,7 @@ using EltaTix;
 using EltaTix.ResourcesCenterData;
 using GalroRo;
 using Newtonsoft.Json.Linq;
+using PriviZo.ChapterSelection;
 using PriviZo.Network.ContentManager;
 using Tests.FrameworkShell;
 using Tests.Resources;
@@ -54,6 +55,54 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ThePicturesOfTheChosenChapterAreListedAndOneIsInsertedFromTheList()
+        {
+            string chapter = Guid.NewGuid().ToString("N");
+            string saved = Path.Combine(ResourcesCenterDataMgr.RoamingPath, "Chapters20", "ChosenChapter.json");
+            using (var platform = new ResourceServerFixture())
+            using (PointedAt(platform.Server.Url))
+            {
+                string id = PublishImage(platform.Folder, "pear" + chapter, out byte[] picture, chapter);
+                // The chapter the course selector saved (as ChapterDataManager.SaveToConfig leaves it).
+                Directory.CreateDirectory(Path.GetDirectoryName(saved));
+                File.WriteAllText(saved, new JObject
+                {
+                    ["SelectChapter"] = new JObject { ["identifier"] = chapter, ["title"] = "Fruit" },
+                    ["SelectGrade"] = new JObject
+                    {
+                        ["grade"] = new JObject(), ["subject"] = new JObject { ["pattern_path"] = "" }, ["publishing"] = new JObject(), ["teach"] = new JObject()
+                    }
+                }.ToString());
+                ChapterDataManager.Instance.LoadBySaveConfig();
+                if (!Player.Player.Find(Resources + "EduResTypesContainer").activeInHierarchy)
+                {
+                    StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
+                }
+                StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleMedia", "frames 2");
+                string list = PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
+                try
+                {
+                    string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
+                    ResourceServerFixture.RunFramesUntil(() => Player.Player.Find(item) != null);
+                    Assert.Equal("pear" + chapter, Player.Player.Find(item + "Mask/NameBg/Name").GetComponent<UnityEngine.UI.Text>().text);
+                    int before = FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count;
+
+                    StartedProgram.Input("click " + item + "Bottom/Menu/InsertBtn");
+                    ResourceServerFixture.RunFramesUntil(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > before);
+
+                    Assert.Equal(picture, File.ReadAllBytes(ResourcesCenterDataMgr.Instance.LoadFile("Image", id)));
+                    Assert.IsType<ItemDataImage>(FileManager.Instance.CurrentFile.CurrentPage.ListItems.Last().Data);
+                }
+                finally
+                {
+                    StartedProgram.Input("click " + list + "Title/BtnClose", "frames 2");
+                    File.Delete(saved);
+                    ChapterDataManager.Instance.LoadBySaveConfig();
+                }
+            }
+        }
+
+        [Fact]
         public void ASearchWithoutTheServerShowsTheNetworkError()
         {
             string address;
@@ -77,9 +126,10 @@ namespace Tests.EltaTix
         }
 
         /// <summary>
-        /// A picture of the media kind ($RA0101) on the server, its file and preview the same small PNG; its id.
+        /// A picture of the media kind ($RA0101) on the server (of the chapter, when given), its file and preview the same
+        /// small PNG; its id.
         /// </summary>
-        private static string PublishImage(string folder, string title, out byte[] picture)
+        private static string PublishImage(string folder, string title, out byte[] picture, string chapter = null)
         {
             var texture = new Texture2D(4, 4);
             picture = texture.EncodeToPNG();
@@ -94,7 +144,8 @@ namespace Tests.EltaTix
                 ["title"] = title,
                 ["categories"] = new JObject { ["res_type"] = new JArray(new JObject { ["taxoncode"] = "$RA0101" }) },
                 ["tech_info"] = new JObject { ["href"] = new JObject { ["format"] = "image/png", ["location"] = location, ["size"] = picture.Length } },
-                ["preview"] = new JObject { ["png"] = location }
+                ["preview"] = new JObject { ["png"] = location },
+                ["relations"] = new JArray(new JObject { ["source"] = chapter })
             }.ToString());
             return id;
         }
