@@ -23,25 +23,31 @@ namespace Tests.EltaTix
     {
         private const string Resources = "Canvas/DlgMain(Clone)/OptionPanel/Right/RightContainer/EduResList(Clone)/";
         private const string Preview = "Canvas/DlgResourcePreview(Clone)/ResourcePreview/";
+        private const string Download = "Canvas/DlgMain(Clone)/Titlebar/TitleRightBtnPanel/BtnDownLoad";
+        private const string Downloaded = "Canvas/DownloadList(Clone)/";
 
         [Fact]
-        public void AnImageFoundBySearchIsPreviewedDownloadedAndInsertedOnThePage()
+        public void AnImageFoundBySearchIsDownloadedByItsPreviewAndInsertedFromTheDownloadList()
         {
             using (var platform = new ResourceServerFixture())
             using (PointedAt(platform.Server.Url))
             {
-                string id = PublishImage(platform.Folder, "apple" + Guid.NewGuid().ToString("N"), out byte[] picture);
-                string search = SearchImages(id);
+                string title = "apple" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                string id = PublishImage(platform.Folder, title, out byte[] picture);
+                string search = SearchImages(title);
                 try
                 {
                     string item = search + "T4/Grid/GridDataGrid/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
                     StartedProgram.Input("click " + item + "Bottom/Menu/PreViewBtn");
                     ResourceServerFixture.RunFramesUntil(() => ResourcesCenterDataMgr.Instance.LoadFile("Image", id) != string.Empty);
-                    string file = ResourcesCenterDataMgr.Instance.LoadFile("Image", id);
-                    Assert.Equal(picture, File.ReadAllBytes(file));
-
+                    Assert.Equal(picture, File.ReadAllBytes(ResourcesCenterDataMgr.Instance.LoadFile("Image", id)));
+                    StartedProgram.Input("click " + Preview + "TitlePanel/BtnClose", "click " + Download, "frames 2", "click " + Downloaded + "Root/Tab/Downloaded", "frames 2");
+                    Transform content = Player.Player.Find(Downloaded + "Root/TabPage/DownloadedPage/DownloadedList/Viewport/Content").transform;
+                    int index = Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(c => c.name == "DownloadedItem(Clone)").ToList()
+                        .FindIndex(c => c.Find("InfoPanel/Title").GetComponent<UnityEngine.UI.Text>().text == title);
                     int before = FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count;
-                    StartedProgram.Input("click " + Preview + "Content/InfoPanel/OptPanel/InsertBtn", "frames 5");
+
+                    StartedProgram.Input("click " + Downloaded + "Root/TabPage/DownloadedPage/DownloadedList/Viewport/Content/DownloadedItem(Clone)[" + index + "]/InfoPanel/InsertBtn");
                     ResourceServerFixture.RunFramesUntil(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > before);
 
                     Assert.Equal(before + 1, FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count);
@@ -49,7 +55,11 @@ namespace Tests.EltaTix
                 }
                 finally
                 {
-                    StartedProgram.Input("click " + Preview + "TitlePanel/BtnClose", "click " + search + "T1/BackBtn", "frames 2");
+                    StartedProgram.Input("click " + search + "T1/BackBtn", "frames 2");
+                    if (UIManager.Instance.GetExistDlg<DownloadListView>() != null)
+                    {
+                        StartedProgram.Input("click " + Download, "frames 2");
+                    }
                 }
             }
         }
@@ -133,7 +143,7 @@ namespace Tests.EltaTix
         {
             var texture = new Texture2D(4, 4);
             picture = texture.EncodeToPNG();
-            string id = title;
+            string id = Guid.NewGuid().ToString();
             string location = "${ref-path}/assets/" + id + "/pc/" + id + ".png";
             Directory.CreateDirectory(Path.Combine(folder, "files", "assets", id, "pc"));
             File.WriteAllBytes(Path.Combine(folder, "files", "assets", id, "pc", id + ".png"), picture);
