@@ -1,6 +1,6 @@
 // Stands in for the NDR resource repository (see Server): resource infos kept as JSON files (assets/{id}.json) that are read,
 // searched, listed, created, updated and deleted (writes need a MAC signature from SignIn), upload addresses with a session of
-// the content store, coverages, and category lists read from categories/{code}.json.
+// the content store, coverages, their counts (downloads, likes), and category lists read from categories/{code}.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +44,25 @@ namespace ResourceServer
                     if (body != null)
                     {
                         found[id.Trim()] = body;
+                    }
+                }
+                exchange.Reply(200, found);
+            }
+            else if (path == "/v0.6/resources/statisticals/tolist")
+            {
+                // Each resource's counts asked for (key=downloads&key=likes), as its info keeps them under "statisticals".
+                JObject found = new JObject();
+                foreach (string id in (exchange.Query["rid"] ?? "").Split(','))
+                {
+                    JObject body = Load(id.Trim());
+                    if (body != null)
+                    {
+                        JObject counts = new JObject();
+                        foreach (string key in exchange.Query.GetValues("key") ?? new string[0])
+                        {
+                            counts[key] = (long?)body.SelectToken("statisticals." + key) ?? 0;
+                        }
+                        found[id.Trim()] = counts;
                     }
                 }
                 exchange.Reply(200, found);

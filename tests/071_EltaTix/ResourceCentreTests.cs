@@ -39,8 +39,10 @@ namespace Tests.EltaTix
                 {
                     string item = search + "T4/Grid/GridDataGrid/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
                     StartedProgram.Input("click " + item + "Bottom/Menu/PreViewBtn");
-                    ResourceServerFixture.RunFramesUntil(() => ResourcesCenterDataMgr.Instance.LoadFile("Image", id) != string.Empty);
+                    var likes = Player.Player.Find(Preview + "Content/InfoPanel/OptPanel/LikedBtn/Text").GetComponent<UnityEngine.UI.Text>();
+                    ResourceServerFixture.RunFramesUntil(() => ResourcesCenterDataMgr.Instance.LoadFile("Image", id) != string.Empty && likes.text == "赞(3)");
                     Assert.Equal(picture, File.ReadAllBytes(ResourcesCenterDataMgr.Instance.LoadFile("Image", id)));
+                    Assert.Equal("赞(3)", likes.text);
                     StartedProgram.Input("click " + Preview + "TitlePanel/BtnClose", "click " + Download, "frames 2", "click " + Downloaded + "Root/Tab/Downloaded", "frames 2");
                     Transform content = Player.Player.Find(Downloaded + "Root/TabPage/DownloadedPage/DownloadedList/Viewport/Content").transform;
                     int index = Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(c => c.name == "DownloadedItem(Clone)").ToList()
@@ -136,8 +138,8 @@ namespace Tests.EltaTix
         }
 
         /// <summary>
-        /// A picture of the media kind ($RA0101) on the server (of the chapter, when given), its file and preview the same
-        /// small PNG; its id.
+        /// A picture of the media kind ($RA0101) on the server (of the chapter, when given) liked three times, its file and
+        /// preview the same small PNG; its id.
         /// </summary>
         private static string PublishImage(string folder, string title, out byte[] picture, string chapter = null)
         {
@@ -155,7 +157,8 @@ namespace Tests.EltaTix
                 ["categories"] = new JObject { ["res_type"] = new JArray(new JObject { ["taxoncode"] = "$RA0101" }) },
                 ["tech_info"] = new JObject { ["href"] = new JObject { ["format"] = "image/png", ["location"] = location, ["size"] = picture.Length } },
                 ["preview"] = new JObject { ["png"] = location },
-                ["relations"] = new JArray(new JObject { ["source"] = chapter })
+                ["relations"] = new JArray(new JObject { ["source"] = chapter }),
+                ["statisticals"] = new JObject { ["likes"] = 3 }
             }.ToString());
             return id;
         }
