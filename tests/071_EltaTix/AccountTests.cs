@@ -150,13 +150,15 @@ namespace Tests.EltaTix
         public void ASearchWithNoWordsAsksNothingAndShowsTheStartIcon()
         {
             const string resources = "Canvas/DlgMain(Clone)/OptionPanel/Right/RightContainer/EduResList(Clone)/";
-            const string search = "Canvas/DlgMain(Clone)/OptionPanel/Right/RightContainer/SearchList(Clone)/";
             if (!Player.Player.Find(resources + "EduResTypesContainer").activeInHierarchy)
             {
                 StartedProgram.Input("click " + resources + "PanelControl/BtnExpand");
             }
-            StartedProgram.Input("click " + resources + "EduResTypesContainer/SearchContainer/BtnSearch", "frames 2",
-                "click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchBtn", "frames 2");
+            StartedProgram.Input("click " + resources + "EduResTypesContainer/SearchContainer/BtnSearch", "frames 2");
+            // The main window puts the search list in its right panel or the container in it, by the dialogs shown there before.
+            UnityEngine.Transform list = UIManager.Instance.GetExistDlg<SearchListView>().transform;
+            string search = "Canvas/DlgMain(Clone)/OptionPanel/Right/" + (list.parent.name == "RightContainer" ? "RightContainer/" : "") + "SearchList(Clone)/";
+            StartedProgram.Input("click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchBtn", "frames 2");
             try
             {
                 Assert.True(Player.Player.Find(search + "T4/DefaultIcon").activeSelf);

@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using _3DPPT_IMAGE;
 using EltaTix;
 using EltaTix.ResourcesCenterData;
 using GalroRo;
 using Newtonsoft.Json.Linq;
 using PriviZo.ChapterSelection;
+using PriviZo.Network;
 using PriviZo.Network.ContentManager;
 using Tests.FrameworkShell;
 using Tests.Resources;
@@ -57,7 +60,7 @@ namespace Tests.EltaTix
                 }
                 finally
                 {
-                    StartedProgram.Input("click " + search + "T1/BackBtn", "frames 2");
+                    CloseSearch(search);
                     if (UIManager.Instance.GetExistDlg<DownloadListView>() != null)
                     {
                         StartedProgram.Input("click " + Download, "frames 2");
@@ -132,7 +135,7 @@ namespace Tests.EltaTix
                 }
                 finally
                 {
-                    StartedProgram.Input("click " + search + "T1/BackBtn", "frames 2");
+                    CloseSearch(search);
                 }
             }
         }
@@ -182,25 +185,47 @@ namespace Tests.EltaTix
             return search;
         }
 
+        /// <summary>The search cleared (the search list keeps no words for its next opening) and the list closed.</summary>
+        private static void CloseSearch(string search)
+        {
+            StartedProgram.Input("click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchArea/InputField/ClearBtn", "click " + search + "T1/BackBtn", "frames 2");
+        }
+
         private static string PathOf(Transform transform)
         {
             return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
         /// <summary>
-        /// The resource centre's hosts (read once from HelperNetUrl.ini) pointed at the address until disposed.
+        /// The resource centre's hosts (read once from HelperNetUrl.ini) pointed at the address, and its queries as the
+        /// shipped HelperNetUrl.ini has them (an earlier test may have pointed the settings at another file), until disposed.
         /// </summary>
         private static IDisposable PointedAt(string url)
         {
             string[] hosts = { ContentManager.EspHost, ContentManager.ContentHost, ContentManager.LifecycleHost, ContentManager.PptServiceHost };
             string host = url.Substring("http://".Length);
             ContentManager.EspHost = ContentManager.ContentHost = ContentManager.LifecycleHost = ContentManager.PptServiceHost = host;
+            UrlManager.GetCsUrl(UrlManager.CsUriType.None);
+            var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var saved = new Dictionary<string, string>(settings);
+            foreach (string line in File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "RallaTorPlugin/Login/HelperNetUrl.ini")))
+            {
+                if (line.StartsWith("RESOURCE_MEDIA|") || line.StartsWith("Relation|"))
+                {
+                    settings[line.Substring(0, line.IndexOf('|'))] = line.Substring(line.IndexOf('|') + 1);
+                }
+            }
             return new Restore(() =>
             {
                 ContentManager.EspHost = hosts[0];
                 ContentManager.ContentHost = hosts[1];
                 ContentManager.LifecycleHost = hosts[2];
                 ContentManager.PptServiceHost = hosts[3];
+                settings.Clear();
+                foreach (var setting in saved)
+                {
+                    settings[setting.Key] = setting.Value;
+                }
             });
         }
 
