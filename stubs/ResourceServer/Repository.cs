@@ -1,6 +1,6 @@
 // Stands in for the NDR resource repository (see Server): resource infos kept as JSON files (assets/{id}.json) that are read,
 // searched, listed, created, updated and deleted (writes need a MAC signature from SignIn), upload addresses with a session of
-// the content store, coverages, and category lists read from categories/{code}.json.
+// the content store, coverages, their counts (downloads, likes), and category lists read from categories/{code}.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +44,25 @@ namespace ResourceServer
                     if (body != null)
                     {
                         found[id.Trim()] = body;
+                    }
+                }
+                exchange.Reply(200, found);
+            }
+            else if (path == "/v0.6/resources/statisticals/tolist")
+            {
+                // Each resource's counts asked for (key=downloads&key=likes), as its info keeps them under "statisticals".
+                JObject found = new JObject();
+                foreach (string id in (exchange.Query["rid"] ?? "").Split(','))
+                {
+                    JObject body = Load(id.Trim());
+                    if (body != null)
+                    {
+                        JObject counts = new JObject();
+                        foreach (string key in exchange.Query.GetValues("key") ?? new string[0])
+                        {
+                            counts[key] = (long?)body.SelectToken("statisticals." + key) ?? 0;
+                        }
+                        found[id.Trim()] = counts;
                     }
                 }
                 exchange.Reply(200, found);
@@ -171,14 +190,14 @@ namespace ResourceServer
         }
 
         // words (in title, description, keywords, tags), category (a taxon code), prop ("field eq value", e.g. status, title),
-        // relation (assets/{id}/: what relates to id), tags, coverage (a prefix of one of the resource's); limit=(offset,size).
+        // relation (assets/{id}/ or chapters/{id}: what relates to that resource or chapter), tags, coverage (a prefix of one of the resource's); limit=(offset,size).
         private void Search(Exchange exchange)
         {
             string words = (exchange.Query["words"] ?? "").Trim();
             string category = exchange.Query["category"];
             string coverage = exchange.Query["coverage"];
             string tags = exchange.Query["tags"];
-            Match relation = Regex.Match(exchange.Query["relation"] ?? "", "^assets/([^/]+)/?$");
+            Match relation = Regex.Match(exchange.Query["relation"] ?? "", "^(?:assets|chapters)/([^/]+)/?$");
             List<string[]> props = new List<string[]>();
             foreach (string prop in exchange.Query.GetValues("prop") ?? new string[0])
             {
