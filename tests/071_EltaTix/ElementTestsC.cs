@@ -1,0 +1,122 @@
+using System;
+using System.IO;
+using System.Linq;
+using EltaTix;
+using GalroRo;
+using PriviZo.PPTFile;
+using PriviZo.PPTPage;
+using PriviZo.ThreeDChart;
+using Tests.FrameworkShell;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// The editor's elements of the Insert tab that have a dialog of their own (3D chart, ...), each on a new deck,
+    /// inserted and formatted from its menu and dialog, and saved with the deck.
+    /// </summary>
+    [Collection("Program")]
+    public class ElementTestsC : IDisposable
+    {
+        private const string Main = "Canvas/DlgMain(Clone)/";
+        private const string Insert = Main + "EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/";
+        private const string Titlebar = Main + "Titlebar/";
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "elementsC-" + Guid.NewGuid().ToString("N"));
+
+        public ElementTestsC()
+        {
+            Directory.CreateDirectory(_folder);
+            StartedProgram.Input("frames 120", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
+                "click " + Main + "ToggleMenuPanel/InsertToggle", "frames 2");
+        }
+
+        /// <summary>The test's deck closed by its tab's close button ("No" to saving it when asked).</summary>
+        public void Dispose()
+        {
+            FileInstance file = FileManager.Instance.CurrentFile;
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 5");
+            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
+            {
+                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
+            }
+        }
+
+        private static PageInstance Page
+        {
+            get { return FileManager.Instance.CurrentFile.CurrentPage; }
+        }
+
+        /// <summary>The Player's path of the shown object of that name under the canvas, then that path under it.</summary>
+        private static string PathOf(string name, string below = "")
+        {
+            Transform found = Player.Player.Find("Canvas").GetComponentsInChildren<Transform>().First(t => t.name == name && t.gameObject.activeInHierarchy);
+            string path = below;
+            for (Transform t = found; t != null; t = t.parent)
+            {
+                Transform at = t;
+                int index = t.parent == null ? 0 : Enumerable.Range(0, at.GetSiblingIndex()).Count(i => at.parent.GetChild(i).name == at.name);
+                path = (index > 0 ? t.name + "[" + index + "]" : t.name) + (path.Length > 0 ? "/" + path : "");
+            }
+            return path;
+        }
+
+        [Fact]
+        public void AChartIsInsertedFromItsTemplateAndItsDataEditedInTheChartEditPanel()
+        {
+            StartedProgram.Input("click " + Insert + "Top/Insert3DChart/BtnInsert3DChart", "frames 3",
+                "click Canvas/DlgInsertChartPanel(Clone)/ChartTemplate/ChartTemplateContent/ChartTemplateItem(Clone)/InsertBtn", "frames 10");
+            ItemChart chart = Assert.IsType<ItemChart>(Assert.Single(Page.ListItems));
+            Assert.Equal(ChartType.Histogram, chart.ChartInfo.chartType);
+            Assert.Equal("4", chart.ChartInfo.table.Rows[1].RowItems[1].Value);
+            Assert.NotNull(chart.Root.GetComponentInChildren<GraphAndChart>());
+            Assert.Null(Player.Player.Find("Canvas/DlgInsertChartPanel(Clone)"));
+
+            // Row 1, column 1 of the panel's table (its first row is the column names, each row's first child its number).
+            string body = PathOf("ChartTableBody");
+            StartedProgram.Input("type " + body + "/ChartRow(Clone)[1]/ChartTableCell(Clone)[1] 7", "key Return", "frames 2",
+                "click " + PathOf("ConfirmBtn"), "frames 5");
+            Assert.Equal("7", chart.ChartInfo.table.Rows[1].RowItems[1].Value);
+            Assert.Equal(4, chart.ChartInfo.table.rowCount);
+
+            // A value below an empty row: the table has a gap, the alert says so and the chart keeps its data.
+            StartedProgram.Input("type " + body + "/ChartRow(Clone)[5]/ChartTableCell(Clone)[1] 3", "key Return", "frames 2",
+                "click " + PathOf("ConfirmBtn"), "frames 5");
+            Assert.NotNull(Player.Player.Find("Canvas/DlgAlertBox(Clone)"));
+            Assert.Equal(4, chart.ChartInfo.table.rowCount);
+            StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmLeft", "frames 3");
+            Assert.Null(Player.Player.Find("Canvas/DlgAlertBox(Clone)"));
+
+            ItemChart opened = Assert.IsType<ItemChart>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+            Assert.Equal("7", opened.ChartInfo.table.Rows[1].RowItems[1].Value);
+            Assert.NotNull(opened.Root.GetComponentInChildren<GraphAndChart>());
+        }
+
+        /// <summary>
+        /// The deck saved by the title bar's save button as a .pptx in the test's folder, closed, and opened again
+        /// from the file menu (the file dialogs answered by the Player's choose lines).
+        /// </summary>
+        private FileInstance SaveAndOpen()
+        {
+            string path = Path.Combine(_folder, "deck.pptx");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            StartedProgram.Input("choose " + path, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
+            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5",
+                "choose " + path, "click " + Main + "FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
+            Until(() => FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
+            return FileManager.Instance.CurrentFile;
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 1200 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+                StartedProgram.Input("frames 1");
+            }
+            Assert.True(done());
+        }
+    }
+}
