@@ -80,6 +80,13 @@ namespace Tests.EltaTix
             Assert.Equal("7", chart.ChartInfo.table.Rows[1].RowItems[1].Value);
             Assert.Equal(4, chart.ChartInfo.table.rowCount);
 
+            // The Format tab's chart bar: its next page of styles is the line charts'; the first of them applied.
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3");
+            string styles = PathOf("ChartMenuBar(Clone)", "ChangeStyle/StylePart/");
+            StartedProgram.Input("click " + styles + "TurnPage/BtnDown", "frames 2", "click " + styles + "DefaultStyleGroup/StyleItem(Clone)", "frames 5");
+            Assert.Equal(ChartType.Line, chart.ChartInfo.chartType);
+            Assert.Equal(ChartType.Line, chart.Root.GetComponentInChildren<GraphAndChart>().chartInfo.chartType);
+
             // A value below an empty row: the table has a gap, the alert says so and the chart keeps its data.
             StartedProgram.Input("type " + body + "/ChartRow(Clone)[5]/ChartTableCell(Clone)[1] 3", "key Return", "frames 2",
                 "click " + PathOf("ConfirmBtn"), "frames 5");
@@ -90,6 +97,7 @@ namespace Tests.EltaTix
 
             ItemChart opened = Assert.IsType<ItemChart>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
             Assert.Equal("7", opened.ChartInfo.table.Rows[1].RowItems[1].Value);
+            Assert.Equal(ChartType.Line, opened.ChartInfo.chartType);
             Assert.NotNull(opened.Root.GetComponentInChildren<GraphAndChart>());
         }
 
