@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using EltaTix;
+using _3DPPT_IMAGE;
 using GalroRo;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
@@ -99,6 +100,34 @@ namespace Tests.EltaTix
             Assert.Equal("7", opened.ChartInfo.table.Rows[1].RowItems[1].Value);
             Assert.Equal(ChartType.Line, opened.ChartInfo.chartType);
             Assert.NotNull(opened.Root.GetComponentInChildren<GraphAndChart>());
+        }
+
+        [Fact]
+        public void APhotoWallOfTwoPicturesIsInsertedInTheStyleChosenInItsDialog()
+        {
+            const string Dlg = "Canvas/DlgSelectPhotoWall(Clone)/Panel/";
+            string[] pictures = { Picture("a.png", 40), Picture("b.png", 30) };
+            StartedProgram.Input("click " + Insert + "Top/InsertImage/BtnMoreImage", "frames 2",
+                "click Canvas/DlgMoreImage(Clone)/Items/BtnInsertImageListImageWall", "frames 3",
+                "click " + Dlg + "Body/LeftPanel/TogPrimarySecondary", "frames 3",
+                "choose " + pictures[0], "choose " + pictures[1], "click " + Dlg + "Bottom/BtnConfirm", "frames 10");
+
+            PhotoWallComp wall = Assert.IsType<PhotoWallComp>(Assert.Single(Page.ListItems));
+            Assert.Equal(PhotoWallShowType.PrimarySecondary, wall.itemDataPhotoWall.ShowType);
+            Assert.Equal(2, wall.itemDataPhotoWall.ImgPathList.Count);
+            Assert.Equal(2, wall.imageItemList.Count);
+            Assert.Null(Player.Player.Find("Canvas/DlgSelectPhotoWall(Clone)"));
+        }
+
+        /// <summary>A PNG of that name and width, 20 high, in the test's folder.</summary>
+        private string Picture(string name, int width)
+        {
+            string png = Path.Combine(_folder, name);
+            using (var bitmap = new System.Drawing.Bitmap(width, 20))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return png;
         }
 
         /// <summary>
