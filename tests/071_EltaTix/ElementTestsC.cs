@@ -117,6 +117,28 @@ namespace Tests.EltaTix
             Assert.Equal(2, wall.itemDataPhotoWall.ImgPathList.Count);
             Assert.Equal(2, wall.imageItemList.Count);
             Assert.Null(Player.Player.Find("Canvas/DlgSelectPhotoWall(Clone)"));
+
+            // The Format tab's photo wall bar: another style (the pointer over it), then the play mode "on a click".
+            string bar = PathOf("PhotoWallBar(Clone)", "");
+            string style = bar + "/PanelItemShowType/Left/Viewport/Content/ItemShowType(Clone)";
+            StartedProgram.Input("point " + style, "click " + style, "frames 3",
+                "click " + bar + "/ItemActionPlayMode", "click " + bar + "/ItemActionPlayMode/PanelDown/Group/ItemClick", "frames 3");
+            Assert.Equal(PhotoWallShowType.TypeExtend, wall.itemDataPhotoWall.ShowType);
+            Assert.Equal(PhotoWallPlayMode.ClickPlay, wall.itemDataPhotoWall.PlayMode);
+
+            // A wall keeps at least two pictures: removing one of its two (the close button of the picture under the
+            // pointer) is refused with an alert.
+            string picture = bar + "/DivItemImage/PanelItemImage/GroupItemImage/ItemImage(Clone)";
+            StartedProgram.Input("point " + picture, "click " + picture + "/BtnClose", "frames 3");
+            Assert.NotNull(Player.Player.Find("Canvas/DlgSimpleAlert(Clone)"));
+            Assert.Equal(2, wall.imageItemList.Count);
+            StartedProgram.Input("click Canvas/DlgSimpleAlert(Clone)/Container/BtnConfirm", "frames 2");
+            Assert.Null(Player.Player.Find("Canvas/DlgSimpleAlert(Clone)"));
+
+            PhotoWallComp opened = Assert.IsType<PhotoWallComp>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+            Assert.Equal(PhotoWallShowType.TypeExtend, opened.itemDataPhotoWall.ShowType);
+            Assert.Equal(PhotoWallPlayMode.ClickPlay, opened.itemDataPhotoWall.PlayMode);
+            Assert.Equal(2, opened.itemDataPhotoWall.ImgPathList.Count);
         }
 
         /// <summary>A PNG of that name and width, 20 high, in the test's folder.</summary>
