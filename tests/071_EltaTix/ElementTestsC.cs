@@ -4,6 +4,7 @@ using System.Linq;
 using EltaTix;
 using _3DPPT_IMAGE;
 using GalroRo;
+using PriviZo.Form;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using PriviZo.ThreeDChart;
@@ -139,6 +140,44 @@ namespace Tests.EltaTix
             Assert.Equal(PhotoWallShowType.TypeExtend, opened.itemDataPhotoWall.ShowType);
             Assert.Equal(PhotoWallPlayMode.ClickPlay, opened.itemDataPhotoWall.PlayMode);
             Assert.Equal(2, opened.itemDataPhotoWall.ImgPathList.Count);
+        }
+
+        [Fact]
+        public void TheParagraphDialogOfATextKeepsItsSpacingWithinItsLimit()
+        {
+            const string Spacing = "Canvas/DlgParagraph(Clone)/Container/SetupPanel/Spacing/Options/Option0/InputField";
+            StartedProgram.Input("click " + Insert + "Top/InsertText/BtnInsertText", "key Mouse0", "frames 5",
+                "click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3",
+                "click " + PathOf("Rowspacing", "BtnRowspacing"), "frames 3",
+                "click Canvas/DlgLineSpacing(Clone)/Container/BtnPrefab(Clone)[4]", "frames 3");
+            var field = Player.Player.Find(Spacing).GetComponent<UnityEngine.UI.InputField>();
+            string before = field.text;
+
+            // Past its greatest value (1584 pt) the spacing before the paragraph keeps its value; 12 pt is taken.
+            StartedProgram.Input("type " + Spacing + " 2000", "key Return");
+            Assert.Equal(before, field.text);
+            StartedProgram.Input("type " + Spacing + " 12", "key Return");
+            Assert.StartsWith("12", field.text);
+            StartedProgram.Input("click Canvas/DlgParagraph(Clone)/Container/BottomBar/BtnOk", "frames 3");
+            Assert.Null(Player.Player.Find("Canvas/DlgParagraph(Clone)"));
+        }
+
+        [Fact]
+        public void ATableTakesTheStyleChosenInDlgFormStyle()
+        {
+            StartedProgram.Input("click " + Insert + "Top/InsertTable/BtnInsertTable", "frames 3",
+                "click Canvas/DlgFormEdit(Clone)/Container/Content/ItemPrefab(Clone)[12]", "frames 3",
+                "click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3");
+            var table = Assert.IsType<ItemFormComp>(Assert.Single(Page.ListItems));
+            string before = table.Style.Id;
+
+            // The second style under the pointer is previewed on the table; the click keeps it.
+            StartedProgram.Input("click " + PathOf("FormStyleMenuBar(Clone)", "Container/TurnPage/BtnMore"), "frames 3");
+            string style = "Canvas/DlgFormStyle(Clone)/Container/Scroll View/Viewport/Content/StylePrefab(Clone)[1]";
+            StartedProgram.Input("point " + style, "click " + style, "frames 3");
+            Assert.Equal("style_1", before);
+            Assert.Equal("style_2", table.Style.Id);
+            Assert.Null(Player.Player.Find("Canvas/DlgFormStyle(Clone)"));
         }
 
         /// <summary>A PNG of that name and width, 20 high, in the test's folder.</summary>
