@@ -147,8 +147,8 @@ namespace Tests.EltaTix
         {
             const string Spacing = "Canvas/DlgParagraph(Clone)/Container/SetupPanel/Spacing/Options/Option0/InputField";
             StartedProgram.Input("click " + Insert + "Top/InsertText/BtnInsertText", "key Mouse0", "frames 5",
-                "click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3",
-                "click " + PathOf("Rowspacing", "BtnRowspacing"), "frames 3",
+                "click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3");
+            StartedProgram.Input("click " + PathOf("Rowspacing", "BtnRowspacing"), "frames 3",
                 "click Canvas/DlgLineSpacing(Clone)/Container/BtnPrefab(Clone)[4]", "frames 3");
             var field = Player.Player.Find(Spacing).GetComponent<UnityEngine.UI.InputField>();
             string before = field.text;
