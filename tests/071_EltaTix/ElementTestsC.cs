@@ -96,6 +96,9 @@ namespace Tests.EltaTix
             Assert.Equal(4, chart.ChartInfo.table.rowCount);
             StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmLeft", "frames 3");
             Assert.Null(Player.Player.Find("Canvas/DlgAlertBox(Clone)"));
+            // The panel closed: the right side shows again what it showed before.
+            StartedProgram.Input("click " + PathOf("DlgChartEdit(Clone)", "Title/ButtonExit"), "frames 2");
+            Assert.False(Player.Player.Find("Canvas").GetComponentsInChildren<Transform>().Any(t => t.name == "DlgChartEdit(Clone)" && t.gameObject.activeInHierarchy));
 
             ItemChart opened = Assert.IsType<ItemChart>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
             Assert.Equal("7", opened.ChartInfo.table.Rows[1].RowItems[1].Value);
