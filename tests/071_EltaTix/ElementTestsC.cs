@@ -15,8 +15,8 @@ using Xunit;
 namespace Tests.EltaTix
 {
     /// <summary>
-    /// The editor's elements of the Insert tab that have a dialog of their own (3D chart, ...), each on a new deck,
-    /// inserted and formatted from its menu and dialog, and saved with the deck.
+    /// The editor's elements that have a dialog or bar of their own (3D chart, photo wall, table style, paragraph), each
+    /// on a new deck, inserted and formatted from its menu and dialog; the chart and the photo wall saved and opened again.
     /// </summary>
     [Collection("Program")]
     public class ElementTestsC : IDisposable
