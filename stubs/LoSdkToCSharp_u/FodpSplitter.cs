@@ -1,7 +1,7 @@
 // Stands in for the SDK's page split: the flat ODP LibreOffice wrote, its embedded pictures and objects
 // (office:binary-data) written out as files under the SDK's lobin folder and named there, then one flat ODP file a
 // page (the whole document with that draw:page alone in the presentation), each page with the editor's data the
-// save kept in the .pptx (entry nd/e3d<page>) as its nd:e3d.
+// save kept in the .pptx (entry nd/e3d<page>) as its nd:e3d, its custom shapes' geometry resolved (EnhancedGeometry).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -22,6 +22,8 @@ namespace NativePlugins
         public FodpSplitter(string fodpPath, string binDir, string deckPath)
         {
             _document = XDocument.Load(fodpPath);
+            _document.Root.SetAttributeValue(XNamespace.Xmlns + "nd", Nd.NamespaceName);
+            EnhancedGeometry.ResolveAll(_document, Nd);
             using (var deck = File.OpenRead(deckPath))
             {
                 if (deck.ReadByte() == 'P' && deck.ReadByte() == 'K')
@@ -29,7 +31,6 @@ namespace NativePlugins
                     deck.Position = 0;
                     var zip = new ZipArchive(deck, ZipArchiveMode.Read);
                     var pages = Presentation.Elements(Draw + "page").ToList();
-                    _document.Root.SetAttributeValue(XNamespace.Xmlns + "nd", Nd.NamespaceName);
                     for (int i = 0; i < pages.Count; i++)
                     {
                         ZipArchiveEntry entry = zip.GetEntry("nd/e3d" + i);

@@ -89,6 +89,8 @@ namespace Tests.PPTParse
             List<LOSlideShapeData> shapes = Shapes(deck.Page(0));
             Assert.Equal("Hello deck", shapes[0].TextInfo.textContent);
             Assert.Equal(2f / 2.54f * 72f, shapes[0].rect.x, 0);
+            // Its text area, given by the shape's formulas (0 0 ?f3 ?f2: its whole width and height), read as numbers.
+            Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { shapes[0].textArea.x, shapes[0].textArea.y, shapes[0].textArea.width, shapes[0].textArea.height }.Select(v => (float)Math.Round(v, 2)));
 
             LOSlideShapeData shape = shapes[1];
             Assert.Equal(3f / 2.54f * 72f, shape.rect.x, 0);
