@@ -356,6 +356,7 @@ namespace EltaTix
         private void OpenLoginPanel(System.Action<QUADARIO.UserInfo> callBack)
         {
             var loginManager = new QUADARIO.RallaTor("RallaTorPlugin/LoginPanel");
+            loginManager.Initialize();
             var go = loginManager.Login(callBack);
             go.transform.SetParent(this.targetCanvas);
             var rect = go.transform.GetComponent<RectTransform>();

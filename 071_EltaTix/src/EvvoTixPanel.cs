@@ -1,3 +1,4 @@
+using Autofac;
 using PriviZo.MobileControl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -217,6 +218,8 @@ public class EvvoTixPanel : MonoBehaviour
 
     private void Start()
     {
+        _dlgEvvoTixBtnPanel = DependencyInjection.Container.Resolve<DlgEvvoTixBtnPanel>();
+        _dlgEvvoTixBtnPanel.Init(this);
     }
 
     void OnBtnActiveToolClick()

@@ -17,7 +17,7 @@ namespace ResourceServer
         private readonly HttpListener listener = new HttpListener();
         private readonly Repository repository;
         private readonly ContentStore content;
-        private readonly SignIn signIn = new SignIn();
+        private readonly SignIn signIn;
         private readonly LogStore logs;
 
         private Server(string root, int port)
@@ -27,6 +27,7 @@ namespace ResourceServer
             repository = new Repository(Path.Combine(root, "assets"), Path.Combine(root, "categories"));
             content = new ContentStore(Path.Combine(root, "files"));
             logs = new LogStore(Path.Combine(root, "logs"));
+            signIn = new SignIn(Path.Combine(root, "users.json"));
             listener.Prefixes.Add(Url + "/");
         }
 

@@ -1,8 +1,10 @@
 // Stands in for the UC user-centre sign-in (under /uc/ of Server): a plain sign-in that issues a MAC token for any account
-// (POST tokens), answers the server time, and checks the MAC signature ("Authorization: MAC id=..,nonce=..,mac=..") of the
+// (POST tokens; an account listed in the folder's users.json, login name -> password as the client sends it, only with that
+// password), answers the server time, and checks the MAC signature ("Authorization: MAC id=..,nonce=..,mac=..") of the
 // repository's write requests with the token's key.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -22,6 +24,12 @@ namespace ResourceServer
         }
 
         private readonly Dictionary<string, Token> tokens = new Dictionary<string, Token>();
+        private readonly string users;
+
+        public SignIn(string users)
+        {
+            this.users = users;
+        }
 
         public void Handle(Exchange exchange, string path)
         {
@@ -32,6 +40,13 @@ namespace ResourceServer
                 if (string.IsNullOrEmpty(loginName))
                 {
                     exchange.Error(400, "UC/LOGIN_NAME_REQUIRED", "login_name is required");
+                    return;
+                }
+                JObject accounts = File.Exists(users) ? JObject.Parse(File.ReadAllText(users)) : new JObject();
+                if (accounts[loginName] != null && (string)accounts[loginName] != (string)exchange.JsonBody["password"])
+                {
+                    // The UC's error answers carry the host that answered (085 tells them from tokens by it).
+                    exchange.Reply(400, new JObject { ["code"] = "UC/PASSWORD_NOT_CORRECT", ["message"] = "wrong password", ["host_id"] = exchange.Request.Url.Host });
                     return;
                 }
                 exchange.Reply(201, Issue(UserIdOf(loginName)));
