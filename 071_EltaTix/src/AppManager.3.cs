@@ -449,12 +449,13 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// This has no body. Release still stops voice control.
+        /// Loads the voice commands (the user's, or the shipped defaults on a first run); Release stops voice control.
         /// </summary>
         void Init_VoiceModule()
         {
             try
             {
+                VoiceControl.VoiceControlDataManager.Instance.LoadFromLocal();
             }
             catch (Exception ex)
             {

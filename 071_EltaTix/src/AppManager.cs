@@ -638,6 +638,7 @@ namespace EltaTix
             _waitInitList.Add(Init_ItemShadow);
             _waitInitList.Add(Init_DragFile);
             _waitInitList.Add(Init_AI);
+            _waitInitList.Add(Init_VoiceModule);
             _waitInitList.Add(Init_ModelControl);
             _waitInitList.Add(Register_PhotoWall);
             _waitInitList.Add(Init_VideoBG);

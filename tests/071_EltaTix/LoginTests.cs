@@ -3,6 +3,9 @@ using System.IO;
 using System.Reflection;
 using Autofac;
 using EltaTix;
+using EltaTix.VoiceControl;
+using EltaTix.VoiceControl.DataModel;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PriviZo.Network;
 using PriviZo.Network.Login;
@@ -63,6 +66,30 @@ namespace Tests.EltaTix
                     }
                 }
                 Assert.False(LoginModule.Instance.isLogin);
+            }
+        }
+
+        [Fact]
+        public void TheTitleBarsVoiceSettingsAddAUsersVoiceCommandAndWriteItOnClosing()
+        {
+            const string View = "Canvas/VoiceSettingView(Clone)/bg/", Add = "Canvas/VoiceAddCustorm(Clone)/bg/";
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "click Canvas/DlgMain(Clone)/Titlebar/TitleRightBtnPanel/BtnVoice", "frames 5",
+                "click " + View + "bottom/right1/voiceconfigcommonditem(Clone)/bg", "click " + View + "bottom/right2/custombtn", "frames 2",
+                "type " + Add + "center/VoiceCommondInputField 翻到下一张", "click " + Add + "bottom/complete", "frames 2", "click " + View + "title/close", "frames 2");
+            string written = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), Application.productName, "VoiceConfig", "VoiceSettingConfig.json");
+            try
+            {
+                Assert.Null(Player.Player.Find("Canvas/VoiceSettingView(Clone)"));
+                var command = JsonConvert.DeserializeObject<VoiceSetting>(File.ReadAllText(written)).Configs[0].Commands[0];
+                VoiceControlOperation added = command.Items.Find(item => item.VoiceCommond == "翻到下一张");
+                Assert.Equal(VoiceControlKeyWord.PageDown, command.KeyWord);
+                Assert.Equal(VoiceOperationType.Custom, added.Type);
+                Assert.Equal("小志同学", added.WakeupCommond);
+            }
+            finally
+            {
+                VoiceControlDataManager.Instance.RemoveCommand(VoiceControlDataManager.Instance.Configs[0].Commands[0].Items.Find(item => item.VoiceCommond == "翻到下一张")?.Guid);
+                VoiceControlDataManager.Instance.Save();
             }
         }
     }
