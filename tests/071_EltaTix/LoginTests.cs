@@ -5,8 +5,10 @@ using Autofac;
 using EltaTix;
 using EltaTix.VoiceControl;
 using EltaTix.VoiceControl.DataModel;
+using MultiLanguage;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using PriviZo.NetMonitor;
 using PriviZo.Network;
 using PriviZo.Network.Login;
 using SylaTec;
@@ -90,6 +92,33 @@ namespace Tests.EltaTix
             {
                 VoiceControlDataManager.Instance.RemoveCommand(VoiceControlDataManager.Instance.Configs[0].Commands[0].Items.Find(item => item.VoiceCommond == "翻到下一张")?.Guid);
                 VoiceControlDataManager.Instance.Save();
+            }
+        }
+
+        [Fact]
+        public void WithoutNetworkTheInsertMenusAIAssistantSaysSoAndOpensNoChooser()
+        {
+            string closed;
+            using (var gone = new ResourceServerFixture())
+            {
+                closed = gone.Server.Url;
+            }
+            PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
+            monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { closed + "/up.txt" }, 0.2f));
+            try
+            {
+                ResourceServerFixture.RunFramesUntil(() => !monitor.HasNetwork);
+                StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10",
+                    "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 2");
+
+                Assert.Null(UIManager.Instance.GetExistDlg<DlgAIAssistantChoose>());
+                string tip = Player.Player.Find("Canvas/DlgToast(Clone)/Container/Tip").GetComponent<UnityEngine.UI.Text>().text;
+                Assert.NotEmpty(tip);
+                Assert.Equal(MultiLanguageDef.AIAssistant_Tip_FailedGenerateAI, tip);
+            }
+            finally
+            {
+                monitor.CreateChecker(new UnityNetCheckerFactory());
             }
         }
     }
