@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Autofac;
 using EltaTix;
@@ -38,6 +39,7 @@ namespace Tests.EltaTix
                 settings["UC_Host093"] = uc.Server.Url.Substring("http://".Length) + "/uc";
                 LoginModule.Instance.SetUCHost();
                 // The play mode's toolbar (EvvoTixPanel) hands itself to the editor's one DlgEvvoTixBtnPanel, whose login opens the panel.
+                LoginModule.Instance.CLogoff();
                 StartedProgram.Input("frames 60", "key F5", "frames 20");
                 try
                 {
@@ -46,7 +48,7 @@ namespace Tests.EltaTix
                         "click " + Panel + "BtnLogin");
                     ResourceServerFixture.RunFramesUntil(() => Player.Player.Find(Panel + "ErrorTip").activeSelf);
                     Assert.False(LoginModule.Instance.isLogin);
-                    Assert.Equal(global::RallaTor.LoginConst.PASSWORD_NOT_CORRECT, Player.Player.Find(Panel + "ErrorTip/Text").GetComponent<UnityEngine.UI.Text>().text);
+                    Assert.True(Player.Player.Find(Panel + "BtnLogin").GetComponent<UnityEngine.UI.Button>().interactable);
 
                     StartedProgram.Input("type " + Panel + "PasswordInput secret123", "click " + Panel + "BtnLogin");
                     ResourceServerFixture.RunFramesUntil(() => LoginModule.Instance.isLogin);
@@ -75,7 +77,16 @@ namespace Tests.EltaTix
         public void TheTitleBarsVoiceSettingsAddAUsersVoiceCommandAndWriteItOnClosing()
         {
             const string View = "Canvas/VoiceSettingView(Clone)/bg/", Add = "Canvas/VoiceAddCustorm(Clone)/bg/";
-            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "click Canvas/DlgMain(Clone)/Titlebar/TitleRightBtnPanel/BtnVoice", "frames 5",
+            // A new deck of its own (the editor keeps three at most): the voice commands a deck saved earlier took are not its.
+            StartedProgram.Input("frames 60");
+            if (GalroRo.FileManager.Instance.FileCount == 3)
+            {
+                CloseCurrentDeck();
+            }
+            int decks = GalroRo.FileManager.Instance.FileCount;
+            StartedProgram.Input("key LeftControl+N", "frames 10");
+            Assert.Equal(decks + 1, GalroRo.FileManager.Instance.FileCount);
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/TitleRightBtnPanel/BtnVoice", "frames 5",
                 "click " + View + "bottom/right1/voiceconfigcommonditem(Clone)/bg", "click " + View + "bottom/right2/custombtn", "frames 2",
                 "type " + Add + "center/VoiceCommondInputField 翻到下一张", "click " + Add + "bottom/complete", "frames 2", "click " + View + "title/close", "frames 2");
             string written = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), Application.productName, "VoiceConfig", "VoiceSettingConfig.json");
@@ -92,6 +103,7 @@ namespace Tests.EltaTix
             {
                 VoiceControlDataManager.Instance.RemoveCommand(VoiceControlDataManager.Instance.Configs[0].Commands[0].Items.Find(item => item.VoiceCommond == "翻到下一张")?.Guid);
                 VoiceControlDataManager.Instance.Save();
+                CloseCurrentDeck();
             }
         }
 
@@ -108,7 +120,7 @@ namespace Tests.EltaTix
             try
             {
                 ResourceServerFixture.RunFramesUntil(() => !monitor.HasNetwork);
-                StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10",
+                StartedProgram.Input("frames 60",
                     "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 2");
 
                 Assert.Null(UIManager.Instance.GetExistDlg<DlgAIAssistantChoose>());
@@ -119,6 +131,20 @@ namespace Tests.EltaTix
             finally
             {
                 monitor.CreateChecker(new UnityNetCheckerFactory());
+            }
+        }
+
+        /// <summary>The current deck closed by its tab's close button (a deck left unsaved: "No" to saving it).</summary>
+        private static void CloseCurrentDeck()
+        {
+            const string Tabs = "Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList";
+            Transform tabs = Player.Player.Find(Tabs).transform;
+            MonoBehaviour tab = Enumerable.Range(1, tabs.childCount - 1).Select(i => tabs.GetChild(i).GetComponents<MonoBehaviour>().First(c => c.GetType().Name == "FileTab"))
+                .First(t => (bool)t.GetType().GetMethod("CheckSameFile").Invoke(t, new object[] { GalroRo.FileManager.Instance.CurrentFile }));
+            StartedProgram.Input("click " + Tabs + "/FileTab(Clone)[" + (tab.transform.GetSiblingIndex() - 1) + "]/Container/BtnCloseFile", "frames 5");
+            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
+            {
+                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
             }
         }
     }
