@@ -31,12 +31,17 @@ namespace Tests.EltaTix
         [Fact]
         public void ThePlayToolbarsLoginPanelRefusesAWrongPasswordAndSignsInWithTheRightOne()
         {
+            UrlManager.GetCsUrl(UrlManager.CsUriType.None);
             var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            string host = settings["UC_Host093"];
+            settings.TryGetValue("UC_Host093", out string host);
+            settings.TryGetValue("UC_SCHEME", out string scheme);
             using (var uc = new ResourceServerFixture())
             {
                 File.WriteAllText(Path.Combine(uc.Folder, "users.json"), new JObject { ["teacher@school.example"] = LoginTool.EncryptPassword("secret123") }.ToString());
                 settings["UC_Host093"] = uc.Server.Url.Substring("http://".Length) + "/uc";
+                settings["UC_SCHEME"] = "http://";
+                var requests = new List<string>();
+                uc.Server.Logged += line => { lock (requests) requests.Add(line); };
                 LoginModule.Instance.SetUCHost();
                 // The play mode's toolbar (EvvoTixPanel) hands itself to the editor's one DlgEvvoTixBtnPanel, whose login opens the panel.
                 LoginModule.Instance.CLogoff();
@@ -48,6 +53,10 @@ namespace Tests.EltaTix
                         "click " + Panel + "BtnLogin");
                     ResourceServerFixture.RunFramesUntil(() => Player.Player.Find(Panel + "ErrorTip").activeSelf);
                     Assert.False(LoginModule.Instance.isLogin);
+                    lock (requests)
+                    {
+                        Assert.Contains("POST /uc/v0.93/tokens -> 400", requests);
+                    }
                     Assert.True(Player.Player.Find(Panel + "BtnLogin").GetComponent<UnityEngine.UI.Button>().interactable);
 
                     StartedProgram.Input("type " + Panel + "PasswordInput secret123", "click " + Panel + "BtnLogin");
@@ -60,7 +69,8 @@ namespace Tests.EltaTix
                 finally
                 {
                     new QUADARIO.RallaTor("RallaTorPlugin/LoginPanel").Logout();
-                    settings["UC_Host093"] = host;
+                    Restore(settings, "UC_Host093", host);
+                    Restore(settings, "UC_SCHEME", scheme);
                     LoginModule.Instance.SetUCHost();
                     StartedProgram.Input("key Escape", "frames 20");
                     string saved = Path.Combine(Application.persistentDataPath, "Login");
@@ -145,6 +155,15 @@ namespace Tests.EltaTix
             if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
             {
                 StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
+            }
+        }
+
+        private static void Restore(Dictionary<string, string> settings, string key, string value)
+        {
+            settings.Remove(key);
+            if (value != null)
+            {
+                settings[key] = value;
             }
         }
     }
