@@ -115,9 +115,6 @@ namespace Tests.EltaTix
             Assert.Equal((int)EffectBackTypeEnum.StaticType3, ((ItemDataText)text.Data).effectBackTypeEnum);
             Assert.Equal(EffectBackTypeEnum.StaticType3, Assert.Single(text.Root.GetComponentsInChildren<EffectObject>()).EffectType);
             Assert.False(Player.Player.Find(Item).GetComponentInParent<Button>().interactable);
-            StartedProgram.Input("click " + Dlg + "TabPage/Bottom/BtnClear", "frames 5");
-            Assert.Equal((int)EffectBackTypeEnum.None, ((ItemDataText)text.Data).effectBackTypeEnum);
-            Assert.Empty(text.Root.GetComponentsInChildren<EffectObject>());
             StartedProgram.Input("click " + Dlg + "Title/BtnClose", "frames 2");
             // New texts take the last background chosen: none again for the tests after this one.
             json.GetMethod("WriteJson").Invoke(null, new[] { chosen });

@@ -130,7 +130,7 @@ namespace Tests.EltaTix
             try
             {
                 ResourceServerFixture.RunFramesUntil(() => !monitor.HasNetwork);
-                StartedProgram.Input("frames 60",
+                StartedProgram.Input("frames 60", "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle",
                     "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 2");
 
                 Assert.Null(UIManager.Instance.GetExistDlg<DlgAIAssistantChoose>());
