@@ -1,5 +1,7 @@
-// Stands in for the CS content server (paths under /v0.1/ of Server): files uploaded with an upload session (whole or in
-// chunks) are stored under the folder at the path the upload names, served back (from a byte offset when asked) and deleted.
+// Stands in for the CS content server (paths under /v0.1/ of Server): upload sessions handed out (by the repository, or asked
+// for with POST /v0.1/sessions for a path of a service, until they expire), files uploaded with a session (whole or in chunks)
+// stored under the folder at the path the upload names (filePath, or path and name) within the session's path, served back
+// (from a byte offset when asked) and deleted.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +13,8 @@ namespace ResourceServer
     internal sealed class ContentStore
     {
         private readonly string folder;
-        private readonly HashSet<string> sessions = new HashSet<string>();
+        // Each session's path (uploads go within it) and when it expires.
+        private readonly Dictionary<string, Tuple<string, DateTime>> sessions = new Dictionary<string, Tuple<string, DateTime>>();
 
         public ContentStore(string folder)
         {
@@ -21,12 +24,12 @@ namespace ResourceServer
         /// <summary>
         /// A new upload session (the repository hands it out with an upload address).
         /// </summary>
-        public string NewSession()
+        public string NewSession(string path = "/", double seconds = 24 * 3600)
         {
             string session = Guid.NewGuid().ToString();
             lock (sessions)
             {
-                sessions.Add(session);
+                sessions.Add(session, Tuple.Create("/" + path.Trim('/'), DateTime.UtcNow.AddSeconds(seconds)));
             }
             return session;
         }
@@ -36,6 +39,28 @@ namespace ResourceServer
             if (path == "/upload" && exchange.Method == "POST")
             {
                 Upload(exchange);
+            }
+            else if (path == "/sessions" && exchange.Method == "POST")
+            {
+                // A JSON body: path (where its uploads go), service_id, uid, role, expires (seconds).
+                JObject body = exchange.JsonBody;
+                string within = (string)body["path"];
+                if (string.IsNullOrEmpty(within) || string.IsNullOrEmpty((string)body["service_id"]))
+                {
+                    exchange.Error(400, "CS/INVALID_ARGUMENT", "path and service_id are required");
+                    return;
+                }
+                double seconds = (double?)body["expires"] ?? 3600;
+                string session = NewSession(within, seconds);
+                exchange.Reply(200, new JObject
+                {
+                    ["session"] = session,
+                    ["path"] = "/" + within.Trim('/'),
+                    ["service_id"] = body["service_id"],
+                    ["uid"] = body["uid"],
+                    ["role"] = body["role"],
+                    ["expire_at"] = (long)(DateTime.UtcNow.AddSeconds(seconds) - new DateTime(1970, 1, 1)).TotalMilliseconds
+                });
             }
             else if (path.StartsWith("/static/"))
             {
@@ -85,18 +110,29 @@ namespace ResourceServer
         // A multipart form: file, filePath, scope; a chunk of a bigger file also has size, pos, chunk, chunkSize, chunks.
         private void Upload(Exchange exchange)
         {
-            if (!KnownSession(exchange.Query["session"]))
+            string session = exchange.Query["session"];
+            if (!KnownSession(session))
             {
                 exchange.Error(403, "CS/INVALID_SESSION", "no valid session");
                 return;
             }
             MultipartForm form = new MultipartForm(exchange.Request.ContentType, exchange.Body);
-            string filePath = form.Field("filePath");
+            string filePath = form.Field("filePath") ?? (form.Field("path") == null || form.Field("name") == null ? null : form.Field("path").TrimEnd('/') + "/" + form.Field("name"));
             string file = FileOf(filePath);
             byte[] data = form.File("file");
             if (file == null || data == null)
             {
-                exchange.Error(400, "CS/INVALID_ARGUMENT", "filePath and file are required");
+                exchange.Error(400, "CS/INVALID_ARGUMENT", "filePath (or path and name) and file are required");
+                return;
+            }
+            string within;
+            lock (sessions)
+            {
+                within = sessions[session].Item1;
+            }
+            if (within != "/" && !("/" + filePath.TrimStart('/')).StartsWith(within + "/"))
+            {
+                exchange.Error(403, "CS/PATH_NOT_ALLOWED", "the session's uploads go within " + within);
                 return;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -134,7 +170,8 @@ namespace ResourceServer
         {
             lock (sessions)
             {
-                return session != null && sessions.Contains(session);
+                Tuple<string, DateTime> known;
+                return session != null && sessions.TryGetValue(session, out known) && known.Item2 > DateTime.UtcNow;
             }
         }
 

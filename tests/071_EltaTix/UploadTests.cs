@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using EltaTix;
+using GalroRo;
+using Newtonsoft.Json.Linq;
+using PriviZo.NetMonitor;
+using PriviZo.Network;
+using PriviZo.PPTFile;
+using Tests.FrameworkShell;
+using Tests.Resources;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// A deck whose import reports items the editor does not support, uploaded from the parse report to the resource server.
+    /// </summary>
+    [Collection("Program")]
+    public class UploadTests
+    {
+        private const string Detail = "Canvas/DlgParseReportDetail(Clone)/Image/";
+        private const string Dialog = "Canvas/DlgUploadPPT(Clone)/BG/BG/";
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "upload-" + Guid.NewGuid().ToString("N"));
+
+        public UploadTests()
+        {
+            Directory.CreateDirectory(Dir);
+            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+        }
+
+        private static void Until(Func<bool> done, int seconds = 120)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                StartedProgram.Input("frames 5");
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>A one-page deck LibreOffice makes from a flat ODP, its text in a font this machine does not have.</summary>
+        private static string MakePptx(string name)
+        {
+            const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
+            File.WriteAllText(Path.Combine(Dir, name + ".fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
+                "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout>" +
+                "<style:style style:name=\"T1\" style:family=\"text\"><style:text-properties fo:font-family=\"Zyxwv Missing Sans\"/></style:style></office:automatic-styles>" +
+                "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p><text:span text:style-name=\"T1\">Upload me</text:span></text:p></draw:text-box></draw:frame></draw:page>" +
+                "</office:presentation></office:body></office:document>");
+            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + Dir + "/profile --convert-to pptx --outdir " + Dir + " " + Dir + "/" + name + ".fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
+            return Path.Combine(Dir, name + ".pptx");
+        }
+
+        /// <summary>
+        /// The deck at path imported from the file menu, its parse report's notice viewed and the upload asked for there, with the
+        /// upload's service (Config/ParseReport/ppt3d_server.json) and the network monitor pointed at the platform; then the
+        /// upload dialog's confirm, after change (on the deck's file), until the dialog shows how it ended: its panel.
+        /// </summary>
+        private static string Upload(ResourceServerFixture platform, string path, Action change)
+        {
+            string config = Path.Combine(StartedProgram.DataPath, "StreamingAssets/Config/ParseReport/ppt3d_server.json");
+            JObject service = JObject.Parse(File.ReadAllText(config));
+            service["host"] = platform.Server.Url.Substring("http://".Length);
+            File.WriteAllText(config, service.ToString());
+            Directory.CreateDirectory(Path.Combine(platform.Folder, "files"));
+            File.WriteAllText(Path.Combine(platform.Folder, "files", "up.txt"), "up");
+            PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
+            monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { platform.Server.Url + "/v0.1/static/up.txt" }, 0.2f));
+            ResourceServerFixture.RunFramesUntil(() => monitor.HasNetwork);
+            FileInstance deck = null;
+            try
+            {
+                StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
+                Until(() => (deck = PPTFileRecord.Instance.GetFile(path)) != null && FileManager.Instance.CurrentFile == deck && !FileOpeningCache.Instance.Contains(path), 300);
+                Until(() => Player.Player.Find("Canvas/DlgParseReportTip(Clone)") != null, 30);
+                StartedProgram.Input("click Canvas/DlgParseReportTip(Clone)/ViewBtn", "frames 2", "click " + Detail + "UploadBtn", "frames 2");
+                change();
+                StartedProgram.Input("click " + Dialog + "OperatePanel/SureBtn");
+                Until(() => Player.Player.Find(Dialog + "SuccessPanel").activeSelf || Player.Player.Find(Dialog + "FailedPanel").activeSelf, 60);
+                string ended = Player.Player.Find(Dialog + "SuccessPanel").activeSelf ? "SuccessPanel" : "FailedPanel";
+                // The dialog closes itself 3 s after.
+                Until(() => Player.Player.Find("Canvas/DlgUploadPPT(Clone)") == null, 30);
+                return ended;
+            }
+            finally
+            {
+                StartedProgram.Input("click " + Detail + "CancelBtn", "frames 2");
+                if (deck != null && FileManager.Instance.GetFileIndex(deck) >= 0)
+                {
+                    StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
+                }
+                monitor.CreateChecker(new UnityNetCheckerFactory());
+            }
+        }
+
+        [Fact]
+        public void ADeckWithUnsupportedItemsIsUploadedFromItsParseReportToTheServicesFolder()
+        {
+            string path = MakePptx("report");
+            using (var platform = new ResourceServerFixture())
+            {
+                Assert.Equal("SuccessPanel", Upload(platform, path, () => { }));
+
+                // In the service's folder, under the editor's version (no 3DPPTVersion.dat beside the program: 1.0.0.0).
+                Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(Path.Combine(platform.Folder, "files/ppt3d/1.0.0.0/report.pptx")));
+            }
+        }
+
+        [Fact]
+        public void ADeckWhoseFileWasRemovedSinceItsImportIsNotUploaded()
+        {
+            string path = MakePptx("moved");
+            using (var platform = new ResourceServerFixture())
+            {
+                Assert.Equal("FailedPanel", Upload(platform, path, () => File.Move(path, path + ".away")));
+
+                Assert.False(Directory.Exists(Path.Combine(platform.Folder, "files/ppt3d")));
+            }
+        }
+    }
+}
