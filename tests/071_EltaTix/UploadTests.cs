@@ -57,7 +57,7 @@ namespace Tests.EltaTix
         /// <summary>
         /// The deck at path imported from the file menu, its parse report's notice viewed and the upload asked for there, with the
         /// upload's service (Config/ParseReport/ppt3d_server.json) and the network monitor pointed at the platform; then the
-        /// upload dialog's confirm, after change (on the deck's file), until the dialog shows how it ended: its panel.
+        /// upload dialog's confirm, after change (on the deck's file), until the dialog shows how it ended: its panel and text.
         /// </summary>
         private static string Upload(ResourceServerFixture platform, string path, Action change)
         {
@@ -80,7 +80,8 @@ namespace Tests.EltaTix
                 change();
                 StartedProgram.Input("click " + Dialog + "OperatePanel/SureBtn");
                 Until(() => Player.Player.Find(Dialog + "SuccessPanel").activeSelf || Player.Player.Find(Dialog + "FailedPanel").activeSelf, 60);
-                string ended = Player.Player.Find(Dialog + "SuccessPanel").activeSelf ? "SuccessPanel" : "FailedPanel";
+                string panel = Player.Player.Find(Dialog + "SuccessPanel").activeSelf ? "SuccessPanel" : "FailedPanel";
+                string ended = panel + ": " + Player.Player.Find(Dialog + panel + "/Text").GetComponent<UnityEngine.UI.Text>().text;
                 // The dialog closes itself 3 s after.
                 Until(() => Player.Player.Find("Canvas/DlgUploadPPT(Clone)") == null, 30);
                 return ended;
@@ -102,7 +103,7 @@ namespace Tests.EltaTix
             string path = MakePptx("report");
             using (var platform = new ResourceServerFixture())
             {
-                Assert.Equal("SuccessPanel", Upload(platform, path, () => { }));
+                Assert.StartsWith("SuccessPanel", Upload(platform, path, () => { }));
 
                 // In the service's folder, under the editor's version (no 3DPPTVersion.dat beside the program: 1.0.0.0).
                 Assert.Equal(File.ReadAllBytes(path), File.ReadAllBytes(Path.Combine(platform.Folder, "files/ppt3d/1.0.0.0/report.pptx")));
@@ -115,7 +116,9 @@ namespace Tests.EltaTix
             string path = MakePptx("moved");
             using (var platform = new ResourceServerFixture())
             {
-                Assert.Equal("FailedPanel", Upload(platform, path, () => File.Move(path, path + ".away")));
+                string ended = Upload(platform, path, () => File.Move(path, path + ".away"));
+
+                Assert.Contains(ended, new[] { "FailedPanel: 本地文件不存在", "FailedPanel: File Not Exist" });
 
                 Assert.False(Directory.Exists(Path.Combine(platform.Folder, "files/ppt3d")));
             }
