@@ -93,7 +93,13 @@ namespace Tests.EltaTix
                 {
                     StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
                 }
-                monitor.CreateChecker(new UnityNetCheckerFactory());
+                if (FileManager.Instance.FileCount == 0)
+                {
+                    // The import took the place of the untouched new deck: the next tests find a deck again.
+                    StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnNewFile", "frames 3");
+                }
+                // The program's own checker again (its Config/NetMonitor/HttpConfig.json).
+                new global::PriviZo.NetMonitorPlugin.NetMonitorPlugin().Initialize(null);
             }
         }
 
