@@ -24,9 +24,11 @@ namespace Tests.EltaTix
         public void PagesAreAddedSwitchedCopiedMovedDeletedAndTheDeleteUndoneInThePageList()
         {
             FileInstance file = FileManager.Instance.CurrentFile;
+            int current = file.CurrentPageIndex;
             StartedProgram.Input("click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
             int count = file.PageCount;
-            Assert.Equal(count - 1, file.CurrentPageIndex);
+            // The new page follows the one shown, and is shown.
+            Assert.Equal(current + 1, file.CurrentPageIndex);
 
             StartedProgram.Input("click " + PageList + "/Top/Scroll View/Viewport/Content/Item(Clone)[0]", "frames 5");
             Assert.Equal(0, file.CurrentPageIndex);
