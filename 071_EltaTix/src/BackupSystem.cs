@@ -37,26 +37,23 @@ namespace EltaTix
             get { return AutoBackupConfig.autoBackupTimeInterval; }
         }
 
-        public SystemOpenType OpenType { get; private set; }
+        /// <summary>
+        /// How the program was started: its own start until Initialize says a file was given.
+        /// </summary>
+        public SystemOpenType OpenType { get; private set; } = SystemOpenType.Open_3dppt_process;
 
         /// <summary>
         /// The last run ended without a normal close (read at start, before this run sets its own tag).
         /// </summary>
         public bool AbnormalExit { get; private set; }
 
+        /// <summary>
+        /// Reads the saved settings at the first use: the main window (DlgMain.InitBackup) reads the last run's exit
+        /// tag and backup round, and sets this run's tag, before the start's thread calls Initialize.
+        /// </summary>
         public BackupSystem()
         {
             AutoBackupConfig = AutoBackupConfig.GetDefaultConfig();
-        }
-
-        private static string ConfigPath
-        {
-            get { return Path.Combine(PublicSettingManager.Instance.AutoBackupPath, ConfigFileName); }
-        }
-
-        public void Initialize(SystemOpenType openType)
-        {
-            OpenType = openType;
             try
             {
                 if (File.Exists(ConfigPath))
@@ -70,6 +67,16 @@ namespace EltaTix
                 AutoBackupConfig = AutoBackupConfig.GetDefaultConfig();
             }
             AbnormalExit = AutoBackupConfig.abnormalExit;
+        }
+
+        private static string ConfigPath
+        {
+            get { return Path.Combine(PublicSettingManager.Instance.AutoBackupPath, ConfigFileName); }
+        }
+
+        public void Initialize(SystemOpenType openType)
+        {
+            OpenType = openType;
             SqliteManager.InitDB(PublicSettingManager.Instance.AutoBackupPath);
             SqliteManager.CreateBackupTable();
             SqliteManager.CreateBackupImageTable();

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using EltaTix;
+using GalroRo;
+using PriviZo.PPTFile;
+using Tests.FrameworkShell;
+using UnityEngine;
+using Xunit;
+using DI = global::Autofac.DependencyInjection;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// The editor's automatic backup of a changed deck (AutoBackup on the main window's title bar) and its restore.
+    /// </summary>
+    [Collection("Program")]
+    public class BackupTests
+    {
+        private const string Menu = "Canvas/Dlg3DPPTSetting(Clone)/container/";
+        private const string Tabs = "Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/";
+        private const string Alert = "Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/";
+
+        public BackupTests()
+        {
+            // The editor's deferred start (LibreOffice, which writes the backup) has run.
+            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+        }
+
+        private static void Until(Func<bool> done, int seconds = 120)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                StartedProgram.Input("frames 5");
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>A new deck from the file menu, changed by a page added from the page list's button.</summary>
+        private static FileInstance ChangedDeck()
+        {
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnNewFile", "frames 3");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            Transform list = UIManager.Instance.GetExistDlg<PageViewList>().transform;
+            string path = list.name;
+            for (Transform parent = list.parent; parent != null; parent = parent.parent)
+            {
+                path = parent.name + "/" + path;
+            }
+            StartedProgram.Input("click " + path + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 3");
+            return deck;
+        }
+
+        /// <summary>The deck closed from its tab without saving.</summary>
+        private static void Close(FileInstance deck)
+        {
+            StartedProgram.Input("click " + Tabs + "FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
+            StartedProgram.Input("click " + Alert + "BtnConfirmCenter", "frames 3");
+        }
+
+        [Fact]
+        public void AChangedDeckIsBackedUpAfterTheIntervalAndRecorded()
+        {
+            AutoBackupConfig config = DI.Container.Resolve<BackupSystem>().AutoBackupConfig;
+            int interval = config.autoBackupTimeInterval;
+            // The interval the backup settings dialog sets (in seconds).
+            config.autoBackupTimeInterval = 1;
+            try
+            {
+                FileInstance deck = ChangedDeck();
+                Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0);
+
+                BackupModel backup = SqliteManager.SelectBackups(deck.Data.Id)[0];
+                Assert.Equal(2, backup.pageCount);
+                Assert.True(File.Exists(backup.filePath.Replace('\\', '/')), backup.filePath);
+                Assert.Equal(PublicSettingManager.Instance.AutoBackupPath, Path.GetDirectoryName(Path.GetDirectoryName(backup.filePath.Replace('\\', '/'))));
+                Assert.False(string.IsNullOrEmpty(backup.themeName));
+                Close(deck);
+            }
+            finally
+            {
+                config.autoBackupTimeInterval = interval;
+            }
+        }
+    }
+}
