@@ -41,7 +41,12 @@ namespace Tests.EltaTix
         private static FileInstance ChangedDeck()
         {
             StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnNewFile", "frames 3");
-            FileInstance deck = FileManager.Instance.CurrentFile;
+            AddPage();
+            return FileManager.Instance.CurrentFile;
+        }
+
+        private static void AddPage()
+        {
             Transform list = UIManager.Instance.GetExistDlg<PageViewList>().transform;
             string path = list.name;
             for (Transform parent = list.parent; parent != null; parent = parent.parent)
@@ -49,7 +54,6 @@ namespace Tests.EltaTix
                 path = parent.name + "/" + path;
             }
             StartedProgram.Input("click " + path + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 3");
-            return deck;
         }
 
         /// <summary>The deck closed from its tab without saving.</summary>
@@ -82,6 +86,40 @@ namespace Tests.EltaTix
             {
                 config.autoBackupTimeInterval = interval;
             }
+        }
+
+        [Fact]
+        public void ARecentDeckWhoseFileIsGoneOffersItsBackupAndRestoresIt()
+        {
+            AutoBackupConfig config = DI.Container.Resolve<BackupSystem>().AutoBackupConfig;
+            int interval = config.autoBackupTimeInterval;
+            string path = Path.Combine(Path.GetTempPath(), "backup-" + Guid.NewGuid().ToString("N") + ".pptx");
+            FileInstance deck = ChangedDeck();
+            StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnSaveOther", "frames 3");
+            Until(() => File.Exists(path) && !FileManager.Instance.GetFileIsDirty(deck));
+            config.autoBackupTimeInterval = 1;
+            try
+            {
+                // Changed again (a third page) and backed up; then the saved file is gone.
+                AddPage();
+                Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0);
+            }
+            finally
+            {
+                config.autoBackupTimeInterval = interval;
+            }
+            Close(deck);
+            File.Delete(path);
+
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn");
+            Transform list = Player.Player.Find("Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content").transform;
+            int item = Enumerable.Range(0, list.childCount).First(i => list.GetChild(i).GetComponent<RecentlyFileItem>().currentFileInfo.FilePath == path);
+            StartedProgram.Input("click Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content/RecentlyFileItem(Clone)[" + item + "]");
+            // Its backup is offered: the right button restores it (opens the backup's copy).
+            StartedProgram.Input("click " + Alert + "BtnConfirmRight", "frames 3");
+            Until(() => FileManager.Instance.CurrentFile != deck && FileManager.Instance.CurrentFile.FilePath.Contains(PublicSettingManager.Instance.AutoBackupPath) && FileManager.Instance.CurrentFile.PageCount == 3);
+            Assert.Null(Player.Player.Find(Alert));
+            Close(FileManager.Instance.CurrentFile);
         }
     }
 }
