@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using EltaTix;
@@ -120,6 +121,51 @@ namespace Tests.EltaTix
             Until(() => FileManager.Instance.CurrentFile != deck && FileManager.Instance.CurrentFile.FilePath.Contains(PublicSettingManager.Instance.AutoBackupPath) && FileManager.Instance.CurrentFile.PageCount == 3);
             Assert.Null(Player.Player.Find(Alert));
             Close(FileManager.Instance.CurrentFile);
+        }
+
+        [Fact]
+        public void AfterARunThatEndedWithoutClosingTheNextStartOffersItsBackups()
+        {
+            // A machine of its own whose saved backup settings ask for a backup every second.
+            string machine = Path.Combine(Path.GetTempPath(), "backup-machine-" + Guid.NewGuid().ToString("N"));
+            string backups = Path.Combine(machine, "config", "3DFramework", "AutoBackup");
+            Directory.CreateDirectory(backups);
+            File.WriteAllText(Path.Combine(backups, "AutoBackupConfig.json"), "{\"isSysEnable\":true,\"autoBackupTimeInterval\":1,\"hardDiskMinSpace\":200}");
+            const string offer = "Canvas/DlgMain(Clone)/AutoBackupPanel/CloseBtn";
+
+            // The first run changes its deck, is backed up and quits without the window's close button.
+            RunPlayer(machine, "frames 300\nclick Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage\nframes 900\nquit\n");
+            Assert.Contains("\"abnormalExit\": true", File.ReadAllText(Path.Combine(backups, "AutoBackupConfig.json")));
+            // The next start shows the offer (its close button hides it: the second click finds nothing shown).
+            string log = RunPlayer(machine, "frames 60\nclick " + offer + "\nclick " + offer + "\nquit\n");
+            Assert.Equal(1, log.Split(new[] { "Nothing shown at " + offer }, StringSplitOptions.None).Length - 1);
+        }
+
+        /// <summary>The Player as its own program on the given machine (temp and config folders), fed the given input.</summary>
+        private static string RunPlayer(string machine, string input)
+        {
+            var start = new ProcessStartInfo("mono", "Player.exe")
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            Directory.CreateDirectory(Path.Combine(machine, "tmp"));
+            start.EnvironmentVariables["TMPDIR"] = Path.Combine(machine, "tmp");
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(machine, "config");
+            using (Process player = Process.Start(start))
+            {
+                player.StandardInput.Write(input);
+                player.StandardInput.Close();
+                string errors = string.Empty;
+                player.ErrorDataReceived += (sender, e) => errors += e.Data + "\n";
+                player.BeginErrorReadLine();
+                string log = player.StandardOutput.ReadToEnd();
+                Assert.True(player.WaitForExit(180000));
+                return log + errors;
+            }
         }
     }
 }
