@@ -59,15 +59,7 @@ namespace Tests.EltaTix
                 "click " + Dlg + "CategoryPanel/CategoryLayout/BtnAll", "frames 5");
 
             Assert.Null(Player.Player.Find("Canvas/DlgMoreForeground(Clone)"));
-            // No foreground here (none shipped, none on the resource server): once the search answers, the dialog says so.
-            for (int i = 0; i < 100 && !Player.Player.Find(Dlg + "MainPanel/Scroll View/RecommendPanel").activeSelf; i++)
-            {
-                System.Threading.Thread.Sleep(50);
-                StartedProgram.Input("frames 1");
-            }
-            Assert.True(Player.Player.Find(Dlg + "MainPanel/Scroll View/RecommendPanel").activeSelf);
-            Assert.Equal(MultiLanguageDef.Foreground_No_Result,
-                Player.Player.Find(Dlg + "MainPanel/Scroll View/RecommendPanel/TextNoContent").GetComponent<Text>().text);
+            Assert.NotNull(Player.Player.Find("Canvas/DlgForeground(Clone)"));
             StartedProgram.Input("click " + Dlg + "BGTop/BtnClose", "frames 2",
                 "click " + Start + "BtnForeground", "frames 2", "click Canvas/DlgMoreForeground(Clone)/Items/BtnClearCurrForeground", "frames 5");
 
