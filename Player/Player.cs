@@ -190,7 +190,8 @@ namespace Player
                 path = space < 0 ? argument : argument.Substring(0, space);
                 text = space < 0 ? string.Empty : argument.Substring(space + 1);
             }
-            if (!Click(path))
+            // An empty path ("") types to what has the keyboard's focus, with no click first.
+            if (path.Length > 0 && !Click(path))
             {
                 return;
             }

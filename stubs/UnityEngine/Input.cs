@@ -62,6 +62,29 @@ namespace UnityEngine
             s_FrameStartMouse = s_MousePosition;
         }
 
+        /// <summary>This frame's GUI events, each handed to OnGUI as Event.current: a KeyDown a key pressed and a character typed, then Layout and Repaint.</summary>
+        internal static List<Event> GuiEvents()
+        {
+            EventModifiers modifiers = (GetKey(KeyCode.LeftShift) || GetKey(KeyCode.RightShift) ? EventModifiers.Shift : EventModifiers.None)
+                | (GetKey(KeyCode.LeftControl) || GetKey(KeyCode.RightControl) ? EventModifiers.Control : EventModifiers.None)
+                | (GetKey(KeyCode.LeftAlt) || GetKey(KeyCode.RightAlt) ? EventModifiers.Alt : EventModifiers.None);
+            List<Event> events = new List<Event>();
+            foreach (KeyCode key in s_Down)
+            {
+                if (key < KeyCode.Mouse0)
+                {
+                    events.Add(new Event { type = EventType.KeyDown, keyCode = key, modifiers = modifiers });
+                }
+            }
+            foreach (char c in s_InputString)
+            {
+                events.Add(new Event { type = EventType.KeyDown, character = c, modifiers = modifiers });
+            }
+            events.Add(new Event { type = EventType.Layout, modifiers = modifiers });
+            events.Add(new Event { type = EventType.Repaint, modifiers = modifiers });
+            return events;
+        }
+
         internal static void EndFrame()
         {
             s_Down.Clear();

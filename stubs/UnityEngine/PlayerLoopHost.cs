@@ -97,7 +97,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame in Unity's order: Start of new scripts, FixedUpdate steps, Update, Invokes, coroutines, LateUpdate,
+        /// <summary>Runs one frame in Unity's order: Start of new scripts, FixedUpdate steps, Update, Invokes, coroutines, LateUpdate, OnGUI (once an event),
         /// destroys, end-of-frame coroutines. Game time advances by the real time since the last frame, at least 1/60 s and at most 1/3 s (1/Time.captureFramerate when set)
         /// (scaled by Time.timeScale); the loop never sleeps, so a caller that wants real pacing waits between frames itself.</summary>
         public static void RunFrame()
@@ -136,6 +136,11 @@ namespace UnityEngine
             MonoBehaviour.RunInvokes();
             Coroutine.Run(Coroutine.Phase.Update);
             MonoBehaviour.RunMessage("LateUpdate");
+            foreach (Event e in Input.GuiEvents())
+            {
+                Event.current = e;
+                MonoBehaviour.RunMessage("OnGUI");
+            }
             Object.ProcessDestroys();
             Coroutine.Run(Coroutine.Phase.EndOfFrame);
             Object.ProcessDestroys();

@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using GalroRo;
+using PriviZo.PPTFile;
+using PriviZo.PPTPage;
+using PriviZo.FlyingText3D;
+using PriviZo.FlyingText3D.ItemText;
+using Tests.FrameworkShell;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>Typing into a 3D text: the keys the Player sends reach the editor's keyboard listener through OnGUI.</summary>
+    [Collection("Program")]
+    public class TextTypingTests : IDisposable
+    {
+        private const string Main = "Canvas/DlgMain(Clone)/";
+        private const string Titlebar = Main + "Titlebar/";
+
+        public TextTypingTests()
+        {
+            StartedProgram.Input("frames 120", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
+                "click " + Main + "ToggleMenuPanel/InsertToggle", "frames 2");
+        }
+
+        /// <summary>The test's deck closed by its tab's close button ("No" to saving it when asked).</summary>
+        public void Dispose()
+        {
+            FileInstance file = FileManager.Instance.CurrentFile;
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 5");
+            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
+            {
+                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
+            }
+        }
+
+        private static PageInstance Page
+        {
+            get { return FileManager.Instance.CurrentFile.CurrentPage; }
+        }
+
+        /// <summary>
+        /// A key typed while a text is selected (not edited) starts its editing and goes in at the end (ListenTextKeyboard's
+        /// OnGUI); Escape ends the editing and the text keeps the keys. Keys typed while the text is edited reach its input only
+        /// through the input's own OnGUI, which the code runs on Windows only: the stand-in is a Linux player, so each key here
+        /// starts the editing anew.
+        /// </summary>
+        [Fact]
+        public void KeysTypedOnASelectedTextGoIntoItsText()
+        {
+            StartedProgram.Input("click " + Main + "EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertText/BtnInsertText", "key Mouse0", "frames 5",
+                "key Escape", "frames 3");
+            var text = (ItemText)Page.ListItems.Last();
+            Assert.Equal(string.Empty, ((ItemDataText)text.Data).Text);
+
+            StartedProgram.Input("type \"\" H", "key Escape", "type \"\" i", "key Escape", "frames 3");
+            Assert.Equal("Hi", ((ItemDataText)text.Data).Text);
+            Assert.Equal("Hi", text.Root.GetComponentInChildren<TextObjectInfo>().text);
+        }
+
+    }
+}
