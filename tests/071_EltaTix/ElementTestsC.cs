@@ -51,7 +51,7 @@ namespace Tests.EltaTix
         }
 
         /// <summary>The Player's path of the shown object of that name under the canvas, then that path under it.</summary>
-        private static string PathOf(string name, string below = "")
+        internal static string PathOf(string name, string below = "")
         {
             Transform found = Player.Player.Find("Canvas").GetComponentsInChildren<Transform>().First(t => t.name == name && t.gameObject.activeInHierarchy);
             string path = below;

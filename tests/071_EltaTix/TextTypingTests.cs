@@ -58,5 +58,18 @@ namespace Tests.EltaTix
             Assert.Equal("Hi", text.Root.GetComponentInChildren<TextObjectInfo>().text);
         }
 
+        [Fact]
+        public void TheParagraphSpacingSetInDlgParagraphReachesTheTypedText()
+        {
+            const string Spacing = "Canvas/DlgParagraph(Clone)/Container/SetupPanel/Spacing/Options/Option0/InputField";
+            StartedProgram.Input("click " + Main + "EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertText/BtnInsertText", "key Mouse0", "frames 5",
+                "key Escape", "type \"\" H", "key Escape", "click " + Main + "ToggleMenuPanel/FormatToggle", "frames 3");
+            StartedProgram.Input("click " + ElementTestsC.PathOf("Rowspacing", "BtnRowspacing"), "frames 3",
+                "click Canvas/DlgLineSpacing(Clone)/Container/BtnPrefab(Clone)[4]", "frames 3",
+                "type " + Spacing + " 12", "key Return", "click Canvas/DlgParagraph(Clone)/Container/BottomBar/BtnOk", "frames 3");
+            var data = (ItemDataText)Page.ListItems.Last().Data;
+            Assert.Equal("H", data.Text);
+            Assert.Equal(global::SylaTec.LO.ParagraphUnitConverter.PoundToPixel(12f), Assert.Single(data.ParagraphInfo).paragraphExtend.beforeParagraphLineSpacing);
+        }
     }
 }
