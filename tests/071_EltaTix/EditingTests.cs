@@ -36,6 +36,8 @@ namespace Tests.EltaTix
             FocusControl.Instance.SetFocus(UIManager.Instance.GetExistDlg<PageViewList>());
             With(KeyCode.LeftControl, "C");
             With(KeyCode.LeftControl, "V");
+            // A page with many items is pasted over several frames before it is the one selected.
+            StartedProgram.Input("frames 30");
             string copy = file.GetPage(1).Data.Id;
             Assert.Equal(count + 1, file.PageCount);
             With(KeyCode.LeftControl, "DownArrow");
