@@ -36,10 +36,10 @@ namespace Tests.EltaTix
             FocusControl.Instance.SetFocus(UIManager.Instance.GetExistDlg<PageViewList>());
             With(KeyCode.LeftControl, "C");
             With(KeyCode.LeftControl, "V");
-            // A page with many items is pasted over several frames before it is the one selected.
-            StartedProgram.Input("frames 30");
             string copy = file.GetPage(1).Data.Id;
             Assert.Equal(count + 1, file.PageCount);
+            // The pasted page's items may take the keyboard (a text among them): the list is given it back.
+            FocusControl.Instance.SetFocus(UIManager.Instance.GetExistDlg<PageViewList>());
             With(KeyCode.LeftControl, "DownArrow");
             Assert.Equal(copy, file.GetPage(2).Data.Id);
             StartedProgram.Input("key Delete", "frames 5");
