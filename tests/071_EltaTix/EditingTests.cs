@@ -38,7 +38,7 @@ namespace Tests.EltaTix
             With(KeyCode.LeftControl, "V");
             string copy = file.GetPage(1).Data.Id;
             Assert.Equal(count + 1, file.PageCount);
-            // The pasted page's items may take the keyboard (a text among them): the list is given it back.
+            // Pasting selects the page's items (a picture among them takes the keyboard): the list is given it back.
             FocusControl.Instance.SetFocus(UIManager.Instance.GetExistDlg<PageViewList>());
             With(KeyCode.LeftControl, "DownArrow");
             Assert.Equal(copy, file.GetPage(2).Data.Id);
