@@ -48,23 +48,36 @@ namespace UnityEngine
                         break;
                     }
                 }
-                // Unity loads all of the player's assemblies at its start: one not loaded yet is loaded by the reference to it.
-                foreach (Assembly assembly in found == null ? AppDomain.CurrentDomain.GetAssemblies() : new Assembly[0])
-                {
-                    foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
-                    {
-                        try
-                        {
-                            found = found ?? Assembly.Load(reference).GetType(fullName);
-                        }
-                        catch (System.IO.IOException)
-                        {
-                        }
-                    }
-                }
+                found = found ?? FindInReferences(fullName);
                 s_Types[fullName] = found;
             }
             return found;
+        }
+
+        /// <summary>
+        /// The type of that full name in an assembly a loaded one references, loaded by that reference (Unity loads all of
+        /// the player's assemblies at its start), or null.
+        /// </summary>
+        private static Type FindInReferences(string fullName)
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
+                {
+                    try
+                    {
+                        Type found = Assembly.Load(reference).GetType(fullName);
+                        if (found != null)
+                        {
+                            return found;
+                        }
+                    }
+                    catch (System.IO.IOException)
+                    {
+                    }
+                }
+            }
+            return null;
         }
 
         /// <summary>Whether an entry (a JSON object) describes a view rather than another asset.</summary>
