@@ -31,7 +31,8 @@ namespace ResourceServer
             Match upload = Regex.Match(path, "^/v0\\.6/assets/([^/]+)/uploadurl$");
             Match coverages = Regex.Match(path, "^/v0\\.6/([^/]+)/([^/]+)/coverages$");
             Match category = Regex.Match(path, "^/v0\\.8/categories/([^/]+)/datas$");
-            if (path == "/v0.6/assets/actions/query" || path == "/v0.7/assets/actions/query")
+            Match chapters = Regex.Match(path, "^/v0\\.6/teachingmaterials/([^/]+)/chapters/([^/]+)/subitems$");
+            if (path == "/v0.6/assets/actions/query" || path == "/v0.7/assets/actions/query" || path == "/v0.6/teachingmaterials/actions/query")
             {
                 Search(exchange);
             }
@@ -111,6 +112,28 @@ namespace ResourceServer
                     });
                 }
                 exchange.Reply(200, result);
+            }
+            else if (path == "/v0.6/categories_group_configs/groups")
+            {
+                // The groups' configs, as categories/groups/{groups}.json lists them, in the language asked when they name one.
+                string file = Path.Combine(categories, "groups", exchange.Query["groups"] + ".json");
+                string language = exchange.Query["global_lang"];
+                JArray all = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+                exchange.Reply(200, new JObject { ["items"] = new JArray(all.Where(g => g["language"] == null || (string)g["language"] == language)) });
+            }
+            else if (path == "/v0.6/categories/relations")
+            {
+                Relations(exchange, (exchange.Query["patternPath"] ?? "").Split('/'));
+            }
+            else if (chapters.Success)
+            {
+                // The teaching material's chapters (its info's "chapters", linked by parent) below the chapter (none: the
+                // material itself), all levels, in their order.
+                JObject material = Load(chapters.Groups[1].Value);
+                List<JToken> all = material?["chapters"]?.ToList() ?? new List<JToken>();
+                HashSet<string> within = new HashSet<string> { chapters.Groups[2].Value == "none" ? chapters.Groups[1].Value : chapters.Groups[2].Value };
+                JArray found = new JArray(all.Where(c => within.Contains((string)c["parent"]) && within.Add((string)c["identifier"])));
+                exchange.Reply(200, new JObject { ["total"] = found.Count, ["items"] = found });
             }
             else if (category.Success)
             {
@@ -197,6 +220,7 @@ namespace ResourceServer
             string category = exchange.Query["category"];
             string coverage = exchange.Query["coverage"];
             string tags = exchange.Query["tags"];
+            string taxonpath = exchange.Query["taxonpath"]?.TrimEnd('/');
             Match relation = Regex.Match(exchange.Query["relation"] ?? "", "^(?:assets|chapters)/([^/]+)/?$");
             List<string[]> props = new List<string[]>();
             foreach (string prop in exchange.Query.GetValues("prop") ?? new string[0])
@@ -215,6 +239,7 @@ namespace ResourceServer
                     && (string.IsNullOrEmpty(coverage) || !(body["coverages"] is JArray) || !body["coverages"].Any()
                         || body["coverages"].Any(c => ((string)c["target_type"] + "/" + c["target"] + "/" + c["strategy"]).StartsWith(coverage)))
                     && (!relation.Success || body.SelectTokens("relations[*].source").Any(t => (string)t == relation.Groups[1].Value))
+                    && (string.IsNullOrEmpty(taxonpath) || body.SelectTokens("categories.*[*].taxonpath").Any(t => (string)t == taxonpath))
                     && (string.IsNullOrEmpty(tags) || tags.Split(',').All(tag => body.SelectTokens("tags[*]").Any(t => (string)t == tag.Trim())))
                     && props.All(p => (string)(p[0] == "status" ? body.SelectToken("life_cycle.status") : body[p[0]]) == p[1]))
                 {
@@ -247,6 +272,30 @@ namespace ResourceServer
                 ["total"] = found.Count,
                 ["items"] = new JArray(found.Skip(offset).Take(size))
             });
+        }
+
+        // patternPath "{pattern}/{code}/...": the relation tree categories/relations/{pattern}.json (items with target.nd_code and
+        // their level_items) down to the item of the last code whose ancestors hold the codes before it, in order; its level_items
+        // (the pattern alone: the tree's top items) with their own levels, without those not enabled when enable=true is asked.
+        private void Relations(Exchange exchange, string[] codes)
+        {
+            string file = Path.Combine(categories, "relations", codes[0] + ".json");
+            JArray items = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : null;
+            for (int i = 1; items != null && i < codes.Length; i++)
+            {
+                JToken found = items.SelectTokens("$..[?(@.target.nd_code == '" + codes[i] + "')]").FirstOrDefault();
+                items = found?["level_items"] as JArray;
+            }
+            if (items == null)
+            {
+                exchange.Reply(200, new JArray());
+                return;
+            }
+            if (exchange.Query["enable"] == "true")
+            {
+                items = new JArray(items.Where(item => (string)item["enable"] != "false"));
+            }
+            exchange.Reply(200, new JArray(new JObject { ["level"] = codes.Length, ["items"] = items }));
         }
 
         private static void Limit(string limit, out int offset, out int size)
