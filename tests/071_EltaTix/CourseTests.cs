@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using EltaTix;
+using EltaTix.ChapterEditor;
 using EltaTix.ResourcesCenterData;
 using Newtonsoft.Json.Linq;
 using PriviZo.ChapterSelection;
@@ -64,6 +65,11 @@ namespace Tests.EltaTix
 
                     Assert.Equal(chapter, (string)JObject.Parse(File.ReadAllText(saved))["SelectChapter"]["identifier"]);
                     Assert.Equal("K12/$ON020000/$ON020100/$SB0100/$E001000", ChapterDataManager.Instance.TeachingMaterialCode);
+                    // The mouse resting on the chapter button shows the chosen chapter.
+                    StartedProgram.Input("point " + Resources + "EduResTypesContainer/ToggleEduRes");
+                    var shown = UIManager.Instance.GetExistDlg<UIChapterView>();
+                    ResourceServerFixture.RunFramesUntil(() => shown.gameObject.activeSelf);
+                    Assert.Equal("Fruit", shown.transform.Find("Image/bg/content").GetComponent<UnityEngine.UI.Text>().text);
                     StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleMedia", "frames 2");
                     list = PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
                     string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
