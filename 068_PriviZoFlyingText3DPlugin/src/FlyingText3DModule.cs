@@ -9,7 +9,8 @@ namespace PriviZo.FlyingText3DPlugin
     /// A text's effect background (096): once a text is built (a new one, or one read from a file) and after each
     /// of its updates, the background its data names
     /// (effectBackTypeEnum, set by the editor's text background dialog) is built under the text's root,
-    /// as the dynamic number plugin does for numbers; kept in the text's effectBackItem.
+    /// as the dynamic number plugin does for numbers; kept in the text's effectBackItem. The size and padding fitted
+    /// around the text are written back to it (as the dialog's clear does).
     /// </summary>
     [Module(ModuleName = "FlyingText3DPlugin", OnDemand = false)]
     class FlyingText3DModule : IModule
@@ -42,6 +43,7 @@ namespace PriviZo.FlyingText3DPlugin
             {
                 effectBackItem.CurrentEffectBack.UpdateBack(targetTypeEnum, effectBackItem, ref textInfo, text.Root);
             }
+            text.SetTextInfo(textInfo);
         }
     }
 }

@@ -112,6 +112,17 @@ namespace Tests.EltaTix
             Assert.Equal((int)EffectBackTypeEnum.StaticType3, ((ItemDataText)text.Data).effectBackTypeEnum);
             Assert.Equal(EffectBackTypeEnum.StaticType3, Assert.Single(text.Root.GetComponentsInChildren<EffectObject>()).EffectType);
             Assert.False(Player.Player.Find(Item).GetComponentInParent<Button>().interactable);
+            // The text keeps the size fitted around it: at least the background's minimum, its padding inside.
+            var item = (ItemText)text;
+            Assert.True(item.Height >= EffectCommon.Instance.AllConfForEnums[EffectBackTypeEnum.StaticType3].min_height);
+
+            StartedProgram.Input("click " + Dlg + "TabPage/Bottom/BtnClear", "frames 5");
+            Assert.Equal((int)EffectBackTypeEnum.None, ((ItemDataText)text.Data).effectBackTypeEnum);
+            Assert.Empty(text.Root.GetComponentsInChildren<EffectObject>());
+            // The placeholder put in for the background is gone, the padding is the default again, the size still holds it.
+            Assert.Equal("", item.Text);
+            Assert.Equal(item.DefaultPadding.Vertical, item.Padding.Vertical);
+            Assert.True(item.Height > item.Padding.Vertical);
             StartedProgram.Input("click " + Dlg + "Title/BtnClose", "frames 2");
             // New texts take the last background chosen: none again for the tests after this one.
             json.GetMethod("WriteJson").Invoke(null, new[] { chosen });
