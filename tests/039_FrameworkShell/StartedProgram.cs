@@ -67,6 +67,9 @@ namespace Tests.FrameworkShell
             Copy(Path.Combine(assets, "Assets"), sDataPath);
             sProjectDataPath = Application.dataPath;
             Application.dataPath = sDataPath;
+            // The program makes its file manager after its own container (as a new process does); the one an earlier
+            // test made listens to the file adapter of that test's container.
+            typeof(GalroRo.FileManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Player.Player.Start();
         }
 

@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using EltaTix;
+using GalroRo;
+using PriviZo.PPTFile;
+using Tests.FrameworkShell;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>The editor's own file format (.3dpx: 022's scene package, written and read through 074's ND3DPAdapter).</summary>
+    [Collection("Program")]
+    public class OwnFormatTests
+    {
+        private const string Menu = "Canvas/Dlg3DPPTSetting(Clone)/container/";
+        private const string PageList = "Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)";
+        private static readonly string Dir = Path.Combine(Path.GetTempPath(), "ownformat-" + Guid.NewGuid().ToString("N"));
+
+        public OwnFormatTests()
+        {
+            Directory.CreateDirectory(Dir);
+            // The editor's deferred start has run.
+            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+        }
+
+        private static void Until(Func<bool> done, int seconds = 120)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                StartedProgram.Input("frames 5");
+            }
+            Assert.True(done());
+        }
+
+        private static void OpenFromFileMenu(string path)
+        {
+            StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnOpenFile", "frames 3");
+        }
+
+        [Fact]
+        public void ADeckSavedInTheEditorsOwnFormatOpensFromTheFileMenuWithItsPages()
+        {
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnNewFile", "frames 3",
+                "click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            Assert.Equal(2, deck.PageCount);
+            // No menu writes a .3dpx (the save dialogs' paths go to LibreOffice's .pptx save only): the editor's own
+            // save does (its pages' resources gathered, then FileManager's save).
+            string path = Path.Combine(Dir, "own.3dpx");
+            SaveFile.DoSave(deck, path);
+            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
+            Assert.Equal(-1, FileManager.Instance.GetFileIndex(deck));
+
+            OpenFromFileMenu(path);
+            // Its pages come one by one as the adapter loads them.
+            Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.PageCount == 2);
+            Assert.NotSame(deck, FileManager.Instance.CurrentFile);
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.CurrentFileIndex + "]/Container/BtnCloseFile", "frames 3");
+            Assert.Null(FileManager.Instance.GetFile(path));
+        }
+
+        [Fact]
+        public void ADeckFileThatIsMissingOpensNothing()
+        {
+            int files = FileManager.Instance.FileCount;
+            string path = Path.Combine(Dir, "missing.3dpx");
+            OpenFromFileMenu(path);
+            StartedProgram.Input("frames 10");
+            Assert.Equal(files, FileManager.Instance.FileCount);
+            Assert.False(FileOpeningCache.Instance.Contains(path));
+            Assert.Null(Player.Player.Find("Canvas/Dlg3DPPTSetting(Clone)"));
+        }
+    }
+}
