@@ -3,6 +3,7 @@ using System.IO;
 using EltaTix;
 using GalroRo;
 using PriviZo.PPTFile;
+using PriviZo.ShapeComponent;
 using Tests.FrameworkShell;
 using Xunit;
 
@@ -42,9 +43,12 @@ namespace Tests.EltaTix
         public void ADeckSavedInTheEditorsOwnFormatOpensFromTheFileMenuWithItsPages()
         {
             StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnNewFile", "frames 3",
-                "click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+                "click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5",
+                "click Canvas/DlgMain(Clone)/ToggleMenuPanel/InsertToggle", "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/Top/InsertShape/BtnInsertShape", "frames 3",
+                "click Canvas/DlgGeometryView(Clone)/Containter/Scroll View/Viewport/Content/PresetPart/rectangle/ItemGroup/2_4", "frames 3", "key Mouse0", "frames 5");
             FileInstance deck = FileManager.Instance.CurrentFile;
             Assert.Equal(2, deck.PageCount);
+            Assert.IsType<ItemShape2D>(Assert.Single(deck.GetPage(1).ListItems));
             // No menu writes a .3dpx (the save dialogs' paths go to LibreOffice's .pptx save only): the editor's own
             // save does (its pages' resources gathered, then FileManager's save).
             string path = Path.Combine(Dir, "own.3dpx");
@@ -56,7 +60,11 @@ namespace Tests.EltaTix
             OpenFromFileMenu(path);
             // Its pages come one by one as the adapter loads them.
             Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.PageCount == 2);
-            Assert.NotSame(deck, FileManager.Instance.CurrentFile);
+            FileInstance opened = FileManager.Instance.CurrentFile;
+            Assert.NotSame(deck, opened);
+            // The rectangle drawn on the second page comes back with it.
+            Until(() => opened.GetPage(1).ListItems.Count == 1);
+            Assert.Equal(ShapeBasicType.rectangle, ((ItemDataShape2D)Assert.IsType<ItemShape2D>(opened.GetPage(1).ListItems[0]).Data).CurrentShape);
             StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.CurrentFileIndex + "]/Container/BtnCloseFile", "frames 3");
             Assert.Null(FileManager.Instance.GetFile(path));
         }
