@@ -18,6 +18,8 @@ namespace Player
     ///   key &lt;KeyCode&gt;         the key pressed and released
     ///   frames &lt;n&gt;           n frames
     ///   choose &lt;path&gt;         one more file for the next open-file dialog to answer with, a folder for a folder dialog (none: the dialog is cancelled)
+    ///   screens &lt;n&gt;          the monitors connected in all (at the start one), side by side
+    ///   presenter &lt;button&gt;   a press on the presenter view's window's button: previous, next or close
     ///   quit                   the end (as is the end of the input)
     /// The log (Debug.Log) goes to standard output.
     /// </summary>
@@ -33,6 +35,27 @@ namespace Player
         /// </summary>
         [DllImport("Win32", CharSet = CharSet.Unicode)]
         private static extern void UserChoosesFile(string path);
+
+        /// <summary>
+        /// The monitors the user has connected, in the Windows stand-in (stubs/Win32, user32.c).
+        /// </summary>
+        [DllImport("Win32")]
+        private static extern void UserConnectsScreens(int count);
+
+        /// <summary>
+        /// The presenter view's window (stubs/PPTPresenterMode), the library the program loaded from the Plugins folder,
+        /// reached through the Windows stand-in's loader as the program reaches it.
+        /// </summary>
+        [DllImport("Win32", CharSet = CharSet.Unicode)]
+        private static extern IntPtr LoadLibraryW(string path);
+
+        [DllImport("Win32", CharSet = CharSet.Ansi)]
+        private static extern IntPtr GetProcAddress(IntPtr module, string name);
+
+        [DllImport("Win32")]
+        private static extern bool FreeLibrary(IntPtr module);
+
+        private delegate void PressDelegate(string button);
 
         public static int Main(string[] args)
         {
@@ -127,6 +150,15 @@ namespace Player
                         break;
                     case "choose":
                         UserChoosesFile(argument);
+                        break;
+                    case "screens":
+                        UserConnectsScreens(int.Parse(argument));
+                        break;
+                    case "presenter":
+                        IntPtr presenter = LoadLibraryW(Path.Combine(Path.Combine(Application.dataPath, "Plugins"), "PPTPresenterMode.dll"));
+                        Marshal.GetDelegateForFunctionPointer<PressDelegate>(GetProcAddress(presenter, "UserPressesPresenter"))(argument);
+                        FreeLibrary(presenter);
+                        RunFrames(1);
                         break;
                     case "key":
                         // "LeftShift+F5": the keys before the last are held down with it.

@@ -3,7 +3,7 @@ namespace SylaTec
     /// <summary>
     /// What this build of the program is: its build type (BuildTypeStr names the section of the
     /// server configs it reads), the play mode it starts in, and whether the presenter view is on.
-    /// This build is a development build that starts as the normal editor and player.
+    /// This build is a development build that starts as the normal editor and player, with the presenter view.
     /// </summary>
     public class RunEnvironment
     {
@@ -23,7 +23,7 @@ namespace SylaTec
 
         public PlayModeType PlayModeType { get; private set; } = PlayModeType.NORMALPLAY;
 
-        public bool IsUsePresenterFun { get; private set; }
+        public bool IsUsePresenterFun { get; private set; } = true;
 
         private RunEnvironment()
         {

@@ -3,11 +3,14 @@
    there as Assets/Plugins/PPTPresenterMode.dll) and calls through GetProcAddress. The window keeps what it is set:
    its place and size on the screen it is given (this desktop has one screen: the main one), shown, minimised or full
    screen, the slide count, the current slide's and the next one's pictures, each slide's strip picture, the notes and
-   their style, the titles and the buttons' states; closing it ends it. Nothing is drawn and no one uses the window,
-   so it sends no message back. Strings come as UTF-16 without an ending 0 of their own (as the C# side packs them)
-   and are read as far as the first 0, as the real window reads them. Only the entry points the scripts call. */
+   their style, the titles and the buttons' states; closing it ends it. Nothing is drawn. The user is the Player's
+   input: a `presenter <button>` line presses the window's previous, next or close button (UserPressesPresenter), and
+   the window sends its message for it, as JSON, to the callback it was made with; what the window shows is read back
+   by UserSeesPresenter. Strings come as UTF-16 without an ending 0 of their own (as the C# side packs them) and are
+   read as far as the first 0, as the real window reads them. Only the entry points the scripts call, and the user's. */
 #include <stdint.h>
 #include <stdlib.h>
+#include <stdio.h>
 #include <string.h>
 
 #define PRESENTER_WINDOW ((intptr_t)0x10020)
@@ -200,4 +203,39 @@ void RestorePresenterWnd(intptr_t hwnd)
 void MinPresenterWnd(intptr_t hwnd)
 {
     if (is_window(hwnd)) s_window.showCmd = SW_MINIMIZE;
+}
+
+/* The user's side. The buttons and the message each sends (its msg_type, as the window numbers them). */
+static const struct
+{
+    const char *button;
+    int message;
+} s_buttons[] = { { "close", 1 }, { "previous", 10 }, { "next", 11 } };
+
+void UserPressesPresenter(const char *button)
+{
+    char message[64];
+    size_t i;
+    if (!s_window.open || !s_window.callback || !button) return;
+    for (i = 0; i < sizeof s_buttons / sizeof s_buttons[0]; i++)
+    {
+        if (strcmp(button, s_buttons[i].button) != 0) continue;
+        snprintf(message, sizeof message, "{\"msg_type\":%d}", s_buttons[i].message);
+        s_window.callback(message);
+        return;
+    }
+}
+
+/* What the window shows: the current slide (from 1; 0: no window open), and in text the field named: "notes",
+   "title", "nextTitle", "picture" (the current slide's) or "nextPicture" (0: none). */
+int UserSeesPresenter(const char *field, const uint16_t **text)
+{
+    const uint16_t *shown = 0;
+    if (field && strcmp(field, "notes") == 0) shown = s_window.remarks;
+    else if (field && strcmp(field, "title") == 0) shown = s_window.title;
+    else if (field && strcmp(field, "nextTitle") == 0) shown = s_window.nextSlideTitle;
+    else if (field && strcmp(field, "picture") == 0) shown = s_window.currentPicture;
+    else if (field && strcmp(field, "nextPicture") == 0) shown = s_window.nextPicture;
+    if (text) *text = shown;
+    return s_window.open ? s_window.currentSlide : 0;
 }

@@ -1,4 +1,4 @@
-/* The one desktop of this machine that the Win32 stand-ins (user32.c, gdi32.c, kernel32.c, ...) answer for: one screen
+/* The one desktop of this machine that the Win32 stand-ins (user32.c, gdi32.c, kernel32.c, ...) answer for: a screen
    of the player's size and the player's own window, owned by this process. */
 #ifndef WIN32_STANDIN_DESKTOP_H
 #define WIN32_STANDIN_DESKTOP_H
@@ -12,7 +12,7 @@
 /* The player's window: the one top-level window, with no child windows. */
 #define PLAYER_WINDOW ((intptr_t)0x10010)
 
-/* The one monitor (user32.c): the screen above, the primary. */
+/* The primary monitor (user32.c): the screen above; more to its right as the Player connects them. */
 #define PLAYER_MONITOR ((intptr_t)0x40010)
 
 /* Shared inside the library, not exported. */

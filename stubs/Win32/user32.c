@@ -1,5 +1,5 @@
 /* Stands in for Windows' user32.dll (mapped by Assembly-CSharp.dll.config): the screen metrics of the player's screen,
-   its one monitor (no second one), the window list (the player's window, owned by this process), focus, foreground,
+   its monitors (one unless the Player's `screens <n>` line plugs in more, UserConnectsScreens), the window list (the player's window, owned by this process), focus, foreground,
    show state, place, size, z-order, styles, class style, layering and the drop-shadow setting kept as set, messages to it handled as a window without a
    handler of its own does, and the screen device context that gdi32.c answers for. Only the entry points the scripts
    declare. */
@@ -56,6 +56,11 @@ typedef struct
    passes as that pointer, and reads only the monitor). */
 typedef int (*MONITORENUMPROC)(intptr_t monitor, intptr_t hdcMonitor, RECT *monitorRect, intptr_t data);
 
+/* The monitors, side by side from the primary one at (0,0), each of the screen's size; monitor i's handle is
+   PLAYER_MONITOR + i. */
+#define MAX_SCREENS 8
+static int s_screens = 1;
+
 static intptr_t s_focus = PLAYER_WINDOW;
 static intptr_t s_foreground = PLAYER_WINDOW;
 static int s_showCmd = 1; /* SW_SHOWNORMAL */
@@ -90,7 +95,7 @@ int GetSystemMetrics(int index)
     {
     case SM_CXSCREEN: return SCREEN_WIDTH;
     case SM_CYSCREEN: return SCREEN_HEIGHT;
-    case SM_CMONITORS: return 1;
+    case SM_CMONITORS: return s_screens;
     default: return 0;
     }
 }
@@ -269,19 +274,43 @@ intptr_t SendMessageA(intptr_t hwnd, int message, intptr_t wParam, void *lParam)
     return 0;
 }
 
+/* The Player's side: the user connects this many monitors in all (1 to 8). */
+void UserConnectsScreens(int count)
+{
+    if (count >= 1 && count <= MAX_SCREENS) s_screens = count;
+}
+
+static int screen_of(intptr_t monitor, RECT *rect)
+{
+    int i = (int)(monitor - PLAYER_MONITOR);
+    if (i < 0 || i >= s_screens) return -1;
+    rect->left = i * SCREEN_WIDTH;
+    rect->top = 0;
+    rect->right = rect->left + SCREEN_WIDTH;
+    rect->bottom = SCREEN_HEIGHT;
+    return i;
+}
+
 int EnumDisplayMonitors(int hdc, int clipRect, MONITORENUMPROC proc, int data)
 {
-    RECT screen = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
+    RECT screen;
+    int i;
     (void)clipRect;
     if (!proc) return 0;
-    return proc(PLAYER_MONITOR, hdc, &screen, data) != 0;
+    for (i = 0; i < s_screens; i++)
+    {
+        screen_of(PLAYER_MONITOR + i, &screen);
+        if (!proc(PLAYER_MONITOR + i, hdc, &screen, data)) return 0;
+    }
+    return 1;
 }
 
 /* MONITORINFO, or MONITORINFOEXA with the device's name, as cbSize says. */
 int GetMonitorInfoA(intptr_t monitor, MONITORINFOEXA *info)
 {
-    RECT screen = { 0, 0, SCREEN_WIDTH, SCREEN_HEIGHT };
-    if (monitor != PLAYER_MONITOR)
+    RECT screen;
+    int i = screen_of(monitor, &screen);
+    if (i < 0)
     {
         set_last_error(ERROR_INVALID_MONITOR_HANDLE);
         return 0;
@@ -293,8 +322,12 @@ int GetMonitorInfoA(intptr_t monitor, MONITORINFOEXA *info)
     }
     info->rcMonitor = screen;
     info->rcWork = screen;
-    info->dwFlags = MONITORINFOF_PRIMARY;
-    if (info->cbSize == sizeof(MONITORINFOEXA)) strcpy(info->szDevice, "\\\\.\\DISPLAY1");
+    info->dwFlags = i == 0 ? MONITORINFOF_PRIMARY : 0;
+    if (info->cbSize == sizeof(MONITORINFOEXA))
+    {
+        strcpy(info->szDevice, "\\\\.\\DISPLAY1");
+        info->szDevice[11] = (char)('1' + i);
+    }
     return 1;
 }
 
@@ -310,11 +343,13 @@ typedef struct
     int32_t x, y;
 } POINT;
 
-/* The one monitor; a point off it has none when none is asked for, else the nearest: this one. */
+/* The monitor the point is on; a point off them has none when none is asked for, else the nearest. */
 intptr_t MonitorFromPoint(POINT point, uint32_t flags)
 {
-    int on = point.x >= 0 && point.y >= 0 && point.x < SCREEN_WIDTH && point.y < SCREEN_HEIGHT;
-    return on || flags != MONITOR_DEFAULTTONULL ? PLAYER_MONITOR : 0;
+    int on = point.x >= 0 && point.y >= 0 && point.x < s_screens * SCREEN_WIDTH && point.y < SCREEN_HEIGHT;
+    int i = point.x < 0 ? 0 : point.x / SCREEN_WIDTH;
+    if (!on && flags == MONITOR_DEFAULTTONULL) return 0;
+    return PLAYER_MONITOR + (i < s_screens ? i : s_screens - 1);
 }
 
 uint32_t GetClassLongA(intptr_t hwnd, int index)
