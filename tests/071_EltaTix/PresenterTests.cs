@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using EltaTix;
 using GalroRo;
+using PriviZo.PPTFile;
 using SylaTec;
 using Tests.FrameworkShell;
 using UnityEngine;
@@ -30,7 +31,8 @@ namespace Tests.EltaTix
             StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "key LeftAlt+M", "frames 5",
                 "type Canvas/DlgMain(Clone)/OptionPanel/NotePanelView(Clone)/DlgNotePanel/ScrollView/Viewport/Content/InputFieldMod Greet the room",
                 "key Return", "key LeftAlt+M", "click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
-            Assert.Equal(2, FileManager.Instance.CurrentFile.PageCount);
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            Assert.Equal(2, deck.PageCount);
             try
             {
                 StartedProgram.Input("screens 2", "frames 5", "key F5", "frames 20");
@@ -53,7 +55,12 @@ namespace Tests.EltaTix
             }
             finally
             {
-                StartedProgram.Input("screens 1", "frames 5");
+                // One screen again, and the deck closed ("No" to saving it): the editor holds three decks at most.
+                StartedProgram.Input("screens 1", "frames 5", "click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5");
+                if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
+                {
+                    StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
+                }
             }
         }
 
