@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -16,6 +17,7 @@ namespace Player
     ///   click &lt;path&gt;          a click on the shown object at that path ("Canvas/Menu/Group"; "Item(Clone)[2]" is the third child so named)
     ///   type &lt;path&gt; &lt;text&gt;    a click on the input field, then the text typed ("quote" a path that has spaces)
     ///   key &lt;KeyCode&gt;         the key pressed and released
+    ///   drag &lt;x1&gt; &lt;y1&gt; &lt;x2&gt; &lt;y2&gt;  the left button pressed at a screen point, moved to the other over frames and released
     ///   frames &lt;n&gt;           n frames
     ///   choose &lt;path&gt;         one more file for the next open-file dialog to answer with, a folder for a folder dialog (none: the dialog is cancelled)
     ///   quit                   the end (as is the end of the input)
@@ -125,6 +127,9 @@ namespace Player
                     case "type":
                         Type(argument);
                         break;
+                    case "drag":
+                        Drag(argument);
+                        break;
                     case "choose":
                         UserChoosesFile(argument);
                         break;
@@ -173,6 +178,30 @@ namespace Player
                 PlayerLoopHost.RunFrame();
             }
         }
+
+        /// <summary>
+        /// The left button pressed at one screen point, the mouse moved to the other over frames, then released there.
+        /// </summary>
+        private static void Drag(string argument)
+        {
+            string[] n = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            Vector2 from = new Vector2(float.Parse(n[0], CultureInfo.InvariantCulture), float.Parse(n[1], CultureInfo.InvariantCulture));
+            Vector2 to = new Vector2(float.Parse(n[2], CultureInfo.InvariantCulture), float.Parse(n[3], CultureInfo.InvariantCulture));
+            PlayerLoopHost.SetMousePosition(from.x, from.y);
+            RunFrames(1);
+            PlayerLoopHost.SetMouseButton(0, true);
+            RunFrames(1);
+            for (int i = 1; i <= DRAG_STEPS; i++)
+            {
+                Vector2 at = Vector2.Lerp(from, to, (float)i / DRAG_STEPS);
+                PlayerLoopHost.SetMousePosition(at.x, at.y);
+                RunFrames(1);
+            }
+            PlayerLoopHost.SetMouseButton(0, false);
+            RunFrames(1);
+        }
+
+        private const int DRAG_STEPS = 5;
 
         private static void Type(string argument)
         {

@@ -3,9 +3,8 @@ using UnityEngine;
 namespace BasicOperation
 {
     /// <summary>
-    /// Picks objects by their shapes rather than their colliders: asks every registered
-    /// MouseEventHandler whether the screen point falls on it (mesh or pixel test) and takes the
-    /// hit nearest the camera.
+    /// Picks objects by their shapes: the colliders the mouse ray hits, nearest first, each asking
+    /// its registered MouseEventHandler whether the screen point falls on it (mesh or pixel test).
     /// </summary>
     public class PreciseSelectionManager
     {
@@ -50,26 +49,18 @@ namespace BasicOperation
             {
                 return null;
             }
-            MouseEventHandler picked = null;
-            float nearest = float.MaxValue;
-            foreach (MouseEventHandler handler in OperationManager.Instance.EventHandlers.ToArray())
+            // The colliders under the point, nearest first; the first whose handler's own shape test agrees is picked.
+            foreach (RaycastHit hit in Physics.RaycastAll(camera.ScreenPointToRay(screenPosition), Mathf.Infinity, layerMask))
             {
-                if (handler == null || !handler.isActiveAndEnabled || (layerMask & (1 << handler.gameObject.layer)) == 0)
-                {
-                    continue;
-                }
+                MouseEventHandler handler = hit.collider.GetComponentInParent<MouseEventHandler>();
                 Vector3 worldPoint;
-                if (handler.IsGameObjectSelected(screenPosition, camera, out worldPoint, true))
+                if (handler != null && handler.isActiveAndEnabled && OperationManager.Instance.EventHandlers.Contains(handler)
+                    && handler.IsGameObjectSelected(screenPosition, camera, out worldPoint, true))
                 {
-                    float distance = (worldPoint - camera.transform.position).sqrMagnitude;
-                    if (distance < nearest)
-                    {
-                        nearest = distance;
-                        picked = handler;
-                    }
+                    return handler;
                 }
             }
-            return picked;
+            return null;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.BoxCollider: a box that keeps its centre and size; added to a mesh, it fits the mesh as Unity's does.
+// Stands in for Unity's UnityEngine.BoxCollider: a box that keeps its centre and size and is hit by rays; added to a mesh, it fits the mesh as Unity's does.
 namespace UnityEngine
 {
     public class BoxCollider : Collider
@@ -17,6 +17,11 @@ namespace UnityEngine
         {
             get { Fit(); return _size; }
             set { _fitted = true; _size = value; }
+        }
+
+        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        {
+            return IntersectLocalBox(ray, LocalBounds(), out distance, out normal);
         }
 
         internal override Bounds LocalBounds()

@@ -46,11 +46,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The camera rendering now: none, as nothing is rendered.</summary>
-        public static Camera current
-        {
-            get { return null; }
-        }
+        /// <summary>The camera rendering now: set by the frame loop while it calls OnRenderObject for each camera, else none.</summary>
+        public static Camera current { get; internal set; }
 
         /// <summary>The viewport part of the screen (or target texture) the camera covers, 0 to 1.</summary>
         public Rect rect

@@ -48,7 +48,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A root canvas over the screen covers it, as Unity keeps it: the screen's size in canvas units, centred, scaled by scaleFactor.</summary>
+        /// <summary>A root canvas over the screen covers it, as Unity keeps it: the screen's size in canvas units, centred, scaled by scaleFactor;
+        /// a camera's canvas stands before its camera.</summary>
         internal void FitToScreen()
         {
             RectTransform rect = transform as RectTransform;
@@ -65,6 +66,17 @@ namespace UnityEngine
             {
                 rect.localScale = new Vector3(scale, scale, scale);
                 rect.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0.0f);
+            }
+            else if (renderMode == RenderMode.ScreenSpaceCamera)
+            {
+                // Facing the camera at planeDistance, one canvas unit (times scaleFactor) the world size of a screen pixel there.
+                Transform eye = worldCamera.transform;
+                float height = worldCamera.orthographic ? 2.0f * worldCamera.orthographicSize
+                    : 2.0f * planeDistance * Mathf.Tan(worldCamera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+                float unit = height / Screen.height * scale;
+                rect.rotation = eye.rotation;
+                rect.position = eye.position + eye.forward * planeDistance;
+                rect.localScale = new Vector3(unit, unit, unit);
             }
         }
 

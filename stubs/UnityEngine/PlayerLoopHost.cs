@@ -97,7 +97,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame in Unity's order: Start of new scripts, FixedUpdate steps, Update, Invokes, coroutines, LateUpdate, OnGUI (once an event),
+        /// <summary>Runs one frame in Unity's order: Start of new scripts, FixedUpdate steps, Update, Invokes, coroutines, LateUpdate, OnRenderObject (once a camera), OnGUI (once an event),
         /// destroys, end-of-frame coroutines. Game time advances by the real time since the last frame, at least 1/60 s and at most 1/3 s (1/Time.captureFramerate when set)
         /// (scaled by Time.timeScale); the loop never sleeps, so a caller that wants real pacing waits between frames itself.</summary>
         public static void RunFrame()
@@ -136,6 +136,18 @@ namespace UnityEngine
             MonoBehaviour.RunInvokes();
             Coroutine.Run(Coroutine.Phase.Update);
             MonoBehaviour.RunMessage("LateUpdate");
+            // Rendering draws nothing here, but each enabled camera, lowest depth first, still calls OnRenderObject as it renders.
+            Camera[] cameras = Object.FindObjectsOfType<Camera>();
+            Array.Sort(cameras, (a, b) => a.depth.CompareTo(b.depth));
+            foreach (Camera camera in cameras)
+            {
+                if (camera.enabled)
+                {
+                    Camera.current = camera;
+                    MonoBehaviour.RunMessage("OnRenderObject");
+                }
+            }
+            Camera.current = null;
             foreach (Event e in Input.GuiEvents())
             {
                 Event.current = e;

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.RaycastHit: what a physics query found; the stand-in's queries find nothing, so it stays empty.
+// Stands in for Unity's UnityEngine.RaycastHit: what a physics query found; the point, normal and distance of the hit and the collider hit.
 namespace UnityEngine
 {
     public struct RaycastHit
