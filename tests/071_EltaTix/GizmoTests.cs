@@ -54,16 +54,16 @@ namespace Tests.EltaTix
             Drag("Dragball2", 60f, 60f);
             Assert.True(((RectTransform)second).sizeDelta.x > width);
 
-            // A press on the first selects it alone; Ctrl and a press on the second add it.
-            StartedProgram.Input("drag 960 540 960 540");
+            // The first, dragged off the middle (the shell's menu buttons stand there), is selected alone;
+            // Ctrl and a press on the second add it; a press on nothing clears the selection.
+            StartedProgram.Input("drag 960 540 660 540", "frames 2");
             Assert.Equal(new[] { items[0] }, Selected());
             PlayerLoopHost.SetKey(KeyCode.LeftControl, true);
             StartedProgram.Input("drag 1260 540 1260 540");
             PlayerLoopHost.SetKey(KeyCode.LeftControl, false);
             StartedProgram.Input("frames 2");
             Assert.Equal(2, Selected().Count);
-            // A press on nothing clears the selection.
-            StartedProgram.Input("drag 300 900 300 900");
+            StartedProgram.Input("drag 300 300 300 300");
             Assert.Empty(Selected());
         }
 
