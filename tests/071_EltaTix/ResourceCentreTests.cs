@@ -200,7 +200,7 @@ namespace Tests.EltaTix
         /// The resource centre's hosts (read once from HelperNetUrl.ini) pointed at the address, and its queries as the
         /// shipped HelperNetUrl.ini has them (an earlier test may have pointed the settings at another file), until disposed.
         /// </summary>
-        private static IDisposable PointedAt(string url)
+        internal static IDisposable PointedAt(string url)
         {
             string[] hosts = { ContentManager.EspHost, ContentManager.ContentHost, ContentManager.LifecycleHost, ContentManager.PptServiceHost };
             string host = url.Substring("http://".Length);

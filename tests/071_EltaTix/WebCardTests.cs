@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using EltaTix;
+using EltaTix.ResourcesCenterData;
+using EvvoTix;
+using GalroRo;
+using Newtonsoft.Json.Linq;
+using PriviZo.ChapterSelection;
+using PriviZo.PPTFile;
+using Tests.FrameworkShell;
+using Tests.Resources;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.EltaTix
+{
+    /// <summary>
+    /// The elements that come in by the resource centre or by files (web page, word card, external file), each on a new
+    /// deck, inserted as the editor joins them, saved and opened again.
+    /// </summary>
+    [Collection("Program")]
+    public class WebCardTests : IDisposable
+    {
+        private const string Main = "Canvas/DlgMain(Clone)/";
+        private const string Titlebar = Main + "Titlebar/";
+        private const string Resources = Main + "OptionPanel/Right/RightContainer/EduResList(Clone)/";
+
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "webcard-" + Guid.NewGuid().ToString("N"));
+
+        public WebCardTests()
+        {
+            Directory.CreateDirectory(_folder);
+            StartedProgram.Input("frames 120", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10");
+        }
+
+        /// <summary>The test's deck closed by its tab's close button ("No" to saving it when asked).</summary>
+        public void Dispose()
+        {
+            FileInstance file = FileManager.Instance.CurrentFile;
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 5");
+            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
+            {
+                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
+            }
+        }
+
+        [Fact]
+        public void AnAnimationOfTheChosenChapterIsInsertedAsAWebPageOfItsDownloadedFile()
+        {
+            string chapter = Guid.NewGuid().ToString("N");
+            string saved = Path.Combine(ResourcesCenterDataMgr.RoamingPath, "Chapters20", "ChosenChapter.json");
+            using (var platform = new ResourceServerFixture())
+            using (ResourceCentreTests.PointedAt(platform.Server.Url))
+            {
+                string id = Guid.NewGuid().ToString();
+                string location = "${ref-path}/assets/" + id + "/pc/" + id + ".html";
+                Directory.CreateDirectory(Path.Combine(platform.Folder, "files", "assets", id, "pc"));
+                File.WriteAllText(Path.Combine(platform.Folder, "files", "assets", id, "pc", id + ".html"), "<html><body>plum</body></html>");
+                Directory.CreateDirectory(Path.Combine(platform.Folder, "assets"));
+                File.WriteAllText(Path.Combine(platform.Folder, "assets", id + ".json"), new JObject
+                {
+                    ["identifier"] = id,
+                    ["title"] = "plum" + chapter,
+                    ["categories"] = new JObject { ["res_type"] = new JArray(new JObject { ["taxoncode"] = "$RA0104" }) },
+                    ["tech_info"] = new JObject { ["href"] = new JObject { ["format"] = "text/html", ["location"] = location, ["size"] = 30 } },
+                    ["relations"] = new JArray(new JObject { ["source"] = chapter })
+                }.ToString());
+                Directory.CreateDirectory(Path.GetDirectoryName(saved));
+                File.WriteAllText(saved, new JObject
+                {
+                    ["SelectChapter"] = new JObject { ["identifier"] = chapter, ["title"] = "Fruit" },
+                    ["SelectGrade"] = new JObject
+                    {
+                        ["grade"] = new JObject(), ["subject"] = new JObject { ["pattern_path"] = "" }, ["publishing"] = new JObject(), ["teach"] = new JObject()
+                    }
+                }.ToString());
+                ChapterDataManager.Instance.LoadBySaveConfig();
+                if (!Player.Player.Find(Resources + "EduResTypesContainer").activeInHierarchy)
+                {
+                    StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
+                }
+                StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleMedia", "frames 2");
+                Transform view = UIManager.Instance.GetExistDlg<ResourcesListView>().transform;
+                string list = PathOf(view) + "/";
+                try
+                {
+                    // The media list's third kind, animations, once its first kind's (pictures') answer came: none.
+                    Until(() => Player.Player.Find(list + "DataPanel/EmptyIcon").activeSelf);
+                    Transform kind = view.GetComponentsInChildren<Transform>().Where(t => t.name == "SubCategoryItem(Clone)").ElementAt(2);
+                    StartedProgram.Input("click " + PathOf(kind.parent) + "/SubCategoryItem(Clone)[2]", "frames 2");
+                    string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
+                    Until(() => Player.Player.Find(item + "Bottom/Menu/InsertBtn")?.activeInHierarchy == true);
+                    StartedProgram.Input("click " + item + "Bottom/Menu/InsertBtn");
+                    Until(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > 0);
+                }
+                finally
+                {
+                    StartedProgram.Input("click " + list + "Title/BtnClose", "frames 2");
+                    File.Delete(saved);
+                    ChapterDataManager.Instance.LoadBySaveConfig();
+                }
+                string file = ResourcesCenterDataMgr.Instance.LoadFile("Animation", id);
+                Assert.Equal("<html><body>plum</body></html>", File.ReadAllText(file));
+                ItemCefWeb page = Assert.IsType<ItemCefWeb>(Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems));
+                Assert.Equal(file, ((ItemDataCefWeb)page.Data).urlPath);
+
+                ItemCefWeb opened = Assert.IsType<ItemCefWeb>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+                Assert.Equal(file, ((ItemDataCefWeb)opened.Data).urlPath);
+                Assert.NotNull(opened.Root);
+            }
+        }
+
+        private static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+        }
+
+        /// <summary>
+        /// The deck saved in the editor's own format (.3dpx, whose items are read back by their plugins' factories: no menu
+        /// writes it, the editor's own save does), closed, and opened again from the file menu.
+        /// </summary>
+        private FileInstance SaveAndOpen()
+        {
+            string path = Path.Combine(_folder, "deck.3dpx");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            SaveFile.DoSave(deck, path);
+            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5",
+                "choose " + path, "click " + Main + "FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
+            Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.GetPage(0)?.ListItems.Count == 1);
+            return FileManager.Instance.CurrentFile;
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 1200 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+                StartedProgram.Input("frames 1");
+            }
+            Assert.True(done());
+        }
+    }
+}
