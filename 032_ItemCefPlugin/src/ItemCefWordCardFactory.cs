@@ -10,7 +10,7 @@ namespace ItemCefPlugin
     /// <summary>
     /// 创建WordCard控件的工厂
     /// </summary>
-    [Register(Singleton = true, As = typeof(IElementFactory), Key = "ItemDataWordCard")]
+    [Register(Singleton = true, As = typeof(IElementFactory), Key = "ItemCefWordCard")]
     public class ItemCefWordCardFactory : IElementFactory
     {
         /// <summary>

@@ -60,9 +60,9 @@ namespace Tests.ItemCefPlugin
         }
 
         [Fact]
-        public void WordCardElementIsBuiltByTheFactoryOfItsDataTag()
+        public void WordCardElementIsBuiltByTheFactoryOfItsElementsTag()
         {
-            IElementFactory factory = Factory("ItemDataWordCard");
+            IElementFactory factory = Factory("ItemCefWordCard");
             var scene = new GameObject("Scene");
             try
             {

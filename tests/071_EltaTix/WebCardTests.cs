@@ -49,7 +49,6 @@ namespace Tests.EltaTix
         public void AnAnimationOfTheChosenChapterIsInsertedAsAWebPageOfItsDownloadedFile()
         {
             string chapter = Guid.NewGuid().ToString("N");
-            string saved = Path.Combine(ResourcesCenterDataMgr.RoamingPath, "Chapters20", "ChosenChapter.json");
             using (var platform = new ResourceServerFixture())
             using (ResourceCentreTests.PointedAt(platform.Server.Url))
             {
@@ -66,16 +65,7 @@ namespace Tests.EltaTix
                     ["tech_info"] = new JObject { ["href"] = new JObject { ["format"] = "text/html", ["location"] = location, ["size"] = 30 } },
                     ["relations"] = new JArray(new JObject { ["source"] = chapter })
                 }.ToString());
-                Directory.CreateDirectory(Path.GetDirectoryName(saved));
-                File.WriteAllText(saved, new JObject
-                {
-                    ["SelectChapter"] = new JObject { ["identifier"] = chapter, ["title"] = "Fruit" },
-                    ["SelectGrade"] = new JObject
-                    {
-                        ["grade"] = new JObject(), ["subject"] = new JObject { ["pattern_path"] = "" }, ["publishing"] = new JObject(), ["teach"] = new JObject()
-                    }
-                }.ToString());
-                ChapterDataManager.Instance.LoadBySaveConfig();
+                Choose(chapter);
                 if (!Player.Player.Find(Resources + "EduResTypesContainer").activeInHierarchy)
                 {
                     StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
@@ -97,8 +87,7 @@ namespace Tests.EltaTix
                 finally
                 {
                     StartedProgram.Input("click " + list + "Title/BtnClose", "frames 2");
-                    File.Delete(saved);
-                    ChapterDataManager.Instance.LoadBySaveConfig();
+                    Choose(null);
                 }
                 string file = ResourcesCenterDataMgr.Instance.LoadFile("Animation", id);
                 Assert.Equal("<html><body>plum</body></html>", File.ReadAllText(file));
@@ -109,6 +98,71 @@ namespace Tests.EltaTix
                 Assert.Equal(file, ((ItemDataCefWeb)opened.Data).urlPath);
                 Assert.NotNull(opened.Root);
             }
+        }
+
+        [Fact]
+        public void TheGroupLiteracyToolIsInsertedAsAWordCard()
+        {
+            using (var platform = new ResourceServerFixture())
+            using (ResourceCentreTests.PointedAt(platform.Server.Url))
+            {
+                // The subject tools' list has the group literacy tool, which the list inserts as a word card.
+                Directory.CreateDirectory(Path.Combine(platform.Folder, "assets"));
+                File.WriteAllText(Path.Combine(platform.Folder, "assets", "GroupLiteracy.json"), new JObject
+                {
+                    ["identifier"] = "GroupLiteracy",
+                    ["title"] = "Group literacy",
+                    ["categories"] = new JObject { ["res_type"] = new JArray(new JObject { ["taxoncode"] = "SubjectTool" }) }
+                }.ToString());
+                if (!Player.Player.Find(Resources + "EduResTypesContainer").activeInHierarchy)
+                {
+                    StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
+                }
+                Choose(Guid.NewGuid().ToString("N"));
+                StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleSubjectTool", "frames 2");
+                string list = PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
+                try
+                {
+                    string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
+                    Until(() => Player.Player.Find(item + "Bottom/Menu/InsertBtn")?.activeInHierarchy == true);
+                    StartedProgram.Input("click " + item + "Bottom/Menu/InsertBtn", "frames 2");
+                }
+                finally
+                {
+                    StartedProgram.Input("click " + list + "Title/BtnClose", "frames 2");
+                    Choose(null);
+                }
+            }
+            string cards = Path.Combine(ResourcesCenterDataMgr.ResourcesCenterDirectoryPath, "WordCard");
+            ItemCefWordCard card = Assert.IsType<ItemCefWordCard>(Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems));
+            Assert.Equal(cards, ((ItemDataWordCard)card.Data).urlPath);
+            Assert.EndsWith("nodejs/app/player/index.html?sys=pptshell&transparent=true&loadconfig=true&hide_toolbar=truer&_lang_=zh_CN", ((ItemDataWordCard)card.Data).toolPath);
+            Assert.True(Directory.Exists(cards));
+
+            ItemCefWordCard opened = Assert.IsType<ItemCefWordCard>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+            Assert.Equal(cards, ((ItemDataWordCard)opened.Data).urlPath);
+            Assert.Equal(((ItemDataWordCard)card.Data).toolPath, ((ItemDataWordCard)opened.Data).toolPath);
+            Assert.NotNull(opened.Root);
+        }
+
+        /// <summary>The chapter the course selector saved (as ChapterDataManager.SaveToConfig leaves it), or none, loaded.</summary>
+        private static void Choose(string chapter)
+        {
+            string saved = Path.Combine(ResourcesCenterDataMgr.RoamingPath, "Chapters20", "ChosenChapter.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            File.Delete(saved);
+            if (chapter != null)
+            {
+                File.WriteAllText(saved, new JObject
+                {
+                    ["SelectChapter"] = new JObject { ["identifier"] = chapter, ["title"] = "Fruit" },
+                    ["SelectGrade"] = new JObject
+                    {
+                        ["grade"] = new JObject(), ["subject"] = new JObject { ["pattern_path"] = "" }, ["publishing"] = new JObject(), ["teach"] = new JObject()
+                    }
+                }.ToString());
+            }
+            ChapterDataManager.Instance.LoadBySaveConfig();
         }
 
         private static string PathOf(Transform transform)
