@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EltaTix;
@@ -7,6 +8,8 @@ using EvvoTix;
 using GalroRo;
 using Newtonsoft.Json.Linq;
 using PriviZo.ChapterSelection;
+using PriviZo.Clipboard;
+using PriviZo.ExtendFileData;
 using PriviZo.PPTFile;
 using Tests.FrameworkShell;
 using Tests.Resources;
@@ -142,6 +145,36 @@ namespace Tests.EltaTix
             ItemCefWordCard opened = Assert.IsType<ItemCefWordCard>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
             Assert.Equal(cards, ((ItemDataWordCard)opened.Data).urlPath);
             Assert.Equal(((ItemDataWordCard)card.Data).toolPath, ((ItemDataWordCard)opened.Data).toolPath);
+            Assert.NotNull(opened.Root);
+        }
+
+        [Fact]
+        public void AFileOnTheClipboardIsPastedAsAnExternalFile()
+        {
+            // The start's drag-file step, which the program runs on Windows only (the platform here is Linux): the
+            // external file module's bundle (the native drag and drop it also registers has no stand-in).
+            ExtendFileDataModule.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/DragFile/dragfile.ab"));
+            string notes = Path.Combine(_folder, "notes.txt");
+            File.WriteAllText(notes, "damson");
+            // The file copied to the system clipboard, as Windows' clipboard listener hands it to the clipboard manager.
+            var copied = new ClipboardFileData();
+            copied.Content.Add(notes);
+            ClipboardManager.Instance.Add(new List<object> { copied });
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/StartToggle", "frames 2",
+                "click " + Main + "EditPanelMask/EditPanel/StartMenuBar/LeftContainer/EditCommonPanel/Panel/BtnPaste");
+            Until(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > 0);
+
+            ItemExtendFile file = Assert.IsType<ItemExtendFile>(Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems));
+            var data = (ItemDataExtendFile)file.Data;
+            Assert.Equal("notes.txt", data.fileName);
+            Assert.NotEqual(notes, data.AbsolutePath);
+            Assert.Equal("damson", File.ReadAllText(data.AbsolutePath));
+            Assert.NotEmpty(data.ResFile);
+
+            ItemExtendFile opened = Assert.IsType<ItemExtendFile>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+            Assert.Equal("notes.txt", ((ItemDataExtendFile)opened.Data).fileName);
+            Assert.Equal(data.ResFile, opened.Data.ResFile);
+            Assert.Equal("damson", File.ReadAllText(opened.Data.AbsolutePath));
             Assert.NotNull(opened.Root);
         }
 
