@@ -22,11 +22,12 @@ namespace Tests.Resources
         public string Folder { get; }
 
         /// <summary>
-        /// A resource in the repository with one file for this player (pc, LOD0) and, when given, a png preview; its id.
+        /// A resource in the repository with one file for this player (pc, LOD0) and, when given, a png preview; its id
+        /// (a new one unless given).
         /// </summary>
-        public string Publish(string title, string fileName, byte[] file, byte[] preview = null)
+        public string Publish(string title, string fileName, byte[] file, byte[] preview = null, string id = null)
         {
-            string id = Guid.NewGuid().ToString();
+            id = id ?? Guid.NewGuid().ToString();
             string folder = "assets/" + id;
             Write(folder + "/pc/" + fileName, file);
             JObject body = new JObject
