@@ -11,7 +11,8 @@ namespace PriviZo.DataProvider.DataConvert
 {
     /// <summary>
     /// Members marked [Regardless] are not saved. Unity's value types (vectors, colours, rects...)
-    /// are saved by their fields, as Unity saves them, not by their computed properties.
+    /// are saved by their fields, as Unity saves them, not by their computed properties. Properties
+    /// are read back through their setter, public or not.
     /// </summary>
     internal class DataContractResolver : DefaultContractResolver
     {
@@ -36,6 +37,11 @@ namespace PriviZo.DataProvider.DataConvert
             else if (member.DeclaringType.IsValueType && member.DeclaringType.Namespace == "UnityEngine")
             {
                 property.Readable = true;
+                property.Writable = true;
+            }
+            else if (member is PropertyInfo setter && setter.GetSetMethod(true) != null)
+            {
+                // A property with a private setter (a presenter's talk line) is read back too.
                 property.Writable = true;
             }
             return property;

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using EltaTix;
 using ForegroundComponent;
 using GalroRo;
 using GarreLor;
+using PriviZo.NetMonitor;
 using PriviZo.PPTFile;
 using PriviZo.PPTPage;
 using Tests.FrameworkShell;
@@ -14,7 +17,8 @@ using Xunit;
 namespace Tests.EltaTix
 {
     /// <summary>
-    /// Elements whose art the resource platform serves (here the local resource server, the art a blank placeholder).
+    /// Elements whose art is shipped or served as a blank placeholder: a foreground (its bundle from the local resource
+    /// server), the AI presenter (its character from ThirdPlugins/AIAssistant); each saved with a new deck and read back.
     /// </summary>
     [Collection("Program")]
     public class ElementTestsF
@@ -37,6 +41,26 @@ namespace Tests.EltaTix
             Assert.True(done());
         }
 
+        /// <summary>The current deck saved as a .pptx at path by the title bar's save button, closed and opened again from the file menu.</summary>
+        private static FileInstance SavedClosedAndOpened(string path)
+        {
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            StartedProgram.Input("choose " + path, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
+            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5");
+            StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
+            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
+            return PPTFileRecord.Instance.GetFile(path);
+        }
+
+        /// <summary>A new deck for the tests after this one, the opened one closed.</summary>
+        private static void Close(FileInstance opened)
+        {
+            StartedProgram.Input("click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
+                "click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(opened) + "]/Container/BtnCloseFile", "frames 5");
+            Assert.NotNull(FileManager.Instance.CurrentFile);
+        }
+
         [Fact]
         public void TheShippedForegroundIsDownloadedAppliedToAPageFromItsDialogAndSavedWithTheDeck()
         {
@@ -50,8 +74,17 @@ namespace Tests.EltaTix
                 string ndr = ResFactory.Instance.GetNDRHost(), cs = ResFactory.Instance.GetCSHost();
                 ResFactory.Instance.SetNDRHost(platform.Server.Url);
                 ResFactory.Instance.SetCsHost(platform.Server.Url);
+                // No online search (the network monitor finds no server): the dialog lists the local foregrounds at once.
+                string closed;
+                using (var gone = new ResourceServerFixture())
+                {
+                    closed = gone.Server.Url;
+                }
+                PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
+                monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { closed + "/up.txt" }, 0.2f));
                 try
                 {
+                    ResourceServerFixture.RunFramesUntil(() => !monitor.HasNetwork);
                     Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
                     StartedProgram.Input("frames 60", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
                         "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2", "click " + Start + "BtnForeground", "frames 2",
@@ -63,6 +96,7 @@ namespace Tests.EltaTix
                 {
                     ResFactory.Instance.SetNDRHost(ndr);
                     ResFactory.Instance.SetCsHost(cs);
+                    monitor.CreateChecker(new UnityNetCheckerFactory());
                 }
             }
             ForegroundDecoration foreground = ForegroundControl.GetForegroundDecorationFromPage(Page);
@@ -73,18 +107,53 @@ namespace Tests.EltaTix
             StartedProgram.Input("click " + Dlg + "BGTop/BtnClose", "frames 2");
 
             // Saved, closed and opened again: the page's data names its foreground again.
-            FileInstance deck = FileManager.Instance.CurrentFile;
-            StartedProgram.Input("choose " + path, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
-            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
-            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5");
-            StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
-            FileInstance opened = PPTFileRecord.Instance.GetFile(path);
+            FileInstance opened = SavedClosedAndOpened(path);
             Assert.Equal("blank", ForegroundControl.GetForegroundDecorationFromPage(opened.GetPage(0)).Data.id);
-            // A new deck for the tests after this one, the opened one closed.
-            StartedProgram.Input("click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
-                "click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(opened) + "]/Container/BtnCloseFile", "frames 5");
-            Assert.NotNull(FileManager.Instance.CurrentFile);
+            Close(opened);
+        }
+
+        [Fact]
+        public void APresenterIsChosenInsertedGivenALineInItsDialogAndSavedWithTheDeck()
+        {
+            const string Choose = "Canvas/DlgAIAssistantChoose(Clone)/Container/Top/";
+            const string Edit = "Canvas/DlgAIAssistantEdit(Clone)/Container/Top/";
+            string path = Path.Combine(Path.GetTempPath(), "presenter-" + Guid.NewGuid().ToString("N") + ".pptx");
+            using (var platform = new ResourceServerFixture())
+            {
+                // The network up (the choice asks for it): the monitor finds the server's file.
+                Directory.CreateDirectory(Path.Combine(platform.Folder, "files"));
+                File.WriteAllText(Path.Combine(platform.Folder, "files", "up.txt"), "up");
+                PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
+                monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { platform.Server.Url + "/v0.1/static/up.txt" }, 0.2f));
+                try
+                {
+                    ResourceServerFixture.RunFramesUntil(() => monitor.HasNetwork);
+                    Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+                    StartedProgram.Input("frames 60", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
+                        "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2",
+                        "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 5",
+                        "click " + Choose + "Scroll View/Viewport/Content/ItemPrefab(Clone)", "frames 2", "click " + Choose + "Bottom/NextButton", "frames 20");
+
+                    // The shipped character (ThirdPlugins/AIAssistant: its table and blank bundle) built under the item.
+                    var ai = Assert.IsType<AIAssistantComponent.ItemAIAssistant>(Assert.Single(Page.ListItems));
+                    Assert.Equal("刘博士", ai.itemAIAAssistantData.characterData.Name);
+                    Assert.Same(ai.Root.transform, ai.character.CharacterObj.transform.parent);
+                    StartedProgram.Input("type \"" + Edit + "Middle/Edit/Talk/Scroll View/Viewport/Content/1/InputField\" Welcome to the deck", "key Return", "frames 5",
+                        "click " + Edit + "Bottom/FinishButton", "frames 10");
+                    Assert.Equal("Welcome to the deck", Assert.Single(ai.itemAIAAssistantData.talkList).Content);
+                    Assert.Null(Player.Player.Find("Canvas/DlgAIAssistantEdit(Clone)"));
+
+                    FileInstance opened = SavedClosedAndOpened(path);
+                    var read = Assert.IsType<AIAssistantComponent.ItemAIAssistant>(Assert.Single(opened.GetPage(0).ListItems));
+                    Assert.Equal("刘博士", read.itemAIAAssistantData.characterData.Name);
+                    Assert.Equal("Welcome to the deck", Assert.Single(read.itemAIAAssistantData.talkList).Content);
+                    Close(opened);
+                }
+                finally
+                {
+                    monitor.CreateChecker(new UnityNetCheckerFactory());
+                }
+            }
         }
     }
 }
