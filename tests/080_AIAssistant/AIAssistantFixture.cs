@@ -117,6 +117,11 @@ namespace Tests.AIAssistant
         public void Dispose()
         {
             AIAssistantManager.Instance.Release();
+            // The paths (taken once, from this fixture's data folder) and the character table read from there forgotten, so a
+            // later start in this process (the editor's) reads its own, as a new process would.
+            typeof(StrConfig).TypeInitializer.Invoke(null, null);
+            typeof(CharacterModuleManager).GetField("_localCharacterDataSets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(CharacterModuleManager.Instance, null);
             Res.Dispose();
         }
     }
