@@ -29,10 +29,11 @@ namespace ND3DPPTCommon
         }
 
         /// <summary>
-        /// The bundle, kept loaded; null (logged) when the file is missing or no bundle.
+        /// The bundle, kept loaded (counted by its file, whatever the path's spelling); null (logged) when the file is missing or no bundle.
         /// </summary>
         public AssetBundle LoadAB(string abPath, string manifestPath = null)
         {
+            abPath = System.IO.Path.GetFullPath(abPath);
             AssetBundle bundle;
             if (_bundles.TryGetValue(abPath, out bundle))
             {
@@ -53,6 +54,7 @@ namespace ND3DPPTCommon
         /// </summary>
         public void UnLoadAssets(string abPath, bool unloadAllLoadedObjects)
         {
+            abPath = System.IO.Path.GetFullPath(abPath);
             int count;
             if (!_counts.TryGetValue(abPath, out count))
             {
@@ -94,7 +96,7 @@ namespace ND3DPPTCommon
         public void LoadAssetListAndAutoUnload<T>(string abPath, List<string> assetNames, ref List<T> values, bool unloadAllLoadedObjects = false, string manifestPath = null) where T : Object
         {
             AssetBundle kept;
-            AssetBundle bundle = _bundles.TryGetValue(abPath, out kept) ? kept : AssetBundle.LoadFromFile(abPath);
+            AssetBundle bundle = _bundles.TryGetValue(System.IO.Path.GetFullPath(abPath), out kept) ? kept : AssetBundle.LoadFromFile(abPath);
             if (bundle == null)
             {
                 return;

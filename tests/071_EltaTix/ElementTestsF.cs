@@ -106,9 +106,10 @@ namespace Tests.EltaTix
             Assert.Null(Player.Player.Find("Canvas/DlgLoadingForeground(Clone)"));
             StartedProgram.Input("click " + Dlg + "BGTop/BtnClose", "frames 2");
 
-            // Saved, closed and opened again: the page's data names its foreground again.
+            // Saved, closed and opened again: the page's data names its foreground again, and it shows.
             FileInstance opened = SavedClosedAndOpened(path);
             Assert.Equal("blank", ForegroundControl.GetForegroundDecorationFromPage(opened.GetPage(0)).Data.id);
+            Assert.True(ForegroundControl.GetForegroundDecorationFromPage(opened.GetPage(0)).Root.activeSelf);
             Close(opened);
         }
 
