@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using EltaTix;
 using GalroRo;
 using SylaTec;
@@ -45,6 +46,12 @@ namespace Tests.EltaTix
             StartedProgram.Input("frames 60", "key F5", "frames 20", "click " + Sidebar + "ToggleBrush", "frames 5");
             Assert.True(global::CYBEVIO.VREditor.Paint.VLSurfacePaintMgr.Instance.IsPainting);
             Assert.NotNull(Player.Player.Find("Canvas/DlgBrushSetting(Clone)"));
+            // A stroke drawn with the pen is a line on the page's board.
+            int page = FileManager.Instance.CurrentFile.CurrentPageIndex;
+            StartedProgram.Input("drag 600 400 900 500", "frames 2");
+            var board = UnityEngine.Object.FindObjectOfType<global::VLPaint3D.VectorLine2D.SurfaceDrawLine>();
+            Assert.True(board.GetLineData().lines.Single().points.Count > 2);
+            Assert.Equal(page, FileManager.Instance.CurrentFile.CurrentPageIndex);
 
             StartedProgram.Input("click " + Sidebar + "ToggleLaser", "frames 5");
             Assert.NotNull(Player.Player.Find("Canvas/DlgLaserSetting(Clone)"));
