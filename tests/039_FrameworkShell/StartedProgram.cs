@@ -71,6 +71,9 @@ namespace Tests.FrameworkShell
             // test made listens to the file adapter of that test's container.
             typeof(GalroRo.FileManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Player.Player.Start();
+            // The periodic backup (every 20 minutes of the run by default) is left to the backup tests, which turn it on
+            // as the backup settings do: a round that starts in another test backs up and closes under that test's steps.
+            global::Autofac.DependencyInjection.Container.Resolve<global::EltaTix.BackupSystem>().AutoBackupConfig.isSysEnable = false;
         }
 
         public static void Input(params string[] lines)

@@ -69,8 +69,9 @@ namespace Tests.EltaTix
         {
             AutoBackupConfig config = DI.Container.Resolve<BackupSystem>().AutoBackupConfig;
             int interval = config.autoBackupTimeInterval;
-            // The interval the backup settings dialog sets (in seconds).
+            // The backup turned on with the interval the backup settings dialog sets (in seconds).
             config.autoBackupTimeInterval = 1;
+            config.isSysEnable = true;
             try
             {
                 FileInstance deck = ChangedDeck();
@@ -86,6 +87,7 @@ namespace Tests.EltaTix
             finally
             {
                 config.autoBackupTimeInterval = interval;
+                config.isSysEnable = false;
             }
         }
 
@@ -99,6 +101,7 @@ namespace Tests.EltaTix
             StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnSaveOther", "frames 3");
             Until(() => File.Exists(path) && !FileManager.Instance.GetFileIsDirty(deck));
             config.autoBackupTimeInterval = 1;
+            config.isSysEnable = true;
             try
             {
                 // Changed again (a third page) and backed up; then the saved file is gone.
@@ -108,6 +111,7 @@ namespace Tests.EltaTix
             finally
             {
                 config.autoBackupTimeInterval = interval;
+                config.isSysEnable = false;
             }
             Close(deck);
             File.Delete(path);
