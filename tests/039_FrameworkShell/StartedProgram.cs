@@ -70,6 +70,16 @@ namespace Tests.FrameworkShell
             // The program makes its file manager after its own container (as a new process does); the one an earlier
             // test made listens to the file adapter of that test's container.
             typeof(GalroRo.FileManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // So are the painter and its surface painting: the ones an earlier test made stay on that test's canvas, its
+            // boards and the state manager's events, and are started already (the program's start would not hook its input).
+            System.Reflection.FieldInfo painter = typeof(global::SylaTec.PainterManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            if (painter.GetValue(null) != null)
+            {
+                global::SylaTec.PPTStateManager.Instance.OnBeforeStateTransition -= (EventHandler<global::SylaTec.StateBeforeTransitionEventArgs>)Delegate.CreateDelegate(
+                    typeof(EventHandler<global::SylaTec.StateBeforeTransitionEventArgs>), painter.GetValue(null), "Instance_OnBeforeStateTransition");
+                painter.SetValue(null, null);
+            }
+            typeof(global::VLPaint.PelmeNo.IVLSingleton<global::CYBEVIO.VREditor.Paint.VLSurfacePaintMgr>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Player.Player.Start();
             // The periodic backup (every 20 minutes of the run by default) is left to the backup tests, which turn it on
             // as the backup settings do: a round that starts in another test backs up and closes under that test's steps.
