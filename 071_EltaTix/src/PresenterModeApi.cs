@@ -51,6 +51,16 @@ namespace EltaTix
         private static extern bool SetDllDirectory(string dir);
 
         /// <summary>
+        /// A string as the window reads it: UTF-16 (Encoding.Unicode) up to a 0 character, which GetBytes does not add.
+        /// </summary>
+        private static byte[] ToUnicodeZ(string text)
+        {
+            byte[] bytes = Encoding.Unicode.GetBytes(text);
+            Array.Resize(ref bytes, bytes.Length + 2);
+            return bytes;
+        }
+
+        /// <summary>
         /// dllName is not used; the lookup always goes to the one library held in dllPtr. Returns
         /// null when nothing is loaded or the export is missing, and every caller treats null as
         /// "skip the call".
@@ -218,10 +228,9 @@ namespace EltaTix
             PresenterModeApi.SetFrameWorkDirCallbackDelegate setFrameWorkDirCallbackDelegate = (PresenterModeApi.SetFrameWorkDirCallbackDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetFrameWorkDir", typeof(PresenterModeApi.SetFrameWorkDirCallbackDelegate));
             if (setFrameWorkDirCallbackDelegate != null)
             {
-                // Strings are passed as UTF-16 bytes (Encoding.Unicode). GetBytes adds no
-                // terminating zero, so the buffer for "ab" is 4 bytes with no trailing null. A
-                // null string throws ArgumentNullException here.
-                byte[] bytes = Encoding.Unicode.GetBytes(strFrameWorkDir);
+                // Strings are passed as UTF-16 bytes ending in a 0 character. A null string throws
+                // ArgumentNullException here.
+                byte[] bytes = ToUnicodeZ(strFrameWorkDir);
                 setFrameWorkDirCallbackDelegate(bytes);
             }
         }
@@ -231,7 +240,7 @@ namespace EltaTix
             PresenterModeApi.SetPPTPresenterDirCallbackDelegate setPPTPresenterDirCallbackDelegate = (PresenterModeApi.SetPPTPresenterDirCallbackDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetPPTPresenterDir", typeof(PresenterModeApi.SetPPTPresenterDirCallbackDelegate));
             if (setPPTPresenterDirCallbackDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strPPTPresenterDir);
+                byte[] bytes = ToUnicodeZ(strPPTPresenterDir);
                 setPPTPresenterDirCallbackDelegate(bytes);
             }
         }
@@ -245,8 +254,8 @@ namespace EltaTix
             PresenterModeApi.SetPresenterThumbnailDelegate setPresenterThumbnailDelegate = (PresenterModeApi.SetPresenterThumbnailDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetPresenterThumbnail", typeof(PresenterModeApi.SetPresenterThumbnailDelegate));
             if (setPresenterThumbnailDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strBigThumbnail);
-                byte[] bytes2 = Encoding.Unicode.GetBytes(strSmallThumbnail);
+                byte[] bytes = ToUnicodeZ(strBigThumbnail);
+                byte[] bytes2 = ToUnicodeZ(strSmallThumbnail);
                 return setPresenterThumbnailDelegate(hPresenterWnd, nCurrBigThumbnailSlideIndex, nCurrSlideAnimationIndex, nCurrSlideAnimationCount, bytes, bytes2, bBigIsBlack);
             }
             return false;
@@ -261,7 +270,7 @@ namespace EltaTix
             PresenterModeApi.SetPresenterSubThumbnailDelegate setPresenterSubThumbnailDelegate = (PresenterModeApi.SetPresenterSubThumbnailDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetPresenterSubThumbnail", typeof(PresenterModeApi.SetPresenterSubThumbnailDelegate));
             if (setPresenterSubThumbnailDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strThumbnail);
+                byte[] bytes = ToUnicodeZ(strThumbnail);
                 return setPresenterSubThumbnailDelegate(hPresenterWnd, nSlideIndex, bytes, bSlideHide, bForceRefresh);
             }
             return false;
@@ -285,7 +294,7 @@ namespace EltaTix
             PresenterModeApi.SetRemarksDelegate setRemarksDelegate = (PresenterModeApi.SetRemarksDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetRemarks", typeof(PresenterModeApi.SetRemarksDelegate));
             if (setRemarksDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strRemarks);
+                byte[] bytes = ToUnicodeZ(strRemarks);
                 setRemarksDelegate(hPresenterWnd, bytes, bBold, bItalic, bUnderline);
             }
         }
@@ -295,7 +304,7 @@ namespace EltaTix
             PresenterModeApi.SetLogDirDelegate setLogDirDelegate = (PresenterModeApi.SetLogDirDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetLogDir", typeof(PresenterModeApi.SetLogDirDelegate));
             if (setLogDirDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strLogDir);
+                byte[] bytes = ToUnicodeZ(strLogDir);
                 setLogDirDelegate(bytes);
             }
         }
@@ -305,7 +314,7 @@ namespace EltaTix
             PresenterModeApi.SetUILanguageDelegate setUILanguageDelegate = (PresenterModeApi.SetUILanguageDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetUILanguage", typeof(PresenterModeApi.SetUILanguageDelegate));
             if (setUILanguageDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strUILanguage);
+                byte[] bytes = ToUnicodeZ(strUILanguage);
                 setUILanguageDelegate(bytes);
             }
         }
@@ -315,7 +324,7 @@ namespace EltaTix
             PresenterModeApi.SetWndTitleDelegate setWndTitleDelegate = (PresenterModeApi.SetWndTitleDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetWndTitle", typeof(PresenterModeApi.SetWndTitleDelegate));
             if (setWndTitleDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strWndTitle);
+                byte[] bytes = ToUnicodeZ(strWndTitle);
                 setWndTitleDelegate(hPresenterWnd, bytes);
             }
         }
@@ -361,7 +370,7 @@ namespace EltaTix
             PresenterModeApi.SetNextSlideTitleDelegate setNextSlideTitleDelegate = (PresenterModeApi.SetNextSlideTitleDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetNextSlideTitle", typeof(PresenterModeApi.SetNextSlideTitleDelegate));
             if (setNextSlideTitleDelegate != null)
             {
-                byte[] bytes = Encoding.Unicode.GetBytes(strNextSlideTitle);
+                byte[] bytes = ToUnicodeZ(strNextSlideTitle);
                 setNextSlideTitleDelegate(hPresenterWnd, bytes);
             }
         }

@@ -6,8 +6,7 @@
    their style, the titles and the buttons' states; closing it ends it. Nothing is drawn. The user is the Player's
    input: a `presenter <button>` line presses the window's previous, next or close button (UserPressesPresenter), and
    the window sends its message for it, as JSON, to the callback it was made with; what the window shows is read back
-   by UserSeesPresenter. Strings come as UTF-16 without an ending 0 of their own (as the C# side packs them) and are
-   read as far as the first 0, as the real window reads them. Only the entry points the scripts call, and the user's. */
+   by UserSeesPresenter. Strings come as UTF-16 ending in a 0 and are read as far as that 0. Only the entry points the scripts call, and the user's. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <stdio.h>
