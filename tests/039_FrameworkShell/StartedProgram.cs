@@ -95,6 +95,23 @@ namespace Tests.FrameworkShell
             }
         }
 
+        /// <summary>Frames (one each 50 ms, a minute at most) until done; then asserts it.</summary>
+        public static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 1200 && !done(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+                Input("frames 1");
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>The object's path from its root, as the Player's lines name it.</summary>
+        public static string PathOf(Transform transform)
+        {
+            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+        }
+
         private static void Copy(string from, string to)
         {
             Directory.CreateDirectory(to);

@@ -71,7 +71,7 @@ namespace Tests.EltaTix
                     ResourceServerFixture.RunFramesUntil(() => shown.gameObject.activeSelf);
                     Assert.Equal("Fruit", shown.transform.Find("Image/bg/content").GetComponent<UnityEngine.UI.Text>().text);
                     StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleMedia", "frames 2");
-                    list = PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
+                    list = StartedProgram.PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
                     string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
                     ResourceServerFixture.RunFramesUntil(() => Player.Player.Find(item) != null);
                     Assert.Equal("pear" + chapter, Player.Player.Find(item + "Mask/NameBg/Name").GetComponent<UnityEngine.UI.Text>().text);
@@ -131,11 +131,6 @@ namespace Tests.EltaTix
                 ["identifier"] = id, ["target"] = new JObject { ["nd_code"] = code, ["title"] = title }, ["pattern_path"] = pattern,
                 ["have_chapter"] = true, ["level_items"] = new JArray(below)
             };
-        }
-
-        private static string PathOf(Transform transform)
-        {
-            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
         /// <summary>

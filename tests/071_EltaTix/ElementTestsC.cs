@@ -203,21 +203,11 @@ namespace Tests.EltaTix
             string path = Path.Combine(_folder, "deck.pptx");
             FileInstance deck = FileManager.Instance.CurrentFile;
             StartedProgram.Input("choose " + path, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
-            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
             StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5",
                 "choose " + path, "click " + Main + "FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-            Until(() => FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
+            StartedProgram.Until(() => FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
             return FileManager.Instance.CurrentFile;
-        }
-
-        private static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 1200 && !done(); i++)
-            {
-                System.Threading.Thread.Sleep(50);
-                StartedProgram.Input("frames 1");
-            }
-            Assert.True(done());
         }
     }
 }

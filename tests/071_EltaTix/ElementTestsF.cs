@@ -31,25 +31,15 @@ namespace Tests.EltaTix
             get { return FileManager.Instance.CurrentFile.CurrentPage; }
         }
 
-        private static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 1200 && !done(); i++)
-            {
-                System.Threading.Thread.Sleep(50);
-                StartedProgram.Input("frames 1");
-            }
-            Assert.True(done());
-        }
-
         /// <summary>The current deck saved as a .pptx at path by the title bar's save button, closed and opened again from the file menu.</summary>
         private static FileInstance SavedClosedAndOpened(string path)
         {
             FileInstance deck = FileManager.Instance.CurrentFile;
             StartedProgram.Input("choose " + path, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
-            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
             StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5");
             StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
+            StartedProgram.Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
             return PPTFileRecord.Instance.GetFile(path);
         }
 
@@ -85,12 +75,12 @@ namespace Tests.EltaTix
                 try
                 {
                     ResourceServerFixture.RunFramesUntil(() => !monitor.HasNetwork);
-                    Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+                    StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
                     StartedProgram.Input("frames 60", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
                         "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2", "click " + Start + "BtnForeground", "frames 2",
                         "click Canvas/DlgMoreForeground(Clone)/Items/BtnSetForeground", "frames 5",
                         "click " + Dlg + "MainPanel/Scroll View/Viewport/Content/UIForegroundItem(Clone)/BtnApply");
-                    Until(() => ForegroundControl.GetForegroundDecorationFromPage(Page) != null);
+                    StartedProgram.Until(() => ForegroundControl.GetForegroundDecorationFromPage(Page) != null);
                 }
                 finally
                 {
@@ -129,7 +119,7 @@ namespace Tests.EltaTix
                 try
                 {
                     ResourceServerFixture.RunFramesUntil(() => monitor.HasNetwork);
-                    Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+                    StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
                     StartedProgram.Input("frames 60", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
                         "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2",
                         "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 5",

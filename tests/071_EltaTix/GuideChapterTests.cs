@@ -37,7 +37,7 @@ namespace Tests.EltaTix
                 Assert.Equal(Player.Player.Find(Resources).GetComponent<ResourcesRightMenuView>().GetResourceCategoryName(ResourceCategory.MultiMedia),
                     guide.transform.Find("Title/Title").GetComponent<UnityEngine.UI.Text>().text);
 
-                StartedProgram.Input("click " + PathOf(guide.transform) + "/DataPanel/goselect", "frames 2");
+                StartedProgram.Input("click " + StartedProgram.PathOf(guide.transform) + "/DataPanel/goselect", "frames 2");
 
                 Assert.Null(UIManager.Instance.GetExistDlg<ResourcesGuideChapter>());
                 Assert.True(UIManager.Instance.GetExistDlg<UICourseSelectView>().gameObject.activeSelf);
@@ -51,11 +51,6 @@ namespace Tests.EltaTix
                 }
                 ChapterDataManager.Instance.LoadBySaveConfig();
             }
-        }
-
-        private static string PathOf(Transform transform)
-        {
-            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Tests.EltaTix
                     StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
                 }
                 StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleMedia", "frames 2");
-                string list = PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
+                string list = StartedProgram.PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
                 try
                 {
                     string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
@@ -177,7 +177,7 @@ namespace Tests.EltaTix
                 StartedProgram.Input("click " + Resources + "PanelControl/BtnExpand");
             }
             StartedProgram.Input("click " + Resources + "EduResTypesContainer/SearchContainer/BtnSearch", "frames 2");
-            string search = PathOf(UIManager.Instance.GetExistDlg<SearchListView>().transform) + "/";
+            string search = StartedProgram.PathOf(UIManager.Instance.GetExistDlg<SearchListView>().transform) + "/";
             StartedProgram.Input("click " + search + "T2/CategoryPanel/Viewport/Content/SubCategoryItem(Clone)[4]", "frames 2",
                 "type " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchArea/InputField " + words,
                 "click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchBtn");
@@ -189,11 +189,6 @@ namespace Tests.EltaTix
         private static void CloseSearch(string search)
         {
             StartedProgram.Input("click " + search + "T1/SearchPanel/SearchWidget(Clone)/SearchArea/InputField/ClearBtn", "click " + search + "T1/BackBtn", "frames 2");
-        }
-
-        private static string PathOf(Transform transform)
-        {
-            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
         }
 
         /// <summary>

@@ -21,16 +21,6 @@ namespace Tests.EltaTix
     {
         private const string Titlebar = "Canvas/DlgMain(Clone)/Titlebar/";
 
-        private static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 1200 && !done(); i++)
-            {
-                System.Threading.Thread.Sleep(50);
-                StartedProgram.Input("frames 1");
-            }
-            Assert.True(done());
-        }
-
         [Fact]
         public void ADeckWithAPictureSavedClosedAndOpenedAgainHasItsPictureBack()
         {
@@ -41,7 +31,7 @@ namespace Tests.EltaTix
             {
                 bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
             }
-            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+            StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
             StartedProgram.Input("frames 120", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
                 "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2", "choose " + png,
                 "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/InsertImage/BtnInsertImage", "frames 10");
@@ -65,12 +55,12 @@ namespace Tests.EltaTix
 
             string path = Path.Combine(folder, "deck.pptx");
             StartedProgram.Input("choose " + path, "click " + Titlebar + "BtnMenuPanel/BtnSavePanel/BtnSave");
-            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
             StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5");
             Assert.Equal(-1, FileManager.Instance.GetFileIndex(deck));
 
             StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
+            StartedProgram.Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path));
             FileInstance opened = PPTFileRecord.Instance.GetFile(path);
             var items = opened.GetPage(0).ListItems;
             Assert.Equal(3, items.Count);

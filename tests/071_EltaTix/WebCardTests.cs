@@ -75,17 +75,17 @@ namespace Tests.EltaTix
                 }
                 StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleMedia", "frames 2");
                 Transform view = UIManager.Instance.GetExistDlg<ResourcesListView>().transform;
-                string list = PathOf(view) + "/";
+                string list = StartedProgram.PathOf(view) + "/";
                 try
                 {
                     // The media list's third kind, animations, once its first kind's (pictures') answer came: none.
-                    Until(() => Player.Player.Find(list + "DataPanel/EmptyIcon").activeSelf);
+                    StartedProgram.Until(() => Player.Player.Find(list + "DataPanel/EmptyIcon").activeSelf);
                     Transform kind = view.GetComponentsInChildren<Transform>().Where(t => t.name == "SubCategoryItem(Clone)").ElementAt(2);
-                    StartedProgram.Input("click " + PathOf(kind.parent) + "/SubCategoryItem(Clone)[2]", "frames 2");
+                    StartedProgram.Input("click " + StartedProgram.PathOf(kind.parent) + "/SubCategoryItem(Clone)[2]", "frames 2");
                     string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
-                    Until(() => Player.Player.Find(item + "Bottom/Menu/InsertBtn")?.activeInHierarchy == true);
+                    StartedProgram.Until(() => Player.Player.Find(item + "Bottom/Menu/InsertBtn")?.activeInHierarchy == true);
                     StartedProgram.Input("click " + item + "Bottom/Menu/InsertBtn");
-                    Until(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > 0);
+                    StartedProgram.Until(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > 0);
                 }
                 finally
                 {
@@ -123,11 +123,11 @@ namespace Tests.EltaTix
                 }
                 Choose(Guid.NewGuid().ToString("N"));
                 StartedProgram.Input("click " + Resources + "EduResTypesContainer/EduResTypesMask/EduResTypesContent/ToggleSubjectTool", "frames 2");
-                string list = PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
+                string list = StartedProgram.PathOf(UIManager.Instance.GetExistDlg<ResourcesListView>().transform) + "/";
                 try
                 {
                     string item = list + "DataPanel/GridDataWidget(Clone)/Viewport/Content/CommonListItem(Clone)/";
-                    Until(() => Player.Player.Find(item + "Bottom/Menu/InsertBtn")?.activeInHierarchy == true);
+                    StartedProgram.Until(() => Player.Player.Find(item + "Bottom/Menu/InsertBtn")?.activeInHierarchy == true);
                     StartedProgram.Input("click " + item + "Bottom/Menu/InsertBtn", "frames 2");
                 }
                 finally
@@ -162,7 +162,7 @@ namespace Tests.EltaTix
             ClipboardManager.Instance.Add(new List<object> { copied });
             StartedProgram.Input("click " + Main + "ToggleMenuPanel/StartToggle", "frames 2",
                 "click " + Main + "EditPanelMask/EditPanel/StartMenuBar/LeftContainer/EditCommonPanel/Panel/BtnPaste");
-            Until(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > 0);
+            StartedProgram.Until(() => FileManager.Instance.CurrentFile.CurrentPage.ListItems.Count > 0);
 
             ItemExtendFile file = Assert.IsType<ItemExtendFile>(Assert.Single(FileManager.Instance.CurrentFile.CurrentPage.ListItems));
             var data = (ItemDataExtendFile)file.Data;
@@ -198,11 +198,6 @@ namespace Tests.EltaTix
             ChapterDataManager.Instance.LoadBySaveConfig();
         }
 
-        private static string PathOf(Transform transform)
-        {
-            return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
-        }
-
         /// <summary>
         /// The deck saved in the editor's own format (.3dpx, whose items are read back by their plugins' factories: no menu
         /// writes it, the editor's own save does), closed, and opened again from the file menu.
@@ -212,21 +207,11 @@ namespace Tests.EltaTix
             string path = Path.Combine(_folder, "deck.3dpx");
             FileInstance deck = FileManager.Instance.CurrentFile;
             SaveFile.DoSave(deck, path);
-            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
             StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 5",
                 "choose " + path, "click " + Main + "FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-            Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.GetPage(0)?.ListItems.Count == 1);
+            StartedProgram.Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.GetPage(0)?.ListItems.Count == 1);
             return FileManager.Instance.CurrentFile;
-        }
-
-        private static void Until(Func<bool> done)
-        {
-            for (int i = 0; i < 1200 && !done(); i++)
-            {
-                System.Threading.Thread.Sleep(50);
-                StartedProgram.Input("frames 1");
-            }
-            Assert.True(done());
         }
     }
 }
