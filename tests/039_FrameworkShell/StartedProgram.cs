@@ -106,6 +106,17 @@ namespace Tests.FrameworkShell
             Assert.True(done());
         }
 
+        /// <summary>Frames, five at a time, until done or the seconds are past; then asserts it.</summary>
+        public static void Until(Func<bool> done, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                Input("frames 5");
+            }
+            Assert.True(done());
+        }
+
         /// <summary>The object's path from its root, as the Player's lines name it.</summary>
         public static string PathOf(Transform transform)
         {

@@ -25,17 +25,7 @@ namespace Tests.EltaTix
         public BackupTests()
         {
             // The editor's deferred start (LibreOffice, which writes the backup) has run.
-            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
-        }
-
-        private static void Until(Func<bool> done, int seconds = 120)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
-            {
-                StartedProgram.Input("frames 5");
-            }
-            Assert.True(done());
+            StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable, 120);
         }
 
         /// <summary>A new deck from the file menu, changed by a page added from the page list's button.</summary>
@@ -75,7 +65,7 @@ namespace Tests.EltaTix
             try
             {
                 FileInstance deck = ChangedDeck();
-                Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0);
+                StartedProgram.Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0, 120);
 
                 BackupModel backup = SqliteManager.SelectBackups(deck.Data.Id)[0];
                 Assert.Equal(2, backup.pageCount);
@@ -99,14 +89,14 @@ namespace Tests.EltaTix
             string path = Path.Combine(Path.GetTempPath(), "backup-" + Guid.NewGuid().ToString("N") + ".pptx");
             FileInstance deck = ChangedDeck();
             StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + "BtnSaveOther", "frames 3");
-            Until(() => File.Exists(path) && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Until(() => File.Exists(path) && !FileManager.Instance.GetFileIsDirty(deck), 120);
             config.autoBackupTimeInterval = 1;
             config.isSysEnable = true;
             try
             {
                 // Changed again (a third page) and backed up; then the saved file is gone.
                 AddPage();
-                Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0);
+                StartedProgram.Until(() => SqliteManager.SelectBackups(deck.Data.Id).Count > 0, 120);
             }
             finally
             {
@@ -122,7 +112,7 @@ namespace Tests.EltaTix
             StartedProgram.Input("click Canvas/DlgRecentlyFile(Clone)/ShowPanel/BodyPanel/Scroll View/Viewport/Content/RecentlyFileItem(Clone)[" + item + "]");
             // Its backup is offered: the right button restores it (opens the backup's copy).
             StartedProgram.Input("click " + Alert + "BtnConfirmRight", "frames 3");
-            Until(() => FileManager.Instance.CurrentFile != deck && FileManager.Instance.CurrentFile.FilePath.Contains(PublicSettingManager.Instance.AutoBackupPath) && FileManager.Instance.CurrentFile.PageCount == 3);
+            StartedProgram.Until(() => FileManager.Instance.CurrentFile != deck && FileManager.Instance.CurrentFile.FilePath.Contains(PublicSettingManager.Instance.AutoBackupPath) && FileManager.Instance.CurrentFile.PageCount == 3, 120);
             Assert.Null(Player.Player.Find(Alert));
             Close(FileManager.Instance.CurrentFile);
         }

@@ -33,7 +33,7 @@ namespace Tests.EltaTix
             string chapter = Guid.NewGuid().ToString("N");
             string saved = Path.Combine(ResourcesCenterDataMgr.RoamingPath, "Chapters20", "ChosenChapter.json");
             using (var platform = new ResourceServerFixture())
-            using (PointedAt(platform.Server.Url.Substring("http://".Length)))
+            using (ResourceCentreTests.PointedAt(platform.Server.Url))
             {
                 Publish(platform.Folder, chapter);
                 // The resource panel's start asked for the stages' groups when no server was there: asked again.
@@ -131,51 +131,6 @@ namespace Tests.EltaTix
                 ["identifier"] = id, ["target"] = new JObject { ["nd_code"] = code, ["title"] = title }, ["pattern_path"] = pattern,
                 ["have_chapter"] = true, ["level_items"] = new JArray(below)
             };
-        }
-
-        /// <summary>
-        /// The resource centre's hosts pointed at the host, and the settings of its media list, teaching materials and
-        /// chapters as the shipped HelperNetUrl.ini has them, until disposed.
-        /// </summary>
-        private static IDisposable PointedAt(string host)
-        {
-            string[] hosts = { ContentManager.EspHost, ContentManager.GatewayHost, ContentManager.LifecycleHost, ContentManager.ContentHost, ContentManager.PptServiceHost };
-            ContentManager.EspHost = ContentManager.GatewayHost = ContentManager.LifecycleHost = ContentManager.ContentHost = ContentManager.PptServiceHost = host;
-            UrlManager.GetCsUrl(UrlManager.CsUriType.None);
-            var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var kept = new Dictionary<string, string>(settings);
-            foreach (string line in File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "RallaTorPlugin/Login/HelperNetUrl.ini")))
-            {
-                settings[line.Substring(0, line.IndexOf('|'))] = line.Substring(line.IndexOf('|') + 1);
-            }
-            return new Restore(() =>
-            {
-                ContentManager.EspHost = hosts[0];
-                ContentManager.GatewayHost = hosts[1];
-                ContentManager.LifecycleHost = hosts[2];
-                ContentManager.ContentHost = hosts[3];
-                ContentManager.PptServiceHost = hosts[4];
-                settings.Clear();
-                foreach (var setting in kept)
-                {
-                    settings[setting.Key] = setting.Value;
-                }
-            });
-        }
-
-        private sealed class Restore : IDisposable
-        {
-            private readonly Action undo;
-
-            public Restore(Action undo)
-            {
-                this.undo = undo;
-            }
-
-            public void Dispose()
-            {
-                undo();
-            }
         }
     }
 }

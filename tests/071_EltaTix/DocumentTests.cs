@@ -26,22 +26,12 @@ namespace Tests.EltaTix
         {
             Directory.CreateDirectory(Dir);
             // The editor's deferred start (the LibreOffice import and save among it) has run.
-            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
+            StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable, 120);
         }
 
         private static void FileMenu(string button)
         {
             StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click " + Menu + button, "frames 3");
-        }
-
-        private static void Until(Func<bool> done, int seconds = 120)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
-            {
-                StartedProgram.Input("frames 5");
-            }
-            Assert.True(done());
         }
 
         /// <summary>A new deck from the file menu: the editor's current file.</summary>
@@ -88,7 +78,7 @@ namespace Tests.EltaTix
         /// <summary>The deck imported from the .pptx at path, once the import has ended: the current file.</summary>
         private static FileInstance Opened(string path)
         {
-            Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path), 300);
+            StartedProgram.Until(() => PPTFileRecord.Instance.GetFile(path) != null && FileManager.Instance.CurrentFile == PPTFileRecord.Instance.GetFile(path) && !FileOpeningCache.Instance.Contains(path), 300);
             return PPTFileRecord.Instance.GetFile(path);
         }
 
@@ -101,7 +91,7 @@ namespace Tests.EltaTix
             StartedProgram.Input("choose " + path);
             FileMenu("BtnSaveOther");
             // The save completes with the deck named after the file.
-            Until(() => deck.FileName == "saved");
+            StartedProgram.Until(() => deck.FileName == "saved", 120);
             Assert.True(new FileInfo(path).Length > 0);
 
             CloseTab(deck);
@@ -157,7 +147,7 @@ namespace Tests.EltaTix
 
             CloseTab(deck);
             StartedProgram.Input("choose " + path, "click " + Alert + "BtnConfirmLeft");
-            Until(() => FileManager.Instance.GetFileIndex(deck) == -1);
+            StartedProgram.Until(() => FileManager.Instance.GetFileIndex(deck) == -1, 120);
             Assert.True(File.Exists(path));
         }
 
@@ -175,7 +165,7 @@ namespace Tests.EltaTix
             string path = Path.Combine(Dir, "gone.pptx");
             StartedProgram.Input("choose " + path);
             FileMenu("BtnSaveOther");
-            Until(() => deck.FileName == "gone");
+            StartedProgram.Until(() => deck.FileName == "gone", 120);
             File.Delete(path);
             int files = FileManager.Instance.FileCount;
             StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn");

@@ -34,8 +34,13 @@ namespace Tests.EltaTix
                 "click " + Main + "ToggleMenuPanel/InsertToggle", "frames 2");
         }
 
-        /// <summary>The test's deck closed by its tab's close button ("No" to saving it when asked).</summary>
         public void Dispose()
+        {
+            CloseCurrentDeck();
+        }
+
+        /// <summary>The current deck closed by its tab's close button ("No" to saving it when asked).</summary>
+        internal static void CloseCurrentDeck()
         {
             FileInstance file = FileManager.Instance.CurrentFile;
             StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 5");

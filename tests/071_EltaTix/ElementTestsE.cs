@@ -30,12 +30,7 @@ namespace Tests.EltaTix
         /// <summary>The test's deck closed by its tab's close button, "No" to saving it.</summary>
         public void Dispose()
         {
-            int tab = FileManager.Instance.GetFileIndex(FileManager.Instance.CurrentFile);
-            StartedProgram.Input("click " + Main + "Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + tab + "]/Container/BtnCloseFile", "frames 5");
-            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
-            {
-                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
-            }
+            ElementTestsC.CloseCurrentDeck();
         }
 
         /// <summary>The picture inserted from the Start tab, then the Format tab its selection shows.</summary>

@@ -21,17 +21,7 @@ namespace Tests.EltaTix
         {
             Directory.CreateDirectory(Dir);
             // The editor's deferred start has run.
-            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
-        }
-
-        private static void Until(Func<bool> done, int seconds = 120)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
-            {
-                StartedProgram.Input("frames 5");
-            }
-            Assert.True(done());
+            StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable, 120);
         }
 
         private static void OpenFromFileMenu(string path)
@@ -53,17 +43,17 @@ namespace Tests.EltaTix
             // save does (its pages' resources gathered, then FileManager's save).
             string path = Path.Combine(Dir, "own.3dpx");
             SaveFile.DoSave(deck, path);
-            Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck));
+            StartedProgram.Until(() => deck.FilePath == path && !FileManager.Instance.GetFileIsDirty(deck), 120);
             StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
             Assert.Equal(-1, FileManager.Instance.GetFileIndex(deck));
 
             OpenFromFileMenu(path);
             // Its pages come one by one as the adapter loads them.
-            Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.PageCount == 2);
+            StartedProgram.Until(() => FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile == FileManager.Instance.GetFile(path) && FileManager.Instance.CurrentFile.PageCount == 2, 120);
             FileInstance opened = FileManager.Instance.CurrentFile;
             Assert.NotSame(deck, opened);
             // The rectangle drawn on the second page comes back with it.
-            Until(() => opened.GetPage(1).ListItems.Count == 1);
+            StartedProgram.Until(() => opened.GetPage(1).ListItems.Count == 1, 120);
             Assert.Equal(ShapeBasicType.rectangle, ((ItemDataShape2D)Assert.IsType<ItemShape2D>(opened.GetPage(1).ListItems[0]).Data).CurrentShape);
             StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.CurrentFileIndex + "]/Container/BtnCloseFile", "frames 3");
             Assert.Null(FileManager.Instance.GetFile(path));

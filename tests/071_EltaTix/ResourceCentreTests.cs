@@ -192,32 +192,31 @@ namespace Tests.EltaTix
         }
 
         /// <summary>
-        /// The resource centre's hosts (read once from HelperNetUrl.ini) pointed at the address, and its queries as the
-        /// shipped HelperNetUrl.ini has them (an earlier test may have pointed the settings at another file), until disposed.
+        /// The resource centre's hosts (read once from HelperNetUrl.ini) pointed at the address, and its settings (media list,
+        /// teaching materials, chapters) as the shipped HelperNetUrl.ini has them (an earlier test may have pointed the
+        /// settings at another file), until disposed.
         /// </summary>
         internal static IDisposable PointedAt(string url)
         {
-            string[] hosts = { ContentManager.EspHost, ContentManager.ContentHost, ContentManager.LifecycleHost, ContentManager.PptServiceHost };
+            string[] hosts = { ContentManager.EspHost, ContentManager.GatewayHost, ContentManager.LifecycleHost, ContentManager.ContentHost, ContentManager.PptServiceHost };
             string host = url.Substring("http://".Length);
-            ContentManager.EspHost = ContentManager.ContentHost = ContentManager.LifecycleHost = ContentManager.PptServiceHost = host;
+            ContentManager.EspHost = ContentManager.GatewayHost = ContentManager.LifecycleHost = ContentManager.ContentHost = ContentManager.PptServiceHost = host;
             UrlManager.GetCsUrl(UrlManager.CsUriType.None);
             var settings = (Dictionary<string, string>)typeof(UrlManager).GetField("dicNet", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var saved = new Dictionary<string, string>(settings);
+            var kept = new Dictionary<string, string>(settings);
             foreach (string line in File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "RallaTorPlugin/Login/HelperNetUrl.ini")))
             {
-                if (line.StartsWith("RESOURCE_MEDIA|") || line.StartsWith("Relation|"))
-                {
-                    settings[line.Substring(0, line.IndexOf('|'))] = line.Substring(line.IndexOf('|') + 1);
-                }
+                settings[line.Substring(0, line.IndexOf('|'))] = line.Substring(line.IndexOf('|') + 1);
             }
             return new Restore(() =>
             {
                 ContentManager.EspHost = hosts[0];
-                ContentManager.ContentHost = hosts[1];
+                ContentManager.GatewayHost = hosts[1];
                 ContentManager.LifecycleHost = hosts[2];
-                ContentManager.PptServiceHost = hosts[3];
+                ContentManager.ContentHost = hosts[3];
+                ContentManager.PptServiceHost = hosts[4];
                 settings.Clear();
-                foreach (var setting in saved)
+                foreach (var setting in kept)
                 {
                     settings[setting.Key] = setting.Value;
                 }

@@ -27,17 +27,7 @@ namespace Tests.EltaTix
         public UploadTests()
         {
             Directory.CreateDirectory(Dir);
-            Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
-        }
-
-        private static void Until(Func<bool> done, int seconds = 120)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
-            {
-                StartedProgram.Input("frames 5");
-            }
-            Assert.True(done());
+            StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable, 120);
         }
 
         /// <summary>A one-page deck LibreOffice makes from a flat ODP, its text in a font this machine does not have.</summary>
@@ -74,16 +64,16 @@ namespace Tests.EltaTix
             try
             {
                 StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-                Until(() => (deck = PPTFileRecord.Instance.GetFile(path)) != null && FileManager.Instance.CurrentFile == deck && !FileOpeningCache.Instance.Contains(path), 300);
-                Until(() => Player.Player.Find("Canvas/DlgParseReportTip(Clone)") != null, 30);
+                StartedProgram.Until(() => (deck = PPTFileRecord.Instance.GetFile(path)) != null && FileManager.Instance.CurrentFile == deck && !FileOpeningCache.Instance.Contains(path), 300);
+                StartedProgram.Until(() => Player.Player.Find("Canvas/DlgParseReportTip(Clone)") != null, 30);
                 StartedProgram.Input("click Canvas/DlgParseReportTip(Clone)/ViewBtn", "frames 2", "click " + Detail + "UploadBtn", "frames 2");
                 change();
                 StartedProgram.Input("click " + Dialog + "OperatePanel/SureBtn");
-                Until(() => Player.Player.Find(Dialog + "SuccessPanel").activeSelf || Player.Player.Find(Dialog + "FailedPanel").activeSelf, 60);
+                StartedProgram.Until(() => Player.Player.Find(Dialog + "SuccessPanel").activeSelf || Player.Player.Find(Dialog + "FailedPanel").activeSelf, 60);
                 string panel = Player.Player.Find(Dialog + "SuccessPanel").activeSelf ? "SuccessPanel" : "FailedPanel";
                 string ended = panel + ": " + Player.Player.Find(Dialog + panel + "/Text").GetComponent<UnityEngine.UI.Text>().text;
                 // The dialog closes itself 3 s after.
-                Until(() => Player.Player.Find("Canvas/DlgUploadPPT(Clone)") == null, 30);
+                StartedProgram.Until(() => Player.Player.Find("Canvas/DlgUploadPPT(Clone)") == null, 30);
                 return ended;
             }
             finally

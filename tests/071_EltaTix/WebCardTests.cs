@@ -40,12 +40,7 @@ namespace Tests.EltaTix
         /// <summary>The test's deck closed by its tab's close button ("No" to saving it when asked).</summary>
         public void Dispose()
         {
-            FileInstance file = FileManager.Instance.CurrentFile;
-            StartedProgram.Input("click " + Titlebar + "FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(file) + "]/Container/BtnCloseFile", "frames 5");
-            if (Player.Player.Find("Canvas/DlgAlertBox(Clone)") != null)
-            {
-                StartedProgram.Input("click Canvas/DlgAlertBox(Clone)/DlgConfirm/PnlContent/PnlButton/BtnConfirmCenter", "frames 5");
-            }
+            ElementTestsC.CloseCurrentDeck();
         }
 
         [Fact]
