@@ -1,7 +1,7 @@
 // Stands in for the resource platform's servers (they can't be had): one HTTP server on 127.0.0.1 that answers the requests the
 // program sends to the NDR resource repository (Repository: resource infos, search, create/update/delete, upload addresses),
-// the CS content server (ContentStore: files uploaded and served) and the UC sign-in (SignIn, under /uc/), storing real
-// files in the folder it is given.
+// the CS content server (ContentStore: files uploaded and served), the UC sign-in (SignIn, under /uc/) and the scene/theme
+// config service (SceneService, under /v0.1/visitor/), storing real files in the folder it is given.
 using System;
 using System.IO;
 using System.Net;
@@ -19,6 +19,7 @@ namespace ResourceServer
         private readonly ContentStore content;
         private readonly SignIn signIn;
         private readonly LogStore logs;
+        private readonly SceneService scenes;
 
         private Server(string root, int port)
         {
@@ -27,6 +28,7 @@ namespace ResourceServer
             repository = new Repository(Path.Combine(root, "assets"), Path.Combine(root, "categories"));
             content = new ContentStore(Path.Combine(root, "files"));
             logs = new LogStore(Path.Combine(root, "logs"));
+            scenes = new SceneService(root);
             signIn = new SignIn(Path.Combine(root, "users.json"));
             listener.Prefixes.Add(Url + "/");
         }
@@ -104,6 +106,10 @@ namespace ResourceServer
                 else if (path == "/ppt/errorLog3DPPT.php")
                 {
                     logs.Handle(exchange);
+                }
+                else if (path.StartsWith("/v0.1/visitor/"))
+                {
+                    scenes.Handle(exchange, path.Substring("/v0.1/visitor".Length));
                 }
                 else if (path.StartsWith("/v0.1/"))
                 {

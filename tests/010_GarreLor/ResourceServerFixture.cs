@@ -52,6 +52,34 @@ namespace Tests.Resources
         }
 
         /// <summary>
+        /// A scene file SceneMgr (022) loads, a .3dp of one floor, as a resource whose info names it for the scene's config
+        /// too; its id.
+        /// </summary>
+        public string PublishSceneFile()
+        {
+            string guid = Publish("Hall", "hall.3dp", System.Text.Encoding.UTF8.GetBytes(
+                "<obj type=\"LINK3DP\" name=\"SceneRoot\"><obj type=\"EMPTY\" name=\"Floor\" isActive=\"True\"/></obj>"));
+            string info = Path.Combine(Folder, "assets", guid + ".json");
+            JObject body = JObject.Parse(File.ReadAllText(info));
+            body["tech_info"]["config"] = ((JProperty)body["tech_info"].First).Value;
+            File.WriteAllText(info, body.ToString());
+            return guid;
+        }
+
+        /// <summary>
+        /// A 3D scene on the scene service (scenes/{id}.json), its scene file the resource guid.
+        /// </summary>
+        public void PublishScene(string id, string name, string guid)
+        {
+            Directory.CreateDirectory(Path.Combine(Folder, "scenes"));
+            File.WriteAllText(Path.Combine(Folder, "scenes", id + ".json"), new JObject
+            {
+                ["id"] = id, ["name"] = name, ["version"] = 1, ["update_time"] = 1700000000000,
+                ["config"] = new JObject { ["SceneInfo"] = new JObject { ["Guid"] = guid, ["Name"] = name }, ["SceneInfoExtend"] = new JObject { ["Category"] = "3D" } }
+            }.ToString());
+        }
+
+        /// <summary>
         /// Runs frames until done gives true (20 s and 500 frames at most).
         /// </summary>
         public static void RunFramesUntil(Func<bool> done)

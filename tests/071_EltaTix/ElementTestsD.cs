@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using EffectBackGround;
 using EltaTix;
 using GalroRo;
@@ -9,6 +10,7 @@ using PriviZo.FlyingText3D.ItemText;
 using PriviZo.PPTPage;
 using SylaTec;
 using Tests.FrameworkShell;
+using Tests.Resources;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -29,7 +31,7 @@ namespace Tests.EltaTix
         }
 
         [Fact]
-        public void DlgScenePreviewAppliesNoSceneWhileNoneIsChosen()
+        public void DlgScenePreviewAppliesNoSceneWithoutTheServiceAndListsAndChoosesOneOfIt()
         {
             const string Dlg = "Canvas/DlgScenePreview(Clone)/Container/Bg2/";
             StartedProgram.Input("frames 60", "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2");
@@ -37,7 +39,8 @@ namespace Tests.EltaTix
 
             StartedProgram.Input("click " + Start + "EditBackgroundPanel", "frames 5");
 
-            // No scene server here: the dialog says the scene list's request failed, and nothing is chosen to apply.
+            // Nothing serves the program's scene service host: the dialog says the scene list's request failed, and nothing
+            // is chosen to apply.
             Assert.Equal(MultiLanguageDef.Scene_SceneDataManager_RequestSceneError,
                 Player.Player.Find("Canvas/DlgToast(Clone)/Container/Tip").GetComponent<Text>().text);
             // The tag bar set up (its rows of tags spaced).
@@ -48,6 +51,41 @@ namespace Tests.EltaTix
             Assert.Null(SceneDataManager.Instance.LoadingScene);
             StartedProgram.Input("click " + Dlg + "Top/Close", "frames 5");
             Assert.Null(Player.Player.Find("Canvas/DlgScenePreview(Clone)"));
+
+            // The service's scene (used three times) listed, as the editor asks once its scenes are read
+            // (AppManager.OnPPTSceneCreated), and chosen in the dialog.
+            FieldInfo host = typeof(ServerManager).GetField("_host", BindingFlags.NonPublic | BindingFlags.Instance);
+            string kept = (string)host.GetValue(ServerManager.Instance), id = "hall" + Guid.NewGuid().ToString("N");
+            using (var platform = new ResourceServerFixture())
+            {
+                platform.PublishScene(id, "Hall", platform.PublishSceneFile());
+                File.WriteAllText(Path.Combine(platform.Folder, "scenes", "used_times.json"), "{\"" + id + "\": 3}");
+                host.SetValue(ServerManager.Instance, platform.Server.Url);
+                try
+                {
+                    SceneDataManager.Instance.RequestServer();
+                    StartedProgram.Until(() => SceneDataManager.Instance.GetSceneData(id)?.UsedTimes == 3);
+                    StartedProgram.Input("click " + Start + "EditBackgroundPanel", "frames 5");
+                    Transform item = Player.Player.Find(Dlg + "SceneList/SceneLayout").GetComponentsInChildren<ScenePreviewItem>()
+                        .First(i => i.GetData()?.SceneData.Id == id).transform;
+                    StartedProgram.Input("click " + StartedProgram.PathOf(item), "frames 2");
+
+                    Assert.Equal("Hall", item.Find("Title").GetComponent<Text>().text);
+                    Assert.True(item.Find("Title/3D").gameObject.activeSelf);
+                    Assert.Equal(id, Player.Player.Find(Dlg + "SceneList/SceneLayout").GetComponent<ScenePreviewLayout>().SelectSceneData.Id);
+                    Assert.StartsWith("Hall ", Player.Player.Find(Dlg + "Bottom/SceneDescription").GetComponent<Text>().text);
+                    Assert.True(Player.Player.Find(Dlg + "Bottom/ApplyBtn").GetComponent<Button>().interactable);
+                }
+                finally
+                {
+                    StartedProgram.Input("click " + Dlg + "Top/Close", "frames 5");
+                    // The list's request failing again, as at the start, and the program's host given back.
+                    platform.Server.Stop();
+                    SceneDataManager.Instance.RequestServer();
+                    StartedProgram.Until(() => !(bool)typeof(SceneDataManager).GetField("_requestOnlineSceneDataSuccess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SceneDataManager.Instance));
+                    host.SetValue(ServerManager.Instance, kept);
+                }
+            }
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using GalroRo;
 using Newtonsoft.Json.Linq;
 using PriviZo.PPTFile;
@@ -26,12 +25,7 @@ namespace Tests.SylaTec
         // controller started on it (AppManager.Init_PPTSceneModule) and the scene loaded; its id and success.
         public static string LoadScene(ResFactoryFixture fixture, string dir)
         {
-            string guid = fixture.Platform.Publish("Hall", "hall.3dp", Encoding.UTF8.GetBytes(
-                "<obj type=\"LINK3DP\" name=\"SceneRoot\"><obj type=\"EMPTY\" name=\"Floor\" isActive=\"True\"/></obj>"));
-            string info = Path.Combine(fixture.Platform.Folder, "assets", guid + ".json");
-            JObject body = JObject.Parse(File.ReadAllText(info));
-            body["tech_info"]["config"] = ((JProperty)body["tech_info"].First).Value;
-            File.WriteAllText(info, body.ToString());
+            string guid = fixture.Platform.PublishSceneFile();
             Directory.CreateDirectory(Path.Combine(dir, "Scenes", "hall"));
             File.WriteAllText(Path.Combine(dir, "Scenes", "hall", "SceneInfo.json"), new JObject { ["Id"] = "hall", ["Guid"] = guid, ["Name"] = "Hall" }.ToString());
             string done = null;
