@@ -39,10 +39,10 @@ namespace ValsaRo
             this.gameObject.AddComponent<SylaTec.AssetUnloadHelper>();
             //初始化其他组件
             InitComponent();
-            if(SylaTec.PlatformUtility.IsAndroid)
+            if(!SylaTec.PlatformUtility.IsWindows)
             {
                 // The object name lets the host address AndroidReceiver by name. It is created
-                // only on Android.
+                // wherever the host is called (off Windows: AndroidSender).
                 GameObject receiver = new GameObject("UnityExchange", typeof(AndroidReceiver));
             }
             SylaTec.PPT3DEditorUtility.ABFolder = "3DPPTMobileEditor";

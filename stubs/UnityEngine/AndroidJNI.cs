@@ -1,5 +1,8 @@
-// Stands in for Unity's UnityEngine.AndroidJNI: raw JNI calls (throw off Android, see AndroidJavaObject).
+// Stands in for Unity's UnityEngine.AndroidJNI: raw JNI calls. A void method of the host activity's stand-in is called through
+// the handles AndroidJavaObject and AndroidJNIHelper give; the other calls throw off Android, see AndroidJavaObject.
 using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -32,7 +35,8 @@ namespace UnityEngine
 
         public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
         {
-            throw AndroidJavaObject.NotAndroid();
+            object[] values = Array.ConvertAll(args, arg => GCHandle.FromIntPtr(arg.l).Target);
+            ((MethodInfo)GCHandle.FromIntPtr(methodID).Target).Invoke(GCHandle.FromIntPtr(obj).Target, values);
         }
     }
 }

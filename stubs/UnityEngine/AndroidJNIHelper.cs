@@ -1,5 +1,8 @@
-// Stands in for Unity's UnityEngine.AndroidJNIHelper: JNI lookups and conversions (throw off Android, see AndroidJavaObject).
+// Stands in for Unity's UnityEngine.AndroidJNIHelper: JNI lookups and conversions. A method ID is a handle to the method of
+// the host activity's stand-in (a class from AndroidJavaObject.GetRawClass), an array a handle to the array; see AndroidJavaObject.
 using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -7,12 +10,17 @@ namespace UnityEngine
     {
         public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature = "")
         {
-            throw AndroidJavaObject.NotAndroid();
+            MethodInfo method = ((Type)GCHandle.FromIntPtr(javaClass).Target).GetMethod(methodName);
+            if (method == null)
+            {
+                throw AndroidJavaObject.NotAndroid();
+            }
+            return GCHandle.ToIntPtr(GCHandle.Alloc(method));
         }
 
         public static IntPtr ConvertToJNIArray(Array array)
         {
-            throw AndroidJavaObject.NotAndroid();
+            return GCHandle.ToIntPtr(GCHandle.Alloc(array));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's UnityEngine.jvalue: one argument of a raw JNI call (only reached on Android, which this player is not).
+// Stands in for Unity's UnityEngine.jvalue: one argument of a raw JNI call (an object's reference, see AndroidJNI).
 using System;
 
 namespace UnityEngine

@@ -103,6 +103,31 @@ namespace Tests.ValsaRo
         }
 
         [Fact]
+        public void TheStartCopiesTheScenesOutOfTheAppAssetsAndStartsTheSceneModule()
+        {
+            string log = RunMobileEditor("frames 30\n");
+
+            Assert.DoesNotContain("PlatformNotSupportedException", log);
+            // The scene list is read from the copy of StreamingAssets/Config/Scenes.
+            Assert.Contains("本地场景数：1 ids:[Default]", log);
+        }
+
+        [Fact]
+        public void APptxChosenFromTheDeviceOpensWithItsPagesNoneChosenOpensNothing()
+        {
+            string pptx = Tests.EltaTix.DocumentTests.MakePptx(deck.Folder);
+            const string OpenButton = "click Canvas/DlgMain(Clone)/UpPanel/DlgRecentMainView(Clone)/DlgRecentTopMenubar(Clone)/Panel/OpenFileBtn\n";
+
+            // The first chooser is cancelled; LibreOffice imports the deck from the second while the frames run.
+            string log = RunMobileEditor(OpenButton + "frames 5\nchoose " + pptx + "\n" + OpenButton + "frames 10000\n"
+                + "click " + Pages + "/Scroll View/Viewport/Content/Item(Clone)[1]\n");
+
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "AndroidReceiver.ResponseBrowser"));
+            Assert.Contains("Open compeleted " + pptx, log);
+            Assert.Contains("pageIndex1", log);
+        }
+
+        [Fact]
         public void ADeckOpensFromTheRecentListAndItsPagesSwitch()
         {
             string log = RunMobileEditor(Open + "click " + Pages + "/Scroll View/Viewport/Content/Item(Clone)[1]\n", DeckPath);

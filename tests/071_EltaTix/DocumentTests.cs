@@ -61,18 +61,18 @@ namespace Tests.EltaTix
             StartedProgram.Input("click " + path + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 3");
         }
 
-        /// <summary>A two-page deck that LibreOffice makes from a flat ODP, as tests/093 make theirs (a text box, a shape).</summary>
-        private static string MakePptx()
+        /// <summary>A two-page deck that LibreOffice makes in dir from a flat ODP, as tests/093 make theirs (a text box, a shape).</summary>
+        internal static string MakePptx(string dir)
         {
             const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
-            File.WriteAllText(Path.Combine(Dir, "made.fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
+            File.WriteAllText(Path.Combine(dir, "made.fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
                 "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout></office:automatic-styles>" +
                 "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
                 "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame></draw:page>" +
                 "<draw:page draw:master-page-name=\"Default\"><draw:custom-shape svg:x=\"3cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"4cm\"><draw:enhanced-geometry svg:viewBox=\"0 0 21600 21600\" draw:type=\"rectangle\" draw:enhanced-path=\"M 0 0 L 21600 0 21600 21600 0 21600 0 0 Z N\"/></draw:custom-shape></draw:page>" +
                 "</office:presentation></office:body></office:document>");
-            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + Dir + "/profile --convert-to pptx --outdir " + Dir + " " + Dir + "/made.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
-            return Path.Combine(Dir, "made.pptx");
+            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + dir + "/profile --convert-to pptx --outdir " + dir + " " + dir + "/made.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
+            return Path.Combine(dir, "made.pptx");
         }
 
         /// <summary>The deck imported from the .pptx at path, once the import has ended: the current file.</summary>
@@ -110,7 +110,7 @@ namespace Tests.EltaTix
         [Fact]
         public void APptxOpenedFromTheFileMenuIsImportedWithItsPages()
         {
-            string path = MakePptx();
+            string path = MakePptx(Dir);
             StartedProgram.Input("choose " + path);
             FileMenu("BtnOpenFile");
             FileInstance opened = Opened(path);
