@@ -116,6 +116,8 @@ namespace CharacterComponent
                 case CharacterPluginEnum.CHARACTERPLUGIN_1_5:
                     LoadCharacterFromAB(data, callback);
                     break;
+                // The AI presenter's local (MHQ) characters are cached bundles named by their resource id, as 2.x ones are.
+                case CharacterPluginEnum.MHQPlugin:
                 case CharacterPluginEnum.CHARACTERPLUGIN_2:
                     if (!string.IsNullOrEmpty(data.filePath))
                     {

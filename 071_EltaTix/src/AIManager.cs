@@ -389,6 +389,8 @@ namespace EltaTix
 
             List<string> paths = new List<string>();
             string[] assetFiles = Directory.GetFiles(projectFullPath, "*.assetbundle");
+            // In name order, as Windows lists them (elsewhere the listing has no order): the keys are read by position below.
+            Array.Sort(assetFiles, StringComparer.Ordinal);
             for (int i = 0; i < assetFiles.Length; ++i)
             {
                 paths.Add(System.IO.Path.Combine(projectFullPath, assetFiles[i]));

@@ -122,13 +122,22 @@ namespace Tests.EltaTix
                     StartedProgram.Until(() => global::SylaTec.LO.LOParseManager.Instance.IsEnable);
                     StartedProgram.Input("frames 60", "click " + Titlebar + "FilesPanel/BtnAddPanel/BtnAddFile", "frames 10",
                         "click Canvas/DlgMain(Clone)/ToggleMenuPanel/StartToggle", "frames 2",
-                        "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 5",
-                        "click " + Choose + "Scroll View/Viewport/Content/ItemPrefab(Clone)", "frames 2", "click " + Choose + "Bottom/NextButton", "frames 20");
+                        "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/LeftContainer/ShortcutInsertMenubar(Clone)/AIAssistantMenuBar(Clone)/AIButton", "frames 5");
+                    // The chooser lists both local presenters, each registered at the start with its four clips (the bundles of
+                    // ThirdPlugins/AIAssistant/AssetBundle/Windows/Local, cached under resource ids).
+                    AIAssistantItem[] listed = Player.Player.Find(Choose + "Scroll View/Viewport/Content").GetComponentsInChildren<AIAssistantItem>();
+                    Assert.Equal(new[] { "刘博士", "小猴子" }, listed.Select(item => item.GetData().Data.Name));
+                    Dictionary<string, Dictionary<string, string>> clips = global::AIAssistant.CharacterAnimationData.Instance.DtAnimation;
+                    Assert.All(listed, item => Assert.Equal(new[] { "Entrance", "Exeunt", "Idle", "Talk" }, clips[item.GetData().Data.Url].Keys.OrderBy(key => key)));
+                    StartedProgram.Input("click " + Choose + "Scroll View/Viewport/Content/ItemPrefab(Clone)", "frames 2", "click " + Choose + "Bottom/NextButton", "frames 20");
 
-                    // The shipped character (ThirdPlugins/AIAssistant: its table and blank bundle) built under the item.
+                    // The shipped character (ThirdPlugins/AIAssistant: its table and blank bundle) built under the item, its clips
+                    // among the deck's resources.
                     var ai = Assert.IsType<AIAssistantComponent.ItemAIAssistant>(Assert.Single(Page.ListItems));
                     Assert.Equal("刘博士", ai.itemAIAAssistantData.characterData.Name);
                     Assert.Same(ai.Root.transform, ai.character.CharacterObj.transform.parent);
+                    string[] own = clips[ai.itemAIAAssistantData.characterData.Url].Values.ToArray();
+                    Assert.Subset(new HashSet<string>(ai.Root.GetComponentInParent<CalsaVo.SceneNodeDataComponent>().DataResList), new HashSet<string>(own));
                     StartedProgram.Input("type \"" + Edit + "Middle/Edit/Talk/Scroll View/Viewport/Content/1/InputField\" Welcome to the deck", "key Return", "frames 5",
                         "click " + Edit + "Bottom/FinishButton", "frames 10");
                     Assert.Equal("Welcome to the deck", Assert.Single(ai.itemAIAAssistantData.talkList).Content);
@@ -138,6 +147,8 @@ namespace Tests.EltaTix
                     var read = Assert.IsType<AIAssistantComponent.ItemAIAssistant>(Assert.Single(opened.GetPage(0).ListItems));
                     Assert.Equal("刘博士", read.itemAIAAssistantData.characterData.Name);
                     Assert.Equal("Welcome to the deck", Assert.Single(read.itemAIAAssistantData.talkList).Content);
+                    Assert.Subset(new HashSet<string>(read.Root.GetComponentInParent<CalsaVo.SceneNodeDataComponent>().DataResList), new HashSet<string>(own));
+                    Assert.All(own, clip => Assert.False(string.IsNullOrEmpty(ResFactory.Instance.GetFilePathByResourceId(clip))));
                     Close(opened);
                 }
                 finally

@@ -15,6 +15,10 @@ namespace Tests.EltaTix
     {
         private const string Sidebar = "Canvas/DlgPlayMode(Clone)/SidebarContainer/Left/Container/FunctionList/Scroll View/Viewport/Content/";
         private const string PageList = "Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)";
+        private const string Quality = "Canvas/DlgQualitySetting(Clone)/Background/Down/";
+        /// <summary>The export dialog opened from the title bar's save menu.</summary>
+        private const string ExportMovie = "click Canvas/DlgMain(Clone)/Titlebar/BtnMenuPanel/BtnSavePanel/BtnSaveMore\npoint Canvas/DlgSaveMenu(Clone)/ExportMovie\n" +
+            "click Canvas/DlgSaveMenu(Clone)/ExportMovie/DlgExportSetting(Clone)/container/NormalMovie";
 
         [Fact]
         public void TheShowPlaysFromTheCurrentPageOrTheFirstEndsAfterTheLastAndOnEsc()
@@ -89,16 +93,69 @@ namespace Tests.EltaTix
             }
             StartedProgram.Input("click " + Result + "BtnClose");
 
-            // One page shown for its default 5 s, recorded at the default quality (1920x1080, 30 fps).
+            // One page shown for its default 5 s, recorded at the default quality (Clearly: 1920x1080, 30 fps).
             string[] probe = Probe(movie).Split(',');
-            Assert.Equal(new[] { "1920", "1080" }, new[] { probe[0], probe[1] });
-            Assert.InRange(int.Parse(probe[2]), 150, 180);
+            Assert.Equal(new[] { "1920", "1080", "30/1" }, probe.Take(3));
+            Assert.InRange(int.Parse(probe[3]), 150, 180);
             Assert.True(new FileInfo(movie).Length > 0);
+        }
+
+        [Fact]
+        public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetChosenThere()
+        {
+            string movie = Path.Combine(Path.GetTempPath(), "quality-" + Guid.NewGuid().ToString("N") + ".mp4");
+            const string Result = "Canvas/DlgOutputResult(Clone)/Container/";
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10");
+            StartedProgram.Input(ExportMovie.Split('\n'));
+            StartedProgram.Input("click Canvas/DlgExportMovie(Clone)/BG/Bottom/QualitySetting", "frames 2");
+            // The levels of StreamingAssets/Config/VideoRecorder/QualitySetting.json on the toggles, in order.
+            var levels = new[] { new[] { "ResolutionRatio", "1920x1080", "1280x720", "854x480" }, new[] { "Kbps", "8000", "4000", "2000" }, new[] { "Fps", "30", "25", "15" } };
+            foreach (string[] level in levels)
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Contains("(" + level[i + 1] + ")", Player.Player.Find(Quality + "SelectData/DownDatas/" + level[0] + "/Toggle" + i + "/Label").GetComponent<UnityEngine.UI.Text>().text);
+                }
+            }
+            try
+            {
+                StartedProgram.Input("click " + Quality + "PlansList/DownPlans/Fluency", "click " + Quality + "Return", "frames 2",
+                    "choose " + movie, "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
+                for (int i = 0; i < 200 && !(File.Exists(movie) && Player.Player.Find(Result + "Success")?.activeInHierarchy == true); i++)
+                {
+                    StartedProgram.Input("frames 10");
+                }
+                StartedProgram.Input("click " + Result + "BtnClose");
+                // Fluency: 1280x720 at 25 fps, for the page's 5 s.
+                string[] probe = Probe(movie).Split(',');
+                Assert.Equal(new[] { "1280", "720", "25/1" }, probe.Take(3));
+                Assert.InRange(int.Parse(probe[3]), 125, 150);
+            }
+            finally
+            {
+                VideoRecorderManager.Instance.SetQualityType(VideoRecorderQualityType.Clearly);
+            }
+        }
+
+        [Fact]
+        public void AUserDefinedQualityIsKeptForTheNextStartsExport()
+        {
+            string machine = Path.Combine(Path.GetTempPath(), "quality-machine-" + Guid.NewGuid().ToString("N"));
+            string movie = Path.Combine(machine, "show.mp4");
+            // The first run picks the smallest size and rate in the dialog (its plan turns user-defined) and quits: the choice
+            // is written to the roaming folder.
+            BackupTests.RunPlayer(machine, "frames 300\n" + ExportMovie + "\nclick Canvas/DlgExportMovie(Clone)/BG/Bottom/QualitySetting\nframes 2\n" +
+                "click " + Quality + "SelectData/DownDatas/ResolutionRatio/Toggle2\nclick " + Quality + "SelectData/DownDatas/Fps/Toggle2\n" +
+                "click " + Quality + "Return\nquit\n");
+            // The next start reads it back: its export is 854x480 at 15 fps.
+            BackupTests.RunPlayer(machine, "frames 300\n" + ExportMovie + "\nchoose " + movie + "\nclick Canvas/DlgExportMovie(Clone)/BG/Bottom/Export\nframes 600\nquit\n");
+            string[] probe = Probe(movie).Split(',');
+            Assert.Equal(new[] { "854", "480", "15/1" }, probe.Take(3));
         }
 
         private static string Probe(string movie)
         {
-            var start = new ProcessStartInfo("ffprobe", "-v error -count_frames -select_streams v:0 -show_entries stream=width,height,nb_read_frames -of csv=p=0 \"" + movie + "\"")
+            var start = new ProcessStartInfo("ffprobe", "-v error -count_frames -select_streams v:0 -show_entries stream=width,height,r_frame_rate,nb_read_frames -of csv=p=0 \"" + movie + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
