@@ -112,7 +112,6 @@ namespace EltaTix
                 if (cacheConfig.Type == VideoRecorderQualityType.UserDefined)
                 {
                     SetUserDefineSetting(cacheConfig.ResolutionIndex, cacheConfig.BitRateIndex, cacheConfig.FpsIndex);
-                    SetQualityType(cacheConfig.Type);
                 }
                 else
                 {

@@ -50,9 +50,9 @@ namespace SylaTec
         {
             // An empty message is never written, so saving "" leaves any old file unchanged.
             if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(msg)) return;
-            // Outside Windows and the Linux player (a desktop as Windows is) only paths under
-            // persistentDataPath can be written; anything else only logs an error.
-            if (PlatformUtility.IsWindows || Application.platform == RuntimePlatform.LinuxPlayer || path.Contains(Application.persistentDataPath))
+            // Outside Windows only paths under persistentDataPath can be written; anything else
+            // only logs an error.
+            if (PlatformUtility.IsWindows || path.Contains(Application.persistentDataPath))
             {
                 try
                 {

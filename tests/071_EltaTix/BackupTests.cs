@@ -136,7 +136,7 @@ namespace Tests.EltaTix
         }
 
         /// <summary>The Player as its own program on the given machine (temp and config folders), fed the given input.</summary>
-        internal static string RunPlayer(string machine, string input)
+        private static string RunPlayer(string machine, string input)
         {
             var start = new ProcessStartInfo("mono", "Player.exe")
             {

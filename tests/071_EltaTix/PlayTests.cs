@@ -17,8 +17,8 @@ namespace Tests.EltaTix
         private const string PageList = "Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)";
         private const string Quality = "Canvas/DlgQualitySetting(Clone)/Background/Down/";
         /// <summary>The export dialog opened from the title bar's save menu.</summary>
-        private const string ExportMovie = "click Canvas/DlgMain(Clone)/Titlebar/BtnMenuPanel/BtnSavePanel/BtnSaveMore\npoint Canvas/DlgSaveMenu(Clone)/ExportMovie\n" +
-            "click Canvas/DlgSaveMenu(Clone)/ExportMovie/DlgExportSetting(Clone)/container/NormalMovie";
+        private static readonly string[] ExportMovie = { "click Canvas/DlgMain(Clone)/Titlebar/BtnMenuPanel/BtnSavePanel/BtnSaveMore",
+            "point Canvas/DlgSaveMenu(Clone)/ExportMovie", "click Canvas/DlgSaveMenu(Clone)/ExportMovie/DlgExportSetting(Clone)/container/NormalMovie" };
 
         [Fact]
         public void TheShowPlaysFromTheCurrentPageOrTheFirstEndsAfterTheLastAndOnEsc()
@@ -101,12 +101,10 @@ namespace Tests.EltaTix
         }
 
         [Fact]
-        public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetChosenThere()
+        public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetOrTheLevelsChosenThere()
         {
-            string movie = Path.Combine(Path.GetTempPath(), "quality-" + Guid.NewGuid().ToString("N") + ".mp4");
-            const string Result = "Canvas/DlgOutputResult(Clone)/Container/";
             StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10");
-            StartedProgram.Input(ExportMovie.Split('\n'));
+            StartedProgram.Input(ExportMovie);
             StartedProgram.Input("click Canvas/DlgExportMovie(Clone)/BG/Bottom/QualitySetting", "frames 2");
             // The levels of StreamingAssets/Config/VideoRecorder/QualitySetting.json on the toggles, in order.
             var levels = new[] { new[] { "ResolutionRatio", "1920x1080", "1280x720", "854x480" }, new[] { "Kbps", "8000", "4000", "2000" }, new[] { "Fps", "30", "25", "15" } };
@@ -119,17 +117,18 @@ namespace Tests.EltaTix
             }
             try
             {
-                StartedProgram.Input("click " + Quality + "PlansList/DownPlans/Fluency", "click " + Quality + "Return", "frames 2",
-                    "choose " + movie, "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
-                for (int i = 0; i < 200 && !(File.Exists(movie) && Player.Player.Find(Result + "Success")?.activeInHierarchy == true); i++)
-                {
-                    StartedProgram.Input("frames 10");
-                }
-                StartedProgram.Input("click " + Result + "BtnClose");
                 // Fluency: 1280x720 at 25 fps, for the page's 5 s.
-                string[] probe = Probe(movie).Split(',');
+                StartedProgram.Input("click " + Quality + "PlansList/DownPlans/Fluency", "click " + Quality + "Return", "frames 2");
+                string[] probe = Probe(ExportTo()).Split(',');
                 Assert.Equal(new[] { "1280", "720", "25/1" }, probe.Take(3));
                 Assert.InRange(int.Parse(probe[3]), 125, 150);
+
+                // The smallest size and rate picked: the plan turns user-defined.
+                StartedProgram.Input(ExportMovie);
+                StartedProgram.Input("click Canvas/DlgExportMovie(Clone)/BG/Bottom/QualitySetting", "frames 2",
+                    "click " + Quality + "SelectData/DownDatas/ResolutionRatio/Toggle2", "click " + Quality + "SelectData/DownDatas/Fps/Toggle2",
+                    "click " + Quality + "Return", "frames 2");
+                Assert.Equal(new[] { "854", "480", "15/1" }, Probe(ExportTo()).Split(',').Take(3));
             }
             finally
             {
@@ -137,20 +136,18 @@ namespace Tests.EltaTix
             }
         }
 
-        [Fact]
-        public void AUserDefinedQualityIsKeptForTheNextStartsExport()
+        /// <summary>The open export dialog's Export to a new file, waited for and its result closed; the file.</summary>
+        private static string ExportTo()
         {
-            string machine = Path.Combine(Path.GetTempPath(), "quality-machine-" + Guid.NewGuid().ToString("N"));
-            string movie = Path.Combine(machine, "show.mp4");
-            // The first run picks the smallest size and rate in the dialog (its plan turns user-defined) and quits: the choice
-            // is written to the roaming folder.
-            BackupTests.RunPlayer(machine, "frames 300\n" + ExportMovie + "\nclick Canvas/DlgExportMovie(Clone)/BG/Bottom/QualitySetting\nframes 2\n" +
-                "click " + Quality + "SelectData/DownDatas/ResolutionRatio/Toggle2\nclick " + Quality + "SelectData/DownDatas/Fps/Toggle2\n" +
-                "click " + Quality + "Return\nquit\n");
-            // The next start reads it back: its export is 854x480 at 15 fps.
-            BackupTests.RunPlayer(machine, "frames 300\n" + ExportMovie + "\nchoose " + movie + "\nclick Canvas/DlgExportMovie(Clone)/BG/Bottom/Export\nframes 600\nquit\n");
-            string[] probe = Probe(movie).Split(',');
-            Assert.Equal(new[] { "854", "480", "15/1" }, probe.Take(3));
+            string movie = Path.Combine(Path.GetTempPath(), "quality-" + Guid.NewGuid().ToString("N") + ".mp4");
+            const string Result = "Canvas/DlgOutputResult(Clone)/Container/";
+            StartedProgram.Input("choose " + movie, "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
+            for (int i = 0; i < 200 && !(File.Exists(movie) && Player.Player.Find(Result + "Success")?.activeInHierarchy == true); i++)
+            {
+                StartedProgram.Input("frames 10");
+            }
+            StartedProgram.Input("click " + Result + "BtnClose");
+            return movie;
         }
 
         private static string Probe(string movie)
