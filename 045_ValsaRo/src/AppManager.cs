@@ -46,6 +46,9 @@ namespace ValsaRo
                 GameObject receiver = new GameObject("UnityExchange", typeof(AndroidReceiver));
             }
             SylaTec.PPT3DEditorUtility.ABFolder = "3DPPTMobileEditor";
+            // The picture items' prefab bundle and frames, as the desktop editor's image module sets them.
+            _3DPPT_IMAGE.ImageCompInitialize.Instance.Initialize(System.IO.Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ImageComp/imageprefab.ab"), System.IO.Path.Combine(Application.streamingAssetsPath, "ThirdPlugins"));
+            _3DPPT_IMAGE.ImageCompInitialize.Instance.CachePath = _tempDirctory;
         }
 
         void InitComponent()

@@ -125,6 +125,9 @@ namespace Tests.ValsaRo
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "AndroidReceiver.ResponseBrowser"));
             Assert.Contains("Open compeleted " + pptx, log);
             Assert.Contains("pageIndex1", log);
+            // Its items (the pictures the import makes of the shapes, the text) are built on the pages.
+            Assert.Contains("元素场景节点创建完成", log);
+            Assert.DoesNotContain("Method is Instance_OnItemAdded", log);
         }
 
         [Fact]
