@@ -24,6 +24,7 @@ namespace ResourceServer
         {
             Match used = Regex.Match(path, "^/sences/([^/]+)/used_times$");
             Match labels = Regex.Match(path, "^/labels/versions/([^/]+)$");
+            string labelsFile = labels.Success ? Path.Combine(root, "labels", labels.Groups[1].Value + ".json") : null;
             if (path == "/sences/used_times" && exchange.Method == "GET")
             {
                 JObject times = UsedTimes();
@@ -36,7 +37,8 @@ namespace ResourceServer
                     JObject times = UsedTimes();
                     string id = used.Groups[1].Value;
                     times[id] = ((int?)times[id] ?? 0) + ((int?)exchange.JsonBody["count"] ?? 1);
-                    File.WriteAllText(Path.Combine(root, "scenes", "used_times.json"), times.ToString());
+                    Directory.CreateDirectory(Path.GetDirectoryName(UsedTimesFile));
+                    File.WriteAllText(UsedTimesFile, times.ToString());
                     exchange.Reply(200, new JObject { ["id"] = id, ["used_time"] = times[id] });
                 }
             }
@@ -44,9 +46,9 @@ namespace ResourceServer
             {
                 exchange.Reply(200, Page(exchange, Records(path == "/sences" ? "scenes" : "themes", exchange)));
             }
-            else if (labels.Success && File.Exists(Path.Combine(root, "labels", labels.Groups[1].Value + ".json")))
+            else if (labelsFile != null && File.Exists(labelsFile))
             {
-                exchange.Reply(200, JObject.Parse(File.ReadAllText(Path.Combine(root, "labels", labels.Groups[1].Value + ".json"))));
+                exchange.Reply(200, JObject.Parse(File.ReadAllText(labelsFile)));
             }
             else
             {
@@ -85,11 +87,14 @@ namespace ResourceServer
             return page;
         }
 
+        private string UsedTimesFile
+        {
+            get { return Path.Combine(root, "scenes", "used_times.json"); }
+        }
+
         private JObject UsedTimes()
         {
-            string file = Path.Combine(root, "scenes", "used_times.json");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            return File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
+            return File.Exists(UsedTimesFile) ? JObject.Parse(File.ReadAllText(UsedTimesFile)) : new JObject();
         }
     }
 }

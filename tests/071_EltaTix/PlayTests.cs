@@ -75,9 +75,8 @@ namespace Tests.EltaTix
             StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10");
             Assert.Equal(1, FileManager.Instance.CurrentFile.PageCount);
 
-            StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/BtnMenuPanel/BtnSavePanel/BtnSaveMore", "point Canvas/DlgSaveMenu(Clone)/ExportMovie",
-                "click Canvas/DlgSaveMenu(Clone)/ExportMovie/DlgExportSetting(Clone)/container/NormalMovie", "choose " + movie,
-                "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
+            StartedProgram.Input(ExportMovie);
+            StartedProgram.Input("choose " + movie, "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
             for (int i = 0; i < 200 && Player.Player.Find(Result + "Fail")?.activeInHierarchy != true; i++)
             {
                 StartedProgram.Input("frames 10");
@@ -87,11 +86,7 @@ namespace Tests.EltaTix
 
             Directory.CreateDirectory(folder);
             StartedProgram.Input("click " + Result + "Fail/BtnReOutput");
-            for (int i = 0; i < 200 && !(File.Exists(movie) && Player.Player.Find(Result + "Success")?.activeInHierarchy == true); i++)
-            {
-                StartedProgram.Input("frames 10");
-            }
-            StartedProgram.Input("click " + Result + "BtnClose");
+            AwaitExported(movie);
 
             // One page shown for its default 5 s, recorded at the default quality (Clearly: 1920x1080, 30 fps).
             string[] probe = Probe(movie).Split(',');
@@ -140,14 +135,20 @@ namespace Tests.EltaTix
         private static string ExportTo()
         {
             string movie = Path.Combine(Path.GetTempPath(), "quality-" + Guid.NewGuid().ToString("N") + ".mp4");
-            const string Result = "Canvas/DlgOutputResult(Clone)/Container/";
             StartedProgram.Input("choose " + movie, "click Canvas/DlgExportMovie(Clone)/BG/Bottom/Export");
+            AwaitExported(movie);
+            return movie;
+        }
+
+        /// <summary>Frames until the movie is written and the result says so (2000 at most); then the result closed.</summary>
+        private static void AwaitExported(string movie)
+        {
+            const string Result = "Canvas/DlgOutputResult(Clone)/Container/";
             for (int i = 0; i < 200 && !(File.Exists(movie) && Player.Player.Find(Result + "Success")?.activeInHierarchy == true); i++)
             {
                 StartedProgram.Input("frames 10");
             }
             StartedProgram.Input("click " + Result + "BtnClose");
-            return movie;
         }
 
         private static string Probe(string movie)
