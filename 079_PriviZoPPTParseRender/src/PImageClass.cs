@@ -139,7 +139,11 @@ namespace PriviZo.PPTParseRender
                     imageFormat = ImageFormat.Wmf;
                     break;
             }
-            GdiImage.Save(path, imageFormat);
+            // Written through the managed file API, so that the path reaches the same file as every other read of it.
+            using (var file = File.Create(path))
+            {
+                GdiImage.Save(file, imageFormat);
+            }
         }
 
         public void Dispose()

@@ -125,9 +125,10 @@ namespace Tests.ValsaRo
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "AndroidReceiver.ResponseBrowser"));
             Assert.Contains("Open compeleted " + pptx, log);
             Assert.Contains("pageIndex1", log);
-            // Its items (the pictures the import makes of the shapes, the text) are built on the pages.
+            // Its items (the pictures the import makes of the shapes, the text, the picture) are built on the pages, their pictures loaded.
             Assert.Contains("元素场景节点创建完成", log);
             Assert.DoesNotContain("Method is Instance_OnItemAdded", log);
+            Assert.DoesNotContain("Load WWW file Error", log);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using EltaTix;
 using GalroRo;
+using _3DPPT_IMAGE;
 using PriviZo.PPTFile;
 using Tests.FrameworkShell;
 using UnityEngine;
@@ -61,14 +62,29 @@ namespace Tests.EltaTix
             StartedProgram.Input("click " + path + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 3");
         }
 
-        /// <summary>A two-page deck that LibreOffice makes in dir from a flat ODP, as tests/093 make theirs (a text box, a shape).</summary>
+        /// <summary>
+        /// A two-page deck that LibreOffice makes in dir from a flat ODP, as tests/093 make theirs (a text box and a 40x20 red
+        /// picture, a shape).
+        /// </summary>
         internal static string MakePptx(string dir)
         {
+            string picture;
+            using (var bitmap = new System.Drawing.Bitmap(40, 20))
+            using (var png = new MemoryStream())
+            {
+                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(System.Drawing.Color.Red);
+                }
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                picture = Convert.ToBase64String(png.ToArray());
+            }
             const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
             File.WriteAllText(Path.Combine(dir, "made.fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
                 "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout></office:automatic-styles>" +
                 "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
-                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame></draw:page>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame>" +
+                "<draw:frame svg:x=\"14cm\" svg:y=\"1cm\" svg:width=\"4cm\" svg:height=\"2cm\"><draw:image><office:binary-data>" + picture + "</office:binary-data></draw:image></draw:frame></draw:page>" +
                 "<draw:page draw:master-page-name=\"Default\"><draw:custom-shape svg:x=\"3cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"4cm\"><draw:enhanced-geometry svg:viewBox=\"0 0 21600 21600\" draw:type=\"rectangle\" draw:enhanced-path=\"M 0 0 L 21600 0 21600 21600 0 21600 0 0 Z N\"/></draw:custom-shape></draw:page>" +
                 "</office:presentation></office:body></office:document>");
             Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + dir + "/profile --convert-to pptx --outdir " + dir + " " + dir + "/made.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
@@ -117,6 +133,37 @@ namespace Tests.EltaTix
             Assert.Equal(2, opened.PageCount);
             CloseTab(opened);
             Assert.Null(PPTFileRecord.Instance.GetFile(path));
+        }
+
+        /// <summary>The textures of the page's picture items (the page's background among them), as they show.</summary>
+        private static Texture2D[] PictureTextures(FileInstance deck)
+        {
+            return deck.GetPage(0).ListItems.OfType<ItemImageComp>().Select(i => (Texture2D)i.Root.GetComponentInChildren<UnityEngine.UI.RawImage>(true).texture).ToArray();
+        }
+
+        [Fact]
+        public void AnImportedDecksPictureAndBackgroundShowAndThePictureIsKeptWhenSavedAsANewPptx()
+        {
+            string path = MakePptx(Dir);
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnOpenFile");
+            FileInstance opened = Opened(path);
+            Texture2D[] textures = PictureTextures(opened);
+            // The background and the text box's fill, drawn by the import into its own pictures, and the picture.
+            Assert.Equal(3, textures.Length);
+            Assert.All(textures, Assert.NotNull);
+            Assert.Single(textures, t => t.width == 40 && t.height == 20 && t.GetPixel(0, 0) == Color.red);
+
+            string saved = Path.Combine(Dir, "picture.pptx");
+            StartedProgram.Input("choose " + saved);
+            FileMenu("BtnSaveOther");
+            StartedProgram.Until(() => opened.FileName == "picture", 120);
+            CloseTab(opened);
+            StartedProgram.Input("choose " + saved);
+            FileMenu("BtnOpenFile");
+            FileInstance readBack = Opened(saved);
+            Assert.Single(PictureTextures(readBack), t => t != null && t.width == 40 && t.height == 20 && t.GetPixel(0, 0) == Color.red);
+            CloseTab(readBack);
         }
 
         [Fact]
