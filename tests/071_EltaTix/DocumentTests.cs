@@ -141,6 +141,12 @@ namespace Tests.EltaTix
             return deck.GetPage(0).ListItems.OfType<ItemImageComp>().Select(i => (Texture2D)i.Root.GetComponentInChildren<UnityEngine.UI.RawImage>(true).texture).ToArray();
         }
 
+        /// <summary>Whether the texture is MakePptx's picture: 40x20, red.</summary>
+        private static bool IsThePicture(Texture2D texture)
+        {
+            return texture != null && texture.width == 40 && texture.height == 20 && texture.GetPixel(0, 0) == Color.red;
+        }
+
         [Fact]
         public void AnImportedDecksPictureAndBackgroundShowAndThePictureIsKeptWhenSavedAsANewPptx()
         {
@@ -152,7 +158,7 @@ namespace Tests.EltaTix
             // The background and the text box's fill, drawn by the import into its own pictures, and the picture.
             Assert.Equal(3, textures.Length);
             Assert.All(textures, Assert.NotNull);
-            Assert.Single(textures, t => t.width == 40 && t.height == 20 && t.GetPixel(0, 0) == Color.red);
+            Assert.Single(textures, IsThePicture);
 
             string saved = Path.Combine(Dir, "picture.pptx");
             StartedProgram.Input("choose " + saved);
@@ -162,7 +168,7 @@ namespace Tests.EltaTix
             StartedProgram.Input("choose " + saved);
             FileMenu("BtnOpenFile");
             FileInstance readBack = Opened(saved);
-            Assert.Single(PictureTextures(readBack), t => t != null && t.width == 40 && t.height == 20 && t.GetPixel(0, 0) == Color.red);
+            Assert.Single(PictureTextures(readBack), IsThePicture);
             CloseTab(readBack);
         }
 
