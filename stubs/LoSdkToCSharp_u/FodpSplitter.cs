@@ -15,7 +15,7 @@ namespace NativePlugins
         private static readonly XNamespace Office = "urn:oasis:names:tc:opendocument:xmlns:office:1.0";
         private static readonly XNamespace Draw = "urn:oasis:names:tc:opendocument:xmlns:drawing:1.0";
 
-        private static readonly XNamespace Nd = "urn:lo3d:nd";
+        internal static readonly XNamespace Nd = "urn:lo3d:nd";
 
         private readonly XDocument _document;
 

@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text.RegularExpressions;
 using EltaTix;
 using GalroRo;
 using _3DPPT_IMAGE;
+using PriviZo.MediaComponent;
 using PriviZo.PPTFile;
 using Tests.FrameworkShell;
 using UnityEngine;
@@ -79,16 +82,21 @@ namespace Tests.EltaTix
                 bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
                 picture = Convert.ToBase64String(png.ToArray());
             }
-            const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
-            File.WriteAllText(Path.Combine(dir, "made.fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
+            return Pptx(dir, "made", "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame>" +
+                "<draw:frame svg:x=\"14cm\" svg:y=\"1cm\" svg:width=\"4cm\" svg:height=\"2cm\"><draw:image><office:binary-data>" + picture + "</office:binary-data></draw:image></draw:frame></draw:page>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:custom-shape svg:x=\"3cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"4cm\"><draw:enhanced-geometry svg:viewBox=\"0 0 21600 21600\" draw:type=\"rectangle\" draw:enhanced-path=\"M 0 0 L 21600 0 21600 21600 0 21600 0 0 Z N\"/></draw:custom-shape></draw:page>");
+        }
+
+        /// <summary>The .pptx LibreOffice makes in dir from a flat ODP of the given pages.</summary>
+        private static string Pptx(string dir, string name, string pages)
+        {
+            const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\" xmlns:xlink=\"http://www.w3.org/1999/xlink\"";
+            File.WriteAllText(Path.Combine(dir, name + ".fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
                 "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout></office:automatic-styles>" +
                 "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
-                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello deck</text:p></draw:text-box></draw:frame>" +
-                "<draw:frame svg:x=\"14cm\" svg:y=\"1cm\" svg:width=\"4cm\" svg:height=\"2cm\"><draw:image><office:binary-data>" + picture + "</office:binary-data></draw:image></draw:frame></draw:page>" +
-                "<draw:page draw:master-page-name=\"Default\"><draw:custom-shape svg:x=\"3cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"4cm\"><draw:enhanced-geometry svg:viewBox=\"0 0 21600 21600\" draw:type=\"rectangle\" draw:enhanced-path=\"M 0 0 L 21600 0 21600 21600 0 21600 0 0 Z N\"/></draw:custom-shape></draw:page>" +
-                "</office:presentation></office:body></office:document>");
-            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + dir + "/profile --convert-to pptx --outdir " + dir + " " + dir + "/made.fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
-            return Path.Combine(dir, "made.pptx");
+                pages + "</office:presentation></office:body></office:document>");
+            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + dir + "/profile --convert-to pptx --outdir " + dir + " " + dir + "/" + name + ".fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
+            return Path.Combine(dir, name + ".pptx");
         }
 
         /// <summary>The deck imported from the .pptx at path, once the import has ended: the current file.</summary>
@@ -170,6 +178,56 @@ namespace Tests.EltaTix
             FileInstance readBack = Opened(saved);
             Assert.Single(PictureTextures(readBack), IsThePicture);
             CloseTab(readBack);
+        }
+
+        /// <summary>
+        /// A two-page deck with its media kept in the .pptx, as PowerPoint keeps them (ppt/media): a text box and a
+        /// 2-second film ffmpeg makes, then a WAV. LibreOffice writes the media as links; they become the package's own.
+        /// </summary>
+        private static string MakeMediaPptx(string dir)
+        {
+            Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -y -f lavfi -i testsrc=duration=2:size=64x48:rate=10 -f lavfi -i sine=duration=1 -map 0 -pix_fmt yuv420p film.mp4 -map 1 tone.wav") { WorkingDirectory = dir, UseShellExecute = false }).WaitForExit();
+            const string Plugin = "<draw:plugin xlink:href=\"{0}\" draw:mime-type=\"application/vnd.sun.star.media\"/>";
+            string path = Pptx(dir, "media", "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p>Hello media</text:p></draw:text-box></draw:frame>" +
+                "<draw:frame svg:x=\"2cm\" svg:y=\"5cm\" svg:width=\"8cm\" svg:height=\"6cm\">" + string.Format(Plugin, "film.mp4") + "</draw:frame></draw:page>" +
+                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"5cm\" svg:width=\"2cm\" svg:height=\"2cm\">" + string.Format(Plugin, "tone.wav") + "</draw:frame></draw:page>");
+            using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Update))
+            {
+                foreach (ZipArchiveEntry rels in zip.Entries.Where(e => e.FullName.StartsWith("ppt/slides/_rels/")).ToList())
+                {
+                    string text;
+                    using (var reader = new StreamReader(rels.Open()))
+                    {
+                        text = Regex.Replace(reader.ReadToEnd(), "Target=\"[^\"]*/(film.mp4|tone.wav)\" TargetMode=\"External\"", "Target=\"../media/$1\"");
+                    }
+                    rels.Delete();
+                    using (var writer = new StreamWriter(zip.CreateEntry(rels.FullName).Open()))
+                    {
+                        writer.Write(text);
+                    }
+                }
+                zip.CreateEntryFromFile(Path.Combine(dir, "film.mp4"), "ppt/media/film.mp4");
+                zip.CreateEntryFromFile(Path.Combine(dir, "tone.wav"), "ppt/media/tone.wav");
+            }
+            return path;
+        }
+
+        [Fact]
+        public void ADeckWithItsVideoAndAudioKeptInThePptxOpensWithAVideoAndAnAudioItem()
+        {
+            string path = MakeMediaPptx(Dir);
+            byte[] film = File.ReadAllBytes(Path.Combine(Dir, "film.mp4"));
+            byte[] tone = File.ReadAllBytes(Path.Combine(Dir, "tone.wav"));
+            // The links are gone from the deck: what opens is what it keeps.
+            File.Delete(Path.Combine(Dir, "film.mp4"));
+            File.Delete(Path.Combine(Dir, "tone.wav"));
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnOpenFile");
+            FileInstance opened = Opened(path);
+            Assert.Equal(2, opened.PageCount);
+            Assert.Equal(film, File.ReadAllBytes(opened.GetPage(0).ListItems.OfType<ItemVideo>().Single().ItemVideoData.VideoPath));
+            Assert.Equal(tone, File.ReadAllBytes(opened.GetPage(1).ListItems.OfType<ItemAudio>().Single().Data.AbsolutePath));
+            CloseTab(opened);
         }
 
         [Fact]
