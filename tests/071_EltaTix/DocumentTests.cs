@@ -226,7 +226,10 @@ namespace Tests.EltaTix
             FileInstance opened = Opened(path);
             Assert.Equal(2, opened.PageCount);
             Assert.Equal(film, File.ReadAllBytes(opened.GetPage(0).ListItems.OfType<ItemVideo>().Single().ItemVideoData.VideoPath));
-            Assert.Equal(tone, File.ReadAllBytes(opened.GetPage(1).ListItems.OfType<ItemAudio>().Single().Data.AbsolutePath));
+            ItemAudio audio = opened.GetPage(1).ListItems.OfType<ItemAudio>().Single();
+            Assert.Equal(tone, File.ReadAllBytes(audio.Data.AbsolutePath));
+            // Its icon, drawn on the frame's fill by the import.
+            Assert.True(File.Exists(audio.ItemDataAudio.iconPath));
             CloseTab(opened);
         }
 

@@ -2980,7 +2980,11 @@ namespace SylaTec.LO
                                         }
                                     }
                                     string savePath = GetSavePath("audioPic", "png");
-                                    bitmap.Save(savePath, System.Drawing.Imaging.ImageFormat.Png);
+                                    // Written through the managed file API, which maps the "\\"-joined path as the icon's read does.
+                                    using (var file = File.Create(savePath))
+                                    {
+                                        bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+                                    }
                                     itemDataAudio.iconPath = savePath;
                                 }
                                 fillImage.Dispose();
