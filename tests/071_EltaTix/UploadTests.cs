@@ -33,15 +33,8 @@ namespace Tests.EltaTix
         /// <summary>A one-page deck LibreOffice makes from a flat ODP, its text in a font this machine does not have.</summary>
         private static string MakePptx(string name)
         {
-            const string ns = "xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:style=\"urn:oasis:names:tc:opendocument:xmlns:style:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:fo=\"urn:oasis:names:tc:opendocument:xmlns:xsl-fo-compatible:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\"";
-            File.WriteAllText(Path.Combine(Dir, name + ".fodp"), "<?xml version=\"1.0\"?><office:document " + ns + " office:mimetype=\"application/vnd.oasis.opendocument.presentation\">" +
-                "<office:automatic-styles><style:page-layout style:name=\"pm1\"><style:page-layout-properties fo:page-width=\"25.4cm\" fo:page-height=\"19.05cm\"/></style:page-layout>" +
-                "<style:style style:name=\"T1\" style:family=\"text\"><style:text-properties fo:font-family=\"Zyxwv Missing Sans\"/></style:style></office:automatic-styles>" +
-                "<office:master-styles><style:master-page style:name=\"Default\" style:page-layout-name=\"pm1\"/></office:master-styles><office:body><office:presentation>" +
-                "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p><text:span text:style-name=\"T1\">Upload me</text:span></text:p></draw:text-box></draw:frame></draw:page>" +
-                "</office:presentation></office:body></office:document>");
-            Process.Start(new ProcessStartInfo("soffice", "--headless --norestore -env:UserInstallation=file://" + Dir + "/profile --convert-to pptx --outdir " + Dir + " " + Dir + "/" + name + ".fodp") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }).WaitForExit();
-            return Path.Combine(Dir, name + ".pptx");
+            return DocumentTests.Pptx(Dir, name, "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p><text:span text:style-name=\"T1\">Upload me</text:span></text:p></draw:text-box></draw:frame></draw:page>",
+                "<style:style style:name=\"T1\" style:family=\"text\"><style:text-properties fo:font-family=\"Zyxwv Missing Sans\"/></style:style>");
         }
 
         /// <summary>
