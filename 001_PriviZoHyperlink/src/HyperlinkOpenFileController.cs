@@ -42,7 +42,19 @@ namespace PriviZo.Hyperlink
             if (IsValidity())
             {
                 if (CheckFilePath(_hyperlinkOpenFileData.FilePath)) {
-                    var process = System.Diagnostics.Process.Start(_hyperlinkOpenFileData.FilePath);
+                    System.Diagnostics.Process process;
+                    try
+                    {
+                        process = System.Diagnostics.Process.Start(_hyperlinkOpenFileData.FilePath);
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                        if (OnHyperlinkFail != null)
+                        {
+                            OnHyperlinkFail();
+                        }
+                        return;
+                    }
                     if (process != null)
                     {
                         SetForegroundWindow(process.MainWindowHandle);
