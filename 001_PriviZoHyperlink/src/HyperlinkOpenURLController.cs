@@ -80,7 +80,7 @@ namespace PriviZo.Hyperlink
             }
             else if (url.Substring(0, 5) == "https")
             {
-                url = url.Replace("https:", "http:");
+                url = strURL;
             }
             return url;
         }
