@@ -228,6 +228,8 @@ namespace PriviZo.PPTFile
         public bool MovePage(List<PageInstance> listMovePages, List<int> listTargetIndexs)
         {
             bool hasMove = false;
+            lock (listPages)
+            {
             if (listMovePages != null && listMovePages.Count > 0 && listTargetIndexs != null && listTargetIndexs.Count > 0 && listMovePages.Count == listTargetIndexs.Count)
             {
                 //得到实际列表
@@ -239,12 +241,12 @@ namespace PriviZo.PPTFile
                 for (int i = 0; i < listMovePages.Count; i++)
                 {
                     PageInstance pageinstance = listMovePages[i];
-                    // This method reads and changes the list without taking the lock that the
+                    // This method reads and changes the list under the same lock that the
                     // other members use.
                     fromIndex = listPages.IndexOf(pageinstance);
                     tempTargetIndex = listTargetIndexs[i];
-                    // A page not in the list gives -1 here and is still queued for the move.
-                    if (fromIndex != tempTargetIndex)
+                    // A page not in the list gives -1 here and is skipped.
+                    if (fromIndex >= 0 && fromIndex != tempTargetIndex)
                     {
                         listTempMovePage.Add(pageinstance);
                         listFromIndex.Add(fromIndex);
@@ -265,9 +267,9 @@ namespace PriviZo.PPTFile
                     {
                         PageInstance pageinstance = listTempMovePage[i];
                         tempTargetIndex = listToIndex[i];
-                        // A target past the current end falls back to the original index, which
-                        // can also be beyond the end and throw.
-                        if (tempTargetIndex <= listPages.Count)
+                        // A target outside the current list falls back to the original index,
+                        // limited to the current end.
+                        if (tempTargetIndex >= 0 && tempTargetIndex <= listPages.Count)
                         {
                             listPages.Insert(tempTargetIndex, pageinstance);
                             hasMove = true;
@@ -275,10 +277,11 @@ namespace PriviZo.PPTFile
                         else
                         {
                             fromIndex = listFromIndex[i];
-                            listPages.Insert(fromIndex, pageinstance);
+                            listPages.Insert(Math.Min(fromIndex, listPages.Count), pageinstance);
                         }
                     }
                 }
+            }
             }
             return hasMove;
         }

@@ -84,5 +84,18 @@ namespace Tests.PPTFile
             Assert.Equal(new byte[] { 5, 11, 10, 9, 8, 7, 6, 4, 3, 2 }, file.HistoryColors.ConvertAll(c => c.r));
             Assert.Equal(255, file.HistoryColors[0].a);
         }
+
+        [Fact]
+        public void MovingTwoPagesToTheEndKeepsEveryPage()
+        {
+            var file = new FileInstance();
+            PageInstance a = file.CreateBlankPage(0), b = file.CreateBlankPage(1), c = file.CreateBlankPage(2);
+
+            // The last two pages, picked last one first, dropped after the last page.
+            file.MovePage(new List<PageInstance> { c, b }, new List<int> { 3, 3 });
+
+            Assert.Equal(3, file.PageCount);
+            Assert.True(file.ContainPage(a) && file.ContainPage(b) && file.ContainPage(c));
+        }
     }
 }
