@@ -786,6 +786,7 @@ namespace GalroRo
                 try
                 {
                     FileInstance isExistFile = null;
+                    bool isFound = false;
                     lock (this.listFiles)
                     {
                         for (int i = 0; i < this.listFiles.Count; i++)
@@ -793,6 +794,7 @@ namespace GalroRo
                             FileInstance file = this.listFiles[i];
                             if (file.FilePath == filePath)
                             {
+                                isFound = true;
                                 if (file != this.CurrentFile)
                                 {
                                     isExistFile = file;
@@ -808,7 +810,7 @@ namespace GalroRo
                     {
                         this.SwitchCurrentFile(isExistFile);
                     }
-                    else//文件不存在 直接加载
+                    else if (!isFound)//文件不存在 直接加载
                     {
                         InvokeFileOpenStart(filePath);
                         LogHelper.Log(string.Format("Open start load {0}", filePath), LogHelper.LogType.Info);
