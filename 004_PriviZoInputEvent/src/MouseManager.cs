@@ -134,6 +134,7 @@ namespace PriviZo.InputEvent
                 List<MouseEventListener> lstEvent = dicMouseEvents[key];
                 if (lstEvent != null && lstEvent.Count > 0)
                 {
+                    lstEvent = new List<MouseEventListener>(lstEvent);
                     for (int i = 0; i < lstEvent.Count; i++)
                     {
                         if (lstEvent[i] != null)

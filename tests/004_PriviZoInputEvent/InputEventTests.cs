@@ -75,6 +75,36 @@ namespace Tests.InputEvent
         }
 
         [Fact]
+        public void AListenerThatStopsListeningOnAClickLeavesTheClickToTheNextOne()
+        {
+            var heard = new List<string>();
+            MouseManager.MouseEventListener once = null;
+            once = e =>
+            {
+                heard.Add("once");
+                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, once);
+            };
+            MouseManager.MouseEventListener listener = e => heard.Add(e.eventtype + " " + (e.objTarget ? e.objTarget.name : "-"));
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, once);
+            MouseManager.Instance.AddMouseEventListener(EMouseEvent.Click, EMouseKey.Left, listener);
+            GameObject target;
+            GameObject root = MakeScene(out target);
+            try
+            {
+                PlayerLoopHost.RunFrame();
+                Click();
+            }
+            finally
+            {
+                Object.DestroyImmediate(root);
+                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, once);
+                MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click, EMouseKey.Left, listener);
+            }
+
+            Assert.Equal(new[] { "once", "Click Target" }, heard);
+        }
+
+        [Fact]
         public void KeyCombinationIsSentOnChangeAndHeldKeysStaySilent()
         {
             var heard = new List<string>();
