@@ -161,9 +161,9 @@ namespace PriviZo.InputEvent
                 GetPointerData(-3, out pointEvent, false);
                 if (pointEvent != null)
                 {
-                    if (pointEvent.IsScrolling())
+                    if (pointEvent.IsScrolling() || isMouseScrolling)
                     {
-                        if (pointEvent.scrollDelta.sqrMagnitude != 0)
+                        if (pointEvent.scrollDelta.sqrMagnitude != 0 || isMouseScrolling)
                         {
                             eventType = EMouseEvent.Scrolling;
                         }
@@ -271,7 +271,8 @@ namespace PriviZo.InputEvent
             }
 
             // Touch is read only when there is no mouse pointer data. Only the first direct touch
-            // is used, reported as the left button. Touch never sets isDown or isUp.
+            // is used, reported as the left button. A released touch sets isUp; touch never sets
+            // isDown.
             if (pointEvent == null)
             {
                 //touch支持只支持1手指 过滤鼠标手指操作形成的touch
@@ -293,6 +294,7 @@ namespace PriviZo.InputEvent
                         else if (released)
                         {
                             eventType = EMouseEvent.Up;
+                            isUp = true;
                             // Removing the data means the next touch with this id gets fresh
                             // pointer data.
                             RemovePointerData(pointEvent);
