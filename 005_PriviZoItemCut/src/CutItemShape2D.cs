@@ -750,6 +750,7 @@ namespace PriviZo.ItemCut
                 clone.LineStyleProperty.LineData.DashedArray = GetDashArray(shapeStylePropertyData.outlineType);
                 clone.LineStyleProperty.LineData.DashedType = (DashedLineType)shapeStylePropertyData.outlineType;
             }
+            OnUpdateProperty(clone, -1,true,true);
         }
 
         float[] GetDashArray(int id)
