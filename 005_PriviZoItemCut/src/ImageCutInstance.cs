@@ -132,10 +132,13 @@ namespace PriviZo.ItemCut
             }
 
             // 每次开始剪切的时候刷新image的GameObject
-            _itemRawImg = null;
-            // Clearing the shape makes UpdateCutShape build a new SVG shape through CreateSvgImage
-            // on every call. It does not reuse a previous one.
-            _cutShape = null;
+            if (_cutData.IsCutting == false)
+            {
+                _itemRawImg = null;
+                // Clearing the shape makes UpdateCutShape build a new SVG shape through CreateSvgImage
+                // when a cut session starts. Within a session the shape is reused.
+                _cutShape = null;
+            }
 
             bool isModeChange = UpdateCutMode(_cutData);
             bool isShapeChange = UpdateCutShape(_cutData);
@@ -382,6 +385,10 @@ namespace PriviZo.ItemCut
                 {
                     _itemRawImg = _cutData.TransModel.GetComponent<RawImage>();
                 }
+                else
+                {
+                    _itemRawImg = _cutData.TransModel.GetComponent<Graphic>();
+                }
 
                 imgBoxCollider = _cutData.TransModel.GetComponent<BoxCollider>();
 
@@ -591,9 +598,9 @@ namespace PriviZo.ItemCut
         /// <summary>更新剪切样式</summary>
         private bool UpdateCutMode(ItemImgCutData data)
         {
-            _curCutMode = data.CutMode;
-
             RefreshCutMode(data.CutMode);
+
+            _curCutMode = data.CutMode;
 
             _cutData.CutMode = data.CutMode;
 
@@ -802,7 +809,7 @@ namespace PriviZo.ItemCut
             {
                 CreateSvgImage();
             }
-            else
+            else if (_cutShape.ItemDataShape2D.shapeStyleId != (int)_cutData.CutShapeId)
             {
                 string svgFile = ShapeInfo.Instance.GetShapeSVGData(_cutData.CutShapeId);
 
