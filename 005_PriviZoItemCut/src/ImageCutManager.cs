@@ -241,6 +241,10 @@ namespace PriviZo.ItemCut
 						if (!imgCut.CutData.IsNewCreateElementCut) {
 							ImageCutModuleEvent.OnShowAlertEvent?.Invoke (imgCut.CutData.ItemId, true);
 						}
+						if (imgCut.CutData.IsCutted && imgCut.CutShape != null) {
+							itemTrans.SetParent (imgCut.CutData.TransModel);
+							itemTrans.localRotation = Quaternion.identity;
+						}
 						return false;
 					} else {
 						if (!imgCut.CutData.IsNewCreateElementCut) {
