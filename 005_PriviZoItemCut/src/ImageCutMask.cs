@@ -353,6 +353,7 @@ namespace PriviZo.ItemCut
                         float leftDis = DistanceOfPointToVector(imgPoints[1], imgPoints[0], maskPoints[3]);
                         float upDis = DistanceOfPointToVector(imgPoints[1], imgPoints[2], maskPoints[0]);
 
+                        resultWidth = leftDis;
                         resultHeight = GetReultYValue(leftDis);
                         if (resultHeight > upDis)
                         {
@@ -370,7 +371,7 @@ namespace PriviZo.ItemCut
                         rightDis5 = rightDis5 > 1 ? rightDis5 : 0;
                         upDis5 = upDis5 > 1 ? upDis5 : 0;
 
-                        resultHeight = Mathf.Min(rightDis5, upDis5) * 2 + maskHeight;
+                        resultHeight = Mathf.Min(rightDis5, upDis5) * 2 + imgHeight;
                         resultWidth = GetReultXValue(resultHeight);
                         // The width derived from the ratio is capped by the third distance. If
                         // capped, the height is derived again so the ratio holds.
@@ -384,6 +385,7 @@ namespace PriviZo.ItemCut
                         float downDis = DistanceOfPointToVector(imgPoints[3], imgPoints[2], maskPoints[0]);
                         float rightDis = DistanceOfPointToVector(imgPoints[1], imgPoints[2], maskPoints[0]);
 
+                        resultWidth = downDis;
                         resultHeight = GetReultYValue(downDis);
                         if (resultHeight > rightDis)
                         {
@@ -399,7 +401,7 @@ namespace PriviZo.ItemCut
                         rightDis7 = rightDis7 > 1 ? rightDis7 : 0;
                         upDis7 = upDis7 > 1 ? upDis7 : 0;
 
-                        resultHeight = Mathf.Min(rightDis7, upDis7) * 2 + maskHeight;
+                        resultHeight = Mathf.Min(rightDis7, upDis7) * 2 + imgHeight;
                         resultWidth = GetReultXValue(resultHeight);
                         if (resultWidth > downDis7)
                         {
@@ -411,6 +413,7 @@ namespace PriviZo.ItemCut
                         float downDis2 = DistanceOfPointToVector(imgPoints[3], imgPoints[2], maskPoints[1]);
                         float leftDis2 = DistanceOfPointToVector(imgPoints[0], imgPoints[3], maskPoints[1]);
 
+                        resultWidth = downDis2;
                         resultHeight = GetReultYValue(downDis2);
                         if (resultHeight > leftDis2)
                         {
@@ -422,6 +425,7 @@ namespace PriviZo.ItemCut
                         float leftDis4 = DistanceOfPointToVector(imgPoints[0], imgPoints[3], maskPoints[1]);
                         float upDis4 = DistanceOfPointToVector(imgPoints[0], imgPoints[1], maskPoints[3]);
 
+                        resultWidth = upDis4;
                         resultHeight = GetReultYValue(upDis4);
                         if (resultHeight > leftDis4)
                         {
@@ -437,7 +441,7 @@ namespace PriviZo.ItemCut
                         rightDis3 = rightDis3 > 1 ? rightDis3 : 0;
                         downDis3 = downDis3 > 1 ? downDis3 : 0;
 
-                        resultWidth = Mathf.Min(downDis3, rightDis3) * 2 + maskWidth;
+                        resultWidth = Mathf.Min(downDis3, rightDis3) * 2 + imgWidth;
                         resultHeight = GetReultYValue(resultWidth);
                         if (resultHeight > leftDis3)
                         {
@@ -453,7 +457,7 @@ namespace PriviZo.ItemCut
                         upDis1 = upDis1 > 1 ? upDis1 : 0;
                         downDis1 = downDis1 > 1 ? downDis1 : 0;
 
-                        resultWidth = Mathf.Min(downDis1, upDis1) * 2 + maskWidth;
+                        resultWidth = Mathf.Min(downDis1, upDis1) * 2 + imgWidth;
                         resultHeight = GetReultYValue(resultWidth);
                         if (resultHeight > rightDis1)
                         {
