@@ -32,7 +32,7 @@ namespace PriviZo.ItemCut
                             continue;
                         }
                     }
-                    resultTrs = FindDeepChild(trs, childName);
+                    resultTrs = FindDeepChild(trs, childName, includeInactive);
                     if (resultTrs != null)
                         return resultTrs;
                 }

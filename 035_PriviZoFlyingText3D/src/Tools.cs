@@ -36,7 +36,7 @@ namespace PriviZo.FlyingText3D
                         }
                     }
 
-                    resultTrs = FindDeepChild(trs.gameObject, _childName);
+                    resultTrs = FindDeepChild(trs.gameObject, _childName, includeInactive);
                     if (resultTrs != null)
                         return resultTrs;
                 }
@@ -49,7 +49,7 @@ namespace PriviZo.FlyingText3D
         /// </summary>
         public static T FindDeepChildComp<T>(GameObject _target, string _childName, bool includeInactive = true) where T : Component
         {
-            Transform resultTrs = FindDeepChild(_target, _childName);
+            Transform resultTrs = FindDeepChild(_target, _childName, includeInactive);
             if (resultTrs != null)
             {
                 return resultTrs.gameObject.GetComponent<T>();

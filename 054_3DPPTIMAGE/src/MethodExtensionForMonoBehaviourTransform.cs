@@ -24,11 +24,9 @@ namespace _3DPPT_IMAGE
             {
                 foreach (Transform trs in target)
                 {
-                    // includeInactive filters only at this level. The recursive call uses the
-                    // default, so inactive descendants further down are still searched.
                     if (!includeInactive && !trs.gameObject.activeSelf)
                         continue;
-                    resultTrs = trs.FindDeepChild(childName);
+                    resultTrs = trs.FindDeepChild(childName, includeInactive);
                     if (resultTrs != null)
                         return resultTrs;
                 }

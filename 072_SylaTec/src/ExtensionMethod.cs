@@ -35,15 +35,14 @@ namespace SylaTec
                 int childCount = target.GetChildCount();
                 for (int i = 0; i < childCount; i++)
                 {
-                    // The includeInactive filter checks only the direct children's own active
-                    // flag, and the recursive call passes true, so inactive objects deeper down
-                    // are still searched.
+                    // The includeInactive filter checks the direct children's own active flag
+                    // and is passed down to the deeper levels.
                     if (!includeInactive && !target.GetChild(i).gameObject.activeSelf)
                     {
                         continue;
                     }
 
-                    result = target.GetChild(i).FindDeepChild(childName, true);
+                    result = target.GetChild(i).FindDeepChild(childName, includeInactive);
                     if (result != null)
                     {
                         break;

@@ -182,7 +182,7 @@ namespace PriviZo.Form
 						continue;
 					}
 					// 递归找
-					childTransform = FindDeepChild(item.gameObject, _childName);
+					childTransform = FindDeepChild(item.gameObject, _childName, includeInactive);
 					// 如果已找到，则返回找到的物体
 					if (childTransform != null)
 						return childTransform;

@@ -32,7 +32,7 @@ namespace PriviZo.ThreeDChart
                 {
                     if (!includeInactive && !trs.gameObject.activeSelf)
                         continue;
-                    resultTrs = FindDeepChild(trs.gameObject, _childName);
+                    resultTrs = FindDeepChild(trs.gameObject, _childName, includeInactive);
                     if (resultTrs != null) return resultTrs;
                 }
             }

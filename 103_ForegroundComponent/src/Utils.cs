@@ -23,23 +23,17 @@ namespace ForegroundComponent
                     {
                         continue;
                     }
-                    // The recursive call uses the default includeInactive, so inactive
-                    // grandchildren are still searched even when the caller passed false.
-                    resultTrs = FindDeepChild(trs.gameObject, _childName);
+                    resultTrs = FindDeepChild(trs.gameObject, _childName, includeInactive);
                     if (resultTrs != null)
                         return resultTrs;
                 }
             }
             return resultTrs;
         }
-        /// <summary>
-        /// includeInactive is not passed to FindDeepChild, so inactive children are always searched
-        /// here.
-        /// </summary>
         public static T FindDeepChildComp<T>(GameObject _target, string _childName, bool includeInactive = true) where T : Component
         {
             Transform resultTrs = null;
-            resultTrs = FindDeepChild(_target, _childName);
+            resultTrs = FindDeepChild(_target, _childName, includeInactive);
 
             if (resultTrs != null)
                 return resultTrs.gameObject.GetComponent<T>();
