@@ -365,6 +365,7 @@ namespace PriviZo.ItemCut
             // SyncData runs before the end-drag callback, so listeners see the final data.
             CurrentSelect.SyncData();
             ShapeModuleEvent.OnEndDragEventCallBack.Invoke(CurrentSelect);
+            _shapeInitButNotShow = false;
             CurrentSelect.GenerateComplete();
         }
 

@@ -354,6 +354,8 @@ namespace PriviZo.ShapeComponent
 
             ShapeModuleEvent.OnEndDragEventCallBack.Invoke(CurrentSelect);
 
+            _shapeInitButNotShow = false;
+
             CurrentSelect.GenerateComplete();
         }
 
@@ -399,7 +401,7 @@ namespace PriviZo.ShapeComponent
         }
 
         /// <summary>
-        /// True from the end of InsertShape until the shape is placed by a click or a cancel.
+        /// True from the end of InsertShape until the shape is placed by a click or drag, or cancelled.
         /// </summary>
         private bool _shapeInitButNotShow = false;
 
