@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using NSVGImporter.Data;
 using SVGImporter;
@@ -36,9 +37,9 @@ namespace PriviZo.ItemCut
                         _dashedArray = new float[strArr.Length];
                         for (var i = 0; i < strArr.Length; i++)
                         {
-                            // float.Parse follows the current culture and throws on a malformed
+                            // float.Parse uses the invariant culture and throws on a malformed
                             // entry.
-                            _dashedArray[i] = float.Parse(strArr[i]);
+                            _dashedArray[i] = float.Parse(strArr[i], CultureInfo.InvariantCulture);
                         }
                     }
                     else
@@ -77,7 +78,7 @@ namespace PriviZo.ItemCut
                 _dashedArray = new float[strArr.Length];
                 for (var i = 0; i < strArr.Length; i++)
                 {
-                    _dashedArray[i] = float.Parse(strArr[i]);
+                    _dashedArray[i] = float.Parse(strArr[i], CultureInfo.InvariantCulture);
                 }
             }
 
@@ -332,7 +333,7 @@ namespace PriviZo.ItemCut
         }
 
         /// <summary>
-        /// Keeps the text from the first '[' onward and drops trailing '}' so a wrapper object
+        /// Keeps the text from the first '[' to the last ']' so a wrapper object
         /// becomes a bare JSON array; content with no '[' throws.
         /// </summary>
         private static string ReadShapeJson(string fileName)
@@ -344,7 +345,7 @@ namespace PriviZo.ItemCut
             if (!string.IsNullOrEmpty(content))
             {
                 strJson = "[" + content.Split('[')[1];
-                strJson = strJson.TrimEnd('}');
+                strJson = strJson.Substring(0, strJson.LastIndexOf(']') + 1);
             }
            
             return strJson;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using NSVGImporter;
 using NSVGImporter.Data;
@@ -187,11 +188,11 @@ namespace PriviZo.ShapeComponent
             var temStr = SVGAssetLoader.LoadText(fileName);
             if (!string.IsNullOrEmpty(temStr))
             {
-                // Removes the wrapper around the JSON array. Everything from the first '[' on is
-                // kept and trailing '}' are trimmed. The file must contain a '[', or the index
-                // throws. A missing file gives an empty string.
+                // Removes the wrapper around the JSON array. The text from the first '[' to the
+                // last ']' is kept. The file must contain a '[', or the index throws. A missing
+                // file gives an empty string.
                 strJson = "[" + temStr.Split('[')[1];
-                strJson = strJson.TrimEnd('}');
+                strJson = strJson.Substring(0, strJson.LastIndexOf(']') + 1);
             }
 
             return strJson;
@@ -299,15 +300,14 @@ namespace PriviZo.ShapeComponent
                         return _dashedArray;
                     }
 
-                    // float.Parse uses the current culture, so "2.5" fails to parse under a locale
-                    // that uses a comma as the decimal separator.
+                    // float.Parse uses the invariant culture, so "2.5" parses under any locale.
                     var temStr = strokeDashArray.Split(',');
                     if (temStr.Length != 0)
                     {
                         _dashedArray = new float[temStr.Length];
                         for (var i = 0; i < temStr.Length; i++)
                         {
-                            _dashedArray[i] = float.Parse(temStr[i]);
+                            _dashedArray[i] = float.Parse(temStr[i], CultureInfo.InvariantCulture);
                         }
                     }
                     else
@@ -347,7 +347,7 @@ namespace PriviZo.ShapeComponent
                 temArray = new float[temStr.Length];
                 for (var i = 0; i < temStr.Length; i++)
                 {
-                    temArray[i] = float.Parse(temStr[i]);
+                    temArray[i] = float.Parse(temStr[i], CultureInfo.InvariantCulture);
                 }
             }
 
