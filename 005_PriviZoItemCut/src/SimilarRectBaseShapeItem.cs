@@ -78,17 +78,14 @@ namespace PriviZo.ItemCut
 								sVGPathElement2.IsClosedShape = false;
 								continue;
 							}
-							// This inner loop walks the whole of sVGElement2 again, and it reads
-							// child 0 of each entry as a nested group.
-							for (int k = 0; k < sVGElement2.elementList.Count; k++)
+							// Any other entry is read as a nested group, and its child 0 is
+							// styled when it is a path.
+							SVGElement sVGElement3 = sVGElement2.elementList[j] as SVGElement;
+							if (sVGElement3?.elementList[0] is SVGPathElement sVGPathElement3)
 							{
-								SVGElement sVGElement3 = sVGElement2.elementList[k] as SVGElement;
-								if (sVGElement3.elementList[0] is SVGPathElement sVGPathElement3)
-								{
-									sVGPathElement3.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-									sVGPathElement3.paintable.dashArray = new float[2] { 1f, 24f };
-									sVGPathElement3.IsClosedShape = false;
-								}
+								sVGPathElement3.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								sVGPathElement3.paintable.dashArray = new float[2] { 1f, 24f };
+								sVGPathElement3.IsClosedShape = false;
 							}
 						}
 					}
@@ -158,16 +155,15 @@ namespace PriviZo.ItemCut
 						{
 							for (int n = 0; n < sVGElement5.elementList.Count; n++)
 							{
-								// sVGElement5 is reassigned on each pass, so each iteration
-								// descends one level from the previous element rather than
-								// visiting its siblings.
-								sVGElement5 = sVGElement5.elementList[n] as SVGElement;
-								if (sVGElement5.elementList[0] is SVGPathElement sVGPathElement9)
+								// Each child of sVGElement5 is visited in turn and read as a
+								// group whose child 0 is styled.
+								SVGElement sVGElement11 = sVGElement5.elementList[n] as SVGElement;
+								if (sVGElement11?.elementList[0] is SVGPathElement sVGPathElement9)
 								{
 									sVGPathElement9.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
 									sVGPathElement9.paintable.dashArray = new float[2] { 1f, 24f };
 								}
-								else if (sVGElement5.elementList[0] is SVGPolygonElement sVGPolygonElement)
+								else if (sVGElement11?.elementList[0] is SVGPolygonElement sVGPolygonElement)
 								{
 									sVGPolygonElement.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
 									sVGPolygonElement.paintable.dashArray = new float[2] { 1f, 24f };
@@ -226,14 +222,11 @@ namespace PriviZo.ItemCut
 								sVGPathElement12.IsClosedShape = false;
 								continue;
 							}
-							for (int num3 = 0; num3 < sVGElement7.elementList.Count; num3++)
+							SVGElement sVGElement8 = sVGElement7.elementList[num2] as SVGElement;
+							if (sVGElement8?.elementList[0] is SVGPathElement sVGPathElement13)
 							{
-								SVGElement sVGElement8 = sVGElement7.elementList[num3] as SVGElement;
-								if (sVGElement8.elementList[0] is SVGPathElement sVGPathElement13)
-								{
-									sVGPathElement13.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-									sVGPathElement13.IsClosedShape = false;
-								}
+								sVGPathElement13.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+								sVGPathElement13.IsClosedShape = false;
 							}
 						}
 					}

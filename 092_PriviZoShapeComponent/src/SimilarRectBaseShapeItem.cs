@@ -94,20 +94,16 @@ namespace PriviZo.ShapeComponent
                                 }
                                 else
                                 {
-                                    // This inner loop walks every child of item2 again, taking the
-                                    // first element of each as a path. It runs for each child of
-                                    // item2 that is not a path.
-                                    for (int k = 0; k < item2.elementList.Count; k++)
+                                    // Any other child of item2 is read as a group, and its first
+                                    // element is styled when it is a path.
+                                    SVGElement item = item2.elementList[j] as SVGElement;
+                                    SVGPathElement item4 = item?.elementList[0] as SVGPathElement;
+                                    //处理线
+                                    if (item4 != null)
                                     {
-                                        SVGElement item = item2.elementList[k] as SVGElement;
-                                        SVGPathElement item4 = item.elementList[0] as SVGPathElement;
-                                        //处理线
-                                        if (item4 != null)
-                                        {
-                                            item4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-                                            item4.paintable.dashArray = new float[2] { item4.paintable.strokeWidth, item4.paintable.strokeWidth * 2 };
-                                            item4.IsClosedShape = false;
-                                        }
+                                        item4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+                                        item4.paintable.dashArray = new float[2] { item4.paintable.strokeWidth, item4.paintable.strokeWidth * 2 };
+                                        item4.IsClosedShape = false;
                                     }
                                 }
                             }
@@ -197,10 +193,10 @@ namespace PriviZo.ShapeComponent
                             {
                                 for (int i = 0; i < item.elementList.Count; i++)
                                 {
-                                    // item is reassigned to the current child. On later passes the
-                                    // index is read from that child, not from the original group.
-                                    item = item.elementList[i] as SVGElement;
-                                    SVGPathElement item1 = item.elementList[0] as SVGPathElement;
+                                    // Each child of item is visited in turn and read as a group
+                                    // whose first element is styled.
+                                    SVGElement child = item.elementList[i] as SVGElement;
+                                    SVGPathElement item1 = child?.elementList[0] as SVGPathElement;
                                     if (item1 != null)
                                     {
                                         item1.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
@@ -208,7 +204,7 @@ namespace PriviZo.ShapeComponent
                                     }
                                     else
                                     {
-                                        SVGPolygonElement rect = item.elementList[0] as SVGPolygonElement;
+                                        SVGPolygonElement rect = child?.elementList[0] as SVGPolygonElement;
                                         if (rect != null)
                                         {
                                             rect.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
@@ -298,16 +294,13 @@ namespace PriviZo.ShapeComponent
                                 }
                                 else
                                 {
-                                    for (int k = 0; k < item2.elementList.Count; k++)
+                                    SVGElement item = item2.elementList[j] as SVGElement;
+                                    SVGPathElement item4 = item?.elementList[0] as SVGPathElement;
+                                    //处理线
+                                    if (item4 != null)
                                     {
-                                        SVGElement item = item2.elementList[k] as SVGElement;
-                                        SVGPathElement item4 = item.elementList[0] as SVGPathElement;
-                                        //处理线
-                                        if (item4 != null)
-                                        {
-                                            item4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-                                            item4.IsClosedShape = false;
-                                        }
+                                        item4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+                                        item4.IsClosedShape = false;
                                     }
                                 }
                             }
