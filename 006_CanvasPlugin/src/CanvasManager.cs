@@ -146,8 +146,16 @@ namespace CanvasPlugin
                 String tmpJsonStr = Encoding.UTF8.GetString(tmpByteDatas);
                 if (!string.IsNullOrEmpty(tmpJsonStr))
                 {
-                    // JObject.Parse throws on malformed JSON; that exception is not caught here.
-                    JObject tmpJObj = JObject.Parse(tmpJsonStr);
+                    // JObject.Parse throws on malformed JSON; that case is logged as a failed conversion.
+                    JObject tmpJObj = null;
+                    try
+                    {
+                        tmpJObj = JObject.Parse(tmpJsonStr);
+                    }
+                    catch (Newtonsoft.Json.JsonReaderException)
+                    {
+                        tmpJObj = null;
+                    }
                     if (tmpJObj != null)
                     {
                         float tmpPosX = -1;

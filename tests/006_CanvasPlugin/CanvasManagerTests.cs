@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using CanvasPlugin;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,31 @@ namespace Tests.CanvasPlugin
             Vector2 centre = view.GetMousePosByCurView(width / 2f, height * 0.75f, width, height);
             Assert.Equal(width / 2f, centre.x, 3);
             Assert.Equal(height / 2f, centre.y, 3);
+        }
+
+        [Fact]
+        public void AHalfWrittenConfigStillGivesTheViewAndWorkCameras()
+        {
+            var slideCamera = new GameObject("SlideCamera").AddComponent<Camera>();
+            var cameras = new Dictionary<int, GameObject>();
+            string roaming = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(roaming);
+            File.WriteAllText(Path.Combine(roaming, "CanvasConfig.json"), "{\"PosX\": 10, \"PosY\":");
+            try
+            {
+                CanvasManager.Instance.Initialize(slideCamera, roaming, (state, info, camera) => cameras[state] = camera);
+                for (int i = 0; i < 10 && !cameras.ContainsKey(1); i++)
+                {
+                    PlayerLoopHost.RunFrame();
+                }
+            }
+            finally
+            {
+                Directory.Delete(roaming, true);
+            }
+
+            Assert.Same(slideCamera.gameObject, cameras[0]);
+            Assert.NotNull(cameras[1].GetComponent<Camera>());
         }
     }
 }
