@@ -390,7 +390,7 @@ namespace PriviZo.ActionComponent
                                 if (type.IsEnum)
                                 {
                                     // Enums are stored as their integer text, matching how
-                                    // ConvertSimpleType writes them on save.
+                                    // SaveToJsonData writes them.
                                     v = int.Parse(val);
                                 }
                                 else if (type != typeof(string) && ((type.IsClass) || (!type.IsPrimitive && type.IsValueType)))
@@ -490,7 +490,7 @@ namespace PriviZo.ActionComponent
                     //保存字段
                     object val = fieldInfo.GetValue(param);
 
-                    if (type != typeof(string) && (type.IsClass || (!type.IsPrimitive && type.IsValueType)))
+                    if (type != typeof(string) && !type.IsEnum && (type.IsClass || (!type.IsPrimitive && type.IsValueType)))
                     {
                         //旋转
                         string sVal = JsonUtility.ToJson(val);
@@ -498,7 +498,7 @@ namespace PriviZo.ActionComponent
                     }
                     else
                     {
-                        string strVal = ActionUtility.ConvertSimpleType(val, typeof(string)) as string;
+                        string strVal = type.IsEnum ? ((Enum)val).ToString("D") : ActionUtility.ConvertSimpleType(val, typeof(string)) as string;
                         jParam[fieldInfo.Name] = strVal;
                     }
                 }
