@@ -583,7 +583,7 @@ namespace PriviZo.ActionComponent
                             mats[i].DisableKeyword("_ALPHAPREMULTIPLY_ON");
                             mats[i].renderQueue = (int)UnityEngine.Rendering.RenderQueue.Transparent;
                         }
-                        else if ((_isEnter && alpha == 1.0f) || (!_isEnter && alpha == 0.0f))
+                        else if (_isEnter && alpha == 1.0f)
                         {
                             // Build the rendering mode of Standard Shader
                             mats[i].SetOverrideTag("RenderType", "");
@@ -672,6 +672,7 @@ namespace PriviZo.ActionComponent
             canDoPositionAction = false;
             canDoRotationAction = false;
             canDoFadeAction = false;
+            _isOneByOne = false;
         }
 
         public override List<ActionEffectType> GetActionEffectTypes()
