@@ -119,9 +119,7 @@ namespace PriviZo.ActionComponent
         {
             if (tweener != null)
             {
-                // Kill(true) completes the tween first, so the completion callback can still run
-                // before the scale is restored.
-                tweener.Kill(true);
+                tweener.Kill(false);
                 tweener = null;
             }
             // doAction is false when Scale was ignored, so an ignored scale effect is never reset.

@@ -170,7 +170,7 @@ namespace PriviZo.ActionComponent
             }
             if (tweenerMoveX != null)
             {
-                tweenerMoveX.Kill(true);
+                tweenerMoveX.Kill(false);
                 tweenerMoveX = null;
             }
             if (!CheckIsContainIgnoreType(ActionEffectType.Position) && Target != null)

@@ -83,7 +83,7 @@ namespace PriviZo.ActionComponent
         {
             if (tweener != null)
             {
-                tweener.Kill(true);
+                tweener.Kill(false);
                 tweener = null;
             }
             if (!CheckIsContainIgnoreType(ActionEffectType.Position) && Target != null)

@@ -58,6 +58,27 @@ namespace Tests.ActionComponent
         }
 
         [Fact]
+        public void RevertingAFlyInWhileItPlaysReportsNoCompletion()
+        {
+            Start();
+            ActionData fly = ActionModule.Instance.CreateAction("item-fly-revert", ActionTypeID.FlyIn);
+            var item = new GameObject("FlyRevertItem");
+            item.transform.localPosition = new Vector3(10f, 0f, 0f);
+            item.SetActive(false);
+            var completed = new List<ActionData>();
+            ActionModuleEvent.OnActionCompleteEvent.AddListener(completed.Add);
+
+            ActionModule.Instance.RunAction(item, fly);
+            PlayerLoopHost.RunFrame();
+            ActionModule.Instance.RevertAction(item, fly);
+            ActionModuleEvent.OnActionCompleteEvent.RemoveListener(completed.Add);
+
+            Assert.Empty(completed);
+            Assert.False(item.activeSelf);
+            Assert.Equal(new Vector3(10f, 0f, 0f), item.transform.localPosition);
+        }
+
+        [Fact]
         public void CompletingAnExitUnplayedLeavesTheItemMovedAndHidden()
         {
             Start();
