@@ -64,15 +64,15 @@ namespace PriviZo.ActionComponent
                     float randomY = 0f;
                     float randomZ = 0f;
                     bool isOk = false;
-                    Vector3 min = originalPos + new Vector3(param.rangeMinX, param.rangeMinY, param.rangeMinZ);
-                    var max = originalPos + new Vector3(param.rangeMaxX, param.rangeMaxY, param.rangeMaxZ);
+                    Vector3 min = originalPos + Vector3.Min(new Vector3(param.rangeMinX, param.rangeMinY, param.rangeMinZ), new Vector3(param.rangeMaxX, param.rangeMaxY, param.rangeMaxZ));
+                    var max = originalPos + Vector3.Max(new Vector3(param.rangeMinX, param.rangeMinY, param.rangeMinZ), new Vector3(param.rangeMaxX, param.rangeMaxY, param.rangeMaxZ));
                     // Random.Range for floats includes both ends, and target.position equals
                     // originalPos here, so the first sample always passes the check and the loop
                     // runs once.
                     while (!isOk)
                     {
                         // If min is greater than max on an axis, Range still returns a value
-                        // between the two, but the bounds check can then never pass.
+                        // between the two, and min and max above are ordered per axis to match.
                         randomX = UnityEngine.Random.Range(param.rangeMinX, param.rangeMaxX);
                         randomY = UnityEngine.Random.Range(param.rangeMinY, param.rangeMaxY);
                         randomZ = UnityEngine.Random.Range(param.rangeMinZ, param.rangeMaxZ);
