@@ -116,7 +116,7 @@ namespace PriviZo.ActionComponent
                             currTimes++;
                             // The next pass starts on the stored Target in the same frame the
                             // previous one stopped.
-                            m_param.actionRepeated.Start(this.Target);
+                            m_param.actionRepeated.Start(this.Target, IgnoreTypes);
                         }
                         else
                         {

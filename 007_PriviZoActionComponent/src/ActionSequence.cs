@@ -115,7 +115,7 @@ namespace PriviZo.ActionComponent
                 if (current != null)
                 {
                     currentIdx = nextIdx;
-                    current.Start(Target);
+                    current.Start(Target, IgnoreTypes);
                     return current;
                 }
             }
