@@ -119,20 +119,25 @@ namespace PriviZo.ActionComponent
                 // than read back from the transform.
                 Vector3 movementPerFrame = speedAngle * Time.deltaTime;
                 currentAngle = currentAngle + movementPerFrame;
-                // Completion is decided by z only, so the turn is expected to run toward a lower z
-                // angle.
-                if (currentAngle.z <= endAngle.z)
+                // Each axis is capped in its direction of travel, so it stops at its end
+                // value and never overshoots.
+                currentAngle.x = ClampToEnd(currentAngle.x, endAngle.x, speedAngle.x);
+                currentAngle.y = ClampToEnd(currentAngle.y, endAngle.y, speedAngle.y);
+                currentAngle.z = ClampToEnd(currentAngle.z, endAngle.z, speedAngle.z);
+
+                // Completion is reached once every axis has arrived at its end value.
+                if (currentAngle == endAngle)
                 {
                     ActionCompeleted();
                 }
 
-                // x and y are capped from above and z from below, so each axis stops at its end
-                // value and never overshoots.
-                currentAngle.x = currentAngle.x >= endAngle.x ? endAngle.x : currentAngle.x;
-                currentAngle.y = currentAngle.y >= endAngle.y ? endAngle.y : currentAngle.y;
-                currentAngle.z = currentAngle.z <= endAngle.z ? endAngle.z : currentAngle.z;
                 Target.rotation = Quaternion.Euler(currentAngle);
             }
+        }
+
+        private static float ClampToEnd(float value, float end, float speed)
+        {
+            return speed >= 0 ? Mathf.Min(value, end) : Mathf.Max(value, end);
         }
 
         public override List<ActionEffectType> GetActionEffectTypes()

@@ -79,6 +79,30 @@ namespace Tests.ActionComponent
         }
 
         [Fact]
+        public void TurntableTurnsTheItemOverFramesBeforeItCompletes()
+        {
+            Start();
+            ActionData turn = ActionModule.Instance.CreateAction("item-turn", ActionTypeID.Turntable);
+            turn.speedType = ActionSpeedType.VeryFast;
+            var item = new GameObject("TurnItem");
+            var completed = new List<ActionData>();
+            ActionModuleEvent.OnActionCompleteEvent.AddListener(completed.Add);
+
+            ActionModule.Instance.RunAction(item, turn);
+            PlayerLoopHost.RunFrame();
+            Assert.Empty(completed);
+            Assert.True(ActionModule.Instance.IsActionPlay(item, turn));
+            Assert.InRange(item.transform.eulerAngles.y, 1f, 359f);
+            for (int i = 0; i < 200 && completed.Count == 0; i++)
+            {
+                PlayerLoopHost.RunFrame();
+            }
+            ActionModuleEvent.OnActionCompleteEvent.RemoveListener(completed.Add);
+
+            Assert.Equal(new[] { turn }, completed);
+        }
+
+        [Fact]
         public void CompletingAnExitUnplayedLeavesTheItemMovedAndHidden()
         {
             Start();
