@@ -165,6 +165,9 @@ namespace PriviZo.ActionComponent {
 
        
         internal override void Complete() {
+            if (Target != null && actionParam != null && canDoFadeAction && effect == null) {
+                SetAlphaValueChange(0.7f * actionParam.duration);
+            }
             if (Target != null) {
                 if (effect != null) {
                     // The handler is detached before Complete so the forced finish doesn't set the
@@ -195,6 +198,15 @@ namespace PriviZo.ActionComponent {
             if (tweenerSStageRotate != null) {
                 tweenerSStageRotate.Kill(true);
                 tweenerSStageRotate = null;
+            }
+            if (Target != null && actionParam != null) {
+                if (canDoPositionAction) {
+                    Vector3 toValue = startPos + actionParam.position;
+                    Target.localPosition = new Vector3(toValue.x, toValue.y, Target.localPosition.z);
+                }
+                if (canDoRotationAction) {
+                    Target.localRotation = Quaternion.Euler(startRotate);
+                }
             }
             base.Complete();
         }
