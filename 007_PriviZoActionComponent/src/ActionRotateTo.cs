@@ -94,11 +94,10 @@ namespace PriviZo.ActionComponent {
                     }
                     return;
                 }
-                // Clamping uses >= only, so the clamp holds for axes that increase. An axis
-                // turning toward a smaller angle is held at its end value from the first tick.
-                currentAngle.x = currentAngle.x >= endAngle.x ? endAngle.x : currentAngle.x;
-                currentAngle.y = currentAngle.y >= endAngle.y ? endAngle.y : currentAngle.y;
-                currentAngle.z = currentAngle.z >= endAngle.z ? endAngle.z : currentAngle.z;
+                // Clamping follows each axis's direction of travel, so no axis passes its end value.
+                currentAngle.x = (speedAngle.x >= 0 ? currentAngle.x >= endAngle.x : currentAngle.x <= endAngle.x) ? endAngle.x : currentAngle.x;
+                currentAngle.y = (speedAngle.y >= 0 ? currentAngle.y >= endAngle.y : currentAngle.y <= endAngle.y) ? endAngle.y : currentAngle.y;
+                currentAngle.z = (speedAngle.z >= 0 ? currentAngle.z >= endAngle.z : currentAngle.z <= endAngle.z) ? endAngle.z : currentAngle.z;
                 Target.localEulerAngles = currentAngle;
             }
         }
