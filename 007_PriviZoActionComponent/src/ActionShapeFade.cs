@@ -82,7 +82,7 @@ namespace PriviZo.ActionComponent {
                 }
             }
 
-            if (CheckIsContainIgnoreType(ActionEffectType.Fade) == false) {
+            if (Target != null && CheckIsContainIgnoreType(ActionEffectType.Fade) == false) {
                 CutImageAnimation(false);
             }
             base.Complete();
