@@ -130,11 +130,11 @@ namespace PriviZo.ActionComponent
                     float alpah = 0;
                     if (isFadeIn)
                     {
-                        alpah = timer * offset;
+                        alpah = duration > 0 ? timer * offset : 1;
                     }
                     else
                     {
-                        alpah = 1 - timer * offset;
+                        alpah = duration > 0 ? 1 - timer * offset : 0;
                     }
                     for (int i = 0; i < mt.Count; i++)
                     {
