@@ -38,9 +38,12 @@ namespace PriviZo.ActionComponent
                         if (graphic != null)
                         {
                             BeginGraphicFade(graphic);
-                            // Each graphic supplied by the handler gets its own mask material, and
-                            // only the last one is animated.
-                            mat = CreateGraphicFade(graphic, texturePath);
+                            // One mask material is shared by every graphic supplied by the handler,
+                            // so a single progress value drives all of them.
+                            if (mat == null)
+                                mat = CreateGraphicFade(graphic, texturePath);
+                            else
+                                graphic.material = mat;
                         }
                     }
                 }
