@@ -105,7 +105,10 @@ namespace PriviZo.ActionComponent
                 {
                     if (_curRunCoroutine != null)
                     {
-                        StopCoroutine(_curRunCoroutine);
+                        if (ActionManager.Instance != null)
+                        {
+                            ActionManager.Instance.StopCoroutine(_curRunCoroutine);
+                        }
                         _curRunCoroutine = null;
                     }
                     ActionModuleEvent.OnStopFontEffectEvent.Invoke(_objText, _curRunEffectStyle, beforeEffectValue, _paragraphInfoIndex);
