@@ -85,7 +85,10 @@ namespace PriviZo.ActionComponent
         {
             if (coroutineEffect != null)
             {
-                StopCoroutine(coroutineEffect);
+                if (ActionManager.Instance != null)
+                {
+                    ActionManager.Instance.StopCoroutine(coroutineEffect);
+                }
                 coroutineEffect = null;
             }
             DoRevert();

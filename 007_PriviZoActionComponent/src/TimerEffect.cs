@@ -50,7 +50,10 @@ namespace PriviZo.ActionComponent
             OnTimerComplete -= Revert;
             if (_coroutineEffect != null)
             {
-                StopCoroutine(_coroutineEffect);
+                if (ActionManager.Instance != null)
+                {
+                    ActionManager.Instance.StopCoroutine(_coroutineEffect);
+                }
                 _coroutineEffect = null;
             }
             base.Revert();
@@ -60,7 +63,10 @@ namespace PriviZo.ActionComponent
         {
             if (_coroutineEffect != null)
             {
-                StopCoroutine(_coroutineEffect);
+                if (ActionManager.Instance != null)
+                {
+                    ActionManager.Instance.StopCoroutine(_coroutineEffect);
+                }
                 _coroutineEffect = null;
             }
             base.Complete();
