@@ -73,7 +73,6 @@ namespace PriviZo.ActionComponent
                     {
                         try
                         {
-                            if (!Application.isEditor)
                             {
                                 // Lowercased only for the format test; the reader still opens the
                                 // original path.
