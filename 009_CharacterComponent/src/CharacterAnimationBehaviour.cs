@@ -243,7 +243,7 @@ namespace CharacterComponent
             else if(_state == "end")
             {
                 // Any other end only clears the current type and leaves tracking unchanged.
-                if (_curAnimType == _trackAnimType)
+                if (_trackStatus == TrackStatus.tracking && _curAnimType == _trackAnimType)
                 {
                     _trackStatus = TrackStatus.noTrack;
                     if (trackAnimEndEvent != null)
