@@ -87,6 +87,7 @@ namespace CharacterComponent
                          {
                              Debug.LogError(errMsg[i]);
                          }
+                         loadFinished(false, null, string.Empty);
                      }
 
                  });
@@ -114,8 +115,8 @@ namespace CharacterComponent
                 };
                 string resPath = GarreLor.ResFactory.Instance.GetFilePathByResourceId(buildParam);
 
-                // Without a local path the file is downloaded first. A download error is only
-                // logged and loadFinished is never called.
+                // Without a local path the file is downloaded first. A download error is
+                // logged and reported through loadFinished.
                 if (string.IsNullOrEmpty(resPath))
                 {
                     GarreLor.ResFactory.Instance.GetAssetFile(buildParam, (fileInfo) =>
@@ -127,6 +128,7 @@ namespace CharacterComponent
                         else
                         {
                             Debug.LogError(fileInfo.Error + "DownloadFailed");
+                            loadFinished(false, null, string.Empty);
                         }
                     });
                 }

@@ -54,6 +54,19 @@ namespace Tests.CharacterComponent
         }
 
         [Fact]
+        public void ACharacterWhoseResourceIsNotOnTheServerReportsAFailedDownload()
+        {
+            Character character = null;
+            string error = null;
+            var data = new CharacterData { Url = System.Guid.NewGuid().ToString(), CharacterPluginType = CharacterPluginEnum.CHARACTERPLUGIN_2 };
+            CharacterModule.Instance.DownloadCharacter(data, (c, e) => { character = c; error = e; }, null);
+            ResourceServerFixture.RunFramesUntil(() => character != null || error != null);
+
+            Assert.Null(character);
+            Assert.Equal("Create Character failed!", error);
+        }
+
+        [Fact]
         public void AnAnimationPlaysThroughItsClipEventsAndEndsCompleteOrInterrupted()
         {
             Character character = Download("Nova");
