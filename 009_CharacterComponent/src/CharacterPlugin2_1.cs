@@ -25,18 +25,13 @@ namespace CharacterComponent
         public static SceneMgr.Scene scene;
 
         /// <summary>
-        /// The callback reports true right after InitModule is requested, not when it finishes, so
-        /// callers are not told about a failed start.
+        /// The callback reports the result once InitModule finishes, after any retries.
         /// </summary>
         public static void Initialize(Action<bool> callback = null)
         {
+            CALLBACK = callback;
             HDAvatarEditer.HDAvartarModule.HDModuleHandle.InitModule(new InitModuleFinished(OnInitModuleFinished),
                 "Realistic", 0, false, true, true, ResourePipline.UMA, NDREnv.NDRSDK, null, true);
-
-            if (callback != null)
-            {
-                callback(true);
-            }
         }
 
         private static void OnInitModuleFinished(bool isSucess, string error)
@@ -54,10 +49,18 @@ namespace CharacterComponent
                         "Realistic", 0, false, true, true, ResourePipline.UMA, NDREnv.NDRSDK, null, true);
 
                 }
+                else if (CALLBACK != null)
+                {
+                    CALLBACK(false);
+                }
             }
             else
             {
                 LogHelper.Log("初始化角色模块成功");
+                if (CALLBACK != null)
+                {
+                    CALLBACK(true);
+                }
             }
         }
 
@@ -117,28 +120,32 @@ namespace CharacterComponent
         /// <param name="data">附加数据（未使用）</param>
         public static void EditRoleLoad(string buildParam, Action<bool, GameObject> loadFinished, Action<float> loadProgress, object data = null)
         {
-            // loadFinished can run twice: once on creation success and again when progress reaches
-            // 1. On failure it runs only through the progress path, and only if a node came back.
+            // loadFinished runs once: on creation success, or when progress reaches 1 if it has not
+            // run yet. On failure it runs only through the progress path, and only if a node came back.
             watch.Reset();
             watch.Start();
             SceneNodeDescriptor sceneNode = null;
             bool success = false;
+            bool reported = false;
             SceneMgr.Scene newScene = SceneManager.Instance.CreateScene(false);
             newScene.CreateSceneNode(buildParam, SceneNodeType.Character, (node, isSuccess) =>
             {
                 sceneNode = node;
                 success = isSuccess;
-                if (success)
+                if (success && !reported)
                 {
-                    loadFinished(success, sceneNode.RealObject);
+                    reported = true;
+                    if (loadFinished != null)
+                        loadFinished(success, sceneNode.RealObject);
                 }
 
             }, (x) =>
             {
                 if (x.Progress >= 1)
                 {
-                    if (sceneNode != null)
+                    if (sceneNode != null && !reported)
                     {
+                        reported = true;
                         if(loadFinished!=null)
                         loadFinished(success, sceneNode.RealObject);
                     }
