@@ -11,7 +11,7 @@ namespace GarreLor
     internal class AssetBundleMgr
     {
         /// <summary>
-        /// Keeps running until the request's bundle is non-null, so a second loader can wait on a
+        /// Keeps running until the request is done or its bundle is non-null, so a second loader can wait on a
         /// load another coroutine started.
         /// </summary>
         public class ABIEnumerator : IEnumerator
@@ -29,7 +29,7 @@ namespace GarreLor
 
             public bool MoveNext()
             {
-                if (m_ab.assetBundle != null) return false;
+                if (m_ab.isDone || m_ab.assetBundle != null) return false;
                 return true;
             }
 
