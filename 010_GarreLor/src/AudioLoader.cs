@@ -135,9 +135,9 @@ namespace GarreLor
             }
             else
             {
-                // Off mobile, .wav loads as WAV, and .ogg and every other extension are requested
-                // as Ogg Vorbis.
-                AudioType resType = AudioType.OGGVORBIS;
+                // Off mobile, .wav loads as WAV, .ogg as Ogg Vorbis, .mp3 as MPEG, and every other
+                // extension leaves the format for the decoder to detect.
+                AudioType resType = AudioType.UNKNOWN;
                 if (path.ToLower().EndsWith(".ogg"))
                 {
                     resType = AudioType.OGGVORBIS;
@@ -145,6 +145,10 @@ namespace GarreLor
                 else if (path.ToLower().EndsWith(".wav"))
                 {
                     resType = AudioType.WAV;
+                }
+                else if (path.ToLower().EndsWith(".mp3"))
+                {
+                    resType = AudioType.MPEG;
                 }
                 try
                 {
