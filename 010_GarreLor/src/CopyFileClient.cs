@@ -239,56 +239,73 @@ namespace GarreLor
                     return;
                 }
 
-                file1 = new FileStream(destFile, FileMode.Append, FileAccess.Write);
-                if (ReadSize < file.Length)
+                file1 = null;
+                try
                 {
-                    int size;
-                    byte[] bt = new byte[ReadSize];
-                    int n = 0;
-                    //循环读取文件(循环条件:游标离当前流的尾部至少还有ReadSize的距离)
-                    while (n <= file.Length - ReadSize)
+                    file1 = new FileStream(destFile, FileMode.Append, FileAccess.Write);
+                    if (ReadSize < file.Length)
                     {
-                        //强制执行终止任务
-                        if (param._status == CopyStatus.Stop)
+                        int size;
+                        byte[] bt = new byte[ReadSize];
+                        long n = 0;
+                        //循环读取文件(循环条件:游标离当前流的尾部至少还有ReadSize的距离)
+                        while (n <= file.Length - ReadSize)
                         {
-                            MyDebug.Log("id: "+param._taskID+"  err: "+param._errMsg, LogType.ERROR);
-                            file.Close();
-                            file1.Close();
-                            return;
-                        }
+                            //强制执行终止任务
+                            if (param._status == CopyStatus.Stop)
+                            {
+                                MyDebug.Log("id: "+param._taskID+"  err: "+param._errMsg, LogType.ERROR);
+                                file.Close();
+                                file1.Close();
+                                return;
+                            }
 
-                        // 返回需要读取的文件的长度
-                        size = file.Read(bt, 0, ReadSize);
+                            // 返回需要读取的文件的长度
+                            size = file.Read(bt, 0, ReadSize);
+                            file.Flush();
+                            //写 文件
+                            file1.Write(bt, 0, ReadSize);
+                            file1.Flush();
+                            // Keeps the write position in step with the read position so each chunk
+                            // lands at the same offset as in the source.
+                            file1.Position = file.Position;
+                            n = n + size;
+                            param._progress = CountCopyProgress((int)(n * 100 / file.Length), 100);
+                            SaveCopyTaskToDic(param._taskID, param);
+                        }
+                        //最后一次读取,n~file.Length之间的数据
+                        int i = (int)(file.Length - n);
+                        size = file.Read(bt, 0, i);
                         file.Flush();
-                        //写 文件
-                        file1.Write(bt, 0, ReadSize);
+                        file1.Write(bt, 0, i);
                         file1.Flush();
-                        // Keeps the write position in step with the read position so each chunk
-                        // lands at the same offset as in the source.
-                        file1.Position = file.Position;
-                        n = n + size;
-                        param._progress = CountCopyProgress(n,(int)file.Length);
-                        SaveCopyTaskToDic(param._taskID, param);
                     }
-                    //最后一次读取,n~file.Length之间的数据
-                    int i = (int)file.Length - n;
-                    size = file.Read(bt, 0, i);
-                    file.Flush();
-                    file1.Write(bt, 0, i);
-                    file1.Flush();
+                    else
+                    {
+                        // Here the whole file fits within ReadSize, so one buffer of the file's length
+                        // holds it.
+                        byte[] bt = new byte[file.Length];
+                        file.Read(bt, 0, (int)file.Length);
+                        file.Flush();
+                        file1.Write(bt, 0, (int)file.Length);
+                        file1.Flush();
+                    }
+                    file.Close();
+                    file1.Close();
                 }
-                else
+                catch (Exception _e)
                 {
-                    // Here the whole file fits within ReadSize, so one buffer of the file's length
-                    // holds it.
-                    byte[] bt = new byte[file.Length];
-                    file.Read(bt, 0, (int)file.Length);
-                    file.Flush();
-                    file1.Write(bt, 0, (int)file.Length);
-                    file1.Flush();
+                    file.Close();
+                    if (file1 != null)
+                    {
+                        file1.Close();
+                    }
+                    param._errMsg = string.Format("[{0}] 文件操作异常[{1}]", destFile, _e.Message);
+                    MyDebug.Log(param._errMsg, LogType.WARRNING);
+                    param._status = CopyStatus.Failded;
+                    SaveCopyTaskToDic(param._taskID, param);
+                    return;
                 }
-                file.Close();
-                file1.Close();
                 param._progress = 1;
                 param._status = CopyStatus.Success;
                 SaveCopyTaskToDic(param._taskID, param);
@@ -411,9 +428,12 @@ namespace GarreLor
                         {
                             Directory.CreateDirectory(destPath + splitChar + _item.Name);
                         }
-                        // Subfolders are copied with the default overwrite setting, not the bCover
-                        // passed in.
-                        CopyDirectory(_item.FullName, destPath + splitChar + _item.Name);      //递归调用复制子文件夹
+                        // Subfolders are copied with the bCover passed in.
+                        err = CopyDirectory(_item.FullName, destPath + splitChar + _item.Name, bCover);      //递归调用复制子文件夹
+                        if (!string.IsNullOrEmpty(err))
+                        {
+                            return err;
+                        }
                     }
                     else
                     {
@@ -454,7 +474,11 @@ namespace GarreLor
                         // nFiles is passed by value, so files counted inside a subfolder are not
                         // added back here and progress reported afterwards restarts from this
                         // folder's own count.
-                        CopyDirectoryWithFilesCount(param, nTotalFiles, nFiles, _item.FullName, destPath + splitChar + _item.Name);      //递归调用复制子文件夹
+                        err = CopyDirectoryWithFilesCount(param, nTotalFiles, nFiles, _item.FullName, destPath + splitChar + _item.Name, bCover);      //递归调用复制子文件夹
+                        if (!string.IsNullOrEmpty(err))
+                        {
+                            return err;
+                        }
                     }
                     else
                     {
