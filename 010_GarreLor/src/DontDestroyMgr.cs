@@ -12,11 +12,12 @@ namespace GarreLor
         {
             get
             {
-                // The object is created without DontDestroyOnLoad here, so a scene load can
-                // destroy it and a new one is then made.
+                // The object is marked DontDestroyOnLoad here, so it survives scene loads;
+                // a new one is made only if it was destroyed.
                 if (DontDestroyGameObject == null)
                 {
                     DontDestroyGameObject = new GameObject("ResFactoryDontDestroy");
+                    UnityEngine.Object.DontDestroyOnLoad(DontDestroyGameObject);
                 }
                 return DontDestroyGameObject;
             }
