@@ -186,7 +186,7 @@ namespace GarreLor
                     // 调用任务回调前设置
                     DownloadingTaskList.Remove(downloadInfo);
 
-                    downloadInfo.DownloadFinishCallback(data);
+                    if (downloadInfo.DownloadFinishCallback != null) downloadInfo.DownloadFinishCallback(data);
                 }
                 , important);
         }
@@ -383,7 +383,7 @@ namespace GarreLor
                         // 调用任务回调前设置
                         DownloadingTaskList.Remove(downloadInfo);
 
-                        downloadInfo.DownloadFinishCallback(data);
+                        if (downloadInfo.DownloadFinishCallback != null) downloadInfo.DownloadFinishCallback(data);
                     }, important);
             });
         }
