@@ -188,9 +188,12 @@ namespace GarreLor
             {
                 return taskItem;
             }
-            if (mTaskItem.ContainsKey(taskID))
+            lock (locker)
             {
-                return mTaskItem[taskID];
+                if (mTaskItem.ContainsKey(taskID))
+                {
+                    return mTaskItem[taskID];
+                }
             }
             return taskItem;
         }
@@ -207,11 +210,14 @@ namespace GarreLor
             {
                 return;
             }
-            if (!mTaskItem.ContainsKey(taskID))
+            lock (locker)
             {
-                return;
+                if (!mTaskItem.ContainsKey(taskID))
+                {
+                    return;
+                }
+                mTaskItem[taskID] = taskItem;
             }
-            mTaskItem[taskID] = taskItem;
         }
 
         /// <summary>
@@ -446,8 +452,13 @@ namespace GarreLor
         /// </summary>
         public void AbortAllTasks()
         {
+            List<KeyValuePair<string, TaskItem>> items;
+            lock (locker)
+            {
+                items = new List<KeyValuePair<string, TaskItem>>(mTaskItem);
+            }
             //执行 停止 队列中的所有下载任务
-            foreach (var item in mTaskItem)
+            foreach (var item in items)
             {
                 //下载区间的的下载任务进行中断
                 if (item.Value.Status.CompareTo(ResDownloadStatus.Continue) == 0 || item.Value.Status.CompareTo(ResDownloadStatus.Request) == 0)
