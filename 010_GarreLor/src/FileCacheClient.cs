@@ -25,6 +25,7 @@ namespace GarreLor
         /// 本地缓存数据
         /// </summary>
         private List<FileCacheData> cacheAllData = new List<FileCacheData>();
+        private readonly Mutex cacheMutex = new Mutex(false);
 
         /// <summary>
         /// 初始化缓存
@@ -76,7 +77,7 @@ namespace GarreLor
             data.IsLogo = isLogo;
             data.invalid = false;
             data.IsLocal = isLocal;
-            using (Mutex mutex = new Mutex(false))
+            Mutex mutex = cacheMutex;
             {
                 try
                 {
@@ -119,7 +120,7 @@ namespace GarreLor
                 // The create time is written as text in "yyyy-MM-dd HH:mm:ss.fff" form, with
                 // milliseconds.
                 string strdata = string.Format("file_path='{0}', create_time='{1}', version='{2}', category='{3}'", EscapeSql(filePath), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), EscapeSql(version), EscapeSql(category));
-                using (Mutex mutex = new Mutex(false))
+                Mutex mutex = cacheMutex;
                 {
                     try
                     {
