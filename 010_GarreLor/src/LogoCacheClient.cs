@@ -25,6 +25,7 @@ namespace GarreLor
         /// 本地缓存数据
         /// </summary>
         private List<LogoCacheData> logoCacheAllDatas = new List<LogoCacheData>();
+        private readonly Mutex cacheMutex = new Mutex(false);
 
 
         /// <summary>
@@ -66,7 +67,7 @@ namespace GarreLor
             data.ImageSizeValue = addModel.ImageSizeValue.ToString();
             data.LogoPath = logoPath;
             data.CreateTime = System.DateTime.Now;
-            using (Mutex mutex = new Mutex(false))
+            Mutex mutex = cacheMutex;
             {
                 try
                 {
@@ -105,7 +106,7 @@ namespace GarreLor
                 // The create time is stored as "yyyy-MM-dd HH:mm:ss.fff" text, and values are
                 // quote-escaped before being put into the SQL.
                 string strdata = string.Format("logo_path='{0}', create_time='{1}', version='{2}'", EscapeSql(filePath), System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), EscapeSql(version));
-                using (Mutex mutex = new Mutex(false))
+                Mutex mutex = cacheMutex;
                 {
                     try
                     {
