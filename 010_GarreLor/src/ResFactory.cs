@@ -448,7 +448,7 @@ namespace GarreLor
             string strData = ReadDataFromConfig();
             // The config comes from StreamingAssets/ResFactory/ResManagerConfig.json. It must be a
             // JSON object.
-            JObject jsonData = JObject.Parse(strData);
+            JObject jsonData = null;
 
             string strCacheValue = "";
             string strUseConfig = "";
@@ -457,6 +457,7 @@ namespace GarreLor
             // logs that and aborts Init.
             try
             {
+                jsonData = JObject.Parse(strData);
                 this.mServerHost = jsonData["NdrHost"].ToString();
                 this.mCsHost = jsonData["CsHost"].ToString();
                 strUseConfig = jsonData["UseconfigCache"].ToString();
@@ -2795,7 +2796,7 @@ namespace GarreLor
             {
                 copyProgressDic.Add(taskID, progressAction);
             }
-            // The trailing argument is always true here, whatever bCover is set to.
+            // The trailing argument passes bCover on as given.
             _localFileCacheMgr.ImportResCache(taskID, sourcePath, (listIDs, errMsg) =>
             {
                 if (listIDs != null)
@@ -2824,7 +2825,7 @@ namespace GarreLor
                     }
 
                 }
-            }, true);
+            }, bCover);
         }
 
         public void StopLocalFileCacheTask()
