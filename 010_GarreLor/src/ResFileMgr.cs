@@ -2727,14 +2727,20 @@ namespace GarreLor
 
             double totalBytes = 0;
             int count = 0;
+            bool failed = false;
             for (int i = 0; i < models.Count; i++)
             {
                 DownloadModel model = models[i];
                 _downloadMgr._downloadApi.GetDownloadInfo(model.ResourceId, delegate (DownloadBody info, string error)
                 {
                     // count advances on every reply, success or failure. The final callback fires
-                    // once count equals models.Count, whatever order the replies come in.
+                    // once count equals models.Count, whatever order the replies come in, unless a
+                    // pre-download item has already failed and reported.
                     count++;
+                    if (failed)
+                    {
+                        return;
+                    }
                     if (info == null || info.tech_info == null || info.preview_info == null || info.life_cycle == null || !string.IsNullOrEmpty(error))
                     {
                         MyDebug.Log("网络请求异常（可能原因：传入的GUID在NDR上找不到或者网络连接有问题）:::" + model.ResourceId, LogType.ERROR);
@@ -2748,6 +2754,7 @@ namespace GarreLor
                         // once.
                         if (bPreDownLoad)
                         {
+                            failed = true;
                             result.isSuccess = false;
                             if (finished != null)
                             {
@@ -2766,6 +2773,7 @@ namespace GarreLor
                             result.bCountCorrect = false;
                             if (bPreDownLoad)
                             {
+                                failed = true;
                                 result.isSuccess = false;
                                 if (finished != null)
                                 {
