@@ -120,6 +120,21 @@ namespace GarreLor
                     yield break;
                 }
                 yield return m_ubr.SendWebRequest();
+                if (m_ubr.isNetworkError || m_ubr.isHttpError)
+                {
+                    MyDebug.Log(string.Format("load: {0} error {1}", path, m_ubr.error), LogType.ERROR);
+                    m_data = null;
+                    if (resLoaderData != null)
+                    {
+                        resLoaderData.errorMsg = m_ubr.error;
+                    }
+                    if (byteLoderFinish != null)
+                    {
+                        byteLoderFinish();
+                    }
+
+                    yield break;
+                }
                 // Expects the request to carry a DownloadHandlerBuffer.
                 DownloadHandlerBuffer handel = (DownloadHandlerBuffer)m_ubr.downloadHandler;
                 m_data = handel.data;
