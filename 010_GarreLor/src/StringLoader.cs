@@ -115,10 +115,15 @@ namespace GarreLor
                     yield break;
                 }
                 yield return m_ubr.SendWebRequest();
-                // With no download handler the text stays null, which is reported as an error.
-                if (m_ubr.downloadHandler != null)
+                // With no download handler or with a request error the text stays null, which is
+                // reported as an error.
+                if (m_ubr.downloadHandler != null && string.IsNullOrEmpty(m_ubr.error))
                 {
                     m_Text = m_ubr.downloadHandler.text;
+                }
+                else if (!string.IsNullOrEmpty(m_ubr.error))
+                {
+                    MyDebug.Log(string.Format("load: {0} error: {1}", path, m_ubr.error), LogType.ERROR);
                 }
             }
 
