@@ -118,6 +118,7 @@ namespace GarreLor
                 // A null bundle throws here and is handled by the catch below, which still calls
                 // the completion callback.
                 texArray = obj.LoadAllAssets<Texture>();
+                obj.Unload(false);
 
                 //赋值
                 m_data = www.bytes;
