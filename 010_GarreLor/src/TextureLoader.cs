@@ -128,7 +128,7 @@ namespace GarreLor
                 else
                 {
                     //更改为原始分辨率
-                    m_Texture = new Texture2D(www.texture.width, www.texture.height);
+                    m_Texture = new Texture2D(2, 2);
                     // LoadImage resizes the texture to the decoded image. It reports bad data
                     // through its return value, which is not checked here.
                     m_Texture.LoadImage(www.bytes);
