@@ -81,6 +81,8 @@ namespace PriviZo.MobileControl
 
         private Action<bool> _initCallback;
 
+        private bool _initInvoked;
+
         private MobileControlMgr()
         {
         }
@@ -131,6 +133,7 @@ namespace PriviZo.MobileControl
                 // The login host is switched to prod only for this sign-in and the earlier
                 // environment is put back right after the call, so other login users keep their
                 // own setting.
+                _initInvoked = false;
                 int envType = LoginModule.Instance.GetUCEnvironmentType();
                 LoginModule.Instance.SetUCHost(LoginModule.UCHostVersion.v1_0, LoginModule.UCHostEnvironment.PROD);
                 LoginModule.Instance.CLoginS(
@@ -174,10 +177,11 @@ namespace PriviZo.MobileControl
         IEnumerator CheckLogin()
         {
             yield return new WaitForSeconds(1f);
-            // This runs only if no callback has stored login data yet; if login succeeds after
-            // this point, InitSdk and the init callback run a second time.
-            if (_loginData == null)
+            // This runs only if no login callback has initialised the module yet; if login
+            // succeeds after this point, only the login data is stored.
+            if (_loginData == null && !_initInvoked)
             {
+                _initInvoked = true;
                 bool success = MobileSdkMgr.Instance.InitSdk(_loginData, _language);
                 if (success)
                 {
@@ -244,6 +248,8 @@ namespace PriviZo.MobileControl
         {
             LogHelper.Log("Login Success !! ");
             _loginData = loginData;
+            if (_initInvoked) return;
+            _initInvoked = true;
             bool success = MobileSdkMgr.Instance.InitSdk(_loginData, _language);
             if (success)
             {
@@ -258,18 +264,19 @@ namespace PriviZo.MobileControl
 
         private void OnloginFaild(HTTPRequest request, object[] ob)
         {
-            // The init callback is invoked with false only when a response exists; a request with
-            // no response never calls it, yet the module is still initialised below.
+            // The failure is logged, the module is still initialised below and the init callback
+            // gets the result of that initialisation.
             if (request?.Response != null)
             {
                 LogHelper.Log("Login failed !! " + request.Response.DataAsText);
-                _initCallback?.Invoke(false);
             }
             else
             {
                 LogHelper.Log("Login failed !! ");
             }
 
+            if (_initInvoked) return;
+            _initInvoked = true;
             bool success = MobileSdkMgr.Instance.InitSdk(_loginData, _language);
             if (success)
             {
@@ -278,6 +285,8 @@ namespace PriviZo.MobileControl
                 info.play_wnd = _hPresWnd.ToInt32();
                 success = success && SetPPTInfoWnd(info);
             }
+
+            _initCallback?.Invoke(success);
         }
 
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using PriviZo.MobileControl;
 using PriviZo.Network.Login;
 using Tests.PriviZoNetwork;
@@ -38,6 +40,28 @@ namespace Tests.MobileControl
             Assert.True(started);
             // No phone is paired: nothing is sent.
             Assert.False(MobileControlMgr.Instance.SendToast("", "hello"));
+            MobileControlMgr.Instance.UnInit();
+        }
+
+        [Fact]
+        public void ARefusedSignInStillStartsThePhoneLinkAndReportsItOnce()
+        {
+            LocalPeer uc = UcPeer.Start();
+            uc.Handler = r => UcPeer.Reply(401, "{\"code\":\"UC/PASSWORD_NOT_CORRECT\",\"message\":\"wrong\",\"host_id\":\"h1\"}");
+            string config = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            var results = new List<bool>();
+
+            MobileControlMgr.Instance.Init(IntPtr.Zero, config, ok => results.Add(ok), "en_US");
+            UcPeer.RunFramesUntil(() => results.Count > 0);
+            // Past the one-second fallback check of the sign-in.
+            DateTime end = DateTime.Now.AddSeconds(1.5);
+            while (DateTime.Now < end)
+            {
+                PlayerLoopHost.RunFrame();
+                Thread.Sleep(2);
+            }
+
+            Assert.Equal(new[] { true }, results);
             MobileControlMgr.Instance.UnInit();
         }
 
