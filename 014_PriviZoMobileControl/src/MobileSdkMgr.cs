@@ -308,9 +308,9 @@ namespace PriviZo.MobileControl
         {
             if (!IsInit())
                 return false;
-            // Length counts UTF-16 chars, which differs from the marshalled byte count for
-            // non-ASCII text.
-            return MobileSdk.SendPacket(session, pData, (uint)pData.Length) > 0;
+            // The size is the marshalled byte count (ANSI code page, the system default
+            // encoding), which differs from the UTF-16 char count for non-ASCII text.
+            return MobileSdk.SendPacket(session, pData, (uint)System.Text.Encoding.Default.GetByteCount(pData)) > 0;
         }
 
         /// <summary>
