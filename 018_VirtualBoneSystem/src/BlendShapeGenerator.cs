@@ -23,6 +23,7 @@ public class BlendShapeGenerator
     /// </summary>
     protected readonly GameObject XuanObject;
     protected List<BlendShapeData> results = new List<BlendShapeData>();
+    private Matrix4x4 targetLocalToWorld = Matrix4x4.identity;
     /// <summary>
     /// 作成したclassインスタンスを返す。
     /// </summary>
@@ -40,6 +41,7 @@ public class BlendShapeGenerator
     {
         // The passed object is destroyed inside this call, and a new object carrying a copy of its
         // mesh comes back in its place.
+        targetLocalToWorld = target.transform.localToWorldMatrix;
         GameObject newTarget = ChangeStaicMeshToSkinMesh(target);
         // 1. Xuanリグが持つブレンドシェイプから対応するものを探す。
         List<string> shapeKeyIndexes = new List<string>();// Xuanが持つシェイプキーをシェイプキー名から探して格納。
@@ -76,7 +78,7 @@ UnityEngine.Object.Destroy(newTarget);
         }
         // The deltas are relative to target. They are taken into world space here and then into
         // applyObj's local space, so the two objects may have different transforms.
-        Matrix4x4 localToWorld = target.transform.localToWorldMatrix;
+        Matrix4x4 localToWorld = targetLocalToWorld;
 
         foreach (BlendShapeData data in results)
         {
@@ -92,7 +94,7 @@ UnityEngine.Object.Destroy(newTarget);
             for (int i = 0; i < length; i++)
             {
 
-                myDeltaV.Add(localToWorld.MultiplyPoint3x4(workingVec[i]));
+                myDeltaV.Add(localToWorld.MultiplyVector(workingVec[i]));
                 myDeltaN.Add(localToWorld.MultiplyVector(workingNormals[i]));
                 myDeltaT.Add(localToWorld.MultiplyVector(workingTans[i]));
             }
@@ -100,7 +102,7 @@ UnityEngine.Object.Destroy(newTarget);
             // AddBlendShapeFrame needs each array to match applyObj's mesh vertexCount. Calling
             // this twice with the same name and weight throws, because Unity requires increasing
             // frame weights within one shape.
-            applyObj.GetComponent<SkinnedMeshRenderer>().sharedMesh.AddBlendShapeFrame(data.name, data.Weight, myDeltaV.Select(x => WorldToLocal.MultiplyPoint3x4(x)).ToArray(), myDeltaN.Select(x => WorldToLocal.MultiplyVector(x)).ToArray(), myDeltaT.Select(x => WorldToLocal.MultiplyVector(x)).ToArray());
+            applyObj.GetComponent<SkinnedMeshRenderer>().sharedMesh.AddBlendShapeFrame(data.name, data.Weight, myDeltaV.Select(x => WorldToLocal.MultiplyVector(x)).ToArray(), myDeltaN.Select(x => WorldToLocal.MultiplyVector(x)).ToArray(), myDeltaT.Select(x => WorldToLocal.MultiplyVector(x)).ToArray());
         }
     }
 

@@ -78,7 +78,7 @@ public class ShoeBSGenerator : BlendShapeGenerator {
 			var footBS_origin_tan = new List<Vector3> ();
 
 			for (int i = 0; i < length; i++) {
-				footBS_origin_v3.Add (foot2World.MultiplyPoint3x4(deltaVers [i]));
+				footBS_origin_v3.Add (foot2World.MultiplyVector(deltaVers [i]));
 				footBS_origin_normal.Add (foot2World.MultiplyVector(deltaNormals[i]));
 				footBS_origin_tan.Add (foot2World.MultiplyVector(deltaTans[i]));
 			}
@@ -112,7 +112,7 @@ public class ShoeBSGenerator : BlendShapeGenerator {
 
             footObj.GetComponent<SkinnedMeshRenderer>().sharedMesh.
 				AddBlendShapeFrame(shapeData.name, shapeData.Weight, 
-					footBS_origin_v3.Select(x=>World2Local.MultiplyPoint3x4(x)).ToArray(),
+					footBS_origin_v3.Select(x=>World2Local.MultiplyVector(x)).ToArray(),
 					footBS_origin_normal.Select(x=>World2Local.MultiplyVector(x)).ToArray(),  
 					footBS_origin_tan.Select(x=>World2Local.MultiplyVector(x)).ToArray());
         

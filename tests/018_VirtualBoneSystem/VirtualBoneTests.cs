@@ -57,6 +57,44 @@ namespace Tests.VirtualBones
         }
 
         [Fact]
+        public void APartsBlendShapesAreAppliedToItsShownCopyElsewhereInALaterFrame()
+        {
+            var body = new GameObject("Xuan");
+            Mesh bodyMesh = Quad(0);
+            var fat = new Vector3[4];
+            for (int i = 0; i < 4; i++)
+            {
+                fat[i] = new Vector3(0, 0, -0.5f);
+            }
+            bodyMesh.AddBlendShapeFrame("Global_Fat", 100, fat, new Vector3[4], new Vector3[4]);
+            body.AddComponent<SkinnedMeshRenderer>().sharedMesh = bodyMesh;
+            var part = new GameObject("Heel");
+            part.transform.position = new Vector3(2, 0, 0);
+            part.AddComponent<MeshFilter>().sharedMesh = Quad(0.9f);
+            part.AddComponent<MeshRenderer>();
+            var shown = new GameObject("ShownHeel");
+            shown.AddComponent<SkinnedMeshRenderer>().sharedMesh = Quad(0.9f);
+            try
+            {
+                var generator = new BlendShapeGenerator(part, body);
+                generator.CaculateBlendShapeData();
+                PlayerLoopHost.RunFrame();
+                generator.ApplyBlendShapeData(shown);
+
+                Mesh mesh = shown.GetComponent<SkinnedMeshRenderer>().sharedMesh;
+                var deltas = new Vector3[4];
+                mesh.GetBlendShapeFrameVertices(mesh.GetBlendShapeIndex("Global_Fat"), 0, deltas, new Vector3[4], new Vector3[4]);
+                Assert.All(deltas, d => Assert.True((d - new Vector3(0, 0, -0.5f)).magnitude < 1e-4f, d.ToString()));
+            }
+            finally
+            {
+                Object.DestroyImmediate(body);
+                Object.DestroyImmediate(part);
+                Object.DestroyImmediate(shown);
+            }
+        }
+
+        [Fact]
         public void StaticPartBecomesASkinnedCopyInPlace()
         {
             var part = new GameObject("Heel");
