@@ -172,7 +172,8 @@ namespace VirtualBoneSystem
                 {
                     _Vertices[VertexIndex] = l2w.MultiplyPoint(_Vertices[VertexIndex]);
                     _Normals[VertexIndex] = l2w.MultiplyVector(_Normals[VertexIndex]);
-                    _Tangents[VertexIndex] = l2w * _Tangents[VertexIndex];
+                    _Tangents[VertexIndex] = TangentAdd(new Vector4(0f, 0f, 0f, _Tangents[VertexIndex].w),
+                        l2w.MultiplyVector(_Tangents[VertexIndex]));
                 }
             }
         }

@@ -384,9 +384,11 @@ namespace CommonUtility
                     // MultiplyPoint3x4 suffices because localToWorldMatrix is affine.
                     skW_Vertex[i] = tLocalToWorldMat.MultiplyPoint3x4(skinedLocalPosArr[i]);
                     skW_Normal[i] = tLocalToWorldMat.MultiplyVector(normals[i]);
-                    // Here the tangent is multiplied with its own w. This uses the full 4x4
-                    // product and differs from the skinned branch, which zeroes w first.
-                    skW_Tagent[i] = tLocalToWorldMat * tangents[i];
+                    // As in the skinned branch, the tangent takes no translation and keeps its
+                    // w, the handedness sign.
+                    Vector4 tangent = tLocalToWorldMat.MultiplyVector(tangents[i]);
+                    tangent.w = tangents[i].w;
+                    skW_Tagent[i] = tangent;
                 }
                
             }
