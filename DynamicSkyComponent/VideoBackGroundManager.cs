@@ -54,7 +54,7 @@ namespace DynamicSkyComponent
                 {
                     videoGo = go,
                     player = go.GetComponentInChildren<MediaPlayer>() ?? go.AddComponent<MediaPlayer>(),
-                    fitCamera = go.GetComponent<FitCamera>() ?? go.AddComponent<FitCamera>()
+                    fitCamera = go.GetComponent<FitCamera>() != null ? go.GetComponent<FitCamera>() : go.AddComponent<FitCamera>()
                 };
                 PageVideoBgs[pageRoot] = bg;
             }

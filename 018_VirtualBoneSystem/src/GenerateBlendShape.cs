@@ -313,7 +313,7 @@ namespace VirtualBoneSystem
         {
             List<VirtualSkin> skinners = new List<VirtualSkin>();
             // Reuses an existing VirtualSkin to avoid duplicate components on repeated runs.
-            foreach (var x in CookedResult) skinners.Add(x.GetComponent<VirtualSkin>() ?? x.AddComponent<VirtualSkin>());
+            foreach (var x in CookedResult) { var vs = x.GetComponent<VirtualSkin>(); skinners.Add(vs != null ? vs : x.AddComponent<VirtualSkin>()); }
             SkinnedMeshRenderer aintSkin = Xuan.GetComponent<SkinnedMeshRenderer>();
             // subIndex may be null, as the constructor default allows.
             vbs = SelfAdaptionSystem.singleton.BuildVirtualBoneSystem_Vertex_SubMesh(skinners, aintSkin, subIndex);
@@ -363,7 +363,7 @@ namespace VirtualBoneSystem
         private void GenerateVirtualBone()
         {
             List<VirtualSkin> skinners = new List<VirtualSkin>();
-            foreach (var x in CookedResult) skinners.Add(x.GetComponent<VirtualSkin>() ?? x.AddComponent<VirtualSkin>());
+            foreach (var x in CookedResult) { var vs = x.GetComponent<VirtualSkin>(); skinners.Add(vs != null ? vs : x.AddComponent<VirtualSkin>()); }
             SkinnedMeshRenderer aintSkin = Xuan.GetComponent<SkinnedMeshRenderer>();
             vbs = SelfAdaptionSystem.singleton.BuildVirtualBoneSystem_Vertex(skinners, aintSkin);
         }

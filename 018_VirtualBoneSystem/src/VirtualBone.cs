@@ -66,7 +66,7 @@ namespace VirtualBoneSystem
         public static void DeSerializeVBS(this VirtualBoneSystemData vbs,List<GameObject> target,GameObject Xuan) {
             // Reuses an existing VirtualSkin so loading twice does not stack components on the
             // same object.
-            var aint = target.Select(x => x.GetComponent<VirtualSkin>() ?? x.AddComponent<VirtualSkin>()).ToList();
+            var aint = target.Select(x => { var vs = x.GetComponent<VirtualSkin>(); return vs != null ? vs : x.AddComponent<VirtualSkin>(); }).ToList();
             var aintSkin = Xuan.GetComponent<SkinnedMeshRenderer>();
             SelfAdaptionSystem.singleton.BuildVirtualBoneSystem_Vertex_Cached(aint, aintSkin, vbs);
         }
@@ -75,7 +75,8 @@ namespace VirtualBoneSystem
         /// </summary>
         public static void DeSerializeVirtualVertex(this List<VirtualVertexInfo_Vetex> vbs,GameObject target,GameObject Xuan) {
             var aintSkin = Xuan.GetComponent<SkinnedMeshRenderer>();
-            var applyvs = target.GetComponent<VirtualSkin>() ?? target.AddComponent<VirtualSkin>();
+            var applyvs = target.GetComponent<VirtualSkin>();
+            if (applyvs == null) applyvs = target.AddComponent<VirtualSkin>();
             applyvs.virtualVertexs = vbs;
         }
     }

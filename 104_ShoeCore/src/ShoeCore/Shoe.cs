@@ -66,7 +66,8 @@ namespace ShoeCore
 			// The JSON config is loaded before parts initialise. GetPartByEndWith reads from it.
 			JsonConfigManager.singleton.InitJsonConfig();
 
-			var anim = GetComponent<Animator>() ?? gameObject.AddComponent<Animator>();
+			var anim = GetComponent<Animator>();
+			if (anim == null) anim = gameObject.AddComponent<Animator>();
 			anim.runtimeAnimatorController = ShoeMaster.singleton.Load<RuntimeAnimatorController>("TemplateAnimController");
 			FootAnimPercent = new FloatReactiveProperty(0f);
 			foreach (var part in parts) part.Init(gameObject);
@@ -82,7 +83,8 @@ namespace ShoeCore
 				// 比如存在多个初始化协程的互相影响（这种情况很常见），没办法共享资源，依赖Wait等等。
 				//而没有异步化的时候，只要前者资源没有加载完所有的后者都会进入等待，这使得资源管理相当简单。
 
-				var animator = GetComponent<Animator>() ?? gameObject.AddComponent<Animator>();
+				var animator = GetComponent<Animator>();
+				if (animator == null) animator = gameObject.AddComponent<Animator>();
 				ShoeMaster.singleton.LoadAsync<RuntimeAnimatorController>("TemplateAnimController").Subscribe(_ => animator.runtimeAnimatorController = _);
 				FootAnimPercent = new FloatReactiveProperty(0f);
 
