@@ -504,10 +504,10 @@ namespace VirtualBoneSystem
             var targetVertexPositions = meshf.mesh.vertices;
             for (int i = 0; i < meshf.mesh.vertexCount; i++)
             {
-                // When weight0 > 0, only bone 0's matrix is used, scaled by weight0, and weights 1
-                // to 3 are ignored. The sum of the other three is used only when weight0 is 0.
-                Matrix4x4 boneMatrix = newBoneWeights[i].weight0 > 0 ? CommonUtility.MultiplyFloat(bone[newBoneWeights[i].boneIndex0].localToWorldMatrix * bindpose[newBoneWeights[i].boneIndex0], newBoneWeights[i].weight0) : (
-                                   CommonUtility.AddMatrix(CommonUtility.AddMatrix(CommonUtility.AddMatrix(Matrix4x4.zero,
+                // The skinning matrix is the weighted sum of all four bones' matrices; bones with
+                // zero weight contribute nothing.
+                Matrix4x4 boneMatrix = (
+                                   CommonUtility.AddMatrix(CommonUtility.AddMatrix(CommonUtility.AddMatrix(newBoneWeights[i].weight0 > 0 ? CommonUtility.MultiplyFloat(bone[newBoneWeights[i].boneIndex0].localToWorldMatrix * bindpose[newBoneWeights[i].boneIndex0], newBoneWeights[i].weight0) : Matrix4x4.zero,
                                    newBoneWeights[i].weight1 > 0 ? CommonUtility.MultiplyFloat(bone[newBoneWeights[i].boneIndex1].localToWorldMatrix * bindpose[newBoneWeights[i].boneIndex1], newBoneWeights[i].weight1) : Matrix4x4.zero),
                                    newBoneWeights[i].weight2 > 0 ? CommonUtility.MultiplyFloat(bone[newBoneWeights[i].boneIndex2].localToWorldMatrix * bindpose[newBoneWeights[i].boneIndex2], newBoneWeights[i].weight2) : Matrix4x4.zero),
                                    newBoneWeights[i].weight3 > 0 ? CommonUtility.MultiplyFloat(bone[newBoneWeights[i].boneIndex3].localToWorldMatrix * bindpose[newBoneWeights[i].boneIndex3], newBoneWeights[i].weight3) : Matrix4x4.zero));
@@ -717,13 +717,13 @@ namespace VirtualBoneSystem
             Vector3[] newVertexPositions = new Vector3[meshf.mesh.vertexCount];//计算mesh每个顶点的模型坐标
             for (int i = 0; i < meshf.mesh.vertexCount; i++)
             {
-                // Same rule as the single-mesh overload: a non-zero weight0 uses bone 0 alone, and
-                // only otherwise are bones 1 to 3 summed.
-                Matrix4x4 mesh = (newBoneWeight[i].weight0 > 0 ? CommonUtility.MultiplyFloat(bones[newBoneWeight[i].boneIndex0].localToWorldMatrix * bindmatrix[newBoneWeight[i].boneIndex0], newBoneWeight[i].weight0) : (
-                                   CommonUtility.AddMatrix(CommonUtility.AddMatrix(CommonUtility.AddMatrix(Matrix4x4.zero,
+                // As in the single-mesh overload, the skinning matrix is the weighted sum of all
+                // four bones' matrices; bones with zero weight contribute nothing.
+                Matrix4x4 mesh = (
+                                   CommonUtility.AddMatrix(CommonUtility.AddMatrix(CommonUtility.AddMatrix(newBoneWeight[i].weight0 > 0 ? CommonUtility.MultiplyFloat(bones[newBoneWeight[i].boneIndex0].localToWorldMatrix * bindmatrix[newBoneWeight[i].boneIndex0], newBoneWeight[i].weight0) : Matrix4x4.zero,
                                    newBoneWeight[i].weight1 > 0 ? CommonUtility.MultiplyFloat(bones[newBoneWeight[i].boneIndex1].localToWorldMatrix * bindmatrix[newBoneWeight[i].boneIndex1], newBoneWeight[i].weight1) : Matrix4x4.zero),
                                    newBoneWeight[i].weight2 > 0 ? CommonUtility.MultiplyFloat(bones[newBoneWeight[i].boneIndex2].localToWorldMatrix * bindmatrix[newBoneWeight[i].boneIndex2], newBoneWeight[i].weight2) : Matrix4x4.zero),
-                                   newBoneWeight[i].weight3 > 0 ? CommonUtility.MultiplyFloat(bones[newBoneWeight[i].boneIndex3].localToWorldMatrix * bindmatrix[newBoneWeight[i].boneIndex3], newBoneWeight[i].weight3) : Matrix4x4.zero)));
+                                   newBoneWeight[i].weight3 > 0 ? CommonUtility.MultiplyFloat(bones[newBoneWeight[i].boneIndex3].localToWorldMatrix * bindmatrix[newBoneWeight[i].boneIndex3], newBoneWeight[i].weight3) : Matrix4x4.zero));
 
                 newVertexPositions[i] = (mesh.inverse * meshf.transform.localToWorldMatrix).MultiplyPoint(meshf.mesh.vertices[i]);//通过权重计算骨骼影响下的顶点的位置
 

@@ -95,6 +95,50 @@ namespace Tests.VirtualBones
         }
 
         [Fact]
+        public void AStaticPartBoundToTheBodysBonesStaysWhereItIs()
+        {
+            var root = new GameObject("Body");
+            var hip = new GameObject("Hip").transform;
+            var knee = new GameObject("Knee").transform;
+            hip.SetParent(root.transform);
+            knee.SetParent(hip);
+            knee.localPosition = new Vector3(0, -1, 0);
+            Mesh bodyMesh = Quad(0);
+            var halfEach = new BoneWeight { boneIndex0 = 0, weight0 = 0.5f, boneIndex1 = 1, weight1 = 0.5f };
+            bodyMesh.boneWeights = new[] { halfEach, halfEach, halfEach, halfEach };
+            bodyMesh.bindposes = new[] { hip.worldToLocalMatrix, knee.worldToLocalMatrix };
+            var body = root.AddComponent<SkinnedMeshRenderer>();
+            body.sharedMesh = bodyMesh;
+            body.bones = new[] { hip, knee };
+            var part = new GameObject("Buckle");
+            part.transform.position = new Vector3(0, 0, 0.1f);
+            part.AddComponent<MeshFilter>().sharedMesh = Quad(0);
+            part.AddComponent<MeshRenderer>();
+            SkinnedMeshRenderer bound = null;
+            try
+            {
+                bound = SelfAdaptionSystem.singleton.AutoBindStaticMeshToBone(part.GetComponent<MeshFilter>(), body);
+
+                Vector3[] placed = CommonUtility.CommonUtility.GetSkinVertexsWorldPos(bound);
+                Vector3[] vertices = Quad(0).vertices;
+                for (int i = 0; i < 4; i++)
+                {
+                    Vector3 expected = part.transform.TransformPoint(vertices[i]);
+                    Assert.True((placed[i] - expected).magnitude < 1e-4f, i + ": " + placed[i]);
+                }
+            }
+            finally
+            {
+                Object.DestroyImmediate(root);
+                Object.DestroyImmediate(part);
+                if (bound != null)
+                {
+                    Object.DestroyImmediate(bound.gameObject);
+                }
+            }
+        }
+
+        [Fact]
         public void StaticPartBecomesASkinnedCopyInPlace()
         {
             var part = new GameObject("Heel");
