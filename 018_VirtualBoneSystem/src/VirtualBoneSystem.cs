@@ -144,6 +144,7 @@ namespace VirtualBoneSystem
                 Distance[3] <= float.Epsilon)
             {
                 //如果距离匹配不到 直接赋权到该物体上
+                vvi.VirtualBoneWeights.boneIndex0 = VertexIndice[Array.FindIndex(Distance, d => d <= float.Epsilon)];
                 vvi.VirtualBoneWeights.weight0 = 1.0f;
                 vvi.VirtualBoneWeights.weight1 = 0.0f;
                 vvi.VirtualBoneWeights.weight2 = 0.0f;

@@ -57,6 +57,36 @@ namespace Tests.VirtualBones
         }
 
         [Fact]
+        public void ClothingLyingOnTheBodyFollowsTheBodyVertexUnderEachOfItsVertices()
+        {
+            var body = new GameObject("Xuan");
+            Mesh bodyMesh = Quad(0);
+            var fat = new Vector3[4];
+            for (int i = 0; i < 4; i++)
+            {
+                fat[i] = new Vector3(0, 0, -0.1f * (i + 1));
+            }
+            bodyMesh.AddBlendShapeFrame("Fat", 100, fat, new Vector3[4], new Vector3[4]);
+            body.AddComponent<SkinnedMeshRenderer>().sharedMesh = bodyMesh;
+            var cloth = new GameObject("Tights");
+            cloth.AddComponent<SkinnedMeshRenderer>().sharedMesh = Quad(0);
+            try
+            {
+                BlendShapeData shape = Assert.Single(VirtualBone.AutoGenerateBlendShape(cloth, body, new[] { "Fat" }));
+
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.True((shape.deltaVecs[i] - fat[i]).magnitude < 1e-4f, i + ": " + shape.deltaVecs[i]);
+                }
+            }
+            finally
+            {
+                Object.DestroyImmediate(body);
+                Object.DestroyImmediate(cloth);
+            }
+        }
+
+        [Fact]
         public void APartsBlendShapesAreAppliedToItsShownCopyElsewhereInALaterFrame()
         {
             var body = new GameObject("Xuan");
