@@ -5,6 +5,7 @@ namespace VirtualBoneSystem
     /// <summary>
     /// Clothing vertex in world space at bind time with its four body-vertex weights.
     /// </summary>
+    [System.Serializable]
     public class VirtualVertexInfo_Vetex
     {
         public int index;
