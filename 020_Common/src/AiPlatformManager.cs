@@ -6,9 +6,9 @@ namespace Common
     public class AiPlatformManager
     {
         /// <summary>
-        /// The folder is under StreamingAssets and is joined with a backslash.
+        /// The folder is under StreamingAssets and is joined with the platform separator.
         /// </summary>
-        static string PATH_ConfigDir = Path.Combine(UnityEngine.Application.streamingAssetsPath, "AIAssistant\\Config"); 
+        static string PATH_ConfigDir = Path.Combine(UnityEngine.Application.streamingAssetsPath, "AIAssistant", "Config"); 
 
         public static string GetAiAssistantConfigPath()
         {

@@ -49,10 +49,7 @@ namespace ImageBgComponent
 
         private static string chaptersDirectoryPath = Path.Combine(RoamingPath, "Chapters");
 
-        /// <summary>
-        /// Uses a literal backslash, so this path only nests correctly on Windows.
-        /// </summary>
-        private static string chaptersCachePath = Path.Combine(RoamingPath, "Chapters\\Cache");
+        private static string chaptersCachePath = Path.Combine(RoamingPath, "Chapters", "Cache");
 
         private static string settingPath = Path.Combine(RoamingPath, "Setting");
 

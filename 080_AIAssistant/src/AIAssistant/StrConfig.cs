@@ -17,7 +17,7 @@ namespace AIAssistant
         /// </summary>
         public static string PATH_LocalTemp = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), Application.productName);
         public static string PATH_Dir_Photo = "Photo";
-        public static string PATH_ConfigDir = Path.Combine(Application.streamingAssetsPath, "ThirdPlugins\\AIAssistant\\Config");
+        public static string PATH_ConfigDir = Path.Combine(Application.streamingAssetsPath, "ThirdPlugins", "AIAssistant", "Config");
         public static string PATH_StreamingAssets = Application.streamingAssetsPath;
         public static string PATH_BubbleSettingFolder = Path.Combine(PATH_StreamingAssets, "AIAssistant/BubbleSettings");
         public static string PATH_UIOUTPUT = Path.Combine(PATH_StreamingAssets, "UIOutput");
