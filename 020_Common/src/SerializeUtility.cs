@@ -22,6 +22,8 @@ namespace Common
 				if (jsonData.ContainsKey(field.Name))
 				{
 					object value = GetPrimitiveTypeValue(field.FieldType, jsonData[field.Name].ToString());
+					if (obj == null && !field.IsStatic)
+						obj = (T)Activator.CreateInstance(typeof(T), true);
 					field.SetValue(obj, value);
 				}
 			}
