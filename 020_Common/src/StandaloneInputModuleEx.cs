@@ -510,7 +510,7 @@ namespace Common
         /// </summary>
         public bool GetPointerEventData(out PointerEventData eventData)
         {
-            return base.GetPointerData((int)EMouseKey.Left, out eventData, false);
+            return base.GetPointerData(kMouseLeftId, out eventData, false);
         }
 
         #endregion
