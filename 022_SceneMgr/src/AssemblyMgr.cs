@@ -819,9 +819,9 @@ namespace SceneMgr
         public override string ToString()
         {
             string suffixesStr = "";
-            // Suffixes must not be null here, or ForEach throws. Each suffix is followed by a
+            // A null Suffixes list leaves the string empty. Each suffix is followed by a
             // semicolon, e.g. ".a;.b;".
-            Suffixes.ForEach(x => { suffixesStr += (x + ";"); });
+            if (Suffixes != null) Suffixes.ForEach(x => { suffixesStr += (x + ";"); });
             return
               string.Format("FactoryType:{0}," +
               "AssemblyFileVersion:{1}," +
