@@ -268,8 +268,11 @@ namespace SceneMgr
                 scenenNode.Load(buildParam,  LoadMode.Default, (SceneNode self, bool isSuccess) =>
                 {              
                     //发通知
-                    self.RealObject.GetComponent<SceneNodeTagComponent>().SceneNode = null;
-                    UnityEngine.Object.Destroy(self.RealObject.GetComponent<SceneNodeTagComponent>());                
+                    if (self.RealObject != null)
+                    {
+                        self.RealObject.GetComponent<SceneNodeTagComponent>().SceneNode = null;
+                        UnityEngine.Object.Destroy(self.RealObject.GetComponent<SceneNodeTagComponent>());
+                    }
                     actorCreated?.Invoke(self.RealObject,isSuccess);
                 }, (SceneNode self) => 
                 {
