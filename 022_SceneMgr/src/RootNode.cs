@@ -459,7 +459,7 @@ namespace SceneMgr
 
             ResTransferCompontent.Instance.GetResDetail(BuildParam,resourceData =>
             {
-                // If the resource detail lookup fails, neither callback nor event fires.
+                // If the resource detail lookup fails, the save is reported as failed.
                 if(resourceData.IsSuccess)
                 {
                     resourceData.SetDependResList(allDependResIDS);
@@ -471,6 +471,10 @@ namespace SceneMgr
                         }
                         FireSaveFinishedEvent(saveFinished, result.IsSuccess);
                     }, "Org/nd");
+                }
+                else
+                {
+                    FireSaveFinishedEvent(saveFinished, false);
                 }
             });
 
