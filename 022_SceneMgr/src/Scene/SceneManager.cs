@@ -19,6 +19,8 @@ namespace Scene
         private SceneMgr.Scene scene;
         private SceneMgr.SceneDescriptor sceneDescriptor;
         private string fileName;
+        private SaveFinished saveFinishedCallback;
+        private SaveFinished saveNewFinishedCallback;
 
         /// <summary>
         /// Lock object for creating the singleton. It is static so every thread locks on the same
@@ -315,29 +317,39 @@ namespace Scene
         [Obsolete("此方法已更新为多文档调用: Scene.Save()")]
         public void Save(ResourceInfoData resData, SaveFinished delegateSaveFinished = null)
         {
-            scene.SaveSceneFinishedEvent += (SceneMgr.Scene desc, bool isSuccess) =>
-             {
-                 if (delegateSaveFinished != null)
-                 {
-                     // The id reported on save is the root's BuildParam, while SaveNew reports
-                     // desc.ResID.
-                     delegateSaveFinished(scene.Root.BuildParam, isSuccess);
-                 }
-             };
+            saveFinishedCallback = delegateSaveFinished;
+            scene.SaveSceneFinishedEvent -= OnSaveFinished;
+            scene.SaveSceneFinishedEvent += OnSaveFinished;
             scene.Save(null);
+        }
+
+        private void OnSaveFinished(SceneMgr.Scene desc, bool isSuccess)
+        {
+            desc.SaveSceneFinishedEvent -= OnSaveFinished;
+            if (saveFinishedCallback != null)
+            {
+                // The id reported on save is the root's BuildParam, while SaveNew reports
+                // desc.ResID.
+                saveFinishedCallback(scene.Root.BuildParam, isSuccess);
+            }
         }
 
         [Obsolete("此方法已更新为多文档调用: Scene.SaveNew()")]
         public void SaveNew(string fileName, ResourceInfoData resData = null, SaveFinished saveFinished = null, bool isForce = false, bool isUniqueResName = true)
         {
-            scene.SaveSceneFinishedEvent += (SceneMgr.Scene desc, bool isSuccess) =>
-            {
-                if (saveFinished != null)
-                {
-                    saveFinished(desc.ResID, isSuccess);
-                }
-            };
+            saveNewFinishedCallback = saveFinished;
+            scene.SaveSceneFinishedEvent -= OnSaveNewFinished;
+            scene.SaveSceneFinishedEvent += OnSaveNewFinished;
             scene.SaveAs(resData, null);
+        }
+
+        private void OnSaveNewFinished(SceneMgr.Scene desc, bool isSuccess)
+        {
+            desc.SaveSceneFinishedEvent -= OnSaveNewFinished;
+            if (saveNewFinishedCallback != null)
+            {
+                saveNewFinishedCallback(desc.ResID, isSuccess);
+            }
         }
 
         /// <summary>
