@@ -257,9 +257,9 @@ namespace SceneMgr
 
         internal override void UpdateSceneNode(SceneNode sceneNode)
         {
-            base.UpdateSceneNode(this.SceneNode);
-
             RootNode oldNode = SceneUtil.GetSceneNode(this.sceneNode) as RootNode;
+            base.UpdateSceneNode(sceneNode);
+
             RootNode newNode = sceneNode as RootNode;
             // Handlers are only moved when the root instance changes; rebinding the same node
             // would subscribe it twice.
