@@ -74,10 +74,10 @@ namespace SceneMgr
                      }
                      else
                      {
-                         // On download failure loadFinished is not invoked. Only IsSuccess is
-                         // cleared.
+                         // On download failure loadFinished reports failure, which clears
+                         // IsSuccess once.
                          Logger.LogWarning(string.Format("Load Failed!") + string.Format(" Type: {0}, ResID: {1}", rootSceneNode.Type, rootSceneNode.BuildParam));
-                         rootSceneNode.IsSuccess = false;
+                         loadFinished.Invoke(false, null);
                      }
                  }, (progress) =>
                  {
@@ -154,6 +154,7 @@ namespace SceneMgr
             if(!isSuccess)
             {
                 sceneNode.Unload();
+                loadSceneData.anyNodeFailed = true;
             }
             if(sceneNode == loadSceneData.rootNode)
             {
@@ -187,9 +188,10 @@ namespace SceneMgr
                     }
                 }
                 var obj = loadSceneData.rootNode.RealObject;
-                // The overall result is the last node's isSuccess, not whether every node
-                // succeeded.
-                loadSceneData.loadFinished.Invoke(isSuccess, obj);
+                // The overall result is whether every node succeeded.
+                var allSucceeded = !loadSceneData.anyNodeFailed;
+                loadSceneData.anyNodeFailed = false;
+                loadSceneData.loadFinished.Invoke(allSucceeded, obj);
             }
         }
 
@@ -289,6 +291,7 @@ namespace SceneMgr
             public Action<float> loadProgress;
 
             public int nodesReadAlready;
+            public bool anyNodeFailed;
             public int TotalNodesCount;
             public RootNode scene;
             public SceneNode rootNode;
