@@ -263,11 +263,12 @@ namespace SceneMgr
 
         public void SaveAs(ResourceInfoData resData, LoadSaveSceneEvent saveFinished = null)
         {
-            if (resData != null)
+            Scene scene = Scene;
+            if (resData != null && scene != null)
             {
                 // Saves through the scene root, passing this node as the subject, and reports back
                 // with the Scene rather than the node.
-                Scene.RootSceneNode.SaveAs(resData, delegate (SceneNode node, bool isSuccess)
+                scene.RootSceneNode.SaveAs(resData, delegate (SceneNode node, bool isSuccess)
                 {
                     if(saveFinished != null)
                         saveFinished(Scene, isSuccess);
@@ -284,7 +285,7 @@ namespace SceneMgr
 
         /// <summary>
         /// Recursion uses the Children property, which is null when the node is gone, so a
-        /// recursive call on a dead descriptor throws.
+        /// recursive call on a dead descriptor skips the children.
         /// </summary>
         public void Load(bool isRecursive = false)
         {
@@ -297,7 +298,7 @@ namespace SceneMgr
             if (isRecursive)
             {
                 var children = Children;
-                for (int i = 0; i < children.Count; ++i)
+                for (int i = 0; children != null && i < children.Count; ++i)
                 {
                     children[i].Load(isRecursive);
                 }
@@ -315,7 +316,7 @@ namespace SceneMgr
             if (isRecursive)
             {
                 var children = Children;
-                for (int i = 0; i < children.Count; ++i)
+                for (int i = 0; children != null && i < children.Count; ++i)
                 {
                     children[i].Unload(isRecursive);
                 }
