@@ -229,9 +229,8 @@ namespace SceneMgr
                 if (rectTransform != null)
                 {
                     anchoredPosition = rectTransform.anchoredPosition;
-                    // Side effect: this resets the live RectTransform's scale to one while reading
-                    // it, after the original scale has already been recorded.
-                    rectTransform.transform.localScale = Vector3.one;
+                    // Writes back the scale recorded above, so the live RectTransform keeps its scale.
+                    rectTransform.transform.localScale = retScale;
                 }
 
                 Transform trans = obj.transform;
