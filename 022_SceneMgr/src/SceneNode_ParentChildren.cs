@@ -258,7 +258,8 @@ namespace SceneMgr
             }
             else
             {
-                // Detaching clears the transform parent but leaves parentID set.
+                // Detaching clears the transform parent and parentID.
+                this.parentID = null;
                 this.RealObject.transform.SetParent(null);
             }
         }
