@@ -44,6 +44,8 @@ namespace SceneMgr
                         //这里将整个包的缓解导入了res中，并且统一Load
 						if(string.IsNullOrEmpty(errMsg))
                         LoadAll3DP(loadFinished, loadProgress);
+                        else
+                            loadFinished(false, null);
                         //刪除temp文件夹
                         Directory.Delete(tempFolder, true);
                     },progress=> 
@@ -100,6 +102,7 @@ namespace SceneMgr
             // temporary index node. With zero scenes nothing ever reports.
             int iCount = sceneIDS.Count;
             bool bFinish = true;
+            bool bAllSuccess = true;
             List<Scene> scenes = new List<Scene>();
             for (int i = 0; i < filePathList.Count; i++)
             {
@@ -112,13 +115,16 @@ namespace SceneMgr
                 (Scene page, bool success) =>
                 {
                     iCount--;
+                    if (!success)
+                        bAllSuccess = false;
                     if (iCount == 0)
                     {
                         if (bFinish)
                         {
                             bFinish = false;
-                            loadProgress(1);
-                            loadFinished(true, scenes);
+                            if (loadProgress != null)
+                                loadProgress(1);
+                            loadFinished(bAllSuccess, scenes);
                             sceneNode.Destroy();
                         }
                     }
