@@ -645,8 +645,8 @@ namespace SceneMgr
         }
 
         /// <summary>
-        /// Packs only the given scenes. An empty list does nothing and raises no callback; a busy
-        /// manager logs a warning and returns.
+        /// Packs only the given scenes. An empty list reports failure; a busy manager logs a
+        /// warning and returns.
         /// </summary>
         public void SavePackageToLocalFile(string fileName, List<Scene> scenes, LoadSavePackageEvent saveFinished = null, PackageProgressEvent progressUpdated = null)
         {
@@ -681,6 +681,10 @@ namespace SceneMgr
                         PackageProgressEvent.Invoke(progress);
                     }
                 }, true, scenes);
+            }
+            else if (saveFinished != null)
+            {
+                saveFinished.Invoke(false);
             }
         }
 

@@ -47,6 +47,13 @@ namespace SceneMgr
                     iCount = SceneManager.Instance.Scenes.Count;
                     scenes = SceneManager.Instance.Scenes;
                 }
+                if (iCount == 0)
+                {
+                    rootNode.Destroy();
+                    packFinished(false);
+                    return;
+                }
+                bool importFailed = false;
                 for (int i = 0; i < scenes.Count; ++i)
                 {
                     var scene = scenes[i];
@@ -67,9 +74,20 @@ namespace SceneMgr
                                 rootNode.SetInfo(scene.SceneID, scene.RootSceneNode.BuildParam);
                             }
                         }
+                        else
+                        {
+                            importFailed = true;
+                        }
                         iCount--;
                         if (iCount == 0)
                         {
+                            if (importFailed)
+                            {
+                                rootNode.Destroy();
+                                if (packFinished != null)
+                                    packFinished(false);
+                                return;
+                            }
                             //整个文件需要的资源都已导入缓存,调用 ExportResFromCache
                             rootNode.SaveToLocalFile(indexFilePath, null, false);
                             ExportResToCache(packFinished, loadProgress, IsPackRes, scenes);
@@ -82,7 +100,7 @@ namespace SceneMgr
             catch (Exception e)
             {
                 // Only exceptions thrown synchronously here reach this handler; failures inside
-                // the callbacks do not call packFinished(false).
+                // the callbacks report through their own completion paths.
                 Debug.Log(e);
                 packFinished(false);
             }

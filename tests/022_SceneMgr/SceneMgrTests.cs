@@ -66,6 +66,16 @@ namespace Tests.SceneMgrParts
         }
 
         [Fact]
+        public void SavingAPackageWithNoScenesReportsFailure()
+        {
+            SceneManager.Instance.Clear();
+            bool? saved = null;
+            SceneManager.Instance.SavePackageToLocalFile(file, ok => saved = ok);
+            RunFramesUntil(() => saved != null);
+            Assert.False(saved);
+        }
+
+        [Fact]
         public void AMissingPackageLoadsNothing()
         {
             bool? success = null;
