@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using ActionSystemShell;
@@ -55,41 +56,41 @@ namespace SceneMgr
             string _anchormax = element.GetAttribute("anchormax");
             string[] anchormax = AnalysisString(_anchormax);
             // A missing attribute makes the array null and this throws; values parse with the
-            // current culture.
+            // invariant culture.
             if (anchormax.Length == 2)
             {
-                selfRect.anchorMax = new Vector2(float.Parse(anchormax[0]), float.Parse(anchormax[1]));
+                selfRect.anchorMax = new Vector2(float.Parse(anchormax[0], CultureInfo.InvariantCulture), float.Parse(anchormax[1], CultureInfo.InvariantCulture));
             }
 
             string _anchormin = element.GetAttribute("anchormin");
             string[] anchormix = AnalysisString(_anchormin);
             if (anchormix.Length == 2)
             {
-                selfRect.anchorMin = new Vector2(float.Parse(anchormix[0]), float.Parse(anchormix[1]));
+                selfRect.anchorMin = new Vector2(float.Parse(anchormix[0], CultureInfo.InvariantCulture), float.Parse(anchormix[1], CultureInfo.InvariantCulture));
             }
             string _pivot = element.GetAttribute("pivot");
             string[] pivot = AnalysisString(_pivot);
             if (pivot.Length == 2)
             {
-                selfRect.pivot = new Vector2(float.Parse(pivot[0]), float.Parse(pivot[1]));
+                selfRect.pivot = new Vector2(float.Parse(pivot[0], CultureInfo.InvariantCulture), float.Parse(pivot[1], CultureInfo.InvariantCulture));
             }
             string _pos = element.GetAttribute("position");
             string[] pos = AnalysisString(_pos);
             if (pos.Length == 3)
             {
-                selfRect.transform.position = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), float.Parse(pos[2]));
+                selfRect.transform.position = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture), float.Parse(pos[2], CultureInfo.InvariantCulture));
             }
             string _sizedelta = element.GetAttribute("sizedelta");
             string[] sizedelta = AnalysisString(_sizedelta);
             if (sizedelta.Length == 2)
             {
-                selfRect.sizeDelta = new Vector2(float.Parse(sizedelta[0]), float.Parse(sizedelta[1]));
+                selfRect.sizeDelta = new Vector2(float.Parse(sizedelta[0], CultureInfo.InvariantCulture), float.Parse(sizedelta[1], CultureInfo.InvariantCulture));
             }
             string _rot = element.GetAttribute("rotation");
             string[] rotation = AnalysisString(_rot);
             if (rotation.Length == 4)
             {
-                selfRect.transform.rotation = new Quaternion(float.Parse(rotation[0]), float.Parse(rotation[1]), float.Parse(rotation[2]), float.Parse(rotation[3]));
+                selfRect.transform.rotation = new Quaternion(float.Parse(rotation[0], CultureInfo.InvariantCulture), float.Parse(rotation[1], CultureInfo.InvariantCulture), float.Parse(rotation[2], CultureInfo.InvariantCulture), float.Parse(rotation[3], CultureInfo.InvariantCulture));
             }
             Transform parent = obj.transform.parent;
             // Scale is set while detached from the parent and the object is then reattached.
@@ -98,7 +99,7 @@ namespace SceneMgr
             string[] scale = AnalysisString(_scale);
             if (scale.Length == 3)
             {
-                selfRect.localScale = new Vector3(float.Parse(scale[0]), float.Parse(scale[1]), float.Parse(scale[2]));
+                selfRect.localScale = new Vector3(float.Parse(scale[0], CultureInfo.InvariantCulture), float.Parse(scale[1], CultureInfo.InvariantCulture), float.Parse(scale[2], CultureInfo.InvariantCulture));
             }
             obj.transform.SetParent(parent);
         }

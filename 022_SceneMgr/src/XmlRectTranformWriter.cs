@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -10,18 +11,18 @@ namespace SceneMgr
         {
             // Values are world-space, like the transform writer, so the reader must apply them in
             // world space.
-            string posStr = string.Format("{0},{1},{2}",rectTransform.position.x, rectTransform.position.y, rectTransform.position.z);
-            string rotationStr = string.Format("{0},{1},{2},{3}", rectTransform.rotation.x, rectTransform.rotation.y, rectTransform.rotation.z, rectTransform.rotation.w);
+            string posStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}",rectTransform.position.x, rectTransform.position.y, rectTransform.position.z);
+            string rotationStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", rectTransform.rotation.x, rectTransform.rotation.y, rectTransform.rotation.z, rectTransform.rotation.w);
             // Scale is lossyScale (world), not localScale. The reader detaches from the parent
             // before setting it for that reason.
-            string scaleStr = string.Format("{0},{1},{2}", rectTransform.lossyScale.x, rectTransform.lossyScale.y, rectTransform.lossyScale.z);
+            string scaleStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", rectTransform.lossyScale.x, rectTransform.lossyScale.y, rectTransform.lossyScale.z);
 
             // Anchors, pivot and sizeDelta are written as "x,y" pairs. XmlTransformReader does not
             // read them.
-            string anchorMax = string.Format("{0},{1}", rectTransform.anchorMax.x, rectTransform.anchorMax.y);
-            string anchorMin = string.Format("{0},{1}", rectTransform.anchorMin.x, rectTransform.anchorMin.y);
-            string pivot = string.Format("{0},{1}", rectTransform.pivot.x, rectTransform.pivot.y);
-            string sizedelta = string.Format("{0},{1}", rectTransform.sizeDelta.x, rectTransform.sizeDelta.y);
+            string anchorMax = string.Format(CultureInfo.InvariantCulture, "{0},{1}", rectTransform.anchorMax.x, rectTransform.anchorMax.y);
+            string anchorMin = string.Format(CultureInfo.InvariantCulture, "{0},{1}", rectTransform.anchorMin.x, rectTransform.anchorMin.y);
+            string pivot = string.Format(CultureInfo.InvariantCulture, "{0},{1}", rectTransform.pivot.x, rectTransform.pivot.y);
+            string sizedelta = string.Format(CultureInfo.InvariantCulture, "{0},{1}", rectTransform.sizeDelta.x, rectTransform.sizeDelta.y);
 
 
             element.SetAttribute("type", "recttransform");
