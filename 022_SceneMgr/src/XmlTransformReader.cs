@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml;
 using SceneMgr;
@@ -22,7 +23,7 @@ namespace SceneMgr
                 string[] posSection = posStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (posSection.Length == 3)
                 {
-                    obj.transform.position = new Vector3(float.Parse(posSection[0]), float.Parse(posSection[1]), float.Parse(posSection[2]));
+                    obj.transform.position = new Vector3(float.Parse(posSection[0], CultureInfo.InvariantCulture), float.Parse(posSection[1], CultureInfo.InvariantCulture), float.Parse(posSection[2], CultureInfo.InvariantCulture));
                 }
             }
             string rotationStr = element.GetAttribute("rotation");
@@ -33,7 +34,7 @@ namespace SceneMgr
                 {
                     // The four values are taken as x, y, z, w in the same order the writer emits
                     // them.
-                    obj.transform.rotation = new Quaternion(float.Parse(posSection[0]), float.Parse(posSection[1]), float.Parse(posSection[2]), float.Parse(posSection[3]));
+                    obj.transform.rotation = new Quaternion(float.Parse(posSection[0], CultureInfo.InvariantCulture), float.Parse(posSection[1], CultureInfo.InvariantCulture), float.Parse(posSection[2], CultureInfo.InvariantCulture), float.Parse(posSection[3], CultureInfo.InvariantCulture));
                 }
             }
             Transform parentTransform = obj.transform.parent;
@@ -46,7 +47,7 @@ namespace SceneMgr
                 string[] posSection = scaleStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 if (posSection.Length == 3)
                 {
-                    obj.transform.localScale = new Vector3(float.Parse(posSection[0]), float.Parse(posSection[1]), float.Parse(posSection[2]));
+                    obj.transform.localScale = new Vector3(float.Parse(posSection[0], CultureInfo.InvariantCulture), float.Parse(posSection[1], CultureInfo.InvariantCulture), float.Parse(posSection[2], CultureInfo.InvariantCulture));
                 }
             }
             obj.transform.SetParent(parentTransform);

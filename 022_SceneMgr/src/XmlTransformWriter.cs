@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -22,12 +23,11 @@ namespace SceneMgr
             Vector3 scalevec = transform.lossyScale;
             scale = new float[3] { scalevec.x, scalevec.y, scalevec.z };
 
-            // The numbers are formatted with the current culture, and XmlTransformReader parses
-            // them with float.Parse in the current culture. Both sides need to agree on the
-            // decimal separator.
-            string posStr = string.Format("{0},{1},{2}", pos[0], pos[1], pos[2]);
-            string rotationStr = string.Format("{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
-            string scaleStr = string.Format("{0},{1},{2}", scale[0], scale[1], scale[2]);
+            // The numbers are formatted with the invariant culture, and XmlTransformReader parses
+            // them in the invariant culture, so the decimal separator is always a dot.
+            string posStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", pos[0], pos[1], pos[2]);
+            string rotationStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", ros[0], ros[1], ros[2], ros[3]);
+            string scaleStr = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", scale[0], scale[1], scale[2]);
 
             element.SetAttribute("type", "transform");
             element.SetAttribute("position", posStr);

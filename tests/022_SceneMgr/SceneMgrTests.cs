@@ -66,6 +66,37 @@ namespace Tests.SceneMgrParts
         }
 
         [Fact]
+        public void APackageSavedAndLoadedWhereTheDecimalSeparatorIsACommaKeepsItsPositions()
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                SceneManager.Instance.Clear();
+                SceneMgr.Scene scene = SceneManager.Instance.CreateScene(true);
+                SceneNodeDescriptor door = scene.CreateSceneNode("", SceneNodeType.Empty);
+                door.RealObject.transform.position = new Vector3(1.5f, 2.25f, 3f);
+                string doorGuid = door.Guid;
+
+                bool? saved = null;
+                SceneManager.Instance.SavePackageToLocalFile(file, ok => saved = ok);
+                RunFramesUntil(() => saved != null);
+                Assert.True(saved);
+
+                List<SceneMgr.Scene> loaded = null;
+                SceneManager.Instance.LoadPackageFromLocalFile(file, (ok, scenes) => loaded = scenes);
+                RunFramesUntil(() => loaded != null);
+
+                SceneMgr.Scene back = Assert.Single(SceneManager.Instance.Scenes);
+                Assert.Equal(new Vector3(1.5f, 2.25f, 3f), back.Root.GetSceneNode(doorGuid).RealObject.transform.position);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void SavingAPackageWithNoScenesReportsFailure()
         {
             SceneManager.Instance.Clear();
