@@ -986,9 +986,9 @@ namespace PriviZo.PPTPage
                         ActionData moveAction = listCurMoveActions[i];
                         targetIndex = listCurTargetIndexs[i];
 
-                        // Runs without a lock; a target greater than the current count throws
-                        // ArgumentOutOfRangeException after the removals are already done.
-                        Actions.Insert(targetIndex, moveAction);
+                        // Runs without a lock; a target greater than the current count puts the
+                        // action at the end of the list.
+                        Actions.Insert(Math.Min(targetIndex, Actions.Count), moveAction);
                     }
 
                     bResult = true;

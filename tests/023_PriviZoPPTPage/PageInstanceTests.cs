@@ -45,6 +45,22 @@ namespace Tests.PPTPage
         }
 
         [Fact]
+        public void ActionsMovedToBothEndsStayOnThePage()
+        {
+            ActionModuleTests.Start();
+            var page = new PageInstance();
+            BaseInstance item = AddItem(page);
+            ActionData a = ActionModule.Instance.CreateAction(item.Data.Id, ActionTypeID.FlyIn);
+            ActionData b = ActionModule.Instance.CreateAction(item.Data.Id, ActionTypeID.FadeIn);
+            ActionData c = ActionModule.Instance.CreateAction(item.Data.Id, ActionTypeID.MoveUp);
+            page.AddAction(new List<ActionData> { a, b, c });
+
+            // a goes to the last place and b to the first.
+            Assert.True(page.MoveAction(new List<ActionData> { a, b }, new List<int> { 2, 0 }));
+            Assert.Equal(new[] { b, c, a }, page.Actions);
+        }
+
+        [Fact]
         public void CloneCopiesItemsAndActionsApart()
         {
             ActionModuleTests.Start();
