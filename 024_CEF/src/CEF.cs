@@ -381,7 +381,7 @@ namespace CEF
             // size last stored.
             if( !string.IsNullOrEmpty(_resUrl) && !string.IsNullOrEmpty(_toolUrl) )
             {
-                LoadWordCard(_toolUrl, _resUrl, Width, Height);
+                LoadWordCard(_toolUrl, _resUrl, Width, Height, false, _language);
             }
             else if( !string.IsNullOrEmpty(_url) )
             {
