@@ -134,7 +134,7 @@ namespace CEF
             webView.gameObject.SetActive(true);
             // Reads the first-load flag before LoadWordCard clears it.
             OnWordcardLoadReady(webView.IsLoadWordcardFist);
-            webView.LoadWordCard(toolUrl, resUrl, browserWidth, browserHeight);
+            webView.LoadWordCard(toolUrl, resUrl, browserWidth, browserHeight, false, language);
             return true;
         }
 
