@@ -43,7 +43,7 @@ namespace CEF
         }
 
         /// <summary>
-        /// Presses are forwarded only after a physics ray has hit something within 1000 units;
+        /// Presses are forwarded only after a physics ray has hit this plane within 1000 units;
         /// otherwise the earlier down state decides.
         /// </summary>
         protected override void OnMouseKeyDown() 
@@ -193,7 +193,7 @@ namespace CEF
         {
             RaycastHit hit;
             Ray ray = Camera.main.ScreenPointToRay(screenPos);
-            return Physics.Raycast(ray, out hit, 1000);
+            return Physics.Raycast(ray, out hit, 1000) && hit.collider.transform == this.transform;
         }
 
         private Vector2 ScreenPositionToUV(Vector3 screenPos)
