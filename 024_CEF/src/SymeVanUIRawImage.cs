@@ -203,7 +203,7 @@ namespace CEF {
                                 if (canvasObj != null) {
                                     var thisCanvas = canvasObj.GetComponent<Canvas>();
                                     if (thisCanvas != null && thisCanvas.worldCamera != null) {
-                                        retMousePos = MappingMousePosToRawImagePos(Input.mousePosition, Camera.main);
+                                        retMousePos = MappingMousePosToRawImagePos(Input.mousePosition, thisCanvas.worldCamera);
                                         return retMousePos;
                                     }
                                 }
