@@ -26,7 +26,7 @@ namespace CEF
         {
             // An existing non-null entry for the key is kept, and the new component is ignored.
             if ( DictComponents.ContainsKey( pageKey ) && DictComponents[pageKey] != null) return;
-            DictComponents.Add(pageKey, wp);
+            DictComponents[pageKey] = wp;
         }
 
         public void Remove(int pageKey)
