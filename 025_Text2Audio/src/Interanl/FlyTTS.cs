@@ -51,14 +51,18 @@ namespace Text2Audio.Interanl
             tts_SpeakFinishedEvent += ttsCallBack;
             ttsSpeakErrorEvent += ttsErrorCallBack;
 
-            // 添加文本到语音列表中
-            waitSpeekQueue.Enqueue(new KeyValuePair<string, Params>(text, paramss));
-
-            // 创建线程执行事件
-            if (downLandThread == null || !downLandThread.IsAlive) //线程为空或未运行时才启动新线程
+            lock (waitSpeekQueue)
             {
-                downLandThread = new Thread(ThreadDownland);
-                downLandThread.Start(audioFile);
+                // 添加文本到语音列表中
+                waitSpeekQueue.Enqueue(new KeyValuePair<string, Params>(text, paramss));
+                waitAudioFileQueue.Enqueue(audioFile);
+
+                // 创建线程执行事件
+                if (downLandThread == null || !downLandThread.IsAlive) //线程为空或未运行时才启动新线程
+                {
+                    downLandThread = new Thread(ThreadDownland);
+                    downLandThread.Start(audioFile);
+                }
             }
             // Resumes on either this request's finish, any error raised by Speak, or a login
             // timeout; the flag is never reset, so after one timeout every later call reports the
@@ -92,6 +96,7 @@ namespace Text2Audio.Interanl
         }
 
         Queue<KeyValuePair<string, Params>> waitSpeekQueue = new Queue<KeyValuePair<string, Params>>();
+        private Queue<string> waitAudioFileQueue = new Queue<string>();
 
         public FlyTTS(Config config)
         {
@@ -139,11 +144,22 @@ namespace Text2Audio.Interanl
                     return;
                 }
             }
-            // The queue is read from this thread and filled from the caller's thread without
-            // locking.
-            while (waitSpeekQueue.Count > 0)
+            // The queue is read from this thread and filled from the caller's thread under a
+            // lock on the queue.
+            while (true)
             {
-                KeyValuePair<string, Params> waitSpeek = waitSpeekQueue.Dequeue();
+                KeyValuePair<string, Params> waitSpeek;
+                string waitAudioFile;
+                lock (waitSpeekQueue)
+                {
+                    if (waitSpeekQueue.Count == 0)
+                    {
+                        downLandThread = null;
+                        break;
+                    }
+                    waitSpeek = waitSpeekQueue.Dequeue();
+                    waitAudioFile = waitAudioFileQueue.Dequeue();
+                }
 
                 Debug.Log("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
                 Debug.Log("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
@@ -151,9 +167,8 @@ namespace Text2Audio.Interanl
                 Debug.Log("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
                 Debug.Log("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
 
-                // Every dequeued item is written to the same file, so later items overwrite
-                // earlier ones.
-                Speak(waitSpeek.Key, waitSpeek.Value.ToString(), audioFile.ToString());
+                // Every dequeued item is written to the file given with its own request.
+                Speak(waitSpeek.Key, waitSpeek.Value.ToString(), waitAudioFile);
             }
         }
 
@@ -263,8 +278,7 @@ namespace Text2Audio.Interanl
                             byte[] buffer = new byte[len];
                             Marshal.Copy(source, buffer, 0, len);
                             writer.Write(buffer, 0, buffer.Length);
-                            // An error code reported with a NULL chunk is not checked here, and
-                            // the loop keeps polling while the status stays STILL_HAVE_DATA.
+                            // An error code reported with a NULL chunk is checked below.
                             if (ss == SynthStatus.MSP_TTS_FLAG_DATA_END || errorCode != 0)
                             {
                                 if (errorCode != 0)
@@ -274,6 +288,11 @@ namespace Text2Audio.Interanl
                                 }
                                 break;
                             }
+                        }
+                        else if (errorCode != 0)
+                        {
+                            if (ttsSpeakErrorEvent != null) ttsSpeakErrorEvent("下载TTS文件错误，错误代码：" + errorCode);
+                            return;
                         }
                         // Also runs after each chunk; polling continues until the status leaves
                         // STILL_HAVE_DATA.
