@@ -37,7 +37,7 @@ namespace Text2Audio.Interanl
         /// <param name="_params">合成参数</param>
         /// <param name="errorCode">会话函数执行错误码</param>
         /// <returns>成功则返回非NULL，失败则返回NULL</returns>
-        [DllImport(mscdll, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl, EntryPoint = "QTTSSessionBegin")]
+        [DllImport(mscdll, CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall, EntryPoint = "QTTSSessionBegin")]
         public static extern System.IntPtr QTTSSessionBegin(string _params, ref int errorCode);
 
         /// <summary>
