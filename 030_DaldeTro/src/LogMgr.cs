@@ -19,6 +19,9 @@ namespace DaldeTro
         #endregion 单例
 
         private List<ConditionAndCallBack> m_listCallBackCondition = new List<ConditionAndCallBack>();
+        private readonly object m_objListLock = new object();
+        [ThreadStatic]
+        private static bool s_bLoggingHandleError;
 
         public LogMgr()
         {
@@ -52,6 +55,10 @@ namespace DaldeTro
         /// </summary>
         private void HandleLog(string logString, string stackTrace, LogType type)
         {
+            if (s_bLoggingHandleError)
+            {
+                return;
+            }
             try
             {
                 //check condition, call back if true
@@ -69,7 +76,15 @@ namespace DaldeTro
             }
             catch(System.Exception e)
             {
-                UnityEngine.Debug.LogError(e.ToString());
+                s_bLoggingHandleError = true;
+                try
+                {
+                    UnityEngine.Debug.LogError(e.ToString());
+                }
+                finally
+                {
+                    s_bLoggingHandleError = false;
+                }
             }
         }
 
@@ -85,13 +100,16 @@ namespace DaldeTro
                 return;
             }
 
-            bool isContains = m_listCallBackCondition.Exists(objItem => objCondition.IsEqual(objItem));
-            if (isContains)
+            lock (m_objListLock)
             {
-                return;
-            }
+                bool isContains = m_listCallBackCondition.Exists(objItem => objCondition.IsEqual(objItem));
+                if (isContains)
+                {
+                    return;
+                }
 
-            m_listCallBackCondition.Add(objCondition);
+                m_listCallBackCondition.Add(objCondition);
+            }
         }
         public void DelCallBackCondition(ConditionAndCallBack objCondition)
         {
@@ -99,7 +117,10 @@ namespace DaldeTro
             {
                 return;
             }
-            m_listCallBackCondition.RemoveAll(objItem => objCondition.IsEqual(objItem));
+            lock (m_objListLock)
+            {
+                m_listCallBackCondition.RemoveAll(objItem => objCondition.IsEqual(objItem));
+            }
         }
         // 满足条件查找对象，去除无效对象，回调
         private void CheckAndCallBack(LogInfo objLogInfo)
@@ -107,9 +128,14 @@ namespace DaldeTro
             // Dead callbacks are collected and removed after the loop, because removing them
             // during the indexed loop would skip entries.
             List<ConditionAndCallBack> listDel = new List<ConditionAndCallBack>();
-            for (int i = 0; i < m_listCallBackCondition.Count; ++i)
+            List<ConditionAndCallBack> listSnapshot;
+            lock (m_objListLock)
             {
-                ConditionAndCallBack objBack = m_listCallBackCondition[i];
+                listSnapshot = new List<ConditionAndCallBack>(m_listCallBackCondition);
+            }
+            for (int i = 0; i < listSnapshot.Count; ++i)
+            {
+                ConditionAndCallBack objBack = listSnapshot[i];
                 if (objBack.IsCallBackEmpty())
                 {
                     Debug.Assert(false);
