@@ -39,6 +39,8 @@ namespace PriviZo.UndoRedo
         /// </summary>
         private UndoRedoStack currentUndoRedoStack = new UndoRedoStack();
 
+        private readonly object stackLocker = new object();
+
         /// <summary>
         /// Keys are bound objects, each with one stack. The same stack may sit under several keys,
         /// and reverse lookups return whichever key enumeration reaches first.
@@ -164,7 +166,7 @@ namespace PriviZo.UndoRedo
         public UndoRedoStack GetCurrentUndoRedoStack()
         {
             UndoRedoStack stack = null;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 stack = currentUndoRedoStack;
             }
@@ -179,7 +181,7 @@ namespace PriviZo.UndoRedo
             if (stack != null)
             {
                 UndoRedoStackChangeEventArgs args = null;
-                lock (currentUndoRedoStack)
+                lock (stackLocker)
                 {
                     // Selecting the stack that is already current does nothing: no event is raised
                     // and mappingObject is not bound.
@@ -215,7 +217,7 @@ namespace PriviZo.UndoRedo
                 List<UndoRedoOperation> listUndo = null;
                 List<UndoRedoOperation> listRedo = null;
                 UndoRedoStack stack = null;
-                lock (currentUndoRedoStack)
+                lock (stackLocker)
                 {
                     stack = currentUndoRedoStack;
                     currentUndoRedoStack.MaxOperationCount = maxCount;
@@ -265,7 +267,7 @@ namespace PriviZo.UndoRedo
                 List<UndoRedoOperation> listRedo = null;
                 UndoRedoStack stack = null;
                 UndoRedoOpeationAddEventArgs opeationargs = null;
-                lock (currentUndoRedoStack)
+                lock (stackLocker)
                 {
                     stack = currentUndoRedoStack;
                     // Pushing first destroys every redo entry, so adding after an undo discards
@@ -319,7 +321,7 @@ namespace PriviZo.UndoRedo
             // Destroys every undo and redo entry. The clear event is always raised, even when both
             // stacks were already empty.
             UndoRedoStack stack = null;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 stack = currentUndoRedoStack;
                 currentUndoRedoStack.ClearOperation();
@@ -340,7 +342,7 @@ namespace PriviZo.UndoRedo
             {
                 List<UndoRedoOperation> listOp = null;
                 UndoRedoStack stack = null;
-                lock (currentUndoRedoStack)
+                lock (stackLocker)
                 {
                     stack = currentUndoRedoStack;
                     listOp = currentUndoRedoStack.RemoveUndoOperetionFromTop(count);
@@ -365,7 +367,7 @@ namespace PriviZo.UndoRedo
             {
                 List<UndoRedoOperation> listOp = null;
                 UndoRedoStack stack = null;
-                lock (currentUndoRedoStack)
+                lock (stackLocker)
                 {
                     stack = currentUndoRedoStack;
                     listOp = currentUndoRedoStack.RemoveRedoOperetionFromTop(count);
@@ -386,7 +388,7 @@ namespace PriviZo.UndoRedo
         {
             // Returns a separate list ordered newest first. Changing it does not change the stack.
             List<UndoRedoOperation> listUndo = null;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 listUndo = currentUndoRedoStack.GetUndoList();
             }
@@ -399,7 +401,7 @@ namespace PriviZo.UndoRedo
         {
             // Returns a separate list whose first element is the next entry to redo.
             List<UndoRedoOperation> listUndo = null;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 listUndo = currentUndoRedoStack.GetRedoList();
             }
@@ -411,7 +413,7 @@ namespace PriviZo.UndoRedo
         public int GetUndoCount()
         {
             int count = 0;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 count = currentUndoRedoStack.GetUndoCount();
             }
@@ -423,7 +425,7 @@ namespace PriviZo.UndoRedo
         public int GetRedoCount()
         {
             int count = 0;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 count = currentUndoRedoStack.GetRedoCount();
             }
@@ -438,7 +440,7 @@ namespace PriviZo.UndoRedo
             // logged, still counts as undone, and the completed event is still raised.
             UndoRedoOperation operation = null;
             UndoRedoStack stack = null;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 stack = currentUndoRedoStack;
                 operation = currentUndoRedoStack.Undo();
@@ -469,7 +471,7 @@ namespace PriviZo.UndoRedo
             // logged and the completed event is raised anyway.
             UndoRedoOperation operation = null;
             UndoRedoStack stack = null;
-            lock (currentUndoRedoStack)
+            lock (stackLocker)
             {
                 stack = currentUndoRedoStack;
                 operation = currentUndoRedoStack.Redo();
