@@ -157,13 +157,16 @@ namespace MessageCommandFrame
         }
 
         /// <summary>
-        /// The old list is emptied before it is replaced, so any caller still holding it (for
-        /// example from GetSemantics) sees it become empty. Passing null leaves SemanticSet null,
+        /// The old list is emptied before it is replaced, unless it is the list passed in, so any
+        /// other caller still holding it (for example from GetSemantics) sees it become empty. Passing null leaves SemanticSet null,
         /// and GetSemanticsByIntent then returns null.
         /// </summary>
         public void SetSemantics(List<CommandSemantic> listStc)
         {
-            SemanticSet.Clear();
+            if (SemanticSet != null && !ReferenceEquals(SemanticSet, listStc))
+            {
+                SemanticSet.Clear();
+            }
             SemanticSet = listStc;
         }
 
@@ -310,9 +313,9 @@ namespace MessageCommandFrame
                             string slotValue = Param.GetSlotValue(slotKey);
                             if (!string.IsNullOrEmpty(slotValue))
                             {
-                                // Add throws on a key that is already present, so the same
-                                // placeholder written twice in one string raises here.
-                                posKeyValue.Add(slotKey, slotValue);
+                                // A placeholder written twice in one string just sets the same
+                                // entry again.
+                                posKeyValue[slotKey] = slotValue;
                             }
                         }
                         else
