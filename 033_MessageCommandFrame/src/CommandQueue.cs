@@ -47,7 +47,7 @@ namespace MessageCommandFrame
         public void SetEnable(bool enable)
         {
             _isRunning = enable;
-            if (enable)
+            if (enable && _currentCommand == null)
             {
                 OnNext();
             }
@@ -130,6 +130,10 @@ namespace MessageCommandFrame
         /// </summary>
         private void OnNext(MessageCommand lastCommand = null)
         {
+            if (lastCommand != null && lastCommand == _currentCommand)
+            {
+                _currentCommand = null;
+            }
             if(_isRunning && _commandQueue.Count > 0)
             {
                 _currentCommand = _commandQueue.Dequeue();

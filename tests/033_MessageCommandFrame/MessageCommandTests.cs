@@ -79,6 +79,22 @@ namespace Tests.MessageCommand
         }
 
         [Fact]
+        public void OrderedQueueRunsACommandEnqueuedAfterTheLastOneFinished()
+        {
+            var log = new List<string>();
+            var queue = new CommandQueue();
+            queue.SetExecuteType(CommandExecuteType.OrderedList);
+
+            queue.CommandEnqueue(Command(log, "first", 1, false));
+            RunFrames(4);
+            queue.CommandEnqueue(Command(log, "second", 1, false));
+            RunFrames(4);
+
+            Assert.Equal(new[] { "first start", "first end", "second start", "second end" }, log);
+            Assert.Null(queue.CurrentCommand);
+        }
+
+        [Fact]
         public void MessageIsParsedIntoACommandThatRuns()
         {
             var log = new List<string>();
