@@ -76,10 +76,8 @@ namespace PriviZo.MobileControl
             //确保目录存在
             try
             {
-                // Throws into the catch when there is no directory part, for example a bare file
-                // name, so the method returns false.
                 var dir = Path.GetDirectoryName(jsonPath);
-                if (!Directory.Exists(dir))
+                if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);
                 }

@@ -125,7 +125,7 @@ namespace Common
             try
             {
                 var dirName = Path.GetDirectoryName(jsonPath);
-                if (!Directory.Exists(dirName))
+                if (!string.IsNullOrEmpty(dirName) && !Directory.Exists(dirName))
                     Directory.CreateDirectory(dirName);
                 string jsonStr = JsonConvert.SerializeObject(jsonObj);
                 File.WriteAllText(jsonPath, jsonStr);

@@ -31,9 +31,9 @@ namespace MessageCommandFrame
             string tempStr = JsonMapper.ToJson(obj);
             FileStream fileStream = new FileStream(path, FileMode.Create);
             char[] data = tempStr.ToCharArray();
-            // The buffer holds one byte per char, so text with non-ASCII characters (which take
-            // more than one UTF-8 byte) will not fit in it.
-            byte[] bytes = new byte[data.Length];
+            // The buffer is sized by the UTF-8 byte count, since non-ASCII characters take
+            // more than one UTF-8 byte.
+            byte[] bytes = new byte[Encoding.UTF8.GetByteCount(data)];
             Encoder encoder = Encoding.UTF8.GetEncoder();
             encoder.GetBytes(data, 0, data.Length, bytes, 0, true);
             fileStream.Write(bytes, 0, bytes.Length);
@@ -119,7 +119,7 @@ namespace MessageCommandFrame
             try
             {
                 var dir = Path.GetDirectoryName(jsonPath);
-                if (!Directory.Exists(dir))
+                if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);
                 }

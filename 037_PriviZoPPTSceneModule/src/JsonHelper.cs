@@ -116,8 +116,9 @@ namespace PriviZo.PPTSceneModule
             {
                 var json = JsonConvert.SerializeObject(data);
                 var dirPath = Path.GetDirectoryName(path);
-                // GetDirectoryName returns null for a root path, so creation is skipped then.
-                if (dirPath != null && !Directory.Exists(dirPath))
+                // GetDirectoryName returns null for a root path and "" for a bare file name, so
+                // creation is skipped then.
+                if (!string.IsNullOrEmpty(dirPath) && !Directory.Exists(dirPath))
                 {
                     Directory.CreateDirectory(dirPath);
                 }
