@@ -187,12 +187,12 @@ namespace HeadFoot
                     strDateTime = SetTime.nHour + ":" + SetTime.nMiniute + ":" + SetTime.nSecond;
                     break;
                 case ItemDataHeadFoot.ItemTimeType.Hour_Miniute_Ch:
-                    // "下午" is always added, whatever the hour, and the hour is shown in 24-hour
-                    // form, so 15:05 gives "下午15时5分".
-                    strDateTime = "下午" + SetTime.nHour + "时" + SetTime.nMiniute + "分";
+                    // "上午" or "下午" is chosen by the hour, and the hour is shown in 12-hour
+                    // form, so 15:05 gives "下午3时5分".
+                    strDateTime = (SetTime.nHour < 12 ? "上午" : "下午") + ((SetTime.nHour + 11) % 12 + 1) + "时" + SetTime.nMiniute + "分";
                     break;
                 case ItemDataHeadFoot.ItemTimeType.Hour_Miniute_Second_Miniute:
-                    strDateTime = "下午" + SetTime.nHour + "时" + SetTime.nMiniute + "分" + SetTime.nSecond+"秒";
+                    strDateTime = (SetTime.nHour < 12 ? "上午" : "下午") + ((SetTime.nHour + 11) % 12 + 1) + "时" + SetTime.nMiniute + "分" + SetTime.nSecond+"秒";
                     break;
                 case ItemDataHeadFoot.ItemTimeType.Year_Month_Day_Simple:
                     strDateTime = SetTime.nYear + "." + SetTime.nMonth + "." + SetTime.nDay;
