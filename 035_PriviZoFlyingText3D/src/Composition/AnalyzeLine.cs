@@ -74,9 +74,9 @@ namespace PriviZo.FlyingText3D.Composition
                         var isBreak = true;
 
                         // 有字符处于行末
-                        if (ProcessCharNotAtEndOfLine(data, lineWordInfo, analyzeData) && readedWordCount == 0)
+                        if (!ProcessCharNotAtEndOfLine(data, lineWordInfo, analyzeData) && readedWordCount == 0)
                         {
-                            data.prevEnglishWordStartIndex--;
+                            isBreak = false;
                         }
                         else if (lineWordInfo.Count == 1)
                         {
