@@ -76,7 +76,7 @@ namespace PriviZo.FlyingText3D.Composition
             {
                 if(data.attribute.maxWidth > 0)
                 {
-                    var attributeWidth = data.attribute.maxWidth - data.attribute.padding.Vertical - GetLineLeftPadding(data);
+                    var attributeWidth = data.attribute.maxWidth - (FlyingText.IsVertical(data.attribute.textDirection) ? data.attribute.padding.Vertical : data.attribute.padding.Horizontal) - GetLineLeftPadding(data);
 
                     float checkWidth = data.wordInfo.width + data.lineWidth;
                     // Approximately keeps a word that fits within float rounding on this line.
