@@ -99,7 +99,10 @@ namespace PriviZo.FlyingText3D
                                 index = prev,
                                 vector = current
                             };
-                            continue;
+                            if (i != contourEndValue)
+                            {
+                                continue;
+                            }
                         }
                         else
                         {
