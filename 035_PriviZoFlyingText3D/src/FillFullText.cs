@@ -42,6 +42,7 @@ namespace PriviZo.FlyingText3D
             Vector3 localScale = trans.localScale;
             trans.position = Vector3.zero;
             trans.rotation = Quaternion.Euler(Vector3.zero);
+            trans.localScale      = Vector3.one;
             Vector3 scale         = trans.lossyScale;
             scale.x               = 1f / scale.x;
             scale.y               = 1f / scale.y;

@@ -788,6 +788,7 @@ namespace PriviZo.FlyingText3D
             // is restored afterwards.
             trans.position = Vector3.zero;
             trans.rotation = Quaternion.Euler(Vector3.zero);
+            trans.localScale = Vector3.one;
             Vector3 scale = trans.lossyScale;
             scale.x = 1 / scale.x;
             scale.y = 1 / scale.y;
