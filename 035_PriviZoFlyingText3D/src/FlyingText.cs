@@ -358,7 +358,7 @@ namespace PriviZo.FlyingText3D
                         CopyCollider(go, parent);
                     }
                 }
-                vTextInfo = go.GetComponent<TextObjectInfo>();
+                vTextInfo = go != null ? go.GetComponent<TextObjectInfo>() : null;
                 if (vTextInfo != null)
                 {
                     if (vTextInfo.bendAngle == 0)
@@ -1231,7 +1231,7 @@ namespace PriviZo.FlyingText3D
             }
             else
             {
-                if (OSGetFontList.ContainsKey(fontName))
+                if (OSGetFontList.ContainsKey(fontName) && OSGetFontList[fontName] != null)
                 {
                     return OSGetFontList[fontName].displayName;
                 }
