@@ -2406,24 +2406,24 @@ namespace PriviZo.FlyingText3D
 
             Delete();
             int beforetextLength = text.Length;
+            List<Paragraph> copyParagraphInfos = new List<Paragraph>();
+            for (int i = 0; i < paragaphInfoList.Count; i++)
+            {//复制一份paragraph.
+                copyParagraphInfos.Add(paragaphInfoList[i].Clone() as Paragraph);
+            }
             if (characterLimit > 0)
             {
                 if (beforetextLength >= characterLimit)
                 {
                     return;
                 }
-                var paraText = ParagraphHelper.GetText(ParagraphInfo);
+                var paraText = ParagraphHelper.GetText(copyParagraphInfos);
                 if (paraText.Length + beforetextLength > characterLimit)
                 {
-                    ParagraphHelper.DeleteRangeCharInfo(ParagraphInfo, characterLimit - beforetextLength, paraText.Length, true);
+                    ParagraphHelper.DeleteRangeCharInfo(copyParagraphInfos, characterLimit - beforetextLength, paraText.Length, true);
                 }
             }
 
-            List<Paragraph> copyParagraphInfos = new List<Paragraph>();
-            for (int i = 0; i < paragaphInfoList.Count; i++)
-            {//复制一份paragraph.
-                copyParagraphInfos.Add(paragaphInfoList[i].Clone() as Paragraph);
-            }
             int anchor = selectionAnchorPosition;
             Paragraph parentParagraph;
             int inParagraphIndex;
@@ -2460,16 +2460,18 @@ namespace PriviZo.FlyingText3D
                     // tempCount is how many characters follow the insert point. Example: a caret
                     // after 'b' in "abcd\n" gives insertIndex 2 and tempCount 3.
                     int tempCount = parentParagraph.charInfos.Count - insertIndex;
+                    bool keepTail = tempCount > 1 || (tempCount == 1 && parentParagraph.charInfos[insertIndex].charStr != '\n');
                     if (tempCount >= 0)
                     {
                         for (int i = 0; i < copyParagraphInfos.Count; i++)
                         {
                             if (i == 0)
                             {
-                                // With more than one character after the caret, that tail ("cd\n"
-                                // in the example) is first saved in a paragraph that has the caret
-                                // paragraph's attributes.
-                                if (tempCount > 1)
+                                // With more than one character after the caret, or a single one
+                                // that is not a newline, that tail ("cd\n" in the example) is
+                                // first saved in a paragraph that has the caret paragraph's
+                                // attributes.
+                                if (keepTail)
                                 {
                                     for (int z = insertIndex; z < parentParagraph.charInfos.Count; z++)
                                     {
@@ -2493,7 +2495,7 @@ namespace PriviZo.FlyingText3D
                             }
                         }
 
-                        if (tempCount > 1)
+                        if (keepTail)
                         {
                             Paragraph paraCharBack = ParagraphInfo[parentParagraph.index + copyParagraphInfos.Count - 1];
                             // If the last pasted paragraph ends with a newline, the saved tail
@@ -2509,10 +2511,10 @@ namespace PriviZo.FlyingText3D
                             }
                         }
 
-                        // With exactly one character after the caret, that character was cut
+                        // With exactly one newline after the caret, that character was cut
                         // above. A newline is added to the last pasted paragraph when it does not
                         // already end with one.
-                        if (tempCount == 1)
+                        if (tempCount == 1 && !keepTail)
                         {
                             Paragraph paraCharBack = ParagraphInfo[parentParagraph.index + copyParagraphInfos.Count - 1];
                             if (paraCharBack.charInfos[paraCharBack.charCount - 1].charStr != '\n')
@@ -3044,6 +3046,9 @@ namespace PriviZo.FlyingText3D
             {
                 m_prevArrowIsUpOrDown = true;
             }
+            if (newPos <= -1)
+                return originalPos;
+
             return newPos;
         }
 

@@ -104,6 +104,50 @@ namespace Tests.FlyingText3DPlugin
         }
 
         [Fact]
+        public void TextPastedBeforeTheLastCharacterKeepsThatCharacter()
+        {
+            Assert.Equal("HXi", Paste("Hi", 0, 1, "X"));
+        }
+
+        [Fact]
+        public void TextPastedPastTheCharacterLimitIsCutAndTheTextKept()
+        {
+            Assert.Equal("HiX", Paste("Hi", 3, 2, "XY"));
+        }
+
+        /// <summary>The text edited in place, as the editor opens it, and the paragraphs of another text pasted at the caret.</summary>
+        private static string Paste(string text, int characterLimit, int caret, string pastedText)
+        {
+            var saved = new ItemDataText { Id = "t2", Text = text, Width = 200, Height = 60 };
+            saved.Compatible();
+            saved.RichInfo.fontFamilyName = "DejaVu Sans";
+            var pasted = new ItemDataText { Text = pastedText };
+            pasted.Compatible();
+            string json = DataConvertUtility.ConvertInstanceToJsonString(saved);
+            DependencyInjection.Build(new[] { typeof(Text3DFactory).Assembly });
+            IElementFactory factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemText");
+            var page = new GameObject("Page");
+            // The input looks for the mouse through the text camera when it opens.
+            Text3DSetting.TextCamera = new GameObject("TextCamera").AddComponent<Camera>();
+            BaseInstance made = null;
+            try
+            {
+                factory.Create(json, page, instance => made = instance);
+                FlyingText3DInput input = Assert.IsType<ItemText>(made).Root.AddComponent<FlyingText3DInput>();
+                input.characterLimit = characterLimit;
+                input.selectionAnchorPosition = input.selectionFocusPosition = caret;
+
+                input.Append(pasted.ParagraphInfo);
+                return input.text;
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(page);
+                UnityEngine.Object.DestroyImmediate(Text3DSetting.TextCamera.gameObject);
+            }
+        }
+
+        [Fact]
         public void TextListsTheImagesItsCharactersAreFilledWith()
         {
             var data = new ItemDataText { Text = "abc" };
