@@ -37,7 +37,7 @@ namespace PriviZo.FlyingText3D
             var ac1 = Bezier(a, c1, t);
             var c1c2 = Bezier(c1, c2, t);
             var c2b = Bezier(c2, b, t);
-            return Bezier(ac1, c1c2, c2b, t);
+            return Bezier(ac1, c2b, c1c2, t);
         }
 
         #endregion
@@ -63,7 +63,7 @@ namespace PriviZo.FlyingText3D
             var ac1 = Bezier(a, c1, t);
             var c1c2 = Bezier(c1, c2, t);
             var c2b = Bezier(c2, b, t);
-            return Bezier(ac1, c1c2, c2b, t);
+            return Bezier(ac1, c2b, c1c2, t);
         }
         #endregion
 
