@@ -285,9 +285,9 @@ namespace PriviZo.FlyingText3D {
                 m_hightlight.layer = LayerID.LayerText3D;
                 m_hightlight.transform.localPosition = transform.localPosition;
             }
-            // Unlike HightlightText, which resets scale to one, this copies the text's local
-            // scale.
-            m_hightlight.transform.localScale = transform.localScale;
+            // Like HightlightText, this resets scale to one, since the parent text already
+            // applies its scale.
+            m_hightlight.transform.localScale = Vector3.one;
             var zOffset = Text3DSetting.HightlightZOffset;
             m_hightlight.transform.position = transform.position + transform.forward * zOffset * transform.lossyScale.z;
             // The extra 0.01 local Z keeps character highlights at a slightly different depth from
