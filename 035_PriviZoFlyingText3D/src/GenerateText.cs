@@ -1198,7 +1198,7 @@ namespace PriviZo.FlyingText3D
             Mesh richMesh = null;
             Vector3[] richVertices = null;
             Vector2[] richUv = null;
-            Transform nonCharRoot = goParent.transform.Find(NonCharRoot);
+            Transform nonCharRoot = goParent.transform.Find(string.Format("{0}/{1}", TextRoot, NonCharRoot));
             int nonCharIndex = 0;
 
 
@@ -1506,7 +1506,7 @@ namespace PriviZo.FlyingText3D
 
                         float linePositionX = 0;
                         float linePositionY = 0;
-                        SharpFontInfo font = FlyingText.GetGenerateFont(info.wordInfo.generateCharacter, info.wordInfo.fontFamilyName);
+                        SharpFontInfo font = info.wordInfo != null ? FlyingText.GetGenerateFont(info.wordInfo.generateCharacter, info.wordInfo.fontFamilyName) : null;
 
                         switch (textInfo.textDirection)
                         {
@@ -1571,7 +1571,7 @@ namespace PriviZo.FlyingText3D
                         // When struck text has an indent gap before it, a strike segment as wide
                         // as that gap is drawn so the strike line runs from the number to the
                         // text.
-                        if (info.wordInfo.isStrike && paddingLeft > 0 && textInfo.textDirection != TextDirection.Accumulation)
+                        if (info.wordInfo != null && info.wordInfo.isStrike && paddingLeft > 0 && textInfo.textDirection != TextDirection.Accumulation)
                         {
                             RichTextInfo currentRitchInfo = new RichTextInfo();
                             currentRitchInfo.wordInfo = info.wordInfo.Clone() as WordInfo;
