@@ -46,11 +46,10 @@ namespace PriviZo.FlyingText3D
             int indexInList = 0;
             for (int i = 0; i < fontPaths.Count; i++)
             {
-                // The path is sent through ASCII, so any non-ASCII character becomes '?'. Only the
-                // face is opened with this converted path; fontPaths[i] keeps the original for
-                // SetFont.
+                // The path is round-tripped through the default encoding. Only the face is opened
+                // with this converted path; fontPaths[i] keeps the original for SetFont.
                 byte[] filePathByte = System.Text.Encoding.Default.GetBytes(fontPaths[i]);
-                string filePath = System.Text.Encoding.ASCII.GetString(filePathByte);
+                string filePath = System.Text.Encoding.Default.GetString(filePathByte);
 
                 Face face = LoadFace(filePath);
 
