@@ -182,10 +182,9 @@ namespace PriviZo.FlyingText3D
             float subsupScale = wordInfo.hasSupSub ? subSupScale : 1;
 
             // bold
-            float boldStartX = wordInfo.generateSize * boldScale * subsupScale;
+            float boldStartX = wordInfo.generateSize * boldScale;
 
-            // The sup/sub factor is applied a second time here, so the example becomes 0.6 * 0.618
-            // * 0.618 ≈ 0.229.
+            // The sup/sub factor is applied here, so the example becomes 0.6 * 0.618 ≈ 0.371.
             boldStartX *= subsupScale;
 
             // Keyed by position, so duplicated vertices sharing one position (one per adjacent
