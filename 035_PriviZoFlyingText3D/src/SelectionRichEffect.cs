@@ -751,6 +751,9 @@ namespace PriviZo.FlyingText3D
                         richInfo.color = Text3DSetting.FontColor;
                         // Both the plain colour and the filling colour are reset so they cannot
                         // disagree afterwards.
+                        if (richInfo.textFilling == null) {
+                            richInfo.textFilling = new Filling();
+                        }
                         richInfo.textFilling.color = Text3DSetting.FontColor;
                         break;
                     }
