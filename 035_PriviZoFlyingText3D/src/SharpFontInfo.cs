@@ -109,6 +109,7 @@ namespace PriviZo.FlyingText3D
 
             //Index to the char in the font
 
+            Set3DFont();
             uint glyphIndex = face.GetCharIndex(character);
 
             //Load the glyph from the font using the index
@@ -450,11 +451,13 @@ namespace PriviZo.FlyingText3D
                     return _SortNumber;
             }
 
-            // Equal names never return zero, so sorting order among duplicates is not stable.
+            // Names that rank equal on every character and have the same length compare as zero.
             if (str1.Length > str2.Length)
                 return -_SortNumber;
-            else
+            else if (str1.Length < str2.Length)
                 return _SortNumber;
+            else
+                return 0;
         }
 
         public static int GetSpellByOneChar(char onechar)

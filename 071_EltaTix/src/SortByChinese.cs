@@ -79,9 +79,10 @@ namespace EltaTix
                 }
             }
 
-            // When both names are the same length, this returns 1 * _SortNumber, not 0.
+            // When both names are the same length, they compare as equal.
             if (strA.Length > strB.Length) return -1*_SortNumber;
-            else  return 1 * _SortNumber;
+            else  if (strA.Length < strB.Length) return 1 * _SortNumber;
+            else  return 0;
         }
 
 
