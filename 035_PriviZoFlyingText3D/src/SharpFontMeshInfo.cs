@@ -266,18 +266,19 @@ namespace PriviZo.FlyingText3D
                         }
                         if (embold)
                         {
-                            vertices[i + 6].z = baseVertices[i].z + depthBackUndering;
-                            vertices[i + 7].z = baseVertices[i].z + depthBackUndering;
-                            vertices[i + 8].z = baseVertices[i].z + depthBackUndering;
-                            vertices[i + 9].z = baseVertices[i].z + depthBackUndering;
-                            vertices[i + 10].z = baseVertices[i].z + depthBackUndering;
-                            vertices[i + 11].z = baseVertices[i].z + depthBackUndering;
-                            vertices[i + 12].z = baseVertices[i].z + depthUnderline;
-                            vertices[i + 13].z = baseVertices[i].z + depthUnderline;
-                            vertices[i + 14].z = baseVertices[i].z + depthUnderline;
-                            vertices[i + 15].z = baseVertices[i].z + depthUnderline;
-                            vertices[i + 16].z = baseVertices[i].z + depthUnderline;
-                            vertices[i + 17].z = baseVertices[i].z + depthUnderline;
+                            int outlineStart = i + movedCount;
+                            vertices[outlineStart].z = baseVertices[i].z + depthBackUndering;
+                            vertices[outlineStart + 1].z = baseVertices[i].z + depthBackUndering;
+                            vertices[outlineStart + 2].z = baseVertices[i].z + depthBackUndering;
+                            vertices[outlineStart + 3].z = baseVertices[i].z + depthBackUndering;
+                            vertices[outlineStart + 4].z = baseVertices[i].z + depthBackUndering;
+                            vertices[outlineStart + 5].z = baseVertices[i].z + depthBackUndering;
+                            vertices[outlineStart + 6].z = baseVertices[i].z + depthUnderline;
+                            vertices[outlineStart + 7].z = baseVertices[i].z + depthUnderline;
+                            vertices[outlineStart + 8].z = baseVertices[i].z + depthUnderline;
+                            vertices[outlineStart + 9].z = baseVertices[i].z + depthUnderline;
+                            vertices[outlineStart + 10].z = baseVertices[i].z + depthUnderline;
+                            vertices[outlineStart + 11].z = baseVertices[i].z + depthUnderline;
                             movedCount +=12;
                         }
                     } 
