@@ -783,6 +783,11 @@ namespace PriviZo.FlyingText3D
                             //行尾符号单独处理.
                             if (i >= lineInfo.lineEndCantGenerateWordIndex)
                             {
+                                // Horizontal positions add i * wordSpacing, so the spacing gathered so far is kept in xOffset.
+                                if (attribute.textDirection == TextDirection.Horizontal && !firstBlankLine)
+                                {
+                                    xOffset += (i - ((wordInfo.character == '\n' && (i + 1) == wordInfos.Count) ? 1 : 0)) * wordSpacing;
+                                }
                                 wordSpacing = 0;
                             }
 
