@@ -338,8 +338,8 @@ namespace PriviZo.FlyingText3D
             return DefaultTextInfo();
         }
         /// <summary>
-        /// Deep-copies the reference members. parentLocalPosition, parentLocalRotation,
-        /// parentLocalScale and splitWord are not copied and come back as defaults.
+        /// Deep-copies the reference members. parentLocalPosition, parentLocalRotation and
+        /// parentLocalScale are not copied and come back as defaults.
         /// </summary>
         public object Clone()
         {
@@ -368,6 +368,7 @@ namespace PriviZo.FlyingText3D
                 localPosition = localPosition,
                 localRotation = localRotation,
                 isInputing = isInputing,
+                splitWord = splitWord,
                 separateEdge = separateEdge,
                 tabWidth = tabWidth,
                 bendAngle = bendAngle,
