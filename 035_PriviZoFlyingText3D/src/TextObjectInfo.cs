@@ -618,10 +618,10 @@ namespace PriviZo.FlyingText3D {
                     Ray ray = Text3DSetting.TextCamera.ScreenPointToRay(Tools.CorrectScreenPoint(screenPosition));
                     Vector3 outResult;
                     if (MathfHelper.CalPlaneLineIntersectPoint(textTransfrom.forward, LB, ray.direction, ray.origin, out outResult)) {
-                        // Box width and height here use unscaled collider size minus scaled
-                        // padding, so the ratios are exact only when lossyScale is 1.
-                        float textBoxWidth = scale.x - p.Horizontal * lScale.x;
-                        float textBoxHeight = scale.y - p.Vertical * lScale.y;
+                        // Box width and height here use scaled collider size minus scaled
+                        // padding, matching the world-space corner distances.
+                        float textBoxWidth = localScale.x - p.Horizontal * lScale.x;
+                        float textBoxHeight = localScale.y - p.Vertical * lScale.y;
                         Vector3 tempPoint;
                         // Projects the hit point onto the top edge along the up axis; distances to
                         // the two top corners then give the horizontal position.
