@@ -193,9 +193,11 @@ namespace PriviZo.FlyingText3D
             var edge4Triangles = new int[edge1Triangles.Length];
             edge1Triangles.CopyTo(edge4Triangles, 0);
             Offset(edge4Triangles, edgeVerticesCount * 3);
+            System.Array.Reverse(edge4Triangles);
             var edge5Triangles = new int[edge1Triangles.Length];
             edge1Triangles.CopyTo(edge5Triangles, 0);
             Offset(edge5Triangles, edgeVerticesCount * 4);
+            System.Array.Reverse(edge5Triangles);
             var edge6Triangles = new int[edge1Triangles.Length];
             edge1Triangles.CopyTo(edge6Triangles, 0);
             Offset(edge6Triangles, edgeVerticesCount * 5);
