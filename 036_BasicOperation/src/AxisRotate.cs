@@ -16,7 +16,7 @@ namespace BasicOperation
 		private Vector2 _mousePosOrigin;
 
 		/// <summary>
-		/// Local euler angles captured at mouse down, keyed by object; created on down and set to
+		/// Local euler angles captured at mouse down and refreshed after each drag rotation, keyed by object; created on down and set to
 		/// null on up, so drag and up must follow a down.
 		/// </summary>
 		private Dictionary<GameObject, Vector3>				_dicRealLocalEuler				= null;
@@ -64,8 +64,8 @@ namespace BasicOperation
 
 		public override void OnMouseDragEvent(GizmoInfo info)
 		{
-			// Copied before rotating so the "current" value passed to listeners is the press-time
-			// angle.
+			// Copied before rotating so the "current" value passed to listeners is the angle before
+			// this frame's rotation.
 			Dictionary<GameObject, Vector3>	dicCurrentEuler = new Dictionary<GameObject, Vector3>(_dicRealLocalEuler);
 
 			RotateGizmoInfo			rotateGizmoInfo	= info as RotateGizmoInfo;
@@ -146,12 +146,13 @@ namespace BasicOperation
 					// the difference is rotated, so the result lands on a snap step.
 					var angleReal = GizmoRotateGeneral.AngleAdsorbent(angle + angleDelta);
 					GizmoRotateGeneral.RotateControlledObject(g, _dicOriginalScaleObjInfo[g], angleReal - angle, rotateGizmoInfo.rotateDirection);
+					_dicRealLocalEuler[g] = g.transform.localEulerAngles;
 				});
 			}
 
 			for (int i = 0; i < effectObjList.Count; i++)
 			{
-				// The third argument is the press-time euler angle, not the rotated one.
+				// The third argument is the euler angle after this frame's rotation.
 				_onGizmoDrag.Invoke(effectObjList[i], dicCurrentEuler[effectObjList[i]], _dicRealLocalEuler[effectObjList[i]]);
 			}
 		}
@@ -167,7 +168,7 @@ namespace BasicOperation
 					handler.OnRotateUpEvent(info as RotateGizmoInfo);
 				}
 
-				// Reports the press-time angles from both snapshots; every object must have been
+				// Reports the press-time angle and the latest rotated angle; every object must have been
 				// recorded at mouse down or the lookup throws.
 				_onGizmoUp.Invoke(info.allObjs[i], _dicOriginalScaleObjInfo[info.allObjs[i]].localEulerAngles, _dicRealLocalEuler[info.allObjs[i]]);
 			}
