@@ -375,7 +375,7 @@ namespace BasicOperation
                     Collider col = listTrans[i].GetComponent<Collider>();
                     if (col != null)
                     {
-                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true));
+                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true) ?? new Vector3[0]);
                     }
                 }
             }
@@ -602,7 +602,7 @@ namespace BasicOperation
                     Collider col = listTrans[i].GetComponent<Collider>();
                     if (col != null)
                     {
-                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true));
+                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true) ?? new Vector3[0]);
                     }
                 }
             }
@@ -634,7 +634,7 @@ namespace BasicOperation
                     Collider col = listTrans[i].GetComponent<Collider>();
                     if (col != null)
                     {
-                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true));
+                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true) ?? new Vector3[0]);
                     }
                 }
             }
@@ -688,7 +688,7 @@ namespace BasicOperation
                     Collider col = listTrans[i].GetComponent<Collider>();
                     if (col != null)
                     {
-                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true));
+                        ballList.AddRange(Calc3DHandlerPoints(listTrans[i].gameObject, true) ?? new Vector3[0]);
                     }
                 }
             }
@@ -825,7 +825,7 @@ namespace BasicOperation
                                 listObj[i].gameObject.transform.localScale * BasicOperationPlugin.Instance.GlobalParams.DynamicGizmoFrameScale;
                         }
                         Vector3[] center = Calc3DHandlerPoints(listObj[i].gameObject, true);
-                        for (int j = 0; j < center.Length; j++)
+                        for (int j = 0; center != null && j < center.Length; j++)
                         {
                             Vector3 point = cam.WorldToScreenPoint(center[j]);
                             if (cc != null)

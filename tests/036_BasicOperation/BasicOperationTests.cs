@@ -175,5 +175,27 @@ namespace Tests.BasicOperation
                 Object.DestroyImmediate(item);
             }
         }
+
+        [Fact]
+        public void TheScreenSizeOfASelectionLeavesOutAModelWithoutABoxCollider()
+        {
+            var box = new GameObject("Box");
+            box.AddComponent<BoxCollider>();
+            var ball = new GameObject("Ball");
+            ball.AddComponent<SphereCollider>();
+            try
+            {
+                float[] boxOnly = BoundsManager.Instance.GetTransSizetInScreen(new List<Transform> { box.transform });
+                float[] both = BoundsManager.Instance.GetTransSizetInScreen(new List<Transform> { box.transform, ball.transform });
+
+                Assert.True(boxOnly[0] > 0 && boxOnly[1] > 0);
+                Assert.Equal(boxOnly, both);
+            }
+            finally
+            {
+                Object.DestroyImmediate(box);
+                Object.DestroyImmediate(ball);
+            }
+        }
     }
 }
