@@ -35,8 +35,8 @@ namespace BasicOperation {
 		public static readonly string PFB_HandlerManager = "HandlerManager";
 		
 		public static readonly string PFB_GizmoMenuPanel = "GizmoMenuPanel";
-		public static readonly string PFB_CenterJiaJian     = "ScaleLineHeight";
-		public static readonly string PFB_ScaleLineHeight   = "Center_jiajian";
+		public static readonly string PFB_CenterJiaJian     = "Center_jiajian";
+		public static readonly string PFB_ScaleLineHeight   = "ScaleLineHeight";
 		public static readonly string PFB_PositionCtrl      = "PositionCtrl";
 		public static readonly string PFB_RotAroundCtrl     = "RotAroundCtrl";
 		public static readonly string PFB_RotationAroundProgress = "RotationAroundProgress";
