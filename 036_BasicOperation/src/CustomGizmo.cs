@@ -736,9 +736,9 @@ namespace BasicOperation
                             break;
                         }
                 }
-                // Uses the object set captured at mouse down, not the current selection. The null
-                // check covers kinds that built no info.
-                DynamicAnimationUtility.PlayAnimation(_gizmoInfo?.allObjs);
+                // Uses the object set captured at mouse down, not the current selection. Kinds
+                // that built no info fall back to the current controlled objects.
+                DynamicAnimationUtility.PlayAnimation(_gizmoInfo?.allObjs ?? ControlledObjects.ToArray());
                 _gizmoBehaviour = null;
                 _gizmoInfo = null;
 
@@ -772,6 +772,7 @@ namespace BasicOperation
                 }
                 _isDrag = false;
                 OperationManager.Instance.On2DEventTrigger(eventInfo.gizmoKind, GizmoEventType.Up);
+                _targetObj = null;
             }
         }
 
