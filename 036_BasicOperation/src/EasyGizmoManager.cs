@@ -378,7 +378,13 @@ namespace BasicOperation
 
         public GameObject GetTargetAttached(GameObject gizmoGo)
         {
-            // Always returns the first 2D control object, whichever gizmo is passed.
+            // Returns the control object bound to the given gizmo, or the first 2D control object
+            // when no gizmo matches.
+            for (int i = 0; i < _gizmo2DObjList.Count; i++)
+            {
+                if (_gizmo2DObjList[i].gizmoObj == gizmoGo)
+                    return _gizmo2DObjList[i].controlObj;
+            }
             if (_gizmo2DControlObjs.Count > 0)
                 return _gizmo2DControlObjs[0];
             return null;
@@ -903,7 +909,7 @@ namespace BasicOperation
             // Expects at least eight scale balls, in this order: upper left, upper centre, upper
             // right, lower centre, lower left, middle left, lower right, middle right. This order
             // differs from reading order.
-            if (scaleball == null || (scaleball != null && !(scaleball.Count > 0)))
+            if (scaleball == null || scaleball.Count < 8)
                 return;
             (scaleball[0].transform as RectTransform).anchoredPosition = boundsInfo.upperLeft;
             (scaleball[1].transform as RectTransform).anchoredPosition = boundsInfo.upperCenter;
