@@ -88,7 +88,7 @@ namespace BasicOperation
 
             // The ratio is drag length over current width, for example a drag of 3 units on a 2
             // unit wide element gives 1.5.
-            return ScaleByHorizontal(targetGO, allObj, prevScaleInfos, scaleBoundsInfo, isMulti, prevScaleIsZero, dotValue, offsetMagnitude / prevScale, operateDirection, reverseGizmoOperateDirection);
+            return ScaleByHorizontal(targetGO, allObj, prevScaleInfos, scaleBoundsInfo, isMulti, prevScaleIsZero, dotValue, Mathf.Approximately(prevScale, 0f) ? offsetMagnitude : offsetMagnitude / prevScale, operateDirection, reverseGizmoOperateDirection);
         }
         /// <summary>
         /// Applies one shared ratio and direction to the elements. 3D objects are skipped. With
@@ -563,7 +563,7 @@ namespace BasicOperation
                 scaleYIsZero = true;
             }
             // These are the separate X and Y ratios. allUniform later reduces them to one.
-            var result3 = xOffsetMagnitude / prevScaleX;
+            var result3 = Mathf.Approximately(prevScaleX, 0f) ? xOffsetMagnitude : xOffsetMagnitude / prevScaleX;
             var result4 = yOffsetMagnitude / prevScaleY;
             return ScaleByUniform(allObj, prevScaleInfos, scaleBoundsInfo, scaleXIsZero, scaleYIsZero, isAlt, xDotValue, yDotValue, result3, result4, dragDirection, reverseXGizmoOperateDirection, reverseYGizmoOperateDirection, allUniform);
         }
@@ -605,15 +605,15 @@ namespace BasicOperation
                 if (allUniform)
                 {
                     var radio = CalcUniformScaleRadio(scaleXValue, scaleYValue);
-                    // Only the allUniform branch passes the centre flag on. Otherwise each element
-                    // is scaled from its opposite edge even while Ctrl is held.
+                    // Both branches pass the centre flag on, so while Ctrl is held each element
+                    // is scaled around its centre.
                     ScaleObjHorizontal(tran, prevScaleInfos[i], scaleBoundsInfo[tran.gameObject], dragDirection, prevScaleXIsZero, dotXValue, radio, reverseXGizmoOperateDirection, isCenterUniform);
                     ScaleObjVertical(tran, prevScaleInfos[i], scaleBoundsInfo[tran.gameObject], dragDirection, prevScaleYIsZero, dotYValue, radio, reverseYGizmoOperateDirection, isCenterUniform);
                 }
                 else
                 {
-                    ScaleObjHorizontal(tran, prevScaleInfos[i], scaleBoundsInfo[tran.gameObject], dragDirection, prevScaleXIsZero, dotXValue, scaleXValue, reverseXGizmoOperateDirection);
-                    ScaleObjVertical(tran, prevScaleInfos[i], scaleBoundsInfo[tran.gameObject], dragDirection, prevScaleYIsZero, dotYValue, scaleYValue, reverseYGizmoOperateDirection);
+                    ScaleObjHorizontal(tran, prevScaleInfos[i], scaleBoundsInfo[tran.gameObject], dragDirection, prevScaleXIsZero, dotXValue, scaleXValue, reverseXGizmoOperateDirection, isCenterUniform);
+                    ScaleObjVertical(tran, prevScaleInfos[i], scaleBoundsInfo[tran.gameObject], dragDirection, prevScaleYIsZero, dotYValue, scaleYValue, reverseYGizmoOperateDirection, isCenterUniform);
                 }
                 var currentScaleDir = (Vector2)tran.transform.localScale;
                 if (rectTran != null)
@@ -628,12 +628,12 @@ namespace BasicOperation
 
         /// <summary>
         /// Picks a single ratio from the two axis ratios. Every branch returns the larger of the
-        /// two, for example 1.2 and 0.9 give 1.2. Equal values match no branch and return 0.
+        /// two, for example 1.2 and 0.9 give 1.2. Equal values return that value.
         /// </summary>
         private static float CalcUniformScaleRadio(float scaleXValue, float scaleYValue)
         {
             float result = 0;
-            if (Mathf.Abs(scaleXValue - 1.0f) <= Mathf.Abs(scaleYValue - 1.0f) && scaleXValue > scaleYValue)
+            if (Mathf.Abs(scaleXValue - 1.0f) <= Mathf.Abs(scaleYValue - 1.0f) && scaleXValue >= scaleYValue)
             {
                 result = scaleXValue;
             }
@@ -848,7 +848,7 @@ namespace BasicOperation
             var prevWidth = offsetDir.magnitude;
             // This is the new width in world units. For example, a ratio of 0.5 on a width of 4
             // gives 2.
-            var prevCrossWidth = scaleXValue * prevWidth;
+            var prevCrossWidth = Mathf.Approximately(prevWidth, 0f) ? scaleXValue : scaleXValue * prevWidth;
             if (prevScaleXIsZero)
             {
                 if (!Mathf.Approximately(prevCrossWidth, 0f))
