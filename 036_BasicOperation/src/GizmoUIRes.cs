@@ -45,7 +45,7 @@ namespace BasicOperation
 
                 TEX_ROTATE_NORMAL = ResourceLoader.Instance.GetAsset<Sprite>(Configuration.SPRITE_RotateNormal); 
 
-                TEX_ROTATE_HOVER = ResourceLoader.Instance.GetAsset<Sprite>(Configuration.SPRITE_RotateNormal); 
+                TEX_ROTATE_HOVER = ResourceLoader.Instance.GetAsset<Sprite>(Configuration.SPRITE_RotateHover); 
 
                 TEX_ROTATE_CLICK = ResourceLoader.Instance.GetAsset<Sprite>(Configuration.SPRITE_RotateClick);
 
