@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace BasicOperation
@@ -15,6 +16,7 @@ namespace BasicOperation
         protected bool isUpdate;
         protected Color colorActive = Color.yellow;
         protected Color colorOrigion;
+        private static readonly List<Transform> pendingDestroy = new List<Transform>();
 
         public enum MouseEventType
         {
@@ -31,8 +33,18 @@ namespace BasicOperation
         /// </summary>
         ~HandleBase()
         {
-            if (transHandle != null)
-                UnityEngine.Object.Destroy(transHandle.gameObject);
+            if (!ReferenceEquals(transHandle, null))
+                lock (pendingDestroy) pendingDestroy.Add(transHandle);
+        }
+
+        private static void DestroyPending()
+        {
+            lock (pendingDestroy)
+            {
+                for (int i = 0; i < pendingDestroy.Count; i++)
+                    if (pendingDestroy[i] != null) UnityEngine.Object.Destroy(pendingDestroy[i].gameObject);
+                pendingDestroy.Clear();
+            }
         }
 
         /// <summary>
@@ -60,6 +72,7 @@ namespace BasicOperation
 
         public virtual void Release()
         {
+            DestroyPending();
             if (transHandle != null)
             {
                 UnityEngine.Object.Destroy(transHandle.gameObject);
@@ -82,6 +95,7 @@ namespace BasicOperation
         /// </summary>
         public virtual void ResetHandle()
         {
+            DestroyPending();
             if (transTarget == null) return;
 
             Vector3 vDir = (transTarget.position - CameraManager.Instance.MainCam.transform.position).normalized;
