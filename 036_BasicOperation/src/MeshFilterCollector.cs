@@ -37,7 +37,7 @@ namespace BasicOperation
                         continue;
 
                     // .mesh on a MeshFilter gives an instance mesh for that filter.
-                    RendererUtility.CalcBoundRange(_mfArray[i].mesh, _mfArray[i].transform, bounds);
+                    RendererUtility.CalcBoundRange(_mfArray[i].sharedMesh, _mfArray[i].transform, bounds);
                 }
             }
         }
