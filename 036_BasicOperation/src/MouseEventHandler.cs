@@ -13,8 +13,8 @@ namespace BasicOperation
         public delegate void MouseEvent();
 
         /// <summary>
-        /// This is a static event, so every handler shares one invocation list. Any instance's
-        /// OnDestroy sets it to null and drops the subscribers registered through other instances.
+        /// This is a static event, so every handler shares one invocation list. A handler's
+        /// OnDestroy leaves it as it is.
         /// </summary>
         public static event MouseEvent OnMouseEvtMoveOver;      // 鼠标移动完毕事件
 
@@ -95,9 +95,8 @@ namespace BasicOperation
 
         protected virtual void OnDestroy()
         {
-            // This clears subscribers for all instances, not just this one, because the event is
-            // static.
-            OnMouseEvtMoveOver = null;
+            // The event is static and its subscribers belong to other objects, so it is not
+            // cleared here.
         }
 
         /// <summary>
