@@ -57,9 +57,13 @@ namespace BasicOperation
                 {
                     if (rawImage.texture != null)
                     {
-                        // A texture that is not a Texture2D gives null here, and the sample then
-                        // throws and is caught.
+                        // A texture that is not a Texture2D gives null here, and is then never
+                        // selected.
                         Texture2D tex = (rawImage.texture as Texture2D);
+                        if (tex == null)
+                        {
+                            return false;
+                        }
                         for (int j = 0; j < pointList.Count; ++j)
                         {
                             if (IsPixelNotTransparent(rawImage, tex, pointList[j], targetCam))
