@@ -46,9 +46,9 @@ namespace BasicOperation
             // result is false.
             for (int i = 25; i > 0; i--)
             {
-                // Each component under 0.05 means the origin sits on or very near the current
-                // edge, which counts as overlap.
-                if (IsZero(da))
+                // A zero direction means the origin sits on the line of the current edge, which
+                // counts as overlap.
+                if (da.x == 0f && da.y == 0f)
                 {
                     return true;
                 }

@@ -197,5 +197,16 @@ namespace Tests.BasicOperation
                 Object.DestroyImmediate(ball);
             }
         }
+
+        [Fact]
+        public void SmallPolygonsATenthApartDoNotOverlap()
+        {
+            var triangle = new PolygonData();
+            triangle.points.AddRange(new[] { new Vector2(0, 0), new Vector2(0.3f, 0), new Vector2(0, 0.3f) });
+            var square = new PolygonData();
+            square.points.AddRange(new[] { new Vector2(-0.4f, 0), new Vector2(-0.1f, 0), new Vector2(-0.1f, 0.3f), new Vector2(-0.4f, 0.3f) });
+
+            Assert.False(PolygonAlgrithom.IsInterSect(triangle, square));
+        }
     }
 }
