@@ -143,13 +143,18 @@ namespace BasicOperation
             }
             float distanceFromCamPosToSphere = GetDisFromCamPosToRotSphere(obj.transform.position);
             var points = GetRotationCirclePointInWorldSpace(obj);
-            Color[] colors = new Color[points.Length];
-            for (int i = 0; i < points.Length; i++) {
+            // Each segment whose start point is visible is kept as a separate pair, so the far
+            // half of the ring is not drawn.
+            var segments = new System.Collections.Generic.List<Vector3>();
+            for (int i = 0; i < points.Length - 1; i++) {
                 Vector3 point = points[i];
                 // A point counts as visible when it is no farther from the camera than the
                 // object's centre, so only the half of the ring nearer the camera passes.
                 bool visible = IsPointVisible(point, distanceFromCamPosToSphere);
-                colors[i] = visible ? color : new Color(color.r, color.g, color.b, 0);
+                if (visible) {
+                    segments.Add(point);
+                    segments.Add(points[i + 1]);
+                }
             }
 
             if (_line != null) {
@@ -158,7 +163,8 @@ namespace BasicOperation
                 _line.active = false;
                 VectorLine.Destroy(ref _line);
             }
-            _line = new VectorLine("Rotation Circle", points, CircleMt, 2f, LineType.Continuous);
+            _line = new VectorLine("Rotation Circle", segments.ToArray(), CircleMt, 2f, LineType.Discrete);
+            _line.SetColor(color);
             _line.Draw();
         }
 
