@@ -52,9 +52,6 @@ namespace BasicOperation
             // The prefab's own local scale is kept so DrawRing can rescale from it each frame
             // instead of compounding the previous scale.
             _oriRingScale = _ringObj.transform.localScale;
-            // The ring stays hidden until EnableRing(true) is called.
-            _ringObj.SetActive(false);
-
             // get the material (_ringProgressObjMt) of the plane (_ringObj),
             // and set the progress according to the angle
             GameObject ringProgress = _ringObj.transform.GetChild(0).gameObject;
@@ -68,6 +65,8 @@ namespace BasicOperation
             // The radius is the x half-extent of the progress mesh's world bounds, read once here;
             // later rescaling of the ring does not update it.
             _ringRadius = ringsize.x;
+            // The ring stays hidden until EnableRing(true) is called.
+            _ringObj.SetActive(false);
         }
         /// <summary>
         /// Rotation function
