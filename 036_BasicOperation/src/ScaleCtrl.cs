@@ -146,6 +146,10 @@ namespace BasicOperation
         private void InitScalePoint()
         {
             scalePoints.Clear();
+            xyzScalePoints.Clear();
+
+            if (transHandle == null && transTarget != null)
+                transHandle = Instantiate(scaleHandlePrefab);
 
             if (transHandle == null || transTarget == null)
                 return;
@@ -172,6 +176,7 @@ namespace BasicOperation
         /// </summary>
         private void InitJTGame()
         {
+            lthSizeList.Clear();
             for (int i = 0; i < 5; i++)
             {
                 DottedLengthLine dottedLine = new DottedLengthLine(i);
@@ -240,6 +245,7 @@ namespace BasicOperation
                 return;
 
             Vector3 curScaleValue = transTarget.localScale;
+            axisIndex = -1;
 
             for (int i = 0; i < 3; i++)
             {
@@ -1002,6 +1008,7 @@ namespace BasicOperation
             Destroy(GameParent);
             Destroy(UIParent);
             Destroy(transHandle);
+            transHandle = null;
 
             scalePoints.Clear();
             xyzScalePoints.Clear();
