@@ -176,8 +176,8 @@ namespace BasicOperation
             transTarget = objTarget;
             m_goModel = objTarget;
 
-            // Handles, labels and bounds are built only on the first target; later targets just
-            // refresh the ratio and visibility.
+            // Handles, labels and bounds are built only when not yet set up (first target or after
+            // DestoryAll); later targets just refresh the ratio and visibility.
             if (!hasInit)
             {
                 hasInit = true;
@@ -254,6 +254,7 @@ namespace BasicOperation
         private void InitScalePoint()
         {
             scalePoints.Clear();
+            if (transHandle == null) transHandle = GameObject.Instantiate(scaleHandlePrefab) as GameObject;
             if (transHandle == null || transTarget == null) return;
 
             // 激活
@@ -621,13 +622,17 @@ namespace BasicOperation
             UpdateObjScaleValue();
             UpdateVecData();
             //隐藏物体
-            transHandle.SetActive(false);
-            UIAddGame.SetActive(false);
-            GameParent.SetActive(false);
-
-            for (int i = 0; i < lthSizeList.Count; i++)
+            bool targetShown = transTarget.gameObject.activeInHierarchy;
+            transHandle.SetActive(targetShown);
+            GameParent.SetActive(targetShown);
+            if (!targetShown)
             {
-                lthSizeList[i].SetVisible(false);
+                UIAddGame.SetActive(false);
+
+                for (int i = 0; i < lthSizeList.Count; i++)
+                {
+                    lthSizeList[i].SetVisible(false);
+                }
             }
         }
 
@@ -957,6 +962,11 @@ namespace BasicOperation
             LengthVector lxVec = new LengthVector(low, up);
 
             cenVecList.Add(lxVec);
+
+            for (int i = 0; i < cenVecList.Count && i < lthSizeList.Count; i++)
+            {
+                CreatSize(cenVecList[i], lthSizeList[i]);
+            }
         }
 
         public void CreatSize(LengthVector xyzVec, DottedLengthLine lgtLine)
@@ -1140,6 +1150,7 @@ namespace BasicOperation
         public void DestoryAll()
         {
             transTarget = null;
+            hasInit = false;
             UnityEngine.Object.Destroy(this.GameParent);
             UnityEngine.Object.Destroy(this.UIParent);
             UnityEngine.Object.Destroy(this.transHandle);
