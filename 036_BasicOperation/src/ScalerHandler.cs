@@ -177,6 +177,7 @@ namespace BasicOperation
                 // 0.5.
                 _accumulatedScaleAxisDrag += axisDragScalar;// 轴拖曳量 有正负
                 ScaleTargets(_customGizmo.ControlledObjects);
+                MoveTargets(_customGizmo.ControlledObjects);
 
                 // Moving the pick point forward makes the next frame add only the new movement.
                 _lastGizmoPickPoint = vector3;
