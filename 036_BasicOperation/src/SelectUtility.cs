@@ -46,9 +46,8 @@ namespace BasicOperation
                         temples.Add(CameraManager.Instance.MainCam.WorldToScreenPoint(points[i]));
                     }
 
-                    // Only this branch builds an ordered convex outline: points are sorted by
-                    // angle and then run through the hull. Without it, the projected points are
-                    // used in their given order.
+                    // Both branches build an ordered convex outline: points are sorted by
+                    // angle and then run through the hull.
                     if(needItersection)
                     {
                         Vector2[] temple = GetOrderVertice(temples.ToArray());
@@ -56,7 +55,7 @@ namespace BasicOperation
                     }
                     else
                     {
-                        vertices = temples.ToArray();
+                        vertices = MelkmanPolygon(GetOrderVertice(temples.ToArray()));
                     }
                 }
             }
