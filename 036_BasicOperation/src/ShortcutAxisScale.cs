@@ -394,11 +394,7 @@ namespace BasicOperation
                                 if (temp.isXAxis && Mathf.Abs(newBoundsInfo.width) <= Mathf.Abs(minSize.x))
                                 {
                                     //获得新的缩放size
-                                    distance = minSize.x / bounds.width * localScale.x - localScale.x;
-
-                                    //因为默认情况下，bounds是立方体对象的边长实际值，如果是RectTransform，那么边长值要比实际数值大
-                                    Vector3 scale = controlTran.lossyScale;
-                                    distance *= scale.x;
+                                    distance = Mathf.Abs(minSize.x) - bounds.width;
 
                                     canScale = true;
                                 }
@@ -407,11 +403,7 @@ namespace BasicOperation
                                 if (!temp.isXAxis && Mathf.Abs(newBoundsInfo.height) <= Mathf.Abs(minSize.y))
                                 {
                                     //获得新的缩放size
-                                    distance = minSize.y / bounds.height * localScale.y - localScale.y;
-
-                                    //因为默认情况下，bounds是立方体对象的边长实际值，如果是RectTransform，那么边长值要比实际数值大
-                                    Vector3 scale = controlTran.lossyScale;
-                                    distance *= scale.y;
+                                    distance = Mathf.Abs(minSize.y) - bounds.height;
 
                                     canScale = true;
                                 }
