@@ -155,11 +155,11 @@ namespace BasicOperation
         /// <returns></returns>
         public bool ContainsLayer(int targetLayerBinary, int resLayerBinary)
         {
-            // Checked before the bit test, because -1 has every bit set and would otherwise match
-            // any non-zero mask.
+            // Checked before the bit test, because -1 has every bit set but the bit test alone
+            // would not match a zero mask.
             if (targetLayerBinary == -1)        // -1代表任何图层
             {
-                return false;
+                return true;
             }
 
             // Any shared bit is enough. For example, 0b0110 & 0b0100 is 4, which is true. A zero
