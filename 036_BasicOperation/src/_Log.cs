@@ -40,7 +40,7 @@ namespace BasicOperation
         /// </summary>  
         public static void Error(Exception e)
         {
-            Log(LogType.Exception, Debug.LogErrorFormat, Debug.LogErrorFormat, string.Format("{0}\r\n{1}", e.Message, e.StackTrace), null, null);
+            Log(LogType.Exception, Debug.LogErrorFormat, Debug.LogErrorFormat, null, string.Format("{0}\r\n{1}", e.Message, e.StackTrace), null);
         }
 
         // 输出普通日志
