@@ -344,6 +344,7 @@ namespace PriviZo.PPTSceneModule
                                                     // On success the hidden previous scene is no longer
                                                     // needed and is unloaded.
                                                     RemoveScene(PreScene);
+                                                    PreScene = null;
                                                 }
                                                 else
                                                 {
@@ -366,6 +367,7 @@ namespace PriviZo.PPTSceneModule
                                                 }
                                                 ShowScene(PreScene);
                                                 DefaultScene = PreScene;
+                                                PreScene = null;
                                                 memento?.Read(); 
                                             }
                                         }

@@ -60,6 +60,47 @@ namespace Tests.SylaTec
             }
         }
 
+        // A scene that fails to load (its file not on the server) falls back to the shown scene, and so does a second try:
+        // the shown scene stays loaded and the default.
+        [Fact]
+        public void AFailedSceneLoadTwiceKeepsTheShownScene()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "scenes072_" + Guid.NewGuid().ToString("N"));
+            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            Directory.CreateDirectory(Path.Combine(dir, "Scenes", "lost"));
+            File.WriteAllText(Path.Combine(dir, "Scenes", "lost", "SceneInfo.json"), new JObject { ["Id"] = "lost", ["Guid"] = Guid.NewGuid().ToString("N"), ["Name"] = "Lost" }.ToString());
+            try
+            {
+                Assert.Equal("hall True", LoadScene(fixture, dir));
+                var done = new List<string>();
+                Action<string, bool> completed = (id, ok) => done.Add(id + " " + ok);
+                PPTSceneController.Instance.OnSceneLoadCompleted += completed;
+                try
+                {
+                    PPTSceneController.Instance.LoadSceneByDataId("lost");
+                    ResourceServerFixture.RunFramesUntil(() => done.Count > 0);
+                    PPTSceneController.Instance.LoadSceneByDataId("lost");
+                    ResourceServerFixture.RunFramesUntil(() => done.Count > 1);
+                }
+                finally
+                {
+                    PPTSceneController.Instance.OnSceneLoadCompleted -= completed;
+                }
+                PlayerLoopHost.RunFrame();
+
+                Assert.Equal("hall", PPTSceneController.Instance.GetDefaultSceneDataId());
+                GameObject scene = PPTSceneController.Instance.GetDefaultSceneGObj();
+                Assert.True(scene != null);
+                Assert.True(scene.activeInHierarchy);
+                Assert.Equal("Floor", scene.transform.GetChild(0).name);
+            }
+            finally
+            {
+                PPTSceneController.Instance.Release();
+                UnityEngine.Object.DestroyImmediate(camera);
+            }
+        }
+
         // The editor's two states (071's EditState and PlayState hooks) started once.
         public static void StartStates()
         {
