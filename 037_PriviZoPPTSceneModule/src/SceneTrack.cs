@@ -24,7 +24,7 @@ namespace PriviZo.PPTSceneModule
         public float ClippingPlaneFar = 5000f;
 
         /// <summary>
-        /// Missing keys keep their defaults, while a value float.Parse cannot read throws and stops
+        /// Missing keys keep their defaults, while a value that cannot be read as a float throws and stops
         /// the rest of the parse.
         /// </summary>
         public void Parse(JObject jObj)
@@ -36,7 +36,7 @@ namespace PriviZo.PPTSceneModule
             JToken jToken = null;
             if (jObj.TryGetValue("FOV", out jToken))
             {
-                FOV = float.Parse(jToken.ToString());
+                FOV = jToken.Value<float>();
             }
             else
             {
@@ -48,13 +48,13 @@ namespace PriviZo.PPTSceneModule
             ClippingPlaneNear = 0.01f;
             if (jObj.TryGetValue("ClippingPlaneNear", out jToken))
             {
-                ClippingPlaneNear = float.Parse(jToken.ToString());
+                ClippingPlaneNear = jToken.Value<float>();
             }
 
             ClippingPlaneFar = 5000f;
             if (jObj.TryGetValue("ClippingPlaneFar", out jToken))
             {
-                ClippingPlaneFar = float.Parse(jToken.ToString());
+                ClippingPlaneFar = jToken.Value<float>();
             }
             Debug.Log("## Uni Output ## cls:PPTPointData func:Parse info: Cam FOV " + FOV);
         }
@@ -72,15 +72,15 @@ namespace PriviZo.PPTSceneModule
                 JObject jPosition = JObject.Parse(jToken.ToString());
                 if (jPosition.TryGetValue("x", out jToken))
                 {
-                    vec3.x = float.Parse(jToken.ToString());
+                    vec3.x = jToken.Value<float>();
                 }
                 if (jPosition.TryGetValue("y", out jToken))
                 {
-                    vec3.y = float.Parse(jToken.ToString());
+                    vec3.y = jToken.Value<float>();
                 }
                 if (jPosition.TryGetValue("z", out jToken))
                 {
-                    vec3.z = float.Parse(jToken.ToString());
+                    vec3.z = jToken.Value<float>();
                 }
             }
             else
@@ -120,15 +120,15 @@ namespace PriviZo.PPTSceneModule
                 JObject jPosition = JObject.Parse(jToken.ToString());
                 if (jPosition.TryGetValue("x", out jToken))
                 {
-                    vec3.x = float.Parse(jToken.ToString());
+                    vec3.x = jToken.Value<float>();
                 }
                 if (jPosition.TryGetValue("y", out jToken))
                 {
-                    vec3.y = float.Parse(jToken.ToString());
+                    vec3.y = jToken.Value<float>();
                 }
                 if (jPosition.TryGetValue("z", out jToken))
                 {
-                    vec3.z = float.Parse(jToken.ToString());
+                    vec3.z = jToken.Value<float>();
                 }
             }
         }

@@ -59,44 +59,44 @@ namespace EltaTix.CameraModule
                 // it expects.
                 if (jObj.TryGetValue(nameof(DistanceMax), out jToken))
                 {
-                    // float.Parse uses the current culture. A value that fails to parse throws and
-                    // stops the loop, leaving earlier fields set and later ones unchanged.
-                    DistanceMax = float.Parse(jToken.ToString());
+                    // A value that cannot be read as a float throws and stops the loop, leaving
+                    // earlier fields set and later ones unchanged.
+                    DistanceMax = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(MouseSpeed), out jToken))
                 {
-                    MouseSpeed = float.Parse(jToken.ToString());
+                    MouseSpeed = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(MouseScroll), out jToken))
                 {
-                    MouseScroll = float.Parse(jToken.ToString());
+                    MouseScroll = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(MouseSmoothingFactor), out jToken))
                 {
-                    MouseSmoothingFactor = float.Parse(jToken.ToString());
+                    MouseSmoothingFactor = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(CamDistanceSpeed), out jToken))
                 {
-                    CamDistanceSpeed = float.Parse(jToken.ToString());
+                    CamDistanceSpeed = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(CamBottomDistance), out jToken))
                 {
-                    CamBottomDistance = float.Parse(jToken.ToString());
+                    CamBottomDistance = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(FirstPersonThreshold), out jToken))
                 {
-                    FirstPersonThreshold = float.Parse(jToken.ToString());
+                    FirstPersonThreshold = jToken.Value<float>();
                 }
 
                 if (jObj.TryGetValue(nameof(CharacterFadeThreshold), out jToken))
                 {
-                    CharacterFadeThreshold = float.Parse(jToken.ToString());
+                    CharacterFadeThreshold = jToken.Value<float>();
                 }
             }
         }
