@@ -105,13 +105,13 @@ namespace ImageBgComponent
             cameraData.rect = _storageData.rect;
             cameraData.fov = _storageData.fov;
             cameraData.aspect = _storageData.aspect;
-            cameraData.worldToCameraMatrix = _storageData.worldToCameraMatrix;
+            cameraData.worldToCameraMatrix = _camera.worldToCameraMatrix;
             cameraData.projectionMatrix = _storageData.projectionMatrix;
-            cameraData.cameraToWorldMatrix = _storageData.cameraToWorldMatrix;
+            cameraData.cameraToWorldMatrix = _camera.cameraToWorldMatrix;
             cameraData.pixelHeight = _storageData.pixelHeight;
             cameraData.pixelWidth = _storageData.pixelWidth;
             cameraData.pixelRect = _storageData.pixelRect;
-            cameraData.planes = _storageData.planes;
+            cameraData.planes = GeometryUtility.CalculateFrustumPlanes(_storageData.projectionMatrix * _camera.worldToCameraMatrix);
             return cameraData;
         }
     }

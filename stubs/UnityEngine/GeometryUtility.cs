@@ -10,7 +10,12 @@ namespace UnityEngine
         /// </summary>
         public static Plane[] CalculateFrustumPlanes(Camera camera)
         {
-            Matrix4x4 m = camera.projectionMatrix * camera.worldToCameraMatrix;
+            return CalculateFrustumPlanes(camera.projectionMatrix * camera.worldToCameraMatrix);
+        }
+
+        /// <summary>The same six planes for a given world-to-clip matrix (projection * view).</summary>
+        public static Plane[] CalculateFrustumPlanes(Matrix4x4 m)
+        {
             Plane[] planes = new Plane[6];
             for (int i = 0; i < 6; i++)
             {
