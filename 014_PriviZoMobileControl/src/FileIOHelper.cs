@@ -76,7 +76,7 @@ namespace PriviZo.MobileControl
                 {
                     // Files that already exist at the destination are skipped, not overwritten,
                     // despite the overwrite flag.
-                    fileName = destDriDir.FullName + "\\" + fileList[i].Name;
+                    fileName = Path.Combine(destDriDir.FullName, fileList[i].Name);
                     //直接将文件复制到目录下
                     if (!File.Exists(fileName) && fileList[i].FullName != fileName)
                         File.Copy(fileList[i].FullName, fileName, true);
@@ -89,9 +89,8 @@ namespace PriviZo.MobileControl
             {
                 for (int i = 0; i < dirList.Length; ++i)
                 {
-                    // Recurses into each subdirectory, building the destination path with a
-                    // backslash, so the method is Windows-only.
-                    CopyFilesByDir(dirList[i].FullName, destDriDir.FullName + "\\" + dirList[i].Name);
+                    // Recurses into each subdirectory, joined with the platform's path separator.
+                    CopyFilesByDir(dirList[i].FullName, Path.Combine(destDriDir.FullName, dirList[i].Name));
                 }
             }
         }

@@ -66,8 +66,8 @@ namespace ImageBgComponent
                 string text = string.Empty;
                 for (int i = 0; i < files.Length; i++)
                 {
-                    // Joined with a backslash, so it assumes Windows path separators.
-                    text = directoryInfo2.FullName + "\\" + files[i].Name;
+                    // Joined with the platform's path separator.
+                    text = Path.Combine(directoryInfo2.FullName, files[i].Name);
                     if (!File.Exists(text) && files[i].FullName != text)
                     {
                         File.Copy(files[i].FullName, text, true);
@@ -79,7 +79,7 @@ namespace ImageBgComponent
             {
                 for (int j = 0; j < directories.Length; j++)
                 {
-                    CopyFilesByDir(directories[j].FullName, directoryInfo2.FullName + "\\" + directories[j].Name);
+                    CopyFilesByDir(directories[j].FullName, Path.Combine(directoryInfo2.FullName, directories[j].Name));
                 }
             }
         }
