@@ -233,9 +233,9 @@ namespace PriviZo.DynamicNumber
 
         private void OnUpdateAnimation(float time)
         {
-            // Scale is interpolated over _data.time while the tween runs totalPlayTime, so the
-            // scale keeps moving past endScale when those differ.
-            float scale = _data.startScale + (_data.endScale - _data.startScale) * (time / _data.time);
+            // Scale is interpolated over _data.time and held at endScale once that time is reached.
+            float scaleProgress = _data.time > 0.0f ? Mathf.Clamp01(time / _data.time) : 1.0f;
+            float scale = _data.startScale + (_data.endScale - _data.startScale) * scaleProgress;
             _upTextObj.transform.localScale = new Vector3(scale, scale, scale);
             if (_downTextObj != null)
             {

@@ -76,5 +76,42 @@ namespace Tests.DynamicNumbers
                 Object.DestroyImmediate(page);
             }
         }
+
+        [Fact]
+        public void ClockCountdownGrowsToItsEndScaleAndNoFurther()
+        {
+            var data = new ItemDynamicNumberData();
+            data.numberData.type = DynamicNumberType.CountDown_Clock;
+            data.numberData.startValue = "3";
+            data.numberData.endValue = "1";
+            data.numberData.endScale = 2f;
+            data.numberData.time = 0.05f;
+            var page = new GameObject("Page");
+            var number = new ItemDynamicNumber(data);
+            bool over = false;
+            number.onPlayOver = n => over = true;
+            float largest = 0f;
+            try
+            {
+                number.Create(page, null);
+                number.Play();
+                ResourceServerFixture.RunFramesUntil(() =>
+                {
+                    foreach (Transform t in number.Root.GetComponentsInChildren<Transform>())
+                    {
+                        largest = Mathf.Max(largest, t.localScale.x);
+                    }
+                    return over;
+                });
+
+                Assert.True(over);
+                Assert.InRange(largest, 1.9f, 2.001f);
+            }
+            finally
+            {
+                Object.DestroyImmediate(page);
+            }
+        }
+        }
     }
 }
