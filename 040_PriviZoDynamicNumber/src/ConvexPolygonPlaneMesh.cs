@@ -50,6 +50,7 @@ namespace PriviZo.DynamicNumber
             if (meshMaterial != null)
             {
                 meshMaterial.renderQueue = renderQueue;
+                GetComponent<MeshRenderer>(meshPlane).sharedMaterial = meshMaterial;
             }
             
             var meshFilter = meshPlane.GetComponent<MeshFilter>();
@@ -155,12 +156,26 @@ namespace PriviZo.DynamicNumber
 
             float rangeX = maxX - minX;
             float rangeY = maxY - minY;
+            bool useZ = rangeY == 0f;
+            if (useZ)
+            {
+                minY = float.MaxValue;
+                maxY = float.MinValue;
+                for (int i = 0; i < vertices.Length; i++)
+                {
+                    if (vertices[i].z < minY)
+                        minY = vertices[i].z;
+                    if (vertices[i].z > maxY)
+                        maxY = vertices[i].z;
+                }
+                rangeY = maxY - minY;
+            }
             for (int i = 0; i < vertices.Length; i++)
             {
-                // UVs are a planar projection onto the XY bounding box, and Z is ignored. If all
-                // nodes share the same x or the same y, the range is 0 and the division gives NaN
-                // or infinity.
-                uv[i] = new Vector2((vertices[i].x - minX) / rangeX, (vertices[i].y-minY) / rangeY);
+                // UVs are a planar projection onto the XY bounding box, or onto XZ when all nodes
+                // share the same y. If all nodes share the same x, the range is 0 and the division
+                // gives NaN or infinity.
+                uv[i] = new Vector2((vertices[i].x - minX) / rangeX, ((useZ ? vertices[i].z : vertices[i].y) - minY) / rangeY);
             }
             
             return uv;
