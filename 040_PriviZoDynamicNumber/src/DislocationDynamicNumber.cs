@@ -27,6 +27,7 @@ namespace PriviZo.DynamicNumber
         private List<GameObject> _animationObj = new List<GameObject>();
         private Tween _tweener = null;
         private DislocationAnimation[] _animations = null;
+        private bool _rebuildOnEnable = false;
 
         public override void SetData(DynamicNumberData data)
         {
@@ -223,11 +224,15 @@ namespace PriviZo.DynamicNumber
                 aniState = AnimationState.Stop;
                 _tweener.Kill(false);
                 // Children cannot be rebuilt while the object is inactive. Here only the data is
-                // reset, and OnEnable calls Stop again later.
+                // reset, and OnEnable rebuilds the children later.
                 if (gameObject.activeInHierarchy)
                 {
                     DestroyDNChild();
                     CreateNumbers();
+                }
+                else
+                {
+                    _rebuildOnEnable = true;
                 }
                 RestData();
                 onPlayStop?.Invoke(_data);
@@ -241,6 +246,12 @@ namespace PriviZo.DynamicNumber
             if (aniState != AnimationState.Stop)
             {
                 Stop();
+            }
+            if (_rebuildOnEnable)
+            {
+                _rebuildOnEnable = false;
+                DestroyDNChild();
+                CreateNumbers();
             }
         }
 

@@ -112,6 +112,35 @@ namespace Tests.DynamicNumbers
                 Object.DestroyImmediate(page);
             }
         }
+
+        [Fact]
+        public void DislocationNumberStoppedWhileHiddenShowsZerosWhenShownAgain()
+        {
+            var data = new ItemDynamicNumberData();
+            data.numberData.type = DynamicNumberType.Dislocation_Normal;
+            data.numberData.startValue = "0";
+            data.numberData.endValue = "42";
+            data.numberData.time = 5f;
+            var page = new GameObject("Page");
+            var number = new ItemDynamicNumber(data);
+            try
+            {
+                number.Create(page, null);
+                number.Play();
+                PlayerLoopHost.RunFrame();
+                // The page is hidden during the roll and the number stopped, as leaving a page does.
+                page.SetActive(false);
+                number.Stop();
+                PlayerLoopHost.RunFrame();
+                page.SetActive(true);
+                PlayerLoopHost.RunFrame();
+
+                Assert.Equal("00", Assert.Single(number.Root.GetComponentsInChildren<TextObjectInfo>()).text);
+            }
+            finally
+            {
+                Object.DestroyImmediate(page);
+            }
         }
     }
 }
