@@ -1459,11 +1459,11 @@ namespace CommonUtility
                     mats[i] = bones[i].transform.localToWorldMatrix * bindPoses[i];
                 // Each vertex is processed through ForEachAsync. The results array is emitted only
                 // once every item has completed.
-                vers.ForEachAsync(x =>
+                Enumerable.Range(0, vertexCount).ToList().ForEachAsync(currentIndex =>
                 {
-                    // IndexOf returns the first equal position. Two vertices with identical
-                    // positions both resolve to the first one's index and bone weight.
-                    var currentIndex = vers.IndexOf(x);
+                    // Each vertex is addressed by its own index, so vertices with identical
+                    // positions keep their own slot and bone weight.
+                    var x = vers[currentIndex];
                     Vector3 final = ChangeMeshVertextoWorld(x, bws[currentIndex], mats);
                     results[currentIndex] = final;
 
