@@ -187,6 +187,11 @@ namespace HTTPClient.Module
             int chunk = 0;
             string fileName = Path.GetFileName(filePath);
             FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+            var baseAbort = csrequest.abort;
+            csrequest.abort = delegate (NDHttpRequest request) {
+                baseAbort(request);
+                fs.Close();
+            };
             long fileLength = fs.Length;
             if (fileLength < smallSize)
             {
@@ -269,6 +274,7 @@ namespace HTTPClient.Module
                     {
                         this.uploadingcount--;
                         csrequest.remove();
+                        fs.Close();
                         if (callback != null)
                         {
                             callback(req, rep);
@@ -282,6 +288,7 @@ namespace HTTPClient.Module
                         }
                         csrequest.remove();
                         this.uploadingcount--;
+                        fs.Close();
                     }
                     else
                     {
@@ -430,6 +437,11 @@ namespace HTTPClient.Module
             int chunk = 0;
             string fileName = Path.GetFileName(filePath);
             FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+            var baseAbort = csrequest.abort;
+            csrequest.abort = delegate (NDHttpRequest request) {
+                baseAbort(request);
+                fs.Close();
+            };
             long fileLength = fs.Length;
             if (fileLength < smallSize)
             {
@@ -510,6 +522,7 @@ namespace HTTPClient.Module
                         if (rep == null)
                         {
                             this.uploadingcount--;
+                            fs.Close();
                             if (callback != null)
                             {
                                 callback(req, rep);
@@ -524,6 +537,7 @@ namespace HTTPClient.Module
                             }
                             csrequest.remove();
                             this.uploadingcount--;
+                            fs.Close();
                         }
                         else
                         {
@@ -573,7 +587,7 @@ namespace HTTPClient.Module
                 }
             }
             // Uploads that need a token are timed here with frame time. A TimeOut of 1000 seconds
-            // or more forces a send and ends this frame's Update early. A token older than 60
+            // or more forces a send and restarts that wait. A token older than 60
             // seconds is refreshed.
             for (int i = 0; i < this.StartUploadQueue.Count; i++)
             {
@@ -583,7 +597,8 @@ namespace HTTPClient.Module
                 if (item.TimeOut >= 1000f)
                 {
                     item.request.Send();
-                    return;
+                    item.isNeed = false;
+                    item.TimeOut = 0f;
                 }
                 else if (item.TokenLastTime >= 60f)
                 {
