@@ -91,7 +91,7 @@ namespace PelmeNo
             if (encoding == null)
             {
                 Encoding uTF = Encoding.UTF8;
-                if (str == HttpUtility.UrlEncode(HttpUtility.UrlDecode(str.ToUpper(), uTF), uTF).ToUpper())
+                if (str.ToUpper() == HttpUtility.UrlEncode(HttpUtility.UrlDecode(str.ToUpper(), uTF), uTF).ToUpper())
                 {
                     encoding = Encoding.UTF8;
                 }
