@@ -107,10 +107,9 @@ namespace EvvoTix.MicroBlog
                     // 4096 bytes, so the native buffer must hold at least that many.
                     cursorTexture.LoadRawTextureData(ptr, currentCursorWidth * currentCursorHeight * 4);
 
-                    cursorTexture.Compress(true);
-                    // The second true drops the CPU-side copy, so the pixels cannot be read or
-                    // changed afterwards.
-                    cursorTexture.Apply(true, true);
+                    // The texture stays uncompressed and keeps its CPU-side copy, because the
+                    // cursor needs readable RGBA32 pixels.
+                    cursorTexture.Apply(false, false);
                 }
             }
 

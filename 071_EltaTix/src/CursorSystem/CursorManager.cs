@@ -340,7 +340,6 @@ namespace EltaTix.CursorSystem
                 // bytes.
                 tex.LoadRawTextureData(ptr, width * height * 4);
 
-                tex.Compress(true);
                 tex.Apply();
 
                 ShowCustomCursor(tex, hotspot);
