@@ -187,6 +187,7 @@ namespace EvvoTix.MicroBlog
             request.scheme = "https://";
 
             string header = LoginModule.Instance.GetLoginHeader(HTTPMethods.Get, path, host);
+            request.Headers.Add("Authorization", header);
             request.Connect();
         }
 
