@@ -152,6 +152,11 @@ namespace EvvoTix.MicroBlog
         }
         public void LoadMicroblogs(List<MicroblogInfo> microblogInfoList)
         {
+            if (uiPanel == null)
+            {
+                RemoveListener();
+                return;
+            }
             MicroblogDataManager.Instance.LoadMicroblogs(microblogInfoList);
             RefreshUI();
         }
