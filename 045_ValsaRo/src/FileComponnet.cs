@@ -305,9 +305,8 @@ namespace ValsaRo
 
                     //移动页面展示位置
                     var _sceneTrack = SceneTrackController.Instance.GetSceneTrackByPage(e.Pages[i]);
-                    // The loop index i is passed as the point index, not _pageIndex, so with
-                    // several pages it counts from 0 within this batch.
-                    SceneTrackController.Instance.SetGObjByPPTPoint(e.Pages[i]?.Root, _sceneTrack, i);
+                    // The page's own index in the file is passed as the point index.
+                    SceneTrackController.Instance.SetGObjByPPTPoint(e.Pages[i]?.Root, _sceneTrack, _pageIndex);
 
                     SnapshotHelper.SnapshotPage(e.Pages[i]);
                 }
