@@ -40,6 +40,7 @@ namespace ValsaRo
 
         private void OnEnable()
         {
+            this.iconRawImg = this.GetComponent<RawImage>();
             SnapshotManager.Instance.OnSnapshotCompeleted += OnSnapShotComplete;
         }
 
