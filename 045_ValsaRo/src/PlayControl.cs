@@ -211,7 +211,7 @@ namespace ValsaRo
                     }
                     // With both tracks and an effect, the page commit and EndSwitchPage wait for
                     // OnTransitEfctCompleted. Otherwise they run below, straight away.
-                    if ((startTrack != null) && (endTrack != null) && resPage.pageData.EffectType != 0)
+                    if ((startTrack != null) && (endTrack != null) && effectType != 0)
                     {
                         CustomTransitionManager _trasitionManager = DependencyInjection.Container.Resolve<CustomTransitionManager>();
                         if (_trasitionManager != null)

@@ -661,10 +661,10 @@ namespace EltaTix
                     // uses the one on the target page. bMoveBack is passed on so the effect knows
                     // the direction.
                     int effectID = bMoveBack ? fromPage.pageData.EffectType : targetPage.pageData.EffectType;
-                    // The transition runs only when both pages have a scene track and the page
-                    // being left has a nonzero effect type. Otherwise the page is switched at
+                    // The transition runs only when both pages have a scene track and the chosen
+                    // effect type is nonzero. Otherwise the page is switched at
                     // once, and EndSwitchPage is raised here instead of in OnTransitCompleted.
-                    if (startTrack != null && endTrack != null && fromPage.pageData.EffectType != 0)
+                    if (startTrack != null && endTrack != null && effectID != 0)
                     {
                         DependencyInjection.Container.Resolve<ForegroundControl>().OnDelayStartEffect(() =>
                         {
