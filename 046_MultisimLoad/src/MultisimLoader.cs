@@ -228,16 +228,21 @@ namespace MultisimLoad
             }
 
             System.Object locker = new System.Object();
+            bool bErrorReported = false;
             foreach (string guid in guids)
             {
                 GarreLor.ResFactory.Instance.GetAssetFileWithLod(guid, lod, (GarreLor.DownloadData downloadData) =>
                 {
 
-                    // Each failing guid calls the completion callback separately, so one list step
-                    // can report several errors, and the success count then never reaches
-                    // guidCount.
+                    // Only the first failing guid of a list step calls the completion callback,
+                    // and the success count then never reaches guidCount.
                     if (!string.IsNullOrEmpty(downloadData.Error))
                     {
+                        lock (locker)
+                        {
+                            if (bErrorReported) return;
+                            bErrorReported = true;
+                        }
                         if (loadTextureListComplete != null)
                         {
                             data.lod = lod;
@@ -253,6 +258,11 @@ namespace MultisimLoad
                    {
                        if (!string.IsNullOrEmpty(resData.errorMsg))
                        {
+                           lock (locker)
+                           {
+                               if (bErrorReported) return;
+                               bErrorReported = true;
+                           }
                            if (loadTextureListComplete != null)
                            {
                                data.lod = lod;
@@ -265,6 +275,10 @@ namespace MultisimLoad
                            return;
                        }
 
+                       lock (locker)
+                       {
+                           if (bErrorReported) return;
+                       }
                        // With no completion callback, successful loads are not counted at all.
                        if (loadTextureListComplete != null)
                        {
@@ -272,8 +286,8 @@ namespace MultisimLoad
                            data.bLoadFinish = true;
                            UnityEngine.Texture2D loadTex = resData.Get() as UnityEngine.Texture2D;
                            // loadObjects is appended to here and is not created in this method, so
-                           // TextureListLoaderData must supply a list; a prior error sets it to
-                           // null.
+                           // TextureListLoaderData must supply a list; after an error of this step
+                           // (which sets it to null) no load gets here.
                            data.loadObjects.Add(loadTex);
 
                            // The counter is guarded by a lock so the completion call happens once

@@ -64,5 +64,22 @@ namespace Tests.MultisimLoad
             Assert.True(missing.bError);
             Assert.Null(missing.loadObject);
         }
+
+        [Fact]
+        public void AListLevelThatSeveralTexturesLackIsReportedOnce()
+        {
+            string a = LodResources.Publish(resources.Platform, "c", new Dictionary<string, byte[]> { ["LOD4"] = new Texture2D(2, 2).EncodeToPNG() });
+            string b = LodResources.Publish(resources.Platform, "d", new Dictionary<string, byte[]> { ["LOD4"] = new Texture2D(4, 4).EncodeToPNG() });
+            var steps = new List<KeyValuePair<LODValue, bool>>();
+
+            MultisimLoader.MultiTextureListLoad(new List<string> { a, b }, LODValue.LOD3, data => steps.Add(new KeyValuePair<LODValue, bool>(data.lod, data.bError)));
+            ResourceServerFixture.RunFramesUntil(() => steps.Count >= 2);
+            for (int i = 0; i < 20; i++)
+            {
+                PlayerLoopHost.RunFrame();
+            }
+
+            Assert.Equal(new[] { new KeyValuePair<LODValue, bool>(LODValue.LOD4, false), new KeyValuePair<LODValue, bool>(LODValue.LOD3, true) }, steps);
+        }
     }
 }
