@@ -78,9 +78,9 @@ public static class AlgorithmHelprt
 
             var A = srcVetex[i];
             var temp = A - new Vector3(xMin, yMin, zMin);
-            temp.x /= xzone;
-            temp.y /= yzone;
-            temp.z /= zzone;
+            if (xzone > 0) temp.x /= xzone;
+            if (yzone > 0) temp.y /= yzone;
+            if (zzone > 0) temp.z /= zzone;
 
             int i1 = (int)temp.x;
             int j1 = (int)temp.y;
