@@ -227,7 +227,7 @@ namespace HDAvatarEditer
                     {
                         List<Vector3> testTempNormals = new List<Vector3>();
                         testTempNormals.AddRange(normalsInfo);
-                        if (NormalsInfos.Count != VerticeInfos.Count || VerticeInfos.Count != PartSkin.sharedMesh.vertexCount)
+                        if (normalsInfo.Length != PartSkin.sharedMesh.vertexCount)
                             continue;
                         DeltaVerticesInfo nInfo  =new DeltaVerticesInfo();
                         nInfo.DeltaVecs = testTempNormals.ToArray();
@@ -249,7 +249,7 @@ namespace HDAvatarEditer
                         {
                             if (!(morphData != null && morphData.Value.BSInfo.deltVerts != null && PartSkin.sharedMesh.vertexCount == morphData.Value.BSInfo.deltVerts.Length))
                             {
-                                Debug.LogWarningFormat("[ApplyMesh] morph 条件不符合 {0} ", morphData.Value.Name);
+                                Debug.LogWarningFormat("[ApplyMesh] morph 条件不符合 {0} ", morphData != null ? morphData.Value.Name : "null");
                                 continue;
                             }
                             List<Vector3> tempvec = new List<Vector3>();
@@ -372,9 +372,12 @@ namespace HDAvatarEditer
                 var BoneName = bones[i].name;
                 var boneMI = Owner.AvatarRole.QueryBoneInfo(BoneName);
                 if (boneMI == null || boneMI == null)
+                {
                     Debug.Log("The Boneinfo is Empty!!");
-                // When a bone has no info, a Debug.Log message is written and the next line reads
-                // .Value on a null.
+                    continue;
+                }
+                // When a bone has no info, a Debug.Log message is written and its entry keeps the
+                // default value.
                 sourceBoneMatrixs[i] = boneMI.Value;
             }
             return sourceBoneMatrixs;
@@ -473,15 +476,15 @@ namespace HDAvatarEditer
                     System.Array.Clear(AddedDataPerPass, 0, AddedDataPerPass.Length);
                     float[] Dmapweightdata = new float[MaxDmapcount];
                     //往数组填充内容！准备传递。
-                    for (int DmapIndex = (Pid * PasstimePercomputer); DmapIndex < MaxDmapcount; DmapIndex++)
+                    for (int DmapIndex = 0; DmapIndex < MaxDmapcount; DmapIndex++)
                     {
-                        int id = Pid * PasstimePercomputer + DmapIndex;
+                        int id = Pid * maxCDPC + DmapIndex;
                         int temp = DmapIndex * deltavecs[id].DeltaVecs.Length;
                         System.Array.Copy(deltavecs[id].DeltaVecs, 0, AddedDataPerPass, temp, deltavecs[id].DeltaVecs.Length);
                     }
                     for (int index = 0; index < MaxDmapcount; index++)
                     {
-                        Dmapweightdata[index] = deltavecs[index].persentage;
+                        Dmapweightdata[index] = deltavecs[Pid * maxCDPC + index].persentage;
                     }
                     // The base positions are re-uploaded every pass, because TempVertex holds the
                     // previous pass's result.
@@ -589,11 +592,13 @@ namespace HDAvatarEditer
                 {
                     //将数组内容清0
                     System.Array.Clear(AddedDataPerPass, 0, AddedDataPerPass.Length);
+                    MaxDmapcount = (RemaindDataCount > MaxDmapcount) ? MaxDmapcount : RemaindDataCount;
+                    RemaindDataCount = RemaindDataCount - MaxDmapcount;
                     float[] AddNormalPer = new float[MaxDmapcount];
                     //往数组填充内容！准备传递。
                     for (int DmapIndex = 0; DmapIndex < MaxDmapcount; DmapIndex++)
                     {
-                        int id = Pid * PasstimePercomputer + DmapIndex;
+                        int id = Pid * maxCDPC + DmapIndex;
                         int temp = DmapIndex * deltavecs[id].DeltaVecs.Length;
                         System.Array.Copy(deltavecs[id].DeltaVecs, 0, AddedDataPerPass, temp, deltavecs[id].DeltaVecs.Length);
                         AddNormalPer[DmapIndex] = deltavecs[id].persentage;
@@ -601,8 +606,6 @@ namespace HDAvatarEditer
                     // The running normals are uploaded into the output buffer itself, so the
                     // kernel accumulates onto them in place.
                     FinalNormalBuffer.SetData(TempNormal);
-                    MaxDmapcount = (RemaindDataCount > MaxDmapcount) ? MaxDmapcount : RemaindDataCount;
-                    RemaindDataCount = RemaindDataCount - MaxDmapcount;
                     AddedNormalPerBuffer.SetData(AddNormalPer.ToArray());
                     AddedNormalBuffer.SetData(AddedDataPerPass);
                     Caculatenormalscs.SetInt("CaclulateVertexCount", originnormals.Length);
@@ -1161,9 +1164,9 @@ namespace HDAvatarEditer
                 tempMainTex.name = canleInfo.mainTex.name;
                 tempMainTex.name = maintex.name;
                 mat.SetTexture(colorPro, tempMainTex);
-                // A RenderTexture main texture is destroyed once it is replaced, since nothing
-                // else references it here.
-                if (maintex.GetType() == typeof(RenderTexture))
+                // A RenderTexture main texture is destroyed once it is replaced, unless the
+                // texture cache still holds it.
+                if (maintex.GetType() == typeof(RenderTexture) && Owner.CacheData.TexReses.FindData(t => t != null && t.Value.texinst == maintex) == null)
                     GameObject.Destroy(maintex);
             }
             else
@@ -1529,7 +1532,8 @@ namespace HDAvatarEditer
                 
                 // Keys are the copied meshes' names. A second subpart whose mesh has the same name
                 // makes Add throw.
-                vertexboneinfos.Add(copyiedSkin.sharedMesh.name,subpart.VertexBoneInfos);
+                if (copyiedSkin != null)
+                    vertexboneinfos.Add(copyiedSkin.sharedMesh.name,subpart.VertexBoneInfos);
             }
             // The merge runs with the temporary subpart instances still alive. They are destroyed
             // only afterwards, in reverse order.
@@ -2006,6 +2010,7 @@ namespace HDAvatarEditer
             }
             //处理骨骼表 2016年9月8日. 找到对应骨骼列表中存在的骨骼节点，赋值
             skin.rootBone = FindSkinRootBone(oldRootBone, NewBones);
+            Transform[] oldSkinBones = skin.bones;
             skin.bones = NewBones.ToArray();
             //顶点重新进行映射
             Mesh sharedMesh = skin.sharedMesh;
@@ -2013,10 +2018,10 @@ namespace HDAvatarEditer
             List<BoneWeight> boneWeightArrayNew = new List<BoneWeight>();
             foreach (var BW in boneweights)
             {
-                Transform boneT0 = skin.bones[BW.boneIndex0];
-                Transform boneT1 = skin.bones[BW.boneIndex1];
-                Transform boneT2 = skin.bones[BW.boneIndex2];
-                Transform boneT3 = skin.bones[BW.boneIndex3];
+                Transform boneT0 = oldSkinBones[BW.boneIndex0];
+                Transform boneT1 = oldSkinBones[BW.boneIndex1];
+                Transform boneT2 = oldSkinBones[BW.boneIndex2];
+                Transform boneT3 = oldSkinBones[BW.boneIndex3];
                 int[] boneindexinBone = new int[4] { -1, -1, -1, -1 };
                 boneindexinBone[0] = FindNewBoneIndex(SkeletonBones, NewBones.ToArray(), boneT0);
                 boneindexinBone[1] = FindNewBoneIndex(SkeletonBones, NewBones.ToArray(), boneT1);
