@@ -358,7 +358,7 @@ namespace PriviZo.FlyingText3D
                         CopyCollider(go, parent);
                     }
                 }
-                vTextInfo = go.GetComponent<TextObjectInfo>();
+                vTextInfo = go != null ? go.GetComponent<TextObjectInfo>() : null;
                 if (vTextInfo != null)
                 {
                     if (vTextInfo.bendAngle == 0)
@@ -788,6 +788,7 @@ namespace PriviZo.FlyingText3D
             // is restored afterwards.
             trans.position = Vector3.zero;
             trans.rotation = Quaternion.Euler(Vector3.zero);
+            trans.localScale = Vector3.one;
             Vector3 scale = trans.lossyScale;
             scale.x = 1 / scale.x;
             scale.y = 1 / scale.y;
@@ -1230,7 +1231,7 @@ namespace PriviZo.FlyingText3D
             }
             else
             {
-                if (OSGetFontList.ContainsKey(fontName))
+                if (OSGetFontList.ContainsKey(fontName) && OSGetFontList[fontName] != null)
                 {
                     return OSGetFontList[fontName].displayName;
                 }

@@ -384,9 +384,11 @@ namespace CommonUtility
                     // MultiplyPoint3x4 suffices because localToWorldMatrix is affine.
                     skW_Vertex[i] = tLocalToWorldMat.MultiplyPoint3x4(skinedLocalPosArr[i]);
                     skW_Normal[i] = tLocalToWorldMat.MultiplyVector(normals[i]);
-                    // Here the tangent is multiplied with its own w. This uses the full 4x4
-                    // product and differs from the skinned branch, which zeroes w first.
-                    skW_Tagent[i] = tLocalToWorldMat * tangents[i];
+                    // As in the skinned branch, the tangent takes no translation and keeps its
+                    // w, the handedness sign.
+                    Vector4 tangent = tLocalToWorldMat.MultiplyVector(tangents[i]);
+                    tangent.w = tangents[i].w;
+                    skW_Tagent[i] = tangent;
                 }
                
             }
@@ -1457,11 +1459,11 @@ namespace CommonUtility
                     mats[i] = bones[i].transform.localToWorldMatrix * bindPoses[i];
                 // Each vertex is processed through ForEachAsync. The results array is emitted only
                 // once every item has completed.
-                vers.ForEachAsync(x =>
+                Enumerable.Range(0, vertexCount).ToList().ForEachAsync(currentIndex =>
                 {
-                    // IndexOf returns the first equal position. Two vertices with identical
-                    // positions both resolve to the first one's index and bone weight.
-                    var currentIndex = vers.IndexOf(x);
+                    // Each vertex is addressed by its own index, so vertices with identical
+                    // positions keep their own slot and bone weight.
+                    var x = vers[currentIndex];
                     Vector3 final = ChangeMeshVertextoWorld(x, bws[currentIndex], mats);
                     results[currentIndex] = final;
 

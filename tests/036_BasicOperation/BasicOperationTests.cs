@@ -175,5 +175,38 @@ namespace Tests.BasicOperation
                 Object.DestroyImmediate(item);
             }
         }
+
+        [Fact]
+        public void TheScreenSizeOfASelectionLeavesOutAModelWithoutABoxCollider()
+        {
+            var box = new GameObject("Box");
+            box.AddComponent<BoxCollider>();
+            var ball = new GameObject("Ball");
+            ball.AddComponent<SphereCollider>();
+            try
+            {
+                float[] boxOnly = BoundsManager.Instance.GetTransSizetInScreen(new List<Transform> { box.transform });
+                float[] both = BoundsManager.Instance.GetTransSizetInScreen(new List<Transform> { box.transform, ball.transform });
+
+                Assert.True(boxOnly[0] > 0 && boxOnly[1] > 0);
+                Assert.Equal(boxOnly, both);
+            }
+            finally
+            {
+                Object.DestroyImmediate(box);
+                Object.DestroyImmediate(ball);
+            }
+        }
+
+        [Fact]
+        public void SmallPolygonsATenthApartDoNotOverlap()
+        {
+            var triangle = new PolygonData();
+            triangle.points.AddRange(new[] { new Vector2(0, 0), new Vector2(0.3f, 0), new Vector2(0, 0.3f) });
+            var square = new PolygonData();
+            square.points.AddRange(new[] { new Vector2(-0.4f, 0), new Vector2(-0.1f, 0), new Vector2(-0.1f, 0.3f), new Vector2(-0.4f, 0.3f) });
+
+            Assert.False(PolygonAlgrithom.IsInterSect(triangle, square));
+        }
     }
 }

@@ -76,5 +76,71 @@ namespace Tests.DynamicNumbers
                 Object.DestroyImmediate(page);
             }
         }
+
+        [Fact]
+        public void ClockCountdownGrowsToItsEndScaleAndNoFurther()
+        {
+            var data = new ItemDynamicNumberData();
+            data.numberData.type = DynamicNumberType.CountDown_Clock;
+            data.numberData.startValue = "3";
+            data.numberData.endValue = "1";
+            data.numberData.endScale = 2f;
+            data.numberData.time = 0.05f;
+            var page = new GameObject("Page");
+            var number = new ItemDynamicNumber(data);
+            bool over = false;
+            number.onPlayOver = n => over = true;
+            float largest = 0f;
+            try
+            {
+                number.Create(page, null);
+                number.Play();
+                ResourceServerFixture.RunFramesUntil(() =>
+                {
+                    foreach (Transform t in number.Root.GetComponentsInChildren<Transform>())
+                    {
+                        largest = Mathf.Max(largest, t.localScale.x);
+                    }
+                    return over;
+                });
+
+                Assert.True(over);
+                Assert.InRange(largest, 1.9f, 2.001f);
+            }
+            finally
+            {
+                Object.DestroyImmediate(page);
+            }
+        }
+
+        [Fact]
+        public void DislocationNumberStoppedWhileHiddenShowsZerosWhenShownAgain()
+        {
+            var data = new ItemDynamicNumberData();
+            data.numberData.type = DynamicNumberType.Dislocation_Normal;
+            data.numberData.startValue = "0";
+            data.numberData.endValue = "42";
+            data.numberData.time = 5f;
+            var page = new GameObject("Page");
+            var number = new ItemDynamicNumber(data);
+            try
+            {
+                number.Create(page, null);
+                number.Play();
+                PlayerLoopHost.RunFrame();
+                // The page is hidden during the roll and the number stopped, as leaving a page does.
+                page.SetActive(false);
+                number.Stop();
+                PlayerLoopHost.RunFrame();
+                page.SetActive(true);
+                PlayerLoopHost.RunFrame();
+
+                Assert.Equal("00", Assert.Single(number.Root.GetComponentsInChildren<TextObjectInfo>()).text);
+            }
+            finally
+            {
+                Object.DestroyImmediate(page);
+            }
+        }
     }
 }
