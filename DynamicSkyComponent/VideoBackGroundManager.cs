@@ -50,11 +50,12 @@ namespace DynamicSkyComponent
             {
                 GameObject go = _prefab != null ? UnityEngine.Object.Instantiate(_prefab) : new GameObject("DynamicVideo");
                 go.transform.SetParent(parent, false);
+                FitCamera fitCamera = go.GetComponent<FitCamera>();
                 bg = new VideoBackGround
                 {
                     videoGo = go,
                     player = go.GetComponentInChildren<MediaPlayer>() ?? go.AddComponent<MediaPlayer>(),
-                    fitCamera = go.GetComponent<FitCamera>() != null ? go.GetComponent<FitCamera>() : go.AddComponent<FitCamera>()
+                    fitCamera = fitCamera != null ? fitCamera : go.AddComponent<FitCamera>()
                 };
                 PageVideoBgs[pageRoot] = bg;
             }

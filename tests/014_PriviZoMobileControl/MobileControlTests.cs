@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using PriviZo.MobileControl;
 using PriviZo.Network.Login;
 using Tests.PriviZoNetwork;
@@ -55,11 +54,7 @@ namespace Tests.MobileControl
             UcPeer.RunFramesUntil(() => results.Count > 0);
             // Past the one-second fallback check of the sign-in.
             DateTime end = DateTime.Now.AddSeconds(1.5);
-            while (DateTime.Now < end)
-            {
-                PlayerLoopHost.RunFrame();
-                Thread.Sleep(2);
-            }
+            UcPeer.RunFramesUntil(() => DateTime.Now >= end);
 
             Assert.Equal(new[] { true }, results);
             MobileControlMgr.Instance.UnInit();
