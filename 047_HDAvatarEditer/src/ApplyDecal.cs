@@ -59,15 +59,14 @@ namespace HDAvatarEditer
             }
         }
         /// <summary>
-        /// Returns without invoking the callback when there are no decal datas, so a caller waiting
-        /// on the callback is not notified in that case.
+        /// Treats missing decal datas as an empty list, so age-based marks are still applied and
+        /// the callback is always invoked.
         /// </summary>
         public override void Apply(Action callback) 
         {
             CharacterBase curholder = Owner;
-            if (!(curholder.Data.DecalDatas != null && curholder.Data.DecalDatas.Datas != null) || curholder.Data.DecalDatas.Datas.Length == 0)
-                return;
-            LoadedDecalData?[] LodedDecals = curholder.Data.DecalDatas.Datas;
+            LoadedDecalData?[] LodedDecals = (curholder.Data.DecalDatas != null && curholder.Data.DecalDatas.Datas != null)
+                ? curholder.Data.DecalDatas.Datas : new LoadedDecalData?[0];
             //旧贴花组合新贴花
             Dictionary<DecalGroupKey, List<LoadedDecalData?>> CurrentDecalRenderSource = new Dictionary<DecalGroupKey, List<LoadedDecalData?>>();
             foreach (var item in LodedDecals)
