@@ -18,7 +18,7 @@ namespace HDAvatarEditer
         }
 
         /// <summary>
-        /// With no beard data nothing happens and the callback is never invoked.
+        /// With no beard data only the callback runs.
         /// </summary>
         public override void Apply(Action callback)
         {
@@ -51,6 +51,8 @@ namespace HDAvatarEditer
                 if (callback != null)
                     callback();
             }
+            else if (callback != null)
+                callback();
         }
 
         /// <summary>

@@ -27,7 +27,10 @@ namespace HDAvatarEditer
         {
             CharacterBase C = Owner;
             if (!C.Data.EyeBrowData.HasValue)
+            {
+                callback?.Invoke();
                 return;
+            }
             // Removes any earlier eyebrow applied through this type before attaching the new one.
             IApply applyinst = Owner.GetApplyInst(Type);
             if (applyinst != null)

@@ -27,7 +27,10 @@ namespace HDAvatarEditer
         {
             CharacterBase C = Owner;
             if (!C.Data.HairData.HasValue)
+            {
+                callback?.Invoke();
                 return;
+            }
             // Only one hair of each type is kept: the previously applied instance is removed
             // first.
             IApply applyinst = Owner.GetApplyInst(Type);

@@ -24,7 +24,13 @@ namespace HDAvatarEditer
         {
             var C = Owner;
             if (C.Data.SkinColor == null)
+            {
+                if (callback != null)
+                {
+                    callback();
+                }
                 return;
+            }
             var skincol = C.Data.SkinColor.Value;
             List<RolePartObj> rolelist = C.AvatarRole.ModelsInBody;
             foreach (var partcolor in skincol.SkinTemplatelist)

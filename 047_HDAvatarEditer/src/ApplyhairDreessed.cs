@@ -22,14 +22,20 @@ namespace HDAvatarEditer
         {
             CharacterBase C = Owner;
             if (!C.Data.HairDressedDatas.HasValue)
+            {
+                callback?.Invoke();
                 return;
+            }
             IApply applyinst = Owner.GetApplyInst(Type);
             if (applyinst != null)
             {
                 applyinst.RemoveApply();
             }
             if (!C.Data.HairDressedDatas.HasValue)
+            {
+                callback?.Invoke();
                 return;
+            }
                 LoadHairDressedResult datas = C.Data.HairDressedDatas.Value;
                 GameObject curinst = SetPluginInfo(datas.HairInst, datas.hairconfig);
                 CurHairInst = curinst;
