@@ -95,9 +95,9 @@ namespace HDAvatarEditer
                 {
                     if (Owner.AvatarRole.Plugins[i].Type == pluginconfig.pluginInfo.Type)
                     {
-                        // Uses the new config's Name plus "_Bone", which is the name given to bone
+                        // Uses the existing plugin's Name plus "_Bone", which is the name given to bone
                         // roots below.
-                        string name = pluginconfig.pluginInfo.Name + "_Bone";
+                        string name = Owner.AvatarRole.Plugins[i].Name + "_Bone";
 
                         var old = FindPluginInRole(Owner.AvatarRole, name);
                         if (null != old)
@@ -301,6 +301,7 @@ namespace HDAvatarEditer
             var curSlots = new List<GameObject>(slotInst);
             var ShouldDeleteSlots = slotInst.FindAll(slot =>
             {
+                if (slot == null) return false;
                 return PluginDatas.Exists(data =>
                 {
                     if (string.IsNullOrEmpty(data)) return false;
