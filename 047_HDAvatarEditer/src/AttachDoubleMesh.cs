@@ -94,6 +94,8 @@ namespace HDAvatarEditer
 
             if (null == front || null == back) return;
 
+            Mesh oldFrontMesh = frontMesh, oldBackMesh = backMesh;
+
             FrontObject = front;
             BackObject = back;
 
@@ -127,6 +129,13 @@ namespace HDAvatarEditer
                     Debug.Log("cannot get mesh from backobject!");
                     return;
                 }
+            }
+
+            // Stored copies belong to the earlier meshes; they cannot be applied to other meshes.
+            if (oldFrontMesh != frontMesh || oldBackMesh != backMesh)
+            {
+                backVerticesBeforeAttach = null;
+                frontVerticesBeforeAttach = null;
             }
 
             compShader = Resources.Load<ComputeShader>("HDAvatarPlugin/ComputerShader/AttachMeshToObject");
@@ -466,8 +475,8 @@ namespace HDAvatarEditer
 
             ComputeBuffer DisBuffer = new ComputeBuffer(frontMesh.vertexCount, 16);
             ComputeBuffer NormalBuffer = new ComputeBuffer(backMesh.vertexCount, 12);
-            // Normals here are in back-mesh local space, while the positions are in world space.
-            NormalBuffer.SetData(backMesh.normals);
+            // Normals are turned into world space to match the positions.
+            NormalBuffer.SetData(NormalsToWorld(backMesh.normals, BackObject.transform));
 
             compShader.SetBuffer(kernelID, "BackVertices", BackOrgVertices);
             compShader.SetBuffer(kernelID, "FrontVertices", FrontOrgVertices);
@@ -608,7 +617,7 @@ namespace HDAvatarEditer
 
                 int kernelIdx1 = compShader.FindKernel("AdjustFrontAccordingNormal");
                 DisBuffer.SetData(distancesAmongNormal);
-                NormalBuffer.SetData(backMesh.normals);
+                NormalBuffer.SetData(NormalsToWorld(backMesh.normals, BackObject.transform));
                 backBuffer.SetData(deal0);
                 frontVerticesBuffer.SetData(deal1);
                 WeightBuffer.SetData(Weights);
@@ -657,6 +666,14 @@ namespace HDAvatarEditer
             backVerticesBuffer = null;
             ChangeMatrixBuffer = null;
             VerticesBuffer = null;
+        }
+
+        private static Vector3[] NormalsToWorld(Vector3[] normals, Transform t)
+        {
+            Matrix4x4 m = t.worldToLocalMatrix.transpose;
+            Vector3[] result = new Vector3[normals.Length];
+            for (int i = 0; i < normals.Length; i++) result[i] = m.MultiplyVector(normals[i]).normalized;
+            return result;
         }
 
         public void Test1()

@@ -104,15 +104,17 @@ namespace HDAvatarEditer
             for(int i=0;i<face.vertexCount;i++)
             {
                 RaycastHit hitInfo;
-                // A last snap: each vertex is cast against its own normal for twice the step. A
-                // hit places it on the cloth surface; otherwise it moves the full distance anyway.
-                if (Physics.Raycast(verticesWorld[i], -face.normals[i], out hitInfo, moveDistance * 2, 1 << LayerMask.NameToLayer("Cloth")))
+                // A last snap: each vertex is cast against its own normal, turned into world space
+                // as the vertices are, for twice the step. A hit places it on the cloth surface;
+                // otherwise it moves the full distance anyway.
+                Vector3 normal = topW.transpose.MultiplyVector(face.normals[i]).normalized;
+                if (Physics.Raycast(verticesWorld[i], -normal, out hitInfo, moveDistance * 2, 1 << LayerMask.NameToLayer("Cloth")))
                 {
                     verticesWorld[i] = hitInfo.point;
                 }
                 else
                 {
-                    verticesWorld[i] += -face.normals[i].normalized * moveDistance * 2;
+                    verticesWorld[i] += -normal * moveDistance * 2;
                 }
             }
             movements = new Vector3[verticesWorld.Length];

@@ -107,6 +107,23 @@ namespace UnityEngine
 
         public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
+        /// <summary>The matrix with its rows and columns swapped.</summary>
+        public Matrix4x4 transpose
+        {
+            get
+            {
+                Matrix4x4 t = new Matrix4x4();
+                for (int r = 0; r < 4; r++)
+                {
+                    for (int c = 0; c < 4; c++)
+                    {
+                        t[c, r] = this[r, c];
+                    }
+                }
+                return t;
+            }
+        }
+
         /// <summary>The inverse matrix, or zero when the matrix has none.</summary>
         public Matrix4x4 inverse
         {
