@@ -95,9 +95,9 @@ namespace HDAvatarEditer
         // 最终吸附处理
         private void FinishHandle()
         {
-            // Reads MeshFilter.mesh directly, so this path requires a MeshFilter even though Init
-            // also accepts a SkinnedMeshRenderer.
-            Mesh face = objectToAttach.GetComponent<MeshFilter>().mesh;
+            // Uses the mesh chosen in Init, which may come from a MeshFilter or a
+            // SkinnedMeshRenderer.
+            Mesh face = meshToAttach;
 
             Vector3[] vertices = new Vector3[face.vertexCount];
             Matrix4x4 topW = objectToAttach.transform.worldToLocalMatrix;
@@ -227,7 +227,7 @@ namespace HDAvatarEditer
         // 绑定模型点和吸附点
         private void BindMeshToSimpleVerts()
         {
-            Mesh meshface = objectToAttach.GetComponent<MeshFilter>().mesh;
+            Mesh meshface = meshToAttach;
             Matrix4x4 matrixFace = objectToAttach.transform.localToWorldMatrix;
             // ModelVerticesToAttachPoints
             ComputeShader shader = Resources.Load<ComputeShader>("HDAvatarPlugin/ComputerShader/AttachMeshToObject");
@@ -559,7 +559,7 @@ namespace HDAvatarEditer
                 movements[i] = attachPoints[i].m_position - attachPoints[i].m_orgPos;
             }
             // 设置衣服顶点此时位置为原始位置
-            Mesh meshface = objectToAttach.GetComponent<MeshFilter>().mesh;
+            Mesh meshface = meshToAttach;
             // The shader always deforms from the original positions, so offsets do not build up
             // across iterations.
             for (int i = 0; i < verticesWorld.Length; i++)
