@@ -209,7 +209,7 @@ namespace HDAvatarEditer
             if (this.ModifyColorDatas == null || this.ModifyColorDatas.Count == 0)
                 return null;
 
-            return this.ModifyColorDatas.Where(r => r.Key == MatIndex).SelectMany(s => s.Value).ToList();
+            return this.ModifyColorDatas.Where(r => r.Key == MatIndex).SelectMany(s => s.Value ?? Enumerable.Empty<AreaIDColorInfo>()).ToList();
         }
 
         /// <summary>
@@ -272,8 +272,8 @@ namespace HDAvatarEditer
             {
                 int MatIndex = datas[i].MatIndex;
 
-                // The value is null when ColorInfos is null, so callers of GetRoleAreaInfo can
-                // meet a null list inside the dictionary.
+                // The value is null when ColorInfos is null; GetRoleAreaInfo reads such a list
+                // as empty.
                 List<AreaIDColorInfo> colorDatas = datas[i].ColorInfos?.Where(c => c.ColorModifyInfo != null && c.ColorModifyInfo.Count > 0).SelectMany(cc => cc.ColorModifyInfo).ToList();
                 if (ModifyColorDatas.ContainsKey(MatIndex))
                 {
