@@ -125,7 +125,7 @@ namespace HDAvatarEditer
         public Dictionary<string, Texture2D> plguinTexes;
 
         public string Name { get => _name; set => _name = value; }
-        public MODIFIER_TYPE Type { get => _type; }
+        public MODIFIER_TYPE Type { get => MODIFIER_TYPE.Beard; }
         public List<ResId> RelativeResIdList { get => _resIds; set => _resIds = value; }
 
         public void SaveToCharacterData(CharacterBase C)
