@@ -285,7 +285,13 @@ namespace HDAvatarEditer
                     mats[i] = tMat;
                 }
 
+                Material[] oldMats = smr.sharedMaterials;
                 smr.materials = mats;
+                foreach (Material oldMat in oldMats)
+                {
+                    if (oldMat != null && oldMat.shader == mat.shader)
+                        Destroy(oldMat);
+                }
             }
 
             return true;
@@ -370,6 +376,8 @@ namespace HDAvatarEditer
                 }
 
                 SetTMatAlpha(alpha);
+                // Only a template for the copies above.
+                Destroy(mat);
             }
             else
             {
@@ -384,7 +392,13 @@ namespace HDAvatarEditer
                 {
                     if (roleMats.ContainsKey(smr.gameObject.name))
                     {
+                        Material[] oldMats = smr.sharedMaterials;
                         smr.materials = roleMats[smr.gameObject.name];
+                        foreach (Material oldMat in oldMats)
+                        {
+                            if (oldMat != null && oldMat.shader.name == "Unlit/TestTransparent")
+                                Destroy(oldMat);
+                        }
                     }
                 }
             }
@@ -552,7 +566,7 @@ namespace HDAvatarEditer
                     // Gives null when no default matches the role type. This uses
                     // CharacterInfo.GetRoleType() and not RolePhysique as the other default
                     // lookups do.
-                    string relativePart = part.DefaultPartNames.Where((r) => { return r.RoleType == CharacterInfo.GetRoleType();}).Select((p) => { return p.DefaultpartName; }).ToList().FirstOrDefault();
+                    string relativePart = part.DefaultPartNames?.Where((r) => { return r.RoleType == CharacterInfo.GetRoleType();}).Select((p) => { return p.DefaultpartName; }).ToList().FirstOrDefault();
                     tmparr.RolepartPath = relativePart;
                     if (arsList.Contains(tmparr))
                     {
@@ -774,6 +788,7 @@ namespace HDAvatarEditer
                 Material[] tempMatList = skin.sharedMaterials;
                 foreach (Material tempMat in tempMatList)
                 {
+                    if (tempMat == null) continue;
                     MatRelativeTex RelativeInfo = new MatRelativeTex();
                     RelativeInfo.PropertiesToTex = new List<KeyValuePair<string, string>>();
                     var shadername = tempMat.shader.name;
