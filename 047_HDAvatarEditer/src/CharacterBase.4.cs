@@ -422,7 +422,7 @@ namespace HDAvatarEditer
 				List<PartColorMaskInfo> ColorIdInfos = GetColorIDInfos(PartNames);
 
 				finished(ColorIdInfos);
-			});
+			}, (ex) => finished(null));
 
 
 		}
@@ -500,6 +500,13 @@ namespace HDAvatarEditer
 				if (resids != null && resids.Length > 0)
 					ColorMaskid.AddRange(resids);
 				DownLoadColorMaskNum = ColorMaskid.Count;
+				if (DownLoadColorMaskNum == 0)
+				{
+					HDAvartarModule.HDModuleHandle.ModuleTime.EndRecord(CharacterSerializedata.RoleName, "download_colorpart", DebugModuleTime.RECORD_TYPE.DOWNLOAD);
+					observer.OnNext(null);
+					observer.OnCompleted();
+					return Disposable.Empty;
+				}
 				HDAvartarModule.HDModuleHandle.ResMgr.LoadAndCacheResAll(ColorMaskid.ToArray(), ECharacterStyle.CS_Full, (DownLoadResultData result) =>
 				{
 					HDAvartarModule.HDModuleHandle.ModuleTime.EndRecord(CharacterSerializedata.RoleName, "download_colorpart", DebugModuleTime.RECORD_TYPE.DOWNLOAD);
