@@ -50,11 +50,10 @@ namespace HDAvatarEditer
             CharacterSerializedata.SerializeCharacterData(path);
             if (!String.IsNullOrEmpty(tags))
             {
-                var Extention = Path.GetExtension(path);
                 // The tag file sits beside the role file with ".tag" in place of its extension.
-                // Replace swaps every occurrence of the extension text in the full path, not only
-                // the last one.
-                var tagsPath = Path.GetFullPath(path).Replace(Extention, ".tag");
+                // ChangeExtension swaps only the final extension, or appends one when there is
+                // none.
+                var tagsPath = Path.ChangeExtension(Path.GetFullPath(path), ".tag");
                 // FileMode.Create truncates an existing tag file, so each save rewrites the full
                 // tag set.
                 FileStream fs = new FileStream(tagsPath, FileMode.Create, FileAccess.ReadWrite);
