@@ -80,12 +80,12 @@ namespace HDAvatarEditer
             }
 
             /// <summary>
-            /// Substring match, so every entry whose name contains the text is removed.
+            /// Removes only the entries with exactly this name.
             /// </summary>
             public void RemoveData(string name)
             {
                 DataList.RemoveAll
-                  (r => r.HasValue && r.Value.Name.Contains(name));
+                  (r => r.HasValue && r.Value.Name == name);
             }
 
             public T? GetData(string Name)
@@ -339,6 +339,11 @@ namespace HDAvatarEditer
                     target.BSInfo.deltVerts = morphdata.Value.BSInfo.deltVerts;
                     target.BSInfo.deltNormals = morphdata.Value.BSInfo.deltNormals;
                     target.BSInfo.deltTangents = morphdata.Value.BSInfo.deltTangents;
+                    target.BSInfo.morphName = morphdata.Value.BSInfo.morphName;
+                    target.BSInfo.MorphPath = morphdata.Value.BSInfo.MorphPath;
+                    target.BSInfo.name = morphdata.Value.BSInfo.name;
+                    target.BSInfo.weight = morphdata.Value.MorphValue;
+                    target.BSInfo.blendShapeName = morphdata.Value.BSInfo.blendShapeName;
                    
                 }
                 else
@@ -458,7 +463,7 @@ namespace HDAvatarEditer
                 // deltas.
                 foreach (LoadSubpartResult? subpartInfo in subpartInfoList ?? new List<LoadSubpartResult?>())
                 {
-                    if (subpartInfo.HasValue && PartDec.SubPartsForCombine.Contains(subpartInfo.Value.PartName))
+                    if (subpartInfo.HasValue && PartDec.SubPartsForCombine != null && PartDec.SubPartsForCombine.Contains(subpartInfo.Value.PartName))
                     {
                         string morphname = data.Name;
                             if (subpartInfo.Value.SubpartModel != null)
@@ -630,7 +635,7 @@ namespace HDAvatarEditer
                             {
                                 FinalDmapVectices.AddRange(new Vector3[subMesh.sharedMesh.vertexCount]);
                                 // Zero normals are added only when earlier entries already have
-                                // normals, so normals can end up shorter than vertices.
+                                // normals; the gap is filled before any later normals are added.
                                 if(FinalDmapNormals.Count>0)
                                 FinalDmapNormals.AddRange(new Vector3[subMesh.sharedMesh.vertexCount]);
                             }
@@ -640,11 +645,15 @@ namespace HDAvatarEditer
                     }
                     else
                     {
+                        if (FinalDmapNormals.Count < FinalDmapVectices.Count)
+                            FinalDmapNormals.AddRange(new Vector3[FinalDmapVectices.Count - FinalDmapNormals.Count]);
                         FinalDmapVectices.AddRange(subpart.Value.bsinfos[index].DeltaVertices);
                         // Assumes the stored delta arrays are not null; AddRange throws on null.
                         FinalDmapNormals.AddRange(subpart.Value.bsinfos[index].DeltaNormals);
                     }
                 }
+                if (DmapNormals != null && FinalDmapNormals.Count < FinalDmapVectices.Count)
+                    FinalDmapNormals.AddRange(new Vector3[FinalDmapVectices.Count - FinalDmapNormals.Count]);
                 if (DmapVectices!=null)
                 FinalDmapVectices.AddRange(DmapVectices);
                 if (DmapNormals!=null)
