@@ -22,8 +22,13 @@ namespace HDAvatarEditer
                 yield return null;
             AssetBundle assetBundle = request.assetBundle;
 
-            // If the bundle fails to open, request.assetBundle is null and this call throws; the
-            // path is not checked first.
+            // If the bundle fails to open, request.assetBundle is null and the callback gets null;
+            // the path is not checked first.
+            if (assetBundle == null)
+            {
+                callback(null);
+                yield break;
+            }
             AssetBundleRequest abreq = assetBundle.LoadAllAssetsAsync();
             while (!abreq.isDone)
                 yield return null;
@@ -96,18 +101,22 @@ namespace HDAvatarEditer
             FileStream file = File.Open(path, FileMode.Open);
             BinaryReader reader = new BinaryReader(file);
             byte[] filebytes = new byte[file.Length];
-            // The callback runs on the thread that completes the read, not necessarily the Unity
-            // main thread, and it is the only place the stream is closed.
-            yield return file.BeginRead(filebytes, 0, (int)file.Length, (result) => {
-                if (result.IsCompleted)
-                {
-                    reader.Close();
-                    file.Close();
-                    reader = null;
-                    file = null;
-                    callback( new object[] { filebytes });
-                }
-            },"loadbyte");
+            // The read is polled from the coroutine, so the callback runs on the Unity main thread.
+            var byteLoad = file.BeginRead(filebytes, 0, (int)file.Length, null, "loadbyte");
+            while (!byteLoad.IsCompleted)
+                yield return null;
+            try
+            {
+                file.EndRead(byteLoad);
+            }
+            finally
+            {
+                reader.Close();
+                file.Close();
+                reader = null;
+                file = null;
+            }
+            callback( new object[] { filebytes });
         }
         /// <summary>
         /// 协程加载图片
@@ -359,9 +368,9 @@ namespace HDAvatarEditer
                 file.EndRead(jsonLoad);
                 file.Close();
             }
-            // The first three bytes are always skipped, assuming a UTF-8 BOM. For a 10-byte file
-            // this decodes bytes 3..9, and a file shorter than 3 bytes throws.
-            string jsonStr = System.Text.Encoding.UTF8.GetString(filebytes, 3, filebytes.Length - 3);
+            // A leading UTF-8 BOM, if present, is skipped.
+            int bomLength = (filebytes.Length >= 3 && filebytes[0] == 0xEF && filebytes[1] == 0xBB && filebytes[2] == 0xBF) ? 3 : 0;
+            string jsonStr = System.Text.Encoding.UTF8.GetString(filebytes, bomLength, filebytes.Length - bomLength);
             observer.OnNext(jsonStr);
         }
         #endregion
