@@ -284,9 +284,13 @@ namespace HDAvatarEditer
         //修改Decal
         public void ModifyDecal(MODIFYDECALTYPE type, DecalRenderData data)
         {
-            // The modify type is ignored; every call re-adds the decal, replacing any existing one
-            // of the same name.
+            // The modify type is ignored; every call with data re-adds the decal, replacing any
+            // existing one of the same name.
             gameObject.SetActive(true);
+            if (data == null)
+            {
+                return;
+            }
             AddNewDecalToCamera(data);
         }
         public void RenderFinished()
