@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using System.Xml;
 
@@ -80,31 +81,31 @@ namespace HDAvatarEditer
                         switch (subnode.Name)
                         {
                             case "AlphaValue":
-                                // float.Parse uses the current culture, so a value like "0.5" can
-                                // fail where the decimal separator is a comma.
+                                // float.Parse uses the invariant culture, so a value like "0.5"
+                                // reads the same whatever the system's decimal separator is.
                                 decalinfo.AlphaValue =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.AlphaMinValue =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.AlphaMaxValue =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString(), CultureInfo.InvariantCulture);
                                 break;
                             case "Picmassage":
                                 decalinfo.fPicWidth =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("width").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("width").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.fPicHeight =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("height").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("height").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.fPicResolutionRatio =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("resolutionratio").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("resolutionratio").ToString(), CultureInfo.InvariantCulture);
                                 break;
 
                             case "Twinkle":
                                 decalinfo.fTwinkleValue =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.fTwinkleMinValue =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.fTwinkleMaxValue =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString(), CultureInfo.InvariantCulture);
                                 break;
 
                             case "PositionX":
@@ -112,19 +113,19 @@ namespace HDAvatarEditer
                                 // one axis at a time, so a file with only PositionX leaves y at
                                 // its default.
                                 decalinfo.positionMinValue.x =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.positionMaxValue.x =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.positionValue.x =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString(), CultureInfo.InvariantCulture);
                                 break;
                             case "PositionY":
                                 decalinfo.positionMinValue.y =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("min").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.positionMaxValue.y =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("max").ToString(), CultureInfo.InvariantCulture);
                                 decalinfo.positionValue.y =
-                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString());
+                                    float.Parse(((XmlElement)subnode).GetAttribute("default").ToString(), CultureInfo.InvariantCulture);
                                 break;
 
                             case "Rotation":
