@@ -37,7 +37,7 @@ namespace HDAvatarEditer
             List<RangeValue> boneInfos = new List<RangeValue>();
             foreach (XmlNode each in nInfoNode.ChildNodes)
             {
-                if (each is XmlNode)
+                if (each is XmlElement)
                 {
                     XmlElement element = each as XmlElement;
                     RangeValue rv = new RangeValue(element);
