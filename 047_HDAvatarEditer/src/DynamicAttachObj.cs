@@ -41,15 +41,16 @@ namespace HDAvatarEditer {
         public void FindNearestPointInSkinMesh(SkinnedMeshRenderer[] skins,Transform AttachPointTrans,out VertexIndexInfo vertexinfo)
         {
             vertexinfo = new VertexIndexInfo();
-            attachpoint = OrginPos ;
+            attachpoint = AttachPointTrans.position ;
             
             // The search runs in the first renderer's local space, the same space the grid bounds
-            // came from. The position used is OrginPos, not AttachPointTrans.
+            // came from. The position used is the world position of AttachPointTrans.
             Vector3 inSkinPoint = skins[0].transform.worldToLocalMatrix.MultiplyPoint(attachpoint);
             attachpoint = inSkinPoint;
             List<Box> boxes = FindboxInBoxList(inSkinPoint);
             
             vertexinfo = FindNearestVertex(boxes,inSkinPoint);
+            vertexInfoForBind = vertexinfo;
             
             
         }
@@ -421,7 +422,7 @@ namespace HDAvatarEditer {
             camera2worldMatrix.SetColumn(0, new Vector4(xaxis.x, xaxis.y, xaxis.z, 0f));
             camera2worldMatrix.SetColumn(1, new Vector4(yaxis.x, yaxis.y, yaxis.z, 0f));
             camera2worldMatrix.SetColumn(2, new Vector4(zaxis.x, zaxis.y, zaxis.z, 0f));
-            camera2worldMatrix.SetColumn(3, Vector4.zero);
+            camera2worldMatrix.SetColumn(3, new Vector4(0f, 0f, 0f, 1f));
             Matrix4x4 world2cameraMatrix = camera2worldMatrix.inverse;
             wmForRotation = world2cameraMatrix;
             return wmForRotation;
