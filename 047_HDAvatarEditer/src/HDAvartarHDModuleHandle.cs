@@ -219,6 +219,7 @@ namespace HDAvatarEditer{
             if (roleStyle == null)
             {
                 Debug.LogFormat("StyleConfig is null ! :{0}", Owner.CharacterStyle);
+                Finish();
                 return;
             }
             // Only the first matching descriptor supplies PartName. With no match the proxy
