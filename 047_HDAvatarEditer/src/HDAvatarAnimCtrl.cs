@@ -270,8 +270,8 @@ namespace HDAvatarEditer
 			}
 			else
 			{
-				destAngle += tmpCount * 360f;
-				destAngle = 360 - destAngle;
+				destAngle -= tmpCount * 360f;
+				destAngle = 360 + destAngle;
 			}
 			// Starts with the whole angle as remainder and no clip. A clip is chosen only if it
 			// leaves a smaller remainder.
