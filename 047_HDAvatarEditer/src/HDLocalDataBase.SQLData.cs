@@ -688,9 +688,8 @@ namespace HDAvatarEditer
                                 {
                                     List<ResInfo> infos = new List<ResInfo>();
                                     // An empty tag list returns every Netguid in the category.
-                                    // Otherwise, Netguids that match any tag are appended after
-                                    // the category list they are already in, so the result is
-                                    // simply the category list.
+                                    // Otherwise, only the Netguids in the category that match
+                                    // any tag are kept.
                                     resGuids = SQLDataSelectResByOr(cateAndTag.Key, cateAndTag.Value);
                                     // Returning here skips SQLDataClose and leaves the connection
                                     // open. It is reached only if SQLDataSelectResByOr returns
@@ -1321,7 +1320,7 @@ namespace HDAvatarEditer
 
                     break;
                 case 2:
-                    // The 2-tag subquery has no ON condition joining it to the cate rows, and its
+                    // The 2-tag subquery is joined to the cate rows on guid, and its
                     // parentheses differ from the 1-tag form. The SQL text itself is the only
                     // record of what this branch runs.
                     sqlCateAndTag = string.Format(
@@ -1334,12 +1333,12 @@ namespace HDAvatarEditer
                                         inner join 
                             (select * from  t_TagsByLocalguid where t_TagsByLocalguid.tag='{2}') as b 
                                         on a.guid=b.guid  
-                         )))))",
+                         )))) as t on cate.Lacalguid=t.guid)",
             EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]));
                     break;
                 case 3:
-                    // The second tag is read from t_TagsByNetguid while the others come from
-                    // t_TagsByLocalguid. The same mix appears in the 4-tag case.
+                    // All tags are read from t_TagsByLocalguid. The 4-tag case follows the
+                    // same form.
                     sqlCateAndTag = string.Format(
                         @" select * from(  
                             (select * from t_ResInfoByLocalGuid  where t_ResInfoByLocalGuid.cate like '{0}%') as cate 
@@ -1348,13 +1347,13 @@ namespace HDAvatarEditer
                            (( 
                               (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{1}' ) as a
                                         inner join 
-                              (select * from  t_TagsByNetguid where t_TagsByNetguid.tag='{2}') as b
+                              (select * from  t_TagsByLocalguid where t_TagsByLocalguid.tag='{2}') as b
                                          on a.guid=b.guid  
                             ) as c)
                                          inner join 
                             (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{3}') as d 
                                          on c.guid=d.guid)  
-                          ))",
+                          ) as t on cate.Lacalguid=t.guid)",
                         EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]), EscapeSQL(cateAndTag.Value[2]));
                     break;
                 case 4:
@@ -1365,14 +1364,14 @@ namespace HDAvatarEditer
                           (( 
                              (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{1}' ) as a 
                                          inner join 
-                             (select * from  t_TagsByNetguid where t_TagsByNetguid.tag='{2}') as b 
+                             (select * from  t_TagsByLocalguid where t_TagsByLocalguid.tag='{2}') as b 
                                          on a.guid=b.guid  
                           ) as c) 
                                         inner join  
                             (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{3}') as d 
                                         on c.guid=d.guid) 
                        as e inner join (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{4}') as f on e.guid=f.guid) 
-                                           )", EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]), EscapeSQL(cateAndTag.Value[2]), EscapeSQL(cateAndTag.Value[3]));
+                                           as t on cate.Lacalguid=t.guid)", EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]), EscapeSQL(cateAndTag.Value[2]), EscapeSQL(cateAndTag.Value[3]));
                     break;
             }
 
@@ -1429,7 +1428,7 @@ namespace HDAvatarEditer
                                         inner join 
                             (select * from  t_TagsByLocalguid where t_TagsByLocalguid.tag='{2}') as b 
                                         on a.guid=b.guid  
-                         )))))",
+                         )))) as t on cate.Lacalguid=t.guid)",
             EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]));
                     break;
                 case 3:
@@ -1441,13 +1440,13 @@ namespace HDAvatarEditer
                            (( 
                               (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{1}' ) as a
                                         inner join 
-                              (select * from  t_TagsByNetguid where t_TagsByNetguid.tag='{2}') as b
+                              (select * from  t_TagsByLocalguid where t_TagsByLocalguid.tag='{2}') as b
                                          on a.guid=b.guid  
                             ) as c)
                                          inner join 
                             (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{3}') as d 
                                          on c.guid=d.guid)  
-                          ))",
+                          ) as t on cate.Lacalguid=t.guid)",
                         EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]), EscapeSQL(cateAndTag.Value[2]));
                     break;
                 case 4:
@@ -1458,14 +1457,14 @@ namespace HDAvatarEditer
                           (( 
                              (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{1}' ) as a 
                                          inner join 
-                             (select * from  t_TagsByNetguid where t_TagsByNetguid.tag='{2}') as b 
+                             (select * from  t_TagsByLocalguid where t_TagsByLocalguid.tag='{2}') as b 
                                          on a.guid=b.guid  
                           ) as c) 
                                         inner join  
                             (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{3}') as d 
                                         on c.guid=d.guid) 
                        as e inner join (select * from t_TagsByLocalguid where t_TagsByLocalguid.tag='{4}') as f on e.guid=f.guid) 
-                                           )", EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]), EscapeSQL(cateAndTag.Value[2]), EscapeSQL(cateAndTag.Value[3]));
+                                           as t on cate.Lacalguid=t.guid)", EscapeSQL(cateAndTag.Key), EscapeSQL(cateAndTag.Value[0]), EscapeSQL(cateAndTag.Value[1]), EscapeSQL(cateAndTag.Value[2]), EscapeSQL(cateAndTag.Value[3]));
                     break;
             }
 
@@ -2453,9 +2452,11 @@ namespace HDAvatarEditer
                     // on the connection.
                     return ResGuid;
                 }
-                // ResGuid is never added to while it is being enumerated, because every match is
-                // already in it. Adding to it would throw InvalidOperationException.
-                foreach (var item in ResGuid)
+                // Matches are collected in a new list, separate from the category list being
+                // enumerated.
+                List<string> CateGuids = ResGuid;
+                ResGuid = new List<string>();
+                foreach (var item in CateGuids)
                 {
                     foreach (var tag in tags)
                     {
@@ -2570,8 +2571,8 @@ namespace HDAvatarEditer
             }
             else
             {
-                ResGuid = SQLDataSelectMore_BackList("t_ResInfoByLocalGuid", "Lacalguid", "cate", cate);
-                foreach (var item in ResGuid)
+                List<string> CateGuids = SQLDataSelectMore_BackList("t_ResInfoByLocalGuid", "Lacalguid", "cate", cate);
+                foreach (var item in CateGuids)
                 {
                     List<string> GuidSaves = new List<string>();
 
@@ -2600,7 +2601,7 @@ namespace HDAvatarEditer
         }
 
         /// <summary>
-        /// Same as SQLDataSelectResByOr, including that the result equals the category list. Only a
+        /// Like SQLDataSelectResByOr, but here the result equals the category list. Only a
         /// null tags is treated as "no tags".
         /// </summary>
         private List<string> SQLDataSelectResByOrLocal(string cate,List<string> tags)
@@ -3045,9 +3046,12 @@ namespace HDAvatarEditer
                 List<string> tags = catesAndTag.Value.Tags[j];
                 string temptags = "";
                 // The last group gets "on temp{j+1}.guid=temp{j}.guid" and no trailing join. With
-                // exactly one group this points to temp0, which does not exist.
+                // exactly one group it gets no ON clause, since there is no group to link to.
                 if (j == catesAndTag.Value.Tags.Count - 1)
                 {
+                    if (j == 0)
+                        temptags = string.Format(@"(select * from {0} where tag in ({1}) )as temp{2} ", tagtablename, GetTagsStrforTagsOR(tags), j + 1);
+                    else
                     temptags  =
                         string.Format(@"(select * from {0} where tag in ({1}) )as temp{2} on temp{3}.guid=temp{4}.guid ", tagtablename, GetTagsStrforTagsOR(tags), j + 1, j + 1, j);
                 }
@@ -3178,15 +3182,15 @@ namespace HDAvatarEditer
                     string wheredata = "";
 
                     // Starts at 1, and each step joins category i under alias t{i+1}, matched
-                    // against t{i}. n wraps around, so for the last category the tags compared are
-                    // those of the first.
+                    // against t{i}, which holds category i - 1, so the tags compared are those of
+                    // the previous category.
                     for (int i = 1; i < tablesqlList.Count; i++)
                     {
 
                         List<string> list = tablesqlList.Keys.ToList();
                         string temp4 = "";
                         string temp1 = list[i];
-                        int n = (i + 1) % list.Count;
+                        int n = i - 1;
                         string temp2 = tablesqlList.Keys.ToList()[n];
                         int temp1tagscount = catesAndTags[temp1].Tags.Count;
                         int temp2tagscount = catesAndTags[temp2].Tags.Count;
@@ -3204,9 +3208,9 @@ namespace HDAvatarEditer
                                 string.Format("t{0}.tag{1}= t{2}.tag{3} and ", i, j, i + 1, j);
                             }
                         }
-                        // Throws if no dimension matched, because LastIndexOf returns -1. That
-                        // exception is not caught, since it happens before the try.
-                        temp4 = temp4.Remove(temp4.LastIndexOf("and"));
+                        // With no matched dimension the condition is 1=1, so every pairing of the
+                        // two categories is kept.
+                        temp4 = temp4.Length > 0 ? temp4.Remove(temp4.LastIndexOf("and")) : "1=1";
 
                         string temp3 = "";
 
@@ -3517,7 +3521,7 @@ namespace HDAvatarEditer
             try
             {
                 SQLDataOpenByStyle(style);
-                string condition = cates[0];
+                string condition = string.Format(" '{0}' ", EscapeSQL(cates[0]));
                 for (int i = 1; i < cates.Count; i++)
                 {
                     condition += ",";
