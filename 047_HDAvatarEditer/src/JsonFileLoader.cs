@@ -26,6 +26,9 @@ namespace HDAvatarEditer
                     Scheduler.ThreadPool).ObserveOnMainThread().Subscribe(value =>
                     {
                         action.Invoke(guid, style, lod, value);
+                    }, ex =>
+                    {
+                        action.Invoke(guid, style, lod, default(T));
                     }); 
             });
         }
