@@ -40,7 +40,7 @@ namespace HDAvatarEditer
             // thread and not on the Unity main thread.
             Observable.
                 Start(() => observer.OnNext(ToReadFile()), Scheduler.ThreadPool).
-                Subscribe(_ => { observer.OnCompleted(); });
+                Subscribe(_ => { observer.OnCompleted(); }, ex => { observer.OnError(ex); });
             return observer as IDisposable ?? Disposable.Empty;
         }
 
