@@ -61,7 +61,7 @@ namespace HDAvatarEditer
                     if (string.IsNullOrEmpty(InputData.PluginType))
                     {
                         var resinfo = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
-                        if (!resinfo.Equals(default(ResInfo)))
+                        if (resinfo.HasValue && !resinfo.Value.Equals(default(ResInfo)))
                             finalResult.plguinconfig.pluginInfo.Type = resinfo.Value.Category;
                     }
                     else

@@ -171,9 +171,9 @@ namespace HDAvatarEditer
                              // With no plugin type given, the resource category from the resource
                              // manager becomes the config's plugin type.
                              ResInfo? resinfo = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
-                             // A lookup that found nothing is recognised by comparing against a
-                             // default ResInfo.
-                             if(!resinfo.Equals(default(ResInfo)))
+                             // A lookup that found nothing gives no value or a default
+                             // ResInfo.
+                             if(resinfo.HasValue && !resinfo.Value.Equals(default(ResInfo)))
                              {
                                  finalResult.hairconfig.pluginInfo.Type = resinfo.Value.Category;
                              }
