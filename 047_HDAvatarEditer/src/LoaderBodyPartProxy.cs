@@ -137,10 +137,10 @@ namespace HDAvatarEditer
                 //处理身体部位的相依信息
                 var styleconf = HDAvartarModule.HDModuleHandle.ResMgr.GetRoleStyleConfig(Owner.CharacterStyle);
                 var desc = styleconf.QueryPartDescriptor(InputData.BodypartCate);
-                // RPartInfos is checked for null but not for being empty, so [0] assumes at least
-                // one entry. A bone-weight copy is attached only when that file's data is in the
+                // RPartInfos is checked for null and for being empty before [0] is read.
+                // A bone-weight copy is attached only when that file's data is in the
                 // cache.
-                if (desc!=null && desc.HasValue && desc.Value.RPartInfos != null)
+                if (desc!=null && desc.HasValue && desc.Value.RPartInfos != null && desc.Value.RPartInfos.Length != 0)
                 {
                     var rpinfo=desc.Value.RPartInfos[0];
                     var bwresid = new ResId("", rpinfo.RealtivePartInfoFilePath, RESTYPE.txt.ToString());
