@@ -121,12 +121,12 @@ namespace HDAvatarEditer
                 { var valerr = (object[])d; if (valerr != null)
                     {
                         var Textfinderrors = valerr.ToList().Where(err => err != null).ToList();
-                        // Treated as a total failure only when every entry is an error and there
-                        // are at least five entries. A single description error is a one-element
-                        // array, so it is logged but does not reach this branch.
+                        // Treated as a total failure when every entry is an error and there is at
+                        // least one entry. A single description error is a one-element array, so
+                        // it also reaches this branch.
                         if (Textfinderrors != null && 
                             Textfinderrors.Count == valerr.Length && 
-                            Textfinderrors.Count >= 5) DownTexfinderr = true;
+                            Textfinderrors.Count > 0) DownTexfinderr = true;
                         Textfinderrors.ForEach(err => Debug.LogFormat("下载贴图  {0} ".ToGreen(), err));
                     } }
                
@@ -145,7 +145,7 @@ namespace HDAvatarEditer
                 if(!string.IsNullOrEmpty(DecalData.xmlInfo.decalName))
                 {
                     var DecaltexNameWithExtension = string.Format("{0}.{1}", DecalData.xmlInfo.decalName, RESTYPE.assetbundle.ToString());
-                    var decaltex = Owner.CacheData.TexReses.FindData(tex => tex.Value.Resid.LocalResName == DecaltexNameWithExtension);
+                    var decaltex = Owner.CacheData.TexReses.FindData(tex => tex.HasValue && tex.Value.Resid.LocalResName == DecaltexNameWithExtension);
                     if (decaltex.HasValue && decaltex.Value.texinst != null)
                     { if (!ReletiveResIds.Exists(t=>t.LocalResName==decaltex.Value.Resid.LocalResName)) ReletiveResIds.Add(decaltex.Value.Resid); DecalData.DecalMeshTex = decaltex.Value.texinst; }
                     else Debug.LogWarningFormat(" CacheData.TexReses 中不存在该贴花贴图资源 {0} ".ToRed(), DecaltexNameWithExtension);
@@ -154,7 +154,7 @@ namespace HDAvatarEditer
                 if (!string.IsNullOrEmpty(DecalData.xmlInfo.normalName))
                 {
                     var NormaltexNameWithExtension = string.Format("{0}.{1}", DecalData.xmlInfo.normalName, RESTYPE.assetbundle.ToString());
-                    var decaltex = Owner.CacheData.TexReses.FindData(tex => tex.Value.Resid.LocalResName == NormaltexNameWithExtension);
+                    var decaltex = Owner.CacheData.TexReses.FindData(tex => tex.HasValue && tex.Value.Resid.LocalResName == NormaltexNameWithExtension);
                     if (decaltex.HasValue && decaltex.Value.texinst != null)
                     {
                         if (!ReletiveResIds.Exists(t => t.LocalResName == decaltex.Value.Resid.LocalResName)) ReletiveResIds.Add(decaltex.Value.Resid);
@@ -166,7 +166,7 @@ namespace HDAvatarEditer
                 if (!string.IsNullOrEmpty(DecalData.xmlInfo.specName))
                 {
                     var SpectexNameWithExtension = string.Format("{0}.{1}", DecalData.xmlInfo.specName, RESTYPE.assetbundle.ToString());
-                    var decaltex = Owner.CacheData.TexReses.FindData(tex => tex.Value.Resid.LocalResName == SpectexNameWithExtension);
+                    var decaltex = Owner.CacheData.TexReses.FindData(tex => tex.HasValue && tex.Value.Resid.LocalResName == SpectexNameWithExtension);
                     if (decaltex.HasValue && decaltex.Value.texinst != null)
                     {
                         if (!ReletiveResIds.Exists(t => t.LocalResName == decaltex.Value.Resid.LocalResName)) ReletiveResIds.Add(decaltex.Value.Resid);
