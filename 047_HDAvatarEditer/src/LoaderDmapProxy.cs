@@ -305,10 +305,10 @@ namespace HDAvatarEditer
                             var result = this.Owner.CacheData.DmapByteInfos.FindData(dmapbytes => dmapbytes.HasValue && dmapbytes.Value.Resid.LocalResName == dmapName);
                             if (!result.HasValue)
                             {
-                                // Finished may be called here with an error while dp still
-                                // resolves null below, so the final Promise.all can call Finished
-                                // a second time.
-                                Finished("cannot find DmapByteInfo in CacheData!", null, null);
+                                // A missing cache entry resolves dp with this error, so the final
+                                // Promise.all calls Finished only once.
+                                dp.Resolve("cannot find DmapByteInfo in CacheData!");
+                                return;
                             }
                             else
                             {
@@ -350,7 +350,8 @@ namespace HDAvatarEditer
                             var result = this.Owner.CacheData.DmapByteInfos.FindData(dmapbytes => dmapbytes.HasValue && dmapbytes.Value.Resid.LocalResName == dmapName);
                             if (!result.HasValue)
                             {
-                                Finished("cannot find DmapByteInfo in CacheData!", null, null);
+                                dp.Resolve("cannot find DmapByteInfo in CacheData!");
+                                return;
                             }
                             else
                             {
@@ -397,7 +398,8 @@ namespace HDAvatarEditer
                                 var result = this.Owner.CacheData.DmapByteInfos.FindData(dmapbytes => dmapbytes.HasValue && dmapbytes.Value.Resid.LocalResName == NormalName);
                                 if (!result.HasValue)
                                 {
-                                    Finished("cannot find DmapByteInfo in CacheData!", null, null);
+                                    np.Resolve("cannot find DmapByteInfo in CacheData!");
+                                    return;
                                 }
                                 else
                                 {
@@ -436,7 +438,8 @@ namespace HDAvatarEditer
                             var result = this.Owner.CacheData.DmapByteInfos.FindData(dmapbytes => dmapbytes.HasValue && dmapbytes.Value.Resid.LocalResName == NormalName);
                             if (!result.HasValue)
                             {
-                                Finished("cannot find DmapByteInfo in CacheData!", null, null);
+                                np.Resolve("cannot find DmapByteInfo in CacheData!");
+                                return;
                             }
                             else
                             {
