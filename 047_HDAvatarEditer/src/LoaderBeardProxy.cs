@@ -155,16 +155,15 @@ namespace HDAvatarEditer
                         continue;
                     var shadername = shader.name;
                     // Materials with no saved material-to-texture mapping fall back to the named
-                    // beard texture set. Each branch that does this replaces reses rather than
-                    // adding to it.
+                    // beard texture set, added to the ids gathered from earlier materials.
                     if ((Owner.CharacterSerializedata.SlotsMatRelatives == null ||
                         Owner.CharacterSerializedata.SlotsMatRelatives.Count == 0) && shadername != CharacterBase.HairPluginShaderName)
                     {
-                        reses = InputData.GetBeardTexes(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                        reses.AddRange(InputData.GetBeardTexes(Owner.CharacterStyle, Owner.CharacterSerializedata));
                     }
                     else if (shadername == CharacterBase.HairPluginShaderName)
                     {
-                        reses = InputData.GetBeardTexes(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                        reses.AddRange(InputData.GetBeardTexes(Owner.CharacterStyle, Owner.CharacterSerializedata));
                         // The hair plugin shader uses the named texture set, so the per-property
                         // lookup below is skipped.
                         continue;

@@ -65,14 +65,14 @@ namespace HDAvatarEditer
                 //首次
                 if ((Owner.CharacterSerializedata.SlotsMatRelatives == null||Owner.CharacterSerializedata.SlotsMatRelatives.Count == 0)&&  shaderName != CharacterBase.HairPluginShaderName)
                 {
-                    // Each matching material replaces the whole list rather than adding to it, so
-                    // the last match wins.
-                    TextureIdlist = InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                    // Each matching material adds its ids to the list, keeping those gathered
+                    // from earlier materials.
+                    TextureIdlist.AddRange(InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 //存档上的shader球体
                 else if (shaderName == CharacterBase.HairPluginShaderName)
                 {
-                    TextureIdlist = InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata);
+                    TextureIdlist.AddRange(InputData.GetHairTexGuids(Owner.CharacterStyle, Owner.CharacterSerializedata));
                 }
                 //存档上的sahder 非球体
                 else
