@@ -47,7 +47,7 @@ namespace HDAvatarEditer
                         if (string.IsNullOrEmpty(InputData.PluginType))
                         {
                             ResInfo? resinfo = HDAvartarModule.HDModuleHandle.ResMgr.GetResInfoByResName(InputData.Path, Owner.CharacterStyle);
-                            if (!resinfo.Equals(default(ResInfo)))
+                            if (resinfo.HasValue && !resinfo.Value.Equals(default(ResInfo)))
                             {
                                 finalresult.plguinconfig.pluginInfo.Type = resinfo.Value.Category;
                             }
