@@ -81,7 +81,11 @@ namespace HDAvatarEditer
                 {
                     finalResult.RelativeResIdList = new List<ResId>();
                     finalResult.SkeletonModifyInfos = new List<SkeletonModifyInfo>();
-                    if (Owner.CacheData.BpartReletiveSkeletonInfos == null || Owner.CacheData.BpartReletiveSkeletonInfos.Datas.Length == 0) return;
+                    if (Owner.CacheData.BpartReletiveSkeletonInfos == null || Owner.CacheData.BpartReletiveSkeletonInfos.Datas.Length == 0)
+                    {
+                        Finish(finalResult);
+                        return;
+                    }
                     // Every cached entry is collected, not only the one matching this GUID.
                     // Entries whose local resource name is already present are skipped, so the
                     // first entry for each name wins.
