@@ -103,7 +103,8 @@ namespace HDAvatarEditer
             // The first stage requests the dmap resources and resolves with the manager's result.
             var promige = new Promise<object>((promise, data) =>
             {
-                var inGuids = (List<ResId>)data;
+                var inGuids = new List<ResId>();
+                foreach (string g in (List<string>)data) inGuids.Add(new ResId("", g, "assetbundle"));
                 HDAvartarModule.HDModuleHandle.ResMgr.LoadResByGuidList(inGuids, Owner.CharacterStyle, Owner.CharacterLodLevel,
                     (RequestCharacterInfo result) =>
                     {
@@ -135,7 +136,7 @@ namespace HDAvatarEditer
                     var promige2 = new Promise<object>((p, ddata) =>
                     {
                         var sinfo = OutputData.skinCompList[index];
-                        var dmapname = (ResId)ddata;
+                        var dmapname = new ResId("", (string)ddata, "assetbundle");
                         ResourceFactory.LoadAsset(dmapname, (guid, style, lod, objs) =>
                         {
                             byte[] tranfromByte = null;
