@@ -202,6 +202,12 @@ namespace HDAvatarEditer
                    {
                        // Texlist[0] needs at least one entry; one exists only when some load
                        // returned a value.
+                       if (OutputData.Texlist.Count == 0)
+                       {
+                           Finished(OutputData);
+                           allp.Resolve(null);
+                           return;
+                       }
                        int temp_minlod = OutputData.Texlist[0].lodlevel;
 
                        int temp_mp_lod = temp_minlod;
