@@ -60,7 +60,7 @@ namespace HDAvatarEditer
                     // The file size is known only when a cache path is returned. Otherwise null is
                     // passed to the timing record.
                     long? fsize = null;
-                    if (!string.IsNullOrEmpty(result.CachePath))
+                    if (!string.IsNullOrEmpty(result.CachePath) && System.IO.File.Exists(result.CachePath))
                     {
                         System.IO.FileInfo fi = new System.IO.FileInfo(result.CachePath);
                         fsize = fi.Length;

@@ -57,7 +57,7 @@ namespace HDAvatarEditer
                         return;
                     }
                     long? fsize = null;
-                    if (!string.IsNullOrEmpty(result.CachePath))
+                    if (!string.IsNullOrEmpty(result.CachePath) && System.IO.File.Exists(result.CachePath))
                     {
                         System.IO.FileInfo fi = new System.IO.FileInfo(result.CachePath);
                         fsize = fi.Length;

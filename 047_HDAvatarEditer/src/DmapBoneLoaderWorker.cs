@@ -60,7 +60,7 @@ namespace HDAvatarEditer
                     }
                     // The size is read from the returned cache path.
                     System.IO.FileInfo fi = new System.IO.FileInfo(result.CachePath);
-                    long fsize = fi.Length;
+                    long fsize = fi.Exists ? fi.Length : 0;
                     if (HDAvartarModule.HDModuleHandle.IsDebugRoleTime)
                     {
                         HDAvartarModule.HDModuleHandle.ModuleTime.EndRecord(Owner.CharacterSerializedata.RoleName, "download_dmapBone_" + InputData.Resid.GetLocalOrNetGuid(), DebugModuleTime.RECORD_TYPE.DOWNLOAD, fsize);

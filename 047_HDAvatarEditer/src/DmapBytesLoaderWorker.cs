@@ -42,7 +42,7 @@ namespace HDAvatarEditer
 						var _FileInfo = new FileInfo(result.CachePath);
 						// The cached file size is passed on so the load timing record can report
 						// it; a local load passes null instead.
-						var _Lenth = _FileInfo.Length;
+						var _Lenth = _FileInfo.Exists ? _FileInfo.Length : 0;
 						if (HDAvartarModule.HDModuleHandle.IsDebugRoleTime)
 						{
 							HDAvartarModule.HDModuleHandle.ModuleTime.EndRecord(

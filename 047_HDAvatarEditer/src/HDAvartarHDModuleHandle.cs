@@ -316,7 +316,7 @@ namespace HDAvatarEditer{
                  }
 
                  //读数据
-                 if (!string.IsNullOrEmpty(result.CachePath))
+                 if (!string.IsNullOrEmpty(result.CachePath) && System.IO.File.Exists(result.CachePath))
                  {
                      var fileinfo = new System.IO.FileInfo(result.CachePath);
                      filesize = fileinfo.Length;
@@ -638,7 +638,7 @@ namespace HDAvatarEditer{
                   }
 
                   //读数据
-                  if (!string.IsNullOrEmpty(result.CachePath))
+                  if (!string.IsNullOrEmpty(result.CachePath) && System.IO.File.Exists(result.CachePath))
                   {
                       var fileinfo = new System.IO.FileInfo(result.CachePath);
                       filesize = fileinfo.Length;
@@ -771,7 +771,7 @@ namespace HDAvatarEditer{
                     long? filesize = null;
                     // The cache path is filled only when a file was written, so filesize stays
                     // null when nothing was downloaded and the timing record gets no size.
-                    if (!string.IsNullOrEmpty(result.CachePath))//firstdownloading
+                    if (!string.IsNullOrEmpty(result.CachePath) && System.IO.File.Exists(result.CachePath))//firstdownloading
                     {
                         var fileinfo = new System.IO.FileInfo(result.CachePath);
                         filesize = fileinfo.Length;

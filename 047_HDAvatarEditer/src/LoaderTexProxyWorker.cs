@@ -95,7 +95,7 @@ namespace HDAvatarEditer
                            // Stays null when there is no local path; the size is only passed on to
                            // the timing record.
                            long? filesize = null;
-                           if (!string.IsNullOrEmpty(item.LocalPath))
+                           if (!string.IsNullOrEmpty(item.LocalPath) && System.IO.File.Exists(item.LocalPath))
                            {
                                var fileinfo = new System.IO.FileInfo(item.LocalPath);
                                filesize = fileinfo.Length;

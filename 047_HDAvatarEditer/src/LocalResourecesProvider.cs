@@ -306,9 +306,8 @@ namespace HDAvatarEditer
             // path; on success it gets the requested local name and the path.
             LoadResByGuid(fileGuid,(result)=> {
                 long? fileLen = null;
-                // FileInfo.Length throws FileNotFoundException when the path was computed but the
-                // file is absent.
-                if (!string.IsNullOrEmpty(result.CachePath))
+                // The length is read only when the computed path exists on disk.
+                if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                 {
                     var file = new FileInfo(result.CachePath);
                     fileLen = file.Length;
@@ -623,9 +622,11 @@ namespace HDAvatarEditer
                 requestcharacterInfo.Savepath = localpath;
                 charactersinfo.Add(requestcharacterInfo);
             }
-            // charactersinfo[0] throws ArgumentOutOfRangeException when the catalogue returned no
-            // rows.
-            callback(charactersinfo[0]);
+            // An empty result is reported when the catalogue returned no rows.
+            if (charactersinfo.Count == 0)
+                callback(new RequestCharacterInfo());
+            else
+                callback(charactersinfo[0]);
         }
         #endregion
         #region 生成，提交，更新成品接口
@@ -652,8 +653,9 @@ namespace HDAvatarEditer
         /// <param name="callback"> 切记，第一个值要是可上传的xml地址。第二个值要是错误信息!</param>
         public void CommitRoleFile(RoleFileInfo roleFile, System.Action<bool, string, List<string>> callback)
         {
-            // An empty list is passed on, so the callback below never runs.
+            // The single file is passed on as a one-element list.
             List<RoleFileInfo> roleFilelist = new List<RoleFileInfo>();
+            roleFilelist.Add(roleFile);
             CommitRoleFile(roleFilelist, new CreateXmlsFinish((isAllSuccess, backfileDic) =>
             {
                 foreach(var item in backfileDic) {
@@ -692,6 +694,7 @@ namespace HDAvatarEditer
         public void UpdateRoleFile(RoleFileInfo roleFile, System.Action<bool, string, List<string>> callback, bool updateTitle = true, bool updateLogos = true, bool updateTags = true)
         {
             List<RoleFileInfo> roleFilelist = new List<RoleFileInfo>();
+            roleFilelist.Add(roleFile);
             UpdateRoleFile(roleFilelist, new UpdateXmlsFinish((isAllSuccess, backfileDic) =>
             {
                 foreach(var item in backfileDic) {

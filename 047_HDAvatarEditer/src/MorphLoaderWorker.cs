@@ -64,7 +64,7 @@ namespace HDAvatarEditer
                      // Stays null when no cache path is returned; the timing records then carry no
                      // size.
                      System.Int64? filesize = null;
-                     if (!string.IsNullOrEmpty(result.CachePath))
+                     if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                      {
                          FileInfo file = new FileInfo(result.CachePath);
 

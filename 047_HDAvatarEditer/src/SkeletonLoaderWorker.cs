@@ -86,7 +86,7 @@ namespace HDAvatarEditer
                     }
 
                     Int64? filesize = null;
-                    if (!string.IsNullOrEmpty(result.CachePath))
+                    if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                     {
                         FileInfo file = new FileInfo(result.CachePath);
 

@@ -54,7 +54,7 @@ namespace HDAvatarEditer
                 }
 
                 System.Int64? filesize = null;
-                if (!string.IsNullOrEmpty(result.CachePath))
+                if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                 {
                     FileInfo file = new FileInfo(result.CachePath);
 

@@ -58,7 +58,7 @@ namespace HDAvatarEditer
                        // The file size is only known when the manager reports a cache path. It
                        // stays null otherwise, and the timing record accepts null.
                        long? filesize = null;
-                       if (!string.IsNullOrEmpty(result.CachePath))
+                       if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                        {
                            FileInfo filew = new FileInfo(result.CachePath);
                            filesize = filew.Length;

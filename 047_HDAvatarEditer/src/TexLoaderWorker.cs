@@ -58,7 +58,7 @@ namespace HDAvatarEditer
                 // a size when a cache path exists.
                 HDAvartarModule.HDModuleHandle.ResMgr.LoadResByGuid(InputData.Resid, Owner.CharacterStyle, Owner.CharacterLodLevel, (result) => {
                     long? filesize = null;
-                    if (!string.IsNullOrEmpty(result.CachePath))
+                    if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                     {
                         FileInfo filew = new FileInfo(result.CachePath);
                         filesize = filew.Length;

@@ -55,7 +55,7 @@ namespace HDAvatarEditer
                 else
                 {
                     long? filesize = null;
-                    if (!string.IsNullOrEmpty(result.CachePath))
+                    if (!string.IsNullOrEmpty(result.CachePath) && File.Exists(result.CachePath))
                     {
                         FileInfo filew = new FileInfo(result.CachePath);
                         filesize = filew.Length;
