@@ -207,6 +207,9 @@ namespace HDAvatarEditer {
                         fv = Mesh.sharedMesh.vertices[i] + vex[i];
                         fnor = Mesh.sharedMesh.normals[i] + nor[i];
                         ftan = TangentAdd(Mesh.sharedMesh.tangents[i], tan[i]);
+                        ManVertexes[i] = fv;
+                        ManNormals[i] = fnor;
+                        ManTangents[i] = ftan;
                         SkinVertex(fv, fnor, ftan, weight, Mesh.sharedMesh.bindposes, out fv, out fnor, out ftan);
                         FinalManVertexes[i] = fv;
                         FinalManNormals[i] = fnor;
@@ -347,11 +350,17 @@ namespace HDAvatarEditer {
 
         //刷新顶点信息
         public void UpdateCachedVertices() {
-            // Starts again from the unskinned shared mesh data, which throws away the baked Init
-            // values for all vertices.
-            _Vertices = CachedMesh.vertices;
-            _Normals = CachedMesh.normals;
-            _Tangents = CachedMesh.tangents;
+            // Starts the recorded vertices again from the unskinned shared mesh data; all others
+            // keep their baked Init values.
+            Vector3[] meshVertices = CachedMesh.vertices;
+            Vector3[] meshNormals = CachedMesh.normals;
+            Vector4[] meshTangents = CachedMesh.tangents;
+            for (int j = 0 ; j < VertexIndexsAsVirtualBone.Count ; j++) {
+                int id = VertexIndexsAsVirtualBone[j];
+                _Vertices[id] = meshVertices[id];
+                _Normals[id] = meshNormals[id];
+                _Tangents[id] = meshTangents[id];
+            }
             _BoneWeights = CachedMesh.boneWeights;
 
             #region Update by Blendshapes
@@ -373,7 +382,7 @@ namespace HDAvatarEditer {
                 Vector3[] deltatangents = Blendshapes[name].deltatan;
 
                 // Only vertices recorded by earlier nearest-vertex queries are updated; all others
-                // keep their raw unskinned values.
+                // keep their baked Init values.
                 for (int j = 0 ; j < VertexIndexsAsVirtualBone.Count ; j++) {
                     int id = VertexIndexsAsVirtualBone[j];
                     _Vertices[id] += deltaVertices[id] * w;
@@ -576,19 +585,18 @@ namespace HDAvatarEditer {
         /// <param name="Position"></param>
         /// <returns></returns>
         private INT3? FindAABBIndex(Vector3 Position) {
-            // Convert.ToInt32 rounds to nearest, banker's style, not down, so 1.6 maps to cell 2,
-            // and a vertex can be stored in a neighbouring cell.
-            int x = Convert.ToInt32((Position.x - _start.x) / _GridUnits);
+            // Flooring maps a position to the cell whose box contains it, so 1.6 maps to cell 1.
+            int x = Mathf.FloorToInt((Position.x - _start.x) / _GridUnits);
             // Positions outside the grid give null, and Init counts those vertices as out of
             // bounds.
             if (x < 0 || x >= _aabbcount.x) {
                 return null;
             }
-            int y = Convert.ToInt32((Position.y - _start.y) / _GridUnits);
+            int y = Mathf.FloorToInt((Position.y - _start.y) / _GridUnits);
             if (y < 0 || y >= _aabbcount.y) {
                 return null;
             }
-            int z = Convert.ToInt32((Position.z - _start.z) / _GridUnits);
+            int z = Mathf.FloorToInt((Position.z - _start.z) / _GridUnits);
             if (z < 0 || z >= _aabbcount.z) {
                 return null;
             }
@@ -598,14 +606,14 @@ namespace HDAvatarEditer {
 
         }
         private INT3 FindAABBIndexClamp(Vector3 Position) {
-            int x = Convert.ToInt32((Position.x - _start.x) / _GridUnits);
+            int x = Mathf.FloorToInt((Position.x - _start.x) / _GridUnits);
             // Unlike FindAABBIndex, out-of-range positions are moved to the nearest edge cell.
             x = Mathf.Clamp(x, 0, _aabbcount.x - 1);
 
-            int y = Convert.ToInt32((Position.y - _start.y) / _GridUnits);
+            int y = Mathf.FloorToInt((Position.y - _start.y) / _GridUnits);
             y = Mathf.Clamp(y, 0, _aabbcount.y - 1);
 
-            int z = Convert.ToInt32((Position.z - _start.z) / _GridUnits);
+            int z = Mathf.FloorToInt((Position.z - _start.z) / _GridUnits);
             z = Mathf.Clamp(z, 0, _aabbcount.z - 1);
 
             INT3 result = new INT3(x , y , z);
