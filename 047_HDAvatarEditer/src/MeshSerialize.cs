@@ -56,6 +56,7 @@ namespace HDAvatarEditer
         public static void MeshDeserialize(string filePath, out SerializeData data)
         {
             IFormatter formater = new BinaryFormatter();
+            formater.Binder = new MeshDataBinder();
             Stream serialStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.Read);
             try
             {
@@ -69,6 +70,25 @@ namespace HDAvatarEditer
             finally
             {
                 serialStream.Close();
+            }
+        }
+        private sealed class MeshDataBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                System.Reflection.Assembly own = typeof(SerializeData).Assembly;
+                System.Reflection.Assembly asm = new System.Reflection.AssemblyName(assemblyName).Name == own.GetName().Name ? own : typeof(string).Assembly;
+                Type t = asm.GetType(typeName, false);
+                Type e = t;
+                while (e != null && e.IsArray)
+                {
+                    e = e.GetElementType();
+                }
+                if (e != null && (e.IsPrimitive || e == typeof(string) || (e.Assembly == own && e.Namespace == typeof(SerializeData).Namespace)))
+                {
+                    return t;
+                }
+                throw new SerializationException("Unexpected type in mesh data: " + typeName);
             }
         }
         public static void SerializeData(T data, string savePath)
