@@ -814,13 +814,13 @@ namespace HDAvatarEditer
             });
             p_NetWork.Start(NetResIdList);
 
-            // No promises are passed to this join, and the callback reads the shared resultList,
-            // which the local and network callbacks fill as they finish; nothing here waits for
-            // either of them to add its entries.
+            // The local and network promises are passed to this join, and the callback reads the
+            // shared resultList, which the local and network callbacks fill as they finish; it
+            // runs only after both of them have added their entries.
             Promise.all<object>((allp, data) =>
             {
                 callback.Invoke(resultList);
-            });
+            }, p_Local, p_NetWork);
             
         }
 
@@ -828,8 +828,8 @@ namespace HDAvatarEditer
         {
             object[] AssetObjects = null;
             // The file type is chosen by a substring of the path, so a name like "a.xml.bytes"
-            // takes the xml branch; a path matching no branch or pointing to no file never invokes
-            // the callback.
+            // takes the xml branch; a path matching no branch or pointing to no file gets the
+            // callback with null.
             if (fullpath.Contains(".xml") && File.Exists(fullpath))
             {
                 AssetObjects = new object[1];
@@ -891,6 +891,11 @@ namespace HDAvatarEditer
                     Debug.Log("!!!!!!!!!Load assets fail:" + fullpath + " error:" + ex.Message);
                     CBforReload(null);
                 }
+            }
+            else
+            {
+                Debug.Log("Load assets fail:" + fullpath);
+                CBforReload(null);
             }
         }
 
