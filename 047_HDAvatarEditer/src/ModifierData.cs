@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using CommonUtility;
@@ -65,17 +66,15 @@ namespace HDAvatarEditer
             modnode.AppendChild(guidelement);
 
             XmlElement degreeElement = xmldoc.CreateElement("modDegree");
-            // modDegree is written with the current culture's formatting and read back with
-            // float.Parse in the same way, so a file written under one culture and read under
-            // another may not parse.
-            degreeElement.SetAttribute("value", modDegree.ToString());
+            // modDegree is written with invariant formatting and read back the same way, falling
+            // back to the current culture for values written in its formatting.
+            degreeElement.SetAttribute("value", modDegree.ToString(CultureInfo.InvariantCulture));
             modnode.AppendChild(degreeElement);
 
             XmlElement colorelement = xmldoc.CreateElement("modColor");
-            // Scales the stored field itself by 255, so the struct's colour stays changed after
-            // serialising and repeated calls multiply it again; for example 0.5 becomes 127.5.
-            modCol *= 255.0f;
-            colorelement.SetAttribute("color", VariableConvert.ChangeColorToStr(modCol));
+            // Writes a copy of the colour scaled by 255; for example 0.5 becomes 127.5.
+            Color scaledCol = modCol * 255.0f;
+            colorelement.SetAttribute("color", VariableConvert.ChangeColorToStr(scaledCol));
             modnode.AppendChild(colorelement);
 
             parentnode.AppendChild(modnode);
@@ -96,11 +95,15 @@ namespace HDAvatarEditer
             modTexGuid = guidelement.GetAttribute("guid");
 
             XmlElement degreeElement = node.SelectSingleNode("modDegree") as XmlElement;            
-            modDegree = float.Parse(degreeElement.GetAttribute("value"));
+            string degreeStr = degreeElement.GetAttribute("value");
+            float degree;
+            if (!float.TryParse(degreeStr, NumberStyles.Float, CultureInfo.InvariantCulture, out degree))
+                degree = float.Parse(degreeStr);
+            modDegree = degree;
 
             XmlElement colorelement = node.SelectSingleNode("modColor") as XmlElement;           
-            // The colour is read without dividing by 255, so it keeps the 0-255 scale that
-            // Serialize wrote.
+            // GetColorValue divides by 255, so the colour comes back on the 0-1 scale that
+            // Serialize scaled from.
             modCol = VariableConvert.GetColorValue(colorelement.GetAttribute("color"));
 
         }

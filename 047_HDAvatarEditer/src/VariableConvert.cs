@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace HDAvatarEditer
@@ -72,7 +73,7 @@ namespace HDAvatarEditer
 
         public static string ChangeColorToStr(Color c)
         {
-            string str = c.r.ToString() + "," + c.g.ToString() + "," + c.b.ToString() + "," + c.a.ToString();
+            string str = c.r.ToString(CultureInfo.InvariantCulture) + "," + c.g.ToString(CultureInfo.InvariantCulture) + "," + c.b.ToString(CultureInfo.InvariantCulture) + "," + c.a.ToString(CultureInfo.InvariantCulture);
             return str; 
         }
 
@@ -144,16 +145,16 @@ namespace HDAvatarEditer
             Color color = new Color();
             if (Dors.Length > 3)
             {
-                color.r = float.Parse(Dors[0]) / 255f;
-                color.g = float.Parse(Dors[1]) / 255f;
-                color.b = float.Parse(Dors[2]) / 255f;
-                color.a = float.Parse(Dors[3]) / 255f;
+                color.r = float.Parse(Dors[0], CultureInfo.InvariantCulture) / 255f;
+                color.g = float.Parse(Dors[1], CultureInfo.InvariantCulture) / 255f;
+                color.b = float.Parse(Dors[2], CultureInfo.InvariantCulture) / 255f;
+                color.a = float.Parse(Dors[3], CultureInfo.InvariantCulture) / 255f;
             }
             else if(Dors.Length > 2)
             {
-                color.r = float.Parse(Dors[0]) / 255f;
-                color.g = float.Parse(Dors[1]) / 255f;
-                color.b = float.Parse(Dors[2]) / 255f;
+                color.r = float.Parse(Dors[0], CultureInfo.InvariantCulture) / 255f;
+                color.g = float.Parse(Dors[1], CultureInfo.InvariantCulture) / 255f;
+                color.b = float.Parse(Dors[2], CultureInfo.InvariantCulture) / 255f;
                 color.a = 1 ;
             }
 

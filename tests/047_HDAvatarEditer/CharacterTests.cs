@@ -123,5 +123,20 @@ namespace Tests.HDAvatarEditer
             ResourceServerFixture.RunFramesUntil(() => done);
             Assert.Equal("Body", again.AvatarRole.ModelsInBody.Single().PartName);
         }
+
+        [Fact]
+        public void ASkinColourKeepsItsValueWhenTheRoleIsSavedTwice()
+        {
+            string path = Path.Combine(fixture.Res.Platform.Folder, "Tan.xml");
+            var info = new CharacterInfo { RoleName = "Tan" };
+            info.Modifierdatalist.Add(new ModifierDataSkinColor(new Color(0.5f, 0.25f, 0.75f, 1f)));
+            info.SerializeCharacterData(path);
+            info.SerializeCharacterData(path);
+            var loaded = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(path, ref loaded));
+
+            var skin = (ModifierDataSkinColor)loaded.Modifierdatalist.Single();
+            Assert.Equal(0.25f, skin.modCol.g, 4);
+        }
     }
 }
