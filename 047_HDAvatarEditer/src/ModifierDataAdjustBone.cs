@@ -67,6 +67,7 @@ namespace HDAvatarEditer
                 float vec2 = (((maxValue.z - minValue.z) < 0) ? 0 : (modifyParam.z * (maxValue.z - minValue.z) + minValue.z));
 
                 modifyParam = new Vector3(vec0, vec1, vec2);
+                this.version = null;
             }
         }
 

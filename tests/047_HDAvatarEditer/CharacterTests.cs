@@ -125,6 +125,23 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void ABoneAdjustmentOfAnOldRoleFileKeepsItsValueWhenTheRoleIsSavedAgain()
+        {
+            string path = Path.Combine(fixture.Res.Platform.Folder, "Old.xml");
+            var old = new CharacterInfo { RoleName = "Old" };
+            old.Modifierdatalist.Add(new ModifierDataAdjustBone { BoneName = "Bip001 Spine", modifyParam = new Vector3(0.5f, 0.5f, 0.5f), minValue = Vector3.zero, maxValue = new Vector3(2f, 2f, 2f), version = "1.0" });
+            old.SerializeCharacterData(path);
+            var first = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(path, ref first));
+            first.SerializeCharacterData(path);
+            var again = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(path, ref again));
+
+            var bone = (ModifierDataAdjustBone)again.Modifierdatalist.Single();
+            Assert.Equal(1f, bone.modifyParam.x, 4);
+        }
+
+        [Fact]
         public void ASkinColourKeepsItsValueWhenTheRoleIsSavedTwice()
         {
             string path = Path.Combine(fixture.Res.Platform.Folder, "Tan.xml");
