@@ -147,7 +147,7 @@ namespace HDAvatarEditer
         {
             get
             {
-                return type;
+                return MODIFIER_TYPE.Plugin;
             }
         }
 
