@@ -101,7 +101,7 @@ namespace HDAvatarEditer
                 Vector3[] BSOffsetNormals = new Vector3[BaseMesh.vertexCount];
                 Vector3[] BSOffsetTangents = new Vector3[BaseMesh.vertexCount];
 
-                // Reads frame 0 of blend shape 0 only, and ignores the weight list.
+                // Reads frame 0 of blend shape 0 only.
                 BSMesh.GetBlendShapeFrameVertices(0, 0, BSOffsetVertices, BSOffsetNormals, BSOffsetTangents);
 
                 for (int j = 0; j < BaseMesh.vertexCount; j++)
@@ -110,10 +110,9 @@ namespace HDAvatarEditer
                     {
                         Debug.Log(BSOffsetVertices[j]);
                     }
-                    // Offsets are added at full strength; with two shapes each moving a vertex by
-                    // 0.1, it moves 0.2.
-                    ShakedVertices[j] += BSOffsetVertices[j];
-                    ShakedNormals[j] += BSOffsetNormals[j];
+                    // Offsets are scaled by each shape's weight and summed across shapes.
+                    ShakedVertices[j] += BSOffsetVertices[j] * BSWeightList[i];
+                    ShakedNormals[j] += BSOffsetNormals[j] * BSWeightList[i];
                 }
             }
             // Works on a copy so the base mesh is left unchanged.
