@@ -159,7 +159,7 @@ namespace HDAvatarEditer
                     if (string.IsNullOrEmpty(item.Value)) continue;
                     // Finds the original request by exact ordinal match on the local name. It then
                     // stores the resolved net guid on that request.
-                    var resId = guids.Find(lid => lid.LocalResName.Equals(item.Key, StringComparison.Ordinal));
+                    var resId = guids.Find(lid => string.Equals(lid.LocalResName, item.Key, StringComparison.Ordinal));
                     resId.Netguid = item.Value;
                     resId.LocalResName = item.Key;
                     finalguids.Add(resId);
@@ -493,7 +493,14 @@ namespace HDAvatarEditer
             {
                 var localsGuid = new List<string> { fileguid.LocalResName };
                 var dicCheckIdInLocal = LocalDataBase.GetNetGuidsByLocalGuid(style, localsGuid);
-                fileguid.Netguid = dicCheckIdInLocal[fileguid.LocalResName];
+                string netguid;
+                if (dicCheckIdInLocal == null || fileguid.LocalResName == null
+                    || !dicCheckIdInLocal.TryGetValue(fileguid.LocalResName, out netguid) || string.IsNullOrEmpty(netguid))
+                {
+                    callback(null);
+                    return;
+                }
+                fileguid.Netguid = netguid;
             }
             ResFactory.Instance.GetLogoFile(fileguid.Netguid, (result) =>
             {
@@ -1011,8 +1018,7 @@ namespace HDAvatarEditer
                 result = ResFactory.Instance.GetFilePathWithInfo(model);
                 if (string.IsNullOrEmpty(result)) Debug.Log("没有找到该资源的缓存路径：" + guids[0]);
             }
-            else if (id.ResType == RESTYPE.XmlFile.ToString() || id.ResType == RESTYPE.json.ToString() || id.ResType == RESTYPE.txt.ToString() 
-                || id.ResType==RESTYPE.ByteFile.ToString())
+            else if (id.ResType == RESTYPE.XmlFile.ToString() || id.ResType == RESTYPE.json.ToString() || id.ResType == RESTYPE.txt.ToString())
             {
                 BasicModel downloadtxt = new BasicModel(guids[0],
                         LODValue.LOD0, GetStyleTypeByName(style), FileCategory.CONFIG_FILE, true);

@@ -102,6 +102,20 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void ABatchOfNetAndLocalIdsIsDownloadedAndItsByteFileFoundInTheCache()
+        {
+            string bytes = fixture.Put("Extra.bytes", "source_realistic", new byte[] { 1, 2, 3 });
+            RequestCharacterInfo info = null;
+            HDAvartarModule.HDModuleHandle.ResMgr.LoadResByGuidList(new List<ResId> { new ResId(bytes, null, "ByteFile"), new ResId("", "Shoe01.assetbundle") },
+                AvatarFixture.Style, 0, r => info = r);
+            ResourceServerFixture.RunFramesUntil(() => info != null);
+
+            Assert.Equal(2, info.downLoadList.Count(d => string.IsNullOrEmpty(d.Error)));
+            string path = HDAvartarModule.HDModuleHandle.ResMgr.GetResLocalPath(new ResId(bytes, null, "ByteFile"), AvatarFixture.Style, 0);
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(path));
+        }
+
+        [Fact]
         public void ASavedRoleKeepsItsPartsAndResourcesAndBuildsAgainFromTheLibrary()
         {
             CharacterBase role = Build("Dora", "Body", "Body01.assetbundle");
