@@ -31,9 +31,8 @@ namespace HDAvatarEditer
             if (avatar != null)
             {
                 float fangle = avatar.localEulerAngles.y;
-                // Rotates about an axis equal to the avatar's world position, not about the world
-                // up axis.
-                LoadObject.Rotate(avatar.position, fangle);
+                // Rotates about the world up axis by the avatar's yaw.
+                LoadObject.Rotate(Vector3.up, fangle, Space.World);
             }
             // If no "Pendant" layer is defined, NameToLayer returns -1 and assigning it fails; the
             // "pendant" tag must also exist in the tag settings.
