@@ -54,9 +54,8 @@ namespace HDAvatarEditer
         {
             if (result.PartName != PartName)
                 return false;
-            // Returns true only when this model is null and the other is not. The name comparison
-            // checks the other model against itself.
-            if (result.SubpartModel != null && SubpartModel == null && result.SubpartModel.name == result.SubpartModel.name)
+            // Returns true only when both models exist and their names match.
+            if (result.SubpartModel != null && SubpartModel != null && result.SubpartModel.name == SubpartModel.name)
                 return true;
             if(result.SubpartModel==null&&SubpartModel!=null)
                 return false;
