@@ -100,6 +100,14 @@ namespace HDAvatarEditer
             }
             );
 
+            if (promiselist != null)
+            {
+                foreach (var obj in promiselist)
+                {
+                    obj.NextNode = newpromise;
+                }
+            }
+
             return newpromise;
         }
     }
