@@ -594,7 +594,17 @@ namespace HDAvatarEditer
                 }
                 else
                 {
-                    RealModifiedBoneOffsets.Add(info);
+                    int posIndex = info.type == AdjustType.Position ? RealModifiedBoneOffsets.FindIndex(o => o.BoneName == info.BoneName && o.type == AdjustType.Position) : -1;
+                    if (posIndex == -1)
+                    {
+                        RealModifiedBoneOffsets.Add(info);
+                    }
+                    else
+                    {
+                        ModifiedBoneOffset _merged = RealModifiedBoneOffsets[posIndex];
+                        _merged.LocalPositionOffset += info.LocalPositionOffset;
+                        RealModifiedBoneOffsets[posIndex] = _merged;
+                    }
                 }
 
             }
