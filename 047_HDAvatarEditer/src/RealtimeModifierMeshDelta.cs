@@ -150,8 +150,8 @@ namespace HDAvatarEditer
         /// </summary>
         private void UpdateModifiedBoneInfo()
         {
-            // Collection appends to the existing list and does not clear it. A second call adds a
-            // duplicate entry for each bone.
+            // Collection appends to the existing list, so the list is cleared first.
+            ModifiedBoneInfos.Clear();
             CollectModifiedBoneInfo(ref ModifiedBoneInfos, Owner.AvatarRole.RootBone);
 
             foreach (var data in ModifiedBoneInfos)
@@ -299,7 +299,7 @@ namespace HDAvatarEditer
                     {
                         var datalist = new List<DMapLoadResult?>(Owner.Data.CombineDmapDatas.Datas);
                         var result =
-                            datalist.Find(dmap => dmap.Value.DMapID == MeshDeltaID);
+                            datalist.Find(dmap => dmap.HasValue && dmap.Value.DMapID == MeshDeltaID);
                         if (result.HasValue)
                         {
                             isModifyBones = result.Value.AdjustBonesInDmap != null && result.Value.AdjustBonesInDmap.Count > 0 ? true : false;
@@ -872,8 +872,8 @@ namespace HDAvatarEditer
             data.SetInputVertices(outputvertices);
 
             // The pre-skin positions plus each half delta are skinned, and the skinned base is
-            // subtracted, so the deltas now live in skinned space. Both half arrays must be
-            // non-null and sized to the vertex count.
+            // subtracted, so the deltas now live in skinned space. The positive array must be
+            // non-null and sized to the vertex count; a null negative array is skipped.
             foreach (var deltaid in data.EffectiveDeltaIDs)
             {
                 if (!deltaid.isModifyBone)
@@ -894,6 +894,7 @@ namespace HDAvatarEditer
                     deltaid.PositiveDeltaVertex[v] = PositiveVertices[v] - data.InputVertices[v];
                 }
 
+                if (deltaid.NegativeDeltaVertex == null) continue;
                 for (int v = 0; v < NagitiveVertices.Length; ++v)
                 {
                     NagitiveVertices[v] = VertexInput[v] + deltaid.NegativeDeltaVertex[v];
@@ -1009,8 +1010,8 @@ namespace HDAvatarEditer
             var VertexInput = new List<Vector3>(PartCache.Value.InputVertices);
             var NormalInput = new List<Vector3>(PartCache.Value.InputNormals);
             bool isChange = false;
-            // Each bone-modifying entry rebuilds the vertices from the cache. When several such
-            // entries exist, only the last one's offset survives.
+            // Each bone-modifying entry adds its offset to the vertices copied from the cache.
+            // When several such entries exist, their offsets accumulate.
             foreach (var item in PartCache.Value.EffectiveDeltaIDs)
             {
                 //计算骨骼偏移
@@ -1023,15 +1024,18 @@ namespace HDAvatarEditer
                     var NegitiveWeight = vlaue > 0 ? 0f : vlaue * -1f;
                     var vert = vlaue > 0 ? item.PositiveDeltaVertex : item.NegativeDeltaVertex;
                     var normal = vlaue > 0 ? item.PositiveDeltaNormal : item.NegativeDeltaNormal;
+                    // A dmap without this half has no array for it and adds nothing; the mesh is
+                    // still reset to the cached base.
+                    if (vert == null) { isChange = true; continue; }
                     if (vlaue > 0)
                     {
                         for (int v = 0; v < VertexInput.Count; ++v)
                         {
-                            VertexInput[v] = PartCache.Value.InputVertices[v] +
+                            VertexInput[v] = VertexInput[v] +
                                              PositiveWeight * vert[v];
                             if (normal != null)
                             {   
-                                NormalInput[v] = PartCache.Value.InputNormals[v] + normal[v] * PositiveWeight;
+                                NormalInput[v] = NormalInput[v] + normal[v] * PositiveWeight;
                             }
                         }
                     }
@@ -1039,11 +1043,11 @@ namespace HDAvatarEditer
                     {
                         for (int v = 0; v < VertexInput.Count; ++v)
                         {
-                            VertexInput[v] = PartCache.Value.InputVertices[v] +
+                            VertexInput[v] = VertexInput[v] +
                                              NegitiveWeight * vert[v];
                             if (normal != null)
                             {
-                                NormalInput[v] = PartCache.Value.InputNormals[v] + normal[v] * NegitiveWeight;
+                                NormalInput[v] = NormalInput[v] + normal[v] * NegitiveWeight;
                             }
                         }
                     }
