@@ -343,7 +343,7 @@ namespace HDAvatarEditer
                 var deltanormals = weight > 0f ? ID.PositiveDeltaNormal : ID.NegativeDeltaNormal;
                 // A delta set whose length differs from the mesh's vertex count is skipped as a
                 // whole.
-                if (deltavertices.Length == vertices.Length)
+                if (deltavertices != null && deltavertices.Length == vertices.Length)
                 {
                     for (int i = 0; i < partdata.Value.InputVertices.Length; i++)
                     {
@@ -584,6 +584,8 @@ namespace HDAvatarEditer
                         else
                         {
                             var edata = _delataInfolists[blendindex];
+                            edata.PositiveDeltaVertex = HasModifiedBone ? dmapvert.Value.vertices : null;
+                            edata.PositiveDeltaNormal = HasModifiedBone ? dmapvert.Value.normals : null;
                             edata.PositiveBlendShapeChannel = !HasModifiedBone ? Owner.AvatarRole.AddBlendShape(BodypartType, dmap.Value.Name, dmapvert.Value.vertices, dmapvert.Value.normals, null) : -1;
                             _delataInfolists[blendindex] = edata;
                         }
@@ -698,6 +700,7 @@ namespace HDAvatarEditer
                             // This returns from CacheMesh altogether. CachedData is not replaced
                             // and bCacheFinished stays false, so Apply and ApplyData keep
                             // returning early.
+                            ReleasePartBuffers(_datalists.ToArray());
                             return;
                         }
                         bindPose[i] = ModifiedBoneInfos[index].AnimBindPose;
@@ -708,6 +711,7 @@ namespace HDAvatarEditer
 
             CachedDataType newCacheData = new CachedDataType();
             newCacheData.PartDatas = _datalists.ToArray();
+            ReleasePartBuffers(CachedData.PartDatas);
             CachedData = newCacheData;
             ApplyBone();
             // Set last, after CachedData is stored, so Apply never runs against a half-built
@@ -1315,8 +1319,8 @@ namespace HDAvatarEditer
                         }
                         else
                         {
-                            // Only a positive fatty value or a negative thin value sets the
-                            // weight; otherwise it stays 0.
+                            // Only a positive fatty value or a positive thin value (taken as
+                            // negative) sets the weight; otherwise it stays 0.
                             if (fattydata.Value.Value > 0)
                                 CacheDeltaWeights[IDIndex] = fattydata.Value.Value;
                         }
@@ -1336,7 +1340,7 @@ namespace HDAvatarEditer
                         }
                         else
                         {
-                            if (thindata.Value.Value < 0)
+                            if (thindata.Value.Value > 0)
                                 CacheDeltaWeights[IDIndex] = -thindata.Value.Value;
                         }
                         if (DmapAllProcess == null || DmapAllProcess.Count == 0)
@@ -1413,6 +1417,20 @@ namespace HDAvatarEditer
 
         public override void Clean()
         {
+            ReleasePartBuffers(CachedData.PartDatas);
+            CachedData = new CachedDataType();
+        }
+
+        private static void ReleasePartBuffers(CachedPartData[] parts)
+        {
+            if (parts == null) return;
+            foreach (var part in parts)
+            {
+                if (part.BoneMatrix != null) part.BoneMatrix.Release();
+                if (part.VertexBoneWeight != null) part.VertexBoneWeight.Release();
+                if (part.VertexInput != null) part.VertexInput.Release();
+                if (part.VertexOutput != null) part.VertexOutput.Release();
+            }
         }
     }
 }
