@@ -34,6 +34,7 @@ public class Rebuild : MonoBehaviour {
     private Vector3 brushOldPos = Vector3.zero;
     private bool isBuilded = false;
     ComputeShader computerShader = null;
+    private Material lineMaterial = null;
     void Start() {
        
         // The brush is only armed when the shader loaded and there is already geometry with a
@@ -46,6 +47,7 @@ public class Rebuild : MonoBehaviour {
 
     void OnDestroy() {
         computerShader = null;
+        if (lineMaterial != null) Destroy(lineMaterial);
     }
 
     /// <summary>
@@ -115,7 +117,7 @@ public class Rebuild : MonoBehaviour {
             if (enableBrush) {
                 // Start and end are the same point with colour lerp off, so the line shader draws
                 // in a single flat brushColor.
-                Material lineMaterial = new Material(Shader.Find("GPUTools/LineShader"));
+                if (lineMaterial == null) lineMaterial = new Material(Shader.Find("GPUTools/LineShader"));
                 lineMaterial.SetColor("_Color1", brushColor);
                 lineMaterial.SetColor("_Color2", brushColor);
                 lineMaterial.SetVector("_StartPos", new Vector4(brushPos.x, brushPos.y, brushPos.z, 1));
