@@ -362,7 +362,8 @@ namespace HDAvatarEditer
         {
             LoadedResource value = new LoadedResource();
             value.key.guid = guid;
-            // key.lod is left at 0 on the appended entry, so a lookup at any lod can match it.
+            // key.lod records the lod that was loaded, so only lookups at that lod or coarser match it.
+            value.key.lod = lod;
             value.key.style = style;
             value.Resource = Resource;
             var n = LoadedResources.First;
