@@ -307,9 +307,12 @@ namespace HDAvatarEditer
                 return null;
             }
 
-            CommonInfo info = commonInfo.Value;
-            info.ResPath = dataBasePath;
-            MultiRoleStyles.SetRoleCommonInfo(styleName, info);
+            if (commonInfo.HasValue)
+            {
+                CommonInfo info = commonInfo.Value;
+                info.ResPath = dataBasePath;
+                MultiRoleStyles.SetRoleCommonInfo(styleName, info);
+            }
             return dataBasePath;
         }
 
@@ -489,7 +492,7 @@ namespace HDAvatarEditer
             // are not fetched.
             xmlDocument.XmlResolver = null;
             xmlDocument.Load(xmlPath);
-            XmlNode rootNode = xmlDocument.FirstChild;
+            XmlNode rootNode = xmlDocument.DocumentElement;
             foreach (CONFIGTYPE configType in Enum.GetValues(typeof(CONFIGTYPE)))
             {
                 XmlNodeList typeNodes = rootNode.SelectNodes(configType.ToString());
@@ -956,6 +959,7 @@ namespace HDAvatarEditer
                 {
                     foreach (var item in node.ChildNodes)
                     {
+                        Dinfo = new DmapInfo();
                         int physique = int.Parse((item as XmlElement).GetAttribute("Isphysique"));
                         if (physique == 0)
                             Dinfo.physiqueType = PHYSIQUE_TYPE.None;
@@ -1825,7 +1829,7 @@ namespace HDAvatarEditer
 
                                 var ret = GetResultResGuidByVersions(resVersions);
 
-                                UnityEngine.Debug.LogFormat("[CheckResourceByVersionMulti] 当前版本号资源不存在 获取最近版本号资源 : {0} //// {1} ", ret.Value.LocalResName, styleName);
+                                UnityEngine.Debug.LogFormat("[CheckResourceByVersionMulti] 当前版本号资源不存在 获取最近版本号资源 : {0} //// {1} ", ret.HasValue ? ret.Value.LocalResName : null, styleName);
 
                                 observer.OnNext(ret);
                                 observer.OnCompleted();
@@ -2012,7 +2016,7 @@ namespace HDAvatarEditer
             if (ResVersionInfos == null || ResVersionInfos.Count == 0)
                 return null;
 
-            ResId result = new ResId();
+            ResId? result = null;
             var ResVersions = ResVersionInfos.Select(info => info.resVersion).ToList();
             // 获取最近版本号的资源
             if (ResVersions.Count > 0)
@@ -2206,7 +2210,11 @@ namespace HDAvatarEditer
         {
             List<ResVersionInfo> resVersions = new List<ResVersionInfo>();
             if (!resDatas.IsSuccess || resDatas.listRes == null || resDatas.listRes.Count == 0)
+            {
+                observer.OnNext(resVersions);
+                observer.OnCompleted();
                 return;
+            }
 
             // Only resources that carry technical info under this source tag are considered. The
             // tag comes from GetSourceTag, so "source" and "source_cartoon" select different
