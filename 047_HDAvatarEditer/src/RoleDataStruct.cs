@@ -274,9 +274,9 @@ namespace HDAvatarEditer
                 UnityEngine.Debug.Log("添加Morph失败,Morph顶点数目不一致：" + blendshapeName + "和" + TargetMesh.name);
                 return -1;
             }
-            // Only an index above 0 counts as existing here. When an existing shape is kept, the
+            // Any index of 0 or above counts as existing here. When an existing shape is kept, the
             // return value is still the last index, not that shape's index.
-            if (TargetMesh.GetBlendShapeIndex(blendshapeName) > 0)
+            if (TargetMesh.GetBlendShapeIndex(blendshapeName) >= 0)
             {
                 UnityEngine.Debug.Log("current blendshape is exist:" + blendshapeName);
             }
