@@ -208,7 +208,7 @@ namespace HDAvatarEditer
             if (commInfoList == null)
                 return null;
             // Matches by resource name only. The first match wins.
-            CommonInfo resultInfo = commInfoList.Where(a => a.ResName == condition).ToList().FirstOrDefault();
+            CommonInfo? resultInfo = commInfoList.Where(a => a.ResName == condition).Cast<CommonInfo?>().FirstOrDefault();
             return resultInfo;
         }
         /// <summary>
