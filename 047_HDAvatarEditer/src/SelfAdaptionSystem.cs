@@ -365,6 +365,7 @@ namespace HDAvatarEditer
                 // Restores the original bones so the restored weights and rebuilt bindposes index
                 // the same array.
                 ChangeToNewBones(Hairobj.MirrorSkeletonRenderer, Oldroot);
+                Hairobj.RootBone = Oldroot.gameObject;
                 Hairobj.MirrorSkeletonRenderer.bones = bones;
                 var BoneCombineMatrix = base.transform.localToWorldMatrix;
                 // current bone Combine Models bindpose and modelbone transform 
