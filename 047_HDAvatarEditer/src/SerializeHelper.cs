@@ -100,6 +100,12 @@ namespace HDAvatarEditer
                 {
                     continue;
                 }
+                if (IsStruct(v.FieldType))
+                {
+                    object Re = DeserializeLoaderInfo(element1, v.GetValue(outval));
+                    v.SetValue(outval, Re);
+                    continue;
+                }
                 string valstr = element1.GetAttribute(v.Name);
                 object change = ValueFromString(v.FieldType, valstr);
                 v.SetValue(outval, change);
