@@ -51,7 +51,9 @@ namespace HDAvatarEditer
             XmlDocument xmldc = null;
             for (int j = 0; j < assets.Length; j++)
             {
-                // A null entry would throw here; entries are not null-checked.
+                // Null entries are skipped.
+                if (assets[j] == null)
+                    continue;
                 string type = assets[j].GetType().ToString();
                 if (type.Contains("GameObject"))
                     plugin = assets[j] as GameObject;
