@@ -325,11 +325,14 @@ namespace HDAvatarEditer
             {
                 RenderItem(item);
             }
-            // CopyTexture needs the temporary and the target to match in size and a compatible
-            // format.
+            // The temporary matches the target in size; its pixels are read back into the target
+            // and applied, which also rebuilds the target's mip chain.
             if (!iORrender)
             {
-                Graphics.CopyTexture(target, scene.TargetTexture);
+                Texture2D targettex2d = scene.TargetTexture as Texture2D;
+                RenderTexture.active = target;
+                targettex2d.ReadPixels(new Rect(0, 0, target.width, target.height), 0, 0);
+                targettex2d.Apply();
                 UnityEngine.Object.Destroy(target);
             }
 
