@@ -180,9 +180,9 @@ namespace HDAvatarEditer
                 bindPoses[i] = meshBones[i].transform.worldToLocalMatrix * combineRender.localToWorldMatrix;
             }
             combineRender.sharedMesh.bindposes = bindPoses;
-            // Reads the name of the renderer's existing rootBone, so rootBone must be set
-            // beforehand. The root is then re-pointed to the bone of that name in the merged list.
-            int rootIdx = meshBones.FindIndex(delegate (Transform bone){ return bone.name == combineRender.rootBone.name; });
+            // Reads the name of the renderer's existing rootBone, if one is set. The root is then
+            // re-pointed to the bone of that name in the merged list.
+            int rootIdx = combineRender.rootBone == null ? -1 : meshBones.FindIndex(delegate (Transform bone){ return bone.name == combineRender.rootBone.name; });
             //设置骨骼根节点
             if (rootIdx != -1)
             { combineRender.rootBone = meshBones[rootIdx]; }
