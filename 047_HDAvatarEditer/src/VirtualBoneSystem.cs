@@ -150,10 +150,12 @@ namespace HDAvatarEditer
                         IndicesArray[j] = virtualboneindex;
 
                     }
-                    // A child sitting on a vertex gets full weight on entry 0, which is always the
-                    // first neighbour found.
+                    // A child sitting on a vertex gets full weight on entry 0, which is set to that
+                    // vertex's helper bone.
                     if (DistanceArray[0] <= float.Epsilon || DistanceArray[1] <= float.Epsilon || DistanceArray[2] <= float.Epsilon || DistanceArray[3] <= float.Epsilon)
                     {
+                        int nearest = Array.FindIndex(DistanceArray, d => d <= float.Epsilon);
+                        info.VirtualBoneWeights.boneIndex0 = IndicesArray[nearest];
                         info.VirtualBoneWeights.weight0 = 1f;
                         info.VirtualBoneWeights.weight1 = 0f;
                         info.VirtualBoneWeights.weight2 = 0f;
