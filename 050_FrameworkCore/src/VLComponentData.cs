@@ -57,10 +57,11 @@ namespace FrameworkCore
             for(int i = 0; i < args.Length-1; i++)
             {
                 string typeStr = args[i];
-                if (temp[typeStr] != null)
+                if (temp[typeStr] == null)
                 {
-                    temp = temp[typeStr];
+                    temp[typeStr] = new JsonData();
                 }
+                temp = temp[typeStr];
                 if (i == args.Length-2)
                 {
                     temp[args[i+1]] = newValue;
