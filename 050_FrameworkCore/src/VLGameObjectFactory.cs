@@ -160,7 +160,7 @@ namespace FrameworkCore
             gameObject.transform.localScale = Vector3.one;
 
             GameObject goChild = new GameObject("children");
-            goChild.transform.SetParent(gameObject.transform);
+            goChild.transform.SetParent(gameObject.transform, false);
 
             VLGameObject pVLGameObject = gameObject.AddComponent<VLGameObject>();
             if (pVLGameObject == null)
