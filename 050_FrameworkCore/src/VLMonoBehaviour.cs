@@ -113,6 +113,7 @@ namespace FrameworkCore
 			{
 				
 				m_bStart = true;
+				m_bPreEnable = enabled;
 				this.CallVLEnable();
 				this.CallVLStart();
 				this.CallVLUpdate();
@@ -133,6 +134,7 @@ namespace FrameworkCore
 			{
 				
 				m_bStart = true;
+				m_bPreEnable = enabled;
 				this.CallVLEnable();
 				this.CallVLStart();
 				this.CallVLFixedUpdate();
