@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using FrameworkCore;
 
 namespace FrameworkCore
@@ -37,7 +38,7 @@ namespace FrameworkCore
 
             VLPrefabHead head = mPrefabData.GetPrefabHead();
             float version = 1;
-            if (float.TryParse(head.serializedVersion, out version) && version < mLatestVersion)
+            if (float.TryParse(head.serializedVersion, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out version) && version < mLatestVersion)
             {
                 UpdateComponentType(mPrefabData);
 
