@@ -108,7 +108,7 @@ namespace FrameworkCore.VLSerialize
             {
                 return;
             }
-            Type type = typeof(T);
+            Type type = (typeof(T) == typeof(object) && pResult != null) ? pResult.GetType() : typeof(T);
             for (int i = 0; i < jdFieldNames.Length; i++)
             {
                 string strFieldName = jdFieldNames[i];
@@ -164,8 +164,9 @@ namespace FrameworkCore.VLSerialize
                 {
                     continue;
                 }
-                GetChildJsonData<T>(tValue, childJd, jdFieldNames);
-                ret.Add(tValue);
+                object boxedValue = tValue;
+                GetChildJsonData<object>(boxedValue, childJd, jdFieldNames);
+                ret.Add((T)boxedValue);
             }
             return ret;
         }
@@ -210,6 +211,16 @@ namespace FrameworkCore.VLSerialize
             {
                 string bValue = objValue.ToString();
                 m_objValue[strKeyValue] = bool.Parse(bValue);
+            }
+            else if (typeof(T) == typeof(long))
+            {
+                string lValue = objValue.ToString();
+                m_objValue[strKeyValue] = long.Parse(lValue);
+            }
+            else if (typeof(T) == typeof(uint))
+            {
+                string uValue = objValue.ToString();
+                m_objValue[strKeyValue] = (long)uint.Parse(uValue);
             }
             else
             {
