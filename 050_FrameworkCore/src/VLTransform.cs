@@ -11,7 +11,7 @@ namespace FrameworkCore
 	    
 		/// <summary>
 		/// These are cached copies. Init pushes them to the Unity transform, and OnVLUpdate copies
-		/// the live values back into all of them except m_eulerAngles.
+		/// the live values back into all of them.
 		/// </summary>
 		[VLSerializeField]
 		public Vector3               m_localPosition;
@@ -181,6 +181,7 @@ namespace FrameworkCore
 			m_localPosition = m_pTransform.localPosition;
 			m_localScale = m_pTransform.localScale;
 			m_LocalRotation = m_pTransform.localRotation;
+			m_eulerAngles = m_pTransform.localEulerAngles;
 		}
 		
 		public List<int> GetVLGameObjectInChild()
