@@ -226,9 +226,9 @@ namespace PriviZo.Model
             _loadAnimTaskList.Clear();
             for (int j = 0; j < _animInfo.animItems.Count; j++)
             {
-                if (_animInfo.animItems[j].identifier != _animInfo.defaultAnimItem.identifier)
+                if (_animInfo.animItems[j].identifier == _animInfo.defaultAnimItem.identifier)
                 {
-                    _defaultAniIndex = j;
+                    _defaultAniIndex = j + 1;
                 }
                 // Keys in _dicAnimationClip follow item order, starting at 1: with three items
                 // they are 1, 2 and 3, whatever order the loads finish in.
