@@ -209,6 +209,7 @@ namespace BasicOperation
             // A null object gives an empty Bounds at the origin.
             if (gobj == null) return new Bounds();
             Vector3 totalCenter = Vector3.zero;
+            int centerCount = 0;
             Renderer[] rs = gobj.GetComponentsInChildren<Renderer>();
 
             for (int i = 0; i < rs.Length; i++)
@@ -218,13 +219,12 @@ namespace BasicOperation
                 if (!string.IsNullOrEmpty(filterTag) && rs[i].gameObject.CompareTag(filterTag))
                     continue;
                 totalCenter += rs[i].bounds.center;
+                centerCount++;
             }
-            // The summed renderer centers are divided by the count of every Transform under gobj,
-            // itself included, not by the number of renderers counted, and the result only seeds
-            // the box. For example, three renderers among five transforms gives sum / 5. The
-            // Encapsulate loop then grows the box, so the result always contains this seed point
-            // as well as every counted renderer's bounds.
-            totalCenter /= gobj.GetComponentsInChildren<Transform>().Length;
+            // The mean of the counted renderers' centers seeds the box. The Encapsulate loop then
+            // grows the box over every counted renderer's bounds.
+            if (centerCount > 0)
+                totalCenter /= centerCount;
             Bounds bBox = new Bounds(totalCenter, Vector3.zero);
 
             for (int i = 0; i < rs.Length; i++)

@@ -162,6 +162,7 @@ namespace PriviZo.Model
             }
             //计算一个中心点
             Vector3 verticeCenter = Vector3.zero;
+            int centerCount = 0;
             var ass = gobj.GetComponentsInChildren<Renderer>();     //获取所有Renderer组件（包括自身，子物体）
             for (int j = 0; j < ass.Length; j++)
             {
@@ -172,9 +173,13 @@ namespace PriviZo.Model
                     continue;
                 }
                 verticeCenter += ass[j].bounds.center;
+                centerCount++;
             }
 
-            verticeCenter /= gobj.GetComponentsInChildren<Transform>().Length;
+            if (centerCount > 0)
+            {
+                verticeCenter /= centerCount;
+            }
             // Starts as a zero-size box at the computed point, so that point always lies inside
             // the result; with no renderers the box is zero-size at the origin.
             rstBox = new Bounds(verticeCenter, Vector3.zero);

@@ -759,9 +759,11 @@ namespace SylaTec
             {
                 center += renderer.bounds.center;
             }
-            // Divides by the number of transforms rather than the number of renderers, but the
-            // returned value only uses this as the starting point before Encapsulate.
-            center /= parent.GetComponentsInChildren<Transform>().Length;
+            // The mean of the renderer centres seeds the box before Encapsulate.
+            if (renderers.Length > 0)
+            {
+                center /= renderers.Length;
+            }
             Bounds bounds = new Bounds(center,Vector3.zero);
             foreach (var renderer in renderers)
             {

@@ -96,9 +96,12 @@ namespace AIAssistant
             {
                 center += renderers[i].bounds.center;
             }
-            // The divisor counts every transform, root included, so it is at least 1. With no
-            // renderers the box is zero-sized at the origin.
-            center /= gobj.GetComponentsInChildren<Transform>().Length;
+            // The mean of the renderer centres. With no renderers the box is zero-sized at the
+            // origin.
+            if (renderers.Length > 0)
+            {
+                center /= renderers.Length;
+            }
             // Encapsulate only grows the box, so this seed point always stays inside the result.
             bounds = new Bounds(center, Vector3.zero);
 
