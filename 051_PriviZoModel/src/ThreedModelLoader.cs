@@ -107,7 +107,7 @@ namespace PriviZo.Model
                 yield return bundleRequest.progress;
             }
 
-            if (bundleRequest.progress >= 1)
+            if (bundleRequest.progress >= 1 && bundleRequest.assetBundle != null)
             {
                 AssetBundleRequest assetRequest = bundleRequest.assetBundle.LoadAllAssetsAsync();
                 while (assetRequest.progress < 1)
@@ -118,6 +118,7 @@ namespace PriviZo.Model
 
                 if (bundleRequest.isDone && bundleRequest.assetBundle != null)
                 {
+                    List<AsyncOperation> sceneOps = new List<AsyncOperation>();
                     try
                     {
                         string[] scenePaths = bundleRequest.assetBundle.GetAllScenePaths();
@@ -125,8 +126,8 @@ namespace PriviZo.Model
                         {
                             UnityEngine.SceneManagement.Scene scene = SceneManager.GetSceneByPath(scenePaths[i]);
                             // Scenes in the bundle are loaded additively by file name without
-                            // being awaited, and before the bundle is unloaded.
-                            SceneManager.LoadSceneAsync(Path.GetFileNameWithoutExtension(scenePaths[i]), LoadSceneMode.Additive);
+                            // being awaited; the bundle is unloaded once they finish.
+                            sceneOps.Add(SceneManager.LoadSceneAsync(Path.GetFileNameWithoutExtension(scenePaths[i]), LoadSceneMode.Additive));
                         }
 
                         GameObject mainAsset = null;
@@ -147,11 +148,23 @@ namespace PriviZo.Model
                     finally
                     {
                         //释放资源包，已加载的资源保留。
-                        bundleRequest.assetBundle.Unload(false);
+                        StartCoroutine(UnloadAfterScenes(bundleRequest.assetBundle, sceneOps));
                     }
                 }
             }
             LoadComplete(info.filePath);
+        }
+
+        private IEnumerator UnloadAfterScenes(AssetBundle bundle, List<AsyncOperation> sceneOps)
+        {
+            for (int i = 0; i < sceneOps.Count; i++)
+            {
+                while (sceneOps[i] != null && !sceneOps[i].isDone)
+                {
+                    yield return null;
+                }
+            }
+            bundle.Unload(false);
         }
         /// <summary>
         /// 回调中处理进度信息。
@@ -187,8 +200,8 @@ namespace PriviZo.Model
                     ModelLoadInfo item = _loadPool[key][i];
                     item.allAssets = allAssets;
                     // Each waiting request receives its own clone, so callers can parent or
-                    // destroy theirs independently; a null mainAsset makes Instantiate throw.
-                    item.mainAsset = Instantiate(mainAsset);
+                    // destroy theirs independently; a null mainAsset gives a null clone.
+                    item.mainAsset = mainAsset != null ? Instantiate(mainAsset) : null;
                     item.loadSuccess = true;
                 }
             }

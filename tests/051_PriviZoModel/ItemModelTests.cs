@@ -85,6 +85,15 @@ namespace Tests.Model
         }
 
         [Fact]
+        public void AModelFileThatIsNoBundleIsReportedAsFailed()
+        {
+            string broken = Bundle("broken.ab", "not a bundle");
+            Create(new ItemDataModel { AbsolutePath = broken });
+            Assert.Equal(ImportTypeEnum.Fail, events[events.Count - 1].ImportType);
+            Assert.Equal(broken, events[events.Count - 1].FilePath);
+        }
+
+        [Fact]
         public void TheModelsAnimationsAreLoadedAndPlayedInOrder()
         {
             string chair = Bundle("chair.ab", "{\"Chair\": {\"components\": [{\"type\": \"UnityEngine.MeshRenderer\"}]}}");
