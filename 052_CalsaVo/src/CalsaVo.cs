@@ -162,8 +162,8 @@ namespace CalsaVo
                 }else if(!string.IsNullOrEmpty(buildParam))
                 {//兼容老版本
                     var index = buildParam.IndexOf("|");
-                    // With no '|' or no factory registered under the tag, neither callback is
-                    // invoked.
+                    // With no '|' or no factory registered under the tag, failure is reported
+                    // through loadFinished(false, null).
                     if(index >= 0)
                     {
                         // For example, "PPTPage|{...}" gives the tag "PPTPage" and the data string
@@ -198,7 +198,13 @@ namespace CalsaVo
                                 // then depends only on whether a GameObject exists.
                                 InvokeEvent(gameobject, loadFinished, loadProgress);
                             });
+                        }else
+                        {
+                            InvokeEvent(null, loadFinished, loadProgress);
                         }
+                    }else
+                    {
+                        InvokeEvent(null, loadFinished, loadProgress);
                     }
                 }else
                 {

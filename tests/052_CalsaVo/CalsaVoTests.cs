@@ -71,11 +71,13 @@ namespace Tests.SceneNodes
         public void TagWithoutFactoryBuildsNothing()
         {
             DependencyInjectionTests.Start();
-            bool called = false;
+            bool? loaded = null;
+            GameObject node = null;
 
-            CalsaVo.CalsaVo.Instance.Load("ItemUnknown|{}", (ok, go) => called = true, p => called = true, null);
+            CalsaVo.CalsaVo.Instance.Load("ItemUnknown|{}", (ok, go) => { loaded = ok; node = go; }, null, null);
 
-            Assert.False(called);
+            Assert.Equal(false, loaded);
+            Assert.Null(node);
         }
     }
 }
