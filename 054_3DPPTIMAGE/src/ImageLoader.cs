@@ -136,6 +136,7 @@ namespace _3DPPT_IMAGE
 					{
 						Debug.LogWarningFormat("Error! Texture has out of range Width:{0},Height:{1}", width, height);
 						failedCallback?.Invoke(ErrorType.OutOfMemory);
+						DevILLoader.DeleteImage(mId);
 						return null;
 					}
 
@@ -199,6 +200,8 @@ namespace _3DPPT_IMAGE
 			}
 			catch (Exception e)
 			{
+				if (mId != 0)
+					DevILLoader.DeleteImage(mId);
 				if (e is OutOfMemoryException)
 					failedCallback?.Invoke(ErrorType.OutOfMemory);
 				else
