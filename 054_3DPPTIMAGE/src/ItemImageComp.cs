@@ -167,7 +167,7 @@ namespace _3DPPT_IMAGE
                         }
                         else
                         {
-                            GameObject.Destroy(_gifCompl);
+                            GameObject.DestroyImmediate(_gifCompl);
                         }
                         _gifCompl = null;
                     }
@@ -387,8 +387,10 @@ namespace _3DPPT_IMAGE
             RawImage image = _transform.GetComponent<RawImage>();
             if (image != null)
             {
-                // The colour is written to the material, so every RawImage that shares this
-                // material changes with it.
+                // The colour is written to the material; the shared default UI material is first
+                // replaced by this image's own copy, so other images keep their colour.
+                if (image.material == image.defaultMaterial)
+                    image.material = new Material(image.material);
                 Color color = image.material.GetColor("_Color");
                 color.a = A / 255f;
                 image.material.SetColor("_Color", color);
@@ -421,7 +423,7 @@ namespace _3DPPT_IMAGE
             var bg = _transform.Find("ImageBackGround");
             if (bg != null)
             {
-                ((RectTransform)bg).anchoredPosition3D = new Vector3(_transform.localPosition.x, _transform.localPosition.y, _transform.localPosition.z + 0.3f);
+                ((RectTransform)bg).anchoredPosition3D = new Vector3(0f, 0f, 0.3f);
             }
             return _transform.gameObject;
         }
