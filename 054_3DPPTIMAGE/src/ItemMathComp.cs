@@ -88,6 +88,11 @@ namespace _3DPPT_IMAGE
             if (isNotNull)
             {
                 this.itemDataMath = data;
+                var mathData = data as ItemDataMath;
+                if (mathData != null)
+                {
+                    Data = mathData;
+                }
             }
 
             var abpath = Singleton<ImageCompInitialize>.Instance.abPath;
@@ -187,6 +192,7 @@ namespace _3DPPT_IMAGE
         {
             if (!String.IsNullOrEmpty(ImageFile))
             {
+                UniGifComponent oldGif = _gifCompl;
                 if (_gifCompl != null)
                 {
                     if (Application.isEditor)
@@ -210,7 +216,7 @@ namespace _3DPPT_IMAGE
                         rt.sizeDelta = Vector2.zero;
                     }
                     _gifCompl = _transform.gameObject.GetComponent<UniGifComponent>();
-                    if (_gifCompl == null)
+                    if (_gifCompl == null || (oldGif != null && _gifCompl == oldGif))
                     {
                         _gifCompl = _transform.gameObject.AddComponent<UniGifComponent>();
                     }
