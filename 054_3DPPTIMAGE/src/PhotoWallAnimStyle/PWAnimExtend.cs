@@ -416,7 +416,8 @@ namespace PhotoWallAnimStyle
 			// Snaps to the exact end values and allows clicks again.
 			seq.OnComplete(() =>
 			{
-				canClick = true;
+				if (photoWallComp.itemDataPhotoWall.PlayMode != PhotoWallPlayMode.AutoPlay)
+					canClick = true;
 				rawImageobj.rect.sizeDelta = new Vector2(targetW, targeth);
 				rawImageobj.boxCollider.size = new Vector3(targetW, targeth, 1);
 				rawImageobj.rect.anchoredPosition3D = targetPoint;
