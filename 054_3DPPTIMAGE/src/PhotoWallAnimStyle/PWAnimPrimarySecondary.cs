@@ -91,6 +91,10 @@ namespace PhotoWallAnimStyle
 
         public void Destroy(PhotoWallComp photoWallComp)
         {
+            // Kill(true) completes the sequence, so OnComplete runs and clears doAnima.
+            if (seq != null)
+                seq.Kill(true);
+
             while (layerTransforms.Count > 0)
             {
                 int removeLast = layerTransforms.Count - 1;
@@ -105,10 +109,6 @@ namespace PhotoWallAnimStyle
                 // here.
                 photoWallImageList[i].gameObject.SetActive(true);
             }
-
-            // Kill(true) completes the sequence, so OnComplete runs and clears doAnima.
-            if (seq != null)
-                seq.Kill(true);
 
             RectTransform trsContentRect = photoWallComp.trsContent.GetComponent<RectTransform>();
             // Content is reset because MoveToNextItem leaves it offset.
@@ -413,6 +413,7 @@ namespace PhotoWallAnimStyle
             // Kill(false) does not complete the sequence, so OnComplete does not run here.
             if (seq != null)
                 seq.Kill(false);
+            doAnima = false;
         }
 
         private static float cellSize = 100;
