@@ -74,5 +74,38 @@ namespace Tests.ImagePlugin
                 UnityEngine.Object.DestroyImmediate(page);
             }
         }
+
+        [Fact]
+        public void TurnpageWallOfOnePictureShowsItAndKeepsItShownWhenClicked()
+        {
+            string file = Path.Combine(resources.Platform.Folder, "one.png");
+            File.WriteAllBytes(file, Convert.FromBase64String(Wide));
+            Dictionary<string, string> saved = null;
+            ResFactory.Instance.SaveLocalResourceToCache(file, (files, error) => saved = files, null);
+            ResourceServerFixture.RunFramesUntil(() => saved != null);
+            Singleton<ImageCompInitialize>.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ImageComp/imageprefab.ab"), Path.Combine(Application.streamingAssetsPath, "ThirdPlugins"));
+            var data = new ItemDataPhotoWall { ResFiles = new List<string>(saved.Keys), ShowType = PhotoWallShowType.PWAnimTurnpage };
+            DependencyInjection.Build(new[] { typeof(PhotoWallFactory).Assembly });
+            var page = new GameObject("Page");
+            PhotoWallComp wall = null;
+            bool finished = false;
+            try
+            {
+                DependencyInjection.Container.ResolveKeyed<IElementFactory>("PhotoWallComp").Create(DataConvertUtility.ConvertInstanceToJsonString(data), page, made => wall = (PhotoWallComp)made);
+                wall.EventOnPhotoWallFinish += (sender, e) => finished = e.PhotoWall == wall;
+                ResourceServerFixture.RunFramesUntil(() => finished);
+                var card = Assert.Single(wall.imageItemList);
+                Assert.Equal(1f, card.itemImg.color.a);
+
+                wall.ItemOnPointerClick(0);
+                float end = Time.realtimeSinceStartup + 1.5f;
+                ResourceServerFixture.RunFramesUntil(() => Time.realtimeSinceStartup > end);
+                Assert.Equal(Vector3.zero, card.itemImg.cornerOffsetTL);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(page);
+            }
+        }
     }
 }

@@ -50,9 +50,9 @@ namespace PhotoWallAnimStyle
         {
             // Drops any pending preview refresh so a re-init does not fire an earlier one.
             StopWaitPreviewTextBackground();
-            // Number of stacked slots. It is at most one less than the image count, so a single
-            // image gets 0 slots and only takes the hidden-card branch.
-            int maxc = Mathf.Min(photoWallComp.imageItemList.Count - 1, maxShowNum);
+            // Number of stacked slots. It is at most one less than the image count, but at least
+            // one, so a single image still gets a visible slot.
+            int maxc = Mathf.Max(Mathf.Min(photoWallComp.imageItemList.Count - 1, maxShowNum), 1);
             //注册自动播放事件
             photoWallComp.autoPlayManager.Register(photoWallComp.imageItemList.Count, 1, OnAutoFunc, photoWallComp);
             float maxwith = 0f;//获取图片最大宽度
@@ -227,6 +227,9 @@ namespace PhotoWallAnimStyle
 
         private void turnpage(PhotoWallComp photoWallComp, int turnnum = 0)
         {
+            // A single card has no card behind it to turn to, so it stays in its slot.
+            if (photoWallComp.imageItemList.Count < 2)
+                return;
             // Input is blocked until the whole turn, including any chained turns, has completed.
             canClick = false;
             if (seqs != null)
