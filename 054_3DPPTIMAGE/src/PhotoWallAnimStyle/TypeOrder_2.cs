@@ -462,6 +462,7 @@ namespace PhotoWallAnimStyle
                     {
                         tween.Kill();
                     }
+                    canclick = false;
                     // Spins from 0 to the negated angle of the clicked photo's slot over 1 s,
                     // redrawing every frame; currentOff is only updated on completion, since
                     // DoAnim adds it to each frame's value.
@@ -470,8 +471,8 @@ namespace PhotoWallAnimStyle
                         DoAnim(value, photoWallComp);
                     }).OnComplete(() =>
                     {
-                        // canclick is not cleared when the spin starts, so another click can kill
-                        // this tween before completion, and its offset is then never added.
+                        // canclick is cleared when the spin starts, so clicks are re-enabled only
+                        // once its offset has been added.
                         currentOff += offvalue;
                         canclick = true;
                         if (_temporaryobj != null)
