@@ -84,6 +84,10 @@ namespace _3DPPT_IMAGE
                         boxCollider.center += offset;
                     boxCollider.size = new Vector3(bounds.size.x * scale.x, height * scale.y, boxCollider.size.z);
                 }
+                else
+                {
+                    boxCollider.size = new Vector3(bounds.size.x * scale.x, bounds.size.y * scale.y, boxCollider.size.z);
+                }
             }
             else
             {
