@@ -59,8 +59,8 @@ namespace _3DPPT_IMAGE
             if (tran != null)
             {
                 result = new List<GameObject>();
-                // Finds only active children; inactive ones keep their old layer.
-                var children = tran.GetComponentsInChildren<Transform>();
+                // Finds all children, inactive ones included.
+                var children = tran.GetComponentsInChildren<Transform>(true);
                 Array.ForEach(children, x =>
                 {
                     if (x != tran)
