@@ -29,9 +29,8 @@ namespace _3DPPT_IMAGE
                 return;
             }
             component.Init();
-            // borderWrapper is not forwarded, so FillData always uses its default of 1 and the
-            // caller's value is dropped.
-            FillData(gameObj, component, data, borderFactor);
+            // borderWrapper is forwarded so FillData applies the caller's value.
+            FillData(gameObj, component, data, borderFactor, borderWrapper);
         }
 
         public void RegisterResLoadedEvent(UnityAction OnResLoaded)
