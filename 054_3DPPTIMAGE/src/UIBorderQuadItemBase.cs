@@ -25,8 +25,8 @@ namespace _3DPPT_IMAGE
             using (WWW www = new WWW(url))
             {
                 yield return www;
-                // On a load error the callback never runs, so OnResLoaded never fires for that
-                // image and anyone waiting on the event never hears back.
+                // On a load error the callback never runs, so OnResLoaded is raised directly for that
+                // image and anyone waiting on the event still hears back.
                 if (www != null && string.IsNullOrEmpty(www.error))
                 {
                     if (null != func)
@@ -34,6 +34,10 @@ namespace _3DPPT_IMAGE
                         func(www);
                     }
                     www.Dispose();
+                }
+                else
+                {
+                    OnResLoaded();
                 }
             }
         }
