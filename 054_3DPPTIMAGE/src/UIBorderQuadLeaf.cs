@@ -106,7 +106,7 @@ namespace _3DPPT_IMAGE
         private Sprite m_EdgeTop;
         /// <summary>
         /// Edge setters always push, because edge pieces are rebuilt; pieces created later by
-        /// FillEdge do not get this sprite automatically.
+        /// FillEdge get this sprite again from FillEdges.
         /// </summary>
         public Sprite edgeTop
         {
@@ -420,18 +420,26 @@ namespace _3DPPT_IMAGE
             if (rectTop != null)
             {
                 FillEdge(m_EdgesTop, rectTop, m_PrefabEdgeTop, true, false);
+                if (m_EdgeTop != null)
+                    SetEdgeSprite(m_EdgesTop, m_EdgeTop);
             }
             if (rectBot != null)
             {
                 FillEdge(m_EdgesBot, rectBot, m_PrefabEdgeBot, false, false);
+                if (m_EdgeBot != null)
+                    SetEdgeSprite(m_EdgesBot, m_EdgeBot);
             }
             if (rectLeft != null)
             {
                 FillEdge(m_EdgesLeft, rectLeft, m_PrefabEdgeLeft, true, true);
+                if (m_EdgeLeft != null)
+                    SetEdgeSprite(m_EdgesLeft, m_EdgeLeft);
             }
             if (rectRight != null)
             {
                 FillEdge(m_EdgesRight, rectRight, m_PrefabEdgeRight, false, true);
+                if (m_EdgeRight != null)
+                    SetEdgeSprite(m_EdgesRight, m_EdgeRight);
             }
         }
 
