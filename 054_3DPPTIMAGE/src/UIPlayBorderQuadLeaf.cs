@@ -173,6 +173,8 @@ namespace _3DPPT_IMAGE
 		void GetAllImages(List<string> imagesPath, string dirPath) {
 			DirectoryInfo dir = new DirectoryInfo (dirPath);
 			imagesPath.Clear ();
+			if (!dir.Exists)
+				return;
 			FileSystemInfo[] fileinfo = dir.GetFileSystemInfos ();
 			foreach (FileSystemInfo fi in fileinfo) {
 				//判断输入的路径下的文件夹是否表示为DirectoryInfo类型
