@@ -73,6 +73,38 @@ namespace Tests.AgentSystemExtension
         }
 
         [Fact]
+        public void AnAgentScriptPlaysAClipOnTheRoleAndItsOperationEndsWithIt()
+        {
+            string xml = Path.Combine(fixture.Res.Platform.Folder, "Ada.xml");
+            File.WriteAllText(xml, AvatarFixture.RoleXml("Ada", "Body", "Body01.assetbundle"));
+            CharacterBase role = null;
+            CharacterFactory.LoadRole(xml, 0, true, (ok, r, e) => role = r);
+            ResourceServerFixture.RunFramesUntil(() => role != null);
+            AudioClip clip = AudioClip.Create("Hello", 4410, 1, 44100, false, null);
+            AgentSystemMaster.singleton.ReStart();
+            try
+            {
+                AgentScriptBinder script = AgentScriptBinder.AddBinder(role.gameObject,
+                    "agent {0} = {}\n" +
+                    "function {0}:Initialize() self:AddComponent('AgentSystemExtension.AgentComponent_RoleAudio') end\n" +
+                    "function {0}:OnClick(clip) self.play = self.RoleAudio:PlayAudioClip(clip, false) end");
+                script.Execute(AgentScriptBinder.CLICK_FUNC, clip);
+                var play = (ActionOperation)AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(role.gameObject).insTable["play"];
+
+                Assert.True(play.keepWaiting);
+                Assert.Same(clip, role.GetComponentInChildren<AudioSource>().clip);
+                ResourceServerFixture.RunFramesUntil(() => !play.keepWaiting);
+                Assert.False(play.keepWaiting);
+            }
+            finally
+            {
+                AgentSystemMaster.singleton.ReStart();
+                Object.Destroy(role.gameObject);
+                PlayerLoopHost.RunFrame();
+            }
+        }
+
+        [Fact]
         public void TheAvatarModuleStartsFromItsSettingsAndBuildsARoleByItsId()
         {
             bool started = false;

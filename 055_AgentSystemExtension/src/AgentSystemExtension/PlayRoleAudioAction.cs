@@ -21,6 +21,7 @@ namespace AgentSystemExtension
         }
 
         AudioSource m_Audio;
+        GameObject m_Owner;
         /// <summary>
         /// Set while audio is playing so OnUpdate can tell a finished clip from one never started.
         /// </summary>
@@ -36,12 +37,14 @@ namespace AgentSystemExtension
 
         public PlayRoleAudioAction(GameObject owner) : base(owner)
         {
+            m_Owner = owner;
 
         }
         
         protected override void OnStart()
         {
             base.OnStart();
+            _lastPlayState = false;
             if(!string.IsNullOrEmpty(m_Param.resId))
             {
                 PlayAudio(m_Param.resId, m_Param.isLoop);
@@ -55,7 +58,24 @@ namespace AgentSystemExtension
 
         void PlayAudioClip(AudioClip clip, bool isLoop)
         {
-            ///音频播放暂时由第三方处理 可以考虑通过获取listener位置动态设置AudioSource的 3d效果
+            ///音频通过owner上的AudioSource播放 可以考虑通过获取listener位置动态设置AudioSource的 3d效果
+            // A clip that finishes loading after the action stopped is not played.
+            if (Status != ActionStatus.Running)
+            {
+                return;
+            }
+            if (m_Audio == null)
+            {
+                m_Audio = m_Owner.GetComponentInChildren<AudioSource>();
+                if (m_Audio == null)
+                {
+                    m_Audio = m_Owner.AddComponent<AudioSource>();
+                }
+            }
+            m_Audio.clip = clip;
+            m_Audio.loop = isLoop;
+            m_Audio.Play();
+            _lastPlayState = true;
         }
 
         /// <summary>
