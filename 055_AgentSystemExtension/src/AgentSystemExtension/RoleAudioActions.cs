@@ -78,8 +78,9 @@ namespace AgentSystemExtension
 
         public ActionOperation PlayAudioClip(AudioClip clip, bool isLoop)
         {
-            // The resource id from an earlier PlayAudio stays set and takes precedence over this
-            // clip in OnStart.
+            // The resource id from an earlier PlayAudio is cleared, since it would take precedence
+            // over this clip in OnStart.
+            m_PlayAudio.GetParam<PlayRoleAudioAction.Param>().resId = null;
             m_PlayAudio.GetParam<PlayRoleAudioAction.Param>().clip = clip;
             m_PlayAudio.GetParam<PlayRoleAudioAction.Param>().isLoop = isLoop;
             return m_PlayAudio.Play();
