@@ -70,8 +70,11 @@ namespace DecoratorCore
             // camera's post-render pass draws it.
             merger.EnqueueTask(task, finalRenderTex =>
             {
+                var oldTex = targetMat.mainTexture;
                 targetMat.mainTexture = CommonUtility.CommonUtility.SafeCastToTexutre2D(finalRenderTex.TargetTexture);
                 targetMat.mainTexture.name = string.Format("TempRT{0}", targetMat.mainTexture.GetInstanceID());
+                if (oldTex is Texture2D && oldTex != mainTex && oldTex != targetMat.mainTexture && oldTex.name.StartsWith("TempRT"))
+                    UnityEngine.Object.Destroy(oldTex);
 
                 RenderTexture.ReleaseTemporary(TargetTexture);
                 // The helper object exists for this one paint, so each PaintDecal call creates and
