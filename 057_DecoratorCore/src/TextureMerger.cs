@@ -211,15 +211,17 @@ namespace DecoratorCore
 
             QuadMesh.SetUVs(0, uvs);
 
-            // The second UV set places the quad over the background in target UV space. This is xy
-            // minus half of size, so xy 0.5 with size 1 gives 0.
-            float x = (item.xy.x * 2 - item.size.x) / 2;
-            float y = (item.xy.y * 2 - item.size.y) / 2;
+            // The second UV set places the quad over the background in target UV space, over the
+            // extent the quad is drawn at (size times scale times 0.1, see below). This is xy
+            // minus half of that extent, so xy 0.5 with size 1 and scale 1 gives 0.45.
+            Vector2 drawnSize = new Vector2(item.size.x * item.scale.x * 0.1f, item.size.y * item.scale.y * 0.1f);
+            float x = (item.xy.x * 2 - drawnSize.x) / 2;
+            float y = (item.xy.y * 2 - drawnSize.y) / 2;
             List<Vector2> uvs2 = new List<Vector2>();
             uvs2.Add(new Vector2(x, y));
-            uvs2.Add(new Vector2(x + item.size.x, y));
-            uvs2.Add(new Vector2(x + item.size.x, y + item.size.y));
-            uvs2.Add(new Vector2(x, y + item.size.y));
+            uvs2.Add(new Vector2(x + drawnSize.x, y));
+            uvs2.Add(new Vector2(x + drawnSize.x, y + drawnSize.y));
+            uvs2.Add(new Vector2(x, y + drawnSize.y));
             QuadMesh.SetUVs(1, uvs2);
 
             //calculate the transform matrix
@@ -227,7 +229,8 @@ namespace DecoratorCore
             // Maps xy from 0..1 to camera space centred on 0. On a 2048-wide target, x 0.75 gives
             // +512 pixels.
             var position = new Vector3((item.xy.x - 0.5f) * cam.orthographicSize *2 * cam.aspect, (item.xy.y - 0.5f) * cam.orthographicSize*2, 1.0f);
-            // A scale of 1 draws the quad at one tenth of the target's size.
+            // A scale of 1 draws the quad at one tenth of its size; the second UV set above covers
+            // the same extent.
             var scale = item.scale * 0.1f; //size of stickers
             var Rotation = Quaternion.AngleAxis(item.eular , new Vector3(0, 0, 1));
 
@@ -395,19 +398,18 @@ namespace DecoratorCore
         private void RenderScene(RenderSceneProxy scene, Camera cam)
         {
             RenderTexture oldRt = null;
-            // An exact type check: subclasses of Texture2D or RenderTexture match neither branch,
-            // and oldRt stays null.
+            // Subclasses of Texture2D or RenderTexture match their base type's branch.
             Type TargetTextureType = scene.TargetTexture.GetType();
             bool isRenderToRenderTexture = true;
 
-            if (TargetTextureType == typeof(Texture2D))
+            if (scene.TargetTexture is Texture2D)
             {
                 // A Texture2D cannot be a render target, so drawing goes to a scratch target that
                 // is copied back and then destroyed.
                 oldRt = new RenderTexture(new RenderTextureDescriptor(scene.TargetTexture.width, scene.TargetTexture.height , RenderTextureFormat.ARGB32) { sRGB = false });
                 isRenderToRenderTexture = false;
             }
-            else if(TargetTextureType == typeof(RenderTexture))
+            else if(scene.TargetTexture is RenderTexture)
             {
                 oldRt = (scene.TargetTexture as RenderTexture);
                 isRenderToRenderTexture = true;
