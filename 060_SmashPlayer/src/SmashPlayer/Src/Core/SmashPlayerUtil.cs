@@ -61,6 +61,8 @@ namespace SmashPlayer.Src.Core
 			// If the total is under minSize, it is multiplied up to reach it. For example, size
 			// 300, chunk 256 and min 1000 give 256 × 4 = 1024.
 			if (chunkSizeAll < minSize) {
+				if (chunkSizeAll == 0)
+					chunkSizeAll = chunkSize;
 				int count2 = Mathf.CeilToInt (minSize / chunkSizeAll);
 				chunkSizeAll = chunkSizeAll * count2;
 			}
