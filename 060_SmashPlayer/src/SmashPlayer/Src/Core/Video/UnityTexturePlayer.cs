@@ -231,6 +231,7 @@ namespace SmashPlayer.Src.Core.Video
             // startTime follows the external time, so that Update continues from this point if
             // control changes.
             startTime = playTimeS;
+            elapsedTime = 0;
 
             PlayAtTime(playTimeS);
             CheckPlayEnd_Normal(database.hasEndPts, database.endPts);
