@@ -65,7 +65,7 @@ namespace SmashPlayer.Src.UnityComponent{
 		protected virtual void OnDestroy() {
 
 			// Unlinks the children attached here, then this player from its own parent.
-			for(int i=0; i<childrenPlayers.Count; i++) childrenPlayers[i].Detach();
+			for(int i=childrenPlayers.Count-1; i>=0; i--) childrenPlayers[i].Detach();
 			Detach();
 		}
 
