@@ -46,7 +46,7 @@ public class SmashVideoRender : MonoBehaviour {
 
 			MeshFilter meshFilter = go.GetComponent<MeshFilter>();
 			MeshRenderer meshRenderer = go.GetComponent<MeshRenderer>();
-			if(meshFilter != null && meshRenderer != null)
+			if(meshFilter != null && meshRenderer != null && Application.isPlaying)
 			{
 				renderMaterials.Add(meshRenderer.material);
 				Mesh mesh = meshFilter.mesh;
