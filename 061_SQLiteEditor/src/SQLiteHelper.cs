@@ -219,9 +219,11 @@ namespace SQLiteEditor
                         object value = dataReader.GetValue(i);
                         // Each result column name must match a public field of T exactly, or
                         // GetField returns null and the row fails into the catch. The stored value
-                        // is assigned as it was read, so its runtime type must be assignable to
-                        // the field type.
-                        type.GetField(name).SetValue(t, value);
+                        // is assigned as it was read, except that a double read for a float field
+                        // is narrowed to float, so its runtime type must be assignable to the
+                        // field type.
+                        FieldInfo field = type.GetField(name);
+                        field.SetValue(t, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
                     }
                     return t;
                 }
@@ -256,8 +258,9 @@ namespace SQLiteEditor
                         Debug.Log(name + ":" + value);
                         // If any column fails to map, the catch ends the whole loop. Rows already
                         // added are kept and the rest are dropped, so the list returned may be
-                        // partial.
-                        type.GetField(name).SetValue(t, value);
+                        // partial. A double read for a float field is narrowed to float.
+                        FieldInfo field = type.GetField(name);
+                        field.SetValue(t, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
                     }
                     l.Add(t);
                 }
@@ -291,7 +294,8 @@ namespace SQLiteEditor
                         string name = dataReader.GetName(i);
                         object value = dataReader.GetValue(i);
                         Debug.Log(name + ":" + value);
-                        type.GetField(name).SetValue(t, value);
+                        FieldInfo field = type.GetField(name);
+                        field.SetValue(t, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
                     }
                     l.Add(t);
                 }
@@ -514,7 +518,7 @@ namespace SQLiteEditor
 
         private string Conversion(Type type)
         {
-            // Any type not listed below, including double and long, gets the Text column type.
+            // Any type not listed below gets the Text column type.
             string str = "Text";
             if (type == typeof(int))
             {
@@ -527,6 +531,14 @@ namespace SQLiteEditor
             else if (type == typeof(float))
             {
                 str = "FLOAT";
+            }
+            else if (type == typeof(double))
+            {
+                str = "DOUBLE";
+            }
+            else if (type == typeof(long))
+            {
+                str = "BIGINT";
             }
             else if (type == typeof(bool))
             {
