@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json.Linq;
 using ResTransfer;
 using UnityEngine;
 using Xunit;
@@ -116,6 +117,27 @@ namespace Tests.Resources
             Assert.True(deleted);
             Assert.Contains(fixture.Log, line => line.StartsWith("DELETE ") && line.Contains(id) && line.EndsWith("-> 200 signed by " + fixture.UserId));
             Assert.False(File.Exists(Path.Combine(fixture.Platform.Folder, "assets", id + ".json")));
+        }
+
+        [Fact]
+        public void TheRelationsOfTwoResourcesThatRelateToEachOtherAreReported()
+        {
+            string stool = fixture.Platform.Publish("oak stool", "stool.bin", new byte[] { 5 });
+            string table = fixture.Platform.Publish("oak table", "table.bin", new byte[] { 6 });
+            foreach (string[] pair in new[] { new[] { stool, table }, new[] { table, stool } })
+            {
+                string info = Path.Combine(fixture.Platform.Folder, "assets", pair[0] + ".json");
+                JObject body = JObject.Parse(File.ReadAllText(info));
+                body["relations"] = new JArray(new JObject { ["source"] = pair[1] });
+                File.WriteAllText(info, body.ToString());
+            }
+            List<string> related = null;
+
+            ResTransferCompontent.Instance.GetResRelations(stool, ids => related = ids);
+            ResourceServerFixture.RunFramesUntil(() => related != null);
+
+            Assert.NotNull(related);
+            Assert.Equal(new[] { stool, table }.OrderBy(id => id), related.OrderBy(id => id));
         }
 
         // The stored file of a content path ("${ref-path}/assets/...").

@@ -116,6 +116,7 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
                 {
                     if (restult.listRes.Count > 0)
                     {
+                        int nPending = 1;
                         for (int i = 0; i < restult.listRes.Count;i++)
                         {
                             ResourceInfoData info = restult.listRes[i];
@@ -125,20 +126,27 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
                             if (!listTask.Contains(info.ResourceID))
                             {
                                 listTask.Add(info.ResourceID);
+                                Interlocked.Increment(ref nPending);
                                 GetResRelationsList(listTask, info.ResourceID, strCoverage, strProp, (ret) =>
                                 {
                                     if (ret != null)
                                     {
                                         // When a child subtree reports, its id leaves listTask and
-                                        // its ids are appended. finished can run once per
-                                        // completed child, each time with the list gathered so
-                                        // far.
+                                        // its ids are appended. finished runs once, after every
+                                        // followed child has reported.
                                         listTask.Remove(info.ResourceID);
                                         listID.AddRange(ret);
+                                    }
+                                    if (Interlocked.Decrement(ref nPending) == 0)
+                                    {
                                         finished(listID);
                                     }
                                 });
                             }
+                        }
+                        if (Interlocked.Decrement(ref nPending) == 0)
+                        {
+                            finished(listID);
                         }
                     }
                     else
@@ -353,9 +361,9 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
                         // the leading one.
                         strTitle = strTitle.Replace(strResName, "");
                         string[] values = strTitle.Split(new char[] { '_' });
-                        if (values.Length >= 2 && IsNumeric(values[values.Length - 1]))
+                        int nId;
+                        if (values.Length >= 2 && IsNumeric(values[values.Length - 1]) && int.TryParse(values[values.Length - 1], out nId))
                         {
-                            int nId = int.Parse(values[values.Length - 1]);
                             nId = nId + 1;
                             strUniqueName = strResName + "_" + nId;
                             break;
@@ -616,6 +624,7 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
             bodyInfor.global_description = data.globalDescription;
             // Each list becomes one bracketed string of quoted values. Example: a and b give
             // ["a","b"]. Values are not escaped, so a quote inside a tag is copied as is.
+            Dictionary<string, string> obj = new Dictionary<string, string>();
             foreach (KeyValuePair<string, List<string>> item in data.globalTags)
             {
                 string strTags = "";
@@ -628,11 +637,11 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
                     }
                 }
                 strTags = "[" + strTags + "]";
-                Dictionary<string, string> obj = new Dictionary<string, string>();
                 obj.Add(item.Key, strTags);
                 bodyInfor.global_tags = obj;
             }
 
+            Dictionary<string, string> dicGKewords = new Dictionary<string, string>();
             foreach (KeyValuePair<string, List<string>> item in data.globalKewords)
             {
                 string strGKeywords = "";
@@ -645,8 +654,6 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
                     }
                 }
                 strGKeywords = "[" + strGKeywords + "]";
-                bodyInfor.global_kewords.Add(item.Key, strGKeywords);
-                Dictionary<string, string> dicGKewords = new Dictionary<string, string>();
                 dicGKewords.Add(item.Key, strGKeywords);
                 bodyInfor.global_kewords = dicGKewords;
             }
@@ -663,9 +670,9 @@ namespace ResTransfer.HttpClient.QUANONEXHttpClient
             bodyInfor.categories = data.categoryInfo;
             bodyInfor.coverages = data.coverages;
             bodyInfor.relations = data.relations;
-            // tech_info is the same dictionary as data.techInfoData, so the "${ref-path}" prefix
-            // below is also written into data's items.
-            bodyInfor.tech_info = data.techInfoData;
+            // tech_info is a copy of data.techInfoData, so the "${ref-path}" prefix below is not
+            // written into data's items.
+            bodyInfor.tech_info = JsonConvert.DeserializeObject<Dictionary<string, TechInfoItem>>(JsonConvert.SerializeObject(data.techInfoData));
             if (bodyInfor.tech_info != null)
             {
                 foreach (KeyValuePair<string, TechInfoItem> item in bodyInfor.tech_info)
