@@ -126,7 +126,8 @@ namespace ResTransfer
             // 防止多次初始化
             if (m_bIsInit)
             {
-                finished(string.Empty, "");
+                if (finished != null)
+                    finished(string.Empty, "");
                 return;
             }
             m_bIsInit = true;
@@ -138,12 +139,15 @@ namespace ResTransfer
 
             //配置网络并发数
             ServicePointManager.FindServicePoint(new System.Uri(m_strNDRHost)).ConnectionLimit = 5;
+            ResTransfer.Common.RequestInterface.NDRRequestInterface.SetHost(this.m_strNDRHost);
             ServicePointManager.FindServicePoint(new System.Uri(this.m_strCSHost)).ConnectionLimit = 5;
+            ResTransfer.RequestInterface.CSRequestInterface.SetHost(this.m_strCSHost);
 
             //若缓存地址为空则返回错误码
             if (string.IsNullOrEmpty(strCachePath))
             {
-                finished("", "缓存目录不能为空");
+                if (finished != null)
+                    finished("", "缓存目录不能为空");
                 return;
             }
             //跟据传入参数登陆并保存用户ID
@@ -155,7 +159,8 @@ namespace ResTransfer
             }
             else
             {
-                finished("", "");
+                if (finished != null)
+                    finished("", "");
             }
         }
 
@@ -993,23 +998,25 @@ namespace ResTransfer
             {
                 // A null answer, an answer with an error message, or an answer without a session
                 // ID counts as failure. In that case no file is uploaded.
-                if (getUrlResult == null || !string.IsNullOrEmpty(getUrlResult.errorMsg) || (string.IsNullOrEmpty(getUrlResult.session_id) && finished != null))
+                if (getUrlResult == null || !string.IsNullOrEmpty(getUrlResult.errorMsg) || string.IsNullOrEmpty(getUrlResult.session_id))
                 {
                     UploadResult sessionResult = new UploadResult();
                     sessionResult.bSuccess = false;
                     sessionResult.ErrMsg = "上传错误，获取session失败";
-                    finished(sessionResult);
+                    if (finished != null)
+                        finished(sessionResult);
                     ResTaskMgr.Instance.DelResTask(taskID);
                     return;
                 }
                 ResUploadService.Instance.UploadFiles(files, getUrlResult, new UploadFinished((UploadResult uploadResult) =>
                 {
-                    if (!uploadResult.bSuccess || (!string.IsNullOrEmpty(uploadResult.ErrMsg) && finished != null))
+                    if (!uploadResult.bSuccess || !string.IsNullOrEmpty(uploadResult.ErrMsg))
                     {
                         UploadResult failResult = new UploadResult();
                         failResult.bSuccess = false;
                         failResult.ErrMsg = uploadResult.ErrMsg;
-                        finished(failResult);
+                        if (finished != null)
+                            finished(failResult);
                         ResTaskMgr.Instance.DelResTask(taskID);
                         return;
                     }
@@ -1020,7 +1027,8 @@ namespace ResTransfer
                         UploadResult stopResult = new UploadResult();
                         stopResult.bSuccess = false;
                         stopResult.ErrMsg = "上传任务被中断";
-                        finished(stopResult);
+                        if (finished != null)
+                            finished(stopResult);
                         return;
                     }
                     if (finished != null)
@@ -1136,7 +1144,8 @@ namespace ResTransfer
                     ResTaskMgr.Instance.DelResTask(resData.ResTaskID);
                     resData.IsSuccess = false;
                     resData.ErrorMsg = findResult.ErrorMsg;
-                    finished(resData);
+                    if (finished != null)
+                        finished(resData);
                     return;
                 }
                 // No resource has this title, so a new one is created.
@@ -1155,7 +1164,8 @@ namespace ResTransfer
                     ResTaskMgr.Instance.DelResTask(resData.ResTaskID);
                     resData.IsSuccess = false;
                     resData.ErrorMsg = "3D素材库存在多份同名资源";
-                    finished(resData);
+                    if (finished != null)
+                        finished(resData);
                     return;
                 }
                 else
@@ -1550,9 +1560,10 @@ namespace ResTransfer
             // finished, and no delete request is sent.
             GetResDetail(strResourceID, new GetResourceDetailFinished((resInfoData) =>
             {
-                if (!resInfoData.IsSuccess || (!string.IsNullOrEmpty(resInfoData.ErrorMsg) && finished != null))
+                if (!resInfoData.IsSuccess || !string.IsNullOrEmpty(resInfoData.ErrorMsg))
                 {
-                    finished(resInfoData.IsSuccess, resInfoData.ErrorMsg);
+                    if (finished != null)
+                        finished(resInfoData.IsSuccess, resInfoData.ErrorMsg);
                     return;
                 }
 
@@ -2588,15 +2599,15 @@ namespace ResTransfer
                             {
                                 for (int j = 0; j < listName.Count; j++)
                                 {
-                                    // The number after the first "_" of each collected name is
+                                    // The number after the last "_" of each collected name is
                                     // compared, and the largest wins. With strResName "Box", names
                                     // "Box_3" and "Box_7" give "Box_7". Names without "_" leave
                                     // index at 0, giving "Box_0".
                                     string[] name = listName[j].Split('_');
                                     if (name.Length >= 2)
                                     {
-                                        int num = int.Parse(name[1]);
-                                        if (index < num)
+                                        int num;
+                                        if (int.TryParse(name[name.Length - 1], out num) && index < num)
                                         {
                                             index = num;
                                         }
@@ -2650,7 +2661,7 @@ namespace ResTransfer
             for (int i = 0; i < requestCount; i++)
             {
                 int num = nCapacity;
-                if (i == requestCount - 1 && nTaskCount % nCapacity != 0)
+                if (i == requestCount - 1 && (nTaskCount % nCapacity != 0 || nTaskCount == 0))
                 {
                     num = nTaskCount % nCapacity;
                 }
