@@ -52,15 +52,18 @@ namespace ResTransfer.Upload
 
         public bool CheckResTaskIsRequest(string resTaskID)
         {
-            if (FindResTask(resTaskID))
+            lock (locker)
             {
-                if (dictResTasks[resTaskID] == ResUploadStatus.Request)
+                if (FindResTask(resTaskID))
                 {
-                    return true;
+                    if (dictResTasks[resTaskID] == ResUploadStatus.Request)
+                    {
+                        return true;
+                    }
+                    return false;
                 }
                 return false;
             }
-            return false;
         }
 
         public void DelResTask(string ResTaskID)
