@@ -638,7 +638,7 @@ namespace ResTransfer.Upload
                     }
                     else
                     {
-                        resData.preview.Add("png", fileInfo.FileServerPath);
+                        resData.preview["png"] = fileInfo.FileServerPath;
                     }
                 }
             }
