@@ -58,7 +58,7 @@ namespace ResTransfer.UserCenter
 						chain.ChainPolicy.RevocationFlag = X509RevocationFlag.ExcludeRoot;
 						chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
 						chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-						chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+						chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreEndRevocationUnknown | X509VerificationFlags.IgnoreCertificateAuthorityRevocationUnknown | X509VerificationFlags.IgnoreRootRevocationUnknown;
 						bool chainIsValid = chain.Build((X509Certificate2)certificate);
 						if (!chainIsValid)
 						{
@@ -95,6 +95,7 @@ namespace ResTransfer.UserCenter
 		        }
                 macToken = ucToken;
                 NetworkTime.Init(macToken.ServerTime);
+                ucUser = new UcUser { UserId = ucToken.UserId };
                 if (finished != null)
 		                {
 		                    var user = new UcUser
