@@ -63,7 +63,9 @@ namespace MutliLoader.ModelLoader
                     // The entry is re-keyed only when it has pack info; otherwise it stays under
                     // the old guid.
                     this.UsingTextures.Remove(oldGUID);
-                    tex.packTextureInfo.ResourceId = newGUID;
+                    if (tex.packTextureInfo.ResourceId == oldGUID) {
+                        tex.packTextureInfo.ResourceId = newGUID;
+                    }
                     this.UsingTextures.Add(newGUID, tex);
                 }
             }

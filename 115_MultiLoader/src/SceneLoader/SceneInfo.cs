@@ -75,15 +75,19 @@ namespace MultiLoader.SceneLoader
                 }
             }
 
-            // The entry is moved to the new key and its pack info updated; it stays under the old
-            // key when packTextureInfo is null.
+            // The entry is moved to the new key; its pack info, which holds the bundle's id, is
+            // updated only when that id is the old guid. It stays under the old key when
+            // packTextureInfo is null.
             if (UsingTextures.ContainsKey(oldGUID))
             {
                 TextureData textureData = UsingTextures[oldGUID];
                 if (textureData.packTextureInfo != null)
                 {
                     UsingTextures.Remove(oldGUID);
-                    textureData.packTextureInfo.ResourceId = newGUID;
+                    if (textureData.packTextureInfo.ResourceId == oldGUID)
+                    {
+                        textureData.packTextureInfo.ResourceId = newGUID;
+                    }
                     UsingTextures.Add(newGUID, textureData);
                 }
             }
