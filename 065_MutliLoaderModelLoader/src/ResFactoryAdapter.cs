@@ -93,9 +93,9 @@ namespace MutliLoader.ModelLoader
                 , (downloadData) => {
                     if (!String.IsNullOrEmpty(downloadData.Error)) {
                         Debug.LogError("GetAssetFile Failed " + guid);
-                        // On download failure the entry stays in LoadingTexture and no callback
-                        // runs, so later requests for this guid join a chain that is never
-                        // invoked.
+                        // On download failure the entry is removed from LoadingTexture so a
+                        // later request for this guid starts a new download.
+                        LoadingTexture.Remove(guid);
                         return;
                     }
                     factory.LoadResWithLod(LoaderResType.TextureList
