@@ -110,11 +110,15 @@ namespace ActionSystemShell
 
         
         /// <summary>
-        /// Calls NewInitGameConfig only, without the copy step that Init performs on Android.
+        /// On Android the scripts are unpacked again, as Init does, before NewInitGameConfig.
         /// </summary>
         public void ReStart()
         {
             Release();
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                CopyScripts();
+            }
             NewInitGameConfig();
         }
 
