@@ -80,7 +80,7 @@ namespace ActionSystemShell
                         {
                             // A failed first registration returns before _luaScript or the agent
                             // changes.
-                            return isValidAgent;
+                            return false;
                         }
                         else
                         {
