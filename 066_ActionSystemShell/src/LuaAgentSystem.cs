@@ -125,7 +125,7 @@ namespace ActionSystemShell
         {
             GameModeConfig gmConfig = GameModeConfig.Create(configPath);
 
-            if (commonInfo == null)
+            if (gmConfig != null && commonInfo == null)
             {
                 string actualFrameworkPath =
                     string.IsNullOrEmpty(luaFrameworkPath) ? gmConfig.frameworkPath : luaFrameworkPath;
@@ -155,7 +155,7 @@ namespace ActionSystemShell
                 systemInfo = new LuaAgentSystemInfo()
                 {
                     startLua = gmConfig.agentGame,
-                    agentLuaPaths = commonInfo.GetAllLuaFiles(),
+                    agentLuaPaths = commonInfo != null ? commonInfo.GetAllLuaFiles() : new List<string>(),
                     acDlls = LoadACDLL(gmConfig.agentComPath, gmConfig.agentCompDLLNames),
                     luaLibPaths = luaLibPaths
                 };
