@@ -112,7 +112,10 @@ namespace EltaTix.AI
         {
             PPTStateManager.Instance.OnStateTransitionChanged -= OnStateTransition;
             VoiceMessageManager.Instance().UnRegisterMessageListener(OnMessage);
-            _managerInstance = null;
+            if (_managerInstance == this)
+            {
+                _managerInstance = null;
+            }
         }
 
         /// <summary>
