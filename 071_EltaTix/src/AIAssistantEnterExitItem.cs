@@ -146,7 +146,12 @@ namespace EltaTix
         System.Collections.IEnumerator DoStrimFileNameInput(string fileName)
         {
             yield return null;
+            _input.onValueChanged.RemoveListener(OnInputChanged);
             StrimFileNameInput(fileName);
+            if (isActiveAndEnabled)
+            {
+                _input.onValueChanged.AddListener(OnInputChanged);
+            }
         }
         private void OnDisable()
         {
@@ -405,8 +410,13 @@ namespace EltaTix
                 {
                     StrimFileNameInput(data.FileName);
                 }
-                // Assigning isOn fires OnDisableToggleChanged if the value differs.
+                _addunDoRedo = true;
+                // The toggle is updated without OnDisableToggleChanged, so no undo entry is added.
+                _disableToggle.onValueChanged.RemoveListener(OnDisableToggleChanged);
                 _disableToggle.isOn = !data.IsActive;
+                _disableToggle.onValueChanged.AddListener(OnDisableToggleChanged);
+                UpdateUI(_disableToggle.isOn);
+                _uploadAudioButton.GetComponent<MultiSelectBehaviour>()?.RefreshSelectionState();
                 OnDataChanged();
             }
         }

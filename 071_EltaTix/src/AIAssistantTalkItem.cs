@@ -282,6 +282,7 @@ namespace EltaTix
 			{
 				_addunDoRedo = false;
 				_input.text = data.Content;
+				_addunDoRedo = true;
 			}
 		}
 
