@@ -144,7 +144,7 @@ namespace EltaTix
                     // A pair is skipped when the item is no longer at preIndex, or when the move
                     // goes nowhere. datas[i] is compared by reference against the entry at
                     // preIndex.
-                    if (datas[i] != TalkList[preIndex[i]] || preIndex[i] > TalkList.Count || targetIndex[i] > TalkList.Count 
+                    if (preIndex[i] >= TalkList.Count || targetIndex[i] >= TalkList.Count || datas[i] != TalkList[preIndex[i]]
                         || preIndex[i] == targetIndex[i])
                     {
                         continue;
