@@ -534,7 +534,7 @@ namespace EltaTix
                 }
                 if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                 {
-                    if (EditControl.Instance.isEnterEdit)
+                    if (!EditControl.Instance.isEnterEdit)
                     {
                         if (_launcher.LauncherDataHandler.launcherMsg.filepath == filePath)
                         {
@@ -678,7 +678,7 @@ namespace EltaTix
                     LayerUtility.SetLayer(e.Pages[i].Root.transform, LayerId.PPTPage, false);
 
                     SceneTrack sceneTrack = SceneTrackController.Instance.GetSceneTrackByPage(e.Pages[i]);
-                    TemplateController.Instance.SetPPTAndTemplate(e.Pages[i]?.Root, sceneTrack, i, PageChangeTrackType.Page);
+                    TemplateController.Instance.SetPPTAndTemplate(e.Pages[i]?.Root, sceneTrack, trackIndex, PageChangeTrackType.Page);
 
                     SnapshotHelper.SnapshotPage(e.Pages[i]);
                 }
