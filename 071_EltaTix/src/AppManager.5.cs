@@ -672,7 +672,7 @@ namespace EltaTix
                 {
                     int trackIndex = FileManager.Instance.GetPageIndex(e.File, e.Pages[i]);
                     int lastIndex = trackIndex - 1;
-                    PageInstance lastPage = FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, lastIndex);
+                    PageInstance lastPage = FileManager.Instance.GetPage(e.File, lastIndex);
                     int lastTrackIndex = lastPage?.TrackIndex ?? -1;
                     SceneTrackController.Instance.SetPageSceneTrack(e.Pages[i], trackIndex, e.Pages[i].TrackIndex, lastTrackIndex, e.Pages[i].PanoramaKey);
                     LayerUtility.SetLayer(e.Pages[i].Root.transform, LayerId.PPTPage, false);

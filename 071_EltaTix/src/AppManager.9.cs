@@ -213,7 +213,7 @@ namespace EltaTix
                                 {
                                     newTrackIndex = page.TrackIndex;
                                     //获取preEndTrackIndex
-                                    var prePage = FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, pageIndex - 1);
+                                    var prePage = FileManager.Instance.GetPage(file, pageIndex - 1);
                                     preEndTrackIndex = prePage?.TrackIndex ?? -1;
                                 }
                                 SceneTrackController.Instance.SetPageSceneTrack(page, pageIndex, newTrackIndex, preEndTrackIndex, page.PanoramaKey);
