@@ -177,11 +177,11 @@ namespace EltaTix
         /// <summary>
         /// Runs when one document's backup save finishes. It moves the copy into its own folder,
         /// records it, stores page thumbnails and clears the busy flag. Failed or pathless results
-        /// return early and leave the busy flag set.
+        /// clear the busy flag and return early; the next try waits a whole interval.
         /// </summary>
         private void OnBackupFileCompeleted(object sender, GalroRo.FileBackupedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.FilePath) || e.Result == false) return;
+            if (string.IsNullOrEmpty(e.FilePath) || e.Result == false) { whetherItisBeingSaved = false; autoBackupTime = 0; return; }
             // Each copy gets a fresh folder id, separate from the round id in backupGUID.
             string backupFileID = Guid.NewGuid().ToString("N");
             //修改文件保存的路径 到 自己写入的路径
@@ -231,8 +231,8 @@ namespace EltaTix
                     try
                     {
                         // Other pages are moved to the no-snapshot layer so only this page is
-                        // rendered. AfterSnapshot must run to restore them. An exception from the
-                        // snapshot skips that restore for the page.
+                        // rendered. AfterSnapshot must run to restore them. If the snapshot throws,
+                        // the catch restores them.
                         BeforeSnapshot(pageIns);
                         Texture2D texture = SnapshotHandler.SynSnapshotPage(pageIns, 450, 250);
                         AfterSnapshot();
@@ -263,6 +263,7 @@ namespace EltaTix
                     catch (Exception ex) 
                     {
                         LogHelper.LogError("SynSnapshotPage:" + ex.Message);
+                        AfterSnapshot();
                     }
                 }   
             }
