@@ -20,6 +20,16 @@ namespace EltaTix
 
         bool isWindowMinimize = false;
         Task AutoRunTask = null;
+        ItemVideo autoRunVideo = null;
+
+        private void ReleaseAutoRunVideo()
+        {
+            if (autoRunVideo != null)
+            {
+                autoRunVideo.PlayCompletedEvent -= OnPlayComplete;
+                autoRunVideo = null;
+            }
+        }
 
         private static AutoRunController _instace = null;
 
@@ -96,6 +106,7 @@ namespace EltaTix
                     {
                         AutoRunTask.Stop();
                     }
+                    ReleaseAutoRunVideo();
                     break;
             }
         }
@@ -105,6 +116,7 @@ namespace EltaTix
         /// </summary>
         void OnPlayState()
         {
+            ReleaseAutoRunVideo();
             if (AutoRunTask != null)
             {
                 AutoRunTask.Stop();
@@ -128,6 +140,7 @@ namespace EltaTix
                         if (biggestVideo != null)
                         {
                             biggestVideo.PlayCompletedEvent += OnPlayComplete;
+                            autoRunVideo = biggestVideo;
                         }                        
                     }
                     else
@@ -147,6 +160,7 @@ namespace EltaTix
         void OnSwitchPage(object sender, PageSwitchEventArgs e)
         {
             if (!IsUseAutoRun) return;
+            ReleaseAutoRunVideo();
             if (AutoRunTask != null)
             {
                 AutoRunTask.Stop();
@@ -166,6 +180,7 @@ namespace EltaTix
                         if (biggestVideo != null)
                         {
                             biggestVideo.PlayCompletedEvent += OnPlayComplete;
+                            autoRunVideo = biggestVideo;
                         }
                     }
                     else
@@ -201,7 +216,9 @@ namespace EltaTix
                 {
                     if (biggestVideo != null)
                     {
+                        ReleaseAutoRunVideo();
                         biggestVideo.PlayCompletedEvent += OnPlayComplete;
+                        autoRunVideo = biggestVideo;
                     }
                 }
                 else
