@@ -70,6 +70,11 @@ namespace EltaTix
             base.OnDisable();
             _icon.texture = null;
             // Reset here because OnPointerExit may never arrive for a disabled item.
+            if (_pointIn)
+            {
+                _scale.sizeDelta *= ExitScale / EnterScale;
+                _selectState.sizeDelta *= ExitScale / EnterScale;
+            }
             _pointIn = false;
         }
 
@@ -151,6 +156,8 @@ namespace EltaTix
 
         public void OnPointerExit(PointerEventData eventData)
         {
+            // OnDisable has already shrunk an item that was hovered when it went away.
+            if (!_pointIn) return;
             _scale.sizeDelta *= ExitScale / EnterScale;
             _selectState.sizeDelta *= ExitScale / EnterScale;
             ShowHighlight(false);
