@@ -81,14 +81,18 @@ namespace EltaTix
             // This replaces the sprite loaded on the line above, so the hover background always
             // comes from the streaming-assets bundle and carries no resolution suffix.
             itemSelect = FileIOHelper.LoadAbresourceForSprite(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DPPTEditor/dlgautobackup.ab"), "bp_list_item_bg.png");
-            // The handler is never removed, so the manager keeps this item alive and keeps
-            // rewriting its texts after the row is gone.
+            // The handler removes itself the next time it fires after the row is gone.
             MultiLanguageManager.Instance.OnLanguageChanged += Instance_OnLanguageChanged;
             InitLanguage();
         }
 
         void Instance_OnLanguageChanged(object sender, EventArgs e)
         {
+            if (this.transform == null)
+            {
+                MultiLanguageManager.Instance.OnLanguageChanged -= Instance_OnLanguageChanged;
+                return;
+            }
             this.InitLanguage();
         }
 
