@@ -67,14 +67,14 @@ namespace EltaTix
 		public void SetData(ResourceResultEntity data)
 		{
 			this._data = data;
+			// The keyword is copied before onDataUpdate runs, so listeners reading searnkeyword
+			// inside that callback see the current value.
+			searnkeyword = ResourcesCenterDataMgr.Instance._searchKeyword;
 
 			if (onDataUpdate != null)
 			{
 				onDataUpdate();
 			}
-			// The keyword is copied after onDataUpdate has run, so listeners reading searnkeyword
-			// inside that callback still see the previous value.
-			searnkeyword = ResourcesCenterDataMgr.Instance._searchKeyword;
 		}
 
 		public virtual void ClearAll()
@@ -186,10 +186,18 @@ namespace EltaTix
 						fromText.transform.parent.gameObject.SetActive(true);
 						fromText.text = entity.Sponsor;
 					}
+					else
+					{
+						fromText.transform.parent.gameObject.SetActive(false);
+					}
 					if (!string.IsNullOrEmpty(entity.Author))
 					{
 						authorText.transform.parent.gameObject.SetActive(true);
 						authorText.text = entity.Author;
+					}
+					else
+					{
+						authorText.transform.parent.gameObject.SetActive(false);
 					}
 
 					// The counts are fetched again on every hover.

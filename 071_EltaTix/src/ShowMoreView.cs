@@ -1308,18 +1308,25 @@ namespace EltaTix
                         len--;
                     } while (exceed);
 
-                    // Sponsor and author rows are switched on only when non-empty, and they are
-                    // never switched off again here.
+                    // Sponsor and author rows are shown only when non-empty.
                     if (!string.IsNullOrEmpty(entity.Sponsor))
                     {
                         fromText.transform.parent.gameObject.SetActive(true);
                         fromText.text = entity.Sponsor;
+                    }
+                    else
+                    {
+                        fromText.transform.parent.gameObject.SetActive(false);
                     }
 
                     if (!string.IsNullOrEmpty(entity.Author))
                     {
                         authorText.transform.parent.gameObject.SetActive(true);
                         authorText.text = entity.Author;
+                    }
+                    else
+                    {
+                        authorText.transform.parent.gameObject.SetActive(false);
                     }
 
                     praiseImage?.gameObject.SetActive(false);
