@@ -150,7 +150,7 @@ namespace EltaTix
                     var item = FileManager.Instance.GetItem(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, data.itemId);
                     var selection = DependencyInjection.Container.Resolve<ItemSelection>();
 
-                    if (selection.HasSelection(item.Root))
+                    if (item != null && selection.HasSelection(item.Root))
                     {
                         EasyGizmoManager.Instance.ShowGizmo(false);
                     }
