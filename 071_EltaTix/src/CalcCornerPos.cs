@@ -25,9 +25,9 @@ namespace EltaTix
             get { return _target; }
             set {
                 _target = value;
-                // Reparenting puts this panel into the target's hierarchy, so its anchored
-                // position is measured inside that hierarchy.
-                transform.SetParent(Target);
+                // Reparenting puts this panel under the target's root canvas, so its anchored
+                // position is measured from the screen origin.
+                transform.SetParent(Target ? Target.GetComponentInParent<Canvas>().rootCanvas.transform : null);
                 CalcPos();
             }
         }
