@@ -95,7 +95,7 @@ namespace EltaTix
             {
                 vector3 += meshRenderer.bounds.center;
             }
-            vector3 /= parent.gameObject.GetComponentsInChildren<Transform>().Length;
+            vector3 /= Mathf.Max(1, renderers.Length);
             var bounds = new Bounds(vector3, Vector3.zero);
             foreach (var meshRenderer in renderers)
             {
@@ -264,10 +264,10 @@ namespace EltaTix
             {
                 //改PC鼠标滚轮操作方式
                 float wheel = Input.GetAxis("Mouse ScrollWheel");
-                // Reads _targetMoveRect every frame while easing, so InitMoveRect must have been
-                // given a rect; the Screen-size fallback sets only the size.
-                Vector3 anchoredPosition = RectTransformUtility.WorldToScreenPoint(CameraManager.UICamera, _targetMoveRect.position);
-                anchoredPosition.y -= 200;
+                // Reads _targetMoveRect every frame while easing; without a rect the Screen-size
+                // fallback is measured from the screen origin.
+                Vector3 anchoredPosition = _targetMoveRect != null ? (Vector3)RectTransformUtility.WorldToScreenPoint(CameraManager.UICamera, _targetMoveRect.position) : Vector3.zero;
+                anchoredPosition.y -= _targetMoveRect != null ? 200 : 0;
                 // The wheel counts only when the pointer is between the screen's left edge and the
                 // rect's right edge, and within the rect's height measured from 200 pixels below
                 // its screen position.
