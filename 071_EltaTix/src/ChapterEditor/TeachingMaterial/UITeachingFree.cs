@@ -39,7 +39,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
         private RectTransform _middlepRectTransform;
 
         //科目
-        [TransformBind("subjecttitle", typeof(Image))]
+        [TransformBind("subjecttitle", typeof(RectTransform))]
         private RectTransform _subjecttitle;
 
         [TransformBind("subjecttitle/loadingimg", typeof(Image))]

@@ -26,7 +26,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
         /// The bind names Image as the component type but the field is a RectTransform, so the
         /// lookup depends on how UiBind.AutoSetField resolves a mismatched type.
         /// </summary>
-        [TransformBind("subjecttitle", typeof(Image))]
+        [TransformBind("subjecttitle", typeof(RectTransform))]
         private RectTransform _subjecttitle = null;
 
         [TransformBind("subjecttitle/loadingimg", typeof(Image))]

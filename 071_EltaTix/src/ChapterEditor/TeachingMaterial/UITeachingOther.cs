@@ -19,7 +19,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
         [TransformBind("gradepanel/other", typeof(ToggleGroup))]
         ToggleGroup _otherToggleGroup;
 
-        [TransformBind("subjecttitle", typeof(Image))]
+        [TransformBind("subjecttitle", typeof(RectTransform))]
         RectTransform _subjecttitle;
 
         [TransformBind("subjecttitle/loadingimg", typeof(Image))]

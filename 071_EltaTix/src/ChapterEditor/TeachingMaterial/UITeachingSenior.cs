@@ -23,7 +23,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
 		[TransformBind("gradepanel/other",typeof(ToggleGroup))]
 		private ToggleGroup _otherToggleGroup;
 		
-		[TransformBind("subjecttitle",typeof(Image))]
+		[TransformBind("subjecttitle",typeof(RectTransform))]
 		private RectTransform _subjecttitle;
 		[TransformBind("subjecttitle/loadingimg",typeof(Image))]
 		private Image _loadingImage;
