@@ -305,7 +305,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
                     _subjectLevelFourPanel.gameObject.SetActive(false);
                     _versiontitlePanel.gameObject.SetActive(false);
                     _versionPanel.gameObject.SetActive(false);
-                    _copiespanel.gameObject.SetActive(false);
+                    _copiespanelParent.gameObject.SetActive(false);
                     _subjectLevelThreeImage.color = new Color(1, 1, 1, 0);
 
                     if (model.level_items.Count > 0)
@@ -349,7 +349,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
 
                     _versiontitlePanel.gameObject.SetActive(false);
                     _versionPanel.gameObject.SetActive(false);
-                    _copiespanel.gameObject.SetActive(false);
+                    _copiespanelParent.gameObject.SetActive(false);
 
                     // Level four is the last level. Its items are never asked for children, so any
                     // choice there is reported directly.
@@ -386,7 +386,7 @@ namespace EltaTix.ChapterEditor.TeachingMaterial
                     _currentClickSubject4 = model;
                     _versiontitlePanel.gameObject.SetActive(false);
                     _versionPanel.gameObject.SetActive(false);
-                    _copiespanel.gameObject.SetActive(false);
+                    _copiespanelParent.gameObject.SetActive(false);
 
                     callback?.Invoke(_currentClickSubject1, _currentClickSubject2, _currentClickSubject3,
                         _currentClickSubject4);
