@@ -16,7 +16,7 @@ namespace EltaTix.ChapterEditor
         #region ui path路径
         [TransformBind("panel/teachmaterialinfo/titlebg", typeof(RectTransform))]
         private RectTransform _titleBgPanel;
-        [TransformBind("panel/teachmaterialinfo/titlebg/Text", typeof(RectTransform))]
+        [TransformBind("panel/teachmaterialinfo/titlebg/Text", typeof(Text))]
         private Text _titleText;
 
         //教材信息
@@ -343,7 +343,7 @@ namespace EltaTix.ChapterEditor
                         // temp = 2 gives {true, true, true, false}, and temp = 0 still keeps the
                         // top panel.
                         var newer = new List<bool>() { true, false, false, false };
-                        for (int ii = 0; ii < temp; ii++)
+                        for (int ii = 0; ii <= temp; ii++)
                         {
                             newer[ii] = true;
                         }
@@ -634,6 +634,7 @@ namespace EltaTix.ChapterEditor
         {
 
             ChapterCourseMgr.RemoveAllChild(_dataPanelEndSectionContent);
+            RestView(new List<bool> { true, true, true, true });
             SetDatas(rootChapters, this._dataPanelEndSectionContent, _dataToggleGroupEndSection, (model, item, isOn) =>
             {
                 if (!isOn)
