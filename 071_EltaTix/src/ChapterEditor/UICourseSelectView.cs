@@ -60,13 +60,16 @@ namespace EltaTix.ChapterEditor
 
         protected override void OnEnter()
         {
-            var trans = transform;
-            // The null-conditional only guards the lookup; if the child is missing, bounceTrans is
-            // null and the next line still fails.
-            var bounceTrans = transform.Find("UICourseSelectView")?.GetComponent<Transform>();
-            bounceTrans.AddComponent<FormBounce>();
-            bounceTrans.AddComponent<CanvasGroup>();
-            trans.AddComponent<FormBounce>();
+            if (!_isInit)
+            {
+                var trans = transform;
+                // The null-conditional only guards the lookup; if the child is missing, bounceTrans is
+                // null and the next line still fails.
+                var bounceTrans = transform.Find("UICourseSelectView")?.GetComponent<Transform>();
+                bounceTrans.AddComponent<FormBounce>();
+                bounceTrans.AddComponent<CanvasGroup>();
+                trans.AddComponent<FormBounce>();
+            }
 
             base.OnEnter();
             // Field binding, listeners and the child views are set up only once; without this
