@@ -320,6 +320,7 @@ namespace EltaTix
                         if (_previewRecord != null && _previewRecord.ItemChart == CurrItemChart)
                         {
                             ur = _previewRecord;
+                            _previewRecord = null;
                         }
                         OnEndChangeChart(CurrItemChart, ur);
                         // A page snapshot is taken only for a committed change, and only when a
