@@ -96,7 +96,7 @@ namespace EltaTix
             if (_multiselections.Contains(select))
             {
                 select.OnReverseSelection();
-                _multiselections.Remove(select);
+                RemoveFromSelections(select);
             }
             if (_multiselectedItems.Contains(select))
             {
@@ -143,7 +143,10 @@ namespace EltaTix
             for (int i = 0; i < _multiselectedItems.Count; i++)
             {
                 if (!_multiselections.Contains(_multiselectedItems[i]))
-                    OnMultiselect(_multiselectedItems[i], false, false);
+                {
+                    _multiselections.Add(_multiselectedItems[i]);
+                    _multiselectedItems[i].OnMultiselect();
+                }
             }
         }
 
@@ -151,9 +154,19 @@ namespace EltaTix
         {
             if (_multiselections.Contains(select))
             {
-                _multiselections.Remove(select);
+                RemoveFromSelections(select);
             }
             select.OnReverseSelection();
+        }
+
+        private void RemoveFromSelections(IMultiselect select)
+        {
+            int removed = _multiselections.IndexOf(select);
+            _multiselections.RemoveAt(removed);
+            if (removed < lastStartItemIndex || lastStartItemIndex >= _multiselections.Count)
+            {
+                lastStartItemIndex = Mathf.Max(0, lastStartItemIndex - 1);
+            }
         }
 
         public virtual void ClearAllSelect()
