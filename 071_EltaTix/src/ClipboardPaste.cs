@@ -518,7 +518,11 @@ namespace EltaTix
                             }
                         }
                         if (itemList.Count > 0)
+                        {
+                            FileManager.Instance.AddItem(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, itemList, new List<ActionData>());
+                            SnapshotHelper.SnapshotPageDelay(FileManager.Instance.CurrentFile.CurrentPage, 0.1f);
                             DependencyInjection.Container.Resolve<ArtificialOperationItem>().OnAddItems(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, itemList);
+                        }
 
                     }
                     ProfilerLog.EndRecord();
@@ -547,14 +551,8 @@ namespace EltaTix
                     paragraphList.Add(paragraph);
                 }
 
-                System.Text.StringBuilder textStringBuilder = new System.Text.StringBuilder();
-                for (int i = 0; i < charInfoList.Count; i++)
-                {
-                    textStringBuilder.Append(charInfoList[i].richInfo.characterSpacing);
-                }
-
                 itemText = new ItemText();
-                itemText.Text = textStringBuilder.ToString();
+                itemText.Text = ParagraphHelper.GetText(paragraphList);
                 itemText.TextAdaption = TextAdaption.NoAdaption;
                 // The first layout uses zero width and unlimited line width, so the measured line
                 // count reflects the text's own breaks.
