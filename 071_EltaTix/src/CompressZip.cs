@@ -41,6 +41,10 @@ namespace EltaTix
                         if (Directory.Exists(str))
                         {
                             z.AddDirectory(str);
+                            foreach (string file in Directory.GetFiles(str))
+                            {
+                                z.Add(file, Path.GetFileName(file));
+                            }
                         }
                         // Not an else: a path is checked as both directory and file, so it is
                         // added by whichever exists.
