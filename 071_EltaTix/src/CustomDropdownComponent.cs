@@ -237,9 +237,9 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Rebuilds the options from an enum value's type. Description attributes are used if any
-        /// field has one, otherwise the enum names are used, and the matching index is then
-        /// selected. If no value matches, the previous index is kept.
+        /// Rebuilds the options from an enum value's type, one a member: its Description attribute,
+        /// or its name when it has none; the matching index is then selected. If no value
+        /// matches, the previous index is kept.
         /// </summary>
         public void SetValue(object enumValue)
         {
@@ -248,13 +248,17 @@ namespace EltaTix
             this.enumValueType = enumType;
             var attributeType = typeof(System.ComponentModel.DescriptionAttribute);
             var optionStringList = new List<string>();
-            var members = enumType.GetFields();
+            var members = System.Enum.GetNames(enumType);
             foreach (var member in members)
             {
-                var attributes = member.GetCustomAttributes(attributeType, true);
+                var attributes = enumType.GetField(member).GetCustomAttributes(attributeType, true);
                 if (attributes.Length> 0)
                 {
                     optionStringList.Add((attributes[0] as System.ComponentModel.DescriptionAttribute).Description);
+                }
+                else
+                {
+                    optionStringList.Add(member);
                 }
             }
             if (optionStringList.Count == 0)
@@ -264,13 +268,12 @@ namespace EltaTix
             else
                 this.AddOptions(optionStringList);
 
-            // The "as int[]" cast only works for enums backed by int. Any other backing type gives
-            // null here.
-            var typeValues = System.Enum.GetValues(enumType) as int[];
-            var value = System.Convert.ToInt32(enumValue);
+            // Values are compared as boxed enum values, so any backing type works.
+            var typeValues = System.Enum.GetValues(enumType);
+            var value = enumValue;
             for (var i = 0; i < typeValues.Length; i++)
             {
-                if (typeValues[i] == value)
+                if (typeValues.GetValue(i).Equals(value))
                 {
                     this.value = i;
                     return;
