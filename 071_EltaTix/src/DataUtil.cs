@@ -81,7 +81,7 @@ namespace EltaTix
             // Callers must handle that.
             if (File.Exists(path))
             {
-                using (FileStream file = new FileStream(path, FileMode.Open))
+                using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     using (StreamReader sReader = new StreamReader(file))
                     {
@@ -105,7 +105,7 @@ namespace EltaTix
             Sprite sprite = null;
             if (File.Exists(path))
             {
-                using (FileStream file = new FileStream(path, FileMode.Open))
+                using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     bytes = new byte[file.Length];
                     file.Read(bytes, 0, bytes.Length);
@@ -147,7 +147,7 @@ namespace EltaTix
                 byte[] bytes = null;
                 if (File.Exists(path))
                 {
-                    using (FileStream file = new FileStream(path, FileMode.Open))
+                    using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read))
                     {
                         bytes = new byte[file.Length];
                         file.Read(bytes, 0, bytes.Length);
