@@ -456,7 +456,7 @@ namespace EltaTix
                     AIManager.Instance.IsBubbleEnable = _isEnabled;
                 }
             }
-            else if (eventinfo.objTarget.transform.IsChildOf(_btnSizeChange.transform.parent))
+            else if (_actionMenu != null && eventinfo.objTarget.transform.IsChildOf(_btnSizeChange.transform.parent))
             {
                 //缩小/恢复
                 AIManager.Instance.IsMin = !AIManager.Instance.IsMin;
