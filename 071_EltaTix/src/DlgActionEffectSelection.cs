@@ -228,7 +228,7 @@ namespace EltaTix
 
         protected override void OnEnable()
         {
-            base.OnDisable();
+            base.OnEnable();
             // The original button stays hidden while the dialog is visible.
             _originButton?.gameObject?.SetActive(false);
         }
@@ -279,7 +279,7 @@ namespace EltaTix
         private void SetTextTips()
         {
             // The enter point tips depend on whether the first selected action is Action_Tj.
-            if (_currentActionDatas[0].actionTemplateId.Equals(ActionTypeID.Action_Tj.ToString()))
+            if (_currentActionDatas != null && _currentActionDatas.Count > 0 && _currentActionDatas[0].actionTemplateId.Equals(ActionTypeID.Action_Tj.ToString()))
             {
                 MouseHoverTip.AddMouseHoverTip(_pointNear.gameObject, MultiLanguageDef.DlgActionEffectSelection_Tip_NearPointEnter);
                 MouseHoverTip.AddMouseHoverTip(_pointFar.gameObject, MultiLanguageDef.DlgActionEffectSelection_Tip_NearPointEnter);
@@ -1237,6 +1237,7 @@ namespace EltaTix
                 var type = typeof(T);
                 _currentActionDatas.ForEach(data =>
                 {
+                    if (data.baseParam == null) return;
                     foreach (var field in data.baseParam.GetType().GetFields())
                     {
                         if (field.FieldType == type)
@@ -1291,6 +1292,7 @@ namespace EltaTix
                 Type type = null;
                 _currentActionDatas.ForEach(data =>
                 {
+                    if (data.baseParam == null) return;
                     foreach (var field in data.baseParam.GetType().GetFields())
                     {
                         if (field.Name.Equals(fieldName))
