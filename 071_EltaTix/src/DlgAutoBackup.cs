@@ -1555,6 +1555,7 @@ namespace EltaTix
             ClearBackupThums();
 
             UIFitterGroupManager.Instance.RemoveGroup(_fitterGroup);
+            MultiLanguage.MultiLanguageManager.Instance.OnLanguageChanged -= this.Instance_OnLanguageChanged;
         }
 
         private UIFitterGroup _fitterGroup;
