@@ -86,6 +86,8 @@ namespace EltaTix
         /// <param name="shape"></param>
         public void Init(Shape shape)
         {
+            _released = false;
+
             // Registers before setup so DragCreateUtility can reach this tool.
             Regeist();
 
