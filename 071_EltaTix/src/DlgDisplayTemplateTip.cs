@@ -28,10 +28,13 @@ namespace EltaTix
             _container = transform.Find("Container").GetComponent<RectTransform>();
             _titleDrag = _container.Find("Title").gameObject;
             _btnClose = _container.Find("Title/BtnClose").GetComponent<Button>();
+            _btnClose.onClick.RemoveListener(OnBtnCloseClick);
             _btnClose.onClick.AddListener(OnBtnCloseClick);
             _btnApply = _container.Find("Center/BtnApply").GetComponent<Button>();
+            _btnApply.onClick.RemoveListener(OnBtnApplyClick);
             _btnApply.onClick.AddListener(OnBtnApplyClick);
             _btnCanel = _container.Find("Center/BtnCanel").GetComponent<Button>();
+            _btnCanel.onClick.RemoveListener(OnBtnCanelClick);
             _btnCanel.onClick.AddListener(OnBtnCanelClick);
 
             // Makes the container draggable by its title bar.
