@@ -42,6 +42,7 @@ namespace EltaTix
         private bool _recordApplyAllIsOn;
         private Vector2 _originTimeDataAnchorPos;
         private GameObject _blockGO;
+        private bool _outputFailed;
         protected override void OnEnter()
         {
             base.OnEnter();
@@ -510,6 +511,7 @@ namespace EltaTix
                                 path = savePath
                             };
                         }
+                        _outputFailed = false;
                         ShowOutputTip(-1, OnCancelOutput);
                         FFmpegUtility.Init();
                         FFmpegHandler handler = FFmpegParser.Handler as FFmpegHandler;
@@ -520,9 +522,6 @@ namespace EltaTix
                         handler.onProgress += OnOutputVideoProgress;
                         handler.onFinish += OnOutputFinish;
                         FFmpegCommands.InsertSound(_soundPosition);
-                        // Clips are released right after the merge starts, since they are already
-                        // written to WAV files.
-                        RecorderUtility.mpRecorder.Release();
                     }
                 }
                 catch(Exception exception)
@@ -579,6 +578,7 @@ namespace EltaTix
 
         private void OnOutputVideoFailure(string msg)
         {
+            _outputFailed = true;
             ShowOutputFailTip();
         }
 
@@ -648,15 +648,19 @@ namespace EltaTix
             }
             _soundPosition = null;
             
-            CleanCache();
+            if (!_outputFailed)
+            {
+                RecorderUtility.mpRecorder.Release();
+                CleanCache();
+            }
         }
 
         private void OnCancelOutput()
         {
             LogHelper.Log("取消导出视频");
-            // Cancelling in auto mode stops the recording itself; in manual mode it aborts the
-            // FFmpeg merge.
-            if (dropdown.value == 0)
+            // Cancelling in auto mode stops the recording itself unless a merge is running;
+            // otherwise it aborts the FFmpeg merge.
+            if (dropdown.value == 0 && _soundPosition == null)
             {
                 VideoRecorderController.Instance.EndRecord();
             }
@@ -770,6 +774,7 @@ namespace EltaTix
                 // Leaving auto mode saves that state and switches it off.
                 if (_recordApplyAllIsOn)
                 {
+                    _timePickerHandler.Time = GetSelectPagePlayTime();
                     _applyAll.isOn = _recordApplyAllIsOn;
                 }
             }
