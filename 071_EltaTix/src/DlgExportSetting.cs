@@ -36,6 +36,9 @@ namespace EltaTix
             this.normalMovie.gameObject.SetActive(ModuleUIManager.Instance.IsItemActive("DlgExportSettingNormal"));
             this.interactionsMovie.gameObject.SetActive(ModuleUIManager.Instance.IsItemActive("DlgExportSettingInteraction"));
             this.threeDInteractionsFile.gameObject.SetActive(ModuleUIManager.Instance.IsItemActive("DlgExportSetting3DInteraction"));
+            this.normalMovie.onClick.RemoveListener(this.ExportNormalMovie);
+            this.interactionsMovie.onClick.RemoveListener(this.ExportInteractionsMovie);
+            this.threeDInteractionsFile.onClick.RemoveListener(this.ExportThreeDInteractionsFile);
             this.normalMovie.onClick.AddListener(this.ExportNormalMovie);
             this.interactionsMovie.onClick.AddListener(this.ExportInteractionsMovie);
             this.threeDInteractionsFile.onClick.AddListener(this.ExportThreeDInteractionsFile);
