@@ -804,6 +804,7 @@ namespace EltaTix
 			else
 			{
 				// No items are reused, so everything that remains is destroyed.
+				_itemList.AddRange(oldItemList);
 				oldItemList = null;
 				ClearItems();
 				ShowRecommendPanel();
