@@ -129,6 +129,8 @@ namespace EltaTix
             // this dialog.
             _foregroundControl.onDownloadCompleted -= OnDownloadCompleted;
 
+            PriviZo.InputEvent.KeyboardManager.Instance.RemoveKeyboardEventListener(KeyboardEventListener);
+
             _foregroundPreviewManager.ClearPreviewForeground();
             UnregisterModal();
             base.OnExit();
@@ -168,7 +170,12 @@ namespace EltaTix
         {
             // Ceiling division; 9 decorations give (9-1)/4+1 = 3 pages. With an empty list this
             // yields 1 page, so no move happens.
-            int pageCount = (_foregroundControl.DataList.Count - 1) / _itemCount + 1;
+            List<ForegroundComponent.ForegroundDecoration> foregrounds = _foregroundControl.DataList;
+            if (foregrounds == null || foregrounds.Count == 0)
+            {
+                foregrounds = DependencyInjection.Container.Resolve<ForegroundDataManager>().ForegroundDictionary.Values.ToList();
+            }
+            int pageCount = (foregrounds.Count - 1) / _itemCount + 1;
             if (_currPageNum < pageCount - 1)
             {
                 _currPageNum++;
@@ -241,11 +248,6 @@ namespace EltaTix
 
         private void SetItems(int pageIndex, ForegroundComponent.ForegroundDecoration foreground = null)
         {
-            _btnPrevPage.interactable = pageIndex != 0;
-            // Next is disabled on the last page, computed as (count-1)/4, matching NextFgPage's
-            // page count.
-            _btnNextPage.interactable = !(pageIndex == (_foregroundControl.DataList.Count - 1) / _itemCount);
-
             // Hide every slot first so a short last page shows only its own items.
             ClearItems();
 
@@ -255,6 +257,11 @@ namespace EltaTix
             {
                 foregrounds = DependencyInjection.Container.Resolve<ForegroundDataManager>().ForegroundDictionary.Values.ToList();
             }
+
+            _btnPrevPage.interactable = pageIndex != 0;
+            // Next is disabled on the last page, computed as (count-1)/4, matching NextFgPage's
+            // page count.
+            _btnNextPage.interactable = !(pageIndex == (foregrounds.Count - 1) / _itemCount);
             
             int startIndex = pageIndex * _itemCount;
             int endIndex = startIndex + _itemCount - 1;
