@@ -148,7 +148,8 @@ namespace EltaTix
                 view.MarkSelectedShapeIcon((int)selectShapeType);
             }
 
-            view.AdptVertical();
+            if (view != null)
+                view.AdptVertical();
 
             return view;
         }
@@ -179,13 +180,13 @@ namespace EltaTix
             // Each hidden section removes 48 scaled units. At ratio 1 with both hidden, 511 - 96 =
             // 415.
             var ratio = ScreenResolutionHelper.ScaleRatio;
-            panelDefaultSize *= ratio;
-            float height = panelDefaultSize.y;
+            Vector2 scaledSize = panelDefaultSize * ratio;
+            float height = scaledSize.y;
             if (!_lineGroup.gameObject.activeSelf)
                 height -= 48 * ratio;
             if (!_usedPartRect.gameObject.activeSelf)
                 height -= 48 * ratio;
-            SetPanalSize(new Vector2(panelDefaultSize.x, height));
+            SetPanalSize(new Vector2(scaledSize.x, height));
             _isPreview = false;
         }
 
@@ -293,6 +294,7 @@ namespace EltaTix
             {
                 onAction(shape, State.Set);
             }
+            _isPreview = false;
             OnButtonClickEvent?.Invoke();
             UIManager.Instance.Close(this);
         }
