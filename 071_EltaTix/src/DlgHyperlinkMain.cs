@@ -364,7 +364,7 @@ namespace EltaTix
                 {
                     // The tip text is taken from the tip dialog only if it was opened; otherwise
                     // the item's existing tip text is carried over.
-                    if (isSetTipText)
+                    if (isSetTipText && tipText != null)
                     {
                         data.HyperlinkTipText = tipText;
                     }
@@ -457,8 +457,8 @@ namespace EltaTix
                     }
                 }
             }
-            // Set even if the tip dialog is closed without submitting, so submit will then use
-            // tipText, which may still be null.
+            // Set even if the tip dialog is closed without submitting; submit uses tipText only
+            // once it has been set.
             isSetTipText = true;
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -816,7 +816,7 @@ namespace EltaTix
                 {
                     string tempStr = path.Substring(1, path.Length - 1).Trim();
                     int pageIndex;
-                    if (int.TryParse(tempStr, out pageIndex))//跳转到ppt幻灯片
+                    if (int.TryParse(tempStr, out pageIndex) && pageIndex > 0)//跳转到ppt幻灯片
                     {
                         PageInstance page = GalroRo.FileManager.Instance.GetPage(GalroRo.FileManager.Instance.CurrentFile, pageIndex - 1);
                         string pageId = string.Empty;

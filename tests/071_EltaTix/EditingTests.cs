@@ -111,6 +111,18 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void AHyperlinkToPageZeroNamesNoPageAndTheLinkReopens()
+        {
+            var item = (IHyperlinkInstance)InsertTextBox();
+            SetLink("type " + Link + "RightPanel/Content/FileMidPanel/PathContainer/PathInputField #0");
+            Assert.IsNotType<HyperlinkSwitchPageData>(item.GetHyperlinkData());
+
+            With(KeyCode.LeftControl, "K");
+            StartedProgram.Input("click " + Link + "RightPanel/BottomPanel/BtnCancel", "frames 5");
+            Assert.Null(Player.Player.Find("Canvas/DlgHyperlinkMain(Clone)"));
+        }
+
+        [Fact]
         public void ItemsAreCopiedAndPastedAllSelectedCutAndPastedBackByTheirShortcuts()
         {
             var item = (ItemText)InsertTextBox();
