@@ -34,9 +34,9 @@ namespace EltaTix
             //更改为中心点坐标
             anchorPosition.y -= Screen.height + 13 * ScreenResolutionHelper.ScaleRatio;
 
-            // Adding half the panel width moves the given x to the panel centre. The result is
+            // Subtracting half the panel width moves the given x to the panel centre. The result is
             // rounded to whole pixels.
-            anchorPosition.x = Mathf.RoundToInt(anchorPosition.x + _containerRT.rect.width / 2);
+            anchorPosition.x = Mathf.RoundToInt(anchorPosition.x - _containerRT.rect.width / 2);
 
             _containerRT.anchoredPosition = anchorPosition;
         }
