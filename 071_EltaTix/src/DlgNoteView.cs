@@ -62,6 +62,10 @@ namespace EltaTix
         /// 记录窄备注面板缓存的位置
         /// </summary>
         private Vector2 _cacheNarrowPanelAnchoredPos = Vector2.zero;
+        /// <summary>
+        /// 窄备注面板当前是否已按播放按钮调整过尺寸
+        /// </summary>
+        private bool _isNarrowPanelResized = false;
 
         /// <summary>
         /// 备注面板的隐藏
@@ -278,6 +282,11 @@ namespace EltaTix
                 {
                     // The strip's left edge and width are recomputed against the page list and the
                     // play button before the text is drawn.
+                    if (_isNarrowPanelResized)
+                    {
+                        _uiNoteNarrot.Root.sizeDelta = _cacheNarrowPanelSizedelta;
+                        _uiNoteNarrot.Root.anchoredPosition = _cacheNarrowPanelAnchoredPos;
+                    }
                     RefreshNoteNarrowWidth();
                     ResizeNarrowPanel();
                     _uiNoteNarrot.RefreshNoteData(data, true, true);
@@ -671,6 +680,7 @@ namespace EltaTix
                         narrotPanelSize.x = (float)System.Math.Round(narrotPanelSize.x, 0);
                         narrotPanel.anchoredPosition = narrowPanelPos;
                         narrotPanel.sizeDelta = narrotPanelSize;
+                        _isNarrowPanelResized = true;
                     }
                     else
                     {
@@ -718,6 +728,7 @@ namespace EltaTix
                 {
                     narrotPanel.sizeDelta = _cacheNarrowPanelSizedelta;
                     narrotPanel.anchoredPosition = _cacheNarrowPanelAnchoredPos;
+                    _isNarrowPanelResized = false;
                 }
                 _uiNoteNarrot.Root.gameObject.SetActive(false);
             }
