@@ -1604,6 +1604,7 @@ namespace EltaTix{
                     // category.
                     aLocaldata.Tags[0] = "本地";
                     aLocaldata.Tags[1] = res.ToString();
+                    aLocaldata.IsHead = res.ToString().Contains("开");
                 }
                 localPageAniDatas.Add(aLocaldata);
             }
@@ -1829,6 +1830,8 @@ namespace EltaTix{
             closeBtn.onClick.AddListener(() =>
             {
                 deleteRes.gameObject.SetActive(false);
+                yesBtn.onClick.RemoveAllListeners();
+                noBtn.onClick.RemoveAllListeners();
             });
            
         }
