@@ -15,7 +15,7 @@ namespace EltaTix
         {
             // A new id is ignored once every tracked preview has reached 1; ids already tracked
             // can still update.
-            if (!DownloadPreviewProgress.ContainsKey(id) && TotalPreviewProgress >= 1) return;
+            if (DownloadPreviewProgress != null && !DownloadPreviewProgress.ContainsKey(id) && TotalPreviewProgress >= 1) return;
             SetDownloading();
             DownloadPreviewProgress[id] = progress;
         }
