@@ -204,6 +204,7 @@ namespace EltaTix
         {
             SetToggleActive(true);
             UIManager.Instance.Close(_dlgContenxtMenu);
+            _dlgContenxtMenu = null;
             if (_lastIsShow && _tempItem != null && _tempItem.Count > 0)
             {
                 for (int i = 0; i < _tempItem.Count; i++)
@@ -226,6 +227,10 @@ namespace EltaTix
             if (dlg != null)
             {
                 dlg.onExitAction -= OnCloseContextMenu;
+                if (dlg == _dlgContenxtMenu)
+                {
+                    _dlgContenxtMenu = null;
+                }
             }
             SetToggleActive(true);
         }
