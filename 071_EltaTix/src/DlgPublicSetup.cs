@@ -765,7 +765,7 @@ namespace EltaTix
             int val = -1;
             if (!string.IsNullOrEmpty(str))
             {
-                val = Convert.ToInt32(str);
+                if (!int.TryParse(str, out val)) val = -1;
             }
             // The accepted interval is 3 to 120 minutes inclusive. Out of range, the field is
             // rewritten to the nearest bound (e.g. "200" becomes "120", "1" or empty becomes "3"),
@@ -929,8 +929,7 @@ namespace EltaTix
             StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.statisticData[StatisticEventType.LogoMenu_GeneralSet_DownloadSet]);
         }
         /// <summary>
-        /// Shows the spinner, then starts the clear thread only if no size thread is alive;
-        /// otherwise the spinner keeps running with nothing to stop it.
+        /// Shows the spinner, stops any size thread still measuring, then starts the clear thread.
         /// </summary>
         private void OnBtnClearCacheClick()
         {
@@ -939,6 +938,11 @@ namespace EltaTix
             _txtFileCache.gameObject.SetActive(false);
             _waitingCircle.gameObject.SetActive(true);
             _loadingCoroutine = StartCoroutine(Circle());
+            if (_threadLoadFileCache != null && _threadLoadFileCache.IsAlive)
+            {
+                _threadLoadFileCache.Abort();
+                _threadLoadFileCache = null;
+            }
             if (_threadLoadFileCache == null || !_threadLoadFileCache.IsAlive)
             {
                 //启动线程 清理缓存
