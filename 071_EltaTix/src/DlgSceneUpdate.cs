@@ -25,6 +25,7 @@ namespace EltaTix
         private List<SceneData> _sceneDatas;
 
         private string _videoId;
+        private string _openedVideoId;
         private string _lastVideoUrl;
 
         protected override void OnEnter()
@@ -169,6 +170,7 @@ namespace EltaTix
             // Results for any id other than the current page's are ignored, so a slow earlier
             // search cannot replace the current video.
             if (id != _videoId)  return;
+            _openedVideoId = id;
             // Passing true starts playback as soon as the video opens.
             _mediaPlayer.OpenVideoFromFile(MediaPlayer.FileLocation.AbsolutePathOrURL, url, true);
         }
@@ -205,8 +207,8 @@ namespace EltaTix
                     _lastVideoUrl = mediaPlayer.m_VideoPath;
                     break;
                 case MediaPlayerEvent.EventType.FirstFrameReady:
-                    // Pairs the current scene's video id with the last opened path.
-                    SceneResourceManager.Instance.SaveIECache(_videoId, _lastVideoUrl);
+                    // Pairs the opened video's id with the last opened path.
+                    SceneResourceManager.Instance.SaveIECache(_openedVideoId, _lastVideoUrl);
                     break;
             }
         }
