@@ -111,11 +111,11 @@ namespace EltaTix
         /// </summary>
         private void OnReduce()
         {
-            float d = _slider.value / _valueRange * 100f;
+            float d = (_slider.value - _minValue) / _valueRange * 100f;
             d -= 10;
             int dd = Mathf.RoundToInt(d);
             if (dd > 100) dd = 100;
-            _slider.value = (Mathf.FloorToInt(dd * 0.1f) * 0.1f);
+            _slider.value = _minValue + (Mathf.FloorToInt(dd * 0.1f) * 0.1f) * _valueRange;
         }
 
         private void OnReduceEnd()
@@ -129,11 +129,11 @@ namespace EltaTix
         /// </summary>
         private void OnAdd()
         {
-            float d = _slider.value / _valueRange * 100f;
+            float d = (_slider.value - _minValue) / _valueRange * 100f;
             d += 10;
             int dd = Mathf.RoundToInt(d);
             if (dd > 100) dd = 100;
-            _slider.value = (Mathf.FloorToInt(dd * 0.1f) * 0.1f);
+            _slider.value = _minValue + (Mathf.FloorToInt(dd * 0.1f) * 0.1f) * _valueRange;
         }
         private void OnAddEnd()
         {
@@ -162,7 +162,7 @@ namespace EltaTix
             _slider.onValueChanged.RemoveListener(OnSliderValueChange);
             _slider.value = value;
             _slider.onValueChanged.AddListener(OnSliderValueChange);
-            _txtPercent.text = Mathf.RoundToInt(value / _valueRange * 100f).ToString() + "%";
+            _txtPercent.text = Mathf.RoundToInt((value - _minValue) / _valueRange * 100f).ToString() + "%";
             _btnReduce.interactable = (value > minValue);
             _btnAdd.interactable = (value < maxValue);
         }
