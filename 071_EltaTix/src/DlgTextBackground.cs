@@ -517,7 +517,7 @@ namespace EltaTix
             TextPreviewHelper.RestorePreviewText(_tempRecordInfo, false);
             if (currentClickItem != null)
             {
-                if (currentClickItem._data.EffectBackTypeEnum == effectBackData.EffectBackTypeEnum)
+                if (selectedEffectType == effectBackData.EffectBackTypeEnum)
                 {
                     return;
                 }
