@@ -323,6 +323,7 @@ namespace EltaTix
                 // opening builds a new player.
                 GameObject.Destroy(_smashPlayController.gameObject);
                 _smashPlayController = null;
+                _isLoadingVideo = false;
 
                 AssetUnloadHelper.UnloadUnusedAssets();
             }
@@ -1437,8 +1438,7 @@ namespace EltaTix
                     if (pages != null)
                     {
                         // The undo record is taken from the selected pages before any change. The
-                        // current page is added to the list after the record starts.
-                        UndoRedoTransition undoRedo = OnStartChangeTransition(pages);
+                        // current page is added to the list before the record starts.
 
                         // The current page is always included, even when it is not among the
                         // selected pages.
@@ -1446,6 +1446,7 @@ namespace EltaTix
                         {
                             pages.Add(FileManager.Instance.CurrentFile.CurrentPage);
                         }
+                        UndoRedoTransition undoRedo = OnStartChangeTransition(pages);
 
                         for (int i = 0; i < pages.Count; i++)
                         {
@@ -1747,7 +1748,7 @@ namespace EltaTix
         {
             // The no-results view stops the player and marks the clip as played, so hover previews
             // keep working in other views.
-            _smashPlayController.Stop();
+            _smashPlayController?.Stop();
             _selectItemPlayed = true;
             _transitionContainerTran?.gameObject.SetActive(false);
             _noneSearchTipTran?.gameObject.SetActive(true);
