@@ -95,24 +95,26 @@ namespace HDAvatarEditer
         // 最终吸附处理
         private void FinishHandle()
         {
-            // Reads MeshFilter.mesh directly, so this path requires a MeshFilter even though Init
-            // also accepts a SkinnedMeshRenderer.
-            Mesh face = objectToAttach.GetComponent<MeshFilter>().mesh;
+            // Uses the mesh chosen in Init, which may come from a MeshFilter or a
+            // SkinnedMeshRenderer.
+            Mesh face = meshToAttach;
 
             Vector3[] vertices = new Vector3[face.vertexCount];
             Matrix4x4 topW = objectToAttach.transform.worldToLocalMatrix;
             for(int i=0;i<face.vertexCount;i++)
             {
                 RaycastHit hitInfo;
-                // A last snap: each vertex is cast against its own normal for twice the step. A
-                // hit places it on the cloth surface; otherwise it moves the full distance anyway.
-                if (Physics.Raycast(verticesWorld[i], -face.normals[i], out hitInfo, moveDistance * 2, 1 << LayerMask.NameToLayer("Cloth")))
+                // A last snap: each vertex is cast against its own normal, turned into world space
+                // as the vertices are, for twice the step. A hit places it on the cloth surface;
+                // otherwise it moves the full distance anyway.
+                Vector3 normal = topW.transpose.MultiplyVector(face.normals[i]).normalized;
+                if (Physics.Raycast(verticesWorld[i], -normal, out hitInfo, moveDistance * 2, 1 << LayerMask.NameToLayer("Cloth")))
                 {
                     verticesWorld[i] = hitInfo.point;
                 }
                 else
                 {
-                    verticesWorld[i] += -face.normals[i].normalized * moveDistance * 2;
+                    verticesWorld[i] += -normal * moveDistance * 2;
                 }
             }
             movements = new Vector3[verticesWorld.Length];
@@ -225,7 +227,7 @@ namespace HDAvatarEditer
         // 绑定模型点和吸附点
         private void BindMeshToSimpleVerts()
         {
-            Mesh meshface = objectToAttach.GetComponent<MeshFilter>().mesh;
+            Mesh meshface = meshToAttach;
             Matrix4x4 matrixFace = objectToAttach.transform.localToWorldMatrix;
             // ModelVerticesToAttachPoints
             ComputeShader shader = Resources.Load<ComputeShader>("HDAvatarPlugin/ComputerShader/AttachMeshToObject");
@@ -557,7 +559,7 @@ namespace HDAvatarEditer
                 movements[i] = attachPoints[i].m_position - attachPoints[i].m_orgPos;
             }
             // 设置衣服顶点此时位置为原始位置
-            Mesh meshface = objectToAttach.GetComponent<MeshFilter>().mesh;
+            Mesh meshface = meshToAttach;
             // The shader always deforms from the original positions, so offsets do not build up
             // across iterations.
             for (int i = 0; i < verticesWorld.Length; i++)

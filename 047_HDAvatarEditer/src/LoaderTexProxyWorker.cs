@@ -95,7 +95,7 @@ namespace HDAvatarEditer
                            // Stays null when there is no local path; the size is only passed on to
                            // the timing record.
                            long? filesize = null;
-                           if (!string.IsNullOrEmpty(item.LocalPath))
+                           if (!string.IsNullOrEmpty(item.LocalPath) && System.IO.File.Exists(item.LocalPath))
                            {
                                var fileinfo = new System.IO.FileInfo(item.LocalPath);
                                filesize = fileinfo.Length;
@@ -202,6 +202,12 @@ namespace HDAvatarEditer
                    {
                        // Texlist[0] needs at least one entry; one exists only when some load
                        // returned a value.
+                       if (OutputData.Texlist.Count == 0)
+                       {
+                           Finished(OutputData);
+                           allp.Resolve(null);
+                           return;
+                       }
                        int temp_minlod = OutputData.Texlist[0].lodlevel;
 
                        int temp_mp_lod = temp_minlod;

@@ -534,7 +534,7 @@ namespace EltaTix
                 }
                 if (RunEnvironment.Instance.PlayModeType == PlayModeType.NORMALPLAY)
                 {
-                    if (EditControl.Instance.isEnterEdit)
+                    if (!EditControl.Instance.isEnterEdit)
                     {
                         if (_launcher.LauncherDataHandler.launcherMsg.filepath == filePath)
                         {
@@ -672,13 +672,13 @@ namespace EltaTix
                 {
                     int trackIndex = FileManager.Instance.GetPageIndex(e.File, e.Pages[i]);
                     int lastIndex = trackIndex - 1;
-                    PageInstance lastPage = FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, lastIndex);
+                    PageInstance lastPage = FileManager.Instance.GetPage(e.File, lastIndex);
                     int lastTrackIndex = lastPage?.TrackIndex ?? -1;
                     SceneTrackController.Instance.SetPageSceneTrack(e.Pages[i], trackIndex, e.Pages[i].TrackIndex, lastTrackIndex, e.Pages[i].PanoramaKey);
                     LayerUtility.SetLayer(e.Pages[i].Root.transform, LayerId.PPTPage, false);
 
                     SceneTrack sceneTrack = SceneTrackController.Instance.GetSceneTrackByPage(e.Pages[i]);
-                    TemplateController.Instance.SetPPTAndTemplate(e.Pages[i]?.Root, sceneTrack, i, PageChangeTrackType.Page);
+                    TemplateController.Instance.SetPPTAndTemplate(e.Pages[i]?.Root, sceneTrack, trackIndex, PageChangeTrackType.Page);
 
                     SnapshotHelper.SnapshotPage(e.Pages[i]);
                 }

@@ -102,6 +102,20 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void ABatchOfNetAndLocalIdsIsDownloadedAndItsByteFileFoundInTheCache()
+        {
+            string bytes = fixture.Put("Extra.bytes", "source_realistic", new byte[] { 1, 2, 3 });
+            RequestCharacterInfo info = null;
+            HDAvartarModule.HDModuleHandle.ResMgr.LoadResByGuidList(new List<ResId> { new ResId(bytes, null, "ByteFile"), new ResId("", "Shoe01.assetbundle") },
+                AvatarFixture.Style, 0, r => info = r);
+            ResourceServerFixture.RunFramesUntil(() => info != null);
+
+            Assert.Equal(2, info.downLoadList.Count(d => string.IsNullOrEmpty(d.Error)));
+            string path = HDAvartarModule.HDModuleHandle.ResMgr.GetResLocalPath(new ResId(bytes, null, "ByteFile"), AvatarFixture.Style, 0);
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(path));
+        }
+
+        [Fact]
         public void ASavedRoleKeepsItsPartsAndResourcesAndBuildsAgainFromTheLibrary()
         {
             CharacterBase role = Build("Dora", "Body", "Body01.assetbundle");
@@ -122,6 +136,38 @@ namespace Tests.HDAvatarEditer
             CharacterFactory.LoadRole(new ResId(id, "", "XmlFile"), 0, false, (ok, r, e) => { again = r; done = true; });
             ResourceServerFixture.RunFramesUntil(() => done);
             Assert.Equal("Body", again.AvatarRole.ModelsInBody.Single().PartName);
+        }
+
+        [Fact]
+        public void ABoneAdjustmentOfAnOldRoleFileKeepsItsValueWhenTheRoleIsSavedAgain()
+        {
+            string path = Path.Combine(fixture.Res.Platform.Folder, "Old.xml");
+            var old = new CharacterInfo { RoleName = "Old" };
+            old.Modifierdatalist.Add(new ModifierDataAdjustBone { BoneName = "Bip001 Spine", modifyParam = new Vector3(0.5f, 0.5f, 0.5f), minValue = Vector3.zero, maxValue = new Vector3(2f, 2f, 2f), version = "1.0" });
+            old.SerializeCharacterData(path);
+            var first = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(path, ref first));
+            first.SerializeCharacterData(path);
+            var again = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(path, ref again));
+
+            var bone = (ModifierDataAdjustBone)again.Modifierdatalist.Single();
+            Assert.Equal(1f, bone.modifyParam.x, 4);
+        }
+
+        [Fact]
+        public void ASkinColourKeepsItsValueWhenTheRoleIsSavedTwice()
+        {
+            string path = Path.Combine(fixture.Res.Platform.Folder, "Tan.xml");
+            var info = new CharacterInfo { RoleName = "Tan" };
+            info.Modifierdatalist.Add(new ModifierDataSkinColor(new Color(0.5f, 0.25f, 0.75f, 1f)));
+            info.SerializeCharacterData(path);
+            info.SerializeCharacterData(path);
+            var loaded = new CharacterInfo();
+            Assert.Null(CharacterInfo.DeserializeCharacterInfo(path, ref loaded));
+
+            var skin = (ModifierDataSkinColor)loaded.Modifierdatalist.Single();
+            Assert.Equal(0.25f, skin.modCol.g, 4);
         }
     }
 }
