@@ -101,13 +101,14 @@ namespace HDAvatarEditer
 
             Vector3[] vertices = new Vector3[face.vertexCount];
             Matrix4x4 topW = objectToAttach.transform.worldToLocalMatrix;
+            Matrix4x4 normalToWorld = topW.transpose;
             for(int i=0;i<face.vertexCount;i++)
             {
                 RaycastHit hitInfo;
                 // A last snap: each vertex is cast against its own normal, turned into world space
                 // as the vertices are, for twice the step. A hit places it on the cloth surface;
                 // otherwise it moves the full distance anyway.
-                Vector3 normal = topW.transpose.MultiplyVector(face.normals[i]).normalized;
+                Vector3 normal = normalToWorld.MultiplyVector(face.normals[i]).normalized;
                 if (Physics.Raycast(verticesWorld[i], -normal, out hitInfo, moveDistance * 2, 1 << LayerMask.NameToLayer("Cloth")))
                 {
                     verticesWorld[i] = hitInfo.point;

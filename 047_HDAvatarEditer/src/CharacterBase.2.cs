@@ -287,14 +287,22 @@ namespace HDAvatarEditer
 
                 Material[] oldMats = smr.sharedMaterials;
                 smr.materials = mats;
-                foreach (Material oldMat in oldMats)
-                {
-                    if (oldMat != null && oldMat.shader == mat.shader)
-                        Destroy(oldMat);
-                }
+                DestroyTransparentCopies(oldMats);
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Destroys the see-through copies among a renderer's replaced materials.
+        /// </summary>
+        private static void DestroyTransparentCopies(Material[] oldMats)
+        {
+            foreach (Material oldMat in oldMats)
+            {
+                if (oldMat != null && oldMat.shader.name == "Unlit/TestTransparent")
+                    Destroy(oldMat);
+            }
         }
 
         private void SetTMatAlpha(float alpha)
@@ -394,11 +402,7 @@ namespace HDAvatarEditer
                     {
                         Material[] oldMats = smr.sharedMaterials;
                         smr.materials = roleMats[smr.gameObject.name];
-                        foreach (Material oldMat in oldMats)
-                        {
-                            if (oldMat != null && oldMat.shader.name == "Unlit/TestTransparent")
-                                Destroy(oldMat);
-                        }
+                        DestroyTransparentCopies(oldMats);
                     }
                 }
             }

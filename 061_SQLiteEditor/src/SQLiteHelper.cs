@@ -222,8 +222,7 @@ namespace SQLiteEditor
                         // is assigned as it was read, except that a double read for a float field
                         // is narrowed to float, so its runtime type must be assignable to the
                         // field type.
-                        FieldInfo field = type.GetField(name);
-                        field.SetValue(t, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
+                        SetFieldValue(t, type.GetField(name), value);
                     }
                     return t;
                 }
@@ -259,8 +258,7 @@ namespace SQLiteEditor
                         // If any column fails to map, the catch ends the whole loop. Rows already
                         // added are kept and the rest are dropped, so the list returned may be
                         // partial. A double read for a float field is narrowed to float.
-                        FieldInfo field = type.GetField(name);
-                        field.SetValue(t, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
+                        SetFieldValue(t, type.GetField(name), value);
                     }
                     l.Add(t);
                 }
@@ -294,8 +292,7 @@ namespace SQLiteEditor
                         string name = dataReader.GetName(i);
                         object value = dataReader.GetValue(i);
                         Debug.Log(name + ":" + value);
-                        FieldInfo field = type.GetField(name);
-                        field.SetValue(t, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
+                        SetFieldValue(t, type.GetField(name), value);
                     }
                     l.Add(t);
                 }
@@ -514,6 +511,15 @@ namespace SQLiteEditor
             {
                 Debug.LogError("SQLiteHelper-Update:" + e.Message);
             }
+        }
+
+        /// <summary>
+        /// Stores a value read from the database in a field; a double read for a float field is
+        /// narrowed to float.
+        /// </summary>
+        private static void SetFieldValue(object target, FieldInfo field, object value)
+        {
+            field.SetValue(target, value is double && field.FieldType == typeof(float) ? (object)Convert.ToSingle(value) : value);
         }
 
         private string Conversion(Type type)

@@ -266,8 +266,12 @@ namespace EltaTix
                 float wheel = Input.GetAxis("Mouse ScrollWheel");
                 // Reads _targetMoveRect every frame while easing; without a rect the Screen-size
                 // fallback is measured from the screen origin.
-                Vector3 anchoredPosition = _targetMoveRect != null ? (Vector3)RectTransformUtility.WorldToScreenPoint(CameraManager.UICamera, _targetMoveRect.position) : Vector3.zero;
-                anchoredPosition.y -= _targetMoveRect != null ? 200 : 0;
+                Vector3 anchoredPosition = Vector3.zero;
+                if (_targetMoveRect != null)
+                {
+                    anchoredPosition = RectTransformUtility.WorldToScreenPoint(CameraManager.UICamera, _targetMoveRect.position);
+                    anchoredPosition.y -= 200;
+                }
                 // The wheel counts only when the pointer is between the screen's left edge and the
                 // rect's right edge, and within the rect's height measured from 200 pixels below
                 // its screen position.

@@ -170,11 +170,7 @@ namespace EltaTix
         {
             // Ceiling division; 9 decorations give (9-1)/4+1 = 3 pages. With an empty list this
             // yields 1 page, so no move happens.
-            List<ForegroundComponent.ForegroundDecoration> foregrounds = _foregroundControl.DataList;
-            if (foregrounds == null || foregrounds.Count == 0)
-            {
-                foregrounds = DependencyInjection.Container.Resolve<ForegroundDataManager>().ForegroundDictionary.Values.ToList();
-            }
+            List<ForegroundComponent.ForegroundDecoration> foregrounds = GetForegrounds();
             int pageCount = (foregrounds.Count - 1) / _itemCount + 1;
             if (_currPageNum < pageCount - 1)
             {
@@ -223,19 +219,26 @@ namespace EltaTix
         }
 
         /// <summary>
+        /// The control's decorations; falls back to every decoration known to the data manager
+        /// when the control has no list yet.
+        /// </summary>
+        private List<ForegroundComponent.ForegroundDecoration> GetForegrounds()
+        {
+            List<ForegroundComponent.ForegroundDecoration> foregrounds = _foregroundControl.DataList;
+            if (foregrounds == null || foregrounds.Count == 0)
+            {
+                foregrounds = DependencyInjection.Container.Resolve<ForegroundDataManager>().ForegroundDictionary.Values.ToList();
+            }
+            return foregrounds;
+        }
+
+        /// <summary>
         /// Jumps to the page holding the given decoration and marks it selected; a decoration not
         /// in the list still becomes current but the page is left unchanged.
         /// </summary>
         internal void SetItem(ForegroundComponent.ForegroundDecoration foreground)
         {
-            List<ForegroundComponent.ForegroundDecoration> foregrounds = _foregroundControl.DataList;
-
-            if (foregrounds == null || foregrounds.Count == 0)
-            {
-                // Falls back to every decoration known to the data manager when the control has no
-                // list yet.
-                foregrounds = DependencyInjection.Container.Resolve<ForegroundDataManager>().ForegroundDictionary.Values.ToList();
-            }
+            List<ForegroundComponent.ForegroundDecoration> foregrounds = GetForegrounds();
             _currForeground = foreground;
             if (foregrounds.Contains(foreground))
             {
@@ -251,12 +254,7 @@ namespace EltaTix
             // Hide every slot first so a short last page shows only its own items.
             ClearItems();
 
-            List<ForegroundComponent.ForegroundDecoration> foregrounds = _foregroundControl.DataList;
-
-            if (foregrounds == null || foregrounds.Count == 0)
-            {
-                foregrounds = DependencyInjection.Container.Resolve<ForegroundDataManager>().ForegroundDictionary.Values.ToList();
-            }
+            List<ForegroundComponent.ForegroundDecoration> foregrounds = GetForegrounds();
 
             _btnPrevPage.interactable = pageIndex != 0;
             // Next is disabled on the last page, computed as (count-1)/4, matching NextFgPage's

@@ -25,14 +25,21 @@ namespace Tests.AgentSystemExtension
             this.fixture = fixture;
         }
 
-        [Fact]
-        public void AnAgentScriptPutsAPropOnTheRolesBoneAndFadesItsAudio()
+        // A role with a body, loaded from its file.
+        private CharacterBase LoadRole(string name)
         {
-            string xml = Path.Combine(fixture.Res.Platform.Folder, "Fay.xml");
-            File.WriteAllText(xml, AvatarFixture.RoleXml("Fay", "Body", "Body01.assetbundle"));
+            string xml = Path.Combine(fixture.Res.Platform.Folder, name + ".xml");
+            File.WriteAllText(xml, AvatarFixture.RoleXml(name, "Body", "Body01.assetbundle"));
             CharacterBase role = null;
             CharacterFactory.LoadRole(xml, 0, true, (ok, r, e) => role = r);
             ResourceServerFixture.RunFramesUntil(() => role != null);
+            return role;
+        }
+
+        [Fact]
+        public void AnAgentScriptPutsAPropOnTheRolesBoneAndFadesItsAudio()
+        {
+            CharacterBase role = LoadRole("Fay");
             GameObject hat = new GameObject("Hat");
             AgentSystemMaster.singleton.ReStart();
             try
@@ -75,11 +82,7 @@ namespace Tests.AgentSystemExtension
         [Fact]
         public void AnAgentScriptPlaysAClipOnTheRoleAndItsOperationEndsWithIt()
         {
-            string xml = Path.Combine(fixture.Res.Platform.Folder, "Ada.xml");
-            File.WriteAllText(xml, AvatarFixture.RoleXml("Ada", "Body", "Body01.assetbundle"));
-            CharacterBase role = null;
-            CharacterFactory.LoadRole(xml, 0, true, (ok, r, e) => role = r);
-            ResourceServerFixture.RunFramesUntil(() => role != null);
+            CharacterBase role = LoadRole("Ada");
             AudioClip clip = AudioClip.Create("Hello", 4410, 1, 44100, false, null);
             AgentSystemMaster.singleton.ReStart();
             try

@@ -27,6 +27,30 @@ namespace Tests.ImagePlugin
             this.resources = resources;
         }
 
+        // The picture saved into the resource cache: its id and its cached path.
+        private Dictionary<string, string> Cache(string name, string png)
+        {
+            string file = Path.Combine(resources.Platform.Folder, name);
+            File.WriteAllBytes(file, Convert.FromBase64String(png));
+            Dictionary<string, string> saved = null;
+            ResFactory.Instance.SaveLocalResourceToCache(file, (files, error) => saved = files, null);
+            ResourceServerFixture.RunFramesUntil(() => saved != null);
+            return saved;
+        }
+
+        // The wall its factory builds on the page, once the wall reports that it has finished loading.
+        private static PhotoWallComp BuildWall(ItemDataPhotoWall data, GameObject page)
+        {
+            Singleton<ImageCompInitialize>.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ImageComp/imageprefab.ab"), Path.Combine(Application.streamingAssetsPath, "ThirdPlugins"));
+            DependencyInjection.Build(new[] { typeof(PhotoWallFactory).Assembly });
+            PhotoWallComp wall = null;
+            bool finished = false;
+            DependencyInjection.Container.ResolveKeyed<IElementFactory>("PhotoWallComp").Create(DataConvertUtility.ConvertInstanceToJsonString(data), page, made => wall = (PhotoWallComp)made);
+            wall.EventOnPhotoWallFinish += (sender, e) => finished = e.PhotoWall == wall;
+            ResourceServerFixture.RunFramesUntil(() => finished);
+            return wall;
+        }
+
         [Fact]
         public void SavedWallLoadsItsCachedPicturesInOrderAndListsThemAsItsResources()
         {
@@ -34,29 +58,17 @@ namespace Tests.ImagePlugin
             var paths = new List<string>();
             foreach (var picture in new[] { Tuple.Create("wide.png", Wide), Tuple.Create("dot.png", Dot) })
             {
-                string file = Path.Combine(resources.Platform.Folder, picture.Item1);
-                File.WriteAllBytes(file, Convert.FromBase64String(picture.Item2));
-                Dictionary<string, string> saved = null;
-                ResFactory.Instance.SaveLocalResourceToCache(file, (files, error) => saved = files, null);
-                ResourceServerFixture.RunFramesUntil(() => saved != null);
-                foreach (var entry in saved)
+                foreach (var entry in Cache(picture.Item1, picture.Item2))
                 {
                     ids.Add(entry.Key);
                     paths.Add(entry.Value);
                 }
             }
-            Singleton<ImageCompInitialize>.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ImageComp/imageprefab.ab"), Path.Combine(Application.streamingAssetsPath, "ThirdPlugins"));
             var data = new ItemDataPhotoWall { ResFiles = ids, ImgPathList = new List<string> { "C:/gone/a.png" }, ShowType = PhotoWallShowType.PWAnimTurnpage };
-            string json = DataConvertUtility.ConvertInstanceToJsonString(data);
-            DependencyInjection.Build(new[] { typeof(PhotoWallFactory).Assembly });
             var page = new GameObject("Page");
-            PhotoWallComp wall = null;
-            bool finished = false;
             try
             {
-                DependencyInjection.Container.ResolveKeyed<IElementFactory>("PhotoWallComp").Create(json, page, made => wall = (PhotoWallComp)made);
-                wall.EventOnPhotoWallFinish += (sender, e) => finished = e.PhotoWall == wall;
-                ResourceServerFixture.RunFramesUntil(() => finished);
+                PhotoWallComp wall = BuildWall(data, page);
 
                 Assert.Equal(paths, wall.itemDataPhotoWall.ImgPathList);
                 Assert.Same(page.transform, wall.Root.transform.parent);
@@ -78,22 +90,11 @@ namespace Tests.ImagePlugin
         [Fact]
         public void TurnpageWallOfOnePictureShowsItAndKeepsItShownWhenClicked()
         {
-            string file = Path.Combine(resources.Platform.Folder, "one.png");
-            File.WriteAllBytes(file, Convert.FromBase64String(Wide));
-            Dictionary<string, string> saved = null;
-            ResFactory.Instance.SaveLocalResourceToCache(file, (files, error) => saved = files, null);
-            ResourceServerFixture.RunFramesUntil(() => saved != null);
-            Singleton<ImageCompInitialize>.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/ImageComp/imageprefab.ab"), Path.Combine(Application.streamingAssetsPath, "ThirdPlugins"));
-            var data = new ItemDataPhotoWall { ResFiles = new List<string>(saved.Keys), ShowType = PhotoWallShowType.PWAnimTurnpage };
-            DependencyInjection.Build(new[] { typeof(PhotoWallFactory).Assembly });
+            var data = new ItemDataPhotoWall { ResFiles = new List<string>(Cache("one.png", Wide).Keys), ShowType = PhotoWallShowType.PWAnimTurnpage };
             var page = new GameObject("Page");
-            PhotoWallComp wall = null;
-            bool finished = false;
             try
             {
-                DependencyInjection.Container.ResolveKeyed<IElementFactory>("PhotoWallComp").Create(DataConvertUtility.ConvertInstanceToJsonString(data), page, made => wall = (PhotoWallComp)made);
-                wall.EventOnPhotoWallFinish += (sender, e) => finished = e.PhotoWall == wall;
-                ResourceServerFixture.RunFramesUntil(() => finished);
+                PhotoWallComp wall = BuildWall(data, page);
                 var card = Assert.Single(wall.imageItemList);
                 Assert.Equal(1f, card.itemImg.color.a);
 
