@@ -288,7 +288,7 @@ namespace EltaTix
             FileStream fs = null;
             try
             {
-                fs = new FileStream(filePath, FileMode.Open);
+                fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             }
             catch (Exception e)
             {
