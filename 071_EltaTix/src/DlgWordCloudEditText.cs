@@ -634,6 +634,7 @@ namespace EltaTix
             {
                 _wordCloudItems = data;
                 RefreshPanel(_wordCloudItems.Count, false);
+                RecordPreview();
             }
         }
 
@@ -643,6 +644,7 @@ namespace EltaTix
             {
                 _wordCloudItems = data;
                 RefreshPanel(_wordCloudItems.Count, false);
+                RecordPreview();
             }
         }
         /// <summary>

@@ -108,6 +108,22 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void AWordCloudEditAfterAnUndoIsUndoneToTheListBeforeIt()
+        {
+            const string Dlg = "Canvas/DlgWordCloudEditText(Clone)/Container/Content/";
+            const string Blank = Dlg + "Form/Body/Viewport/Content/Row(Clone)[1]/Column0/InputField ";
+            StartedProgram.Input("frames 60", "click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Second/WordCloud/InsertWordCloud", "frames 5");
+            var cloud = (ItemDataWordCloud)Page().ListItems.Last().Data;
+
+            // A word added and undone, then another added and undone: the list goes back to its one first word.
+            StartedProgram.Input("type " + Blank + "Alpha", "key Return", "frames 3", "click " + Dlg + "Title/BtnUndo", "frames 3",
+                "type " + Blank + "Beta", "key Return", "frames 3", "click " + Dlg + "Title/BtnUndo", "frames 3",
+                "click " + Dlg + "Bottom/BtnApply", "frames 5");
+            Assert.Single(cloud.Texts);
+            Assert.DoesNotContain(cloud.Texts, t => t.text == "Alpha" || t.text == "Beta");
+        }
+
+        [Fact]
         public void ADynamicNumberIsPickedFromItsEntryList()
         {
             StartedProgram.Input("frames 60");
