@@ -217,9 +217,12 @@ namespace EltaTix
                 // Length/1024 is in KB and is compared with 1024*1024*10 = 10,485,760 KB. The
                 // limit is therefore 10 GiB (10,737,418,240 bytes) per file.
                 int sizeUnit = 1024 * 1024; // 以1M为单位进行转换
-                // For a dropped folder or a missing file, Length throws. That ends the whole drop
-                // in the caller's catch.
+                // A dropped folder or a missing file has no length to read, so it is skipped here.
                 FileInfo fileInfo = new FileInfo(single);
+                if (!fileInfo.Exists)
+                {
+                    continue;
+                }
                 if ((fileInfo.Length / 1024) >= sizeUnit * LIMIT_FILE_SIZE)
                 {
                     reachAtom.Add(single);
@@ -314,7 +317,7 @@ namespace EltaTix
 
                 InsertItemImage insertItemImage = DependencyInjection.Container.Resolve<InsertItemImage>();
 
-                if (insertItemImage.IsValid(filePath))
+                if (insertItemImage.IsValid(filePath) && FileManager.Instance.CurrentFile != null)
                 {
                     // This GUID links the spot registered now to the cache callback below.
                     string resspotGuid = System.Guid.NewGuid().ToString();
