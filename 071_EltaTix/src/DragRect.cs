@@ -87,8 +87,7 @@ namespace EltaTix
             }
             else if (eventinfo.eventtype == EMouseEvent.Up)
             {
-                // Neither flag is cleared on release, so after the first gesture every later press
-                // is ignored until the component is disabled and enabled again.
+                // Both flags are cleared on release so the next press starts a new gesture.
                 if (_isMouseDown)
                 {
                     if (_isDraging)
@@ -105,6 +104,8 @@ namespace EltaTix
                             onMouseClick(_startPoint);
                         }
                     }
+                    _isDraging = false;
+                    _isMouseDown = false;
                 }
             }
         }
