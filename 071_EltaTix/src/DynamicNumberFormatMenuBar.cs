@@ -38,6 +38,7 @@ namespace EltaTix
         /// of _playingDN, the preview is over.
         /// </summary>
         int _playOverNum = 0;//记录当前播放完成的个数
+        List<ItemDynamicNumber> _playOverDN = new List<ItemDynamicNumber>();
 
         //初始化
         protected override void OnInitialise()
@@ -62,6 +63,7 @@ namespace EltaTix
             RefreshPanel();
             // Any count left from an earlier preview is discarded when the bar is shown again.
             _playOverNum = 0;
+            _playOverDN.Clear();
         }
 
         //刷新菜单栏
@@ -199,6 +201,10 @@ namespace EltaTix
                             _playingDN[i].onPlayOver -= OnPlayOver;
                             _playingDN[i].onStopPlay -= OnPlayOver;
                             _playingDN[i].Stop();
+                            if (_playOverDN.Remove(_playingDN[i]))
+                            {
+                                _playOverNum--;
+                            }
                             _playingDN.RemoveAt(i);
                         }
                         else
@@ -225,6 +231,7 @@ namespace EltaTix
             item.onPlayOver -= OnPlayOver;
             item.onStopPlay -= OnPlayOver;
             _playOverNum++;
+            _playOverDN.Add(item);
             // The preview ends once every item has reported, or when the list was already cleared.
             // The items then show their start text, the counter is reset and Play is shown again.
             if (_playingDN == null || _playOverNum >= _playingDN.Count)
@@ -237,6 +244,7 @@ namespace EltaTix
                     }
                 }
                 _playOverNum = 0;
+                _playOverDN.Clear();
                 SetPreviewPlayState(true);
                 _playingDN = null;
             }
