@@ -1087,7 +1087,8 @@ namespace EltaTix
                             // The preview shows the hovered model when it is part of the
                             // selection, matched by root object. Otherwise it keeps the first
                             // selected model.
-                            GameObject hotGameObject = SelectionManager.Instance.GetCurrentHoverGameObject().gameObject;
+                            var hoverTarget = SelectionManager.Instance.GetCurrentHoverGameObject();
+                            GameObject hotGameObject = hoverTarget != null ? hoverTarget.gameObject : null;
                             if (hotGameObject != null)
                             {
                                 for (int j = 0; j < list.Count; j++)
