@@ -60,7 +60,7 @@ namespace EltaTix
             if(animationItem.IsHead)
             {
                 // The count is read each time round while items are removed inside the loop, so
-                // the next item slides into the removed index and is skipped.
+                // the index steps back after each removal to visit the item that slides into it.
                 for (int i = 0; i < FileManager.Instance.CurrentFile.PageAnimationCount; i++)
                 {
                     var pageAni = FileManager.Instance.CurrentFile.GetPageAnimation(i);
@@ -78,6 +78,7 @@ namespace EltaTix
                         }
                         FileManager.Instance.RemovePageAnimation(FileManager.Instance.CurrentFile, new List<PageAnimation> { pageAni });
                         UndoRedoPageAnimationDelete delete= new UndoRedoPageAnimationDelete(FileManager.Instance.CurrentFile, new List<PageAnimation> { pageAni });
+                        i--;
                         // Each removed effect is its own undo step, so several matches give
                         // several steps.
                         UndoRedoManager.Instance.AddOperation(delete);      
@@ -102,6 +103,7 @@ namespace EltaTix
                         }
                         FileManager.Instance.RemovePageAnimation(FileManager.Instance.CurrentFile, new List<PageAnimation> { pageAni });
                         UndoRedoPageAnimationDelete delete = new UndoRedoPageAnimationDelete(FileManager.Instance.CurrentFile, new List<PageAnimation> { pageAni });
+                        i--;
                         UndoRedoManager.Instance.AddOperation(delete);
                     }
                 }
