@@ -98,10 +98,10 @@ namespace EltaTix
             // Any running slide is finished first so the position set below is not overwritten by
             // the tween.
             CompleteTween();
-            if (_callIn.gameObject.activeSelf)
+            if (!_callIn.gameObject.activeSelf)
             {
-                // While CallIn is shown, the panel is placed by the background width on x.
-                _rectTransform.anchoredPosition = new Vector3(_bgRectTransform.rect.width, _recordAnchorPos.y);
+                // While CallIn is hidden, the panel is offset by the background width on x.
+                _rectTransform.anchoredPosition = new Vector3(_recordAnchorPos.x + _bgRectTransform.rect.width, _recordAnchorPos.y);
             }
             else
             {
