@@ -58,6 +58,10 @@ namespace EltaTix
         {
             base.OnEnable();
             SnapshotManager.Instance.OnSnapshotCompeleted += Instance_OnSnapshotCompeleted;
+            foreach (var pendingIndex in new List<int>(_waitForLoadDict.Keys))
+            {
+                SnapshotPageByIndex(pendingIndex);
+            }
         }
 
         protected override void OnDisable()
