@@ -179,9 +179,10 @@ public static class FileIconHelper
                 formsIcon = System.Drawing.Icon.FromHandle(_iconHandle);
 
                 Bitmap bitmap = formsIcon.ToBitmap();
-                // ToBitmap has already copied the pixels, so the icon wrapper can be released
-                // before the bitmap is used.
+                // ToBitmap has already copied the pixels, so the icon wrapper and its handle can be
+                // released before the bitmap is used.
                 formsIcon.Dispose();
+                DestroyIcon(_iconHandle);
 
                 //set this bitmap background to transparent
                 bitmap.MakeTransparent();
