@@ -284,8 +284,8 @@ namespace EltaTix
                 {
                     path = szPath.ToString();
                 }
-                // The returned item ID list is freed here along with the other buffers.
-                Marshal.FreeHGlobal(pInfo);
+                // The returned item ID list is allocated by the shell and freed with the COM task allocator.
+                Marshal.FreeCoTaskMem(pInfo);
             }
 
             if (bi.pszDisplayName != IntPtr.Zero)
