@@ -359,9 +359,9 @@ namespace EltaTix
                 }else { Debug.LogError(" ## Uni Output ## cls:FileTab func:OnSwitchFileValueChanged info: not found Button Close File ! "); }
             
 				textTitle.fontSize = 14 * ratio;
-                textTitle.color = new Color(218f, 244f, 255f, 255f);
+                textTitle.color = new Color32(218, 244, 255, 255);
 				textDirty.fontSize = 14 * ratio;
-                textDirty.color = new Color(218f, 244f, 255f, 255f);
+                textDirty.color = new Color32(218, 244, 255, 255);
 				// A tab still opening has no FileInstance, so switching is impossible. A toast is
 				// shown instead while the path is in the opening cache.
 				if (file != null) {
@@ -387,9 +387,9 @@ namespace EltaTix
                 }
                 else { Debug.LogError(" ## Uni Output ## cls:FileTab func:OnSwitchFileValueChanged info: not found Button Close File ! "); }
 				textTitle.fontSize = 12 * ratio;
-                textTitle.color = new Color(148f, 184f, 198f, 255f);
+                textTitle.color = new Color32(148, 184, 198, 255);
 				textDirty.fontSize = 12 * ratio;
-                textDirty.color = new Color(148f, 184f, 198f, 255f);
+                textDirty.color = new Color32(148, 184, 198, 255);
             }
 		}
 
