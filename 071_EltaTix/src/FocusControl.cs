@@ -610,7 +610,7 @@ namespace EltaTix
         {
             // Nothing is selected on the tail page. Items without a Root are skipped, and Select
             // is not called when no roots were found.
-            if (!PlayControl.Instance.IsTailPage)
+            if (!PlayControl.Instance.IsTailPage && GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
             {
                 List<GameObject> reObjectsList = null;
 
