@@ -151,7 +151,7 @@ internal class FocusItemForm : FocusItemText
                     else
                     {
                         List<FormItem> formItemList = itemformcomp.GetSelectedFormItemList();
-                        if (null == formItemList)
+                        if (null == formItemList || formItemList.Count == 0)
                         {
                             ClipboardCopy.Instance.CopyItems();
                         }
