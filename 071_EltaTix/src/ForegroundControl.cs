@@ -190,11 +190,10 @@ namespace EltaTix
 
         private void ApplyLocalForeground(ForegroundComponent.ForegroundDecoration foreground, FileInstance file, PageInstance page)
         {
-            // The resource lookup result is used before its emptiness check, so a null return
-            // would throw at Replace. Doubled slashes are collapsed first, for example "a//b.ab"
-            // becomes "a/b.ab".
+            // A null lookup result stays null and falls to the logged error. Doubled slashes are
+            // collapsed first, for example "a//b.ab" becomes "a/b.ab".
             string path = GarreLor.ResFactory.Instance.GetFilePathByResourceId(foreground.Data.resourceId, "", "", "");
-            path = path.Replace("//", "/");
+            path = path?.Replace("//", "/");
             if (!string.IsNullOrEmpty(path))
             {
                 List<PageInstance> pageInstanceList = new List<PageInstance>() { page };
@@ -395,9 +394,8 @@ namespace EltaTix
         /// <param name="pages"></param>
         public void DownloadAndApplyForeground(ForegroundComponent.ForegroundDecoration foregroundDecoration, List<PageInstance> pages, UnityAction<bool> onGetForegroundCompleted = null)
         {
-            // A null decoration means "remove": every listed page is cleared and neither
-            // completion callback fires. Callers that wait on onGetForegroundCompleted never hear
-            // back in this case.
+            // A null decoration means "remove": every listed page is cleared and only
+            // onGetForegroundCompleted fires, reporting success.
             if (foregroundDecoration == null)
             {
                 DlgLoadingForeground.Close();
@@ -406,6 +404,7 @@ namespace EltaTix
                 {
                     ClearForeground(pages[j]);
                 }
+                onGetForegroundCompleted?.Invoke(true);
             }
             else if (foregroundDecoration.Local)
             {
@@ -506,8 +505,7 @@ namespace EltaTix
                 }
 
                 // Builds the decoration from the prefab and records its data on the page before
-                // the null check. If GetForeground returns null, SetPageForegroundDecoration
-                // dereferences it.
+                // the null check. If GetForeground returns null, the page entry is set to null.
                 ForegroundComponent.ForegroundDecoration foregroundDecoration = _foregroundManager.GetForeground(olForeground.Data, prefab, true);
                 SetPageForegroundDecoration(page, foregroundDecoration);
                 if (foregroundDecoration != null)
@@ -598,10 +596,9 @@ namespace EltaTix
                 UndoRedoForeground undoRedo = OnStartChangeFg(selectedPages);
                 DownloadAndApplyForeground(foreground, new List<PageInstance> { FileManager.Instance.CurrentFile.CurrentPage }, (bool success) =>
                 {
-                    if (success)
+                    if (success && foreground != null)
                     {
-                        // foreground.Data is dereferenced here. This path is only reached with a
-                        // non-null foreground, because a null one never invokes the callback.
+                        // A null foreground (removal) records nothing as recently used.
                         _foregroundCacheManager.AddRecentlyUsed(foreground.Data.id);
                     }
                     OnEndChangeFG(selectedPages, undoRedo);
@@ -650,7 +647,7 @@ namespace EltaTix
                     _foregroundPreviewManager.OnApplyForeground(foreground, selectedPages);
                     DownloadAndApplyForeground(foreground, selectedPages, (bool success) =>
                     {
-                        if (success)
+                        if (success && foreground != null)
                         {
                             _foregroundCacheManager.AddRecentlyUsed(foreground.Data.id);
                         }
@@ -780,7 +777,7 @@ namespace EltaTix
             {
                 // Stores only the data object on the page. The live decoration is looked up from
                 // it through the foreground manager.
-                extraPropDic[ForegroundPageKey] = foregroundDecoration.Data;
+                extraPropDic[ForegroundPageKey] = foregroundDecoration?.Data;
             }
         }
         public static ForegroundComponent.ForegroundDecoration GetForegroundDecorationFromPage(PageInstance page)
@@ -799,7 +796,7 @@ namespace EltaTix
         {
             GameObject prefab = null;
             // A cached entry whose prefab was destroyed (Unity null) falls to the reload branch.
-            // Add would then throw because the key already exists.
+            // The reloaded prefab then replaces the stale entry.
             if (_prefabs.ContainsKey(path) && _prefabs[path] != null)
             {
                 prefab = _prefabs[path];
@@ -815,7 +812,7 @@ namespace EltaTix
                 if (types.Length > 0)
                 {
                     prefab = types[0];
-                    _prefabs.Add(path, prefab);
+                    _prefabs[path] = prefab;
                 }
             }
 
