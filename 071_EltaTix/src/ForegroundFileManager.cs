@@ -52,9 +52,9 @@ namespace EltaTix
             var decos = DependencyInjection.Container.Resolve<ForegroundComponent.ForegroundManager>();
             Dictionary<string, ForegroundComponent.ForegroundDecoration> localFgResourceInfo = new Dictionary<string, ForegroundComponent.ForegroundDecoration>();
             string lastForegroundPath = ForegroundComponent.ForegroundManager.GetForegroundPath(path);
-            if (!string.IsNullOrEmpty(lastForegroundPath))
+            if (!string.IsNullOrEmpty(lastForegroundPath) && Directory.Exists(lastForegroundPath))
             {
-                // Throws if the directory does not exist; only an empty path is checked above.
+                // A missing directory is treated like an empty one.
                 var resUrls = Directory.GetDirectories(lastForegroundPath);
                 foreach (var resUrl in resUrls)
                 {
