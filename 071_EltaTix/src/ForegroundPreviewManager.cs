@@ -230,9 +230,12 @@ namespace EltaTix
                             var page = file.GetPage(j);
                             var parseForegroundData = ForegroundControl.ParseForegroundData(page);
                             ForegroundDecorationData foregroundData = null;
-                            // Indexing assumes the parsed data always has a "Foreground" entry; a
-                            // non-matching value becomes null through the "as" cast.
-                            foregroundData = parseForegroundData["Foreground"] as ForegroundDecorationData;
+                            // A page without parsed data or a "Foreground" entry is recorded as null;
+                            // a non-matching value becomes null through the "as" cast.
+                            if (parseForegroundData != null && parseForegroundData.ContainsKey("Foreground"))
+                            {
+                                foregroundData = parseForegroundData["Foreground"] as ForegroundDecorationData;
+                            }
                             // Add throws on a page that is already present, so the map has to be
                             // empty when preview is entered; ClearPreviewForeground or Release
                             // leaves it that way.
