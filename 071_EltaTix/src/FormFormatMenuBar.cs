@@ -50,8 +50,8 @@ namespace EltaTix
             _resetItemMenuBar = this.BindMenuBar<ResetItemMenuBar>(transform,
                                                                    Path.Combine(Application.streamingAssetsPath,
                                                                                 "ThirdPlugins/3DPPTEditor/resetitemmenubar.ab"));
-            // Must run after every bar is bound; it dereferences each field, including the text
-            // and paragraph bars, which stay null when their items are inactive.
+            // Must run after every bar is bound; it skips the text and paragraph bars, which stay
+            // null when their items are inactive.
             RegeistHoriAdapt();
         }
 
@@ -80,12 +80,18 @@ namespace EltaTix
             htaTextCommon.group = hag;
             htaTextCommon.priorityLevel = 1;
             htaTextCommon.Register();
-            var htaTextMenuBar = _textMenubar.transform.AddComponent<UI.ScreenAdapt.HoriAdaptDontDeal>();
-            // The text and paragraph bars are not registered in the group themselves; the text
-            // common bar collects them and handles their width.
-            _textCommonMenuBar.CollectMenuBar(htaTextMenuBar);
-            var htaParagraphMenuBar = _paragraphMenuBar.transform.AddComponent<UI.ScreenAdapt.HoriAdaptDontDeal>();
-            _textCommonMenuBar.CollectMenuBar(htaParagraphMenuBar);
+            if (_textMenubar != null)
+            {
+                var htaTextMenuBar = _textMenubar.transform.AddComponent<UI.ScreenAdapt.HoriAdaptDontDeal>();
+                // The text and paragraph bars are not registered in the group themselves; the text
+                // common bar collects them and handles their width.
+                _textCommonMenuBar.CollectMenuBar(htaTextMenuBar);
+            }
+            if (_paragraphMenuBar != null)
+            {
+                var htaParagraphMenuBar = _paragraphMenuBar.transform.AddComponent<UI.ScreenAdapt.HoriAdaptDontDeal>();
+                _textCommonMenuBar.CollectMenuBar(htaParagraphMenuBar);
+            }
             var htaFormStyleMenuBar = _formStyleMenuBar.transform.AddComponent<UI.ScreenAdapt.HoriAdaptFormStyleMenuBar>();
             htaFormStyleMenuBar.group = hag;
             htaFormStyleMenuBar.priorityLevel = 2;
