@@ -34,6 +34,8 @@ namespace EltaTix
             GetRowCtains(ref startRow,
                           ref containsRowNum,
                           itemForm);
+            if (containsRowNum == 0)
+                return;
 
             // Deleting as many rows as the table holds removes the whole table item, with no undo
             // record opened here.
@@ -76,6 +78,7 @@ namespace EltaTix
         {
             // Selection rows and columns may be in either order; SetItemRowSelect normalises them.
             FormItemDrag.SelectedItemCellData ctrlData = itemForm.FormItemDrag.SelectedCellData;
+            if (!ctrlData.isSelected) return;
 
             startRow = ctrlData.startRow;
             int endRow = startRow;
@@ -137,11 +140,21 @@ namespace EltaTix
             for (int i = 0; i < delNum; i++)
             {
                 itemForm.itemDataForm.RowHeightList.RemoveAt(startRow - 1);
+                itemForm.itemDataForm.LimitHeightForStr.RemoveAt(startRow - 1);
                 for (int j = 0; j < itemForm.FormColumnCount; j++)
                 {
                     VerticalContentData vMainData = itemForm.VerticalContentDataList[j];
                     CellData cData = vMainData.FormCellDataList[startRow - 1];
                     vMainData.FormCellDataList.Remove(cData);
+                }
+            }
+
+            for (int i = 0; i < itemForm.FormColumnCount; i++)
+            {
+                foreach (CellData cData in itemForm.VerticalContentDataList[i].FormCellDataList)
+                {
+                    if (cData.FatherRow > startRow + delNum - 1)
+                        cData.FatherRow -= delNum;
                 }
             }
 
@@ -245,6 +258,8 @@ namespace EltaTix
             GetColumnCtains(ref startCol,
                           ref containsColNum,
                           itemForm);
+            if (containsColNum == 0)
+                return;
 
             // Deleting as many columns as the table holds removes the whole table item, with no
             // undo record opened here.
@@ -391,6 +406,14 @@ namespace EltaTix
                 VerticalContentData vdata = itemForm.itemDataForm.VerticalContentDataList[startCol - 1];
                 itemForm.VerticalContentDataList.Remove(vdata);
             }
+            for (int i = 0; i < itemForm.VerticalContentDataList.Count; i++)
+            {
+                foreach (CellData cData in itemForm.VerticalContentDataList[i].FormCellDataList)
+                {
+                    if (cData.FatheCol > startCol + delNum - 1)
+                        cData.FatheCol -= delNum;
+                }
+            }
             itemForm.FormColumnCount -= delNum;
 
             var selectedData = itemForm.FormItemDrag.SelectedCellData;
@@ -428,13 +451,15 @@ namespace EltaTix
 
             List<ItemFormComp> itemFormList = new List<ItemFormComp>();
             itemFormList.Add(itemForm);
-            var undoHandle = StartRecord(itemFormList);
-
             int startCol = 0;
             int containsColNum = 0;
             GetColumnCtains(ref startCol,
                           ref containsColNum,
                           itemForm);
+            if (containsColNum == 0)
+                return;
+
+            var undoHandle = StartRecord(itemFormList);
 
             // "with" is the width of the column next to the insertion point, used as the width of
             // each new column.
@@ -581,11 +606,13 @@ namespace EltaTix
 
             List<ItemFormComp> itemFormList = new List<ItemFormComp>();
             itemFormList.Add(itemForm);
-            var undoHandle = StartRecord(itemFormList);
-
             int startRow = 0;
             int containsRowNum = 0;
             GetRowCtains(ref startRow, ref containsRowNum, itemForm);
+            if (containsRowNum == 0)
+                return;
+
+            var undoHandle = StartRecord(itemFormList);
 
             switch (direction)
             {

@@ -71,6 +71,24 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ARowDeletedFromATableTakesItsTextHeightWithIt()
+        {
+            StartedProgram.Input("frames 60", "click " + Main + "OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertTable/BtnInsertTable", "frames 3",
+                "click Canvas/DlgFormEdit(Clone)/Container/Content/ItemPrefab(Clone)[12]", "frames 3");
+            var table = (ItemDataForm)Page().ListItems.Last().Data;
+
+            // The new table's first cell is selected; its "delete row" menu item (MenuItemDeleteFormRow) runs this.
+            object operation = Activator.CreateInstance(Type.GetType("EltaTix.FormOperation, Assembly-CSharp"), true);
+            operation.GetType().GetMethod("DeleteRow").Invoke(operation, null);
+            StartedProgram.Input("frames 3");
+
+            Assert.Equal(1, table.FormRowCount);
+            Assert.Single(table.RowHeightList);
+            Assert.Single(table.LimitHeightForStr);
+        }
+
+        [Fact]
         public void ATableOfTheInsertDialogKeepsItsRowsWithinTheLimit()
         {
             const string Dlg = "Canvas/DlgFormInsert(Clone)/Container/";
