@@ -97,7 +97,7 @@ namespace GestureFX
             }
             else
             {
-                if (!configPath.StartsWith("file://"))
+                if (!configPath.Contains("://"))
                 {
                     configPath = "file://" + configPath;
                 }
