@@ -46,10 +46,13 @@ namespace GestureFX
       // AddComponent runs Awake and OnEnable before Init, so on that first call texturePaths is
       // still the empty array.
       SequenceFrameResourcesPool.AddReference(this.texturePaths, this.uniqueId);
+      if (this._texture2D == null)
+        this._texture2D = new Texture2D(2, 2, TextureFormat.ARGB32, false);
     }
 
     private void OnDisable()
     {
+      Destroy(this._texture2D);
       this._texture2D = null;
       SequenceFrameResourcesPool.RemoveReference(this.uniqueId);
     }
