@@ -170,7 +170,7 @@ namespace GestureFX
                 onTouchNewFinger.Invoke(_touchInfos[0]);
                 OnTouchCountChanged(0, 1);
             }
-            else if (Input.GetMouseButton(0))
+            else if (_isMouseTouch && Input.GetMouseButton(0))
             {
                 // Relies on the press frame having filled the list. Index 0 is the mouse finger.
                 Touch touchInfo = _touchInfos[0];
@@ -191,7 +191,7 @@ namespace GestureFX
                 _touchInfos[0] = touchInfo;
                 onTouchUpdate.Invoke(_touchInfos);
             }
-            else if (Input.GetMouseButtonUp(0))
+            else if (_isMouseTouch && Input.GetMouseButtonUp(0))
             {
                 _isMouseTouch = false;
                 Touch touch = _touchInfos[0];
