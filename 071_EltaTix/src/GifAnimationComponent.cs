@@ -33,6 +33,8 @@ namespace EltaTix
 
         private IDisposable _durationTime;
 
+        private Coroutine _playRoutine;
+
         private void Awake()
         {
             this.AutoSetField(transform);
@@ -61,7 +63,11 @@ namespace EltaTix
             // One cached wait object is reused for every frame.
             _waitSeconds = new WaitForSeconds(0.15f);
             
-            StartCoroutine(Playing());
+            if (_playRoutine != null)
+            {
+                StopCoroutine(_playRoutine);
+            }
+            _playRoutine = StartCoroutine(Playing());
             if (_durationTime != null)
             {
                 // Drops the timer from an earlier Play so it cannot stop this run early.
