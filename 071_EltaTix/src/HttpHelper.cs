@@ -334,7 +334,7 @@ namespace EltaTix
         {
             foreach (HttpHelperItem item in SeverManager.poolItemList)
             {
-                if (item.isDone)
+                if (item != null && item.isDone)
                     return item;
             }
             // The new object is not marked to survive scene loads, so a scene change can destroy
