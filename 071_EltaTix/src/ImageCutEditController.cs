@@ -903,12 +903,12 @@ namespace EltaTix
                             {
                                 ImageCutManager.Instance.RemoveCutInstance(itemi.Data.Id);
 
-                                isImageCutMode = false;
                                 var curCutInstance = ImageCutManager.Instance.CurentCutInstance;
                                 if (curCutInstance != null)
                                 {
                                     ExitImageCutting(curCutInstance);
                                 }
+                                isImageCutMode = false;
                                 if (dicCutInstance.ContainsKey(itemi.Data.Id))
                                 {
                                     dicCutInstance.Remove(itemi.Data.Id);
@@ -2396,7 +2396,7 @@ namespace EltaTix
                 float imageHeight = cutInstance.CutData.ImgoriginHeight * rateHeight;
 
                 var imageRect = cutInstance.CutData.TransModel as RectTransform;
-                if (imageRect != null && (operateType != ImageCutEditController.CutOperateType.Undo || operateType != ImageCutEditController.CutOperateType.ExitUndo))
+                if (imageRect != null && (operateType != ImageCutEditController.CutOperateType.Undo && operateType != ImageCutEditController.CutOperateType.ExitUndo))
                 {
                     Vector3 oldPos = imageCutData.ImgLocalPosition;
                     if (dicCutScaleImageOriPos.ContainsKey(imageCutData.ItemId))
@@ -2903,7 +2903,8 @@ namespace EltaTix
         private bool CutImageForParse(ItemImageComp itemImage, ItemImgCutData cutData, CutOperateType operateType = CutOperateType.Create)
         {
             bool isSuccess = false;
-            ItemCutInvoke(cutData, itemImage, operateType);
+            if (!ItemCutInvoke(cutData, itemImage, operateType))
+                return isSuccess;
             isImageCutMode = true;
 
             if (cutData.AfaterImageScaleSize != Vector2.zero)
