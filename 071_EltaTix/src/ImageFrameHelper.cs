@@ -68,19 +68,19 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Only the first BoxCollider found under the frame gets a listener here, unlike
-        /// AddImageFrameClickListener, which covers all of them.
+        /// Every BoxCollider found under the frame gets a listener here, as in
+        /// AddImageFrameClickListener.
         /// </summary>
         static IEnumerator WaitEndOfFrame(ItemImageComp itemImage, Transform frameParent)
         {
             yield return new WaitForEndOfFrame();
 
-            BoxCollider allBoxCollider = frameParent.GetComponentInChildren<BoxCollider>();
-            if (allBoxCollider != null)
+            BoxCollider[] allBoxCollider = frameParent.GetComponentsInChildren<BoxCollider>();
+            for (int i = 0; i < allBoxCollider.Length; i++)
             {
                 // GetOrAddComponent keeps one ImageFrameClick per collider, so repeated calls
                 // rebind the item instead of stacking components.
-                ImageFrameClick frameClick = allBoxCollider.gameObject.GetOrAddComponent<ImageFrameClick>();
+                ImageFrameClick frameClick = allBoxCollider[i].gameObject.GetOrAddComponent<ImageFrameClick>();
                 frameClick.Init(itemImage);
                 frameClick.onClick = OnClickImageFrame;
             }
