@@ -92,10 +92,11 @@ namespace EltaTix
             insertState = PreviewInsertState.Hide;
 
             // The thumbnail is shown first as a placeholder; if the full file is already local it
-            // replaces it at once, though a thumbnail callback that arrives later can overwrite it
-            // again.
+            // replaces it at once, and a thumbnail callback that arrives later is then ignored.
             ResourcesCenterDataMgr.Instance.LoadThumbnail(item.thumImgUrl, delegate (Texture2D t2d)
             {
+                if (_items[_selectedIndex].identifier != item.identifier) return;
+                if (!string.IsNullOrEmpty(ResourcesCenterDataMgr.Instance.LoadFile("Image", item.identifier))) return;
                 _previewImage.texture = t2d;
                 ResizePreviewImage();
             });
