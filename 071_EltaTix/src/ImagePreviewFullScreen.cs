@@ -60,10 +60,13 @@ namespace EltaTix
             base.OnSelectItem(index);
             var item = _items[_selectedIndex];
 
-            // The thumbnail callback may arrive after the local file has been shown and overwrite
-            // it with the lower-resolution texture.
+            // The thumbnail callback may arrive after the local file has been shown or the page
+            // has changed; it is then ignored.
             ResourcesCenterDataMgr.Instance.LoadThumbnail(item.thumImgUrl, t2d =>
             {
+                if (_items[_selectedIndex].identifier != item.identifier ||
+                    !string.IsNullOrEmpty(ResourcesCenterDataMgr.Instance.LoadFile("Image", item.identifier)))
+                    return;
                 _previewImage.texture = t2d;
                 ResizePreviewImage();
             });
