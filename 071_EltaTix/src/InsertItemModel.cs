@@ -200,7 +200,7 @@ namespace EltaTix
                         }
                         // 选中
                         Autofac.DependencyInjection.Container.Resolve<ItemSelection>().Select(listReturnItem);
-                        Autofac.DependencyInjection.Container.Resolve<ArtificialOperationItem>().OnAddItems(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, listReturnItem);
+                        Autofac.DependencyInjection.Container.Resolve<ArtificialOperationItem>().OnAddItems(resSpot.File, resSpot.Page, listReturnItem);
                     }
                 },
                 null);
