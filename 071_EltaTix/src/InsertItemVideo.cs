@@ -38,12 +38,11 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Unlike the model insert, this does not check CurrentFile for null, so it throws when no
-        /// file is open.
+        /// Like the model insert, this does nothing when no file is open.
         /// </summary>
         public void Insert(string resPath, Action<int, BaseInstance> callback = null)
         {
-            if (!string.IsNullOrEmpty(resPath) && File.Exists(resPath))
+            if (!string.IsNullOrEmpty(resPath) && File.Exists(resPath) && FileManager.Instance.CurrentFile != null)
             {
                 string resspotGuid = Guid.NewGuid().ToString();
                 ResFactorySync.Instance.AddResSpot(resspotGuid, new List<string> { resPath }, FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage);
