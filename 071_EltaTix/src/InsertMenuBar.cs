@@ -760,12 +760,13 @@ namespace EltaTix
         private void OnBtnInsertNDRResources()
         {
             Autofac.DependencyInjection.Container.Resolve<ImportItemModel>().SetModelVisable(false);
-            // Reuses an existing ShowMoreView. The handler is attached again on every call.
+            // Reuses an existing ShowMoreView. The handler is attached at most once.
             var showMoreView = UIManager.Instance.GetExistDlg<ShowMoreView>();
             if (showMoreView == null)
             {
                 showMoreView = UIManager.Instance.Open<ShowMoreView>();
             }
+            showMoreView.OnImportModelResourcesEvent -= OnBtnInsert3DModelClick;
             showMoreView.OnImportModelResourcesEvent += OnBtnInsert3DModelClick;
             showMoreView.Init();
 
