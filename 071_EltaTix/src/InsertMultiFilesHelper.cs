@@ -379,18 +379,19 @@ namespace EltaTix
             {
                 ItemDataModel item = new ItemDataModel();
                 string temResPath = resPath;
-                // Extended-format models are copied into the temp model directory under their own
-                // file name. A file already there with that name is reused, not overwritten. If
-                // the copy fails, the original path is used.
+                // Extended-format models are copied into a per-resource folder of the temp model
+                // directory under their own file name. A file already there for that resource is
+                // reused, not overwritten. If the copy fails, the original path is used.
                 if (ItemModel.CheckIsExtendFile(resPath))
                 {
                     if (!string.IsNullOrEmpty(PublicSettingManager.Instance.PublicSettingModel.temp3DModelDirectory) && !Directory.Exists(PublicSettingManager.Instance.PublicSettingModel.temp3DModelDirectory))
                     {
                         Directory.CreateDirectory(PublicSettingManager.Instance.PublicSettingModel.temp3DModelDirectory);
                     }
-                    temResPath = Path.Combine(PublicSettingManager.Instance.PublicSettingModel.temp3DModelDirectory, Path.GetFileName(resPath));
+                    temResPath = Path.Combine(PublicSettingManager.Instance.PublicSettingModel.temp3DModelDirectory, resId, Path.GetFileName(resPath));
                     try
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(temResPath));
                         if (!File.Exists(temResPath))
                         {
                             File.Copy(resPath, temResPath);
