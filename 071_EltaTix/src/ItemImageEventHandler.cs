@@ -87,7 +87,7 @@ namespace EltaTix
 
                         // 缩放后保存图片坐标轴偏移量
                         var itemDataImage = itemComp.itemDataImage as ItemDataImage;
-                        if (itemDataImage != null && itemDataImage.CutImageData != string.Empty)
+                        if (itemDataImage != null && !string.IsNullOrEmpty(itemDataImage.CutImageData))
                         {
                             Vector2 afterScaleSize = thisItemImageTF.sizeDelta;
 
