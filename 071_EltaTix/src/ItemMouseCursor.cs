@@ -20,6 +20,8 @@ namespace EltaTix
 		private bool _isDrag = false;
 		/// <summary> 屏幕效果标记 </summary>
 		private bool _isScreenEffect = false;
+		/// <summary> 指针是否位于组件上(不受屏幕效果影响) </summary>
+		private bool _isPointerOver = false;
 
 		//鼠标进入组件时的标记点
 		public static CursorStyle MouseOverCursorStyle = CursorStyle.SizeAll;
@@ -27,6 +29,7 @@ namespace EltaTix
 		protected virtual void OnEnable()
 		{
 			_isMouseEnterObj = false;
+			_isPointerOver = false;
 			_isDrag = false;
 
 			PPTMouseEventHandler h = this.GetComponent<PPTMouseEventHandler>();
@@ -54,6 +57,7 @@ namespace EltaTix
 		//组件鼠标进入绑定函数
 		protected virtual void OnMouseEnterObject(UnityEngine.EventSystems.PointerEventData eventData)
 		{
+			_isPointerOver = true;
 			if (_isScreenEffect) { return; }
 			//进入组件就把鼠标样式改为储存的样式
 			ShowControlCursor();
@@ -64,6 +68,7 @@ namespace EltaTix
 		//组件鼠标离开绑定函数
 		protected virtual void OnMouseExitObject(UnityEngine.EventSystems.PointerEventData eventData)
 		{
+			_isPointerOver = false;
 			HideControlCursor();
 			_isMouseEnterObj = false;
 		}
@@ -118,10 +123,12 @@ namespace EltaTix
 		private void OnScreenEffectCompleted()
 		{
 			_isScreenEffect = false;
-			ShowControlCursor();
-			// The item is treated as hovered again after an effect, even if the pointer left
-			// during it.
-			_isMouseEnterObj = true;
+			// The item is treated as hovered again after an effect only if the pointer is over it.
+			if (_isPointerOver)
+			{
+				ShowControlCursor();
+				_isMouseEnterObj = true;
+			}
 		}
 	}
 }
