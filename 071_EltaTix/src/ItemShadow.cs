@@ -290,7 +290,7 @@ namespace EltaTix
 				// A Z of -1 keeps the marker just in front of the canvas plane.
 				_itemCenterRect.anchoredPosition3D = new Vector3(localPos.x, localPos.y, -1);
 
-				bool bOut = screenPos.x < 0 || screenPos.y < 0 || screenPos.x > Screen.width || screenPos.y > Screen.height;
+				bool bOut = screenPos.z < 0 || screenPos.x < 0 || screenPos.y < 0 || screenPos.x > Screen.width || screenPos.y > Screen.height;
 				_itemCenterRect.gameObject.SetActive(!bOut);
 				
 
@@ -298,7 +298,7 @@ namespace EltaTix
 				localShadowPos = viewCanvas.GetScreenPos(screenShadowPos.x, screenShadowPos.y, Screen.width, Screen.height);
 				_itemShadowRect.anchoredPosition3D = new Vector3(localShadowPos.x, localShadowPos.y, -1);
 
-				bOut = screenShadowPos.x < 0 || screenShadowPos.y < 0 || screenShadowPos.x > Screen.width || screenShadowPos.y > Screen.height;
+				bOut = screenShadowPos.z < 0 || screenShadowPos.x < 0 || screenShadowPos.y < 0 || screenShadowPos.x > Screen.width || screenShadowPos.y > Screen.height;
 				_itemShadowRect.gameObject.SetActive(!bOut);
 
 				// The shadow shrinks with depth, and its Y is squashed further by scale squared
