@@ -62,6 +62,7 @@ namespace EltaTix
         {
             _isMouseEnter = false;
             base.OnMouseExitObject(eventData);
+            _charHyperlinkData = null;
         }
 
         protected override void OnMouseOverObject()

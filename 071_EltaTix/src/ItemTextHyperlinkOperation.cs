@@ -31,6 +31,7 @@ namespace EltaTix
         {
             _isMouseEnter = false;
             base.OnMouseExitObject(eventData);
+            _charHyperlinkData = null;
         }
 
         protected override void OnMouseOverObject()
