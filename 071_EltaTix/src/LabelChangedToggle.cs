@@ -275,8 +275,8 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Only the Disabled state recolours here; the other states are left to the pointer
-        /// handlers and Init.
+        /// The Disabled state greys the labels and the Normal state restores them through Init;
+        /// the other states are left to the pointer handlers.
         /// </summary>
         protected override void DoStateTransition(SelectionState state, bool instant)
         {
@@ -294,6 +294,10 @@ namespace EltaTix
                     }
                 }
             }
+            else if (state == SelectionState.Normal)
+            {
+                Init();
+            }
         }
 
         /// <summary>
@@ -302,6 +306,7 @@ namespace EltaTix
         protected override void OnDisable()
         {
             base.OnDisable();
+            onValueChanged.RemoveListener(OnToggleValueChanged);
             if (Label != null)
             {
                 for (var i = 0; i < Label.Length; i++)
@@ -317,6 +322,12 @@ namespace EltaTix
         protected override void OnEnable()
         {
             base.OnEnable();
+            onValueChanged.AddListener(OnToggleValueChanged);
+            Init();
+        }
+
+        private void OnToggleValueChanged(bool value)
+        {
             Init();
         }
 
