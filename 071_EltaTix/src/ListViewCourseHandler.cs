@@ -265,6 +265,7 @@ namespace EltaTix
             if (_subCategory == "Course")
             {
                 _showMaskTag = true;
+                _fileId = null;
                 // Handlers are added on every courseware insert, cached or not, and removed only
                 // when a page completes or the file is reported broken.
                 LOParseManager.Instance.OnFileBrokenEvent += OnFileBrokenEvent;
