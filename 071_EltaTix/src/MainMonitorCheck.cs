@@ -82,9 +82,9 @@ namespace EltaTix
 
                         if (displayNum != MonitorSetControl.Instance.DisplayNum)
                         {
-                            // The saved main monitor choice is restored only when more than one
-                            // monitor is present.
-                            if (displayNum > 1)
+                            // The saved main monitor choice is restored when more than one
+                            // monitor is present, otherwise it is reset to 0.
+                            if (displayNum > 0)
                             {
                                 EnumMonitorEnd();
                             }
@@ -102,7 +102,9 @@ namespace EltaTix
                 }
                 else
                 {
-                    isEnumEnd = false;
+                    // Discard any partial results and try again on the next poll.
+                    listDisplayInfo.Clear();
+                    isEnumEnd = true;
                 }
             }
         }
