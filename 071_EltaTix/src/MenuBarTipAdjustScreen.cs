@@ -89,7 +89,7 @@ namespace EltaTix
                 sign--;
                 center.y--;
 
-                while (IsRaycastLocationValid(center,out isError) && !isError)
+                while (center.y >= 0 && IsRaycastLocationValid(center,out isError) && !isError)
                 {
                     sign--;
                     center.y--;
@@ -102,7 +102,7 @@ namespace EltaTix
                 sign++;
                 center.y++;
 
-                while (!IsRaycastLocationValid(center, out isError) && !isError)
+                while (center.y <= Screen.height && !IsRaycastLocationValid(center, out isError) && !isError)
                 {
                     sign++;
                     center.y++;
