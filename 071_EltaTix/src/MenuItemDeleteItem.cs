@@ -98,9 +98,8 @@ namespace EltaTix
                 FileManager.Instance.RemoveItem(FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, selectedItems);
             }    
 
-            // Runs even when deletion was skipped, and reads selectedItems.Count without the null
-            // check used above, so a null selection throws here.
-            for (int i = 0; i < selectedItems.Count; i++)
+            // Runs even when deletion was skipped; a null selection records no events.
+            for (int i = 0; selectedItems != null && i < selectedItems.Count; i++)
             {
                 Dictionary<string, string> properties = new Dictionary<string, string>();
                 // Tags the event with the runtime class name; deleting three items sends three
