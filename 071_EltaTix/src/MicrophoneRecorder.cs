@@ -16,10 +16,6 @@ namespace EltaTix {
 
         private string _device = string.Empty;
 
-        ~MicrophoneRecorder() {
-            Release();
-        }
-
         public bool StartRecord(float recordTimeAt) {
             // Only the first device is used; false is returned when there is no device or it is
             // already recording.
