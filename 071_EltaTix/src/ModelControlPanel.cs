@@ -88,8 +88,8 @@ namespace EltaTix
 			_dragarea = transform.GetComponent<RectTransform> ();
 
 			_modelInfoPanel = transform.Find ("ModelInfoPanel/Panel").GetComponent<RectTransform> ();
-			// Drags and resets move _current, which is this same panel object.
-			_current = _modelInfoPanel;
+			// Drags and resets move _current, the parent that holds both the switch icon and the panel.
+			_current = transform.Find ("ModelInfoPanel").GetComponent<RectTransform> ();
 
 			_objScaleSlider = transform.Find ("ModelInfoPanel/Panel/Slider").GetComponent<Slider> ();
 			_mouseInfoPanel = transform.Find ("ModelInfoPanel/Panel/MouseInfoPanel").GetComponent<Transform> ();
@@ -137,9 +137,13 @@ namespace EltaTix
 				RectTransform rectTransform = _modelControlPanel.transform.GetComponent<RectTransform> ();
 				// The size is taken once from the panel rect and truncated, so 640.7 x 360.2 gives
 				// 640 x 360. Later Init calls reuse this texture even if the panel has been
-				// resized. A depth of 0 means no depth buffer.
-				_renderTexture = new RenderTexture ((int)rectTransform.rect.width, (int)rectTransform.rect.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
+				// resized. A depth of 24 gives a depth buffer.
+				_renderTexture = new RenderTexture ((int)rectTransform.rect.width, (int)rectTransform.rect.height, 24, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
 				_viewEasyTouch = _modelControlPanel.gameObject.AddComponent<CameraViewEasyTouch> ();
+				if (_previewCamera) 
+				{
+					_itemModelLayer = _previewCamera.gameObject.layer;
+				}
 				SetGoLayers (_modelControlPanel.gameObject, _itemModelLayer);
 			}
 
@@ -384,7 +388,7 @@ namespace EltaTix
 
 
 		/// <summary>
-		/// Only the references are dropped. The camera object stays in the scene, and the next
+		/// The render texture is destroyed and the other references are dropped. The camera object stays in the scene, and the next
 		/// OnEnter finds it by name.
 		/// </summary>
 		protected override void OnExit()
@@ -393,6 +397,8 @@ namespace EltaTix
 
 			if (_renderTexture != null) 
 			{
+				_renderTexture.Release ();
+				Destroy (_renderTexture);
 				_renderTexture = null;
 			}
 
