@@ -197,7 +197,6 @@ namespace EltaTix
                 var allLods = lodGp.GetLODs();
                 if (allLods != null)
                 {
-                    lodG.SetLODs(allLods);
                     for (int i = 0; i < allLods.Length; i++)
                     {
                         var renders = allLods[i].renderers;
@@ -206,6 +205,7 @@ namespace EltaTix
                             for (int m = 0; m < renders.Length; m++)
                             {
                                 var subRoot = GameObject.Instantiate(renders[m].gameObject); 
+                                renders[m] = subRoot.GetComponent<Renderer>();
                                 subRoot.transform.SetParent(rGObj.transform);
                                 // Runs for the first renderer of every level. The root's collider
                                 // therefore ends up sized from the last level that has renderers.
@@ -216,6 +216,7 @@ namespace EltaTix
                             }
                         }
                     }
+                    lodG.SetLODs(allLods);
                 }
                 else
                 {
