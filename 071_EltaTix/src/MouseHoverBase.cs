@@ -212,9 +212,8 @@ namespace EltaTix
                         CloseShowingTip();
                         break;
                     }
-                    // Waiting a scaled duration equal to the last unscaled frame time only roughly
-                    // matches the unscaled accumulation.
-                    yield return new WaitForSeconds(Time.unscaledDeltaTime);
+                    // Waiting one frame keeps the wait in step with the unscaled accumulation.
+                    yield return null;
                 }
             }
             _checkHideTipCoroutine = null;
