@@ -181,7 +181,7 @@ namespace EltaTix
             // note.
             noteLightRoot.gameObject.SetActive(false);
             
-            if (FileManager.Instance.CurrentFile != null)
+            if (FileManager.Instance.CurrentFile != null && !_curDirData.ContainsKey(FileManager.Instance.CurrentFile))
             {
                 _curDirData.Add(FileManager.Instance.CurrentFile, new NoteData() { CurNoteType = typeof(NoteModel) });
             }
@@ -1129,6 +1129,7 @@ namespace EltaTix
                     if (NoteModel.NotePanel.Root != null && NoteNarrowModel.NoteNarrowPanel.Root != null)
                     {
                         ChangeIcon(true);
+                        HideCurNote(e.File, false);
                     }
                     else
                     {
