@@ -201,11 +201,16 @@ namespace EltaTix
             {
                 if (_undoredo == null)
                 {
+                    if (_task != null)
+                    {
+                        _task.Stop();
+                    }
                     UndoRedoNoteContent operation = new UndoRedoNoteContent();
                     operation.UndoNoteContent(FileManager.Instance.CurrentFile.CurrentPage, _lastContent);
                     operation.RedoNoteContent(FileManager.Instance.CurrentFile.CurrentPage, content);
                     UndoRedoManager.Instance.AddOperation(operation);
                     _undoCount++;
+                    _lastContent = content;
                 }
                 else
                 {

@@ -166,6 +166,24 @@ namespace Tests.EltaTix
             With(KeyCode.LeftAlt, "M");
         }
 
+        /// <summary>Typing ended (Return) before the 0.3 s delayed undo step has run records the edit once, not twice.</summary>
+        [Fact]
+        public void ASpeakerNoteEndedRightAfterTypingIsOneUndoStep()
+        {
+            StartedProgram.Input("click " + PageList + "/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            With(KeyCode.LeftAlt, "M");
+            int before = NoteSteps();
+            StartedProgram.Input("type Canvas/DlgMain(Clone)/OptionPanel/NotePanelView(Clone)/DlgNotePanel/ScrollView/Viewport/Content/InputFieldMod Once",
+                "key Return", "frames 60");
+            Assert.Equal(before + 1, NoteSteps());
+            With(KeyCode.LeftAlt, "M");
+        }
+
+        private static int NoteSteps()
+        {
+            return PriviZo.UndoRedo.UndoRedoManager.Instance.GetUndoList().FindAll(op => op is global::EltaTix.UndoRedoOperations.UndoRedoNoteContent).Count;
+        }
+
         private const string Link = "Canvas/DlgHyperlinkMain(Clone)/Container/Content/";
 
         /// <summary>Ctrl+K on the selected item, the dialog's input, then OK.</summary>
