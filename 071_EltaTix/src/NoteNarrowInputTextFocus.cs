@@ -114,9 +114,8 @@ namespace EltaTix
                 }
             }
 
-            // _inputText is used here without the null check above it, so Init must have received
-            // an input first.
-            if (_inputText.isFocused && NoteNarrowModel.NoteNarrowPanel != null)
+            // Nothing happens here until Init has received an input.
+            if (_inputText != null && _inputText.isFocused && NoteNarrowModel.NoteNarrowPanel != null)
             {
                 KeyboardInputControl.Instance.AddResponseKeyboardTarget(OnKeyboardEventListener);
                 //记录focus状态下的光标位置
