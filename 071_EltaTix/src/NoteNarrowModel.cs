@@ -472,12 +472,18 @@ namespace EltaTix
             {
                 if (null == _undoredo)
                 {
+                    if (null != _task)
+                    {
+                        _task.Stop();
+                    }
+
                     UndoRedoNoteContent undoredo = new UndoRedoNoteContent();
                     undoredo.UndoNoteContent(FileManager.Instance.CurrentFile.CurrentPage, _lastContent);
                     undoredo.RedoNoteContent(FileManager.Instance.CurrentFile.CurrentPage, content);
 
                     UndoRedoManager.Instance.AddOperation(undoredo);
                     _undoCount++;
+                    _lastContent = content;
                 }
                 else
                 {
