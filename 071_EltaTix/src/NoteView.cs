@@ -119,14 +119,17 @@ namespace EltaTix
 			// root.
 			_textTitle = transform.Find("WindowUp/TxtTitle").GetComponent<Text>();
 			_btnClose = base.transform.Find("Panel/WindowUp/BtnClose").GetComponent<Button>();
+			_btnClose.onClick.RemoveListener(CloseWindow);
 			_btnClose.onClick.AddListener(CloseWindow);
 			_textDelCur = base.transform.Find("Panel/WindowDown/TxtDeleteCur").GetComponent<Text>();
 			_textDelAll = base.transform.Find("Panel/WindowDown/TxtDeleteAll").GetComponent<Text>();
 			_btnConfirm = base.transform.Find("Panel/WindowDown/BtnConfirm").GetComponent<Button>();
 			_confirmText = _btnConfirm.GetComponentInChildren<Text>();
+			_btnConfirm.onClick.RemoveListener(OnBtnConfirmClick);
 			_btnConfirm.onClick.AddListener(OnBtnConfirmClick);
 			_btnCancel = base.transform.Find("Panel/WindowDown/BtnCancel").GetComponent<Button>();
 			_cancelText = _btnCancel.GetComponentInChildren<Text>();
+			_btnCancel.onClick.RemoveListener(CloseWindow);
 			_btnCancel.onClick.AddListener(CloseWindow);
 			SetLanguage();
 		}
