@@ -91,6 +91,13 @@ namespace EltaTix
             if (string.IsNullOrEmpty(videoPath) || _pptMediaPlayer == null)
                 return;
 
+            if (_isLoadingVideo)
+            {
+                _nextVideoName = videoPath;
+                return;
+            }
+
+            _isLoadingVideo = true;
             // Resets the seek position first so a newly loaded clip starts at zero rather than
             // where the previous one was.
             _pptMediaPlayer.SeekTimeMs = 0;
@@ -126,11 +133,14 @@ namespace EltaTix
                 _pptMediaPlayer.Stop();
                 // Puts the stored texture back so the last video frame does not stay on screen
                 // after stopping.
-                _pptMediaPlayer.GetComponent<RawImage>().texture = _defaultTexture;
+                var rawImage = _pptMediaPlayer.GetComponent<RawImage>();
+                if (rawImage != null)
+                    rawImage.texture = _defaultTexture;
             }
             // Clears any queued clip so a ready or error notice arriving later does not start
-            // another load.
+            // another load, and the pending load so the next Load is not only queued.
             _nextVideoName = null;
+            _isLoadingVideo = false;
         }
 
         /// <summary>
