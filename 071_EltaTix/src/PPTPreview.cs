@@ -132,10 +132,12 @@ namespace EltaTix
             // only after it, then replaces it.
             ResourcesCenterDataMgr.Instance.LoadThumbnail(item.thumImgUrl, delegate (Texture2D t2d)
             {
+                if (_selectedIndex != index) return;
                 _previewImage.texture = t2d;
                 ResizePreviewImage();
                 ResourcesCenterDataMgr.Instance.LoadThumbnail(item.previewImgUrl, delegate (Texture2D t)
                 {
+                    if (_selectedIndex != index) return;
                     _previewImage.texture = t;
                     ResizePreviewImage();
                 });

@@ -61,14 +61,15 @@ namespace EltaTix
             var item = _items[index];
 
             // Loads the small image first for a quick display, then the full preview. Both
-            // callbacks write to the same image without a page check, so fast paging can leave an
-            // earlier slide on screen.
+            // callbacks write to the same image only while their page is still the selected one.
             ResourcesCenterDataMgr.Instance.LoadThumbnail(item.thumImgUrl, t2d =>
             {
+                if (_selectedIndex != index) return;
                 _previewImage.texture = t2d;
 
                 ResourcesCenterDataMgr.Instance.LoadThumbnail(item.previewImgUrl, t =>
                 {
+                    if (_selectedIndex != index) return;
                     _previewImage.texture = t;
                 });
             });
