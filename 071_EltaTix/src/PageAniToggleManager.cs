@@ -130,6 +130,7 @@ namespace EltaTix
             PPTStateManager.Instance.OnStateTransitionChanged -= Instance_OnStateTransitionChanged;
             FileManager.Instance.OnFileOpenCompeleted -= Instance_OnFileOpenCompeleted;
             FileManager.Instance.OnFileSwitchStart -= Instance_OnFileSwitchStart;
+            MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Up, EMouseKey.Left, OnMouseEvent);
         }
 
         /// <summary>
@@ -414,12 +415,12 @@ namespace EltaTix
         void OnMouseEvent(MouseManager.ResonseInfo eventinfo)
         {
             FileInstance fileInstance = FileManager.Instance.CurrentFile;
-            // Assumes the clicked object has at least two ancestors; a root-level or first-level
-            // target throws here.
-            Transform parent = eventinfo.objTarget.transform.parent.parent;
-            if (parent.name.Contains("PageAni") && fileInstance != null)
+            // A root-level or first-level target has no grandparent and is ignored.
+            Transform parent = eventinfo.objTarget.transform.parent != null ? eventinfo.objTarget.transform.parent.parent : null;
+            if (parent != null && parent.name.Contains("PageAni") && fileInstance != null)
             {
                 Toggle toggle = parent.GetComponent<Toggle>();
+                if (toggle == null) return;
                 if (parent.name.Contains("Begin"))
                 {
                     if (toggle.isOn)
