@@ -46,9 +46,11 @@ namespace EltaTix {
             _pageMask = transform.Find("pageMask").gameObject;
             _toggle = GetComponentInChildren<Toggle>();
             _toggle?.onValueChanged.AddListener(OnToggleValueChange);
+        }
 
-            // Subscribed in Awake but removed in OnDisable, so after one disable and re-enable
-            // this item no longer hears animation changes.
+        private void OnEnable() {
+            // Subscribed in OnEnable and removed in OnDisable, so a re-enabled item still hears
+            // animation changes.
             PageAnimationManager.Instance.OnCurrentPageAnimationChanged += Instance_OnCurrentPageAnimationChanged;
         }
 
