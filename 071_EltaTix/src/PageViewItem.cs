@@ -42,6 +42,7 @@ namespace EltaTix
         private GameObject _bgBlack;            //黑色缩略图背景BG_Black
         private GameObject _highLightedBg;      //HighLightedBG
         private bool _loadingRotateFlag = false;    // 加载旋转标识
+        private float _numberOriX;                  // 编号初始的 anchored x
         #endregion
 
 
@@ -274,6 +275,7 @@ namespace EltaTix
             transLeftContainer = this.transform.Find("LeftContainer") as RectTransform;
 
             textNumber = transLeftContainer.Find("Top/Number").GetComponent<Text>();
+            _numberOriX = textNumber.rectTransform.anchoredPosition.x;
             _hideIcon = transLeftContainer.Find("Top/HideImg").gameObject;
             _pageMask = transRightContainer.Find("ViewContainer/pageMask").gameObject;
 
@@ -489,13 +491,12 @@ namespace EltaTix
                 }
                 else
                 {
-                    // The anchored x is divided by the digit count on every call, so it shrinks
-                    // each time rather than being set to a fixed value; for example 12 goes to 6
-                    // after a two-digit number.
+                    // The anchored x is the initial x divided by the digit count, so it is the
+                    // same on every call; for example 12 goes to 6 for a two-digit number.
                     int number = textNumber.text.Length;
                     Vector2 pos = textNumber.rectTransform.anchoredPosition;
                     if (number > 0)
-                        pos.x /= number;
+                        pos.x = _numberOriX / number;
 
                     // Four or more digits keep whatever font size the item had before.
                     switch (number)
