@@ -331,9 +331,16 @@ namespace EltaTix
                             {
                                 snapThumbPath = "NextPageThumb.png";
                             }
-                            else if (curPageActionState != CurNPageStateEnum.None)
+                            else
                             {
-                                isCurPageSnapCompleted = true;
+                                if (File.Exists(nextActionThumbPath))
+                                {
+                                    File.Delete(nextActionThumbPath);
+                                }
+                                if (curPageActionState != CurNPageStateEnum.None)
+                                {
+                                    isCurPageSnapCompleted = true;
+                                }
                             }
                         }                      
 
@@ -345,7 +352,7 @@ namespace EltaTix
                         // With the black back screen shown, the page at zero-based index
                         // fileCurPageIndex (the page after the current one) is snapped as well, so
                         // its thumbnail exists when the screen is lifted.
-                        if (ScreenEffectControl.Instance.IsBlackBackShow)
+                        if (ScreenEffectControl.Instance.IsBlackBackShow && snapPageIndex == fileCurPageIndex)
                         {                           
                             PageInstance nextPage = FileManager.Instance.GetPage(FileManager.Instance.CurrentFile, fileCurPageIndex);
                             SnapshotHandler.SnapshotPageFullScreen(nextPage);
