@@ -526,7 +526,7 @@ namespace EltaTix
                         }
                     }
                 }
-                if (sum == selectParagraphs.Count)
+                if (sum == selectParagraphs.Values.Sum(p => p.Count))
                 {
                     for (int i = 0; i < itemTexts.Count; ++i)
                     {
