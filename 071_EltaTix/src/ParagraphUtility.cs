@@ -132,7 +132,21 @@ namespace EltaTix
                 Paragraph newParagraph = CompareParagraphParam(listParagraphfoArray[i]);
                 paragraphList.Add(newParagraph);
             }
-            return CompareParagraphParam(paragraphList);
+            Paragraph mergedParagraph = CompareParagraphParam(paragraphList);
+            // The per-text paragraphs hold no characters, so take the largest size they carry.
+            float maxFontSize = 0;
+            for (int i = 0; i < paragraphList.Count; i++)
+            {
+                if (paragraphList[i].paragraphExtend != null)
+                {
+                    maxFontSize = Mathf.Max(maxFontSize, paragraphList[i].paragraphExtend.maxFontSize);
+                }
+            }
+            if (maxFontSize != 0)
+            {
+                mergedParagraph.paragraphExtend.maxFontSize = maxFontSize;
+            }
+            return mergedParagraph;
         }
 
         /// <summary>
