@@ -40,6 +40,8 @@ namespace EltaTix
             // Collects every action on every page of the file. The result is used only as a
             // membership set for the check below.
             FileInstance fileInstance = FileManager.Instance.GetFileById(FileId);
+            if (null == fileInstance)
+                return null;
 
             for (int i = 0; i < fileInstance.PageCount; ++i)
             {
