@@ -127,7 +127,9 @@ namespace EltaTix
 
             // Parsing can finish for a background file; its flag is stored and only applied when
             // that file is switched to.
-            if (fileId == FileManager.Instance.CurrentFile.fileData.Id)
+            FileInstance currentFile = FileManager.Instance.CurrentFile;
+            if (currentFile != null && currentFile.fileData != null
+                && fileId == currentFile.fileData.Id)
             {
                 if (isShowView)
                     ShowView();
