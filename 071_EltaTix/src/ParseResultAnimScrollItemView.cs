@@ -76,19 +76,23 @@ namespace EltaTix
             oldFontName.text = _itemData.oldAnimName;
 
             _newActionID = _itemData.newActionID;
-            // A new CustomDropdown is added on every refresh, so each call stacks another
-            // component and listener on the same object.
-            _animDropdown = transform.Find("Dropdown").gameObject.AddComponent<CustomDropdown>();
+            // The CustomDropdown and its listeners are set up once per row view; later refreshes
+            // reuse them.
+            if (_animDropdown == null)
+            {
+                _animDropdown = transform.Find("Dropdown").gameObject.AddComponent<CustomDropdown>();
 
-            _animDropdown.captionText = _animDropdown.transform.Find("Label").GetComponent<Text>();
-            _animDropdown.captionImage = _animDropdown.transform.Find("Ico").GetComponent<Image>();
-            _animDropdown.template = _animDropdown.transform.Find("Template") as RectTransform;
+                _animDropdown.captionText = _animDropdown.transform.Find("Label").GetComponent<Text>();
+                _animDropdown.captionImage = _animDropdown.transform.Find("Ico").GetComponent<Image>();
+                _animDropdown.template = _animDropdown.transform.Find("Template") as RectTransform;
 
-            Transform tItem = _animDropdown.template.Find("Viewport/Content/Item/");
-            _animDropdown.itemText = tItem.Find("Item Label").GetComponent<Text>();
-            _animDropdown.itemImage = tItem.Find("Ico").GetComponent<Image>();
-            _animDropdown.onValueChanged.AddListener(DropdownValueChanged);
-            _animDropdown.onShowDropDownList.AddListener(() => { ParseReportStatistic.ShowAnimList(); });
+                Transform tItem = _animDropdown.template.Find("Viewport/Content/Item/");
+                _animDropdown.itemText = tItem.Find("Item Label").GetComponent<Text>();
+                _animDropdown.itemImage = tItem.Find("Ico").GetComponent<Image>();
+                _animDropdown.onValueChanged.AddListener(DropdownValueChanged);
+                _animDropdown.onShowDropDownList.AddListener(() => { ParseReportStatistic.ShowAnimList(); });
+            }
+            _animDropdown.ClearOptions();
 
             List<ParseReportAnimOptionData> datas = GetActionList();
             // Options are added in list order, so dropdown indexes match positions in the shared
@@ -113,6 +117,8 @@ namespace EltaTix
         {
             if (_animList == null)
             {
+                if (_animAbPath == null)
+                    _animAbPath = Application.streamingAssetsPath + "/ThirdPlugins/3DPPTEditor/actionicon.ab";
                 _animList = GetSupportedAnimList();
             }
 
