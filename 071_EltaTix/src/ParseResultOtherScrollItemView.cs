@@ -67,6 +67,16 @@ namespace EltaTix
             {
                 signText.gameObject.SetActive(false);
                 signImage.gameObject.SetActive(true);
+                signImage.localScale = Vector3.one;
+                Graphic oldGraphic = signImage.GetComponent<Graphic>();
+                if (oldGraphic != null)
+                {
+                    UnityEngine.Object.DestroyImmediate(oldGraphic);
+                }
+                for (int i = signImage.childCount - 1; i >= 0; i--)
+                {
+                    UnityEngine.Object.Destroy(signImage.GetChild(i).gameObject);
+                }
                 if (itemData.itemType == UnsupportedItemType.Audio)
                 {
                     RawImage rawImage = GetOrAddComponent<RawImage>(signImage.gameObject);
@@ -99,8 +109,8 @@ namespace EltaTix
                 {
                     // Scales the sign image so it fits the frame. If both frame/image ratios
                     // exceed 1 the image is smaller on both axes and grows by the smaller ratio;
-                    // otherwise the larger ratio is used. Example: frame 100x50 and image 200x50
-                    // give ratios 0.5 and 1, so the scale is 1.
+                    // otherwise the smaller ratio is used as well. Example: frame 100x50 and image
+                    // 200x50 give ratios 0.5 and 1, so the scale is 0.5.
                     System.Action adaptAction = new System.Action(() =>
                     {
                         // Reads sizeDelta when the action runs, so callers must set the image size
@@ -121,7 +131,7 @@ namespace EltaTix
                             }
                             else
                             {
-                                minRatio = Mathf.Max(widthRatio, heightRatio);
+                                minRatio = Mathf.Min(widthRatio, heightRatio);
                             }
                             signImage.localScale = new Vector3(minRatio, minRatio, 1f);
                         }
@@ -247,8 +257,8 @@ namespace EltaTix
             if (value.Length > cnt)
             {
                 // Keeps cnt - 1 characters and adds the ellipsis so the result stays within cnt
-                // visible characters. If cnt is 0, Substring throws because the length is -1.
-                retValue = value.Substring(0, cnt - 1);
+                // visible characters. If cnt is 0, only the ellipsis is kept.
+                retValue = value.Substring(0, Mathf.Max(cnt - 1, 0));
                 retValue += "…";
             }
 
