@@ -432,7 +432,18 @@ namespace EltaTix
                             var uiimage = uiimages[i];
                             deleteIds.Add(uiimage.photoWallImageItem.ItemID);
                         }
+                        deleteIds.Sort();
+                        UndoRedoPhotoWallDeleteImage undoRedoPhotoWallDeleteImage = new UndoRedoPhotoWallDeleteImage(_photoWallComps, deleteIds.ToArray());
                         pwComp.DeleteItemList(deleteIds);
+                        ItemDataPhotoWall itemDataPhotoWall = pwComp.itemDataPhotoWall as ItemDataPhotoWall;
+                        for (int i = deleteIds.Count - 1; i >= 0; i--)
+                        {
+                            itemDataPhotoWall.ResFiles.RemoveAt(deleteIds[i]);
+                        }
+                        FileManager.Instance.RemoveRes(pwComp);
+                        FileManager.Instance.AddRes(pwComp, itemDataPhotoWall.ResFiles);
+                        undoRedoPhotoWallDeleteImage.EndRecord();
+                        UndoRedoManager.Instance.AddOperation(undoRedoPhotoWallDeleteImage);
                     }
                 }
             }

@@ -151,6 +151,30 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void APictureOfAPhotoWallDeletedByTheDeleteKeyStaysDeletedWhenTheDeckIsOpenedAgain()
+        {
+            const string Dlg = "Canvas/DlgSelectPhotoWall(Clone)/Panel/";
+            string[] pictures = { Picture("a.png", 40), Picture("b.png", 30), Picture("c.png", 20) };
+            StartedProgram.Input("click " + Insert + "Top/InsertImage/BtnMoreImage", "frames 2",
+                "click Canvas/DlgMoreImage(Clone)/Items/BtnInsertImageListImageWall", "frames 3",
+                "choose " + pictures[0], "choose " + pictures[1], "choose " + pictures[2], "click " + Dlg + "Bottom/BtnConfirm", "frames 10");
+            PhotoWallComp wall = Assert.IsType<PhotoWallComp>(Assert.Single(Page.ListItems));
+            Assert.Equal(3, wall.imageItemList.Count);
+
+            // The second picture of the bar's strip selected, the bar given the keyboard, and Delete pressed.
+            string bar = PathOf("PhotoWallBar(Clone)", "");
+            StartedProgram.Input("click " + bar + "/DivItemImage/PanelItemImage/GroupItemImage/ItemImage(Clone)[1]", "frames 2");
+            FocusControl.Instance.SetFocus(Player.Player.Find(bar).GetComponents<MonoBehaviour>().OfType<IFocusable>().First());
+            StartedProgram.Input("key Delete", "frames 5");
+            Assert.Equal(2, wall.imageItemList.Count);
+
+            // The saved wall lists the two pictures left, by their resources as by their paths.
+            PhotoWallComp opened = Assert.IsType<PhotoWallComp>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+            Assert.Equal(2, ((ItemDataPhotoWall)opened.itemDataPhotoWall).ResFiles.Count);
+            Assert.Equal(2, opened.itemDataPhotoWall.ImgPathList.Count);
+        }
+
+        [Fact]
         public void TheParagraphDialogOfATextKeepsItsSpacingWithinItsLimit()
         {
             const string Spacing = "Canvas/DlgParagraph(Clone)/Container/SetupPanel/Spacing/Options/Option0/InputField";

@@ -85,10 +85,10 @@ namespace EltaTix.UndoRedoOperations
         {
             if (_photoWallComps != null && _photoWallComps.Count > 0)
             {
-                // Deletes by id in the stored order, then refreshes the list state once for all of
-                // them.
-                foreach (int id in _ids)
-                    _photoWallComps[0].DeleteItemByID(id);
+                // Deletes by id from the last stored id to the first, so the ids not yet deleted
+                // keep their positions, then refreshes the list state once for all of them.
+                for (int i = _ids.Length - 1; i >= 0; i--)
+                    _photoWallComps[0].DeleteItemByID(_ids[i]);
                 _photoWallComps[0].ReshImgListState(true);
             }
         }
