@@ -50,6 +50,9 @@ public class PhotoWallControl : MonoBehaviour, IBaseControl
     void OnDestroy()
     {
         RemoveListener();
+        MouseManager.Instance.RemoveMouseEventListener(EMouseEvent.Click,
+                                                  EMouseKey.Left,
+                                                  OnLeftMouseClickEvent);
     }
 
     private void AddListener()
