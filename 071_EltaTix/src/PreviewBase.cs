@@ -294,7 +294,12 @@ namespace EltaTix
         {
             _items = items;
             _selectedIndex = selectedIndex;
-            // Only the lookup is cleared; earlier thumbnail objects stay under _thumListTr.
+            // Earlier thumbnail objects are detached and destroyed before the lookup is cleared.
+            foreach (var oldThum in _thumItems.Values)
+            {
+                oldThum.transform.SetParent(null, false);
+                Destroy(oldThum.gameObject);
+            }
             _thumItems.Clear();
 
             if (showPageSelector)
