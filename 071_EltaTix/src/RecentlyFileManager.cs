@@ -208,6 +208,7 @@ namespace EltaTix
                             UnityEngine.Color[] color = ppt_texture.GetPixels();
                             snapshot.SetPixels(color);
                             byte[] bytes = snapshot.EncodeToJPG();
+                            UnityEngine.Object.Destroy(snapshot);
                             File.WriteAllBytes(texturePath, bytes);
                         }
                     }
