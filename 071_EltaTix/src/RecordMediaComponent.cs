@@ -190,12 +190,12 @@ namespace EltaTix
         {
             if (MedieIsPlayOver(_curPlayingMedia))
             {
-               (_curPlayingMedia as ItemAudio)?.AudioPlayer?.OnMovieEnd?.AddListener(OnAudioPlayCompleted);
+               (_curPlayingMedia as ItemAudio)?.AudioPlayer?.OnMovieEnd?.RemoveListener(OnAudioPlayCompleted);
                 PlayNextMedia();
             }
             else if (MedieIsPlayOver(_curPlayingMediaHasAction))
             {
-                (_curPlayingMediaHasAction as ItemAudio)?.AudioPlayer?.OnMovieEnd?.AddListener(OnAudioPlayCompleted);
+                (_curPlayingMediaHasAction as ItemAudio)?.AudioPlayer?.OnMovieEnd?.RemoveListener(OnAudioPlayCompleted);
                 PlayNextMediaHasAction();
             }
         }
