@@ -69,7 +69,7 @@ namespace EltaTix
         {
             if (_running)
             {
-                if (Times <= 0 || _curTimes <= Times)
+                if (Times <= 0 || _curTimes < Times)
                 {
                     _curDeltaTime += Time.deltaTime;
                     // Each step is a fixed angle, so leftover time is dropped and low frame rates
