@@ -51,6 +51,11 @@ namespace EltaTix.ResReplacer
             {
                 Debug.LogError("## Uni Error ## Cls:UndoRedoReplaceToAudioHandler Func:Record Info:Fail");
             }
+            _itemList.Clear();
+            _oldTitleList.Clear();
+            _newTitleList.Clear();
+            _oldResList.Clear();
+            _newResList.Clear();
         }
 
         public void SetNewItems(List<BaseInstance> newItems)
