@@ -287,11 +287,14 @@ namespace EltaTix
         /// </summary>
         void OnSearch(string keyword, bool isBtnClick = false)
         {
-            _showingSearchResult = true;
             //暂存真正显示出来的数据
-            _bakCurrentPage = _currentPage;
+            if (!_showingSearchResult)
+            {
+                _bakCurrentPage = _currentPage;
+                _bakCurrentResult = _currentResult;
+            }
+            _showingSearchResult = true;
             _currentPage = 1;
-            _bakCurrentResult = _currentResult;
 
             _searchKeyword = keyword;
             RequestItemData(State.Searching, true);
@@ -582,6 +585,7 @@ namespace EltaTix
             }
             // Switching subcategory always restarts at page 1.
             _currentPage = 1;
+            _tagId = string.Empty;
             SetupTags();
         }
 
@@ -639,6 +643,7 @@ namespace EltaTix
                     if (_tagId != tagId)
                     {
                         _tagId = tagId;
+                        _currentPage = 1;
                         RequestItemData();
                     }
                 };
