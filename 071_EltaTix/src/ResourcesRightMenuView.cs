@@ -387,6 +387,7 @@ namespace EltaTix
             {
                 selectedToggleExist = true;
                 UIManager.Instance.Close<ResourcesListView>();
+                selectedToggleExist = false;
             }
             else
             {
@@ -486,7 +487,9 @@ namespace EltaTix
 
         private void OpenChapterGuideView(ResourceCategory category)
         {
+            selectedToggleExist = true;
             UIManager.Instance.Close<ResourcesGuideChapter>();
+            selectedToggleExist = false;
             var searchListView = UIManager.Instance.GetExistDlg<SearchListView>();
             if (searchListView!=null) {
                 searchListView.gameObject.SetActive (false);
@@ -494,8 +497,8 @@ namespace EltaTix
 
             var chapterName = GetResourceCategoryName(category);
             var dlg = UIManager.Instance.Open<ResourcesGuideChapter>();
-            // Closing the guide clears its toggle because selectedToggleExist is not set true on
-            // this path.
+            // Closing the guide clears its toggle because selectedToggleExist is false again once
+            // the previous guide is closed.
             dlg.onExitAction = OnCloseListView;
 
             dlg.SetTitle(chapterName);
