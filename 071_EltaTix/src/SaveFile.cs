@@ -97,10 +97,10 @@ namespace EltaTix
 
                     if (check)
                     {
-                        // The callback also runs inside DoSaveDelay, so on this path it fires
-                        // twice. Batch callers subscribe a completion handler in it.
+                        // The callback runs here, so DoSaveDelay is given none. Batch callers
+                        // subscribe a completion handler in it.
                         doSaveCallBacll?.Invoke();
-                        Task.CreateTask(DoSaveDelay(file, file.FilePath, doSaveCallBacll));
+                        Task.CreateTask(DoSaveDelay(file, file.FilePath, null));
                     }
                     else
                     {
@@ -463,16 +463,20 @@ namespace EltaTix
                 {
                     try
                     {
-                        if (doSaveCallBack != null)
-                        {
-                            doSaveCallBack();
-                        }
                         string extension = Path.GetExtension(filePath);
-                        // Only .pptx targets start a save. For any other extension, doSaveCallBack
-                        // has already run, but no save starts and neither callback fires again.
+                        // Only .pptx targets start a save. For any other extension no save starts
+                        // and the cancel callback runs instead.
                         if (".pptx".Equals(extension, StringComparison.OrdinalIgnoreCase))
                         {
+                            if (doSaveCallBack != null)
+                            {
+                                doSaveCallBack();
+                            }
                             LOParseManager.Instance.SaveStart(file, filePath);
+                        }
+                        else if (cancelSaveCallBacl != null)
+                        {
+                            cancelSaveCallBacl();
                         }
                     }
                     catch (Exception ex)

@@ -266,6 +266,36 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void SaveAllOnAChangedDeckSavedBeforeSavesItAndEndsTheBatchOnce()
+        {
+            FileInstance deck = NewDeck();
+            string path = Path.Combine(Dir, "saveall.pptx");
+            StartedProgram.Input("choose " + path);
+            FileMenu("BtnSaveOther");
+            StartedProgram.Until(() => deck.FileName == "saveall", 120);
+            AddPage();
+            Assert.True(FileManager.Instance.GetFileIsDirty(deck));
+
+            int ended = 0;
+            EventHandler<BatchSaveFileArgs> onEnded = (sender, e) => ended++;
+            SaveFile.BatchSaveCompeleted += onEnded;
+            try
+            {
+                // What the tab menu's "save all files" runs for the changed decks.
+                SaveFile.BatchSaveWithoutConfirm(new System.Collections.Generic.List<FileInstance> { deck });
+                StartedProgram.Until(() => ended > 0, 120);
+                StartedProgram.Input("frames 10");
+                Assert.Equal(1, ended);
+                Assert.False(FileManager.Instance.GetFileIsDirty(deck));
+            }
+            finally
+            {
+                SaveFile.BatchSaveCompeleted -= onEnded;
+            }
+            CloseTab(deck);
+        }
+
+        [Fact]
         public void ACancelledSaveAsLeavesTheDeckUnsavedAndARecentFileThatIsGoneOffersItsRemoval()
         {
             FileInstance deck = NewDeck();
