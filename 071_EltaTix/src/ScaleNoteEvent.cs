@@ -503,7 +503,8 @@ namespace EltaTix
         /// <summary>
         /// When the pivot changes, anchoredPosition is shifted by the current size so the panel
         /// does not jump on screen. For example, going from right-bottom to left-top adds (−width,
-        /// +height). The else branches assume the remaining previous corner, including none.
+        /// +height). The else branches assume the remaining previous corner; with none, the shift
+        /// is taken from the panel's actual pivot instead.
         /// </summary>
         private void ChangeNotePivot(ScaleDirection curPivot)
         {
@@ -513,6 +514,9 @@ namespace EltaTix
             {
                 return;
             }
+            bool wasNone = scaleData.LastPivot == ScaleDirection.none;
+            Vector2 oldPivot = notePanel.pivot;
+            Vector2 oldPos = notePanel.anchoredPosition;
             switch (curPivot)
             {
                 case ScaleDirection.LeftAndTop:
@@ -581,6 +585,10 @@ namespace EltaTix
                     break;
                 default:
                     break;
+            }
+            if (wasNone)
+            {
+                notePanel.anchoredPosition = oldPos + Vector2.Scale(notePanel.pivot - oldPivot, notePanel.sizeDelta);
             }
         }
     }
