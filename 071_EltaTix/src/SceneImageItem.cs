@@ -42,7 +42,7 @@ namespace EltaTix
         private void OnNetChangedEevnt(bool has)
         {
             // When the network comes back, the image is requested again.
-            if (has && !_icon.gameObject.activeSelf)
+            if (has && _icon.texture == null)
             {
                 OnLoadOnlineTexture?.Invoke(GetData(), SetIcon);
             }
@@ -53,7 +53,7 @@ namespace EltaTix
             base.SetData(data);
             _loadingBg.SetActive(true);
             // Hidden with a clear colour rather than deactivated. The reload check in
-            // OnNetChangedEevnt tests whether the object is active.
+            // OnNetChangedEevnt tests whether a texture is set.
             _icon.color = Color.clear;
             _icon.texture = null;
             OnLoadOnlineTexture?.Invoke(data, SetIcon);
