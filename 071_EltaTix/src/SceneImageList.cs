@@ -33,7 +33,7 @@ namespace EltaTix
         /// </summary>
         private bool _align   = true;           //停靠状态；不是自动移动
         private bool _isDrag  = false;          //是否拖拽中
-        private bool _allowCarousel;            //允许轮播
+        private bool _allowCarousel = true;     //允许轮播
         public bool AllowCarousel
         {
             get { return _allowCarousel; }
@@ -110,7 +110,7 @@ namespace EltaTix
             }
 
             //没有操作后轮播
-            if (!_isDrag)
+            if (!_isDrag && _allowCarousel)
             {
                 // The carousel advances only after _noOperateDelta seconds without a drag.
                 // ResetCarousel primes _carouselStartTime to _carouselDelta, so the first step
