@@ -328,7 +328,7 @@ namespace EltaTix
 
         private void LeftBtnPointerUpEvent(BaseEventData data)
         {
-            if (_leftBtn.interactable)
+            if (_leftBtnDown)
             {
                 _leftBtnDown = false;
 
@@ -338,8 +338,8 @@ namespace EltaTix
                     LeftBtnClickEvent();
 
                 _leftBtnDownTime = 0;
-                // The down time is reset and the carousel resumes only when the button is
-                // interactable, matching the check on press.
+                // The down time is reset and the carousel resumes only when a press was
+                // registered, matching the check on press.
                 _sceneImageList.AllowCarousel = true; //轮播
             }
         }
@@ -386,7 +386,7 @@ namespace EltaTix
 
         private void RightBtnPointerUpEvent(BaseEventData data)
         {
-            if (_rightBtn.interactable)
+            if (_rightBtnDown)
             {
                 _rightBtnDown = false;
 
