@@ -440,6 +440,8 @@ namespace EltaTix
                 // the screen.
                 RenderTexture.active = null;
                 cameraSnap.targetTexture = null;
+                rt.Release();
+                UnityEngine.Object.Destroy(rt);
             }
 
             else
