@@ -162,7 +162,7 @@ namespace EltaTix
 
 				var node = new Node(rect.transform);
 
-				var evet = node.root.AddComponent<ResourceCenterItemEvent>();
+				var evet = node.root.gameObject.AddComponent<ResourceCenterItemEvent>();
 				// The item event receives the same four values, in the order that
 				// OnItemInsertCallBack unpacks them: category, entity, result set and tile.
 				// Changing either side means changing both.
@@ -534,6 +534,10 @@ namespace EltaTix
 					}
 					break;
 				case "BaseExercises":
+					if (node.loadHandler == null)
+					{
+						node.loadHandler = AttchLoadHandler(node.root);
+					}
 					insert = new InsertPlaceholder();
 					insert.onInsertComplete = (b) =>
 					{
@@ -549,6 +553,10 @@ namespace EltaTix
 					insert.FakeInsert("BaseExercises", entity);
 					break;
 				case "ColorfulExercises":
+					if (node.loadHandler == null)
+					{
+						node.loadHandler = AttchLoadHandler(node.root);
+					}
 					insert = new InsertPlaceholder();
 					insert.onInsertComplete = (b) =>
 					{
@@ -716,7 +724,7 @@ namespace EltaTix
 					// that finishes. The tile's overlay is reported as successful at that point.
 					ResourcesCenterDataMgr.Instance.BaseExercisesProcess(entity, (resourceEntity) =>
 					   {
-					       node.loadHandler.ShowSuccResult();
+					       node.loadHandler?.ShowSuccResult();
 					       var subject = UIManager.Instance.Open<SubjectToolPreview>();
 					       subject.SetData(entity,false);
 
@@ -725,7 +733,7 @@ namespace EltaTix
 				case "ColorfulExercises":
 					ResourcesCenterDataMgr.Instance.ColorfulExercisesProcess(entity, (resourceEntity) =>
 					{
-						node.loadHandler.ShowSuccResult();
+						node.loadHandler?.ShowSuccResult();
 						var subject = UIManager.Instance.Open<SubjectToolPreview>();
 						subject.SetData(entity, false);
 
