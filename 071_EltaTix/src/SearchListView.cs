@@ -738,6 +738,7 @@ namespace EltaTix
         }
         GridAllDataWidget _gridAllDataWidget;
         private int searningAllTotal = 0;
+        private int _searchAllReplyCount = 0;
         private void GlobalSearch()
         {
             if(_gridAllDataWidget!= null)
@@ -745,8 +746,9 @@ namespace EltaTix
                 _gridAllDataWidget.ClearChild();
                 _gridAllDataWidget.gameObject.SetActive(false);
             }
-            // The total is reset before the new round of per-category replies starts adding to it.
+            // The total and reply count are reset before the new round of per-category replies starts adding to them.
             searningAllTotal = 0;
+            _searchAllReplyCount = 0;
             //具体搜索结果显示:键代表搜索结果的资源分类，值表示数量
             ResourcesCenterDataMgr.Instance.SearchAllResources(ResourcesCenterDataMgr.Instance._searchKeyword, ResponseOfAll);
         }
@@ -760,6 +762,7 @@ namespace EltaTix
         {
             if (_currentCategory != ResourceCategory.None)
                 return;
+            _searchAllReplyCount++;
 
             // SearchAllResult returns true only for null data, so a single null reply switches the
             // whole view to the empty state, even if earlier categories had results.
@@ -780,11 +783,17 @@ namespace EltaTix
              
                 _gridAllDataWidget.gameObject.SetActive(true);
                
-                // Loading stays visible until some reply brings a positive total, so replies that
-                // all have zero results keep the loading view up.
+                // Loading stays visible until some reply brings a positive total. When all nine
+                // replies (one a category, four for the media kinds) have zero results, the empty
+                // state is shown.
                 if (searningAllTotal > 0)
                 {
                     ChangeState(State.None);
+                }
+                else if (_searchAllReplyCount >= 9)
+                {
+                    ChangeState(State.SearchEmpty);
+                    return;
                 }
                 if (string.IsNullOrEmpty(string.Format(SEARCH_All_RESULT_TIPS, searningAllTotal, ResourcesCenterDataMgr.Instance._searchKeyword)))
                 {
@@ -998,6 +1007,7 @@ namespace EltaTix
                 widget.SetDataAdapter(_listViewHandler, lv2);
                 _listViewHandler.SetData(data);
 
+                ChangeState(State.None);
                 if (string.IsNullOrEmpty(string.Format(SEARCH_RESULT_TIPS, GetShowName(), data.Total, ResourcesCenterDataMgr.Instance._searchKeyword)))
                 {
                     _searchResultTipsText.transform.parent.gameObject.SetActive(false);
@@ -1008,7 +1018,6 @@ namespace EltaTix
                     _searchResultTipsText.text = string.Format(SEARCH_RESULT_TIPS, GetShowName(), data.Total, ResourcesCenterDataMgr.Instance._searchKeyword);
                 }
 
-                ChangeState(State.None);
                 // This reads TotalPage from the widget's handler, which SetDataAdapter has just
                 // set to _listViewHandler.
                 _pageWidget.SetPageData(widget._baseListViewHandler._data.TotalPage(), _gridDataWidgePage[_currentCategory]);
@@ -1082,6 +1091,11 @@ namespace EltaTix
                 //当只有互动练习和搜索结果为空两种状态时
                 return;
             }
+            if (data == null)
+            {
+                ChangeState(State.Error);
+                return;
+            }
 
 
             //动态创建一个 web widget
@@ -1097,9 +1111,12 @@ namespace EltaTix
 
             // The page is kept hidden for 1.5 s after OpenUrl, and the loading view stays up in
             // the meantime. The timer is not kept or cancelled: if the user switches category
-            // within 1.5 s, it still sets state None and shows the web widget.
+            // or closes the panel within 1.5 s, it does nothing.
+            var category = _currentCategory;
             Observable.Timer(TimeSpan.FromSeconds(1.5)).Subscribe(_ =>
             {
+                if (this == null || _webWidget == null || _currentCategory != category || currentState != State.Searching)
+                    return;
                 ChangeState(State.None);
                 _webWidget.gameObject.SetActive(true);
             });
