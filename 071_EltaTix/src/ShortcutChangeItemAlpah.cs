@@ -276,17 +276,20 @@ namespace EltaTix
 
         private void RevertUIFade(BaseInstance[] items)
         {
+            // The restore loop does not depend on items; every recorded graphic is
+            // restored once.
+            foreach (var graphic in dicGraphicPreMaterials.Keys)
+            {
+                graphic.material = dicGraphicPreMaterials[graphic];
+            }
+
             if (items != null && items.Length > 0)
             {
                 for (int i = 0; i < items.Length; i++)
                 {
-                    // The restore loop does not depend on items[i]; every recorded graphic is
-                    // restored on each pass.
-                    GameObject obj = items[i].Root.gameObject;
-                    foreach (var graphic in dicGraphicPreMaterials.Keys)
-                    {
-                        graphic.material = dicGraphicPreMaterials[graphic];
-                    }
+                    var root = items[i]?.Root;
+                    if (root == null) continue;
+                    GameObject obj = root.gameObject;
 
                     Graphic svg = obj.GetComponent<Graphic>();
                     if (svg != null)
