@@ -217,10 +217,10 @@ namespace EltaTix
                     }
                 }
 
-                // PageAnimationToggle gets a PageAniToggleManager here in addition to the
-                // null-checked add above.
+                // PageAnimationToggle gets a PageAniToggleManager here only when it exists and the
+                // add above has not already attached one.
                 var tran = transform.Find("PageAnimationToggle");
-                tran.AddComponent<PageAniToggleManager>();
+                if (tran != null && tran.GetComponent<PageAniToggleManager>() == null) tran.AddComponent<PageAniToggleManager>();
 
                 // Labels and hover tips are set last, after all button fields have been assigned.
                 SetLanguage();
@@ -673,9 +673,10 @@ namespace EltaTix
             EltaTix.ImportItem.ImportItemModel importItemModel = Container.Resolve<EltaTix.ImportItem.ImportItemModel>();
             importItemModel.SetModelVisable(false);
             var dlgSgowMoreView = UIManager.Instance.GetExistDlg<EltaTix.ShowMoreView>();
-            // An existing ShowMoreView is reused, but the import handler is added again on every
-            // click, so repeated clicks can subscribe it more than once.
+            // An existing ShowMoreView is reused, and the import handler is detached before it is
+            // added, so repeated clicks keep a single subscription.
             if (dlgSgowMoreView == null) dlgSgowMoreView = UIManager.Instance.Open<EltaTix.ShowMoreView>();
+            dlgSgowMoreView.OnImportModelResourcesEvent -= OnBtnInsert3DModelClick;
             dlgSgowMoreView.OnImportModelResourcesEvent += OnBtnInsert3DModelClick;
             dlgSgowMoreView.Init();
 
