@@ -94,9 +94,8 @@ namespace EltaTix
         private ResourceTag _lv1Tag;
         private ResourceTag _lv2Tag;
         /// <summary>
-        /// This is whichever tag was last queried, level 1 or level 2. RequestData reads its
-        /// Identifier with no null check, so it must be set before any page, search or retry
-        /// request runs.
+        /// This is whichever tag was last queried, level 1 or level 2. RequestData does nothing
+        /// while it is null, so no page, search or retry request runs before it is set.
         /// </summary>
         private ResourceTag _currentTag;
         private string _keyword;
@@ -1032,6 +1031,11 @@ namespace EltaTix
         /// </summary>
         private void RequestData()
         {
+            if (_currentTag == null)
+            {
+                return;
+            }
+
             ClearAll();
             HideEmpty();
             ShowLoading();
