@@ -144,7 +144,14 @@ namespace EltaTix
         private void OnSearch(string keyword, bool isBtnClick = false)
         {
             _keyword = keyword;
-            RequestData();
+            _currentPage = 1;
+            if (_state == LoadState.Normal)
+            {
+                RequestData();
+            } else
+            {
+                RequestWordcardData();
+            }
         }
 
         private void OnClearSearchResult()
@@ -287,6 +294,10 @@ namespace EltaTix
                 // each texture lands on its own card.
                 ResourcesCenterDataMgr.Instance.LoadThumbnail(entity.CoverUrl, t2d =>
                 {
+                    if (node.thumImg == null)
+                    {
+                        return;
+                    }
                     //根据图片的宽高，来确定显示宽高
                     var originSize = node.thumImg.rectTransform.sizeDelta;
                     // The size is computed from the prefab's current thumbnail size and the
@@ -519,7 +530,6 @@ namespace EltaTix
                 _currentTag = tag;
                 _titleText.text = string.Format("<color=#cccccc>当前所选的类型：</color><color=#70B7DAFF>{0}</color>", tag.Title);
                 HideWordCardPanel();
-                RequestData();
             } else
             {
                 var iconSprite = RCUtil.LoadAsset<Sprite>(string.Format("icon-{0}.png", tag.Title));
@@ -614,6 +624,10 @@ namespace EltaTix
 
                 ResourcesCenterData.ResourcesCenterDataMgr.Instance.LoadThumbnail(entity.CoverUrl, t2d =>
                 {
+                    if (node.thumImg == null)
+                    {
+                        return;
+                    }
                     node.thumImg.rectTransform.sizeDelta = RCUtil.ContentSizeCover(new Vector2(t2d.width, t2d.height), node.mask.sizeDelta);
                     node.thumImg.texture = t2d;
                 });
