@@ -633,10 +633,10 @@ namespace EltaTix
                 _textPlay.text = MultiLanguageDef.MenuBar_Text_NowOnPlay_Tip.Replace("(D)", "");
             }
             
-            // Hover tips are added for the clipboard and right-side buttons without null checks.
-            MouseHoverTip.AddMouseHoverTip(_btnPaste.gameObject, MultiLanguageDef.TIP_BtnPaste, TextAnchor.MiddleLeft);
-            MouseHoverTip.AddMouseHoverTip(_btnCut.gameObject, MultiLanguageDef.TIP_BtnCut, TextAnchor.MiddleLeft);
-            MouseHoverTip.AddMouseHoverTip(_btnCopy.gameObject, MultiLanguageDef.TIP_BtnCopy, TextAnchor.MiddleLeft);
+            // Hover tips skip clipboard buttons that are null; the right-side buttons are used without null checks.
+            if (_btnPaste != null) MouseHoverTip.AddMouseHoverTip(_btnPaste.gameObject, MultiLanguageDef.TIP_BtnPaste, TextAnchor.MiddleLeft);
+            if (_btnCut != null) MouseHoverTip.AddMouseHoverTip(_btnCut.gameObject, MultiLanguageDef.TIP_BtnCut, TextAnchor.MiddleLeft);
+            if (_btnCopy != null) MouseHoverTip.AddMouseHoverTip(_btnCopy.gameObject, MultiLanguageDef.TIP_BtnCopy, TextAnchor.MiddleLeft);
             MouseHoverTip.AddMouseHoverTip(_btnOpen.gameObject, MultiLanguageDef.TIP_BtnOpen, TextAnchor.MiddleLeft);
             MouseHoverTip.AddMouseHoverTip(_btnPlayBegin.gameObject, MultiLanguageDef.TIP_BtnBeginPlay, TextAnchor.MiddleLeft);
             MouseHoverTip.AddMouseHoverTip(_btnPlayNowOn.gameObject, MultiLanguageDef.TIP_BtnNowOnPlay, TextAnchor.MiddleLeft);
