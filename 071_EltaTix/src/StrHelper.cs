@@ -109,7 +109,7 @@ namespace EltaTix
             {
                 for (int i = 0; i < str.Length; i++)
                 {
-                    outStr += "\\u" + ((int)str[i]).ToString("x").ToUpper();
+                    outStr += "\\u" + ((int)str[i]).ToString("x4").ToUpper();
                 }
             }
             return outStr;
