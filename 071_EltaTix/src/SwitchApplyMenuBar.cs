@@ -56,8 +56,8 @@ namespace EltaTix
         private void OnApplyToAllClickEvent()
         {
             // With no selection, reapplies the current page's effect to every page.
-            // SwitchEffectMenu is dereferenced here without a null check.
-            if (SwitchEffectMenu?.SelectItemData == null)
+            // SwitchEffectMenu is checked for null before it is dereferenced here.
+            if (SwitchEffectMenu != null && SwitchEffectMenu.SelectItemData == null)
             {
                 int pageEffectType = SwitchEffectMenu.GetCurrentEffectID();
                 if (SwitchEffectMenu.TransitionManager.CurrTransitionDatas != null)
