@@ -117,6 +117,10 @@ namespace EltaTix
                     // until a page switch replaces it.
                     currentSoundEffectPath = sef.path;
                 }
+                if (string.IsNullOrEmpty(currentSoundEffectPath))
+                {
+                    return;
+                }
                 var fileInfo = new FileInfo(currentSoundEffectPath);
                 // A path that points to no file plays nothing and raises no error.
                 if (fileInfo.Exists)
