@@ -198,6 +198,11 @@ namespace EltaTix
                 }
             }
 
+            for (int i = 0; i < findIndex; i++)
+            {
+                _itemList[i].gameObject.SetActive(false);
+            }
+
             // Shows everything from the current effect to the end, so the applied effect comes
             // first in the visible row.
             for (int i = findIndex; i < showTransitionData.Count; i++)
