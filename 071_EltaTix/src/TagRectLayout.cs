@@ -27,6 +27,7 @@ namespace EltaTix
         /// shown.
         /// </summary>
         private bool _expand = false;
+        private bool _rebuilding = false;
 
         /// <summary>
         /// 高度变化事件
@@ -89,8 +90,10 @@ namespace EltaTix
             // Flipping the mode needs a full rebuild: ClearAll resets the offsets and destroys the
             // old tags, then Layout places them again from the start.
             _expand = !_expand;
+            _rebuilding = true;
             ClearAll();
             Layout();
+            _rebuilding = false;
         }
 
         public void SetData(int level, string title, List<ResourceTag> tags, float containerWidth)
@@ -144,7 +147,8 @@ namespace EltaTix
                         colors.highlightedColor = colors.pressedColor;
                         toggle.colors = colors;
                         _selectedTag = tag;
-                        onTagSelected?.Invoke(Level,tag);
+                        if (!_rebuilding)
+                            onTagSelected?.Invoke(Level,tag);
                     }
                     else
                     {
