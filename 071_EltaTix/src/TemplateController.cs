@@ -797,11 +797,9 @@ namespace EltaTix
                                 }
                             }
 
-                            // This runs whether or not a download was just started, so an older
-                            // local bundle is loaded at once and the current-template field is
-                            // cleared. The later completion handler then finds that field null and
-                            // does not load the new bundle.
-                            if (File.Exists(filePath))
+                            // The local bundle is loaded at once only when no download of it is in
+                            // progress; otherwise the completion handler loads the new bundle.
+                            if (!_templateInfoDownloadingDict.ContainsKey(data.identifier) && File.Exists(filePath))
                             {
                                 timeSpan = Time.realtimeSinceStartup;
                                 TemplateManager.Instance.LoadTemplate(templateInfo);
