@@ -294,7 +294,8 @@ namespace EltaTix
             // The cursor state is checked again right away instead of waiting for the next Update.
             CheckEditAreaMouseCursor();
 
-            CehckShowHighlightCursor();
+            if (_input != null)
+                CehckShowHighlightCursor();
         }
     }
 }
