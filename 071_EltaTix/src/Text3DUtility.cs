@@ -305,7 +305,7 @@ namespace EltaTix
             }
             // A laid-out width of zero means nothing measurable was produced, so the temporary
             // maximum width is used as the box width.
-            if (Mathf.Approximately(textObjectInfo.realWidth, 0))
+            if (textObjectInfo != null && Mathf.Approximately(textObjectInfo.realWidth, 0))
             {
                 itemText.Width = itemText.MaxWidth;
             }
