@@ -52,7 +52,7 @@ namespace EltaTix
         {
             try
             {
-                float width = textGenerator.GetPreferredWidth(targetContent, textTitleSetting);
+                float width = textGenerator.GetPreferredWidth(targetContent, textTitleSetting) / text.pixelsPerUnit;
                 if (width <= rectTrans.rect.width)
                 {
                     text.text = targetContent;
