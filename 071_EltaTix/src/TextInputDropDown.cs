@@ -380,9 +380,8 @@ namespace EltaTix
             else
             {
                 // Rows past the original options are the appended recent entries. The first
-                // appended row is the "recent" header slot, so row _oriOptionsCount + 1 maps to
-                // RecentChoice[0], hence the -2 offset.
-                dropdownItemToggle.Index = RecentChoice[_dropdownItems.Count - _oriOptionsCount - 2];
+                // appended row, _oriOptionsCount, maps to RecentChoice[0], hence the -1 offset.
+                dropdownItemToggle.Index = RecentChoice[_dropdownItems.Count - _oriOptionsCount - 1];
             }
             return item;
         }
@@ -815,7 +814,7 @@ namespace EltaTix
         /// </summary>
         public void SetShowCurFontStyleInputValue(string name)
         {
-            if (RecentChoice == null || !IsOpen)
+            if (RecentChoice == null || !IsOpen || FlyingText.GetFont(name) == null)
             {
                 return;
             }
@@ -851,6 +850,10 @@ namespace EltaTix
             }
 
             int index = GetEnumIndexByDescription<FontSizeEnum>(name);
+            if (index < 0)
+            {
+                return;
+            }
             _dropdownItems[index].ItemSelect();
             RefreshPosY(index, 2);
             _curHighlightIndex = index;
@@ -866,6 +869,10 @@ namespace EltaTix
             }
 
             int index = GetEnumIndexByDescription<SwitchSettingEnum.TimeSettingEnum>(name);
+            if (index < 0)
+            {
+                return;
+            }
             _dropdownItems[index].ItemSelect();
             RefreshPosY(index, 2);
             _curHighlightIndex = index;
