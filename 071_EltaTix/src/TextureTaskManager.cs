@@ -92,10 +92,10 @@ namespace EltaTix
             TextureQueue.Enqueue(tt, priority);
 
             // Each priority group has its own flag, so at most one worker starts per group. A
-            // worker starts only once the queue holds two or more tasks.
+            // worker starts once the queue holds a task.
             if (priority == 1)
             {
-                if (bPrimeTaskStart && TextureQueue.Count >= 2)
+                if (bPrimeTaskStart && TextureQueue.Count >= 1)
                 {
                     ND3DPPTCommon.Task.CreateTask(DoTextureWork(priority));
                     bPrimeTaskStart = false;
@@ -103,7 +103,7 @@ namespace EltaTix
             }
             else
             {
-                if (bTaskStart && TextureQueue.Count >= 2)
+                if (bTaskStart && TextureQueue.Count >= 1)
                 {
                     ND3DPPTCommon.Task.CreateTask(DoTextureWork(priority));
                     bTaskStart = false;
