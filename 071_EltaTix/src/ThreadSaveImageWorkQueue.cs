@@ -14,22 +14,23 @@ namespace EltaTix
 
         Thread _thread;
         Texture2D _tempTexture;
+        byte[] _bytes;
         public override void Do()
         {
             base.Do();
             // Created in Do rather than on the worker thread, since Unity objects are constructed
             // on the main thread.
             _tempTexture = new Texture2D(Tex.width, Tex.height, TextureFormat.ARGB32, false);
+            Color[] colors = Tex.GetPixels();
+            _tempTexture.SetPixels(colors);
+            _bytes = _tempTexture.EncodeToJPG();
             _thread = new Thread(SaveImage);
             _thread.Start();
         }
 
         private void SaveImage()
         {            
-            Color[] colors = Tex.GetPixels();
-            _tempTexture.SetPixels(colors);            
-            byte[] bytes = _tempTexture.EncodeToJPG();
-            File.WriteAllBytes(Path, bytes);
+            File.WriteAllBytes(Path, _bytes);
             // Complete runs on the worker thread and only after the file is written.
             Complete();
         }
