@@ -180,6 +180,7 @@ namespace EltaTix
                             normalColor = normalColor, 
                             highlightedColor = highlightedColor,
                             pressedColor = currentColor.pressedColor,
+                            selectedColor = currentColor.selectedColor,
                             disabledColor = currentColor.disabledColor,
                             colorMultiplier = currentColor.colorMultiplier,
                             fadeDuration = currentColor.fadeDuration

@@ -9,6 +9,8 @@ namespace UnityEngine.UI
 
         public Color pressedColor { get; set; }
 
+        public Color selectedColor { get; set; }
+
         public Color disabledColor { get; set; }
 
         public float colorMultiplier { get; set; }
@@ -24,6 +26,7 @@ namespace UnityEngine.UI
                     normalColor = new Color32(255, 255, 255, 255),
                     highlightedColor = new Color32(245, 245, 245, 255),
                     pressedColor = new Color32(200, 200, 200, 255),
+                    selectedColor = new Color32(245, 245, 245, 255),
                     disabledColor = new Color32(200, 200, 200, 128),
                     colorMultiplier = 1.0f,
                     fadeDuration = 0.1f
