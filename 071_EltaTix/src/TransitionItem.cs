@@ -255,8 +255,8 @@ namespace EltaTix
         }
 
         /// <summary>
-        /// Disabling switches the icon to the "_dis" variant found in SetData. Enabling reloads the
-        /// normal thumbnail, which works because _tempIconPath changed when the variant was loaded.
+        /// Disabling switches the icon to the "_dis" variant found in SetData. Enabling clears
+        /// _tempIconPath and reloads the normal thumbnail.
         /// </summary>
         public void SetBtnIsInteractable(bool value)
         {
@@ -280,6 +280,7 @@ namespace EltaTix
             else {
                 if(_data != null)
                 {
+                    _tempIconPath = string.Empty;
                     LoadIcon(Path.Combine(Application.streamingAssetsPath, _data.ThumbImagePath));
 
                 }
