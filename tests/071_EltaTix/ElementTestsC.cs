@@ -175,6 +175,48 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void APhotoWallPagedDownShowsItsFirstRowAgainWhenItsPicturesAreRemoved()
+        {
+            const string Dlg = "Canvas/DlgSelectPhotoWall(Clone)/Panel/";
+            StartedProgram.Input("click " + Insert + "Top/InsertImage/BtnMoreImage", "frames 2",
+                "click Canvas/DlgMoreImage(Clone)/Items/BtnInsertImageListImageWall", "frames 3");
+            for (int i = 0; i < 9; i++)
+            {
+                StartedProgram.Input("choose " + Picture(i + ".png", 10 + i));
+            }
+            StartedProgram.Input("click " + Dlg + "Bottom/BtnConfirm", "frames 10");
+            PhotoWallComp wall = Assert.IsType<PhotoWallComp>(Assert.Single(Page.ListItems));
+            Assert.Equal(9, wall.itemDataPhotoWall.ImgPathList.Count);
+            for (int i = 0; i < 200 && wall.imageItemList.Count < 9; i++)
+            {
+                StartedProgram.Input("frames 5");
+            }
+
+            // Two rows down (nine pictures and the add button fill three rows of four), then five pictures removed.
+            string div = PathOf("PhotoWallBar(Clone)", "") + "/DivItemImage/";
+            var group = (RectTransform)Player.Player.Find(div + "PanelItemImage/GroupItemImage").transform;
+            foreach (float row in new[] { 100f, 200f })
+            {
+                // Each page down slides the grid over half a second.
+                StartedProgram.Input("click " + div + "DivTurnPage/BtnDown");
+                for (int i = 0; i < 200 && group.anchoredPosition.y != row; i++)
+                {
+                    StartedProgram.Input("frames 5");
+                }
+                StartedProgram.Input("frames 2");
+            }
+            Assert.Equal(200f, group.anchoredPosition.y);
+            for (int i = 0; i < 5; i++)
+            {
+                string picture = div + "PanelItemImage/GroupItemImage/ItemImage(Clone)";
+                StartedProgram.Input("point " + picture, "click " + picture + "/BtnClose", "frames 3");
+            }
+            // Fewer than five pictures page no more: the grid is back at its first row.
+            Assert.Equal(4, wall.itemDataPhotoWall.ImgPathList.Count);
+            Assert.Equal(0f, group.anchoredPosition.y);
+        }
+
+        [Fact]
         public void TheParagraphDialogOfATextKeepsItsSpacingWithinItsLimit()
         {
             const string Spacing = "Canvas/DlgParagraph(Clone)/Container/SetupPanel/Spacing/Options/Option0/InputField";

@@ -253,12 +253,14 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
                 _btnTurnUp.interactable = false;
                 _btnTurnDown.interactable = false;
                 _btnMore.interactable = false;
+                currenthang = 0;
             }
             else
             {
                 _btnMore.interactable = true;
                 int h = Mathf.CeilToInt((float)(photoWallComp.itemDataPhotoWall.ImgPathList.Count + 1) / (float)_gridLayoutGroup.constraintCount);
                 h = Mathf.Clamp(h, 1, 4);
+                currenthang = Mathf.Clamp(currenthang, 0, h - 1);
                 if (h > 1)
                 {
                     _btnTurnUp.interactable = true;
