@@ -232,13 +232,14 @@ namespace EltaTix.UI.MenuBar.Format.ImageWall
                 currentOrder.Add(i);
             }
 
-            // Each selected index at or before the drop slot shifts the slot back by one once that
+            // Each selected index before the drop slot shifts the slot back by one once that
             // index is removed. Example: items 0–4, selected {1}, drop at 3; the slot becomes 2,
             // and the order becomes 0,2,1,3,4.
+            int dropSlot = newId;
             for (int i = 0; i < currentSelected.Count; i++)
             {
                 selectedIds.Add(currentSelected[i].id);
-                if (currentSelected[i].id <= newId)
+                if (currentSelected[i].id < dropSlot)
                 {
                     newId--;
                 }
