@@ -74,9 +74,8 @@ namespace EltaTix.UI.ScreenAdapt
         public override bool ShrinkAdapt(float shrinkWidth, out float usedWidth)
         {
             float newWidth = RealWidth - shrinkWidth;
-            // The outer width is limited by the container's minimum, not by _fixedMinWidth, which
-            // ShrinkContaniner then enforces.
-            float minWidth = Mathf.Min(_contaninerMinSize, DefaultWidth);
+            // The outer width is limited by _fixedMinWidth, which ShrinkContaniner then enforces.
+            float minWidth = Mathf.Min(_fixedMinWidth, DefaultWidth);
             minWidth = Mathf.Max(minWidth, 0);
             if (newWidth < minWidth)
             {
