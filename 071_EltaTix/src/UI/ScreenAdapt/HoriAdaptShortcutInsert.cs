@@ -131,6 +131,8 @@ namespace EltaTix.UI.ScreenAdapt
                     // button is hidden.
                     if (newWidth == Mathf.FloorToInt(GetGridLayoutGroup.cellSize.x) * (objs.Count + 1))
                     {
+                        // With the "more" button gone, every item still hidden is shown.
+                        ShowObj(objs.Count);
                         _isAdapt = false;
                         moreObj?.gameObject.SetActive(false);
                     }
