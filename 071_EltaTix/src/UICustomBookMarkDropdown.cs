@@ -104,14 +104,14 @@ public class UICustomBookMarkDropdown : Dropdown
     }
 
     /// <summary>
-    /// Destroys the open list instead of calling base, so reopening starts from an empty item list.
+    /// Destroys the open list before calling base, so reopening starts from an empty item list.
     /// </summary>
     protected override void OnDisable()
     {
         if (_dropdownListObj != null) {
             DestroyDropdownList(_dropdownListObj);
         }
-
+        base.OnDisable();
     }
 
     public override void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
@@ -155,6 +155,7 @@ public class UICustomBookMarkDropdown : Dropdown
         GameObject dropdown_list = base.CreateDropdownList(template);
         _dropdownListObj = dropdown_list;
         _currSelectItemIndex = value;
+        _pageItemCount = Mathf.FloorToInt(this.template.sizeDelta.y / _itemheight);
         _scrollRectContent = dropdown_list.transform.Find("Viewport/Content") as RectTransform;
         return dropdown_list;
     }
@@ -225,13 +226,14 @@ public class UICustomBookMarkDropdown : Dropdown
 
         } else {
             index = _currSelectItemIndex + _pageItemCount - 4;
-            safeIndex = index > _oriOptionsCount - 1 ? _oriOptionsCount - 1 : index;
+            safeIndex = index > _oriOptionsCount - 1 ? _oriOptionsCount - 1 : (index < 0 ? 0 : index);
 
         }
 
-        // _pageItemCount is never assigned here, so its value, default zero, sets the step size.
+        // _pageItemCount, set when the list is created, sets the step size.
         _dropdownItems[safeIndex].GetComponent<Toggle>().Select();
         RefreshPosY(safeIndex, 2);
+        _currSelectItemIndex = safeIndex;
     }
 
     private void PageUpClick() {
@@ -256,6 +258,7 @@ public class UICustomBookMarkDropdown : Dropdown
         // visible.
         _dropdownItems[safeIndex].GetComponent<Toggle>().Select();
         RefreshPosY(safeIndex, 2);
+        _currSelectItemIndex = safeIndex;
     }
     private void SetArrowSprite() {
         //显示特定的下拉箭头
