@@ -66,6 +66,13 @@ namespace EltaTix
 
         public UnityEngine.Events.UnityAction<bool> OnQualityValueChangedEvent;
 
+        UnityEngine.Events.UnityAction<bool> _dynamicOffListener;
+        UnityEngine.Events.UnityAction<bool> _dynamicSmoothListener;
+        UnityEngine.Events.UnityAction<bool> _dynamicPerfomanceListener;
+        UnityEngine.Events.UnityAction<bool> _normalListener;
+        UnityEngine.Events.UnityAction<bool> _fluenceListener;
+        UnityEngine.Events.UnityAction<bool> _incredibleListener;
+
         float _brightness;
         QualityManager _qualityManager;
         HardwareListManager _hardwareList;
@@ -643,13 +650,13 @@ namespace EltaTix
             _toggleAOOn.onValueChanged.RemoveListener(ToggleAOOn);
             _toggleAOOff.onValueChanged.RemoveListener(ToggleAOOff);
 
-            _toggleDynamicOff.onValueChanged.RemoveListener(ToggleModifyQuality);
-            _toggleDynamicSmooth.onValueChanged.RemoveListener(ToggleModifyQuality);
-            _toggleDynamicPerfomance.onValueChanged.RemoveListener(ToggleModifyQuality);
+            if (_dynamicOffListener != null) _toggleDynamicOff.onValueChanged.RemoveListener(_dynamicOffListener);
+            if (_dynamicSmoothListener != null) _toggleDynamicSmooth.onValueChanged.RemoveListener(_dynamicSmoothListener);
+            if (_dynamicPerfomanceListener != null) _toggleDynamicPerfomance.onValueChanged.RemoveListener(_dynamicPerfomanceListener);
 
-            _normalToggle.onValueChanged.RemoveListener(ToggleModifyQuality);
-            _fluenceToggle.onValueChanged.RemoveListener(ToggleModifyQuality);
-            _incredibleToggle.onValueChanged.RemoveListener(ToggleModifyQuality);
+            if (_normalListener != null) _normalToggle.onValueChanged.RemoveListener(_normalListener);
+            if (_fluenceListener != null) _fluenceToggle.onValueChanged.RemoveListener(_fluenceListener);
+            if (_incredibleListener != null) _incredibleToggle.onValueChanged.RemoveListener(_incredibleListener);
 
             _sliderBrightness.onValueChanged.RemoveListener(SliderModify);
 
@@ -727,7 +734,7 @@ namespace EltaTix
 
             // Turning an option on logs a usage event. The modify callback runs only for the
             // toggle that ends up off, so one switch between options reports once.
-            _toggleDynamicOff.onValueChanged.AddListener((bool isOn) => {
+            _toggleDynamicOff.onValueChanged.AddListener(_dynamicOffListener = (bool isOn) => {
                 if (isOn)
                 {
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.option_effect002008));
@@ -737,7 +744,7 @@ namespace EltaTix
                     ToggleModifyQuality(isOn);
                 }
             });
-            _toggleDynamicSmooth.onValueChanged.AddListener((bool isOn) => {
+            _toggleDynamicSmooth.onValueChanged.AddListener(_dynamicSmoothListener = (bool isOn) => {
                 if (isOn)
                 {
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.option_effect002008));
@@ -747,7 +754,7 @@ namespace EltaTix
                     ToggleModifyQuality(isOn);
                 }
             });
-            _toggleDynamicPerfomance.onValueChanged.AddListener((bool isOn) => {
+            _toggleDynamicPerfomance.onValueChanged.AddListener(_dynamicPerfomanceListener = (bool isOn) => {
                 if (isOn)
                 {
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.option_effect002008));
@@ -758,7 +765,7 @@ namespace EltaTix
                 }
             });
 
-            _normalToggle.onValueChanged.AddListener((bool isOn) => {
+            _normalToggle.onValueChanged.AddListener(_normalListener = (bool isOn) => {
                 if (isOn)
                 {
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.option_effect002007));
@@ -768,7 +775,7 @@ namespace EltaTix
                     ToggleModifyQuality(isOn);
                 }
             });
-            _fluenceToggle.onValueChanged.AddListener((bool isOn) => {
+            _fluenceToggle.onValueChanged.AddListener(_fluenceListener = (bool isOn) => {
                 if (isOn)
                 {
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.option_effect002007));
@@ -778,7 +785,7 @@ namespace EltaTix
                     ToggleModifyQuality(isOn);
                 }
             });
-            _incredibleToggle.onValueChanged.AddListener((bool isOn) => {
+            _incredibleToggle.onValueChanged.AddListener(_incredibleListener = (bool isOn) => {
                 if (isOn)
                 {
                     StatisticManager.Instance.StatisticEvent(StatisticEventImpl.Instance.GetEventId(StatisticEventType.option_effect002007));
