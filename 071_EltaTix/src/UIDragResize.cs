@@ -135,13 +135,13 @@ namespace EltaTix
                             newSize = transTarget.sizeDelta + eventData.delta;
                             break;
                         case UIDragDirection.SouthWest:
-                            newSize = transTarget.sizeDelta + eventData.delta;
+                            newSize = transTarget.sizeDelta + new Vector2(-eventData.delta.x, eventData.delta.y);
                             break;
                         case UIDragDirection.NorthWest:
-                            newSize = transTarget.sizeDelta + eventData.delta;
+                            newSize = transTarget.sizeDelta - eventData.delta;
                             break;
                         case UIDragDirection.NorthEast:
-                            newSize = transTarget.sizeDelta + eventData.delta;
+                            newSize = transTarget.sizeDelta + new Vector2(eventData.delta.x, -eventData.delta.y);
                             break;
                     }
 
