@@ -103,17 +103,17 @@ namespace EltaTix
                 {
                     pos.x = container.rect.width / 2;
                 }
-                if (pos.x + container.rect.width / 2 > Screen.width)
+                if (pos.x + container.rect.width / 2 > _canvasRect.rect.width)
                 {
-                    pos.x = Screen.width - container.rect.width / 2;
+                    pos.x = _canvasRect.rect.width - container.rect.width / 2;
                 }
                 if (pos.y > -container.rect.height / 2)
                 {
                     pos.y = -container.rect.height / 2;
                 }
-                if (pos.y - container.rect.height / 2 < -Screen.height)
+                if (pos.y - container.rect.height / 2 < -_canvasRect.rect.height)
                 {
-                    pos.y = -Screen.height + container.rect.height / 2;
+                    pos.y = -_canvasRect.rect.height + container.rect.height / 2;
                 }
                 container.anchoredPosition = pos;
             }
