@@ -81,7 +81,7 @@ namespace EltaTix {
 
             // The model is deleted before the rebuild so that UpdateChart builds it again from the
             // restored data.
-            _itemChart.ChartInfo = recordInfo.chartInfo;
+            _itemChart.ChartInfo = PriviZo.DataProvider.DataConvert.DataConvertUtility.ConvertToInstance(recordInfo.chartInfo) as ChartInfo;
             _itemChart.DeleteChartModel();
             _itemChart.UpdateChart(true);
 
