@@ -472,9 +472,8 @@ namespace _3DPPT_IMAGE
         public void SetFrameSize(float val)
         {
             this.itemDataImage.Framesize = val;
-            // frame must already be set through SetFrame, which the frame controller calls during
-            // CreateFrame.
-            frame.SetBorderFactor(val);
+            // An image that never had a frame only stores the size.
+            frame?.SetBorderFactor(val);
             if (OnShow != null)
             {
                 OnShow(this);

@@ -576,6 +576,10 @@ namespace EltaTix
                         float _value = _itemImageComps[i].frame.GetBorderFactor();
                         sThicks.Add(_value);
                     }
+                    else
+                    {
+                        sThicks.Add(_itemImageComps[i].itemDataImage.Framesize);
+                    }
                 }
 
                 foreach (var item in _itemImageComps)

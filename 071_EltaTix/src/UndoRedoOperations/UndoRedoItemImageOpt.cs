@@ -19,9 +19,8 @@ namespace EltaTix.UndoRedoOperations
         List<float> nThicks;
 
         /// <summary>
-        /// If thicks is given, it is copied as the old values. Without it, walls with no frame are
-        /// skipped, so the indexes fall out of step with _itemImageComps and Undo can run past the
-        /// end.
+        /// If thicks is given, it is copied as the old values. Without it, walls with no frame
+        /// record their stored frame size, so the indexes stay in step with _itemImageComps.
         /// </summary>
         public UndoRedoItemImageThick(List<ItemImageComp> _itemImageComps, List<float> thicks = null)
         {
@@ -34,6 +33,10 @@ namespace EltaTix.UndoRedoOperations
                     if(_itemImageComps[i].frame != null)
                     {
                         pThicks.Add(_itemImageComps[i].frame.GetBorderFactor());
+                    }
+                    else
+                    {
+                        pThicks.Add((float)_itemImageComps[i].itemDataImage.Framesize);
                     }
                 }
             }
@@ -96,14 +99,17 @@ namespace EltaTix.UndoRedoOperations
         }
         #endregion
         /// <summary>
-        /// Reads the new border factor from every item; any item without a frame throws here.
+        /// Reads the new border factor from every item; an item without a frame records its stored frame size.
         /// </summary>
         public void EndRecord()
         {
             nThicks = new List<float>();
             for (int i = 0; i < _itemImageComps.Count; i++)
             {
-                nThicks.Add(_itemImageComps[i].frame.GetBorderFactor());
+                if (_itemImageComps[i].frame != null)
+                    nThicks.Add(_itemImageComps[i].frame.GetBorderFactor());
+                else
+                    nThicks.Add((float)_itemImageComps[i].itemDataImage.Framesize);
             }
         }
 
@@ -242,7 +248,7 @@ namespace EltaTix.UndoRedoOperations
 
                 if (itemDataImage.Frameid == "")
                 {
-                    itemImageComp.frame.DeleteComponent();
+                    itemImageComp.frame?.DeleteComponent();
                     itemImageComp.SetFrameID("");
                 }
                 else
