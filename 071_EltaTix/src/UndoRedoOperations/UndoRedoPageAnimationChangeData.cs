@@ -178,14 +178,11 @@ namespace EltaTix.UndoRedoOperations
                     }
                     else
                     {
-                        // This branch removes only end animations and goes straight through the
+                        // This branch removes both head and end animations and goes straight through the
                         // file, not through FileManager as the other branches do.
-                        for (int p = 0; p < FileManager.Instance.CurrentFile.PageAnimationCount; p++)
+                        for (int p = FileManager.Instance.CurrentFile.PageAnimationCount - 1; p >= 0; p--)
                         {
-                            if (!FileManager.Instance.CurrentFile.GetPageAnimation(p).isHead)
-                            {
-                                FileManager.Instance.CurrentFile.RemovePageAnimation(new List<PageAnimation>() { FileManager.Instance.CurrentFile.GetPageAnimation(p) });
-                            }
+                            FileManager.Instance.CurrentFile.RemovePageAnimation(new List<PageAnimation>() { FileManager.Instance.CurrentFile.GetPageAnimation(p) });
                         }
                     }
                 }
