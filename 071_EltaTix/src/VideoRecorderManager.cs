@@ -112,6 +112,7 @@ namespace EltaTix
                 if (cacheConfig.Type == VideoRecorderQualityType.UserDefined)
                 {
                     SetUserDefineSetting(cacheConfig.ResolutionIndex, cacheConfig.BitRateIndex, cacheConfig.FpsIndex);
+                    SetQualityType(cacheConfig.Type);
                 }
                 else
                 {

@@ -131,6 +131,27 @@ namespace Tests.EltaTix
             }
         }
 
+        [Fact]
+        public void TheUserDefinedLevelsKeptFromTheLastRunAreTheQualityAgain()
+        {
+            // The roaming folder's cache as Release writes it: user-defined, with the smallest levels.
+            string roaming = Path.Combine(Path.GetTempPath(), "roaming-" + Guid.NewGuid().ToString("N"));
+            string cache = Path.Combine(roaming, "Config/VideoRecorder/QualitySetting.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(cache));
+            File.WriteAllText(cache, "{\"Type\":3,\"ResolutionIndex\":2,\"BitRateIndex\":2,\"FpsIndex\":2}");
+            try
+            {
+                VideoRecorderManager.Instance.Init(roaming);
+                Assert.Equal(VideoRecorderQualityType.UserDefined, VideoRecorderManager.Instance.CurrentQualityType);
+                VideoRecorderQualitySetting setting = VideoRecorderManager.Instance.GetQualitySetting(VideoRecorderManager.Instance.CurrentQualityType);
+                Assert.Equal(new object[] { "854x480", 2000, 15 }, new object[] { setting.Resolution, setting.BitRate, setting.Fps });
+            }
+            finally
+            {
+                VideoRecorderManager.Instance.Init(AppManager.Instance.RoamingDirctory);
+            }
+        }
+
         /// <summary>The open export dialog's Export to a new file, waited for and its result closed; the file.</summary>
         private static string ExportTo()
         {
