@@ -31,7 +31,7 @@ namespace EltaTix.VoiceControl {
             _waitSeconds = new WaitForSeconds(0.1f);
             // The loop runs for the whole life of the object, but it only draws frames while
             // _isStart is true.
-            MainThreadDispatcher.StartUpdateMicroCoroutine(Playing());
+            MainThreadDispatcher.SendStartCoroutine(Playing());
         }
 
         public void SetCover(string coverName) {
