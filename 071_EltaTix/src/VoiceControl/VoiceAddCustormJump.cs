@@ -202,7 +202,8 @@ namespace EltaTix.VoiceControl
                 return;
             }
 
-            if (_wakeupInputMes == _voiceInputMes || _proxy.FindOperationByVoice(_wakeupInputMes, _guid))
+            if (_wakeupInputMes == _voiceInputMes || _proxy.FindOperationByVoice(_wakeupInputMes, _guid) ||
+                _proxy.FindOperationByVoice(_voiceInputMes, _guid) || _proxy.FindOperationByWakeupCommond(_voiceInputMes, _guid))
             {
                 _voiceErrorTips.text = "所输入指令和其他语音指令或唤醒指令相同";
                 return;
