@@ -78,14 +78,14 @@ namespace EltaTix.VoiceControl
         }
 
         /// <summary>
-        /// When the presentation has no setting of its own, the local setting object is adopted.
-        /// From then on Configs returns that same object, and later edits are saved into the file.
+        /// When the presentation has no setting of its own, a copy of the local setting is adopted.
+        /// From then on Configs returns that copy, and later edits are saved into the file.
         /// </summary>
         private void OnFileSaveStart(object sender, FileSaveStartEventArgs arg)
         {
             if(_3dpxSetting == null)
             {
-                this._3dpxSetting = this._localSetting;
+                this._3dpxSetting = JsonConvert.DeserializeObject<VoiceSetting>(JsonConvert.SerializeObject(this._localSetting));
             }
             if (_3dpxSetting != null)
             {
@@ -223,7 +223,7 @@ namespace EltaTix.VoiceControl
                                 Items = new List<VoiceControlOperation>() { item.Clone() }
                             };
                         }
-                        else
+                        else if (!string.IsNullOrEmpty(item.WakeupCommond))
                         {
                             //拥有唤醒词, 需要先匹配唤醒词, 然后匹配语音
                             //需要唤醒词在说的话里, 并且在说的话中的词的位置要比唤醒词靠后
