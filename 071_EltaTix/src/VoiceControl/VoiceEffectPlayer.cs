@@ -95,8 +95,8 @@ namespace EltaTix.VoiceControl
                 go.transform.localPosition = curPos;
                 go.transform.localEulerAngles = Vector3.zero;
                 go.transform.localScale = Vector3.one;
-                deltaTime += Time.deltaTime;
-                // The loop stops itself once the summed frame times reach fireWorkTime.
+                deltaTime += deta;
+                // The loop stops itself once the summed waits reach fireWorkTime.
                 if (fireWorkTime <= deltaTime)
                 {
                     StopFireWorkEffect();
