@@ -71,8 +71,9 @@ namespace EltaTix
 
         public void EnableRefreshWeather(bool benbale)
         {
-            // Branches on the component's enabled state rather than on the argument.
-            if (base.enabled)
+            // Branches on the argument and keeps the loop flag in step with it.
+            _brefreshWeather = benbale;
+            if (benbale)
             {
                 _refreshWeatherTask.Start();
             }
