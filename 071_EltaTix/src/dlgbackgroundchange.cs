@@ -49,12 +49,13 @@ namespace EltaTix
                 _calcCornerPosComp = gameObject.AddComponent<CalcCornerPos>();
             }
 
-            // This assumes PageViewList is already open; if it is null, reading its RectTransform
-            // throws here.
+            // PageViewList may not be open; if it is null, the target is left unset (setting it to null
+            // would move this dialog out of its canvas).
             var pageViewList = UIManager.Instance.GetExistDlg<PageViewList>();
             CalcCornerPos calcCornerPos = gameObject.GetComponent<CalcCornerPos>();
             calcCornerPos.LeftRight = LeftRight.Left;
-            calcCornerPos.Target = pageViewList.GetComponent<RectTransform>();
+            if (pageViewList != null)
+                calcCornerPos.Target = pageViewList.GetComponent<RectTransform>();
 
             // The list component is added every time OnEnter runs, so it expects OnEnter to run
             // once per created dialog.
