@@ -25,6 +25,18 @@ namespace SylaTec
             {
                 var work = StopWrokDict[guid];
                 StopWrokDict.Remove(guid);
+                if (progressCallback != null && work is AssetBundleDownloadWork stoppedWork)
+                {
+                    stoppedWork.ProgressCallback += progressCallback;
+                }
+                if (WaitActionDict.TryGetValue(guid, out var waitAction) && waitAction != null)
+                {
+                    WaitActionDict[guid] = waitAction + finishCallback;
+                }
+                else
+                {
+                    WaitActionDict[guid] = finishCallback;
+                }
                 AddWork(work);
             }
             else if (WaitActionDict.ContainsKey(guid))
