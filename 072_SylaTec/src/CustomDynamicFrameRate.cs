@@ -84,11 +84,11 @@ namespace SylaTec
                         if (avgFrames < _minFrame && QualitySettings.antiAliasing > 0)
                         {
                             // AA moves by at most one step per second and stays within 0 to 8.
-                            QualitySettings.antiAliasing--;
+                            QualitySettings.antiAliasing = QualitySettings.antiAliasing <= 2 ? 0 : QualitySettings.antiAliasing / 2;
                         }
                         else if (avgFrames > _maxFrame && QualitySettings.antiAliasing < 8)
                         {
-                            QualitySettings.antiAliasing++;
+                            QualitySettings.antiAliasing = QualitySettings.antiAliasing == 0 ? 2 : QualitySettings.antiAliasing * 2;
                         }
                         break;
                     case 2:
