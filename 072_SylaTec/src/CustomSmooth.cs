@@ -674,6 +674,12 @@ namespace SylaTec
                 TransitionEffectComponent.Instance.EffectMgr.EffectCamCompl01.clearFlags = CameraClearFlags.Skybox;
                 // Detaching the texture lets the second camera render to the screen again.
                 TransitionEffectComponent.Instance.EffectMgr.EffectCamCompl01.GetComponent<Camera>().targetTexture = null;
+                if (_renderTexture != null)
+                {
+                    _renderTexture.Release();
+                    GameObject.Destroy(_renderTexture);
+                    _renderTexture = null;
+                }
                 SetItemsOriLayers();
                 DestroySceneCamera();
                 _smoothItemLayers.Clear();
