@@ -367,6 +367,7 @@ namespace SylaTec
             if (_transitionEffectDatas == null)
             {
                 LogHelper.Log("Can't get TransitionConfig file.", LogHelper.LogType.Error);
+                _transitionEffectDatas = new TransitionEffectData();
             }
             else
             {
