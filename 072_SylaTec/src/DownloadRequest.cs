@@ -181,7 +181,16 @@ namespace SylaTec
         /// </summary>
         private void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response)
         {
-            if (response == null || _dataError) return;
+            if (response == null)
+            {
+                if (_downloadErrorStatus.Contains(originalRequest.State))
+                {
+                    ErrorCount++;
+                    Task.CreateTask(CallDownloadCompleted());
+                }
+                return;
+            }
+            if (_dataError) return;
             if (!_isParseContentLength)
             {
                 // A response without a range means the server sent the whole file. The partial
