@@ -62,6 +62,7 @@ public class FadeAction : MonoBehaviour {
     public void PlayFadeEffect(bool bFadeIn = true, float duration = 1.0f/*持续时间*/)
     {
         //先清空
+        Revert();
         dicGraphicColors.Clear();
         dicGraphicPreMaterials.Clear();
         dicPreRendererMaterials.Clear();
@@ -406,7 +407,7 @@ public class FadeAction : MonoBehaviour {
 
     protected void RecordGraphicMaterial(Graphic graphic, Material material)
     {
-        if (graphic != null && material != null)
+        if (graphic != null && material != null && !dicGraphicPreMaterials.ContainsKey(graphic))
         {
             dicGraphicPreMaterials[graphic] = material;
         }
@@ -414,7 +415,7 @@ public class FadeAction : MonoBehaviour {
 
     private void RecordRendererMaterial(Renderer renderer, List<Material> materials)
     {
-        if (renderer != null && materials != null && materials.Count > 0)
+        if (renderer != null && materials != null && materials.Count > 0 && !dicPreRendererMaterials.ContainsKey(renderer))
         {
             dicPreRendererMaterials[renderer] = materials;
         }
