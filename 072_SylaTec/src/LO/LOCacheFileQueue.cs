@@ -47,8 +47,10 @@ namespace SylaTec.LO
             GarreLor.ResFactory.Instance.SaveLocalResourceToCache(info.Data.AbsolutePath, (resDic, errorMsg) => 
             {
                 // The item is removed and the next save is started before the callback runs.
+                AddLocalResourcesFinish current;
+                if (!queue.TryGetValue(info, out current)) current = callback;
                 OnSaveComplete(info);
-                callback?.Invoke(resDic, errorMsg);
+                current?.Invoke(resDic, errorMsg);
             });
         }
     }
