@@ -219,11 +219,9 @@ namespace SylaTec.LO
 
                             if (itemData == null)
                             {
-                                // The whole conversion stops at the first item that is not an
-                                // LOSlideItemData, including the completion call at the end. Items
-                                // earlier in the list are already queued, but the reported count
-                                // is never reached.
-                                return;
+                                // Items that are not LOSlideItemData add nothing to the counted
+                                // results, so they are skipped and the conversion goes on.
+                                continue;
                             }
                             //场景物件转化
                             ItemFactory.ParseSlideItem(itemData, (item, slideItem) =>
