@@ -226,6 +226,13 @@ namespace SylaTec.LO
             {
                 num++;
             }
+            else if (slideItem is LOSlideDynamicNumberData)
+            {
+                if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
+                {
+                    num++;
+                }
+            }
             else if (slideItem is LOSlideComboData)
             {
                 var slide = slideItem as LOSlideComboData;
