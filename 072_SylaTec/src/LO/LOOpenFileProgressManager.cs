@@ -34,8 +34,8 @@ namespace SylaTec.LO
 		public static event Action<string, string, List<LORenderManager.RenderItemInstance>> OnPageItemAddCompleted;
 
 		/// <summary>
-		/// Instances keyed by file id; only creation is locked, so reads and removals are not
-		/// serialized with it.
+		/// Instances keyed by file id; reads, creation and removals are all made under
+		/// AsyncLocker.
 		/// </summary>
 		private static Dictionary<string, LOOpenFileProgressManager> _dic = new Dictionary<string, LOOpenFileProgressManager>();
 
@@ -54,27 +54,27 @@ namespace SylaTec.LO
 		private List<PageProgressData> _pages;
 
 		/// <summary>
-		/// Double-checked creation: the second ContainsKey inside the lock stops two threads from
-		/// both building an instance for the same id.
+		/// Creation runs under the lock, which stops two threads from both building an instance
+		/// for the same id.
 		/// </summary>
 		public static LOOpenFileProgressManager GetInstance(string fileId)
 		{
-			if (!_dic.ContainsKey(fileId))
+			lock (AsyncLocker)
 			{
-				lock (AsyncLocker)
+				if (!_dic.ContainsKey(fileId))
 				{
-					if (!_dic.ContainsKey(fileId))
-					{
-						_dic[fileId] = new LOOpenFileProgressManager(fileId);
-					}
+					_dic[fileId] = new LOOpenFileProgressManager(fileId);
 				}
+				return _dic[fileId];
 			}
-			return _dic[fileId];
 		}
 
 		public static void RemoveInstance(string fileId)
 		{
-			_dic.Remove(fileId);
+			lock (AsyncLocker)
+			{
+				_dic.Remove(fileId);
+			}
 		}
 
 		private LOOpenFileProgressManager(string fileId)
