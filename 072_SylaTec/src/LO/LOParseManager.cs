@@ -510,30 +510,30 @@ namespace SylaTec.LO
 
         private void OnParsePageCompeleted(object sender, ParsePageCompeletedEventArgs args)
         {
+            if (args == null)
+                return;
+
+            float waited = 0f;
+            string pageId = TryGetPageId(args.PageIndex);
+            // The page-complete message can arrive before the main-thread insertion has
+            // filled the index→id map. This polls every 10 ms and gives up after 10000 ms
+            // (1000 tries), logging a timeout.
+            while (string.IsNullOrEmpty(pageId))
+            {
+                Thread.Sleep(10);
+                pageId = TryGetPageId(args.PageIndex);
+                waited += 10f;
+                if (waited >= 10000f)
+                {
+                    LogHelper.Log(string.Format("## Uni Error ## Cls:LOParseManager Func:OnParsePageCompeleted PageIndex:{0} Info:Wait for inserting page timeout", args.PageIndex), LogHelper.LogType.Error);
+                    return;
+                }
+            }
+
             Loom.QueueOnMainThread(() =>
             {
-                if (args == null)
-                    return;
-
                 try
                 {
-                    float waited = 0f;
-                    string pageId = TryGetPageId(args.PageIndex);
-                    // The page-complete message can arrive before the main-thread insertion has
-                    // filled the index→id map. This polls every 10 ms and gives up after 10000 ms
-                    // (1000 tries), logging a timeout.
-                    while (string.IsNullOrEmpty(pageId))
-                    {
-                        Thread.Sleep(10);
-                        pageId = TryGetPageId(args.PageIndex);
-                        waited += 10f;
-                        if (waited >= 10000f)
-                        {
-                            LogHelper.Log(string.Format("## Uni Error ## Cls:LOParseManager Func:OnParsePageCompeleted PageIndex:{0} Info:Wait for inserting page timeout", args.PageIndex), LogHelper.LogType.Error);
-                            return;
-                        }
-                    }
-
                     // The parse may have been stopped while waiting, which sets currentParseInfo
                     // to null. In that case the result is dropped.
                     if (currentParseInfo == null)
@@ -997,7 +997,7 @@ namespace SylaTec.LO
                         pageList.Add(new PageData
                         {
                             baseData = page.Data,
-                            distance = (page.Root.transform.localRotation.z - sceneTrack.GetPPTPointPos().z) / page.Root.transform.localScale.x,
+                            distance = (page.Root.transform.localPosition.z - sceneTrack.GetPPTPointPos().z) / page.Root.transform.localScale.x,
                             snapshotPath = GenerateThumbnails(page, i)
                         });
                     }
@@ -1146,10 +1146,11 @@ namespace SylaTec.LO
                     for (int i = 0; i < fileIns.PageCount; i++)
                     {
                         PageInstance page = fileIns.GetPage(i);
-                        if (page != null)
+                        PageData pageData = page != null ? fileData.pageList.Find(p => p.baseData == page.Data) : null;
+                        if (pageData != null)
                         {
-                            LOSaveFactory.ResWrite(page, fileData.pageList[i].snapshotPath, zipData);
-                            imagePathList.Add(fileData.pageList[i].snapshotPath);
+                            LOSaveFactory.ResWrite(page, pageData.snapshotPath, zipData);
+                            imagePathList.Add(pageData.snapshotPath);
                             notesContent.Add(page.NoteContent);
                         }
                     }
