@@ -93,7 +93,6 @@ namespace SylaTec.LO
             _itemRenderList?.Clear();
             _actionRenderList?.Clear();
             _renderFlag = false;
-            _renderItemTask = null;
             SvmRenderHelper.Running = false;
             RenderSdkApi.StopAsyncTask();
             _renderItemTask?.Stop();
@@ -475,6 +474,10 @@ namespace SylaTec.LO
                             }
 
                             FileInstance file = FileManager.Instance.GetFileById(listRenderActions[i].fileId);
+                            if (file == null)
+                            {
+                                continue;
+                            }
                             PageInstance page = file.GetPageById(listRenderActions[i].pageId);
                             FileManager.Instance.AddAction(file, page, listRenderActions[i].actions);
                         }
