@@ -16,7 +16,7 @@ namespace SylaTec.LO
         /// </summary>
         public static string GetLOCoreVersion(string profilepath)
         {
-            System.Text.StringBuilder returnValue = new System.Text.StringBuilder();
+            System.Text.StringBuilder returnValue = new System.Text.StringBuilder(255);
             GetPrivateProfileString("version", "core", "", returnValue, 255, profilepath + "losdk_conf.ini");
             return returnValue.ToString();
         }
