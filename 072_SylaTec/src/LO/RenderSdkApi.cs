@@ -94,7 +94,7 @@ namespace SylaTec.LO
                     var fun = DllManager.CallDllFunc(DllName, "SetLogDirectory", typeof(SetLogDirectoryDelegate)) as SetLogDirectoryDelegate;
                     if (null != fun)
                     {
-                        byte[] byteArray = System.Text.Encoding.Unicode.GetBytes(path);
+                        byte[] byteArray = System.Text.Encoding.Unicode.GetBytes(path + "\0");
                         res = fun(byteArray);
                         LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:SetLogDirectory Path:{0} Info:{1}", path, GetResultDesc(res)), LogHelper.LogType.Info);
                     }
@@ -124,7 +124,7 @@ namespace SylaTec.LO
                     var fun = DllManager.CallDllFunc(DllName, "Init", typeof(InitDelegate)) as InitDelegate;
                     if (null != fun)
                     {
-                        byte[] byteArr = System.Text.Encoding.Unicode.GetBytes(appDir);
+                        byte[] byteArr = System.Text.Encoding.Unicode.GetBytes(appDir + "\0");
                         res = fun(byteArr);
                         LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:Init AppDir:{0} Info:{1}", appDir, GetResultDesc(res)), LogHelper.LogType.Info);
                     }
@@ -152,11 +152,11 @@ namespace SylaTec.LO
                     var funcPtrSync = DllManager.CallDllFunc(DllName, "CreateRenderTaskSyncBySource", typeof(SyncCreateRenderTaskBySourceDelegate)) as SyncCreateRenderTaskBySourceDelegate;
                     if (null != funcPtrSync)
                     {
-                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source);
+                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source + "\0");
                         // float.ToString uses the current culture, so the decimal separator sent
                         // to the native side follows the locale, for example "12.5" or "12,5".
-                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString());
-                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString());
+                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString() + "\0");
+                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString() + "\0");
                         IntPtr intPtr = funcPtrSync(byteArrSource, byteArrWidth, byteArrHeight);
                         // Reads the returned pointer as a UTF-16 string. A null pointer yields
                         // null, not an empty string.
@@ -191,9 +191,9 @@ namespace SylaTec.LO
                     var funcPtrSync = DllManager.CallDllFunc(DllName, "CreateRenderTaskASyncBySource", typeof(ASyncCreateRenderSvgTaskBySourceDelegate)) as ASyncCreateRenderSvgTaskBySourceDelegate;
                     if (null != funcPtrSync)
                     {
-                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source);
-                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString());
-                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString());
+                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source + "\0");
+                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString() + "\0");
+                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString() + "\0");
                         IntPtr intPtr = funcPtrSync(byteArrSource, callback, byteArrWidth, byteArrHeight);
                         res = Marshal.PtrToStringUni(intPtr);
                         LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource Guid:{0} Info:Success", res), LogHelper.LogType.Info);
@@ -223,11 +223,11 @@ namespace SylaTec.LO
                     var funcPtrSync = DllManager.CallDllFunc(DllName, "CreateRenderTaskASyncBySource_PNG_new", typeof(ASyncCreateRenderPNGTaskBySourceDelegate)) as ASyncCreateRenderPNGTaskBySourceDelegate;
                     if (null != funcPtrSync)
                     {
-                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source);
-                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString());
-                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString());
-                        byte[] byteArrZoomRate = System.Text.Encoding.Unicode.GetBytes(zoomRate.ToString());
-                        byte[] byteArrObjectType = System.Text.Encoding.Unicode.GetBytes(objectType);
+                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source + "\0");
+                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString() + "\0");
+                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString() + "\0");
+                        byte[] byteArrZoomRate = System.Text.Encoding.Unicode.GetBytes(zoomRate.ToString() + "\0");
+                        byte[] byteArrObjectType = System.Text.Encoding.Unicode.GetBytes(objectType + "\0");
                         IntPtr intPtr = funcPtrSync(byteArrSource, callback, byteArrWidth, byteArrHeight, byteArrZoomRate, byteArrObjectType);
                         // The returned string is logged as the task guid.
                         res = Marshal.PtrToStringUni(intPtr);
@@ -275,10 +275,10 @@ namespace SylaTec.LO
                     var funcPtrSync = DllManager.CallDllFunc(DllName, "CreateRenderTaskASyncBySource_SVG_new", typeof(ASyncCreateRenderSVGTaskBySourceDelegate)) as ASyncCreateRenderSVGTaskBySourceDelegate;
                     if (null != funcPtrSync)
                     {
-                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source);
-                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString());
-                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString());
-                        byte[] byteArrObjectType = System.Text.Encoding.Unicode.GetBytes(objectType);
+                        byte[] byteArrSource = System.Text.Encoding.Unicode.GetBytes(source + "\0");
+                        byte[] byteArrWidth = System.Text.Encoding.Unicode.GetBytes(width.ToString() + "\0");
+                        byte[] byteArrHeight = System.Text.Encoding.Unicode.GetBytes(height.ToString() + "\0");
+                        byte[] byteArrObjectType = System.Text.Encoding.Unicode.GetBytes(objectType + "\0");
                         IntPtr intPtr = funcPtrSync(byteArrSource, callback, byteArrWidth, byteArrHeight, byteArrObjectType);
                         res = Marshal.PtrToStringUni(intPtr);
                         LogHelper.Log(string.Format("## Uni Log ## Cls:RenderSdkApi Func:ASyncCreateRenderTaskBySource_SVG Guid:{0} Info:Success", res), LogHelper.LogType.Info);
