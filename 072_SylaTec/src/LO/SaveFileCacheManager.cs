@@ -201,8 +201,8 @@ LASTWRITE_TIME   TEXT    NOT NULL
             var sql = string.Format("SELECT COUNT(0) FROM {0} WHERE FILE_NAME='{1}' AND LASTWRITE_TIME='{2}'",
                 TableName, EscapeSql(filename), EscapeSql(lastWriteTime));
             var reader = Excute(sql);
-            // Assumes a reader came back; Excute returns null on failure.
-            if (reader.Read())
+            // Excute returns null on failure.
+            if (reader != null && reader.Read())
             {
                 exist = reader.GetInt32(0) > 0;
             }
