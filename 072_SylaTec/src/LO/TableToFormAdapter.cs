@@ -126,6 +126,7 @@ namespace SylaTec.LO
         {
             if (itemDataForm != null && tableData != null)
             {
+                converdInfos.Clear();
                 itemDataForm.FormRowCount = tableData.rowCount;
                 itemDataForm.FormColumnCount = tableData.columnCount;
 
