@@ -1511,7 +1511,7 @@ public static string AIAssistant_Tip_UnableConvertText
             get
             {
                 // The lookup key decides which entry is returned, whatever the property name says.
-                return MultiLanguageManager.Instance.GetStringByID("Switch_SoundEffect_Wind");
+                return MultiLanguageManager.Instance.GetStringByID("Switch_SoundEffect_Drumroll");
             }
         }
         /// <summary>
