@@ -333,7 +333,7 @@ namespace SylaTec
         /// </summary>
         private void ChangeToModuleUIConfig()
         {
-            if (curOnlineConfig!=null&&curOnlineConfig.Details!=null&&curOnlineConfig.Details.Length>0)
+            if (curOnlineConfig!=null&&curOnlineConfig.Details!=null)
             {
                 List<string> deactiveModules = new List<string>();
                 foreach (var detail in curOnlineConfig.Details)
