@@ -79,8 +79,8 @@ namespace SylaTec
             // Login time is set one second before now, so it always precedes the second timestamp
             // passed below.
             DateTime LoginTime = DateTime.Now.AddSeconds(-1);
-            // If either credential is empty, neither authorization nor LoginCompleteEvent happens,
-            // so waiting callers get no notification.
+            // If either credential is empty, authorization is skipped but LoginCompleteEvent is
+            // still raised, so waiting callers are notified.
             if (!string.IsNullOrEmpty(AccessToken) && !string.IsNullOrEmpty(MacKey))
             {
                 NorriFen.Authorization.Instance.Init(AccessToken, MacKey, LoginTime, DateTime.Now);
@@ -91,6 +91,10 @@ namespace SylaTec
                         LogHelper.Log("ResClassifyComponent fail");
                     }
                 }, ResClassifyComponent.ServerType.STAR);
+                if (LoginCompleteEvent != null) { LoginCompleteEvent(); }
+            }
+            else
+            {
                 if (LoginCompleteEvent != null) { LoginCompleteEvent(); }
             }
         }

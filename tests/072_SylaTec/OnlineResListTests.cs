@@ -58,5 +58,31 @@ namespace Tests.SylaTec
                 monitor.CreateChecker(new UnityNetCheckerFactory());
             }
         }
+
+        [Fact]
+        public void OnlineASignInWithoutAMacKeyStillRunsTheCallback()
+        {
+            UcPeer.Start().Handler = r => UcPeer.Reply(r.Method == "POST" && r.Path == "/v0.93/tokens" ? 201 : 404, "{\"user_id\":\"1001\",\"access_token\":\"AT1\"}");
+            Directory.CreateDirectory(Path.Combine(fixture.Platform.Folder, "files"));
+            File.WriteAllText(Path.Combine(fixture.Platform.Folder, "files", "online.txt"), "up");
+            global::PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
+            monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { fixture.Platform.Server.Url + "/v0.1/static/online.txt" }, 0.2f));
+            UcPeer.RunFramesUntil(() => monitor.HasNetwork);
+            bool called = false;
+            try
+            {
+                OnlineResListManager.Instance.LoginCompleteEvent = null;
+                OnlineResListManager.Instance.Initialize(() => called = true);
+                UcPeer.RunFramesUntil(() => called);
+
+                Assert.True(called);
+            }
+            finally
+            {
+                OnlineResListManager.Instance.Release();
+                LoginModule.Instance.CLogoff();
+                monitor.CreateChecker(new UnityNetCheckerFactory());
+            }
+        }
     }
 }
