@@ -583,6 +583,10 @@ namespace SylaTec
 								{
 									curMaxDrawingBoardIndex = curMaxDrawingBoardIndex + 1;
 								}
+								else
+								{
+									listUnuseDrawingBoardIndex.Remove(drawingBoardIndex);
+								}
 							}
 							else
 							{
