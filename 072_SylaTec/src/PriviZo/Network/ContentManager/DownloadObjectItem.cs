@@ -120,7 +120,7 @@ namespace PriviZo.Network.ContentManager
           // thread finishes. The index passed is that last file's index.
           if (DownloadThreads.Count > 0)
           {
-            var thread = DownloadThreads[0];
+            var thread = _currentDownloadThread = DownloadThreads[0];
             DownloadThreads.RemoveAt(0);
             thread.BeginDownloadFiles();
           }
