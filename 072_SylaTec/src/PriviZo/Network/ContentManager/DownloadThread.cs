@@ -123,7 +123,7 @@ namespace PriviZo.Network.ContentManager
                         Directory.CreateDirectory(_directory);
                     }
 
-                    using (FileStream fileStream = new FileStream(_urlClass.fileSavePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read))
+                    using (FileStream fileStream = new FileStream(_urlClass.fileSavePath, FileMode.Append, FileAccess.Write, FileShare.Read))
                     {
                         foreach (var frags in fragments)
                         {
