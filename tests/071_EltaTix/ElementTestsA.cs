@@ -71,6 +71,24 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ARowDeletedFromATableTakesItsTextHeightWithIt()
+        {
+            StartedProgram.Input("frames 60", "click " + Main + "OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertTable/BtnInsertTable", "frames 3",
+                "click Canvas/DlgFormEdit(Clone)/Container/Content/ItemPrefab(Clone)[12]", "frames 3");
+            var table = (ItemDataForm)Page().ListItems.Last().Data;
+
+            // The new table's first cell is selected; its "delete row" menu item (MenuItemDeleteFormRow) runs this.
+            object operation = Activator.CreateInstance(Type.GetType("EltaTix.FormOperation, Assembly-CSharp"), true);
+            operation.GetType().GetMethod("DeleteRow").Invoke(operation, null);
+            StartedProgram.Input("frames 3");
+
+            Assert.Equal(1, table.FormRowCount);
+            Assert.Single(table.RowHeightList);
+            Assert.Single(table.LimitHeightForStr);
+        }
+
+        [Fact]
         public void ATableOfTheInsertDialogKeepsItsRowsWithinTheLimit()
         {
             const string Dlg = "Canvas/DlgFormInsert(Clone)/Container/";
@@ -105,6 +123,22 @@ namespace Tests.EltaTix
             StartedProgram.Input("type " + Dlg + "Form/Body/Viewport/Content/Row(Clone)/Column0/InputField Cloud", "key Return", "frames 3",
                 "click " + Dlg + "Bottom/BtnApply", "frames 5");
             Assert.Contains(cloud.Texts, t => t.text.EndsWith("Cloud"));
+        }
+
+        [Fact]
+        public void AWordCloudEditAfterAnUndoIsUndoneToTheListBeforeIt()
+        {
+            const string Dlg = "Canvas/DlgWordCloudEditText(Clone)/Container/Content/";
+            const string Blank = Dlg + "Form/Body/Viewport/Content/Row(Clone)[1]/Column0/InputField ";
+            StartedProgram.Input("frames 60", "click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Second/WordCloud/InsertWordCloud", "frames 5");
+            var cloud = (ItemDataWordCloud)Page().ListItems.Last().Data;
+
+            // A word added and undone, then another added and undone: the list goes back to its one first word.
+            StartedProgram.Input("type " + Blank + "Alpha", "key Return", "frames 3", "click " + Dlg + "Title/BtnUndo", "frames 3",
+                "type " + Blank + "Beta", "key Return", "frames 3", "click " + Dlg + "Title/BtnUndo", "frames 3",
+                "click " + Dlg + "Bottom/BtnApply", "frames 5");
+            Assert.Single(cloud.Texts);
+            Assert.DoesNotContain(cloud.Texts, t => t.text == "Alpha" || t.text == "Beta");
         }
 
         [Fact]

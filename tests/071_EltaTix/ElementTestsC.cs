@@ -151,6 +151,72 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void APictureOfAPhotoWallDeletedByTheDeleteKeyStaysDeletedWhenTheDeckIsOpenedAgain()
+        {
+            const string Dlg = "Canvas/DlgSelectPhotoWall(Clone)/Panel/";
+            string[] pictures = { Picture("a.png", 40), Picture("b.png", 30), Picture("c.png", 20) };
+            StartedProgram.Input("click " + Insert + "Top/InsertImage/BtnMoreImage", "frames 2",
+                "click Canvas/DlgMoreImage(Clone)/Items/BtnInsertImageListImageWall", "frames 3",
+                "choose " + pictures[0], "choose " + pictures[1], "choose " + pictures[2], "click " + Dlg + "Bottom/BtnConfirm", "frames 10");
+            PhotoWallComp wall = Assert.IsType<PhotoWallComp>(Assert.Single(Page.ListItems));
+            Assert.Equal(3, wall.imageItemList.Count);
+
+            // The second picture of the bar's strip selected, the bar given the keyboard, and Delete pressed.
+            string bar = PathOf("PhotoWallBar(Clone)", "");
+            StartedProgram.Input("click " + bar + "/DivItemImage/PanelItemImage/GroupItemImage/ItemImage(Clone)[1]", "frames 2");
+            FocusControl.Instance.SetFocus(Player.Player.Find(bar).GetComponents<MonoBehaviour>().OfType<IFocusable>().First());
+            StartedProgram.Input("key Delete", "frames 5");
+            Assert.Equal(2, wall.imageItemList.Count);
+
+            // The saved wall lists the two pictures left, by their resources as by their paths.
+            PhotoWallComp opened = Assert.IsType<PhotoWallComp>(Assert.Single(SaveAndOpen().GetPage(0).ListItems));
+            Assert.Equal(2, ((ItemDataPhotoWall)opened.itemDataPhotoWall).ResFiles.Count);
+            Assert.Equal(2, opened.itemDataPhotoWall.ImgPathList.Count);
+        }
+
+        [Fact]
+        public void APhotoWallPagedDownShowsItsFirstRowAgainWhenItsPicturesAreRemoved()
+        {
+            const string Dlg = "Canvas/DlgSelectPhotoWall(Clone)/Panel/";
+            StartedProgram.Input("click " + Insert + "Top/InsertImage/BtnMoreImage", "frames 2",
+                "click Canvas/DlgMoreImage(Clone)/Items/BtnInsertImageListImageWall", "frames 3");
+            for (int i = 0; i < 9; i++)
+            {
+                StartedProgram.Input("choose " + Picture(i + ".png", 10 + i));
+            }
+            StartedProgram.Input("click " + Dlg + "Bottom/BtnConfirm", "frames 10");
+            PhotoWallComp wall = Assert.IsType<PhotoWallComp>(Assert.Single(Page.ListItems));
+            Assert.Equal(9, wall.itemDataPhotoWall.ImgPathList.Count);
+            for (int i = 0; i < 200 && wall.imageItemList.Count < 9; i++)
+            {
+                StartedProgram.Input("frames 5");
+            }
+
+            // Two rows down (nine pictures and the add button fill three rows of four), then five pictures removed.
+            string div = PathOf("PhotoWallBar(Clone)", "") + "/DivItemImage/";
+            var group = (RectTransform)Player.Player.Find(div + "PanelItemImage/GroupItemImage").transform;
+            foreach (float row in new[] { 100f, 200f })
+            {
+                // Each page down slides the grid over half a second.
+                StartedProgram.Input("click " + div + "DivTurnPage/BtnDown");
+                for (int i = 0; i < 200 && group.anchoredPosition.y != row; i++)
+                {
+                    StartedProgram.Input("frames 5");
+                }
+                StartedProgram.Input("frames 2");
+            }
+            Assert.Equal(200f, group.anchoredPosition.y);
+            for (int i = 0; i < 5; i++)
+            {
+                string picture = div + "PanelItemImage/GroupItemImage/ItemImage(Clone)";
+                StartedProgram.Input("point " + picture, "click " + picture + "/BtnClose", "frames 3");
+            }
+            // Fewer than five pictures page no more: the grid is back at its first row.
+            Assert.Equal(4, wall.itemDataPhotoWall.ImgPathList.Count);
+            Assert.Equal(0f, group.anchoredPosition.y);
+        }
+
+        [Fact]
         public void TheParagraphDialogOfATextKeepsItsSpacingWithinItsLimit()
         {
             const string Spacing = "Canvas/DlgParagraph(Clone)/Container/SetupPanel/Spacing/Options/Option0/InputField";
