@@ -481,6 +481,14 @@ namespace _3DPPT_IMAGE
         }
 
         /// <summary>
+        /// The frame's border factor; an image that never had a frame gives its stored size.
+        /// </summary>
+        public float GetFrameSize()
+        {
+            return frame != null ? frame.GetBorderFactor() : this.itemDataImage.Framesize;
+        }
+
+        /// <summary>
         /// 设置图片边框ID
         /// </summary>
         /// <param name="id"></param>

@@ -571,15 +571,7 @@ namespace EltaTix
                 sThicks.Clear();
                 for (int i = 0; i < _itemImageComps.Count; i++)
                 {
-                    if (_itemImageComps[i].frame != null)
-                    {
-                        float _value = _itemImageComps[i].frame.GetBorderFactor();
-                        sThicks.Add(_value);
-                    }
-                    else
-                    {
-                        sThicks.Add(_itemImageComps[i].itemDataImage.Framesize);
-                    }
+                    sThicks.Add(_itemImageComps[i].GetFrameSize());
                 }
 
                 foreach (var item in _itemImageComps)

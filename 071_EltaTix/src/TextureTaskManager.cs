@@ -91,11 +91,11 @@ namespace EltaTix
 
             TextureQueue.Enqueue(tt, priority);
 
-            // Each priority group has its own flag, so at most one worker starts per group. A
-            // worker starts once the queue holds a task.
+            // Each priority group has its own flag, so at most one worker starts per group. The
+            // task just queued is there for it.
             if (priority == 1)
             {
-                if (bPrimeTaskStart && TextureQueue.Count >= 1)
+                if (bPrimeTaskStart)
                 {
                     ND3DPPTCommon.Task.CreateTask(DoTextureWork(priority));
                     bPrimeTaskStart = false;
@@ -103,7 +103,7 @@ namespace EltaTix
             }
             else
             {
-                if (bTaskStart && TextureQueue.Count >= 1)
+                if (bTaskStart)
                 {
                     ND3DPPTCommon.Task.CreateTask(DoTextureWork(priority));
                     bTaskStart = false;

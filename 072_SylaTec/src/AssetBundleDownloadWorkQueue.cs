@@ -29,14 +29,9 @@ namespace SylaTec
                 {
                     stoppedWork.ProgressCallback += progressCallback;
                 }
-                if (WaitActionDict.TryGetValue(guid, out var waitAction) && waitAction != null)
-                {
-                    WaitActionDict[guid] = waitAction + finishCallback;
-                }
-                else
-                {
-                    WaitActionDict[guid] = finishCallback;
-                }
+                // Combining with a missing or null entry gives finishCallback alone.
+                WaitActionDict.TryGetValue(guid, out var waitAction);
+                WaitActionDict[guid] = waitAction + finishCallback;
                 AddWork(work);
             }
             else if (WaitActionDict.ContainsKey(guid))

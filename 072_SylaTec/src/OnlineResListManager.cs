@@ -91,12 +91,8 @@ namespace SylaTec
                         LogHelper.Log("ResClassifyComponent fail");
                     }
                 }, ResClassifyComponent.ServerType.STAR);
-                if (LoginCompleteEvent != null) { LoginCompleteEvent(); }
             }
-            else
-            {
-                if (LoginCompleteEvent != null) { LoginCompleteEvent(); }
-            }
+            if (LoginCompleteEvent != null) { LoginCompleteEvent(); }
         }
         private void OnLoginError(HTTPRequest arg0, object[] arg1)
         {

@@ -30,14 +30,7 @@ namespace EltaTix.UndoRedoOperations
             {
                 for (int i = 0; i < _itemImageComps.Count; i++)
                 {
-                    if(_itemImageComps[i].frame != null)
-                    {
-                        pThicks.Add(_itemImageComps[i].frame.GetBorderFactor());
-                    }
-                    else
-                    {
-                        pThicks.Add((float)_itemImageComps[i].itemDataImage.Framesize);
-                    }
+                    pThicks.Add(_itemImageComps[i].GetFrameSize());
                 }
             }
             else
@@ -106,10 +99,7 @@ namespace EltaTix.UndoRedoOperations
             nThicks = new List<float>();
             for (int i = 0; i < _itemImageComps.Count; i++)
             {
-                if (_itemImageComps[i].frame != null)
-                    nThicks.Add(_itemImageComps[i].frame.GetBorderFactor());
-                else
-                    nThicks.Add((float)_itemImageComps[i].itemDataImage.Framesize);
+                nThicks.Add(_itemImageComps[i].GetFrameSize());
             }
         }
 
