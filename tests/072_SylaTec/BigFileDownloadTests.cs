@@ -62,5 +62,60 @@ namespace Tests.SylaTec
                 server.Close();
             }
         }
+
+        [Fact]
+        public void AFinishedDownloadRestartedFromTheDownloadedListIsFetchedAgain()
+        {
+            byte[] data = Enumerable.Range(0, 6000).Select(i => (byte)(i * 3)).ToArray();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            // The file is served once for the first download and once more for the restart.
+            var serving = new Thread(() =>
+            {
+                for (int n = 0; n < 2; n++)
+                {
+                    try
+                    {
+                        HttpListenerContext context = server.GetContext();
+                        context.Response.ContentLength64 = data.Length;
+                        context.Response.OutputStream.Write(data, 0, data.Length);
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                }
+            });
+            serving.Start();
+            string save = Path.Combine(Path.GetTempPath(), "bigfile_" + Guid.NewGuid().ToString("N"), "model.bin");
+            try
+            {
+                ResourcesCenterDataMgr.Instance.InitDownload();
+                DownloadObjectItem item = HttpDownloadBigFileManager.Instance.LoadObjects("model", "model", Guid.NewGuid().ToString(),
+                    new List<string> { "http://127.0.0.1:" + port + "/model.bin" }, new List<string> { save }, DownloadPriority.Middle,
+                    "", "Model", "", null, "", false);
+                ResourceServerFixture.RunFramesUntil(() => item.downloadStatus == DownloadStatus.Complete || item.downloadStatus == DownloadStatus.Error);
+                Assert.Equal(DownloadStatus.Complete, item.downloadStatus);
+
+                // The downloaded list's retry: the item goes back to the downloading list and is restarted.
+                HttpDownloadBigFileManager.Instance.RestartDownloadedToDownLoading(item);
+                HttpDownloadBigFileManager.Instance.RestartObject(item);
+                ResourceServerFixture.RunFramesUntil(() => item.downloadStatus == DownloadStatus.Complete || item.downloadStatus == DownloadStatus.Error);
+
+                Assert.Equal(DownloadStatus.Complete, item.downloadStatus);
+                Assert.Equal(data, File.ReadAllBytes(save));
+            }
+            finally
+            {
+                server.Close();
+                serving.Join(TimeSpan.FromSeconds(5));
+            }
+        }
     }
 }

@@ -416,6 +416,7 @@ namespace PriviZo.Network.ContentManager
             // restart the item.
             item.downloadStatus = DownloadStatus.Error;
             _dicDownloaded.Remove(item.uniqueId);
+            _dicDownloading[item.uniqueId] = item;
             ResetDownloadProgressData(item);
             OnObjectStatusChange(item);
         }
@@ -645,7 +646,7 @@ namespace PriviZo.Network.ContentManager
                     }
                 }
 
-                if (recordInfo.additionalPath != null)
+                if (!isError && recordInfo.additionalPath != null)
                     for (int i = 0; i < recordInfo.additionalPath.Length; i++)
                     {
                         // Each additional path must exist as either a directory or a file.
