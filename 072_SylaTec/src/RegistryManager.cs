@@ -11,9 +11,9 @@ namespace SylaTec
         /// </summary>
         public static int GetRegistData()
         {
-            if (PlayerPrefs.HasKey("UnityGraphicsQuality" + "_h1669003810"))
+            if (PlayerPrefs.HasKey("UnityGraphicsQuality"))
             {
-                int value = PlayerPrefs.GetInt("UnityGraphicsQuality" + "_h1669003810");
+                int value = PlayerPrefs.GetInt("UnityGraphicsQuality");
                 return value;
             }
             else
@@ -23,7 +23,7 @@ namespace SylaTec
         }
         public static void WriteRegeditData(int tovalue)
         {
-            PlayerPrefs.SetInt("UnityGraphicsQuality" + "_h1669003810", tovalue);
+            PlayerPrefs.SetInt("UnityGraphicsQuality", tovalue);
         }
     }
 }
