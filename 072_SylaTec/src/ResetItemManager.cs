@@ -226,7 +226,10 @@ namespace SylaTec
                     case FSMStateEnum.Edit:
                         if (OriginEditItemInfos.ContainsKey(item))
                         {
-                            OriginEditItemInfos[item].Size = (item.Root.transform as RectTransform).sizeDelta;
+                            if (item.Root.transform is RectTransform)
+                            {
+                                OriginEditItemInfos[item].Size = (item.Root.transform as RectTransform).sizeDelta;
+                            }
                         }
                         break;
                     case FSMStateEnum.Play:
