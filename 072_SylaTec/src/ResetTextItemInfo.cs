@@ -21,7 +21,7 @@ namespace SylaTec
                 if (Item is ItemText)
                 {
                     var collider = Item.Root.transform.GetComponent<BoxCollider>();
-                    Vector3 diffSize = collider.size - OriginColliderSize;
+                    Vector3 diffSize = collider != null ? collider.size - OriginColliderSize : Vector3.zero;
 
                     Vector3 curPosition = Item.Root.transform.localPosition;
 
@@ -60,7 +60,8 @@ namespace SylaTec
             if (Item != null)
             {
                 base.ResetInfo();
-                OriginColliderSize = Item.Root.GetComponent<BoxCollider>().size;
+                var collider = Item.Root.GetComponent<BoxCollider>();
+                OriginColliderSize = collider != null ? collider.size : Vector3.zero;
             }
         }
 
