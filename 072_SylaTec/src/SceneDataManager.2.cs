@@ -771,9 +771,9 @@ namespace SylaTec
                                 }
                             }
                         });
-                        // An empty page stops paging, because the offset no longer grows.
+                        // An empty page stops paging, even while count is above the offset.
                         offset += arr.Count;
-                        if (amount > offset)
+                        if (arr.Count > 0 && amount > offset)
                         {
                             RequestSceneData(callback, offset);
                         }
@@ -815,7 +815,7 @@ namespace SylaTec
                             }
                         });
                         offset += arr.Count;
-                        if (amount > offset)
+                        if (arr.Count > 0 && amount > offset)
                         {
                             RequestSceneUsedTime(offset);
                         }
@@ -899,9 +899,9 @@ namespace SylaTec
             if (names != null && !string.IsNullOrEmpty(dataId) && _sceneDataDict.ContainsKey(dataId))
             {
                 var sceneData = _sceneDataDict[dataId];
-                // Contains is called with Cover, which throws if Cover is null. The match is moved
+                // A null Cover matches no name. The match is moved
                 // into ResPath under its name without extension.
-                string newPath = names.Find(name => name.Contains(sceneData.Cover));
+                string newPath = names.Find(name => sceneData.Cover != null && name.Contains(sceneData.Cover));
                 if (!string.IsNullOrEmpty(newPath) && File.Exists(newPath))
                 {
                     names.Remove(newPath);

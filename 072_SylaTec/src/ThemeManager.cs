@@ -168,7 +168,7 @@ namespace SylaTec
                         // at offsets 0, 100 and 200, and the callback fires once offset reaches
                         // 250.
                         offset += items.Count;
-                        if (count > offset)
+                        if (items.Count > 0 && count > offset)
                         {
                             //存在下一批数据
                             RequestThemeConfig(timestamp, callback, offset);
