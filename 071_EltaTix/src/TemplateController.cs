@@ -760,8 +760,8 @@ namespace EltaTix
                             // lambda, so the remaining items of the search result are skipped.
                             DateTime newUpdateTime = DateTime.Parse(data.lifeCycle.lastUpdate);
                             // The stored time is advanced before the download finishes. If the
-                            // download then fails, the next call sees an equal time, sets
-                            // needDownload to false and does not retry.
+                            // download then fails, the next call sees an equal time and
+                            // downloads again only when the bundle file is missing.
                             if (DicABUpdateTime.TryGetValue(templateInfo.ResId, out oldUpdateTime))
                             {
                                 if (DateTime.Parse(oldUpdateTime) < newUpdateTime)
@@ -770,7 +770,7 @@ namespace EltaTix
                                 }
                                 else
                                 {
-                                    needDownload = false;
+                                    needDownload = !File.Exists(filePath);
                                 }
                             }
                             else

@@ -236,7 +236,7 @@ namespace SylaTec
                                     DicPrivateResourceUpdateTime[ABGuid] = data.lifeCycle.lastUpdate;
                                 }
                                 else
-                                { b = false; }
+                                { b = !File.Exists(fullPath); }
                             }
                             else
                             {
