@@ -174,8 +174,8 @@ namespace SylaTec
                         snapshotObj.SetActive(true);
                     }
                     Camera uiCamera = CameraManager.UICamera;
-                    // The render texture is never released here. The UI camera's target and
-                    // RenderTexture.active are reset after the readback.
+                    // The render texture is released and destroyed after the readback. The UI
+                    // camera's target and RenderTexture.active are reset after the readback.
                     var renderTexture = new RenderTexture(screenWidth, screenHeight, 24);
                     uiCamera.targetTexture = renderTexture;
                     uiCamera.pixelRect = new Rect(0, 0, screenWidth, screenHeight);
@@ -188,6 +188,8 @@ namespace SylaTec
 
                     RenderTexture.active = null;
                     uiCamera.targetTexture = null;
+                    renderTexture.Release();
+                    UnityEngine.Object.Destroy(renderTexture);
                     snapshotObj.SetActive(isObjActiveState);
                 }
             }
