@@ -101,6 +101,10 @@ namespace SylaTec
 
         private bool IsLoopPlay = false;
 
+        private bool midInvoked = false;
+
+        private bool switchPageEndInvoked = false;
+
         private TimelineTransitionControl()
         {
 
@@ -130,6 +134,14 @@ namespace SylaTec
                 TimelineSpeed = timelineSpeed;
 
                 timelineEndSeconds = 0;
+
+                timelinePageFadeStart = 0;
+
+                timelinePageFadeDuration = 0;
+
+                midInvoked = false;
+
+                switchPageEndInvoked = false;
 
                 try
                 {
@@ -181,9 +193,9 @@ namespace SylaTec
 
                 curPlayableDirector.RebuildGraph();
 
-                // DirectorWrapMode.None lets the director stop at the end; ping-pong looping is
-                // driven by hand through StartPingPongLoop.
-                curPlayableDirector.Play(curPlayableDirector.playableAsset, DirectorWrapMode.None);
+                // DirectorWrapMode.None lets the director stop at the end; a looping play holds the
+                // last frame, and ping-pong looping is driven by hand through StartPingPongLoop.
+                curPlayableDirector.Play(curPlayableDirector.playableAsset, isLoop ? DirectorWrapMode.Hold : DirectorWrapMode.None);
 
                 //是否循环播放时间线
                 if (isLoop)
@@ -224,6 +236,16 @@ namespace SylaTec
                 timelineSwitchPageTimingTask.Pause();
             }
 
+            if (PlayPingPong != null)
+            {
+                PlayPingPong.Pause();
+            }
+
+            if (PlayPingPongPositiveEnd != null)
+            {
+                PlayPingPongPositiveEnd.Pause();
+            }
+
             IsPlaying = false;
         }
 
@@ -245,6 +267,16 @@ namespace SylaTec
             if (timelineSwitchPageTimingTask != null)
             {
                 timelineSwitchPageTimingTask.Unpause();
+            }
+
+            if (PlayPingPong != null)
+            {
+                PlayPingPong.Unpause();
+            }
+
+            if (PlayPingPongPositiveEnd != null)
+            {
+                PlayPingPongPositiveEnd.Unpause();
             }
 
             IsPlaying = true;
@@ -337,7 +369,7 @@ namespace SylaTec
                 this.Pause();
 
                 //转场页面消失回调
-                if (timelineTransitionSwitchPageEnd != null)
+                if (timelineTransitionSwitchPageEnd != null && !switchPageEndInvoked)
                 {
                     // The callbacks fire in the order switch-page-end, mid, end, so handlers see
                     // the same end state a full play would reach; Stop then clears everything.
@@ -345,7 +377,7 @@ namespace SylaTec
                 }
 
                 //转场中间时间点回调
-                if (timelineTransitionMid != null)
+                if (timelineTransitionMid != null && !midInvoked)
                 {
                     timelineTransitionMid(curPlayableDirector);
                 }
@@ -373,6 +405,7 @@ namespace SylaTec
             }
             //转场过程中间时间点回调
             yield return new WaitForSeconds((float)timelineEndSeconds / 2f);
+            midInvoked = true;
             if (timelineTransitionMid != null)
             {
                 timelineTransitionMid(curPlayableDirector);
@@ -397,7 +430,7 @@ namespace SylaTec
         private IEnumerator timelineSwitchPageEndInvoke()
         {
             // The fade timer starts at 0 s when the timeline has no "pptpageFadein" clip, because
-            // timelinePageFadeStart then keeps its last value.
+            // timelinePageFadeStart is reset to 0 on each play.
             yield return new WaitForSeconds((float)timelinePageFadeStart);
 
             if (timelinePageFadeOut != null)
@@ -408,6 +441,7 @@ namespace SylaTec
             // The page switch ends at the end of the first clip on output track 0; if that end
             // comes before the fade start, the wait is negative and returns at once.
             yield return new WaitForSeconds((float)(timelineSwtichPageEnd - timelinePageFadeStart));
+            switchPageEndInvoked = true;
 
             if (timelineTransitionSwitchPageEnd != null)
             {
@@ -421,8 +455,8 @@ namespace SylaTec
         /// <param name="timelineSpeed"></param>
         private void SetTimelineSpeed(float timelineSpeed)
         {
-            // The clip times on the TimelineAsset are changed in place, so applying the speed
-            // again to the same asset compounds it. Example: speed 2 turns a clip at 4 s lasting 2
+            // The clip times on the TimelineAsset are changed in place, scaled by the change from
+            // the clip's current timeScale. Example: speed 2 turns a clip at 4 s lasting 2
             // s into one at 2 s lasting 1 s.
             TimelineAsset timelineAsset = (TimelineAsset)curPlayableDirector.playableAsset;
             if (timelineAsset != null)
@@ -432,13 +466,15 @@ namespace SylaTec
                     foreach (TimelineClip clip in track.GetClips())
                     {
 
+                        double speedRatio = timelineSpeed / clip.timeScale;
+
                         clip.timeScale = timelineSpeed;
 
-                        // Duration and start are divided by the speed so the clip fits the faster
-                        // playback; a speed of 0 would give infinite values.
-                        clip.duration /= timelineSpeed;
+                        // Duration and start are divided by the change in speed so the clip fits
+                        // the playback; a speed of 0 would give infinite values.
+                        clip.duration /= speedRatio;
 
-                        clip.start /= timelineSpeed;
+                        clip.start /= speedRatio;
 
                         if ("pptpageFadein".Equals(clip.displayName))
                         {
@@ -476,7 +512,7 @@ namespace SylaTec
                 // the end has been reached, so step back by hand.
                 if (curPlayableDirector.time == 0)//正向播放
                 {
-                    curPlayableDirector.Play(curPlayableDirector.playableAsset, DirectorWrapMode.None);
+                    curPlayableDirector.Play(curPlayableDirector.playableAsset, DirectorWrapMode.Hold);
 
                     // The wait uses the full scaled duration; time spent paused is not subtracted.
                     PlayPingPongPositiveEnd = Task.CreateTask(PlayEnd());
@@ -516,10 +552,10 @@ namespace SylaTec
                 }
                 else
                 {
-                    // The next step goes in a new task that is not kept in PlayPingPong, so Stop
-                    // cancels only the first step; later steps end through the IsLoopPlay and
+                    // The next step goes in a new task that is kept in PlayPingPong, so Stop
+                    // cancels the current step; steps also end through the IsLoopPlay and
                     // null-director checks.
-                    Task.CreateTask(playBack());
+                    PlayPingPong = Task.CreateTask(playBack());
                 }
             }
         }
