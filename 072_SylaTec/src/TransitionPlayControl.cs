@@ -395,8 +395,6 @@ namespace SylaTec
             currentTransitionInfo.contentAnimationOutReverse = transitonData.ContentAnimationOutReverse;
             currentTransitionInfo.contentAnimationInReverse = transitonData.ContentAnimationInReverse;
 
-            currentTransitionInfo = null;
-
             //先播放自定义的元素转场动画
             if (fromPage.ListItems.Count > 0 && currentTransitionInfo != null)
             {
