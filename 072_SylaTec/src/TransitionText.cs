@@ -120,6 +120,11 @@ namespace SylaTec
             {
                 toRandomRoot.gameObject.SetActive(false);
             }
+            if (_allTweens.Count == 0)
+            {
+                _allTweens = null;
+                OnTransitonComplete();
+            }
             return true;
         }
 
@@ -424,9 +429,9 @@ namespace SylaTec
                     {
                         Transform toWordTran = toCharTrans[0].parent;
                         toWordTran.localScale = toWordTran.localScale * (fromWordRelevantTran.Key.size / toWordRelevantTran.Key.size);
-                        // This tween is not added to the list, yet it still calls
+                        // This tween is added to the list because it calls
                         // OnOneTweenComplete, which raises the completion count.
-                        toWordTran.DOScale(Vector3.one, transitionTime).SetDelay(_delayTime).OnComplete(OnOneTweenComplete);
+                        tweens.Add(toWordTran.DOScale(Vector3.one, transitionTime).SetDelay(_delayTime).OnComplete(OnOneTweenComplete));
                     }
                     Transform fromWordTran = fromWordRelevantTran.Value[0].parent;
                     tweens.Add(fromWordTran.DOScale(fromWordTran.localScale * toWordRelevantTran.Key.size / fromWordRelevantTran.Key.size, transitionTime).SetDelay(_delayTime).OnComplete(OnOneTweenComplete));
