@@ -78,13 +78,13 @@ namespace SylaTec.UndoRedoOperations
         }
 
         /// <summary>
-        /// Undo runs in the same forward order as Redo.
+        /// Undo runs in the reverse order of Redo.
         /// </summary>
         public override void Undo()
         {
             if (listOperations != null && listOperations.Count > 0)
             {
-                for (int i = 0; i < listOperations.Count; i++)
+                for (int i = listOperations.Count - 1; i >= 0; i--)
                 {
                     try
                     {
