@@ -69,7 +69,7 @@ namespace PriviZo.WordCloud
             {
                 if (listObj[i] == null) continue;
                 RectTransform rt = listObj[i].GetComponent<RectTransform>();
-                if (rt != null)
+                if (rt != null && listObj[i].GetComponent<BoxCollider>() != null)
                 {
                     // The first list entry is passed as the root for every item, so its parent's
                     // scale applies to all of them.
