@@ -55,11 +55,11 @@ namespace PriviZo.FlyingText3D
             {
                 return CreateMesh(nodeList, meshMaterial, color, doubleFace, renderQueue);
             }
-            // Only the render queue is applied here; when a MeshFilter already exists the material
-            // is not assigned to the renderer.
+            // The render queue is applied and the material is assigned to the renderer.
             if (meshMaterial != null)
             {
                 meshMaterial.renderQueue = renderQueue;
+                GetComponent<MeshRenderer>(meshPlane).sharedMaterial = meshMaterial;
             }
             MeshFilter meshFilter = meshPlane.GetComponent<MeshFilter>();
             if (meshFilter == null)

@@ -38,6 +38,7 @@ namespace BasicOperation
             if (meshMaterial != null)
             {
                 meshMaterial.renderQueue = renderQueue;
+                GetComponent<MeshRenderer>(meshPlane).sharedMaterial = meshMaterial;
             }
             MeshFilter meshFilter = meshPlane.GetComponent<MeshFilter>();
             if (meshFilter == null)

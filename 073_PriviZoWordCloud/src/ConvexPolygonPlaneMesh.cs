@@ -39,6 +39,7 @@ namespace PriviZo.WordCloud
             if (meshMaterial != null)
             {
                 meshMaterial.renderQueue = renderQueue;
+                GetComponent<MeshRenderer>(meshPlane).sharedMaterial = meshMaterial;
             }
             var mf = meshPlane.GetComponent<MeshFilter>();
             if (mf == null)
