@@ -21,12 +21,16 @@ namespace PriviZo.WordCloud
         public void SetRoot(ItemWordCloud itemWordCloud)
         {
             _itemWordCloud = itemWordCloud;
-            // With a null item or root, _objs stays as it was and FitCamera keeps using the
-            // previous root, or does nothing before any root is set.
+            // With a null item or root, _objs is cleared and FitCamera does nothing until a
+            // valid root is set.
             if (_itemWordCloud != null && _itemWordCloud.Root != null)
             {
                 _objs = new List<GameObject>(1);
                 _objs.Add(_itemWordCloud.Root);
+            }
+            else
+            {
+                _objs = null;
             }
             FitCamera();
         }
