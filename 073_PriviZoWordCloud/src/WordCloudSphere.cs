@@ -650,7 +650,7 @@ namespace PriviZo.WordCloud
                 // If the requested font lacks the glyph, the special-character font is tried next,
                 // then the default font. Without a glyph in any of them the character is skipped.
                 if ((!FlyingText.IsChinese(character) && FlyingText.SpecificCharacterFontInfo != null && FlyingText.SpecificCharacterFontInfo.glyphs.ContainsKey(character)) ||
-                FlyingText.SpecificCharacterFontInfo.SetGlyphMeshData(character, attribute.resolution, wordInfo))
+                (FlyingText.SpecificCharacterFontInfo != null && FlyingText.SpecificCharacterFontInfo.SetGlyphMeshData(character, attribute.resolution, wordInfo)))
                 {
                     thisFont = FlyingText.SpecificCharacterFontInfo;
                     thisFont.SetGlyphMeshData(character, attribute.resolution, wordInfo);
