@@ -100,8 +100,8 @@ namespace PriviZo.WordCloud
 			{
 				StopCoroutine(at.Value);
 			}
-			// Clearing the dictionary here means SetTextScale must not run after DestroyWordCloud.
-			_tempAnimation = null;
+			// Clearing the dictionary here drops the stopped animations so the component can be reused.
+			_tempAnimation.Clear();
 		}
 
 		/// <summary>
