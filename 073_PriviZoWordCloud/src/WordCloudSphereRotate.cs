@@ -87,6 +87,7 @@ namespace PriviZo.WordCloud
 		public void GoOn()
 		{
 			// GoOn also starts a stopped sphere, on its last axis and speed.
+			_tran = transform;
 			_isPlaying = true;
 			_isPause = false;
 		}
