@@ -169,7 +169,8 @@ namespace PriviZo.ItemCut{
 		public void Destroy(){
 			if(AssetCacheDic != null){
 				foreach(string key in AssetCacheDic.Keys){
-					AssetCacheDic[key].Unload(true);
+					if(AssetCacheDic[key] != null)
+						AssetCacheDic[key].Unload(true);
 				}
 				AssetCacheDic.Clear();
 			}

@@ -204,7 +204,8 @@ namespace PriviZo.MediaComponent
                 {
                     // Unload(true) also frees every asset loaded from the bundle, so objects still
                     // using them lose those assets.
-                    AssetCacheDic[key].Unload(true);
+                    if (AssetCacheDic[key] != null)
+                        AssetCacheDic[key].Unload(true);
                 }
 
                 // Cleared rather than set to null, so loading can go on afterwards without calling
