@@ -137,11 +137,13 @@ namespace PriviZo.MediaComponent
                 {
                     failedCallback(1);
                 }
+                DevILLoader.ilDeleteImages(1, imageID);
                 return false;
             }
 
             int imageWidth = DevILLoader.ilGetInteger(DevILLoader.IL_IMAGE_WIDTH);
             int imageHeight = DevILLoader.ilGetInteger(DevILLoader.IL_IMAGE_HEIGHT);
+            DevILLoader.ilDeleteImages(1, imageID);
             if (imageWidth > 8192 || imageHeight > 8192)
             {
                 UnityEngine.Debug.LogWarning("Error! Texture has out of range width / height");
@@ -218,7 +220,7 @@ namespace PriviZo.MediaComponent
             {
                 if (PlatformUtility.IsWindows)
                 {
-                    loadedTexture = LoadImageFromData(GetFileBytes(imageFilePath), false, false, TextureFormat.RGBA32, true);
+                    loadedTexture = LoadImageFromData(GetFileBytes(imageFilePath), false, use32BitColor, textureFormat, isCompress);
                 }
                 else 
                 {
@@ -237,7 +239,7 @@ namespace PriviZo.MediaComponent
         {
             byte[] readedBuffer = null;
             
-            if (!string.IsNullOrEmpty(filePath) && File.Exists(filePath) || PlatformUtility.IsAndroid)
+            if (!string.IsNullOrEmpty(filePath) && (File.Exists(filePath) || PlatformUtility.IsAndroid && File.Exists(filePath.Replace("file://", ""))))
             {
                 if (PlatformUtility.IsAndroid)
                 {
