@@ -251,6 +251,7 @@ namespace PriviZo.MediaComponent
             {
                 AudioController.onChangeVolumeStart -= OnVolumeChangeStart;
                 AudioController.onChangeVolumeEnd -= OnVolumeChangeEnd;
+                UnityEngine.Object.Destroy(AudioController.gameObject);
             }
 
             if (_audioPlayer != null)
@@ -368,7 +369,7 @@ namespace PriviZo.MediaComponent
 
                 // This runs even when Root has no UIAudioItem, so uiAudio can be null at this
                 // point.
-                RectTransform target = uiAudio.GetComponent<RectTransform>();
+                RectTransform target = uiAudio != null ? uiAudio.GetComponent<RectTransform>() : null;
                 if (target != null)
                 {
                     AudioController.StalkTo(target);
