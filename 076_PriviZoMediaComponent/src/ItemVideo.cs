@@ -504,7 +504,7 @@ namespace PriviZo.MediaComponent {
 		}		
 
 		public bool GetMediaPlrFullScreen() {
-			if (_videoPlayer != null) {
+			if (_videoPlayer != null && _videoPlayer.MpCtrl != null) {
 			    return _videoPlayer.MpCtrl.MediaPlayerView.isFullScreen;
 			}
 			return false;
