@@ -90,7 +90,7 @@ namespace PriviZo.MediaComponent
 
 		private float GetScreenRatio(float ratio)
 		{
-			float num = 1f;
+			float num = ratio;
 			if (num == 2f)
 			{
 				num *= 0.6f;
