@@ -976,11 +976,11 @@ namespace PriviZo.MediaComponent
 					float endProgress =  _mediaCtrlInfo.startLocation + _mediaCtrlInfo.videoDuration;
 					float temp = endProgress/_newMediaPlayer.mediaInfo.duration;
 
-					// The cut end is detected by comparing normalised progress with a tolerance of
-					// 0.0005 instead of an exact match. For example, a 100000 ms clip with
-					// startLocation 10000 and videoDuration 50000 gives 60000 / 100000 = 0.6, so
-					// any progress between 0.5995 and 0.6005 triggers the end.
-					if (Mathf.Abs(val - temp) <  5.0e-4)
+					// The cut end is detected once normalised progress reaches the end, less a
+					// tolerance of 0.0005. For example, a 100000 ms clip with startLocation 10000
+					// and videoDuration 50000 gives 60000 / 100000 = 0.6, so any progress from
+					// 0.5995 upward triggers the end.
+					if (val >= temp - 5.0e-4)
 					{
 						//对播放到剪切媒体时截止来说，是循环播放或停止，停止就暂停啦
 						if (!_mediaCtrlInfo.bLoop)
