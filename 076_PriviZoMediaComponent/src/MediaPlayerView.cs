@@ -581,8 +581,7 @@ namespace PriviZo.MediaComponent
                     PlayerPanel.SetVisible(true);
                
                     // showPlayerPanel keeps the bar up in full screen until the volume popup's
-                    // callback clears it. In window mode no callback is given, so the flag stays
-                    // set.
+                    // callback clears it. In window mode the same callback clears the flag.
                     showPlayerPanel = showVolumePanel;
                     PlayerPanel.ShowVolumePanel(1, delegate()
                     {
@@ -594,7 +593,10 @@ namespace PriviZo.MediaComponent
                     PlayerPanel.SetVisible(true);
 
                     showPlayerPanel = showVolumePanel;
-                    PlayerPanel.ShowVolumePanel(1, null);
+                    PlayerPanel.ShowVolumePanel(1, delegate()
+                    {
+                        showPlayerPanel = false;
+                    });
                 }
             }
         }
@@ -758,10 +760,9 @@ namespace PriviZo.MediaComponent
                 RectTransform rt = videoItem.GetComponent<RectTransform>();
                 if (rt != null)
                 {
-                    // The saved pose is applied only when both the rotation and the anchored
-                    // position are non-zero, so a window at zero rotation or at the anchor origin
-                    // is never tweened back.
-                    if (_windowRotation != Vector3.zero && _windowAnchorPos3D != Vector3.zero)
+                    // The saved pose is applied only once a window pose has been saved; the
+                    // saved scale stays zero until then.
+                    if (_windowScale != Vector3.zero)
                     {
                         rt.DOSizeDelta(_windowSizeDelta, duration);
                         rt.DOAnchorPos3D(_windowAnchorPos3D, duration);
