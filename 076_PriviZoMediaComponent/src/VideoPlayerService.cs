@@ -17,11 +17,12 @@ namespace PriviZo.MediaComponent
         private MediaPlayerController _mpctrl;
 
         /// <summary>
-        /// Every call adds another subscription to the static MediaModuleEvent without removing the
-        /// last one. Calling this twice without Release makes OnPlayMovieCompleted fire twice.
+        /// Any previous controller is released first, so the static MediaModuleEvent holds only
+        /// one subscription from this service at a time.
         /// </summary>
         public Transform CreateMediaPlayer(ItemVideo item, Transform parent, string prefviewpath = "", string prefcontrollerpath = "", string prefplayerpath = "")
         {
+            Release();
             _mpctrl = new MediaPlayerController();
             _mpctrl.OnLoadMovieCompletedEvent += OnLoadMovieCompleted;
 
@@ -48,8 +49,11 @@ namespace PriviZo.MediaComponent
                 MediaModuleEvent.OnPlayMovieCompletedEvent -= this.OnPlayMovieCompleted;
             }
 
-            // This runs even when _mpctrl is null, so calling Release twice throws.
-            _mpctrl.Release();
+            // Safe to call when _mpctrl is already null.
+            if (_mpctrl != null)
+            {
+                _mpctrl.Release();
+            }
             _mpctrl = null;
         } 
 
