@@ -144,6 +144,8 @@ namespace EvvoTix
                 RectTransform tmTemp = !(bool)_webImage.GetComponent<RectTransform>() ? _webImage.gameObject.AddComponent<RectTransform>() : _webImage.GetComponent<RectTransform>();
                 if (tmTemp != null)
                 {
+                    tmTemp.anchorMin = new Vector2(0.5f, 0.5f);
+                    tmTemp.anchorMax = new Vector2(0.5f, 0.5f);
                     tmTemp.anchoredPosition3D = new Vector3(0, 0, 0);
                     tmTemp.sizeDelta = new Vector2(1080, 1920);
                     tmTemp.localEulerAngles = new Vector3(0, 0, 0);

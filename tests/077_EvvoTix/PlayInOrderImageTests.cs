@@ -33,5 +33,24 @@ namespace Tests.PlayInOrder
                 UnityEngine.Object.DestroyImmediate(parent);
             }
         }
+
+        [Fact]
+        public void DevicePageKeepsItsPortraitSizeUnderASizedPanel()
+        {
+            using var scene = new Tests.CEF.WebScene();
+            var parent = new GameObject("Panel", typeof(RectTransform));
+            ((RectTransform)parent.transform).sizeDelta = new Vector2(400, 300);
+            try
+            {
+                PlayInOrderImageManager.Instance.SetImgActive(true, parent.transform);
+
+                var web = (RectTransform)parent.transform.Find("UIWebImage");
+                Assert.Equal(new Vector2(1080, 1920), web.rect.size);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(parent);
+            }
+        }
     }
 }
