@@ -51,6 +51,7 @@ namespace PriviZo.PPTParseRender
 
             IntPtr unmanSourceProfile = IntPtr.Zero;
             IntPtr unmanDestinationProfile = IntPtr.Zero;
+            ProfileFilename pfname2 = default(ProfileFilename);
 
             try
             {
@@ -71,7 +72,7 @@ namespace PriviZo.PPTParseRender
                 }
 
                 //构造目标配置文件信息－ 印刷图像的ICC文件 
-                ProfileFilename pfname2 = new ProfileFilename(iccBuffer);
+                pfname2 = new ProfileFilename(iccBuffer);
 
                 unmanDestinationProfile = Marshal.AllocHGlobal(Marshal.SizeOf(pfname2));
                 Marshal.StructureToPtr(pfname2, unmanDestinationProfile, true);
@@ -98,6 +99,8 @@ namespace PriviZo.PPTParseRender
                 unmanSourceProfile = IntPtr.Zero;
                 Marshal.FreeHGlobal(unmanDestinationProfile);
                 unmanDestinationProfile = IntPtr.Zero;
+                Marshal.FreeHGlobal(pfname1.profileData);
+                Marshal.FreeHGlobal(pfname2.profileData);
             }
         }
              
