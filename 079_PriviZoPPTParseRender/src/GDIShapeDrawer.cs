@@ -274,8 +274,8 @@ namespace PriviZo.PPTParseRender
 
                 PRect canvasRect = new PRect(canvasX, canvasY, canvasW, canvasH);
 
-                // The pixel size is capped, but the drawing is not scaled to match, so content
-                // past the cap is cropped.
+                // The pixel size is capped, and the drawing is scaled down to match the capped
+                // size.
                 Vector2 calcSize = LimitImageSize(canvasRect.Size);
                 int calcWidth = Mathf.CeilToInt(calcSize.x);
                 int calcHeight = Mathf.CeilToInt(calcSize.y);
@@ -284,6 +284,7 @@ namespace PriviZo.PPTParseRender
                 {
                     graphics.SmoothingMode = SmoothingMode.AntiAlias;
                     graphics.PixelOffsetMode = PixelOffsetMode.Half;
+                    graphics.ScaleTransform(Mathf.Min(calcSize.x / canvasW, 1f), Mathf.Min(calcSize.y / canvasH, 1f));
                     using (Matrix matrix2 = new Matrix(1, 0, 0, 1, -canvasRect.X, -canvasRect.Y))
                     {
                         if (strokePen != null)

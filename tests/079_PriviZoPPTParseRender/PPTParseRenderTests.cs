@@ -39,6 +39,26 @@ namespace Tests.PPTParseRender
         }
 
         [Fact]
+        public void AShapeWiderThanTheCapIsDrawnWholeAtTheCappedSize()
+        {
+            // A triangle filling the lower right half of its 10x10 view box, drawn at 8192x100: the bitmap is capped at 4096x50.
+            var shape = new CustomShape
+            {
+                realSize = new Vector2(8192f, 100f),
+                svgInfo = new SvgInfo { svgPath = "M 10 0 L 10 10 L 0 10 Z", viewbox = new Vector2(10f, 10f) },
+                fillInfo = new FillParam { fillType = FillType.Solid, solidFillParam = new SolidFillParam { solidColor = new PColor(255, 255, 0, 0) } },
+            };
+
+            using (PImage image = PImageAdapter.ShapeDrawer.Draw(shape))
+            {
+                Assert.Equal(4096, image.Width);
+                Assert.Equal(50, image.Height);
+                Assert.True(Near(Color.FromArgb(255, 255, 0, 0), Pixel(image, 4000, 45)));
+                Assert.Equal(0, Pixel(image, 10, 5).A);
+            }
+        }
+
+        [Fact]
         public void AGradientFillRunsFromItsFirstStopToItsLast()
         {
             var fill = new FillParam
