@@ -34,21 +34,24 @@ namespace PriviZo.PPTParseRender
                     SKColor[] colors1 = null;
                     float[] pos1 = null;
                     GenerateSKGradientData(param, ref colors1, ref pos1);
-                    // The rotation pivots around the origin, not the rect centre, so rotated
-                    // gradients shift off centre for non-zero angles.
-                    SKMatrix matrix = SKMatrix.MakeRotationDegrees(param.angle);
+                    // The rotation pivots around the rect centre, so rotated gradients stay on
+                    // the shape for any angle.
+                    SKMatrix matrix = SKMatrix.MakeRotationDegrees(param.angle, width * 0.5f, height * 0.5f);
                     paint.Shader = SKShader.CreateLinearGradient(points1, points2, colors1, pos1,
                         SKShaderTileMode.Clamp, matrix);
                     break;
                 //center mid
                 case GradientType.Radial:
                     // centerRect holds ratios, so Left 0.5 and Top 0.5 on a 200x100 canvas put the
-                    // centre at 100,50; the angle is passed in as the radius.
+                    // centre at 100,50; the radius reaches the farthest corner of the canvas.
                     SKPoint center = new SKPoint(param.centerRect.Left * width, param.centerRect.Top* height);
                     SKColor[] colors2 = null;
                     float[] pos2 = null;
                     GenerateSKGradientData(param, ref colors2, ref pos2);
-                    paint.Shader = SKShader.CreateRadialGradient(center, param.angle, colors2, pos2,
+                    float dx = System.Math.Max(center.X, width - center.X);
+                    float dy = System.Math.Max(center.Y, height - center.Y);
+                    float radius = (float) System.Math.Sqrt(dx * dx + dy * dy);
+                    paint.Shader = SKShader.CreateRadialGradient(center, radius, colors2, pos2,
                         SKShaderTileMode.Clamp);
                     break;
                 // Rectangle, Path and TitleShadowRect return a paint with no shader, which draws
