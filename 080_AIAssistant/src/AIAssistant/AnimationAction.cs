@@ -78,6 +78,10 @@ namespace AIAssistant
                 }
                 yield return null;
             }
+            if (CharacterModuleManager.Instance.CurCharacter == null)
+            {
+                yield break;
+            }
             animator = CharacterModuleManager.Instance.CurCharacter.CharacterObj.GetComponentInChildren<Animator>();
             // Shares the same time budget as the character wait, because time is not reset.
             while (animator != null && animator.runtimeAnimatorController == null)
@@ -123,6 +127,7 @@ namespace AIAssistant
             catch (System.Exception e)
             {
                 DebugLog.Error("AnimationAction :: Start::" + e.Message);
+                _isAnimComplete = true;
             }
         }
 
