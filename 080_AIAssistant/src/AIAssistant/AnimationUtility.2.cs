@@ -487,6 +487,7 @@ namespace AIAssistant
                                         {
                                             onEnd(endType);
                                         }
+                                        return;
                                     }
                                 }
                                 PlayBodyAnim(tag, guid, nRecycle, onEnd);
