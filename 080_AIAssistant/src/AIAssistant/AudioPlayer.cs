@@ -37,6 +37,11 @@ namespace AIAssistant
                 _clip = clip;
                 if (_audioSource != null)
                 {
+                    if (_playTask != null)
+                    {
+                        _playTask.Dispose();
+                        _playTask = null;
+                    }
                     _audioSource.clip = clip;
                     _audioSource.Play();
                     if (onStart != null)
@@ -97,7 +102,10 @@ namespace AIAssistant
                 float timer = 0;
                 while (true)
                 {
-                    timer += Time.deltaTime;
+                    if (!_isPaused)
+                    {
+                        timer += Time.deltaTime;
+                    }
                     if (timer >= time)
                     {
                         break;
