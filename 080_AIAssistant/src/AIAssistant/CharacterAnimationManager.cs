@@ -205,7 +205,7 @@ namespace AIAssistant
                     {
                         // random
                         int nrRandomAnim = UnityEngine.Random.Range(0, animsOfType.Count);
-                        animId = animsOfType[nrRandomAnim].id;
+                        animId = animsOfType.Count > 0 ? animsOfType[nrRandomAnim].id : string.Empty;
 
                         // Steps once to the next entry, wrapping round, so the animation already
                         // playing is not picked again, e.g. with 3 entries a pick of 2 becomes 0.
