@@ -53,6 +53,14 @@ namespace AIAssistant
 
                             InitCharacterAnimation(characterEx, callBack, failureAct);
                         }
+                        else
+                        {
+                            Debug.Log(" ## Uni Output ## cls:CharacterModuleHelper func:GenerateCharacter info: create character fail: " + error);
+                            if (failureAct != null)
+                            {
+                                failureAct();
+                            }
+                        }
                     });
             }
             else
@@ -113,7 +121,7 @@ namespace AIAssistant
 
                 // The character with this fixed Url gets no blender, and it keeps the default
                 // animator bundle in getAnimatorUrl.
-                if (blender != null && !character.Data.Url.Equals("60b10226-6ad4-4c42-87fd-0476426782b8"))
+                if (blender != null && !character.Data.Url.Contains("60b10226-6ad4-4c42-87fd-0476426782b8"))
                 {
                     character.CharacterAnimOnline.SetAnimationBlender(blender);
                     character.CharacterAnimOnline.SetAnimator();
@@ -265,7 +273,7 @@ namespace AIAssistant
                 string bundleNameAnimator = "normalanimatorcontroller";
                 if (characterData.CharacterPluginType == CharacterPluginEnum.CHARACTERPLUGIN_2)
                 {
-                    if(!characterData.Url.Equals("60b10226-6ad4-4c42-87fd-0476426782b8"))
+                    if(!characterData.Url.Contains("60b10226-6ad4-4c42-87fd-0476426782b8"))
                     bundleNameAnimator = "character2.0ab";
                 }
                 retUrl = Path.Combine(pathAnimator, bundleNameAnimator);

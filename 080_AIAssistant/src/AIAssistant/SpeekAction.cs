@@ -327,7 +327,7 @@ namespace AIAssistant
                 Resources.UnloadUnusedAssets(); ;
                 // For the character with this Url, and for rigged characters that are not exiting,
                 // the animation stops and the action ends together with the speech.
-                if (CharacterModuleManager.Instance.CurCharacter.Data.Url.Equals("60b10226-6ad4-4c42-87fd-0476426782b8"))
+                if (CharacterModuleManager.Instance.CurCharacter.Data.Url.Contains("60b10226-6ad4-4c42-87fd-0476426782b8"))
                 {
                     StopAnimation();
                     isActionComplete = true;
