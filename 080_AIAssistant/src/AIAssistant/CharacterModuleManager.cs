@@ -364,6 +364,7 @@ namespace AIAssistant
                 CharacterDataEx dataEx = _localCharacterDataSets.GetCharacterDataByUrl(strCommonUrl);
                 if (dataEx == null)
                 {
+                    return;
                 }
                 targetCharcterData = new CharacterDataEx();
                 targetCharcterData.Clone(dataEx);
@@ -441,7 +442,7 @@ namespace AIAssistant
                 }
 
                 //2.处理目标角色
-                if (!_characterDic.ContainsValue(targetCharacter))
+                if (!_characterDic.ContainsValue(targetCharacter) && !_characterDic.ContainsKey(targetCharacter.DataEx.Url))
                 {
                     _characterDic.Add(targetCharacter.DataEx.Url, targetCharacter);
                 }
@@ -596,6 +597,10 @@ namespace AIAssistant
             else if (CharacterDownloadManager.Instance.IsCharacterDownloading(targetData.GetGuid()) == true)
             {
                 DebugLog.Info(string.Format("RoleDownloadTest Downloading <{0}>!", targetData.GetGuid()));
+            }
+            else if (GetCharacterDataEx(targetData) == null)
+            {
+                DebugLog.Info(string.Format("RoleDownloadTest no data <{0}>!", targetData.GetGuid()));
             }
             else
             {
