@@ -43,6 +43,19 @@ namespace Tests.AIAssistant
         }
 
         [Fact]
+        public void ASemanticWithAPriorityIsTakenBeforeOneWithout()
+        {
+            var message = new Command();
+            message.CreateFromMemory("{\"rc\":0,\"text\":\"hi\",\"service\":\"3D\",\"semantic\":["
+                + "{\"intent\":\"3D_Character_Speech\",\"slots\":[{\"key\":\"speechText\",\"normValue\":\"Nice to meet you.\"}]},"
+                + "{\"intent\":\"3D_Character_Animation\",\"slots\":[{\"key\":\"name\",\"normValue\":\"Greet\",\"priority\":\"2\"}]}]}");
+            var groups = new List<List<CommandSemantic>>();
+            CmdParseUtil.SortByPriority(ref groups, message.CommandMsg.GetSemantics());
+
+            Assert.Equal(new[] { "3D_Character_Animation", "3D_Character_Speech" }, groups.ConvertAll(g => g[0].Intent));
+        }
+
+        [Fact]
         public void SettingsAreSavedAndReadBack()
         {
             SettingData settings = ConfigManager.Instance.SettingData;

@@ -58,7 +58,7 @@ namespace AIAssistant
                 string sPriority = "10000";
                 string sKey = "";
                 // The lowest number wins. For example, groups 2, 5 and 999 come out as 2, 5, 999.
-                // A group whose first item has no priority is taken at once. A non-numeric
+                // A group whose first item has no priority counts as 999. A non-numeric
                 // priority makes int.Parse throw FormatException.
                 foreach (var pair in listPrioritySource)
                 {
@@ -67,10 +67,9 @@ namespace AIAssistant
                         string sTemp = pair.Value[0].GetPriority();
                         if (string.IsNullOrEmpty(sTemp))
                         {
-                            sKey = pair.Key;
-                            break;
+                            sTemp = "999";
                         }
-                        if (int.Parse(sTemp) < int.Parse(sPriority))
+                        if (string.IsNullOrEmpty(sKey) || int.Parse(sTemp) < int.Parse(sPriority))
                         {
                             sPriority = sTemp;
                             sKey = pair.Key;
