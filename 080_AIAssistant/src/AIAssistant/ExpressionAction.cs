@@ -45,6 +45,11 @@ namespace AIAssistant
                 }
                 yield return null;
             }
+            if (CharacterModuleManager.Instance.CurCharacter == null)
+            {
+                _isAnimComplete = true;
+                yield break;
+            }
             animator = CharacterModuleManager.Instance.CurCharacter.CharacterObj.GetComponentInChildren<Animator>();
             while (animator != null && animator.runtimeAnimatorController == null)
             {
