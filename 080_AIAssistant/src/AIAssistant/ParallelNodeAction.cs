@@ -67,7 +67,8 @@ namespace AIAssistant
         /// </summary>
         public void OnCancel()
         {
-            task.Dispose();
+            task?.Dispose();
+            _isComplete = true;
             for (int i = 0; i < parallelNodes.Count; i++)
             {
                 parallelNodes[i].AbortAction(null);
