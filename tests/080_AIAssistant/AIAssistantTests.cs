@@ -56,6 +56,16 @@ namespace Tests.AIAssistant
         }
 
         [Fact]
+        public void ASpeechFromAMissingFileEnds()
+        {
+            bool ended = false;
+            CommandInternal.Speek3(System.IO.Path.Combine(fixture.Data, "missing.wav"), onEnd: c => ended = true);
+            ResourceServerFixture.RunFramesUntil(() => ended);
+
+            Assert.True(ended);
+        }
+
+        [Fact]
         public void SettingsAreSavedAndReadBack()
         {
             SettingData settings = ConfigManager.Instance.SettingData;

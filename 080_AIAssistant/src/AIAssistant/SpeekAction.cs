@@ -212,11 +212,21 @@ namespace AIAssistant
                         {
                             Task.CreateTask(LoadAudio(_filePath));
                         }
+                        else
+                        {
+                            SpeakCancel();
+                        }
+                    }
+                    else
+                    {
+                        SpeakCancel();
                     }
                 }
                 catch (System.Exception e)
                 {
                     Debug.LogError("###Uni Cs SpeekAction Func: ActionStart error: " + e.Message);
+                    onSpeekFail?.Invoke(e.Message);
+                    SpeakCancel();
                 }
             }
             else if (!string.IsNullOrEmpty(_speechText))
@@ -246,6 +256,7 @@ namespace AIAssistant
             TTSManager.Instance.GetFlyTTSAudioClip(_speechText, null, OnGetAudio, (string err) => {
                 Debug.LogError("SpeekAction::OnGetAudioError:" + err);
                 onSpeekFail?.Invoke(err);
+                SpeakCancel();
             
             });
         }
@@ -287,6 +298,10 @@ namespace AIAssistant
                 AudioPlayerManager.Instance.OnSpeakStart?.Invoke(_speechText, _clip.length);
                 characterObj = CharacterModuleManager.Instance.CurCharacter.CharacterObj;
                 _audioPlayer.Play(_clip, SpeekStart, SpeakEnd, SpeakCancel);
+            }
+            else
+            {
+                SpeakCancel();
             }
         }
 
