@@ -32,8 +32,8 @@ namespace AIAssistant
         {
             Start();
             // This polls once per frame. The flag is set only by OnSwitchEnd, so the command keeps
-            // running until the end event for this target arrives.
-            while (!isSwitchComplete)
+            // running until the end event for this target arrives, unless no target was found.
+            while (!isSwitchComplete && targetCharacterData != null)
             {
                 yield return new WaitForEndOfFrame();
             }
