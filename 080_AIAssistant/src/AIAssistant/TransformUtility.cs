@@ -334,7 +334,7 @@ namespace AIAssistant
                 return;
             }
             Transform t = FindChild(trans, transName);
-            if (t != null)
+            if (t != null && t.name.Equals(transName))
             {
                 for (int i = 0; i < materialNames.Length; i++)
                 {
@@ -350,7 +350,7 @@ namespace AIAssistant
                 return;
             }
             Transform t = FindChild(trans, transName);
-            if (t != null)
+            if (t != null && t.name.Equals(transName))
             {
                 // When the shader name is not found, nothing changes and only a log line is
                 // written.
