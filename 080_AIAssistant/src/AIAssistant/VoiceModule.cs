@@ -231,7 +231,7 @@ namespace AIAssistant
         public bool OnRecieveMsg(string msg)
         {
             bool ProcessSuccess = false;
-            var recieveData = Newtonsoft.Json.JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JObject>(msg);
+            Newtonsoft.Json.Linq.JObject recieveData;
             if (Common.JsonHelperUtility.LoadJsonFromString<Newtonsoft.Json.Linq.JObject>(msg, out recieveData))
             {
                 string Header = Common.JsonHelperUtility.GetJObjStrValByKey(recieveData, "Header");
