@@ -217,12 +217,12 @@ namespace DataMaker
 		#region Read
 
 		/// <summary>
-		/// Requires four remaining bytes but reads only one, matching writeBoolean's one-byte
+		/// Requires one remaining byte and reads one, matching writeBoolean's one-byte
 		/// output.
 		/// </summary>
 		public bool readBoolean()
 		{
-			if (Position + 4 <= Length)
+			if (Position + sizeof(bool) <= Length)
 			{
 				byte[] cbData = new byte[sizeof(bool)];
 				Read(cbData, 0, sizeof(bool));
@@ -277,7 +277,7 @@ namespace DataMaker
 
 		public int readBytes(byte[] bytes, int offset)
 		{
-			int cnt = readBytes(bytes, 0, 0);
+			int cnt = Read(bytes, offset, bytes.Length - offset);
 			AddRecordLog(cnt, cnt.ToString());
 			return cnt;
 		}
@@ -287,7 +287,7 @@ namespace DataMaker
 			if (offset >= Length) offset = (int)Length - 1;
 			if (length == 0)
 			{
-				return Read(bytes, offset, (int)Length);
+				return Read(bytes, offset, bytes.Length - offset);
 			}
 			else
 			{
@@ -300,7 +300,8 @@ namespace DataMaker
 			byte[] bytes = new byte[len];
 			if (len == 0)
 			{
-				Read(bytes, 0, (int)Length);
+				bytes = new byte[Math.Max(0, Length - Position)];
+				Read(bytes, 0, bytes.Length);
 				return bytes;
 			}
 			else
