@@ -82,7 +82,13 @@ public abstract class LocalDataBase<T>:iLocalDataBase where T:struct
 				int cpOffset = (int)Stream.Position;
 				while(((int)Stream.Position - cpOffset) < readSize)
 				{
+					int before = (int)Stream.Position;
 					ParseData(Stream);
+					if((int)Stream.Position == before)
+					{
+						Stream.Position = cpOffset + readSize;
+						break;
+					}
 				}
 			}else{
 				int cpOffset = (int)Stream.Position;
