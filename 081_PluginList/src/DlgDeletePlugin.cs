@@ -28,7 +28,7 @@ public class DlgDeletePlugin : FrameworkBaseDlg
                 string dllPath = type.Assembly.CodeBase;
                 if (dllPath.StartsWith("file:///"))
                 {
-                    dllPath = dllPath.Remove(0, 8);
+                    dllPath = new System.Uri(dllPath).LocalPath;
                 }
                 CreateChildItem(type.Name, dllPath);
             }
