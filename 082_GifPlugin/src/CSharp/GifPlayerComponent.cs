@@ -107,13 +107,19 @@ namespace GifPlugin.CSharp
         {
             // Only the first call loads from _gifPath. Later calls replay the textures gathered in
             // UniGifTexList, so a different path passed later is stored but not loaded.
+            if (_uniGifCompl == null) {
+                _uniGifCompl = gameObject.GetComponent<UniGifComponent>();
+                if (_uniGifCompl == null) {
+                    _uniGifCompl = gameObject.AddComponent<UniGifComponent>();
+                }
+            }
             if (!hasStartPlay)
             {
                 hasStartPlay = true;
                 _uniGifCompl.UniGifTex.OnGifPlayCallback = callback;
                 _uniGifCompl.Play(_gifPath, true);
             }else{
-                _uniGifCompl.UniGifTex.GifTexList = UniGifTexList;
+                _uniGifCompl.UniGifTex.GifTexList = new List<UniGif.GifTexture>(UniGifTexList);
                 _uniGifCompl.UniGifTex.OnGifPlayCallback = callback;
                 _uniGifCompl.UniGifTex.Play();
             }
