@@ -46,6 +46,9 @@ namespace FreeImageAPI
         [DllImport(FreeImageLibrary, EntryPoint = "FreeImage_Rescale")]
         private static extern IntPtr RescaleNative(IntPtr dib, int width, int height, FREE_IMAGE_FILTER filter);
 
+        [DllImport(FreeImageLibrary, EntryPoint = "FreeImage_Unload")]
+        private static extern void UnloadNative(IntPtr dib);
+
         [DllImport(FreeImageLibrary, EntryPoint = "FreeImage_GetMetadata")]
         private static extern int GetMetadataNative(FREE_IMAGE_MDMODEL model, IntPtr dib, byte[] key, out IntPtr tag);
 
@@ -122,6 +125,11 @@ namespace FreeImageAPI
         public static FIBITMAP Rescale(FIBITMAP dib, int width, int height, FREE_IMAGE_FILTER filter)
         {
             return new FIBITMAP { data = RescaleNative(dib.data, width, height, filter) };
+        }
+
+        public static void Unload(FIBITMAP dib)
+        {
+            UnloadNative(dib.data);
         }
 
         public static bool GetMetadata(FREE_IMAGE_MDMODEL model, FIBITMAP dib, string key, out FITAG tag)

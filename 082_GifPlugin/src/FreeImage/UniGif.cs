@@ -177,22 +177,20 @@ namespace GifPlugin.FreeImage
         {
             float t1 = UnityEngine.Time.realtimeSinceStartup;
 
-            // A thread blocked on a pause event is woken before the event is closed, so the Join
+            // A thread blocked on a pause event is told to stop and woken, so the Join
             // below does not wait forever.
             if (_bPausedFlag && _pausePlaying != null)
             {
+                _bRenderCompletedFlag = true;
                 _pausePlaying.Set();
-
-                _pausePlaying.Close();
             }
             UnityEngine.Debug.Log(" ## Uni Output ## module: GifPlugin cls:UniGif func:Release info: pause playing thread time " + (UnityEngine.Time.realtimeSinceStartup - t1));
 
             t1 = UnityEngine.Time.realtimeSinceStartup;
             if (_bPausedFlag && _pauseLoading != null)
             {
+                _bLoadCompletedFlag = 1;
                 _pauseLoading.Set();
-
-                _pauseLoading.Close();
             }
             UnityEngine.Debug.Log(" ## Uni Output ## module: GifPlugin cls:UniGif func:Release info: pause loading thread time " + (UnityEngine.Time.realtimeSinceStartup - t1));
             t1 = UnityEngine.Time.realtimeSinceStartup;
@@ -210,6 +208,12 @@ namespace GifPlugin.FreeImage
             _cacheRenderActs?.Clear();
             UnityEngine.Debug.Log(" ## Uni Output ## module: GifPlugin cls:UniGif func:Release info: stop playing thread time " + (UnityEngine.Time.realtimeSinceStartup - t1));
             t1 = UnityEngine.Time.realtimeSinceStartup;
+
+            _bLoadCompletedFlag = 1;
+            if (_gifThread != null)
+            {
+                _gifThread.Join();
+            }
 
             if (_imgCache != null)
             {
@@ -303,6 +307,10 @@ namespace GifPlugin.FreeImage
                 if (_gifThread != null)
                 {
                     _bLoadCompletedFlag = 1;
+                    if (_bPausedFlag)
+                    {
+                        _pauseLoading.Set();
+                    }
                     _gifThread.Join();
                     _gifThread.Abort();
                 }
@@ -413,6 +421,12 @@ namespace GifPlugin.FreeImage
                                         _dib.SetNull();
                                     });
                                     loadCount++;
+                                }
+
+                                if (_curIndex < _totalCount && !_dib.IsNull)
+                                {
+                                    FreeImage.CloseMultiBitmapEx(ref _dib);
+                                    _dib.SetNull();
                                 }
 
                                 if (_bAutoPlay)
@@ -543,6 +557,7 @@ namespace GifPlugin.FreeImage
                 {
                     var pgWidth = FreeImage.GetWidth(dibp);
                     var pgHeight = FreeImage.GetHeight(dibp);
+                    bool rescaled = false;
                     if (_compress)
                     {
                         float f = 0.5f;
@@ -555,6 +570,7 @@ namespace GifPlugin.FreeImage
                         if(!newBitmap.IsNull) {
                             FreeImage.UnlockPage(pages, dibp, true);
                             dibp = newBitmap;
+                            rescaled = true;
                         }
                     }
 
@@ -582,6 +598,7 @@ namespace GifPlugin.FreeImage
                     // Completion fires only on the frame where _curIndex reaches the page count.
                     // It runs on the main thread, and the action is kept so that a stop can
                     // dequeue it.
+                    bool queued = false;
                     if ((_curIndex == _totalCount) && cCallback != null)
                     {
                         Action act = null;
@@ -594,6 +611,10 @@ namespace GifPlugin.FreeImage
                                 fCallback(1, id, new UniGifFrame(_curIndex, pgHeight, pgWidth, pgPitch, pgDelay, bits));
                             }
                             cCallback(1, id, new UniGifFrame(_curIndex, pgHeight, pgWidth, pgPitch, pgDelay, bits));
+                            if (rescaled)
+                            {
+                                FreeImage.Unload(dibp);
+                            }
                             if (_cacheLoadActs.Contains(act))
                             {
                                 _cacheLoadActs.Remove(act);
@@ -602,13 +623,20 @@ namespace GifPlugin.FreeImage
 
                             _bLoadCompletedFlag = 1;
                         };
+                        queued = true;
                         Loom.QueueOnMainThread(act);
                         if (!_cacheLoadActs.Contains(act))
                         {
                             _cacheLoadActs.Add(act);
                         }
                     }
-                    FreeImage.UnlockPage(pages, dibp, true);
+                    if (!queued)
+                    {
+                        if (rescaled)
+                            FreeImage.Unload(dibp);
+                        else
+                            FreeImage.UnlockPage(pages, dibp, true);
+                    }
                 }
                 else
                 {
@@ -736,12 +764,15 @@ namespace GifPlugin.FreeImage
                     {
                         if (_cacheRenderActs != null)
                         {
-                            for (int i = 0; i < _cacheRenderActs.Count; i++)
+                            lock (_cacheRenderActs)
                             {
-                                Loom.DequeueOnMainThread(_cacheRenderActs[i]);
-                            }
+                                for (int i = 0; i < _cacheRenderActs.Count; i++)
+                                {
+                                    Loom.DequeueOnMainThread(_cacheRenderActs[i]);
+                                }
 
-                            _cacheRenderActs.Clear();
+                                _cacheRenderActs.Clear();
+                            }
                         }
 
                         _playingThread.Abort();
@@ -779,20 +810,26 @@ namespace GifPlugin.FreeImage
                                     {
                                         RenderGifFrame(imgData, gifFrame.Width, gifFrame.Height);
                                     }
-                                    if (_cacheRenderActs.Contains(act))
+                                    lock (_cacheRenderActs)
                                     {
-                                        _cacheRenderActs.Remove(act);
-                                        Loom.DequeueOnMainThread(act);
+                                        if (_cacheRenderActs.Contains(act))
+                                        {
+                                            _cacheRenderActs.Remove(act);
+                                            Loom.DequeueOnMainThread(act);
+                                        }
                                     }
                                 };
                                 // Only the main thread may touch the texture, so the render is
                                 // queued through Loom. The action is kept in the list so a stop
                                 // can dequeue it.
-                                Loom.QueueOnMainThread(act);
-                                if (!_cacheRenderActs.Contains(act))
+                                lock (_cacheRenderActs)
                                 {
-                                    _cacheRenderActs.Add(act);
+                                    if (!_cacheRenderActs.Contains(act))
+                                    {
+                                        _cacheRenderActs.Add(act);
+                                    }
                                 }
+                                Loom.QueueOnMainThread(act);
                                 i1++;
                             }
 
