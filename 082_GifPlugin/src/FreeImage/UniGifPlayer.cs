@@ -27,8 +27,8 @@ namespace GifPlugin.FreeImage
         private Task _slaveTask = null;
 
         /// <summary>
-        /// Holds only the most recently created GifLoop task. RemoveGif stops it whatever id is
-        /// removed.
+        /// Holds only the most recently created GifLoop task. RemoveGif stops it only when it
+        /// belongs to the removed id.
         /// </summary>
         private Task plyTask;
 
@@ -142,7 +142,7 @@ namespace GifPlugin.FreeImage
             {
                 Loom.QueueOnMainThread(()=>{
                     UniGif gif = UniGifManager.Instance.GetGif(info);
-                    if (frame != null)
+                    if (frame != null && gif != null)
                     {
                         gif.GifFrameSet.Add(frame);
                         byte[] data = gif.GetCacheData(1);
@@ -188,23 +188,25 @@ namespace GifPlugin.FreeImage
             // The count is decremented even when id has no task.
             _totalTaskNum--;
 
-            // Only _gifTaskDic is searched. A task parked in _gifSlaveSet is not found here.
+            // Both _gifTaskDic and the parked tasks in _gifSlaveSet are searched.
             var ivk = _gifTaskDic.Find(t => t.Key.Equals(id));
             if (ivk.Value != null)
             {
                 ivk.Value.Stop();
+                _gifTaskDic.Remove(ivk);
             }
-            var ivk2 = _gifTaskDic.Find(t => t.Key.Equals(id));
+            var ivk2 = _gifSlaveSet.Find(t => t.Key.Equals(id));
             if (ivk2.Value != null)
             {
                 ivk2.Value.Stop();
+                _gifSlaveSet.Remove(ivk2);
             }
             //GifManager 
             UniGifManager.Instance.RemoveGif(id, ()=>{
                 //播放控件退出
                 Release();
             });
-            if (plyTask !=  null) {
+            if (plyTask !=  null && (plyTask == ivk.Value || plyTask == ivk2.Value)) {
                 plyTask.Stop();
             }
         }
@@ -221,6 +223,11 @@ namespace GifPlugin.FreeImage
             if (gif != null)
             {
                 gif.Resume();
+                var t = _gifTaskDic.Find(e => e.Key.Equals(gif.ID));
+                if (t.Value != null && t.Value.Paused)
+                {
+                    t.Value.Unpause();
+                }
             }
         }
 
@@ -368,10 +375,12 @@ namespace GifPlugin.FreeImage
 
             // A second load, with false, appends further frames to GifFrameSet.
             uGif.LoadGif(uGif.ID, false, (state, info, f)=>{
-                if (uGif.GifFrameSet != null && f!=null)
-                {
-                    uGif.GifFrameSet.Add(f);
-                }
+                Loom.QueueOnMainThread(()=>{
+                    if (uGif.GifFrameSet != null && f!=null)
+                    {
+                        uGif.GifFrameSet.Add(f);
+                    }
+                });
             }, null, null);
             if (uGif.bAutoPlay)
             {
@@ -420,8 +429,8 @@ namespace GifPlugin.FreeImage
                 yield return null;
             }
 
-            // On exit the gif's task is stopped and removed, and its slot is freed in
-            // _totalTaskNum.
+            // On exit the gif's task is stopped and removed, and if it is still registered its
+            // slot is freed in _totalTaskNum.
             if (_gifTaskDic != null)
             {
                 var task = _gifTaskDic.Find(t=>t.Key.Equals(uGif.ID));
@@ -430,8 +439,11 @@ namespace GifPlugin.FreeImage
                     Debug.Log(" ## Uni Output ##  module: Gif Plugin  cls:UniGifPlayer func:Loop info: stop gif task !!! " + task.Key);
                     task.Value.Stop();
                 }
-                if (_gifTaskDic.Contains(task)) _gifTaskDic.Remove(task);
-                _totalTaskNum--;
+                if (_gifTaskDic.Contains(task))
+                {
+                    _gifTaskDic.Remove(task);
+                    _totalTaskNum--;
+                }
                 task = new KeyValuePair<string, Task>();
             }
 
