@@ -15,6 +15,10 @@ namespace GifPlugin
                 return false;
             }
             bool isParentActive = false;
+            if (!trans.gameObject.active)
+            {
+                return true;
+            }
 
             Transform parent = trans.parent;
             if (parent == null)
