@@ -25,7 +25,7 @@ namespace RallaTor.Scripts.Core.Coder
                 throw new ArgumentNullException(code);
             }
 
-            byte[] buffer = System.Text.Encoding.Default.GetBytes(code);
+            byte[] buffer = System.Text.Encoding.UTF8.GetBytes(code);
 
             byte[] rgbKey = System.Text.Encoding.UTF8.GetBytes(_encryptKey.PadLeft(8, '0').Substring(0, 8));
 
