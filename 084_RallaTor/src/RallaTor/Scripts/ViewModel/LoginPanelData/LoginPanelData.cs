@@ -126,7 +126,13 @@ namespace RallaTor.Scripts.ViewModel.LoginPanelData
                 newLoginData.location = userLoginData.location;
                 newLoginData.isAutoLogin = userLoginData.isAutoLogin;
                 newLoginData.isRemeberPassword = userLoginData.isRemeberPassword;
-                _userloginDataDic.Add(user, newLoginData);
+                var newDic = new Dictionary<UserKey, UserLoginData>();
+                foreach (var item in _userloginDataDic)
+                {
+                    newDic.Add(item.Key, item.Value);
+                }
+                newDic.Add(user, newLoginData);
+                _userloginDataDic = newDic;
             }
         }
 
