@@ -227,7 +227,7 @@ namespace RallaTor.Scripts.ViewModel
         private void CheckAutoLogin()
         {
             // Auto-login only happens on startup, never when the panel is reopened later.
-            if (_loginView.AutoLoginToggle.isOn && _isStartUp)
+            if (_loginView.AutoLoginToggle != null && _loginView.AutoLoginToggle.isOn && _isStartUp)
             {
                 OnLoginClick();
             }
@@ -259,8 +259,11 @@ namespace RallaTor.Scripts.ViewModel
         {
             LoginPanelData.LoginPanelData.UserKey userkey = new LoginPanelData.LoginPanelData.UserKey();
             userkey.userName = username;
-            // Throws when the prefab has no region dropdown, even though the check below allows
-            // for that case.
+            // Without a region dropdown no saved record can match, so nothing is loaded.
+            if (_loginView.DropdownLocationSelect == null)
+            {
+                return;
+            }
             userkey.location = _loginView.DropdownLocationSelect.value;
 
             UserLoginData userLoginData = _loginPanelData.Pop(userkey);
@@ -569,9 +572,9 @@ namespace RallaTor.Scripts.ViewModel
                 refreshToken = _loginView.RememberPasswordToggle.isOn ? userInfo.LoginData?.refresh_token : string.Empty,
                 org = _loginView.RememberPasswordToggle.isOn ? Organization.org_name : string.Empty,
                 isVOrg = Organization.isVOrg,
-                location = _loginView.DropdownLocationSelect.value,
+                location = _loginView.DropdownLocationSelect != null ? _loginView.DropdownLocationSelect.value : DependencyInjection.Container.Resolve<LocationManager>().GetCurLocationIndex(),
                 isRemeberPassword = _loginView.RememberPasswordToggle.isOn,
-                isAutoLogin = _loginView.AutoLoginToggle.isOn
+                isAutoLogin = _loginView.AutoLoginToggle != null && _loginView.AutoLoginToggle.isOn
             };
 
             LoginPanelData.LoginPanelData.UserKey userKey = new LoginPanelData.LoginPanelData.UserKey();
