@@ -86,7 +86,7 @@ namespace RallaTor.Scripts.ViewModel
                 }
                 else
                 {
-                    _btns[i].transform.SetParent(_loginView.MoreTpBtnPanel);
+                    _btns[i].transform.SetParent(_loginView.MoreTpBtnPanel, false);
                 }
             }
             if (_btns.Count > 4)
