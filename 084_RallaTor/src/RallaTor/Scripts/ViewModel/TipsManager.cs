@@ -93,7 +93,10 @@ namespace RallaTor.Scripts.ViewModel
         {
             // Clearing the flag ends the follow loop on its next frame even if the task is not
             // stopped.
-            _tip?.gameObject.SetActive(false);
+            if (_tip)
+            {
+                _tip.gameObject.SetActive(false);
+            }
             _isShown = false;
             _tipTask?.Stop();
         }
