@@ -84,6 +84,7 @@ namespace SelviBex
             }
 
             _registerView.DropdownCountryCode.onValueChanged.AddListener(DropdownChanged);
+            DropdownChanged(_registerView.DropdownCountryCode.value);
         }
 
         /// <summary>
@@ -98,7 +99,7 @@ namespace SelviBex
                 if (model.CountryCodesConfig.CountryCodes != null && model.CountryCodesConfig.CountryCodes.Count > 0)
                 {
                     // Only the first country code of the chosen location is used; when the list is
-                    // null or empty the previous code stays, and before any change it is null.
+                    // null or empty the previous code stays, and if the initial selection has none it is null.
                     _countryCode = model.CountryCodesConfig.CountryCodes[0].CountryCode;
                 }
             }

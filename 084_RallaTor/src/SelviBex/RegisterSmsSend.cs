@@ -66,6 +66,7 @@ namespace SelviBex
             _registerView?.BtnIdentifyCode?.onClick.AddListener(OnRefreshIdentifyCode);
 
             _registerView.DropdownCountryCode?.onValueChanged.AddListener(DropdownChanged);
+            if (_registerView.DropdownCountryCode != null) DropdownChanged(_registerView.DropdownCountryCode.value);
 
             var locationManager = DependencyInjection.Container.Resolve<LocationManager>();
             OrganizationConfig orgConfig = locationManager.CurrLocation?.OrganizationConfig;
