@@ -31,7 +31,7 @@ namespace PriviZo.Network.Login
             {
                 NetworkRequest request = LoginRequest.CLoginS(_loginData, delegate (LoginData data)
                 {
-                    _callback(1, data);  //1 login
+                    if (_callback != null) _callback(1, data);  //1 login
                 }, null);
                 request.Connect();
             }
@@ -42,7 +42,7 @@ namespace PriviZo.Network.Login
             _loginData.mac_key = MathMethods.DecryptDES(loginData.mac_key, _session.session_id);
             _loginData.auth_id = MathMethods.DecryptDES(loginData.auth_id, _session.session_id);
             _loginData.auth_items = MathMethods.DecryptDES(loginData.auth_items, _session.session_id);
-            _callback(1, _loginData);
+            if (_callback != null) _callback(1, _loginData);
         }
 
         //! 实现ISessionRequest的方法
