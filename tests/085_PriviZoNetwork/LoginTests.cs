@@ -56,6 +56,23 @@ namespace Tests.PriviZoNetwork
         }
 
         [Fact]
+        public void ALoginFromPreparedLoginDataIsSentAndSignsIn()
+        {
+            LocalPeer uc = UcPeer.Start();
+            uc.Handler = r => UcPeer.Reply(r.Method == "POST" && r.Path == "/v0.93/tokens" ? 201 : 404, Token);
+            LoginData data = new LoginData("teacher@school.example", "secret");
+            data.loginRequestData = new LoginRequestData { login_name = "teacher@school.example", password = Hash("secret"), org_name = "ND" };
+            bool done = false;
+            LoginModule.Instance.onLoginComplete = args => done = true;
+
+            LoginModule.Instance.CLogin(data);
+            UcPeer.RunFramesUntil(() => done);
+
+            Assert.True(done);
+            Assert.Equal("AT1", LoginModule.Instance.GetAccessToken());
+        }
+
+        [Fact]
         public void RejectedLoginCallsTheFailureAndAnIntranetAccountHasNoOrganisation()
         {
             LocalPeer uc = UcPeer.Start();

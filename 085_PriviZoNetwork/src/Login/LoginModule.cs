@@ -259,7 +259,7 @@ namespace PriviZo.Network.Login
                                onLoginComplete(args);
                            }
                        },
-                       onLoginFailed);
+                       onLoginFailed).Connect();
         }
         public void CLogoff()
         {
@@ -445,7 +445,7 @@ namespace PriviZo.Network.Login
                         string key = keyValueArrary[0] ?? string.Empty;
                         if (key.Contains("?"))
                         {
-                            key = key.Remove(0, key.LastIndexOf("?"));
+                            key = key.Remove(0, key.LastIndexOf("?") + 1);
                         }
                         string value = keyValueArrary[1] ?? string.Empty;
                         dic.Add(key, value);
@@ -491,7 +491,7 @@ namespace PriviZo.Network.Login
                 string key = keyValueArrary[0] ?? string.Empty;
                 if (key.Contains("?"))
                 {
-                    key = key.Remove(0, key.LastIndexOf("?"));
+                    key = key.Remove(0, key.LastIndexOf("?") + 1);
                 }
                 string value = keyValueArrary[1] ?? string.Empty;
                 dic.Add(key, value);
@@ -743,7 +743,7 @@ namespace PriviZo.Network.Login
                 loginInfo.ucHostVersion = (int)_ucHostVersion;
                 loginInfo.ucHostEnvironment = (int)_ucHostEnvironment;
 
-                TokenValidRequest.GetTokenValid(str2, nonce, loginInfo, callback, error);
+                TokenValidRequest.GetTokenValid(str2, nonce, loginInfo, callback, error).Connect();
             }
             else
             {
