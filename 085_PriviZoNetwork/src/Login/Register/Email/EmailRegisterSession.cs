@@ -95,6 +95,7 @@ namespace PriviZo.Network.Login.Register.Email
 
             data.default_register_org_name = sourceData.default_register_org_name;
             data.app_name = sourceData.app_name;
+            data.app_id = sourceData.app_id;
             data.node_id = sourceData.node_id;
 
             return data;
