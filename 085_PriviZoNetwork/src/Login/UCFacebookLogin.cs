@@ -14,7 +14,7 @@ namespace PriviZo.Network.Login
 
         public void UCFacebookLogin(string access_token,ThirdTokenRequestData requestData, LoginData logindata = null, UnityAction<LoginData> callback = null, UnityAction<HTTPRequest, object[]> error = null)
         {
-            _logindata = logindata;
+            _logindata = logindata ?? new LoginData("", "");
             _callback = callback;
             _error = error;
 
