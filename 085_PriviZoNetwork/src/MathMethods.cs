@@ -169,8 +169,7 @@ namespace PriviZo.Network
         //生成接口密钥
         public static void Generator(out string key)
         {
-            DESCryptoServiceProvider mydes = (DESCryptoServiceProvider)DES.Create();
-            key = Encoding.ASCII.GetString(mydes.Key);
+            key = GenerateCheckCode(8);
         }
 
         // DES加密  
