@@ -119,10 +119,15 @@ namespace PriviZo.Network
             int dataLength = 0;
             bool isGetDataLength = false;
             int currentDownloaded = 0;
+            bool writeFailed = false;
             string directory = Path.GetDirectoryName(fileSavePath);
             HTTPRequest request = new HTTPRequest(uri, HTTPMethods.Get,
                 (req, resp) =>
                 {
+                    if (writeFailed)
+                    {
+                        return;
+                    }
                     NetworkException.Instance.CatchException(req, resp);
                     if (req.State == HTTPRequestStates.Error && downloadProgress != null)
                     {
@@ -183,6 +188,9 @@ namespace PriviZo.Network
                             catch (Exception e)
                             {
                                 Debug.LogError(e);
+                                writeFailed = true;
+                                req.Abort();
+                                return;
                             }
                         }
                         if (downloadProgress != null)

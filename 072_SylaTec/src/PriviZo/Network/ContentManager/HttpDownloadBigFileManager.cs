@@ -1128,6 +1128,7 @@ namespace PriviZo.Network.ContentManager
             int dataLength = 0;
             bool isGetDataLength = false;
             int currentDownloaded = 0;
+            bool writeFailed = false;
             string directory = Path.GetDirectoryName(fileSavePath);
             // Every response callback runs on this closure. dataLength and isGetDataLength are
             // read only once, from the first response that carries content-length, so dataLength
@@ -1136,6 +1137,10 @@ namespace PriviZo.Network.ContentManager
             // 1000.
             HTTPRequest request = new HTTPRequest(u, delegate (HTTPRequest req, HTTPResponse resp)
             {
+                if (writeFailed)
+                {
+                    return;
+                }
                 if (req.State == HTTPRequestStates.Error && downloadProgress != null)
                 {
                     downloadProgress(index, downloaded + currentDownloaded, downloaded + dataLength);
@@ -1199,6 +1204,9 @@ namespace PriviZo.Network.ContentManager
                         catch (Exception e)
                         {
                             Debug.LogError(e);
+                            writeFailed = true;
+                            req.Abort();
+                            return;
                         }
                     }
 
