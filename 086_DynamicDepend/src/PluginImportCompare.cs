@@ -273,6 +273,7 @@ namespace DynamicDepend
                         CreateDirectory(Application.dataPath + "/" + newOriginDir,true);
                     }
                 }
+                CreateDirectory(Application.dataPath + "/" + newOriginDir, true);
                 File.Copy(mImportPluginPath + "/" + prefix + levels[levels.Length-1], Application.dataPath + "/" + newOriginDir + levels[levels.Length-1],true);
             }
         }
