@@ -163,13 +163,12 @@ namespace DynamicDepend
         }
         public static void CoverAll()
         {
-            // Goes through every conflict, including ones already handled by Cover, and overwrites
-            // them without asking again.
-            foreach (var tempPair in sameFilePathDict)
+            // Goes through the conflicts not yet answered and overwrites them without asking again.
+            for (int i = 0; i < leaveCount; i++)
             {
-                File.Delete(tempPair.Value);
-                string store = coverFileDict[tempPair.Key];
-                FileSystemInfo temp = tempPair.Key;
+                FileSystemInfo temp = sameFileNameList[i];
+                File.Delete(sameFilePathDict[temp]);
+                string store = coverFileDict[temp];
                 CreateDirectory(store, true);
             
 

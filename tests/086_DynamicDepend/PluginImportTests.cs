@@ -70,5 +70,48 @@ public class ZipPluginModule : Tomato.Modularity.IModule
             Assert.Null(FrameworkUIManager.GetInstance().GetPDType<DlgCommonTip>());
             Assert.Contains("Hello from the imported plug-in", log);
         }
+
+        [Fact]
+        public void AConflictSkippedBeforeCoverAllKeepsTheInstalledFile()
+        {
+            string project = Path.GetDirectoryName(StartedProgram.DataPath);
+            string plugins = Path.Combine(StartedProgram.DataPath, "Plugins");
+            string package = Path.Combine(project, "BuildSkip", "SkipPkg", "Plugins");
+            string managed = Path.Combine(StartedProgram.DataPath, "Managed");
+            Directory.CreateDirectory(plugins);
+            Directory.CreateDirectory(package);
+            foreach (string name in new[] { "SkipFirst", "SkipSecond" })
+            {
+                foreach (string folder in new[] { plugins, package })
+                {
+                    CompilerParameters options = new CompilerParameters(new string[0], Path.Combine(folder, name + ".dll"));
+                    Assert.Empty(new CSharpCodeProvider().CompileAssemblyFromSource(options, "public class " + name + (folder == plugins ? "Old" : "New") + " { }").Errors);
+                }
+            }
+            Directory.CreateDirectory(Path.Combine(project, "Imports"));
+            new FastZip().CreateZip(Path.Combine(project, "Imports", "SkipPkg.zip"), Path.Combine(project, "BuildSkip"), true, null);
+            try
+            {
+                PluginImportUtil.Import("Imports/SkipPkg.zip");
+                string dialog = "Canvas/DlgFileManagerTip(Clone)/";
+                // The conflict asked about first is the one skipped; the other is covered by "cover all".
+                string skipped = Player.Player.Find(dialog + "Content").GetComponent<Text>().text.Contains("SkipFirst") ? "SkipFirst" : "SkipSecond";
+                string covered = skipped == "SkipFirst" ? "SkipSecond" : "SkipFirst";
+                byte[] installed = File.ReadAllBytes(Path.Combine(plugins, skipped + ".dll"));
+                StartedProgram.Input("click " + dialog + "Skip", "click " + dialog + "CoverAll", "click Canvas/DlgCommonTip(Clone)/Confirm");
+
+                Assert.Equal(installed, File.ReadAllBytes(Path.Combine(plugins, skipped + ".dll")));
+                Assert.False(File.Exists(Path.Combine(managed, skipped + ".dll")));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(package, covered + ".dll")), File.ReadAllBytes(Path.Combine(managed, covered + ".dll")));
+            }
+            finally
+            {
+                foreach (string name in new[] { "SkipFirst", "SkipSecond" })
+                {
+                    File.Delete(Path.Combine(plugins, name + ".dll"));
+                    File.Delete(Path.Combine(managed, name + ".dll"));
+                }
+            }
+        }
     }
 }
