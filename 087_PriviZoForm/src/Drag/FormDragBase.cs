@@ -218,6 +218,11 @@ namespace PriviZo.Form.Drag
                         // direct input. The multi-select branch below blocks raycasts and disables
                         // the mouse handler instead.
                         itemFormObj.TransModel.GetComponent<GraphicRaycaster>().blockingObjects = GraphicRaycaster.BlockingObjects.None;
+                        FormMouseEventHandler _singleHandle = itemFormObj.TransModel.gameObject.GetComponent<FormMouseEventHandler>();
+                        if (_singleHandle != null)
+                        {
+                            _singleHandle.enabled = true;
+                        }
                         if (itemFormObj.FormRowCount > 0 || itemFormObj.FormColumnCount > 0)
                         {
                             itemFormObj.FormOutBorder.ShowOutBoder(true);
@@ -402,6 +407,11 @@ namespace PriviZo.Form.Drag
                     if (itemform != null)
                     {
                         itemform.TransModel.GetComponent<GraphicRaycaster>().blockingObjects = GraphicRaycaster.BlockingObjects.None;
+                        FormMouseEventHandler _singleHandle = itemform.TransModel.gameObject.GetComponent<FormMouseEventHandler>();
+                        if (_singleHandle != null)
+                        {
+                            _singleHandle.enabled = true;
+                        }
                         if (itemform.FormRowCount > 0 || itemform.FormColumnCount > 0)
                         {
                             itemform.FormOutBorder.ShowOutBoder(true);
@@ -954,15 +964,17 @@ namespace PriviZo.Form.Drag
                     }
                     
                 }
-                // The other items take their final size from the ratio of the dragged item's real
-                // size to its starting size, not from the mask size.
+                // The other items that OnDrag did not resize take their final size from the ratio
+                // of the dragged item's real size to its starting size, not from the mask size.
                 var ratio = new Vector2(_endRectSize.x / _startRectSize.x, _endRectSize.y / _startRectSize.y);
                 for (int i = 0; i < _ctrlObjects.Count; i++)
                 {
                     var item = _ctrlObjects[i];
                     if (item != null)
                     {
-                        if (item.TransModel != _selectInstance.TransModel)
+                        if (item.TransModel != _selectInstance.TransModel &&
+                            (item.TransModel.gameObject.tag == FormStrDef.TAG_FORM || item.TransModel.gameObject.tag == FormStrDef.TAG_TEXT3D ||
+                            item.TransModel.gameObject.tag == FormStrDef.TAG_TEXT))
                         {
                             OnEndFormDrag(curScaleBallIndex, ratio, item);
                         }
