@@ -64,7 +64,7 @@ namespace PriviZo.Form.Drag
         /// </summary>
         void GetCursor(PartingLineType type)
         {
-            if(_allcursorDictionary.ContainsKey(type))
+            if(_allcursorDictionary.ContainsKey(type) && _allcursorDictionary[type] != null)
             {
                 _currentGameObject=_allcursorDictionary[type];
             }else
@@ -74,7 +74,7 @@ namespace PriviZo.Form.Drag
                     GameObject origin = FormUtility.GetAssetFromAssetBundle<GameObject>(FormModule.Instance.AssetBundlePath,_allcursorDictionarypath[type]);
                      _currentGameObject = GameObject.Instantiate(origin) as GameObject;
                     _currentGameObject.name=type.ToString();
-                    _allcursorDictionary.Add(type,_currentGameObject);
+                    _allcursorDictionary[type]=_currentGameObject;
                     
                 }else
                 {
