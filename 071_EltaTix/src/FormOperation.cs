@@ -103,30 +103,38 @@ namespace EltaTix
             for (int i = 0; i < itemForm.FormColumnCount; i++)
             {
                 // The cell just above the deleted range loses delNum from its row span when its
-                // span reaches across the range. Row 1 has no cell above it.
+                // span reaches across the range, and all of it when the span ends inside the range.
+                // Row 1 has no cell above it.
                 if (startRow > 1)
                 {
                     CellData cellData = itemForm.VerticalContentDataList[i].FormCellDataList[startRow - 2];
                     if (cellData.ContiansAddRow >= delNum)
                         cellData.ContiansAddRow -= delNum;
+                    else
+                        cellData.ContiansAddRow = 0;
                 }
 
                 for (int j = startRow - 1; j < startRow + delNum - 1; j++)
                 {
                     CellData cell = itemForm.VerticalContentDataList[i].FormCellDataList[j];
                     // A merge that starts inside the deleted range but reaches below it keeps its
-                    // lower part. The last deleted row takes the reduced span, and the cells under
-                    // it point to startRow as their parent row, because the rows after the range
-                    // move up into startRow.
+                    // lower part. The first row after the range takes the reduced span, and the
+                    // merge's other cells there point to startRow as their parent row, because the
+                    // rows after the range move up into startRow.
                     if ((cell.ContiansAddRow + j + 1) > (startRow + delNum - 1))
                     {
-                        for (int m = startRow + delNum - 2; m < (j + cell.ContiansAddRow); m++)
+                        for (int m = startRow + delNum - 1; m <= (j + cell.ContiansAddRow); m++)
                         {
-                            for (int n = i; n < itemForm.FormColumnCount; n++)
+                            for (int n = i; n <= i + cell.ContiansAddColumn; n++)
                             {
                                 CellData tempCell = itemForm.VerticalContentDataList[n].FormCellDataList[m];
-                                if (n == i && m == (startRow + delNum - 2))
-                                    itemForm.VerticalContentDataList[n].FormCellDataList[m].ContiansAddRow = j + cell.ContiansAddRow - (startRow + delNum);
+                                if (n == i && m == (startRow + delNum - 1))
+                                {
+                                    tempCell.ContiansAddRow = j + cell.ContiansAddRow - (startRow + delNum - 1);
+                                    tempCell.ContiansAddColumn = cell.ContiansAddColumn;
+                                    tempCell.FatheCol = 0;
+                                    tempCell.FatherRow = 0;
+                                }
                                 else
                                     tempCell.FatherRow = startRow;
                             }
@@ -366,29 +374,36 @@ namespace EltaTix
             for (int i = 0; i < itemForm.FormRowCount; i++)
             {
                 // The cell left of the deleted range loses delNum from its column span when its
-                // span reaches across the range.
+                // span reaches across the range, and all of it when the span ends inside the range.
                 if (startCol > 1)
                 {
                     CellData temp = itemForm.VerticalContentDataList[startCol - 2].FormCellDataList[i];
                     if (temp.ContiansAddColumn >= delNum)
                         temp.ContiansAddColumn -= delNum;
+                    else
+                        temp.ContiansAddColumn = 0;
                 }
 
                 for (int j = startCol - 1; j < startCol + delNum - 1; j++)
                 {
                     CellData cell = itemForm.VerticalContentDataList[j].FormCellDataList[i];
                     // A merge that starts inside the deleted columns but extends to their right
-                    // keeps its right part. The last deleted column takes the reduced span, and
-                    // the cells beyond it now point to startCol as their parent column.
+                    // keeps its right part. The first column after them takes the reduced span,
+                    // and the merge's other cells there now point to startCol as their parent column.
                     if ((cell.ContiansAddColumn + j + 1) > (startCol + delNum - 1))
                     {
-                        for (int m = startCol + delNum - 2; m < (j + cell.ContiansAddColumn); m++)
+                        for (int m = startCol + delNum - 1; m <= (j + cell.ContiansAddColumn); m++)
                         {
-                            for (int n = i; n < itemForm.FormRowCount; n++)
+                            for (int n = i; n <= i + cell.ContiansAddRow; n++)
                             {
                                 CellData tempCell = itemForm.VerticalContentDataList[m].FormCellDataList[n];
-                                if (n == i && m == (startCol + delNum - 2))
-                                    itemForm.VerticalContentDataList[m].FormCellDataList[n].ContiansAddColumn = j + cell.ContiansAddColumn - (startCol + delNum);
+                                if (n == i && m == (startCol + delNum - 1))
+                                {
+                                    tempCell.ContiansAddColumn = j + cell.ContiansAddColumn - (startCol + delNum - 1);
+                                    tempCell.ContiansAddRow = cell.ContiansAddRow;
+                                    tempCell.FatheCol = 0;
+                                    tempCell.FatherRow = 0;
+                                }
                                 else
                                     tempCell.FatheCol = startCol;
                             }

@@ -36,6 +36,8 @@ namespace PriviZo.Form
 			int startPos = 0;
 			int containsNum = 0;
 			GetColumnCtains(ref startPos, ref containsNum, formComp);
+			if (startPos == 0)
+				return;
 			// Removing every column would leave an empty table, so the table itself is deleted.
 			if (containsNum >= formComp.itemDataForm.ColumnWidthList.Count)
 			{
@@ -161,13 +163,17 @@ namespace PriviZo.Form
 			for (int i = 0; i < itemForm.FormRowCount; i++)
 			{
 				// The column just left of the block may own a merge reaching into it. Its span
-				// shrinks by delNum only when the span is at least that wide.
+				// shrinks by delNum, or to zero when the merge ends inside the block.
 				if (startCol > 1)
 				{
 					CellData fatherData = itemForm.VerticalContentDataList[startCol - 2].FormCellDataList[i];
 					if (fatherData.ContiansAddColumn >= delNum)
 					{
 						fatherData.ContiansAddColumn -= delNum;
+					}
+					else
+					{
+						fatherData.ContiansAddColumn = 0;
 					}
 				}
 
@@ -178,16 +184,19 @@ namespace PriviZo.Form
 					// right are re-parented to startCol, and the span is recomputed.
 					if (cellData.ContiansAddColumn + j + 1 > startCol + delNum - 1)
 					{
-						for (int c = startCol + delNum - 2; c < j + cellData.ContiansAddColumn; c++)
+						for (int c = startCol + delNum - 1; c <= j + cellData.ContiansAddColumn; c++)
 						{
-							for (int r = i; r < itemForm.FormRowCount; r++)
+							for (int r = i; r <= i + cellData.ContiansAddRow; r++)
 							{
 								CellData clonData = itemForm.VerticalContentDataList[c].FormCellDataList[r];
-								if (r == i && c == startCol + delNum - 2)
+								if (r == i && c == startCol + delNum - 1)
 								{
 									itemForm.VerticalContentDataList[c].FormCellDataList[r].ContiansAddColumn =
 										j + cellData.ContiansAddColumn -
-										(startCol + delNum);
+										(startCol + delNum - 1);
+									clonData.ContiansAddRow = cellData.ContiansAddRow;
+									clonData.FatheCol = 0;
+									clonData.FatherRow = 0;
 								}
 								else
 								{
@@ -348,6 +357,10 @@ namespace PriviZo.Form
 					{
 						fatherData.ContiansAddRow -= delNum;
 					}
+					else
+					{
+						fatherData.ContiansAddRow = 0;
+					}
 				}
 
 				for (int j = startRow - 1; j < startRow + delNum - 1; j++)
@@ -355,16 +368,19 @@ namespace PriviZo.Form
 					CellData cellData = itemForm.VerticalContentDataList[i].FormCellDataList[j];
 					if (cellData.ContiansAddRow + j + 1 > startRow + delNum - 1)
 					{
-						for (int c = startRow + delNum - 2; c < j + cellData.ContiansAddRow; c++)
+						for (int c = startRow + delNum - 1; c <= j + cellData.ContiansAddRow; c++)
 						{
-							for (int r = i; r < itemForm.FormColumnCount; r++)
+							for (int r = i; r <= i + cellData.ContiansAddColumn; r++)
 							{
 								CellData clonData = itemForm.VerticalContentDataList[r].FormCellDataList[c];
-								if (r == i && c == startRow + delNum - 2)
+								if (r == i && c == startRow + delNum - 1)
 								{
 									itemForm.VerticalContentDataList[r].FormCellDataList[c].ContiansAddRow =
 										j + cellData.ContiansAddRow -
-										(startRow + delNum);
+										(startRow + delNum - 1);
+									clonData.ContiansAddColumn = cellData.ContiansAddColumn;
+									clonData.FatheCol = 0;
+									clonData.FatherRow = 0;
 								}
 								else
 								{
@@ -381,6 +397,7 @@ namespace PriviZo.Form
 			for (int j = 0; j < delNum; j++)
 			{
 				itemForm.itemDataForm.RowHeightList.RemoveAt(startRow - 1);
+				itemForm.itemDataForm.LimitHeightForStr.RemoveAt(startRow - 1);
 				for (int r = 0; r < itemForm.FormColumnCount; r++)
 				{
 					VerticalContentData vconData = itemForm.VerticalContentDataList[r];
