@@ -176,7 +176,8 @@ namespace PriviZo.Form
                     _currentTrans.localRotation = Quaternion.identity;
 
                     // 设置层级
-                    FormUtility.ChangeLayer(_currentTrans, _itemForm.ItemGrid.gameObject.layer, true);
+                    if (_itemForm.ItemGrid != null)
+                        FormUtility.ChangeLayer(_currentTrans, _itemForm.ItemGrid.gameObject.layer, true);
 
                     //设置Tag
                     _currentTrans.tag = FormStrDef.TAG_FORM;
@@ -714,28 +715,27 @@ namespace PriviZo.Form
         {
             var childItems = new System.Collections.Generic.List<FormItem>();
 
-            // The inner check and the add use the father coordinates, not realrow or realcol. So
-            // each pass adds the same main item, and for a main cell with zero father coordinates
-            // nothing is added.
+            // The check and the add use realrow and realcol, so each covered cell in the merged
+            // area is added once.
             if ((ContiansAddColumn > 0 || ContiansAddRow > 0) && _itemForm != null)
             {
-                // This loops over ContiansAddRow by ContiansAddColumn; if either count is 0, no
-                // passes run.
-                for (int row = 0; row < ContiansAddRow; ++row)
+                // This loops over the whole merged area and skips the main cell itself.
+                for (int row = 0; row <= ContiansAddRow; ++row)
                 {
-                    for (int col = 0; col < ContiansAddColumn; ++col)
+                    for (int col = 0; col <= ContiansAddColumn; ++col)
                     {
+                        if (row == 0 && col == 0) continue;
                         int realcol = ColumnId + col;
                         int realrow = RowId + row;
                         //主单元格存在，而且Row小于等于行数，col小于等于列数
-                        if (cellData.FatheCol > 0 && cellData.FatheCol <= _itemForm.FormColumnCount && cellData.FatherRow > 0 &&
-                            cellData.FatherRow <= _itemForm.FormRowCount)
+                        if (realcol > 0 && realcol <= _itemForm.FormColumnCount && realrow > 0 &&
+                            realrow <= _itemForm.FormRowCount)
                         {
-                            VerticalContent verticalContent = _itemForm.VerticalContentList[cellData.FatheCol - 1];
+                            VerticalContent verticalContent = _itemForm.VerticalContentList[realcol - 1];
 
                             if (verticalContent != null)
                             {
-                                childItems.Add(verticalContent.FormItemList[cellData.FatherRow - 1]);
+                                childItems.Add(verticalContent.FormItemList[realrow - 1]);
                             }
                         }
                     }
