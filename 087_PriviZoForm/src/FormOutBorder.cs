@@ -379,9 +379,9 @@ namespace PriviZo.Form
 			temspawObj.AddComponent<CanvasPlugin.GraphicRaycasterEx>();
 
 			_objUL = new GameObject();
-			// Corner handles get click, press, enter and exit only; with no drag callbacks they
+			// Corner handles get click, press, release, enter and exit only; with no drag callbacks they
 			// cannot start a resize.
-			InitOutBoderObj(eOutBoderType.eOutUpperLeftBoder, _objUL, "_objUL",OnClickUpperLeftBoder,null,null,null,null,
+			InitOutBoderObj(eOutBoderType.eOutUpperLeftBoder, _objUL, "_objUL",OnClickUpperLeftBoder,null,null,null,OnPointerUpBoder,
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 			                temspawObj);
 			_objUM = new GameObject();
@@ -390,7 +390,7 @@ namespace PriviZo.Form
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 			                temspawObj);
 			_objUR = new GameObject();
-			InitOutBoderObj(eOutBoderType.eOutUpperRightBoder, _objUR, "_objUR",OnClickUpperRightBoder,null,null,null,null,
+			InitOutBoderObj(eOutBoderType.eOutUpperRightBoder, _objUR, "_objUR",OnClickUpperRightBoder,null,null,null,OnPointerUpBoder,
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 							temspawObj);
 			_objMR = new GameObject();
@@ -399,7 +399,7 @@ namespace PriviZo.Form
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 							temspawObj);
 			_objLR = new GameObject();
-			InitOutBoderObj(eOutBoderType.eOutLowerRightBoder, _objLR, "_objLR",OnClickLowerRightBoder,null,null,null,null,
+			InitOutBoderObj(eOutBoderType.eOutLowerRightBoder, _objLR, "_objLR",OnClickLowerRightBoder,null,null,null,OnPointerUpBoder,
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 							temspawObj);
 			_objLM = new GameObject();
@@ -408,7 +408,7 @@ namespace PriviZo.Form
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 							temspawObj);
 			_objLL = new GameObject();
-			InitOutBoderObj(eOutBoderType.eOutLowerLeftBoder, _objLL, "_objLL",OnClickLowerLeftBoder,null,null,null,null,
+			InitOutBoderObj(eOutBoderType.eOutLowerLeftBoder, _objLL, "_objLL",OnClickLowerLeftBoder,null,null,null,OnPointerUpBoder,
 			                OnPointerDownBoder, OnPointerEnterBoder, OnPointerExitBoder,
 							temspawObj);
 			_objML = new GameObject();
