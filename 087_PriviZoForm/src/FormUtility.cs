@@ -218,14 +218,14 @@ namespace PriviZo.Form
 		{
 			double s = triangleArea(a, b, p) + triangleArea(b, c, p) + triangleArea(c, d, p) + triangleArea(d, a, p);
 			double s1 = triangleArea(a, b, c) + triangleArea(c, d, a);
-			if (s != s1)
+			if (!Mathf.Approximately((float)s, (float)s1))
 				return false;
-			return s == s1;
+			return true;
 		}
 
 		private static double triangleArea(Vector2 a, Vector2 b, Vector2 c)
 		{
-			double area = Math.Abs((a.x * b.y + b.x * c.y + c.x * a.y - b.x * a.y - c.x * b.y - a.x * c.y) / 2.0);
+			double area = Math.Abs(((double)a.x * b.y + (double)b.x * c.y + (double)c.x * a.y - (double)b.x * a.y - (double)c.x * b.y - (double)a.x * c.y) / 2.0);
 			return area;
 		}
 

@@ -49,5 +49,15 @@ namespace Tests.FormPlugin
                 Object.DestroyImmediate(page);
             }
         }
+
+        [Fact]
+        public void APointInsideATablesScreenQuadrangleIsFoundInside()
+        {
+            // The corners of a 111.6 x 42.4 table border far from the screen's origin, as the insert dialog's hit test
+            // gets them, and the mouse inside it.
+            Vector2 a = new Vector2(1500.3f, 800.7f), b = new Vector2(1500.3f, 843.1f), c = new Vector2(1611.9f, 843.1f), d = new Vector2(1611.9f, 800.7f);
+            Assert.True(FormUtility.PointInQuadrangle(a, b, c, d, new Vector2(1555.55f, 820.2f)));
+            Assert.False(FormUtility.PointInQuadrangle(a, b, c, d, new Vector2(1613.9f, 820.2f)));
+        }
     }
 }
