@@ -1298,10 +1298,9 @@ namespace PriviZo.Form
                     Height = (TransModel as RectTransform).rect.height;
                 }
             }
-            if (TransModel != null)
+            if (TransModel is RectTransform)
             {
-                // GetComponent returns null for SVG forms, which never add a RectTransform, so
-                // this line depends on the root being the table variant.
+                // SVG forms never add a RectTransform, so their stored anchored position is kept.
                 itemDataForm.AnchoredPosition3D = TransModel.GetComponent<RectTransform>().anchoredPosition3D;
             }
         }
