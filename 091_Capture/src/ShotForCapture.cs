@@ -145,6 +145,7 @@ namespace Capture
             GetComponent<Camera>().targetTexture = null;
             // renderRT must come from RenderTexture.GetTemporary.
             RenderTexture.ReleaseTemporary(renderRT);
+            renderRT = null;
             observer.OnNext(dstTexture);
             observer.OnCompleted();
         }
