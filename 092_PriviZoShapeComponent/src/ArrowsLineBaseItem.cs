@@ -622,7 +622,7 @@ namespace PriviZo.ShapeComponent
             {
                 // The parent's rotation is cleared during layout so positions are computed in an
                 // unrotated frame, then restored before returning. The early return for the None
-                // line type leaves before that restore.
+                // line type restores it as well.
                 Vector3 parentlocalEulerAngles = this._parentItem.localEulerAngles;
                 Quaternion parentLocalRotation = this._parentItem.localRotation;
                 var parentInverseQue = Quaternion.Inverse(parentLocalRotation);
@@ -639,6 +639,7 @@ namespace PriviZo.ShapeComponent
                 {
                     if(this._lineObj != null)
                         this._lineObj.SetActive(false);
+                    this._parentItem.localEulerAngles = parentlocalEulerAngles;
                     this.isByParse = false;
                     return;
                 }
