@@ -40,9 +40,18 @@ namespace PriviZo.PPTParse
             {
                 while (_working)
                 {
-                    if (_tasks != null && _tasks.Count > 0)
+                    string head = null;
+                    lock (_tasks)
                     {
-                        string path = _tasks.Peek();
+                        if (_tasks.Count > 0)
+                        {
+                            head = _tasks.Peek();
+                        }
+                    }
+
+                    if (_tasks != null && head != null)
+                    {
+                        string path = head;
 
                         if (!string.IsNullOrEmpty(path))
                         {
@@ -57,12 +66,18 @@ namespace PriviZo.PPTParse
                                 }
 
                                 callback = null;
-                                if (_dic.TryGetValue(path, out callback))
+                                bool found;
+                                lock (_dic)
                                 {
-                                    lock (_dic)
+                                    found = _dic.TryGetValue(path, out callback);
+                                    if (found)
                                     {
                                         _dic.Remove(path);
                                     }
+                                }
+
+                                if (found)
+                                {
 
                                     if (callback != null)
                                     {
