@@ -152,9 +152,14 @@ namespace PriviZo.PPTParse
 
                 if (!string.IsNullOrEmpty(filePath))
                 {
-                    // Converts the path to backslashes and collapses doubled separators. For
-                    // example, "C:/a//b.pptx" becomes "C:\a\b.pptx".
+                    // Converts the path to backslashes and collapses doubled separators, keeping a
+                    // leading network-share prefix. For example, "C:/a//b.pptx" becomes "C:\a\b.pptx".
+                    bool isSharePath = filePath.StartsWith(@"\\") || filePath.StartsWith("//");
                     filePath = filePath.Replace("/", @"\").Replace(@"\\", @"\");
+                    if (isSharePath)
+                    {
+                        filePath = @"\" + filePath;
+                    }
                     if (File.Exists(filePath))
                     {
                         _fileData = FileCreator?.CreateFile(filePath, parsePageIndex);
