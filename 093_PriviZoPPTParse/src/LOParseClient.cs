@@ -140,6 +140,7 @@ namespace PriviZo.PPTParse
         {
             _processLOMsgFlag = true;
             _progressChangeFlag = false;
+            _pgParsedMsgCounter = 0;
             _msgIdList.Clear();
             if (_loSlideDataFactoryList != null)
             {
