@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Text.RegularExpressions;
 using System;
+using System.Globalization;
 using PriviZo.PPTParseRender;
 
 namespace PriviZo.PPTParse
@@ -70,28 +71,30 @@ namespace PriviZo.PPTParse
                             break;
                         case "svg:width":
                             itemSlide.rect.width =
-                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", "")), 72f);
+                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", ""), CultureInfo.InvariantCulture), 72f);
                             break;
                         case "svg:height":
                             itemSlide.rect.height =
-                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", "")), 72f);
+                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", ""), CultureInfo.InvariantCulture), 72f);
                             break;
                         case "svg:x":
                             itemSlide.rect.x =
-                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", "")), 72f);
+                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", ""), CultureInfo.InvariantCulture), 72f);
                             break;
                         case "svg:y":
                             itemSlide.rect.y =
-                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", "")), 72f);
+                                UnitConverter.CentimeterToPixel(float.Parse(attribute.GetValue().Replace("cm", ""), CultureInfo.InvariantCulture), 72f);
                             break;
                         case "draw:transform":
                             {
                                 var transformValue = attribute.GetValue();
-                                // IndexOf returns -1 if "rotate" is absent, and Substring(-1)
-                                // throws. That skips the rest of this item's attributes into the
-                                // catch.
+                                // If "rotate" is absent, matching starts at "translate" and its
+                                // group is read as the offsets; with neither, nothing is matched.
+                                var rotateIndex = transformValue.IndexOf("rotate");
+                                var groupOffset = rotateIndex < 0 ? 1 : 0;
+                                var startIndex = rotateIndex < 0 ? transformValue.IndexOf("translate") : rotateIndex;
                                 var collection = Regex.Matches(
-                                    transformValue.Substring(transformValue.IndexOf("rotate")), "(\\([^\\)]+\\))");
+                                    startIndex < 0 ? string.Empty : transformValue.Substring(startIndex), "(\\([^\\)]+\\))");
                                 for (int i = 0; i < collection.Count; i++)
                                 {
                                     // The first bracket group holds the rotation in radians and is
@@ -99,18 +102,18 @@ namespace PriviZo.PPTParse
                                     // group holds the translate offsets in centimetres, separated
                                     // by a space.
                                     var value = collection[i].Value.Substring(1, collection[i].Value.Length - 2);
-                                    if (i == 0)
+                                    if (i + groupOffset == 0)
                                     {
                                         //角度, 弧度转化为角度
-                                        itemSlide.rotation = (57.29578f * float.Parse(value));
+                                        itemSlide.rotation = (57.29578f * float.Parse(value, CultureInfo.InvariantCulture));
                                     }
-                                    else if (i == 1)
+                                    else if (i + groupOffset == 1)
                                     {
                                         var values = value.Split(' ');
                                         itemSlide.rect.x = UnitConverter.CentimeterToPixel(
-                                            float.Parse(values[0].Replace("cm", "")), 72f);
+                                            float.Parse(values[0].Replace("cm", ""), CultureInfo.InvariantCulture), 72f);
                                         itemSlide.rect.y = UnitConverter.CentimeterToPixel(
-                                            float.Parse(values[1].Replace("cm", "")), 72f);
+                                            float.Parse(values[1].Replace("cm", ""), CultureInfo.InvariantCulture), 72f);
                                     }
                                 }
 
@@ -125,7 +128,7 @@ namespace PriviZo.PPTParse
                                         var value = collection[i].Value.Substring(1, collection[i].Value.Length - 2);
                                         if (i == 0)
                                         {
-                                            itemSlide.skewX = float.Parse(value);
+                                            itemSlide.skewX = float.Parse(value, CultureInfo.InvariantCulture);
                                         }
                                     }
                                 }
