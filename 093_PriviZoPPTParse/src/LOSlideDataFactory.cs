@@ -1100,8 +1100,21 @@ namespace PriviZo.PPTParse
                 LOSlideComboData comboData = itemSlide as LOSlideComboData;
                 for (NodeElement itemNodeChild = itemNode.FirstNode(); itemNodeChild.IsValid(); itemNodeChild = itemNodeChild.NextSibling())
                 {
-                    // Children of a group go through the full item pipeline, recursively for
+                    // Item children of a group go through the full item pipeline, recursively for
                     // nested groups. Hidden children are skipped.
+                    switch (itemNodeChild.GetName())
+                    {
+                        case "draw:custom-shape":
+                        case "draw:frame":
+                        case "draw:g":
+                        case "draw:line":
+                        case "officeooo:annotation":
+                        case "draw:connector":
+                        case "presentation:notes":
+                            break;
+                        default:
+                            continue;
+                    }
                     LOSlideItemData slideItem = ParseSlideItemData(itemNodeChild);
                     if (slideItem != null)
                     {
