@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using System.IO;
 using PriviZo.PPTParseRender;
 using UnityEngine;
@@ -52,13 +53,13 @@ namespace PriviZo.PPTParse
                         //smil:accelerate
                         //表示加速时间量，值以百分比和0~1之间的范围表示。
                         //（对应原AnimAccelerate）
-                        animData.AnimAccelerate = float.Parse(attribute.GetValue());
+                        animData.AnimAccelerate = float.Parse(attribute.GetValue(), CultureInfo.InvariantCulture);
                         break;
                     case "smil:decelerate":
                         //smil:decelerate
                         //表示减速时间量，值以百分比和0~1之间的范围表示。
                         //（对应原AnimDecelerate）
-                        animData.AnimDecelerate = float.Parse(attribute.GetValue());
+                        animData.AnimDecelerate = float.Parse(attribute.GetValue(), CultureInfo.InvariantCulture);
                         break;
 
                     case "smil:repeatCount":
@@ -128,7 +129,7 @@ namespace PriviZo.PPTParse
                 {
                     if (node.HasAttribute("smil:dur"))
                     {
-                        if (float.TryParse(node.AttributeString("smil:dur").Replace("s", ""), out dur))
+                        if (float.TryParse(node.AttributeString("smil:dur").Replace("s", ""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dur))
                         {
                             if (maxDur <= dur)
                             {
