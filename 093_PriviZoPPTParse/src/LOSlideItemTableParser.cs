@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -214,10 +215,10 @@ namespace PriviZo.PPTParse
                         tableCell.isCovered = false;
                         // Style sizes are centimetre strings, e.g. "2.5cm" parsed as 2.5 before
                         // pixel conversion.
-                        tableCell.tableCellWidth = UnitConverter.CentimeterToPixel(float.Parse(this._tableColumnDic[columnIndex].TableColumnProperties.StyleColumnWidth.Replace("cm", "")));
-                        tableCell.tableCellHeight = UnitConverter.CentimeterToPixel(float.Parse(this._tableRowDic[rowIndex].TableRowProperties.RowHeight.Replace("cm", "")));
-                        tableCell.tableCellOriginWidth = UnitConverter.CentimeterToPixel(float.Parse(this._tableColumnDic[columnIndex].TableColumnProperties.StyleColumnWidth.Replace("cm", "")));
-                        tableCell.tableCellOriginHeight = UnitConverter.CentimeterToPixel(float.Parse(this._tableRowDic[rowIndex].TableRowProperties.RowHeight.Replace("cm", "")));
+                        tableCell.tableCellWidth = UnitConverter.CentimeterToPixel(this.ColumnWidthCm(columnIndex));
+                        tableCell.tableCellHeight = UnitConverter.CentimeterToPixel(this.RowHeightCm(rowIndex));
+                        tableCell.tableCellOriginWidth = UnitConverter.CentimeterToPixel(this.ColumnWidthCm(columnIndex));
+                        tableCell.tableCellOriginHeight = UnitConverter.CentimeterToPixel(this.RowHeightCm(rowIndex));
 
                         bool isStyleNameNode = false;
                         for (NodeAttribute attr = tableCellNode.FirstAttribute(); attr.IsValid(); attr = attr.NextAttribute())
@@ -250,14 +251,34 @@ namespace PriviZo.PPTParse
                         tableCell.isCovered = true;
                         // Covered cells keep only their origin size and no style name, so they
                         // fall into the default colour branch.
-                        tableCell.tableCellOriginWidth = UnitConverter.CentimeterToPixel(float.Parse(this._tableColumnDic[columnIndex].TableColumnProperties.StyleColumnWidth.Replace("cm", "")));
-                        tableCell.tableCellOriginHeight = UnitConverter.CentimeterToPixel(float.Parse(this._tableRowDic[rowIndex].TableRowProperties.RowHeight.Replace("cm", "")));
+                        tableCell.tableCellOriginWidth = UnitConverter.CentimeterToPixel(this.ColumnWidthCm(columnIndex));
+                        tableCell.tableCellOriginHeight = UnitConverter.CentimeterToPixel(this.RowHeightCm(rowIndex));
                         break;
                     }
                 default:
                     break;
             }
             return tableCell;
+        }
+
+        private float ColumnWidthCm(int columnIndex)
+        {
+            StyleTableColumn columnStyle;
+            if (!this._tableColumnDic.TryGetValue(columnIndex, out columnStyle))
+            {
+                return 0f;
+            }
+            return float.Parse(columnStyle.TableColumnProperties.StyleColumnWidth.Replace("cm", ""), CultureInfo.InvariantCulture);
+        }
+
+        private float RowHeightCm(int rowIndex)
+        {
+            StyleTableRow rowStyle;
+            if (!this._tableRowDic.TryGetValue(rowIndex, out rowStyle))
+            {
+                return 0f;
+            }
+            return float.Parse(rowStyle.TableRowProperties.RowHeight.Replace("cm", ""), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
