@@ -556,6 +556,12 @@ namespace PriviZo.PPTParse
                         case "text:s":
                             textContent.Append(" ");
                             break;
+                        case "text:span":
+                        case "text:a":
+                        case "text:date":
+                        case "text:time":
+                        case "text:page-number":
+                            break;
                         default:
                             textContent.Append(textSpanNode.GetValue());
                             break;
@@ -828,7 +834,13 @@ namespace PriviZo.PPTParse
                         }
                         break;
                     case "text:s":
-                        textInfo.textContent = string.Empty;
+                        // A PPT paragraph with text of its own got its spaces in order with that text.
+                        if (_fileData.parseFileType == ParseFileType.PPT && !string.IsNullOrEmpty(textParagraphNode.GetValue()))
+                            break;
+                        int spaceCount = textParagraphChildNode.HasAttribute("text:c") ? int.Parse(textParagraphChildNode.AttributeString("text:c")) : 1;
+                        textContent.Append(' ', spaceCount);
+                        charTextAttr.endIndex = textContent.Length;
+                        ParseCharTextAttrBaseProperties(charTextAttr, textInfo, " ");
                         break;
                     case "#text":
                         NodeElement textChildNode = textParagraphChildNode.FirstNode();
