@@ -220,12 +220,14 @@ namespace PriviZo.PPTParse
                     byte[] saveMessage = Encoding.Unicode.GetBytes(saveCallBackMessage);
                     isSuccess = handler(tempPath, saveMessage, processCallback, completedCallback);
 
-                    // The file size is used only for the log line. If FileInfo cannot be created,
+                    // The file size is used only for the log line. If the file size cannot be read,
                     // an error is logged and the size is reported as 0 KB.
                     System.IO.FileInfo info = null;
+                    long fileLength = 0;
                     try
                     {
                         info = new System.IO.FileInfo(srcPath);
+                        fileLength = info.Length;
                     }
                     catch (System.Exception)
                     {
@@ -233,7 +235,7 @@ namespace PriviZo.PPTParse
                     }
 
                     PLog.LogFormat("## Uni Log ## Cls:LoSdkApi Func:SaveAsPPTXNew SrcPath:{0} FileSize:{1} jsondata:{2} Info:{3}",
-                        srcPath, Math.Ceiling((info == null ? 0 : info.Length) / 1024d) + " KB", saveCallBackMessage, GetResultDesc(isSuccess));
+                        srcPath, Math.Ceiling(fileLength / 1024d) + " KB", saveCallBackMessage, GetResultDesc(isSuccess));
                 }
             }
 
