@@ -201,12 +201,11 @@ namespace PriviZo.PPTParse
             // The cache maps a source image path to the copied PNG path, so one source file is
             // copied only once even when several fill images name it.
             Dictionary<string, string> imageMd5Dic = _fileData.imageMd5Dic;
-            if (!imageMd5Dic.ContainsKey(backImageData))
+            string imageFilePath;
+            // The key is checked and read only inside the lock because another thread may add
+            // the same source at the same time; without it the file could be copied twice.
+            lock (imageMd5Dic)
             {
-                // The key is checked again inside the lock because another thread may have added
-                // the same source between the first check and taking the lock; without it the file
-                // would be copied twice.
-                lock (imageMd5Dic)
                 {
                     if (!imageMd5Dic.ContainsKey(backImageData))
                     {
@@ -220,12 +219,13 @@ namespace PriviZo.PPTParse
                         imageMd5Dic[backImageData] = file;
                     }
                 }
+                imageFilePath = imageMd5Dic[backImageData];
             }
 
             // This runs whether or not this call did the copy, so a second image name that points
             // at an already cached source reuses the same PNG path. A later image with the same
             // name replaces the earlier path.
-            _backImageFilePathDic[backImageName] = imageMd5Dic[backImageData];
+            _backImageFilePathDic[backImageName] = imageFilePath;
         }
 
         public string GetBackImageData(string backImageName)
