@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 using UnityEngine;
@@ -18,9 +19,18 @@ namespace PriviZo.PPTParse
         public static T StyleDeepCopy<T>(T obj)
         {
             // Strings and value types are returned as they are, since strings are immutable and
-            // value types are already copied on assignment. The argument must not be null, because
-            // GetType is called on it.
+            // value types are already copied on assignment. A null argument is returned as null.
+            if (obj == null) return obj;
             if (obj is string || obj.GetType().IsValueType) return obj;
+            // Arrays have no parameterless constructor, so they are cloned and each element is
+            // copied recursively. This also covers the backing arrays of lists.
+            if (obj is Array && ((Array)(object)obj).Rank == 1)
+            {
+                Array array = (Array)(object)obj;
+                Array copy = (Array)array.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(StyleDeepCopy(array.GetValue(i)), i);
+                return (T)(object)copy;
+            }
 
             // Creates a new instance of the runtime type, not of T. The type therefore needs a
             // public parameterless constructor, or Activator throws.
@@ -32,10 +42,8 @@ namespace PriviZo.PPTParse
             foreach (FieldInfo field in fields)
             {
                 // Each field value is copied recursively, so nested style objects get their own
-                // instances. A null field makes the recursive GetType call throw. The empty catch
-                // swallows that, and the field keeps the default from the new instance, which is
-                // null for references. Any other failure in one field is swallowed the same way,
-                // and the loop moves on to the next field.
+                // instances. A null field is copied as null. Any failure in one field is swallowed
+                // by the empty catch, and the loop moves on to the next field.
                 try { field.SetValue(retval, StyleDeepCopy(field.GetValue(obj))); }
                 catch { }
             }
@@ -698,6 +706,11 @@ namespace PriviZo.PPTParse
             sourcePropertie.FoLetterSpacing = targetProperties.FoLetterSpacing ?? sourcePropertie.FoLetterSpacing;
             sourcePropertie.FoFontItalic = targetProperties.FoFontItalic ?? sourcePropertie.FoFontItalic;
             sourcePropertie.FoTextShadow = targetProperties.FoTextShadow ?? sourcePropertie.FoTextShadow;
+            sourcePropertie.FoTextReflection = targetProperties.FoTextReflection ?? sourcePropertie.FoTextReflection;
+            sourcePropertie.FoTextGlow = targetProperties.FoTextGlow ?? sourcePropertie.FoTextGlow;
+            sourcePropertie.FoTextSoftedge = targetProperties.FoTextSoftedge ?? sourcePropertie.FoTextSoftedge;
+            sourcePropertie.FoFontFamily = targetProperties.FoFontFamily ?? sourcePropertie.FoFontFamily;
+            sourcePropertie.FoColorOpacity = targetProperties.FoColorOpacity ?? sourcePropertie.FoColorOpacity;
             sourcePropertie.StyleTextUnderlineStyle = targetProperties.StyleTextUnderlineStyle ?? sourcePropertie.StyleTextUnderlineStyle;
             sourcePropertie.StyleTextUnderlineType = targetProperties.StyleTextUnderlineType ?? sourcePropertie.StyleTextUnderlineType;
             sourcePropertie.StyleTextUnderlineWidth = targetProperties.StyleTextUnderlineWidth ?? sourcePropertie.StyleTextUnderlineWidth;
@@ -781,9 +794,11 @@ namespace PriviZo.PPTParse
                     case "text:space-before":
                         // Only the "cm" unit is removed before the number is parsed. For example,
                         // "0.635cm" becomes 0.635f. A value in another unit, such as "0.25in", is
-                        // left with its suffix, and float.Parse then throws FormatException. The
-                        // parse uses the current culture's decimal separator.
-                        styleListLevelProperties.SpaceBefore = float.Parse(attr.GetValue().Replace("cm", ""));
+                        // left with its suffix, does not parse, and SpaceBefore keeps its value. The
+                        // parse always uses the dot as the decimal separator.
+                        float spaceBefore;
+                        if (float.TryParse(attr.GetValue().Replace("cm", ""), NumberStyles.Float, CultureInfo.InvariantCulture, out spaceBefore))
+                            styleListLevelProperties.SpaceBefore = spaceBefore;
                         continue;
                     case "text:min-label-width":
                         // Unlike SpaceBefore, this value is kept as the raw string with its unit.
