@@ -72,17 +72,18 @@ namespace AgentSystem
                 while (node != null)
                 {
                     AgentPropertyBase pro = node.Value;
+                    LinkedListNode<AgentPropertyBase> nextNode = node.Next;
                     if (AgentSystem.GetTimeStamp() - pro.cacheTime >= AgentPropertyBase.MAX_KEEP_TIME)
                     {//丢弃
                         list.Remove(pro);
-                        node = node.Next;
+                        node = nextNode;
                         continue;
                     }
                     else
                     {
                         listNew.Add(pro);
                         list.Remove(pro);
-                        node = node.Next;
+                        node = nextNode;
                     }
                 }
 
