@@ -83,5 +83,23 @@ namespace Tests.Agents
             agent.OnDestroy();
             Assert.Null(system.manager.GetAgentByObj(doorObj));
         }
+
+        [Fact]
+        public void AClassConfigWithACommentAndAFractionalNetUpdateLoads()
+        {
+            string game = Write("Game.lua", "agent Game = {}");
+            string door = Write("LuaAgents/Door.lua", "agent Door = { opened = 0 }");
+            Write("LuaAgents/Door.xml",
+                "<AgentCofig><!-- the door --><Agent agentClassname=\"Door\" netUpdate=\"0.5\">" +
+                "<Component name=\"ActionSystemCommon.AgentComponent_Transform\" /></Agent></AgentCofig>");
+
+            var system = global::AgentSystem.AgentSystem.singleton;
+            system.Init(game, new[] { door }, new List<Assembly> { typeof(AgentComponent_Transform).Assembly }, false,
+                new List<string> { dir + "/LuaCodes/" });
+
+            AgentClass doorClass = system.manager.GetAgentClassInfo("Door");
+            Assert.Equal(0.5f, doorClass.NetUpdate);
+            Assert.Equal(typeof(AgentComponent_Transform), doorClass.compLists[0].comptype);
+        }
     }
 }

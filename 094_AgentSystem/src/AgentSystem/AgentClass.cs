@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Xml;
 
 using NLua;
@@ -90,9 +91,12 @@ namespace AgentSystem
                 XmlNode configRoot = doc.SelectSingleNode("AgentCofig");
                 foreach (XmlNode node in configRoot.ChildNodes)
                 {
-                    // Every child is cast to XmlElement with no check, so a comment or text node
-                    // among the children throws on GetAttribute.
+                    // Children that are not elements, such as comments or text nodes, are skipped.
                     XmlElement xelem = node as XmlElement;
+                    if (null == xelem)
+                    {
+                        continue;
+                    }
                     string name = xelem.GetAttribute("agentClassname");
                     // Indexer assignment keeps the last definition of a name rather than throwing
                     // on duplicates.
@@ -139,15 +143,14 @@ namespace AgentSystem
                 string strNetUpdate = element.GetAttribute("netUpdate");
                 if (strNetUpdate != null && strNetUpdate != "")
                 {
-                    // Parsed as an integer, so a fractional value such as "0.5" throws
-                    // FormatException even though the field is a float.
-                    NetUpdate = int.Parse(element.GetAttribute("netUpdate"));
+                    // Parsed as a float, so a fractional value such as "0.5" is accepted.
+                    NetUpdate = float.Parse(element.GetAttribute("netUpdate"), CultureInfo.InvariantCulture);
                 }
 
                 string strRelevantDis = element.GetAttribute("RelevantDis");
                 if (strRelevantDis != null && strRelevantDis != "")
                 {
-                    RelevantDis = int.Parse(element.GetAttribute("RelevantDis"));
+                    RelevantDis = float.Parse(element.GetAttribute("RelevantDis"), CultureInfo.InvariantCulture);
                 }
 
                 // Each child element names one component type. The name is tried first through
@@ -155,6 +158,10 @@ namespace AgentSystem
                 // and skipped.
                 foreach (XmlNode node in element.ChildNodes)
                 {
+                    if (!(node is XmlElement))
+                    {
+                        continue;
+                    }
                     string name = (node as XmlElement).GetAttribute("name");
                     if (name != null && name != "")
                     {
