@@ -219,7 +219,7 @@ namespace AgentSystem
 
         /// <summary>
         /// Names must match first. Non-agent Lua tables are compared by their backups; everything
-        /// else by Ctype and Equals on the values, which throws if a's value is null.
+        /// else by Ctype and Equals on the values.
         /// </summary>
         public static bool IsEqual(AgentPropertyBase a,AgentPropertyBase b)
         {
@@ -243,7 +243,7 @@ namespace AgentSystem
             }
      
 
-            return (a.Ctype == b.Ctype && a.pValue.Equals(b.pValue));
+            return (a.Ctype == b.Ctype && object.Equals(a.pValue, b.pValue));
         }
 
         public static bool TableIsEqual(Dictionary<Object, Object> x, Dictionary<Object, Object> y)
@@ -379,8 +379,8 @@ namespace AgentSystem
                 }
                 foreach (PropertyInfo fi in acb.GetType().GetProperties())
                 {
-                    // Compares the property name against the type name plus the property name.
-                    if (fi.Name == acb.GetType().FullName + (string)name)
+                    // Compares the component name plus the property name against the full name.
+                    if (fullName + "." + fi.Name == (string)name)
                     {
                         fi.SetValue(acb, pValue, null);
                     }
