@@ -327,7 +327,7 @@ namespace AgentSystem
 						p.name = x.clstype.FullName + "." + x.info.Name;
 						p.pNameType = typeof(string);
 						p.pValue = x.info.GetValue(item.Value);
-						p.pType = p.pValue.GetType();
+						p.pType = p.pValue != null ? p.pValue.GetType() : x.info.FieldType;
 						p.notifyFunc = x.notifyfuncname;
 						replicateList.Add(p);
 					}
@@ -347,7 +347,7 @@ namespace AgentSystem
 						}
 
 						p.pValue = x.pinfo.GetValue(item.Value, null);
-						p.pType = p.pValue.GetType();
+						p.pType = p.pValue != null ? p.pValue.GetType() : x.pinfo.PropertyType;
 						p.notifyFunc = x.notifyfuncname;
 
 						replicateList.Add(p);
@@ -385,7 +385,7 @@ namespace AgentSystem
 								p.name = t.FullName + "." + info.Name;
 								p.pNameType = typeof(string);
 								p.pValue = info.GetValue(item.Value);
-								p.pType = p.pValue.GetType();
+								p.pType = p.pValue != null ? p.pValue.GetType() : info.FieldType;
 								p.notifyFunc = attr.notifyfuncname;
 								replicateList.Add(p);
 
@@ -418,7 +418,7 @@ namespace AgentSystem
 
 								p.pValue = pinfo.GetValue(item.Value, null);
 
-								p.pType = p.pValue.GetType();
+								p.pType = p.pValue != null ? p.pValue.GetType() : pinfo.PropertyType;
 
 								p.notifyFunc = attr.notifyfuncname;
 								replicateList.Add(p);
@@ -653,7 +653,10 @@ namespace AgentSystem
 				}
 			}
 
-			var comp = Activator.CreateInstance(Type.GetType(fulltypename)) as AgentComponentBase;
+			Type compType;
+			if (!AgentSystem.singleton.AgentSystemExType.TryGetValue(fulltypename, out compType))
+				compType = Type.GetType(fulltypename);
+			var comp = compType == null ? null : Activator.CreateInstance(compType) as AgentComponentBase;
 
 			if(comp != null)
 				componentList.Add(GetLuaComponentName(fulltypename), comp);
