@@ -317,7 +317,7 @@ namespace AgentSystem
 						}
 						else
 						{
-							messageLength = message.MessageContentLength;
+							messageLength = MessageProtocol.FromBytes(newBuffer).MessageContentLength;
 						}
 					}
 				}
@@ -543,7 +543,7 @@ namespace AgentSystem
 							}
 							else
 							{
-								messageLength = message.MessageContentLength;
+								messageLength = MessageProtocol.FromBytes(newBuffer).MessageContentLength;
 							}
 						}
 					}
@@ -726,7 +726,7 @@ namespace AgentSystem
 						if (item.type == PROPERTY_TYPE.LUATABLE) // 首先看是否可以发送
 						{
 							if (!CheckSubAgentBuildChannel(item.value as MyLuaTable))
-								return false;
+								return true;
 						}
 					}
 					return true;
