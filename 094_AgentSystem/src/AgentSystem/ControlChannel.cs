@@ -51,7 +51,7 @@ namespace AgentSystem
             byte second = (byte)ControlType.CREATE_AGENT;
             MessageProtocol message = new MessageProtocol(first, second, 0, ct);
             SendMessage(message);
-            return null;
+            return channel;
         }
 
         private void CreateAgentCallback(Agent agent, int agentChannelIndex)
