@@ -100,13 +100,13 @@ namespace AgentSystemAction
         /// 
         /// the param type must be the same as the result of this method
         /// 返回动作参数类型名，不含程序集名
-        /// 默认为【子类名+Param】，不存在时返回【ActionSystemCommon.ParamBase】
+        /// 默认为【子类名+Param】，不存在时返回【ParamBase】的完整类型名
         /// </summary>
         /// 
         public virtual string GetParamTypeFullName()
         {
             Type actType = this.GetType();
-            string sClsName = "ActionSystemCommon.ParamBase";
+            string sClsName = typeof(ParamBase).FullName;
 
             string sType = actType.FullName + "+Param";
             if (actType.Assembly.GetType(sType) == null)
