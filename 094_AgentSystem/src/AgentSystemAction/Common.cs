@@ -106,7 +106,7 @@ namespace AgentSystemAction
 
         public static GOAsyncActionBase GetAction(this GameObject go, string actionClass, int id)
         {
-            return go.GetActions(actionClass).FirstOrDefault(x => x.Id == id);
+            return go.GetActions(actionClass)?.FirstOrDefault(x => x.Id == id);
         }
 
         public static List<GOAsyncActionBase> GetActions(this GameObject go, string actionClass)
@@ -160,7 +160,7 @@ namespace AgentSystemAction
         /// <returns></returns>
         public static T GetAction<T>(this GameObject go, int id) where T : GOAsyncActionBase
         {
-            return go.GetActions<T>().FirstOrDefault(x => x.Id == id);
+            return go.GetActions<T>()?.FirstOrDefault(x => x.Id == id);
         }
 
         /// <summary>
