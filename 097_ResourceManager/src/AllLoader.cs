@@ -176,7 +176,7 @@ namespace ResourceManager
             {
                 // Each loader receives only its own slice of indices, already converted to local
                 // positions.
-                Observable.Merge(v).Subscribe(b => observer.OnNext(b), () => observer.OnCompleted());
+                Observable.Merge(v).Subscribe(b => observer.OnNext(b), ex => observer.OnError(ex), () => observer.OnCompleted());
             }
         }
 

@@ -39,7 +39,7 @@ namespace ResourceManager
 
         /// <summary>
         /// Multi-loader form: listShowIndex stays null, so if the list holds exactly one loader,
-        /// OnNextResTexture receives a null index list.
+        /// its indexes come from the slicing function.
         /// </summary>
         public GetThumbnail(List<ILoader> loader, Func<ILoader, List<int>> sliceIndexByLoader)
            : base(true)
@@ -64,7 +64,7 @@ namespace ResourceManager
             {
                 // With one loader, that loader pushes thumbnails straight into the observer, and
                 // completion is up to the loader.
-                loader[0].OnNextResTexture(listShowIndex, observer);
+                loader[0].OnNextResTexture(listShowIndex ?? (sliceIndexByLoader != null ? sliceIndexByLoader(loader[0]) : null), observer);
             }
             else
             {
@@ -84,6 +84,9 @@ namespace ResourceManager
                 list.Merge().Subscribe(b =>
                 {
                     observer.OnNext(b);
+                }, ex =>
+                {
+                    observer.OnError(ex);
                 }, () =>
                 {
                     observer.OnCompleted();
