@@ -49,7 +49,7 @@ namespace ResourceManager
                         {
                             observer.OnNext(item);
                         }
-                    }, () =>
+                    }, ex => observer.OnError(ex), () =>
                     {
                         observer.OnCompleted();
                     });
