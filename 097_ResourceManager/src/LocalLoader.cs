@@ -48,11 +48,10 @@ namespace ResourceManager
         protected void CacheResToDictionary(List<Material> res)
         {
             Dictionary<string, List<Material>> dictRes = m_setting.ClassifyMaterialResource(res);
+            // The list is rebuilt once, so the records of every classified group remain.
+            listRes = new List<ResRecord>();
             foreach (var item in dictRes)
             {
-                // The list is rebuilt for every classified group, so only the records of the last
-                // group in dictionary order remain.
-                listRes = new List<ResRecord>();
                 foreach (var mat in item.Value)
                 {
                     listRes.Add(new ResRecord(mat.name, mat, null, mat.name));
@@ -62,12 +61,15 @@ namespace ResourceManager
         protected void CacheResToDictionary(List<Texture2D> texs)
         {
             Dictionary<string, List<Texture2D>> dictRes = m_setting.ClassifyTextureResource(texs);
+            bool hasRecords = listRes.Count > 0;
+            if (!hasRecords)
+                listRes = new List<ResRecord>();
             foreach (var item in dictRes)
             {
                 // When records already exist, as after LoadMaterials, textures only supply
                 // thumbnails. Otherwise each texture becomes its own record and is also its own
                 // thumbnail.
-                if (listRes.Count > 0)
+                if (hasRecords)
                 {
                     var curListRes = listRes;
                     foreach (var obj in item.Value)
@@ -92,9 +94,8 @@ namespace ResourceManager
                 }
                 else
                 {
-                    // This list is rebuilt for every category, so with several categories only the
-                    // last one's textures survive.
-                    listRes = new List<ResRecord>();
+                    // The list is rebuilt once before the categories are read, so the textures of
+                    // every category become records.
                     foreach (var texture in item.Value)
                     {
                         listRes.Add(new ResRecord(texture.name, texture, texture, texture.name));
