@@ -248,6 +248,9 @@ namespace ResourceManager
                     else DownloadIndex.Add(result.IndexOf(x));
                 });
 
+                // Stored before the download starts, so DownloadPreviewFinish can find it even
+                // when the callback runs synchronously.
+                tempSearchCache.AddOrReplace(keyWord, result);
                 //这是需要下载的图片资源都不为空
                 if (!CommonUtility.CommonUtility.IsNullOrEmpty(DownloadIndex))
                 {
@@ -268,11 +271,6 @@ namespace ResourceManager
                 {
                     observer.OnCompleted();
                 }
-                // Stored after the download has started. DownloadPreviewFinish reads
-                // tempSearchCache[keyWord], so it depends on this entry existing by the time the
-                // callback runs.
-                tempSearchCache.AddOrReplace(keyWord, result);
-
 
                 return (observer as IDisposable) ?? Disposable.Empty;
             });
@@ -537,11 +535,11 @@ namespace ResourceManager
         {
             if (bSuccess)
             {
-                // The indexer throws if the search cache was cleared or replaced by a newer search
-                // before the download finished.
-                List<ResRecord> queryRet = tempSearchCache[keyWord];
+                // No thumbnails are emitted if the search cache was cleared by a newer search
+                // before the download finished; the observer is still completed.
+                List<ResRecord> queryRet = tempSearchCache.FindValue(keyWord);
                 int index = downloadList[0];
-                for (int i = 0; i < downloadList.Count; i++)
+                for (int i = 0; queryRet != null && i < downloadList.Count; i++)
                 {
                     int downloadIndex = downloadList[i];
                     observer.OnNext(new ThumbnailData(Flag, downloadIndex, queryRet.Count, queryRet[downloadIndex].thumbnail));
