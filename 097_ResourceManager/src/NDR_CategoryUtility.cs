@@ -204,10 +204,11 @@ namespace ResourceManager
         private static void OnGetOneChildCategoryFinish(CategoryInfoData categoryResult, int parentIndex, string strCategoryCode
             , List<NDRCategoryData> listCategory, IObserver<int> observer)
         {
-            // Failure neither errors nor completes, so the whole tree walk never finishes.
+            // Failure is logged and completes this level, so the tree walk still finishes.
             if (!categoryResult.IsSuccess)
             {
                 Debug.Log("获取目录失败:" + categoryResult.ErrorMsg);
+                observer.OnCompleted();
                 return;
             }
 
