@@ -54,9 +54,12 @@ namespace DisplayTemplate
         {
             lock (locker)
             {
-                // Clears the current dictionary first; if that dictionary came from a caller, the
-                // caller's copy is emptied too.
-                dicTrackTemplates.Clear();
+                // Clears the current dictionary first unless it is the argument itself; if that
+                // dictionary came from a caller, the caller's copy is emptied too.
+                if (!ReferenceEquals(dicTrackTemplates, DicTrackTemplates))
+                {
+                    dicTrackTemplates.Clear();
+                }
                 if (DicTrackTemplates != null && DicTrackTemplates.Count > 0)
                 {
                     dicTrackTemplates = DicTrackTemplates;
@@ -251,8 +254,8 @@ namespace DisplayTemplate
                 tt2d.LoadImage(fileBuffer);
                 tt2d.Compress(true);
                 tt2d.Apply();
-                // texture is still null from the failed cache lookup here, so nothing is cached by
-                // this path and the file is read again on each call.
+                // An 8-pixel side is treated as a failed load and is not cached.
+                texture = tt2d;
                 if (texture == null || texture.height == 8 || texture.width == 8)
                 {
                     texture = null;

@@ -90,5 +90,34 @@ namespace Tests.DisplayTemplate
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ALoadedPreviewIsServedFromTheCacheAfterwards()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "dt_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string png = Path.Combine(folder, "boardA_thumb.png");
+            File.WriteAllBytes(png, new Texture2D(16, 10).EncodeToPNG());
+            TemplateManager manager = TemplateManager.Instance;
+            GameObject parent = GameObject.Find("DisplayTemplate");
+            try
+            {
+                manager.Init(folder, folder);
+                manager.LoadTemplateInfos(new Dictionary<int, List<TemplateInfo>> { { 3, new List<TemplateInfo> { Board("boardA", true, Vector3.zero) } } });
+                Texture first = null, second = null;
+                manager.GetPreview(3, 0, t => first = t);
+                File.Delete(png);
+                manager.GetPreview(3, 0, t => second = t);
+
+                Assert.NotNull(first);
+                Assert.Same(first, second);
+            }
+            finally
+            {
+                manager.Release();
+                UnityEngine.Object.DestroyImmediate(parent);
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
