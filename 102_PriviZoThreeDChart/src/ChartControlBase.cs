@@ -29,9 +29,8 @@ namespace PriviZo.ThreeDChart
             _chartControlObject = GetComponent<ChartControlObject>();
             if (_chartControlObject == null)
             {
-                // The new component is not stored, so _chartControlObject stays null and the arrow
-                // calls will throw.
-                gameObject.AddComponent<ChartControlObject>();
+                // The new component is stored so the arrow calls can use it.
+                _chartControlObject = gameObject.AddComponent<ChartControlObject>();
             }
         }
 
