@@ -311,20 +311,20 @@ namespace PriviZo.ThreeDChart
         }
 
         /// <summary>
-        /// The table checks the row limit and index first. Line charts colour series by column, so
-        /// adding a row gives them no new material.
+        /// The table checks the row limit and index first. Only pie charts keep a material per row;
+        /// the others colour series by column, so adding a row gives them no new material.
         /// </summary>
         public void InsertRow(int insertIndex, ChartTableRow chartTableRow)
         {
             if (table.InsertRow(chartType, insertIndex, chartTableRow) == true)
             {
                 // Material index i belongs to table row i+1, because row 0 holds the headers.
-                if (chartType != ChartType.Line)
+                if (chartType == ChartType.Pie)
                 {
                     int materialIndex = insertIndex - 1;
                     if (materialIndex >= 0)
                     {
-                        ChartMaterialInfo chartMaterial = materials[materialIndex - 1];
+                        ChartMaterialInfo chartMaterial = materials[Math.Max(materialIndex - 1, 0)];
                         ChartMaterialInfo newChartMaterial = new ChartMaterialInfo();
                         newChartMaterial.materialType = chartMaterial.materialType;
                         newChartMaterial.color1 = chartMaterial.color1;
@@ -362,7 +362,7 @@ namespace PriviZo.ThreeDChart
                 int materialIndex = insertIndex - 1;
                 if (materialIndex >= 0)
                 {
-                    ChartMaterialInfo chartMaterial = materials[materialIndex - 1];
+                    ChartMaterialInfo chartMaterial = materials[Math.Max(materialIndex - 1, 0)];
                     ChartMaterialInfo newChartMaterial = new ChartMaterialInfo();
                     newChartMaterial.materialType = chartMaterial.materialType;
                     newChartMaterial.color1 = chartMaterial.color1;
