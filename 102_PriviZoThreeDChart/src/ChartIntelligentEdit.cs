@@ -269,6 +269,7 @@ namespace PriviZo.ThreeDChart
                 // 如果当前点击到了图表的数据条件上，则可以进行智能编辑
                 Ray ray = CameraManager.MainCamera.ScreenPointToRay(point);
                 RaycastHit[] raycastHits = Physics.RaycastAll(ray);
+                System.Array.Sort(raycastHits, (x, y) => { return x.distance.CompareTo(y.distance); });
                 for (int i = 0; i < raycastHits.Length; i++)
                 {
                     Transform hitTran1 = raycastHits[i].transform;
@@ -328,8 +329,7 @@ namespace PriviZo.ThreeDChart
 
         /// <summary>
         /// isIntelligent picks which focus event fires: push for clicks on the 3D chart, pop for
-        /// selection made in code. If hitTran has no DataColumn, dataColumn is null when the panel
-        /// is updated below.
+        /// selection made in code. If hitTran has no DataColumn, the panel is not updated.
         /// </summary>
         private void OnPointerDownDataColumn(Transform hitTran, bool isIntelligent, bool selectCell = true)
         {
@@ -365,8 +365,11 @@ namespace PriviZo.ThreeDChart
             }
 
             // 更新编辑面板
-            GraphAndChart graphAndChart = GetComponentInChildren<GraphAndChart>();
-            graphAndChart.ShowEditDataColumn(dataColumn.realRowIndex, dataColumn.realColumnIndex, null, selectCell);
+            if (dataColumn != null)
+            {
+                GraphAndChart graphAndChart = GetComponentInChildren<GraphAndChart>();
+                graphAndChart.ShowEditDataColumn(dataColumn.realRowIndex, dataColumn.realColumnIndex, null, selectCell);
+            }
         }
 
         /// <summary>
