@@ -90,9 +90,8 @@ namespace PriviZo.ThreeDChart
                         }
                         else if (chartColor.colorType == 2)
                         {
-                            // Dictionary.Add throws on a repeated colorData key, and the remaining
-                            // entries are then not read.
-                            _textureColors.Add(chartColor.colorData, chartColor.texture2D);
+                            // A repeated colorData key keeps the texture given last.
+                            _textureColors[chartColor.colorData] = chartColor.texture2D;
                         }
                     }
                 }
