@@ -734,9 +734,8 @@ namespace PriviZo.ThreeDChart
             }
 
             // No tick count matched; a zero input gives a max of 1, otherwise the max is raised by
-            // 1% and retried until one fits. The retry's tick count is dropped, so tickCount stays
-            // -1.
-            if (boundaryMinValue == 0)
+            // 1% and retried until one fits. The retry's tick count and minimum are passed back.
+            if (tickCount == -1 || boundaryMaxValue == 0)
             {
                 //如果最大值等于0，则设置理想值为1
                 if (boundaryMaxValue == 0)
@@ -752,6 +751,8 @@ namespace PriviZo.ThreeDChart
                     CalcVAxisTick(boundaryMaxValue + boundaryMaxValue * 0.01M,
                         tickMaxCount, out idealBoundaryMaxValue,
                         out retryTickCount, out retryMinValue);
+                    tickCount = retryTickCount;
+                    boundaryMinValue = retryMinValue;
                 }
             }
         }
@@ -766,7 +767,7 @@ namespace PriviZo.ThreeDChart
         {
             // Depends on the decimal string using '.' as the separator; decimalDigit is the
             // position of the first non-zero decimal, e.g. 0.034 gives 2.
-            string[] segments = floatValue.ToString().Split('.');
+            string[] segments = floatValue.ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
 
             if (floatValue >= 1.0M)
             {

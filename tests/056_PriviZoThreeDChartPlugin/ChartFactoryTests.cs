@@ -64,5 +64,41 @@ namespace Tests.ThreeDChartPlugin
                 ChartTemplateData.SetChartColorList(new List<List<ChartColor>>());
             }
         }
+
+        [Fact]
+        public void ValueAxisEndsOnAMaximumThatFitsItsTicks()
+        {
+            Chart3DComponent.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DChart/chart3d.ab"));
+            ChartTemplateData.SetChartColorList(new List<List<ChartColor>> { new List<ChartColor>
+            {
+                new ChartColor { colorName = "blue", colorType = 0, colorData = "#3366CCFF" },
+            } });
+            // The highest value, 100, is itself a round maximum for the value axis.
+            var table = new string[,] { { "", "Q1" }, { "North", "40" }, { "South", "100" } };
+            var saved = new ItemDataChart { Id = "c2" };
+            saved.SetChartInfo(new ChartTemplate(ChartType.Histogram, table, new[] { "blue" }, (int)HistogramType.ClusterGraphCube));
+            string json = DataConvertUtility.ConvertInstanceToJsonString(saved);
+            DependencyInjection.Build(new[] { typeof(ChartFactory).Assembly });
+            IElementFactory factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemChart");
+            var scene = new GameObject("Scene");
+            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.SetParent(scene.transform);
+            var page = new GameObject("Page");
+            page.transform.SetParent(scene.transform);
+            BaseInstance made = null;
+            try
+            {
+                factory.Create(json, page, instance => made = instance);
+
+                ChartVerticalAxisData axis = Assert.IsType<ItemChart>(made).ChartInfo.chartVerticalAxisData;
+                Assert.Equal(0f, axis.BoundaryMinValue);
+                Assert.Equal(100f, axis.BoundaryMaxValue);
+                Assert.Equal(0f, 100f % axis.MainUnit);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(scene);
+                ChartTemplateData.SetChartColorList(new List<List<ChartColor>>());
+            }
+        }
     }
 }
