@@ -29,7 +29,11 @@ namespace PriviZo.ThreeDChart
                 }
                 // If colliderType is neither option, colliderComponent is null, and the collider
                 // is skipped further down.
-                model = new GameObject("Cube", typeof(MeshFilter), typeof(MeshRenderer),colliderComponent);
+                model = new GameObject("Cube", typeof(MeshFilter), typeof(MeshRenderer));
+                if (colliderComponent != null)
+                {
+                    model.AddComponent(colliderComponent);
+                }
             }
 
             if (height < 0)
