@@ -246,11 +246,11 @@ namespace PriviZo.ThreeDChart {
 
                 if (attachCollider) {
                     MeshCollider meshCollider = gameObject.GetComponent<MeshCollider>();
-                    meshCollider = null;
-                    if (meshCollider != null) {
+                    if (meshCollider == null) {
                         meshCollider = gameObject.AddComponent<MeshCollider>();
-                        meshCollider.sharedMesh = mesh;
                     }
+                    meshCollider.sharedMesh = null;
+                    meshCollider.sharedMesh = mesh;
                 }
                 if (addMaterial) {
                     MeshRenderer meshRenderer = gameObject.GetComponent<MeshRenderer>();
