@@ -148,7 +148,10 @@ namespace PriviZo.ThreeDChart
             }
 
             _choosing = false;
-            InEditChart.SetInEditChart(null);
+            if (selectedChart == null || selectedChart == this)
+            {
+                InEditChart.SetInEditChart(null);
+            }
         }
 
         // Defect #60101
