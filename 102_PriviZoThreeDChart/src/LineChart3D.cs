@@ -130,7 +130,7 @@ namespace PriviZo.ThreeDChart
 					MeshRenderer mr = controlSphere.GetComponent<MeshRenderer>();
 					if (mr != null)
 					{
-						mr.material = categoryUnitMaterials[0];
+						mr.material = categoryUnitMaterials[col];
 					}
 
 					DataColumn dataColumn = ChartUtility.GetComponent<DataColumn>(controlSphere);
