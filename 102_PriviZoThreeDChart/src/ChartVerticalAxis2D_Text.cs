@@ -101,6 +101,9 @@ namespace PriviZo.ThreeDChart
                     var minValues = ChartTableValueRange.NegativeRowValues(tableValues);
                     for (int i = 0; i < maxValues.Length; i++)
                     {
+                        // A row with no positive values has no scale and is skipped.
+                        if (Mathf.Approximately(maxValues[i], 0))
+                            continue;
                         // Each row's negative total over its positive total; a row with a ratio of
                         // -0.5 needs 3 steps below zero (0.5 / 0.2 = 2.5, rounded up).
                         var ratio = minValues[i] / maxValues[i];

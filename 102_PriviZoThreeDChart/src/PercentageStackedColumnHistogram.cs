@@ -24,7 +24,9 @@ namespace PriviZo.ThreeDChart {
             float minHeightRatio = 1.0f;
             float tempMax = 0;
             for (int i = 0; i < positiveRowValues.Length; i++) {
-                // A row with no positive values divides by zero here.
+                // A row with no positive values has no scale and is skipped.
+                if (Mathf.Approximately(positiveRowValues[i], 0))
+                    continue;
                 float val = negativeRowValues[i] / positiveRowValues[i];
                 if (val < tempMax)
                     tempMax = val;
@@ -55,9 +57,9 @@ namespace PriviZo.ThreeDChart {
                         go = histogramModel.GetChild(index).gameObject;
                     }
                     float valueHeight = 0;
-                    // The row total adds the magnitudes of both signs, so positive and negative
-                    // parts together fill the height.
-                    float valueSum = positiveRowValues[i] - negativeRowValues[i];
+                    // The row total is the positive sum, so positive parts fill the height above
+                    // the reserved negative area.
+                    float valueSum = positiveRowValues[i];
                     if (!Mathf.Approximately(valueSum, 0)) {
                         valueHeight = tableValues[i, j] * (height / valueSum);
                     }

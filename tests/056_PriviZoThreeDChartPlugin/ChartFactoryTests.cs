@@ -100,5 +100,44 @@ namespace Tests.ThreeDChartPlugin
                 ChartTemplateData.SetChartColorList(new List<List<ChartColor>>());
             }
         }
+
+        [Fact]
+        public void PercentageStackedChartDrawsARowWithNoPositiveValue()
+        {
+            Chart3DComponent.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DChart/chart3d.ab"));
+            ChartTemplateData.SetChartColorList(new List<List<ChartColor>> { new List<ChartColor>
+            {
+                new ChartColor { colorName = "blue", colorType = 0, colorData = "#3366CCFF" },
+                new ChartColor { colorName = "red", colorType = 0, colorData = "#DC3912FF" },
+            } });
+            // South has only negative values, so its positive total is zero.
+            var table = new string[,] { { "", "Q1", "Q2" }, { "North", "50", "50" }, { "South", "-20", "-30" } };
+            var saved = new ItemDataChart { Id = "c3" };
+            saved.SetChartInfo(new ChartTemplate(ChartType.Histogram, table, new[] { "blue", "red" }, (int)HistogramType.PercentageStackedColumnChart));
+            string json = DataConvertUtility.ConvertInstanceToJsonString(saved);
+            DependencyInjection.Build(new[] { typeof(ChartFactory).Assembly });
+            IElementFactory factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemChart");
+            var scene = new GameObject("Scene");
+            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.SetParent(scene.transform);
+            var page = new GameObject("Page");
+            page.transform.SetParent(scene.transform);
+            BaseInstance made = null;
+            try
+            {
+                factory.Create(json, page, instance => made = instance);
+
+                ItemChart chart = Assert.IsType<ItemChart>(made);
+                DataColumn[] bars = chart.Root.GetComponentsInChildren<DataColumn>();
+                Assert.Equal(4, bars.Length);
+                // North's two halves together fill the draw area up to 100%.
+                Assert.Equal(chart.ChartInfo.DrawAreaHeight * 0.5f, bars[0].height, 3);
+                Assert.Equal(chart.ChartInfo.DrawAreaHeight * 0.5f, bars[1].height, 3);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(scene);
+                ChartTemplateData.SetChartColorList(new List<List<ChartColor>>());
+            }
+        }
     }
 }
