@@ -233,9 +233,8 @@ namespace PriviZo.ThreeDChart
                         {
                             this._mouseDirection = mouseDir;
                         }
-                        // tempOriginValue is only set on the reversing path, so here it is always
-                        // zero.
-                        this.value = tempOriginValue;
+                        // Stores the snapped value computed above.
+                        this.value = originValue;
                         this.angle = originAngle;
                         this._onMouseDrag.Invoke(info);
                     }
