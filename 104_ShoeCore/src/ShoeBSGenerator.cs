@@ -52,6 +52,10 @@ public class ShoeBSGenerator : BlendShapeGenerator {
     private void GenerateFootBlendshape(GameObject combine, Vector3[] RightVers, GameObject footObj)
     {
         var footBlendshape = GenerateBlendShape();
+        if (footBlendshape == null)
+        {
+            return;
+        }
         Matrix4x4 foot2World = combine.transform.localToWorldMatrix; //局部坐标矩阵
         var Decos = ShoeMaster.singleton.GetCurrentShoe().GetPartsDeco();
         var matchIndex = new List<int>();
@@ -89,7 +93,7 @@ public class ShoeBSGenerator : BlendShapeGenerator {
             {
                 for (int i = matchIndex.Count - 1; i >= 0; i--)
                 {
-                    for (int j = length - 1 - matchIndex[i]; j < length - minLength; j++)
+                    for (int j = length - minLength - matchIndex[i]; j < length - minLength; j++)
                     {
                         // closetPIndex and matchIndex are paired by position, so both must list
                         // the same decorations in the same order.
@@ -131,6 +135,10 @@ public class ShoeBSGenerator : BlendShapeGenerator {
         var Decos = ShoeMaster.singleton.GetCurrentShoe().GetPartsDeco();
         foreach (var deco in Decos)
         {
+            if (deco.obj == null || deco.skinMeshRender.sharedMesh.vertexCount == 0)
+            {
+                continue;
+            }
             var Idxs = new List<int>();
             KDQuery query = new KDQuery(2048);
             // Idxs[0] assumes the query found at least one point; an empty tree would throw here.
@@ -138,8 +146,8 @@ public class ShoeBSGenerator : BlendShapeGenerator {
             closetPIndex.Add(Idxs[0]);
         }
 
-        // Decorations with a null obj or no vertices are filtered here but not in the loop above,
-        // so the two lists can differ in length.
+        // Decorations with a null obj or no vertices are filtered here as in the loop above,
+        // so the two lists stay paired.
         Decos.Where(x => x.obj != null).ToList().ForEach(x =>
         {
             if (x.skinMeshRender.sharedMesh.vertexCount != 0)
@@ -185,7 +193,9 @@ public class ShoeBSGenerator : BlendShapeGenerator {
         
         if (Globals.IsNullOrEmpty())
         {
-            // This early return skips restoring the renderer's mesh and destroying newComBind.
+            // Restore the renderer's mesh and destroy newComBind before the early return.
+            tempRen.sharedMesh = Temp;
+            GameObject.Destroy(newComBind);
             return null;
         }
 
