@@ -113,9 +113,8 @@ namespace ShoeCore
                 // characters makes Remove throw.
                 return name.Remove(name.Length - 8, 8);
             });
-            // Compares against the raw partName, while the folder path used the name with the
-            // clone suffix removed.
-            var hasName = names.FirstOrDefault(x => x == partName);
+            // Compares against partName with the clone suffix removed, as the folder path does.
+            var hasName = names.FirstOrDefault(x => x == CommonUtility.CommonUtility.RemoveCloneString(partName));
             return hasName != null;
 		}
 
