@@ -124,7 +124,7 @@ namespace ShoeCore
             }
 
             // The result is cast with as T, so an asset of another type arrives as null.
-            return ShoeDataAssets.LoadAssetAsync<T>(path).AsAsyncOperationObservable().Select(x => x as T);
+            return ShoeDataAssets.LoadAssetAsync<T>(path).AsAsyncOperationObservable().Select(x => x.asset as T);
         }
 
         /// <summary>
