@@ -61,12 +61,12 @@ namespace ShoeCore
 		/// </summary>
 		public virtual void Init(GameObject shoe)
 		{
-			// Order matters here: the model must be stored and scanned for sub-mesh ranges and
-			// materials before ShoePartInfo is built.
+			// Order matters here: ShoePartInfo must exist before the model is stored and scanned
+			// for sub-mesh ranges and materials.
 			Owner = shoe;
+			seInfo = new ShoePartInfo (this);
 			StoreMeshFromFBXObject(LoadDefaultPartResource());
 			OnChangePartFBX (fbxObj);
-			seInfo = new ShoePartInfo (this);
 		}
 
 		/// <summary>
@@ -233,14 +233,12 @@ namespace ShoeCore
 		/// <param name="part"></param>
 		private void RefreshSubMeshLevel(GameObject part)
 		{
-			// The guard looks at children, but the mesh is read from the root. A model whose
-			// MeshFilter sits only on a child passes the guard, and the lookup below then finds
-			// nothing.
+			// The mesh is read from the first MeshFilter found on the model or its children.
 			if (part == null || part.GetComponentInChildren<MeshFilter>() == null)
 				return;
 
 			subMeshLevels.Clear ();
-			Mesh newMesh = part.GetComponent<MeshFilter> ().sharedMesh;
+			Mesh newMesh = part.GetComponentInChildren<MeshFilter> ().sharedMesh;
 			int triangleCount = 0;
 			// Holds the running triangle total at each sub-mesh boundary. Example: sub-meshes with
 			// 10 and 5 triangles give [0, 10, 15].
@@ -439,19 +437,25 @@ namespace ShoeCore
 			{
 				Subject<Unit> subObserverMat = new Subject<Unit> ();
 				taskSubjects.Add (subObserverMat);
+				// For remote materials, the textures and colour are applied once the material has
+				// arrived.
 				NDR_CategoryUtility.GetOneResByResId(matData.path, LoaderResType.Material).Subscribe(
 					asset => {
 						ChangeMaterial (asset as Material, matData.path, matData.flag, matData.subMeshIndex);
-						subObserverMat.OnCompleted ();
+						List<Subject<Unit>> texSubjects = new List<Subject<Unit>> ();
+						if(!CommonUtility.CommonUtility.IsNullOrEmpty(matData.texs))
+						{
+							foreach(var texData in matData.texs)
+								LoadTextureData(texData, matData, ref texSubjects);
+						}
+						if (!matData.color.Equals (Color.white))
+							ChangeColor (matData.color, matData.subMeshIndex);
+						if (texSubjects.Count == 0)
+							subObserverMat.OnCompleted ();
+						else
+							Observable.WhenAll(texSubjects.ToArray()).Subscribe(_ => {}, () => subObserverMat.OnCompleted ());
 				});
-
-				// For remote materials, the texture loads start before the material arrives, so
-				// their order depends on which load finishes first.
-				if(!CommonUtility.CommonUtility.IsNullOrEmpty(matData.texs))
-				{
-					foreach(var texData in matData.texs)
-						LoadTextureData(texData, matData, ref taskSubjects);
-				}
+				return;
 			}
 			//color edit
 
