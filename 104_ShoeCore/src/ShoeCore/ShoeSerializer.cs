@@ -391,7 +391,7 @@ namespace ShoeCore
                 // The foot pose is only derived from weights when no percent was saved. This reads
                 // the blend shapes of the first part in the list, so an empty part list throws
                 // here.
-                percent = TryToGetPercent(shoeData.listShoePart.Select(x => x.listBlendShape).First());
+                percent = TryToGetPercent(shoeData.listShoePart.Select(x => x.listBlendShape).First() ?? new List<BlendShapeData>());
             }
             else
             {
@@ -423,13 +423,13 @@ namespace ShoeCore
             }
 
 
-            // Only the first five blend shapes count, so the list must hold at least five entries
-            // or blendShape[i + 1] runs past its end. Each step adds a weight when it or the next
+            // Only the first five blend shapes count, and entries past the end of a shorter list
+            // count as zero. Each step adds a weight when it or the next
             // one is non-zero.
             float percent = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 4 && i < blendShape.Count; i++)
             {
-                if (blendShape[i + 1].value != 0)
+                if (i + 1 < blendShape.Count && blendShape[i + 1].value != 0)
                     percent += blendShape[i].value;
                 else if (blendShape[i].value != 0)
                     percent += blendShape[i].value;
