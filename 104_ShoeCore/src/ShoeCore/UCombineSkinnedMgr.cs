@@ -234,6 +234,14 @@ namespace ShoeCore
             return Vector3.Distance(a, b) < float.Epsilon;
         }
 
+        private static void AddAligned<T>(List<T> list, T[] data, int vertexCount, T fill)
+        {
+            if (data != null && data.Length == vertexCount)
+                list.AddRange(data);
+            else
+                list.AddRange(Enumerable.Repeat(fill, vertexCount));
+        }
+
         private static void MyCombineMeshes(Mesh resultMesh,List<CombineInstance> combineData)
         {
             List<Vector3> verts = new List<Vector3>();
@@ -268,16 +276,15 @@ namespace ShoeCore
                 foreach (var v in newVerts)
                     verts.Add(data.transform.MultiplyPoint3x4(v));
                 //calc other attribute
-                uvs.AddRange(mesh.uv);
-                // Each attribute list has to line up with verts. A mesh without uv2 adds nothing
-                // here, so later meshes' uv2 no longer match their vertices, and the array length
-                // differs from the vertex count.
-                uv2s.AddRange(mesh.uv2);
-                uv3s.AddRange(mesh.uv3);
-                uv4s.AddRange(mesh.uv4);
-                normals.AddRange(mesh.normals);
-                tangents.AddRange(mesh.tangents);
-                colors32.AddRange(mesh.colors32);
+                AddAligned(uvs, mesh.uv, newVerts.Length, Vector2.zero);
+                // Each attribute list has to line up with verts, so a mesh without an attribute
+                // adds default values for each of its vertices.
+                AddAligned(uv2s, mesh.uv2, newVerts.Length, Vector2.zero);
+                AddAligned(uv3s, mesh.uv3, newVerts.Length, Vector2.zero);
+                AddAligned(uv4s, mesh.uv4, newVerts.Length, Vector2.zero);
+                AddAligned(normals, mesh.normals, newVerts.Length, Vector3.zero);
+                AddAligned(tangents, mesh.tangents, newVerts.Length, Vector4.zero);
+                AddAligned(colors32, mesh.colors32, newVerts.Length, new Color32(255, 255, 255, 255));
             }
 
             //资源赋值
@@ -422,10 +429,12 @@ namespace ShoeCore
                 // Rebuilds each vertex in world space from the original bones and original bind
                 // poses, as w=1 point times the four weights summed. With weights summing to 1 the
                 // w component comes out as 1, so the cast to Vector3 keeps the position.
-                iVertex[i] = (Vector3)(bm[bw.boneIndex0] * ((Vector4)orignal_vertices[i] * bw.weight0) +
-                            bm[bw.boneIndex1] * ((Vector4)orignal_vertices[i] * bw.weight1) +
-                            bm[bw.boneIndex2] * ((Vector4)orignal_vertices[i] * bw.weight2) +
-                            bm[bw.boneIndex3] * ((Vector4)orignal_vertices[i] * bw.weight3));
+                Vector4 p = orignal_vertices[i];
+                p.w = 1f;
+                iVertex[i] = (Vector3)(bm[bw.boneIndex0] * (p * bw.weight0) +
+                            bm[bw.boneIndex1] * (p * bw.weight1) +
+                            bm[bw.boneIndex2] * (p * bw.weight2) +
+                            bm[bw.boneIndex3] * (p * bw.weight3));
             }
             Vector3[] iLocalVertex = new Vector3[orignal_vertices.Length];
 
@@ -436,9 +445,9 @@ namespace ShoeCore
                 iLocalVertex[i] = _target.transform.worldToLocalMatrix.MultiplyPoint(iVertex[i]);
             }
 
-            // Bind poses and vertices are written to the sharedMesh, which the Instantiate copy
-            // still shares with the original renderer, so the original renderer sees the new data
-            // too.
+            // Bind poses and vertices are written to a copy of the mesh owned by the copied
+            // renderer, so the original renderer keeps its data.
+            _target.sharedMesh = GameObject.Instantiate(_target.sharedMesh);
             _target.sharedMesh.bindposes = new_bindPoses;
             _target.sharedMesh.vertices = iLocalVertex;
             _target.sharedMesh.RecalculateBounds();
@@ -489,10 +498,12 @@ namespace ShoeCore
                 BoneWeight bw = _target.sharedMesh.boneWeights[i];
                 // Pose-space vertex as a weighted sum of the four bone matrices. It assumes the
                 // weights sum to 1 so w stays 1.
-                iVertex[i] = (Vector3)(bm[bw.boneIndex0] * ((Vector4)orignal_vertices[i] * bw.weight0) +
-                            bm[bw.boneIndex1] * ((Vector4)orignal_vertices[i] * bw.weight1) +
-                            bm[bw.boneIndex2] * ((Vector4)orignal_vertices[i] * bw.weight2) +
-                            bm[bw.boneIndex3] * ((Vector4)orignal_vertices[i] * bw.weight3));
+                Vector4 p = orignal_vertices[i];
+                p.w = 1f;
+                iVertex[i] = (Vector3)(bm[bw.boneIndex0] * (p * bw.weight0) +
+                            bm[bw.boneIndex1] * (p * bw.weight1) +
+                            bm[bw.boneIndex2] * (p * bw.weight2) +
+                            bm[bw.boneIndex3] * (p * bw.weight3));
             }
             Vector3[] iLocalVertex = new Vector3[orignal_vertices.Length];
 
@@ -501,6 +512,7 @@ namespace ShoeCore
                 iLocalVertex[i] = _target.transform.worldToLocalMatrix.MultiplyPoint(iVertex[i]);
             }
 
+            _target.sharedMesh = GameObject.Instantiate(_target.sharedMesh);
             _target.sharedMesh.bindposes = new_bindPoses;
             _target.sharedMesh.vertices = iLocalVertex;
             _target.sharedMesh.RecalculateBounds();
