@@ -835,17 +835,17 @@ public class WinWindow : MonoBehaviour
 	void CheckMinWndSize(int minWidth, int minHeight)
 	{
 		RECT _curResolution = Win32Tools.QueryScreenResolution(hWnd, 0, 0);
-		int width = GetRectWidth(_curResolution);
-		int height = GetRectHeight(_curResolution);
+		int width = GetRectWidth(_curResolution, false);
+		int height = GetRectHeight(_curResolution, false);
 		Vector2 v2ScreenRes = new Vector2(minWidth, minHeight);
 		if (width <= minWidth)
 		{
-			v2ScreenRes.x = minWidth;
+			v2ScreenRes.x = width;
 		}
 
 		if (height <= minHeight)
 		{
-			v2ScreenRes.y = minHeight;
+			v2ScreenRes.y = height;
 		}
 
 		MiniSize = v2ScreenRes;
@@ -882,6 +882,7 @@ public class WinWindow : MonoBehaviour
 			case Win32Tools.WM_CLOSE:
 				{
 					OnClose();
+					PlayerPrefs.Save();
 					// If a close handler is set and does not return true, the close is cancelled
 					// by returning without calling the previous procedure. Otherwise the process
 					// is killed straight after OnClose has saved the position and size.
@@ -1069,11 +1070,19 @@ public class WinWindow : MonoBehaviour
 		float persent = 1f;
 		float wndWidth = GetRectWidth(tmpRc) * persent;
 		float wndHeight = GetRectHeight(tmpRc) * persent;
-		lastPosX = 0;
-		lastPosY = 0;
-		// Startup always overwrites the saved position and size with the full work area at (0,0).
-		lastRecoverySizeX = (int)wndWidth;
-		lastRecoverySizeY = (int)wndHeight;
+		if (lastRecoveryRawSizeX == 0 || lastRecoveryRawSizeY == 0)
+		{
+			lastPosX = 0;
+			lastPosY = 0;
+			// When no size has been saved, startup stores the full work area at (0,0).
+			lastRecoverySizeX = (int)wndWidth;
+			lastRecoverySizeY = (int)wndHeight;
+		}
+		else if (style == WStyle.NORMAL)
+		{
+			wndWidth = lastRecoverySizeX;
+			wndHeight = lastRecoverySizeY;
+		}
 
 		Win32Tools.MoveWindow(_hWnd, lastPosX, lastPosY, (int)wndWidth, (int)wndHeight, true);
 		Screen.SetResolution((int)wndWidth, (int)wndHeight, _bFullScreenStartup);
@@ -1364,9 +1373,9 @@ public class WinWindow : MonoBehaviour
 				UnityEngine.Debug.Log(" ## Uni Output ## OnDoubleClickHandler ++++++++++++++++++++ Maxsize !!");
 				UnityEngine.Debug.Log(" ## Uni Output ## OnDoubleClickHandler ++++++++++++++++++++ Maxsize !!");
 				UnityEngine.Debug.Log(" ## Uni Output ## OnDoubleClickHandler ++++++++++++++++++++ Maxsize !!");
-				DoShowWindow(WStyle.MAXSIZE);
 				UpdateLastPos();
 				UpdateLastRecoverySize();
+				DoShowWindow(WStyle.MAXSIZE);
 			}
 		}
 		UpdateLastPos();

@@ -63,7 +63,7 @@ namespace UnityEngine
             Save();
         }
 
-        private static void Save()
+        public static void Save()
         {
             StringBuilder text = new StringBuilder();
             foreach (KeyValuePair<string, object> pair in Values)
