@@ -25,7 +25,7 @@ namespace PriviZo.UIFitter
         public float CalculateGroupValue(float windowValue, float currentValue, float originValue)
         {
             // Every group receives the same absolute change regardless of its own size.
-            return windowValue;
+            return originValue + windowValue - currentValue;
         }
     }
 }
