@@ -68,6 +68,7 @@ namespace AIWebComponent
             {
                 onPollingLog("AIConferencePolling :: StartPolling: Get registerID:" + request_id);
             }
+            pollingTask?.Dispose();
             pollingTask = Observable.Interval(TimeSpan.FromSeconds(1)).Subscribe(_ => RequestPushEvent());
         }
 
