@@ -12,8 +12,14 @@ namespace AIWebComponent
          {
              var url = AIWebModule.Instance.Param.GetFeedbackUrl();
              var host = AIWebModule.Instance.Param.GetFeedbackHost();
+             bool finished = false;
              var imeOutTask = Observable.Timer(TimeSpan.FromSeconds(5)).Subscribe(_ =>
              {
+                 if (finished)
+                 {
+                     return;
+                 }
+                 finished = true;
                  if (callback != null)
                  {
                      callback(false);
@@ -23,8 +29,21 @@ namespace AIWebComponent
              {
 	             var respData = resquest.Response.DataAsText;
                  imeOutTask.Dispose();
+                 if (finished)
+                 {
+                     return;
+                 }
+                 finished = true;
                  bool success = false;
-                 JsonData resJson = JsonMapper.ToObject(respData);
+                 JsonData resJson = null;
+                 try
+                 {
+                     resJson = JsonMapper.ToObject(respData);
+                 }
+                 catch (Exception)
+                 {
+                     resJson = null;
+                 }
                  if (resJson != null && resJson.ContainsKey("result"))
                  {
                      if (resJson["result"].ToString() == "success")
