@@ -178,9 +178,10 @@ namespace PriviZo.TransitionEffect
             }
             else
             {
-                // A bundle loaded here is not added to the cache, so it is not unloaded by
-                // Destroy.
+                // A bundle loaded here is added to the cache, so it is unloaded by Destroy.
                 ab = AssetBundle.LoadFromFile(path);
+
+                AssetCacheDic.Add(path, ab);
             }
             if (ab == null)
             {
@@ -217,7 +218,10 @@ namespace PriviZo.TransitionEffect
             {
                 foreach (string resName in AssetCacheDic.Keys)
                 {
-                    AssetCacheDic[resName].Unload(true);
+                    if (AssetCacheDic[resName] != null)
+                    {
+                        AssetCacheDic[resName].Unload(true);
+                    }
                 }
                 AssetCacheDic.Clear();
             }
