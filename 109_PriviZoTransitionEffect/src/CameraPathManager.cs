@@ -10,6 +10,9 @@ namespace PriviZo.TransitionEffect
     {
         public CameraPathAnimator.AnimationFinishedEventHandler OnCamAnimEnd;
 
+        private CameraPathAnimator _lastAnimator;
+        private CameraPathAnimator.AnimationFinishedEventHandler _lastCallback;
+
         public void LoadCamPathByPath(string path, CameraPath camPath)
         {
             if(camPath != null)
@@ -160,7 +163,7 @@ namespace PriviZo.TransitionEffect
                     if (camPath[i].splitControlPoints)
                     {
                         Vector3 deltaBackword = Quaternion.Euler(firstRot) * camPathOri.pointsBackwardCtrlPoints[i];
-                        camPath[i].backwardControlPoint = deltaBackword;
+                        camPath[i].backwardControlPointLocal = deltaBackword;
                     }
                 }
             }
@@ -223,6 +226,12 @@ namespace PriviZo.TransitionEffect
                     animator.Play();
 
                     //添加事件
+                    if (_lastAnimator != null && _lastCallback != null)
+                    {
+                        _lastAnimator.AnimationFinishedEvent -= _lastCallback;
+                    }
+                    _lastAnimator = animator;
+                    _lastCallback = callback;
                     if (callback != null)
                     {
                         // Removing before adding keeps the same handler from being registered
