@@ -63,7 +63,7 @@ namespace PriviZo.TransitionEffect
                     // entries keep the default zero vector.
                     if (splitCtrlPoint[i])
                     {
-                        Vector3 backwardCtrlPoint = ctrPoint.backwardControlPoint;
+                        Vector3 backwardCtrlPoint = ctrPoint.backwardControlPointLocal;
                         pointsBackwardCtrlPoints[i] = new Vector3(backwardCtrlPoint.x, backwardCtrlPoint.y, backwardCtrlPoint.z);
                     }
                 }

@@ -60,7 +60,7 @@ public class CameraPath : MonoBehaviour
             if (node.Attribute("backward") != null)
             {
                 point.splitControlPoints = true;
-                point.backwardControlPoint = Vector((string)node.Attribute("backward"));
+                point.backwardControlPointLocal = Vector((string)node.Attribute("backward"));
             }
             controlPoints.Add(point);
         }
@@ -106,7 +106,7 @@ public class CameraPath : MonoBehaviour
                 return Vector3.Lerp(p0, p1, t * t * (3f - 2f * t));
             case Interpolation.Bezier:
                 Vector3 c0 = p0 + controlPoints[index].forwardControlPointLocal;
-                Vector3 c1 = p1 + controlPoints[index + 1].backwardControlPoint;
+                Vector3 c1 = p1 + controlPoints[index + 1].backwardControlPointLocal;
                 float u = 1f - t;
                 return u * u * u * p0 + 3f * u * u * t * c0 + 3f * u * t * t * c1 + t * t * t * p1;
             default:

@@ -17,7 +17,7 @@ public class CameraPathControlPoint
         set { localPosition = pathTransform == null ? value : pathTransform.InverseTransformPoint(value); }
     }
 
-    public Vector3 backwardControlPoint
+    public Vector3 backwardControlPointLocal
     {
         get { return splitControlPoints ? backward : -forwardControlPointLocal; }
         set { backward = value; }
