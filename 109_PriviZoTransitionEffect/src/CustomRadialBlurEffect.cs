@@ -66,6 +66,7 @@ namespace PriviZo.TransitionEffect
                 if (_effectDatas == null)
                 {
                     _effectDatas = new Dictionary<string, CustomRadialBlurEffectData>();
+                    _effectDatas.Add(EffectDataBaseKey, new CustomRadialBlurEffectData());
                 }
 
                 return _effectDatas;
@@ -306,7 +307,7 @@ namespace PriviZo.TransitionEffect
         /// <returns>根据key获取的数据</returns>
         private CustomRadialBlurEffectData GetCustomRadialBlurEffectData(string key)
         {
-            // Returns null if the lookup throws, for example when no "base" entry exists.
+            // Returns null if the lookup throws.
             CustomRadialBlurEffectData data = null;
             try
             {

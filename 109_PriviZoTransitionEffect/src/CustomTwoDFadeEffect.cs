@@ -120,14 +120,12 @@ namespace PriviZo.TransitionEffect
         /// </summary>
         public static Dictionary<string, CustomTwoDFadeEffectData> EffectDatas
         {
-            // The getter creates an empty dictionary without the "base" entry; GetCustomEffectData
-            // falls back to that key, so it throws unless the setter has been used or the key was
-            // added.
             get
             {
                 if (_effectDatas == null)
                 {
                     _effectDatas = new Dictionary<string, CustomTwoDFadeEffectData>();
+                    _effectDatas.Add(EffectDataBaseKey, new CustomTwoDFadeEffectData());
                 }
 
                 return _effectDatas;
