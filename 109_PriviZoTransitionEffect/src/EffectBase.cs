@@ -59,6 +59,8 @@ namespace PriviZo.TransitionEffect
 
         protected bool _bBack;
 
+        private Coroutine _animCoroutine;
+
         /// <summary>
         /// Progress time of one fixed step, scaled by EffectManager.BackSpeedRate when played back.
         /// </summary>
@@ -110,14 +112,18 @@ namespace PriviZo.TransitionEffect
             // Any earlier animation coroutine is stopped first, so only one progress animation
             // drives _progress.
             base.StopAllCoroutines();
-            base.StartCoroutine(this.StartEffectAnim());
+            this._animCoroutine = base.StartCoroutine(this.StartEffectAnim());
         }
 
         public virtual void Stop()
         {
             this._progress = 0f;
-            // StopCoroutine is given a new iterator instance, not the running one.
-            base.StopCoroutine(this.StartEffectAnim());
+            // StopCoroutine is given the running animation coroutine started by Play.
+            if (this._animCoroutine != null)
+            {
+                base.StopCoroutine(this._animCoroutine);
+                this._animCoroutine = null;
+            }
             // Release is only called when an effect was playing, so Stop is harmless on an idle
             // effect.
             if (this._bPlay)
