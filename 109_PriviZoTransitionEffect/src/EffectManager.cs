@@ -901,6 +901,7 @@ namespace PriviZo.TransitionEffect
                 // Load errors are logged and not rethrown. The caller gets whatever was created,
                 // possibly null.
                 Debug.LogError("cls:EffectManager func:LoadCameraPath info:" + ex);
+                DicAdd(_camPath, xmlPath, camPath);
             }
             return camPath;
         }
