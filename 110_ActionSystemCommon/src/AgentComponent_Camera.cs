@@ -32,6 +32,7 @@ namespace ActionSystemCommon
         public override void NotifyNewAgentObj()
         {
 			base.NotifyNewAgentObj();
+			_actions = null;
 
             if (Owner != null && Owner.agentObj != null)
             {

@@ -27,6 +27,12 @@ namespace ActionSystemCommon
             }
         }
 
+        public override void NotifyNewAgentObj()
+        {
+            base.NotifyNewAgentObj();
+            _actions = null;
+        }
+
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.PublicAccess)]
         public List<LuaTable> GetNearbyAgents(float radius, LuaTable ignoreLayer = null)
         {
