@@ -241,6 +241,8 @@ namespace ActionSystemCommon
 
             ServerData.ServerTimeStampLastServerMove = ServerData.ServerTimeStamp;
 
+            InAccel = Vector3.ClampMagnitude(InAccel, MaxAcceleration);
+
             if (DeltaTime > 0)
             {
                 MoveAutonomous(TimeStamp, DeltaTime, InAccel);
@@ -507,8 +509,7 @@ namespace ActionSystemCommon
             }
 
 
-            // The offset is only changed once the lerp is almost complete; until then the full
-            // offset stays applied.
+            // Before the lerp is almost complete the offset is interpolated toward zero.
             if (LerpPercent >= 1 - KINDA_SMALL_NUMBER)
             {
                 // A stationary agent snaps to the end of the correction at once.
@@ -524,6 +525,11 @@ namespace ActionSystemCommon
                         LerpPercent);
                     bNetworkSmoothingComplete = LerpPercent >= MaxLerpPercent;
                 }
+            }
+            else
+            {
+                ClientData.PositionOffset = Vector3.Lerp(ClientData.OriginalPositionsOffset, Vector3.zero,
+                    LerpPercent);
             }
 
 
@@ -571,7 +577,7 @@ namespace ActionSystemCommon
 
         private Vector3 ScaleInputAcceleration(Vector3 InputAcceleration)
         {
-            return MaxAcceleration * InputAcceleration;
+            return MaxAcceleration * Vector3.ClampMagnitude(InputAcceleration, 1f);
         }
 
         [AgentAttriInFunction(LuaAccess = LUAACCESSTYPE.PublicAccess)]
@@ -819,7 +825,7 @@ namespace ActionSystemCommon
         private void PreventStandingInLowHeadroom()
         {
             // prevent standing up in crouch-only zones
-            if (!m_Crouching)
+            if (!m_Crouching && m_Capsule != null)
             {
                 // The sphere cast checks headroom above a standing capsule and forces crouching if
                 // it hits something.

@@ -82,6 +82,13 @@ namespace UnityEngine
         }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+
+        /// <summary>The vector, shortened to maxLength if it is longer.</summary>
+        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
+        {
+            float length = vector.magnitude;
+            return length > maxLength ? vector * (maxLength / length) : vector;
+        }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
         public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
