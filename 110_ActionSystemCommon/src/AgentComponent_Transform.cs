@@ -34,7 +34,7 @@ namespace ActionSystemCommon
         ITransformActions _mActions;
         /// <summary>
         /// Stays null until Owner and its agentObj both exist, then is created once and cached.
-        /// NotifyNewAgentObj does not reset it.
+        /// NotifyNewAgentObj resets it so it is rebuilt for the new object.
         /// </summary>
         ITransformActions mActions
         {
@@ -62,11 +62,12 @@ namespace ActionSystemCommon
         }
 
         /// <summary>
-        /// Re-reads the transform after the agent object changes. The cached _mActions is left as
-        /// it is.
+        /// Re-reads the transform after the agent object changes. The cached _mActions is cleared
+        /// so it is rebuilt for the new object.
         /// </summary>
         public override void NotifyNewAgentObj()
         {
+            _mActions = null;
             if (Owner == null || Owner.agentObj == null)
                 return;
             Position = Owner.agentObj.transform.position;
