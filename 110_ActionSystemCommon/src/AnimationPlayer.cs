@@ -206,6 +206,7 @@ public class AnimationPlayer : MonoBehaviour
             {
                 playable.SetTime(0);
             }
+            playable.SetSpeed(speed);
             m_AnimOutput.SetSourcePlayable(playable);
         }
 
@@ -269,6 +270,14 @@ public class AnimationPlayer : MonoBehaviour
             m_Graph.Stop();
         }
         
+    }
+
+    void OnDestroy()
+    {
+        if (m_Graph.IsValid())
+        {
+            m_Graph.Destroy();
+        }
     }
 
 }

@@ -6,6 +6,7 @@ namespace UnityEngine.Playables
         private sealed class State
         {
             internal bool playing;
+            internal bool destroyed;
         }
 
         private readonly State _state;
@@ -22,7 +23,7 @@ namespace UnityEngine.Playables
 
         public bool IsValid()
         {
-            return _state != null;
+            return _state != null && !_state.destroyed;
         }
 
         public bool IsPlaying()
@@ -38,6 +39,13 @@ namespace UnityEngine.Playables
         public void Stop()
         {
             _state.playing = false;
+        }
+
+        /// <summary>Stops the graph, which is no longer valid; the playables it connected are dropped with it.</summary>
+        public void Destroy()
+        {
+            _state.playing = false;
+            _state.destroyed = true;
         }
 
         /// <summary>Feeds the source's output into the destination's input port, which grows to fit.</summary>
