@@ -33,6 +33,7 @@ namespace ActionSystemCommon
             if (time == 0)
             {
                 AudioListener.volume = vol;
+                Stop();
                 return;
             }
 

@@ -53,6 +53,7 @@ namespace ActionSystemCommon
             if (time == 0)
             {
                 audioSource.volume = vol;
+                Stop();
                 return;
             }
 

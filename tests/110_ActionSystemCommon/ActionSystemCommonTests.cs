@@ -87,6 +87,25 @@ namespace Tests.ActionSystemCommonParts
         }
 
         [Fact]
+        public void AVolumeSetAtOnceEndsItsOperation()
+        {
+            AgentSystemMaster.singleton.ReStart();
+            AgentScriptBinder rigScript = AgentScriptBinder.AddBinder(rig,
+                "agent {0} = {}\n" +
+                "function {0}:Initialize() self:AddComponent('ActionSystemCommon.AgentComponent_System') end\n" +
+                "function {0}:OnClick()\n" +
+                "  self.volume = self.System:RunAction('ActionSystemCommon.AudioSetVolumeAction', '{\"volume\":0.25,\"time\":0}')\n" +
+                "end");
+            LuaTable rigTable = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(rig).insTable;
+
+            rigScript.Execute(AgentScriptBinder.CLICK_FUNC);
+            PlayerLoopHost.RunFrame();
+
+            Assert.Equal(0.25f, rig.GetComponent<AudioSource>().volume);
+            Assert.False(((ActionOperation)rigTable["volume"]).keepWaiting);
+        }
+
+        [Fact]
         public void TheMapDownloadReportsItsProgress()
         {
             string server = Path.Combine(Path.GetTempPath(), "ftp110_" + Guid.NewGuid().ToString("N"));
