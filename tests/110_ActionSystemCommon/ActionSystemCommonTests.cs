@@ -138,5 +138,33 @@ namespace Tests.ActionSystemCommonParts
                     Directory.Delete(local, true);
             }
         }
+
+        [Fact]
+        public void OneControllerDownloadsTwoScenesInTurn()
+        {
+            string server = Path.Combine(Path.GetTempPath(), "ftp110_" + Guid.NewGuid().ToString("N"));
+            string local = server + "_local";
+            Directory.CreateDirectory(Path.Combine(server, "map/user1/Scene1"));
+            Directory.CreateDirectory(Path.Combine(server, "map/user1/Scene2"));
+            File.WriteAllText(Path.Combine(server, "map/user1/Scene1/index.xml"), "<Scene1 />");
+            File.WriteAllText(Path.Combine(server, "map/user1/Scene2/index.xml"), "<Scene2 />");
+            try
+            {
+                using (var peer = new FtpPeer(server, 0, "secret"))
+                {
+                    FTPController.SetConfig("127.0.0.1:" + peer.Port, "user1", "secret", 1, 1);
+                    var ftp = new FTPController("map");
+                    Assert.True(ftp.DownloadFile(Path.Combine(local, "1"), "Scene1", "user1", 7));
+                    Assert.True(ftp.DownloadFile(Path.Combine(local, "2"), "Scene2", "user1", 7));
+                }
+                Assert.Equal("<Scene2 />", File.ReadAllText(Path.Combine(local, "2", "index.xml")));
+            }
+            finally
+            {
+                Directory.Delete(server, true);
+                if (Directory.Exists(local))
+                    Directory.Delete(local, true);
+            }
+        }
     }
 }

@@ -205,6 +205,8 @@ namespace ActionSystemCommon.Recast
             }
             clientText.ChDir(SceneName);
             clientText.Put(FilePath, "*");
+            clientText.ChDir("..");
+            clientText.ChDir("..");
             return true;
         }
 
@@ -232,12 +234,15 @@ namespace ActionSystemCommon.Recast
 
             if (!DirExist(SceneName))
             {
+                clientText.ChDir("..");
                 return false;
             }
             clientText.ChDir(SceneName);
             // Set just before Get so progress callbacks report this scene's name.
             DownSceneName = SceneName;
             clientText.Get("", LocalFilepath);
+            clientText.ChDir("..");
+            clientText.ChDir("..");
             return true;
         }
 
