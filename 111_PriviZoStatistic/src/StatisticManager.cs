@@ -144,6 +144,9 @@ namespace PriviZo.Statistic {
                     Marshal.StructureToPtr(nodes[j],ptrs[j],false);
                 }
                 AddEventMap(eventId, ptrs, count);
+                for(int j=0; j<count; ++j) {
+                    Marshal.FreeHGlobal(ptrs[j]);
+                }
             }
 		}
 
@@ -168,6 +171,9 @@ namespace PriviZo.Statistic {
 					Marshal.StructureToPtr(nodes[j],ptrs[j],false);
 				}
 				AddEventMapValue(eventId, ptrs, count, value);
+				for(int j=0; j<count; ++j) {
+					Marshal.FreeHGlobal(ptrs[j]);
+				}
 			}
 		}
 		
