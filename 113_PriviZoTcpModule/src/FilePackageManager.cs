@@ -59,6 +59,7 @@ namespace PriviZo.TcpModule
             FilePackage file = new FilePackage();
             if (_filePackageSet != null && _filePackageSet.ContainsKey(crc))
             {   
+                file = _filePackageSet[crc];
                 file.Destroy();
                 _filePackageSet.Remove(crc);   
             }        
