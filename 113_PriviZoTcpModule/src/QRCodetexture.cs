@@ -53,6 +53,11 @@ namespace PriviZo.TcpModule
                 {
                     _encodedTexture = new Texture2D(Code_Width, Code_Height);
                 }
+                else if (_encodedTexture.format != TextureFormat.RGBA32 && _encodedTexture.format != TextureFormat.ARGB32)
+                {
+                    Destroy(_encodedTexture);
+                    _encodedTexture = new Texture2D(Code_Width, Code_Height);
+                }
 
                 var colors = Encode(url, _encodedTexture.width, _encodedTexture.height);
                 if (colors == null)
