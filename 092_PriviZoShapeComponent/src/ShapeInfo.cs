@@ -191,7 +191,7 @@ namespace PriviZo.ShapeComponent
                 // Removes the wrapper around the JSON array. The text from the first '[' to the
                 // last ']' is kept. The file must contain a '[', or the index throws. A missing
                 // file gives an empty string.
-                strJson = "[" + temStr.Split('[')[1];
+                strJson = temStr.Substring(temStr.IndexOf('['));
                 strJson = strJson.Substring(0, strJson.LastIndexOf(']') + 1);
             }
 
