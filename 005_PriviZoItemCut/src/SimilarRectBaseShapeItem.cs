@@ -287,21 +287,19 @@ namespace PriviZo.ItemCut
 						{
 							for (int num6 = 0; num6 < sVGElement10.elementList.Count; num6++)
 							{
-								// Each pass descends into child 0 of the current group, so this
-								// loop follows the first-child chain instead of visiting every
-								// child.
-								if (sVGElement10.elementList[0] is SVGElement)
+								// Each child of the group that is a group itself has its first
+								// element given flat caps.
+								if (sVGElement10.elementList[num6] is SVGElement sVGChild)
 								{
-									sVGElement10 = (SVGElement)sVGElement10.elementList[0];
-									if (sVGElement10.elementList[0] is SVGPathElement sVGPathElement19)
+									if (sVGChild.elementList[0] is SVGPathElement sVGPathElement19)
 									{
 										sVGPathElement19.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 									}
-									else if (sVGElement10.elementList[0] is SVGPolygonElement sVGPolygonElement4)
+									else if (sVGChild.elementList[0] is SVGPolygonElement sVGPolygonElement4)
 									{
 										sVGPolygonElement4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 									}
-									else if (sVGElement10.elementList[0] is SVGRectElement sVGRectElement4)
+									else if (sVGChild.elementList[0] is SVGRectElement sVGRectElement4)
 									{
 										sVGRectElement4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 									}

@@ -386,20 +386,19 @@ namespace PriviZo.ShapeComponent
                             {
                                 for (int j = 0; j < item.elementList.Count; j++)
                                 {
-                                    // This checks the first element of the current item on every
-                                    // pass and descends into it. The loop count comes from the
-                                    // size of the group it started with.
-                                    if (item.elementList[0] is SVGElement)
+                                    // Each child of the group that is a group itself has its first
+                                    // element given flat caps.
+                                    if (item.elementList[j] is SVGElement)
                                     {
-                                        item = item.elementList[0] as SVGElement;
-                                        SVGPathElement item1 = item.elementList[0] as SVGPathElement;
+                                        SVGElement child = item.elementList[j] as SVGElement;
+                                        SVGPathElement item1 = child.elementList[0] as SVGPathElement;
                                         if (item1 != null)
                                         {
                                             item1.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
                                         }
                                         else
                                         {
-                                            SVGPolygonElement rect = item.elementList[0] as SVGPolygonElement;
+                                            SVGPolygonElement rect = child.elementList[0] as SVGPolygonElement;
                                             if (rect != null)
                                             {
                                                 rect.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
@@ -408,7 +407,7 @@ namespace PriviZo.ShapeComponent
                                             {
                                                 // Solid lines also reach plain rect elements here,
                                                 // so they get flat caps too.
-                                                SVGRectElement rect2 = item.elementList[0] as SVGRectElement;
+                                                SVGRectElement rect2 = child.elementList[0] as SVGRectElement;
                                                 if (rect2 != null)
                                                 {
                                                     rect2.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
