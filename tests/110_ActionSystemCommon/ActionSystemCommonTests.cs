@@ -87,6 +87,25 @@ namespace Tests.ActionSystemCommonParts
         }
 
         [Fact]
+        public void AVolumeSetAtOnceEndsItsOperation()
+        {
+            AgentSystemMaster.singleton.ReStart();
+            AgentScriptBinder rigScript = AgentScriptBinder.AddBinder(rig,
+                "agent {0} = {}\n" +
+                "function {0}:Initialize() self:AddComponent('ActionSystemCommon.AgentComponent_System') end\n" +
+                "function {0}:OnClick()\n" +
+                "  self.volume = self.System:RunAction('ActionSystemCommon.AudioSetVolumeAction', '{\"volume\":0.25,\"time\":0}')\n" +
+                "end");
+            LuaTable rigTable = AgentSystem.AgentSystem.singleton.manager.GetAgentByObj(rig).insTable;
+
+            rigScript.Execute(AgentScriptBinder.CLICK_FUNC);
+            PlayerLoopHost.RunFrame();
+
+            Assert.Equal(0.25f, rig.GetComponent<AudioSource>().volume);
+            Assert.False(((ActionOperation)rigTable["volume"]).keepWaiting);
+        }
+
+        [Fact]
         public void TheMapDownloadReportsItsProgress()
         {
             string server = Path.Combine(Path.GetTempPath(), "ftp110_" + Guid.NewGuid().ToString("N"));
@@ -114,6 +133,34 @@ namespace Tests.ActionSystemCommonParts
             finally
             {
                 Application.logMessageReceivedThreaded -= log;
+                Directory.Delete(server, true);
+                if (Directory.Exists(local))
+                    Directory.Delete(local, true);
+            }
+        }
+
+        [Fact]
+        public void OneControllerDownloadsTwoScenesInTurn()
+        {
+            string server = Path.Combine(Path.GetTempPath(), "ftp110_" + Guid.NewGuid().ToString("N"));
+            string local = server + "_local";
+            Directory.CreateDirectory(Path.Combine(server, "map/user1/Scene1"));
+            Directory.CreateDirectory(Path.Combine(server, "map/user1/Scene2"));
+            File.WriteAllText(Path.Combine(server, "map/user1/Scene1/index.xml"), "<Scene1 />");
+            File.WriteAllText(Path.Combine(server, "map/user1/Scene2/index.xml"), "<Scene2 />");
+            try
+            {
+                using (var peer = new FtpPeer(server, 0, "secret"))
+                {
+                    FTPController.SetConfig("127.0.0.1:" + peer.Port, "user1", "secret", 1, 1);
+                    var ftp = new FTPController("map");
+                    Assert.True(ftp.DownloadFile(Path.Combine(local, "1"), "Scene1", "user1", 7));
+                    Assert.True(ftp.DownloadFile(Path.Combine(local, "2"), "Scene2", "user1", 7));
+                }
+                Assert.Equal("<Scene2 />", File.ReadAllText(Path.Combine(local, "2", "index.xml")));
+            }
+            finally
+            {
                 Directory.Delete(server, true);
                 if (Directory.Exists(local))
                     Directory.Delete(local, true);

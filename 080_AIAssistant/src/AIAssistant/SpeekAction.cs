@@ -212,11 +212,21 @@ namespace AIAssistant
                         {
                             Task.CreateTask(LoadAudio(_filePath));
                         }
+                        else
+                        {
+                            SpeakCancel();
+                        }
+                    }
+                    else
+                    {
+                        SpeakCancel();
                     }
                 }
                 catch (System.Exception e)
                 {
                     Debug.LogError("###Uni Cs SpeekAction Func: ActionStart error: " + e.Message);
+                    onSpeekFail?.Invoke(e.Message);
+                    SpeakCancel();
                 }
             }
             else if (!string.IsNullOrEmpty(_speechText))
@@ -246,6 +256,7 @@ namespace AIAssistant
             TTSManager.Instance.GetFlyTTSAudioClip(_speechText, null, OnGetAudio, (string err) => {
                 Debug.LogError("SpeekAction::OnGetAudioError:" + err);
                 onSpeekFail?.Invoke(err);
+                SpeakCancel();
             
             });
         }
@@ -288,6 +299,10 @@ namespace AIAssistant
                 characterObj = CharacterModuleManager.Instance.CurCharacter.CharacterObj;
                 _audioPlayer.Play(_clip, SpeekStart, SpeakEnd, SpeakCancel);
             }
+            else
+            {
+                SpeakCancel();
+            }
         }
 
         private void SpeekStart()
@@ -327,7 +342,7 @@ namespace AIAssistant
                 Resources.UnloadUnusedAssets(); ;
                 // For the character with this Url, and for rigged characters that are not exiting,
                 // the animation stops and the action ends together with the speech.
-                if (CharacterModuleManager.Instance.CurCharacter.Data.Url.Equals("60b10226-6ad4-4c42-87fd-0476426782b8"))
+                if (CharacterModuleManager.Instance.CurCharacter.Data.Url.Contains("60b10226-6ad4-4c42-87fd-0476426782b8"))
                 {
                     StopAnimation();
                     isActionComplete = true;

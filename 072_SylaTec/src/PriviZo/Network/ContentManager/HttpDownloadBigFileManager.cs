@@ -416,6 +416,7 @@ namespace PriviZo.Network.ContentManager
             // restart the item.
             item.downloadStatus = DownloadStatus.Error;
             _dicDownloaded.Remove(item.uniqueId);
+            _dicDownloading[item.uniqueId] = item;
             ResetDownloadProgressData(item);
             OnObjectStatusChange(item);
         }
@@ -645,7 +646,7 @@ namespace PriviZo.Network.ContentManager
                     }
                 }
 
-                if (recordInfo.additionalPath != null)
+                if (!isError && recordInfo.additionalPath != null)
                     for (int i = 0; i < recordInfo.additionalPath.Length; i++)
                     {
                         // Each additional path must exist as either a directory or a file.
@@ -1127,6 +1128,7 @@ namespace PriviZo.Network.ContentManager
             int dataLength = 0;
             bool isGetDataLength = false;
             int currentDownloaded = 0;
+            bool writeFailed = false;
             string directory = Path.GetDirectoryName(fileSavePath);
             // Every response callback runs on this closure. dataLength and isGetDataLength are
             // read only once, from the first response that carries content-length, so dataLength
@@ -1135,6 +1137,10 @@ namespace PriviZo.Network.ContentManager
             // 1000.
             HTTPRequest request = new HTTPRequest(u, delegate (HTTPRequest req, HTTPResponse resp)
             {
+                if (writeFailed)
+                {
+                    return;
+                }
                 if (req.State == HTTPRequestStates.Error && downloadProgress != null)
                 {
                     downloadProgress(index, downloaded + currentDownloaded, downloaded + dataLength);
@@ -1198,6 +1204,9 @@ namespace PriviZo.Network.ContentManager
                         catch (Exception e)
                         {
                             Debug.LogError(e);
+                            writeFailed = true;
+                            req.Abort();
+                            return;
                         }
                     }
 
