@@ -49,7 +49,7 @@ namespace PriviZo.PPTParse
                         }
                     }
 
-                    if (_tasks != null && head != null)
+                    if (head != null)
                     {
                         string path = head;
 

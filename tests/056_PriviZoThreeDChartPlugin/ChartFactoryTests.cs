@@ -19,31 +19,9 @@ namespace Tests.ThreeDChartPlugin
         [Fact]
         public void SavedChartIsRebuiltByTheFactoryOfItsTag()
         {
-            // As the editor's start sets the chart part up.
-            Chart3DComponent.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DChart/chart3d.ab"));
-            // The colour palette, as the editor's chart manager hands it over.
-            ChartTemplateData.SetChartColorList(new List<List<ChartColor>> { new List<ChartColor>
-            {
-                new ChartColor { colorName = "blue", colorType = 0, colorData = "#3366CCFF" },
-                new ChartColor { colorName = "red", colorType = 0, colorData = "#DC3912FF" },
-            } });
             var table = new string[,] { { "", "Q1", "Q2", "Q3" }, { "North", "1", "2", "3" }, { "South", "4", "5", "6" } };
-            var saved = new ItemDataChart { Id = "c1" };
-            saved.SetChartInfo(new ChartTemplate(ChartType.Histogram, table, new[] { "blue", "red" }, (int)HistogramType.ClusterGraphCube));
-            string json = DataConvertUtility.ConvertInstanceToJsonString(saved);
-            // The container as the start builds it, and the factory as the scene loader (052) finds it.
-            DependencyInjection.Build(new[] { typeof(ChartFactory).Assembly });
-            IElementFactory factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemChart");
-            var scene = new GameObject("Scene");
-            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.SetParent(scene.transform);
-            var page = new GameObject("Page");
-            page.transform.SetParent(scene.transform);
-            BaseInstance made = null;
-            try
+            BuildChart("c1", table, new[] { "blue", "red" }, HistogramType.ClusterGraphCube, (chart, page) =>
             {
-                factory.Create(json, page, instance => made = instance);
-
-                ItemChart chart = Assert.IsType<ItemChart>(made);
                 Assert.Equal("Chartc1", chart.Root.name);
                 Assert.Same(page.transform, chart.Root.transform.parent);
                 Assert.Equal(ChartType.Histogram, chart.ChartInfo.chartType);
@@ -57,64 +35,56 @@ namespace Tests.ThreeDChartPlugin
                 }
                 Assert.NotNull(chart.Root.transform.Find("Histogram/ChartAxis/HAxis"));
                 Assert.NotEmpty(chart.Root.transform.Find("Histogram/Legend").GetComponentsInChildren<TextObjectInfo>());
-            }
-            finally
-            {
-                UnityEngine.Object.DestroyImmediate(scene);
-                ChartTemplateData.SetChartColorList(new List<List<ChartColor>>());
-            }
+            });
         }
 
         [Fact]
         public void ValueAxisEndsOnAMaximumThatFitsItsTicks()
         {
-            Chart3DComponent.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DChart/chart3d.ab"));
-            ChartTemplateData.SetChartColorList(new List<List<ChartColor>> { new List<ChartColor>
-            {
-                new ChartColor { colorName = "blue", colorType = 0, colorData = "#3366CCFF" },
-            } });
             // The highest value, 100, is itself a round maximum for the value axis.
             var table = new string[,] { { "", "Q1" }, { "North", "40" }, { "South", "100" } };
-            var saved = new ItemDataChart { Id = "c2" };
-            saved.SetChartInfo(new ChartTemplate(ChartType.Histogram, table, new[] { "blue" }, (int)HistogramType.ClusterGraphCube));
-            string json = DataConvertUtility.ConvertInstanceToJsonString(saved);
-            DependencyInjection.Build(new[] { typeof(ChartFactory).Assembly });
-            IElementFactory factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemChart");
-            var scene = new GameObject("Scene");
-            new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.transform.SetParent(scene.transform);
-            var page = new GameObject("Page");
-            page.transform.SetParent(scene.transform);
-            BaseInstance made = null;
-            try
+            BuildChart("c2", table, new[] { "blue" }, HistogramType.ClusterGraphCube, (chart, page) =>
             {
-                factory.Create(json, page, instance => made = instance);
-
-                ChartVerticalAxisData axis = Assert.IsType<ItemChart>(made).ChartInfo.chartVerticalAxisData;
+                ChartVerticalAxisData axis = chart.ChartInfo.chartVerticalAxisData;
                 Assert.Equal(0f, axis.BoundaryMinValue);
                 Assert.Equal(100f, axis.BoundaryMaxValue);
                 Assert.Equal(0f, 100f % axis.MainUnit);
-            }
-            finally
-            {
-                UnityEngine.Object.DestroyImmediate(scene);
-                ChartTemplateData.SetChartColorList(new List<List<ChartColor>>());
-            }
+            });
         }
 
         [Fact]
         public void PercentageStackedChartDrawsARowWithNoPositiveValue()
         {
+            // South has only negative values, so its positive total is zero.
+            var table = new string[,] { { "", "Q1", "Q2" }, { "North", "50", "50" }, { "South", "-20", "-30" } };
+            BuildChart("c3", table, new[] { "blue", "red" }, HistogramType.PercentageStackedColumnChart, (chart, page) =>
+            {
+                DataColumn[] bars = chart.Root.GetComponentsInChildren<DataColumn>();
+                Assert.Equal(4, bars.Length);
+                // North's two halves together fill the draw area up to 100%.
+                Assert.Equal(chart.ChartInfo.DrawAreaHeight * 0.5f, bars[0].height, 3);
+                Assert.Equal(chart.ChartInfo.DrawAreaHeight * 0.5f, bars[1].height, 3);
+            });
+        }
+
+        /// <summary>
+        /// Saves a histogram of the table in the given colours and has the chart factory rebuild it on a page of a
+        /// scene with a main camera, as the editor's start and scene loader do; check sees the chart and its page.
+        /// </summary>
+        private static void BuildChart(string id, string[,] table, string[] colours, HistogramType type, Action<ItemChart, GameObject> check)
+        {
+            // As the editor's start sets the chart part up.
             Chart3DComponent.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/3DChart/chart3d.ab"));
+            // The colour palette, as the editor's chart manager hands it over.
             ChartTemplateData.SetChartColorList(new List<List<ChartColor>> { new List<ChartColor>
             {
                 new ChartColor { colorName = "blue", colorType = 0, colorData = "#3366CCFF" },
                 new ChartColor { colorName = "red", colorType = 0, colorData = "#DC3912FF" },
             } });
-            // South has only negative values, so its positive total is zero.
-            var table = new string[,] { { "", "Q1", "Q2" }, { "North", "50", "50" }, { "South", "-20", "-30" } };
-            var saved = new ItemDataChart { Id = "c3" };
-            saved.SetChartInfo(new ChartTemplate(ChartType.Histogram, table, new[] { "blue", "red" }, (int)HistogramType.PercentageStackedColumnChart));
+            var saved = new ItemDataChart { Id = id };
+            saved.SetChartInfo(new ChartTemplate(ChartType.Histogram, table, colours, (int)type));
             string json = DataConvertUtility.ConvertInstanceToJsonString(saved);
+            // The container as the start builds it, and the factory as the scene loader (052) finds it.
             DependencyInjection.Build(new[] { typeof(ChartFactory).Assembly });
             IElementFactory factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemChart");
             var scene = new GameObject("Scene");
@@ -126,12 +96,7 @@ namespace Tests.ThreeDChartPlugin
             {
                 factory.Create(json, page, instance => made = instance);
 
-                ItemChart chart = Assert.IsType<ItemChart>(made);
-                DataColumn[] bars = chart.Root.GetComponentsInChildren<DataColumn>();
-                Assert.Equal(4, bars.Length);
-                // North's two halves together fill the draw area up to 100%.
-                Assert.Equal(chart.ChartInfo.DrawAreaHeight * 0.5f, bars[0].height, 3);
-                Assert.Equal(chart.ChartInfo.DrawAreaHeight * 0.5f, bars[1].height, 3);
+                check(Assert.IsType<ItemChart>(made), page);
             }
             finally
             {

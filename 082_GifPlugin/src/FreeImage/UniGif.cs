@@ -209,11 +209,16 @@ namespace GifPlugin.FreeImage
             UnityEngine.Debug.Log(" ## Uni Output ## module: GifPlugin cls:UniGif func:Release info: stop playing thread time " + (UnityEngine.Time.realtimeSinceStartup - t1));
             t1 = UnityEngine.Time.realtimeSinceStartup;
 
+            // Setting this to 1 makes the load loop and LoadFrames exit, so the Join on the GIF
+            // thread can return. The loader stops before the cache it writes into is released.
             _bLoadCompletedFlag = 1;
             if (_gifThread != null)
             {
                 _gifThread.Join();
+                _gifThread.Abort();
             }
+
+            _gifThread = null;
 
             if (_imgCache != null)
             {
@@ -233,18 +238,7 @@ namespace GifPlugin.FreeImage
 
             _curIndex = 0;
             _totalCount = 0;
-            // Setting this to 1 makes the load loop and LoadFrames exit, so the Join on the GIF
-            // thread can return.
-            _bLoadCompletedFlag = 1;
 
-            t1 = UnityEngine.Time.realtimeSinceStartup;
-            if (_gifThread != null)
-            {
-                _gifThread.Join();
-                _gifThread.Abort();
-            }
-
-            _gifThread = null;
             t1 = UnityEngine.Time.realtimeSinceStartup;
 
             if (_gifFrameSet != null)
