@@ -44,6 +44,7 @@ namespace PriviZo.TcpModule
 
         private bool isReceiverHRTAck = false;
         private bool isHRT = false;
+        private bool isHRTUnRegistering = false;
 
         private SocketClient socketClient;
         private Task _srtTask;
@@ -451,8 +452,10 @@ namespace PriviZo.TcpModule
                 }
                 else
                 {
+                    isHRTUnRegistering = true;
                     PPTShellUnRegister();
                     yield return new WaitForSeconds(3f);
+                    isHRTUnRegistering = false;
                     if (isPPTShellRegister == false)
                     {
                         // Starts the chain again from login. Because _loginData is already set, it
@@ -936,11 +939,14 @@ namespace PriviZo.TcpModule
             {
                 ParsePPTShellUnRegCode(pptShellUnRegRes.ResultCode);
 
-                // ParsePPTShellUnRegCode clears the flag only for result code 1. The heartbeat
-                // stops and listeners are notified only in that case.
+                // ParsePPTShellUnRegCode clears the flag only for result code 1. Listeners are
+                // notified only in that case, and the heartbeat stops unless it sent the unregister.
                 if (isPPTShellRegister == false)
                 {
-                    StopSendHRT();
+                    if (!isHRTUnRegistering)
+                    {
+                        StopSendHRT();
+                    }
 
                     if (onPPTShellUnRegisterSuccuss != null)
                     {
@@ -969,6 +975,7 @@ namespace PriviZo.TcpModule
                     // Stopping first keeps at most one heartbeat task running when PREGRES arrives
                     // more than once.
                     StopSendHRT();
+                    isHRTUnRegistering = false;
                     _srtTask = Task.CreateTask(SendHRT(), true);
 
                     if (onPPTShellRegisterSuccuss != null)
