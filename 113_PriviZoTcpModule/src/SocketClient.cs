@@ -58,7 +58,16 @@ namespace PriviZo.TcpModule
         private void ConnectComplete(IAsyncResult asyncResult)
         {
             Socket client = (Socket)asyncResult.AsyncState;
-            client.EndConnect(asyncResult);
+            try
+            {
+                client.EndConnect(asyncResult);
+            }
+            catch (Exception e)
+            {
+                Debug.Log(string.Format("## Uni Output ## cls:SocketClient func:ConnectComplete info: connect exception {0}", e.Message));
+                client.Close();
+                return;
+            }
             if (connectCompleteCallback != null)
             {
                 connectCompleteCallback();
@@ -93,6 +102,11 @@ namespace PriviZo.TcpModule
             {   
                 Socket client = (Socket)ar.AsyncState;
                 int recv = client.EndReceive(ar);
+                if (recv == 0)
+                {
+                    client.Close();
+                    return;
+                }
                 if (recv > 0)                                                      
                 {
                     byte[] recvData = null;
@@ -103,6 +117,8 @@ namespace PriviZo.TcpModule
                     } else 
                     {
                         recvData = BitHelper.ApendBytes(globalCacheData, data, data.Length);
+                        recv += globalCacheData.Length;
+                        globalCacheData = null;
                     }
                     int jsonLength = ProtobufHelper.GetProtobufLen(recvData);
                     if (jsonLength > 0 && ( (recv - 4) > jsonLength))// 解决粘包问题...
@@ -135,15 +151,22 @@ namespace PriviZo.TcpModule
                         {
                             int abs = Mathf.Abs(sum);
                             globalCacheData = new byte[abs];
-                            globalCacheData = BitHelper.GetBytes(orignalRecv - recv, orignalRecv, data);
+                            globalCacheData = recvData;
                         }
-                    }else // 没有出现粘包的可以直接分发 解决完整性为可 (缓存解决时会有一部分重包的情况需要注意一下)
+                    }else // 没有出现粘包的可以直接分发 解决完整性为可 (an incomplete message is cached until its rest arrives)
                     {
                         Debug.Log("## Uni Output Kai ## cls;SocketClient func:ReceiveData info: socket length !! " + jsonLength + 4);
-                        Message message = new Message();
-                        message.Data = data;
-                        message.Length = jsonLength + 4;
-                        messageQueue.Enqueue(message);
+                        if (jsonLength > 0 && (recv - 4) < jsonLength)
+                        {
+                            globalCacheData = BitHelper.GetBytes(0, recv, recvData);
+                        }
+                        else
+                        {
+                            Message message = new Message();
+                            message.Data = recvData;
+                            message.Length = jsonLength + 4;
+                            messageQueue.Enqueue(message);
+                        }
                     }                    
                 }
                 data = new byte[data.Length];
@@ -153,6 +176,7 @@ namespace PriviZo.TcpModule
             catch (Exception e)
             {
                 Debug.Log(string.Format("## Uni Output ## cls:SocketClient func:ReceiveData info: client msg exception {0}", e.StackTrace));
+                ((Socket)ar.AsyncState).Close();
             }
         }
 

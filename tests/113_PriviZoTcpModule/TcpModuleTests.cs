@@ -108,5 +108,39 @@ namespace Tests.TcpModule
                 }
             }
         }
+
+        [Fact]
+        public void ARoomServerMessageThatComesInTwoPiecesIsQueuedWhole()
+        {
+            // The room server's frame: a 4-byte big-endian length, then the protobuf body.
+            byte[] body = Encoding.ASCII.GetBytes("a room server message");
+            byte[] frame = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(body.Length)).Concat(body).ToArray();
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            try
+            {
+                // The room server link as RoomServerManager makes it: connected from the connection info, its queue drained each frame.
+                SocketClient client = new SocketClient();
+                client.AsynConnect(new RoomConnectionInfo { ip = "127.0.0.1", port = ((IPEndPoint)server.LocalEndpoint).Port.ToString() });
+                using (TcpClient room = server.AcceptTcpClient())
+                {
+                    room.GetStream().Write(frame, 0, 10);
+                    System.Threading.Thread.Sleep(300);
+                    room.GetStream().Write(frame, 10, frame.Length - 10);
+                    for (int wait = 0; client.MessageQueue.Count == 0 && wait < 500; wait++)
+                    {
+                        System.Threading.Thread.Sleep(10);
+                    }
+
+                    SocketClient.Message message = Assert.Single(client.MessageQueue);
+                    Assert.Equal(frame, message.Data.Take(message.Length).ToArray());
+                }
+                client.Dispose();
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }
