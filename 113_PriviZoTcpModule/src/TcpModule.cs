@@ -325,6 +325,7 @@ namespace PriviZo.TcpModule
                 _tcpModule = new TcpModule();                
             }
 
+            if(_tcpModule != null) UniTcpServer.OnRecieveMsgEvent -= _tcpModule.OnRecieveMsgListen;
             if(_tcpModule != null) UniTcpServer.OnRecieveMsgEvent += _tcpModule.OnRecieveMsgListen;
         }        
  

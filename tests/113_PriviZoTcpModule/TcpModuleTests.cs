@@ -110,6 +110,41 @@ namespace Tests.TcpModule
         }
 
         [Fact]
+        public void ThePhoneLinkMadeAgainAnswersEachPackageOnce()
+        {
+            // The scene object is made, let go and made again, as when its scene is loaded a second time.
+            GameObject first = new GameObject("TcpModule");
+            first.AddComponent<TcpModuleBehaviour>();
+            UnityEngine.Object.Destroy(first);
+            PlayerLoopHost.RunFrame();
+            GameObject host = new GameObject("TcpModule");
+            host.AddComponent<TcpModuleBehaviour>();
+            int connected = 0;
+            UnityEngine.Events.UnityAction count = () => connected++;
+            TcpModuleBehaviour.TcpModuleI.AddClientConnectedListener(count);
+            IPAddress address = Dns.GetHostAddresses(Dns.GetHostName()).First(ip => ip.AddressFamily == AddressFamily.InterNetwork);
+            try
+            {
+                using (TcpClient phone = new TcpClient())
+                {
+                    phone.Connect(address, 17777);
+                    NetworkStream stream = phone.GetStream();
+                    stream.ReadTimeout = 10000;
+                    Send(stream, 1, 1, 1, "{\"DeviceName\":\"phone\"}");
+                    Assert.Equal(1, Receive(stream).FirstOrder);
+                    System.Threading.Thread.Sleep(300);
+                    Assert.Equal(1, connected);
+                }
+            }
+            finally
+            {
+                TcpModuleBehaviour.TcpModuleI.RemoveClientConnectedListener(count);
+                UnityEngine.Object.Destroy(host);
+                PlayerLoopHost.RunFrame();
+            }
+        }
+
+        [Fact]
         public void ARoomServerMessageThatComesInTwoPiecesIsQueuedWhole()
         {
             // The room server's frame: a 4-byte big-endian length, then the protobuf body.
