@@ -155,6 +155,7 @@ namespace PriviZo.TcpModule
                 allDone.Reset();
                 UniTcpStream uniTcpStream = new UniTcpStream(client);
                 OnRecieveMsgListen(uniTcpStream);
+                allDone.Set();
 
             }
         }
@@ -194,7 +195,16 @@ namespace PriviZo.TcpModule
             if (data != null && data.client != null && data.client.Connected)
             {
                 // Zero bytes means the peer closed the connection; no new read is started then.
-                int bytesRead = data.netStream.EndRead(obj);
+                int bytesRead;
+                try
+                {
+                    bytesRead = data.netStream.EndRead(obj);
+                }
+                catch (System.Exception e)
+                {
+                    Debug.Log(string.Format("## Uni ## End Read Exception {0} ", e.StackTrace));
+                    return;
+                }
                 if (bytesRead > 0)
                 {
                     Debug.Log(string.Format("## Uni ## num of reading bytes {0} ", bytesRead));
