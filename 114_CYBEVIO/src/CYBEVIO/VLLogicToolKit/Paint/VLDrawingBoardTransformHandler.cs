@@ -45,7 +45,12 @@ namespace CYBEVIO.VLLogicToolKit.Paint
         {
             // Delayed by 0.1 seconds so the follow target and canvas, set right after the
             // component is added, are in place before the first show.
-            Invoke("Show", 0.1f);
+            Invoke(nameof(ShowAfterStart), 0.1f);
+        }
+
+        private void ShowAfterStart()
+        {
+            Show();
         }
 
         public void Show(Action OnComplete = null)
