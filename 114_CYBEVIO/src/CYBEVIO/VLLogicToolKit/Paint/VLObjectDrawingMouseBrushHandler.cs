@@ -179,8 +179,7 @@ namespace CYBEVIO.VLLogicToolKit.Paint
                     {
                         graffitiObj = hit.collider.gameObject.GetComponentInParent<VLGraffitiObj>();
                     }
-                    // Keeps the last hit's paintable even when none qualified, in which case
-                    // hitPoint still holds an older hit.
+                    // Only a hit with both components leaves paintable set; otherwise it is cleared.
                     paintable = hit.collider.gameObject.GetComponentInChildren<P3D_Paintable>();
                     if (paintable == null)
                     {
@@ -191,6 +190,7 @@ namespace CYBEVIO.VLLogicToolKit.Paint
                         hitPoint = hit;
                         break;
                     }
+                    paintable = null;
                 }
                 if (paintable != null)
                 {
