@@ -354,7 +354,7 @@ namespace CYBEVIO.VLLogicToolKit.Paint
             }
             else
             {
-                ray = Camera.main.ScreenPointToRay(newMousePos);
+                ray = (camera ? camera : Camera.main).ScreenPointToRay(newMousePos);
             }
             RaycastHit[] hits = Physics.RaycastAll(ray, distance, layer);
             if (hits.Length <= 0) return;
@@ -473,7 +473,7 @@ namespace CYBEVIO.VLLogicToolKit.Paint
             }
             else
             {
-                ray = Camera.main.ScreenPointToRay(newMousePos);
+                ray = (camera ? camera : Camera.main).ScreenPointToRay(newMousePos);
             }
             RaycastHit[] hits = Physics.RaycastAll(ray, distance, layer);
             if (hits.Length <= 0) return;
