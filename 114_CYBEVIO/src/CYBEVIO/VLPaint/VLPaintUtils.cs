@@ -87,20 +87,29 @@ namespace CYBEVIO.VLPaint
         {
 
             // The ".pt" extension is added here and in ReadPaint, so callers pass the path without
-            // it. File.Create truncates an existing file.
-            FileStream outStream = File.Create(name + ".pt");
+            // it. The data is written to a temporary file first, so an existing file is only
+            // replaced once the write has completed.
+            string path = name + ".pt";
+            string tmpPath = path + ".tmp";
+            FileStream outStream = File.Create(tmpPath);
             try
             {
                 data.WriteTo(outStream);
+                outStream.Flush();
             }
             catch (Exception e)
             {
                 Debug.LogWarning(e.Message);
+                outStream.Close();
+                File.Delete(tmpPath);
+                throw;
             }
             finally
             {
                 outStream.Close();
             }
+            File.Copy(tmpPath, path, true);
+            File.Delete(tmpPath);
         }
         /// <summary>
         /// Returns null when the file is missing, cannot be opened or fails to parse; the cause is
