@@ -45,6 +45,7 @@ namespace CYBEVIO.VLPaint
             }
 
             _controller = GetComponent<VLRaycasterController>();
+            SetMode(_mode);
 
         }
 
