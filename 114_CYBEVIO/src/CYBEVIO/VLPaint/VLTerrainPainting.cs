@@ -43,9 +43,8 @@ namespace CYBEVIO.VLPaint
         VLPaintInfo CurPaintInfo;
 
         /// <summary>
-        /// The callback lives on whichever canvas curCanvas holds at the moment of the get or set.
-        /// The touch branch of Update replaces curCanvas per finger, so a value set earlier stays
-        /// on the canvas that was current then.
+        /// The callback lives on the main canvas, which curCanvas holds outside the touch loop; each
+        /// finger's canvas passes its steps on to it, so mouse and touch strokes both notify.
         /// </summary>
         public System.Action<VLTerrainPaintData> OnPaintOneStep { get => ((VLTerrainCanvas)curCanvas).OnPaintOneStep ; set => ((VLTerrainCanvas)curCanvas).OnPaintOneStep = value; }
 
@@ -55,8 +54,8 @@ namespace CYBEVIO.VLPaint
         Dictionary<int, IPaintingTool> dicEraser = new Dictionary<int, IPaintingTool>();
 
         /// <summary>
-        /// This canvas serves mouse strokes, saving, loading and clearing until a touch replaces
-        /// curCanvas.
+        /// This canvas serves mouse strokes, saving, loading and clearing; each finger paints on a
+        /// canvas of its own, and curCanvas is set back to this one after the touches.
         /// </summary>
         ICanvas curCanvas=new VLTerrainCanvas();
         Dictionary<int, ICanvas> dicCanvas = new Dictionary<int, ICanvas>();
@@ -153,6 +152,7 @@ namespace CYBEVIO.VLPaint
             else if(GarraTec.touchCount >= 1)//>=2表示多点触控
             {
                 Touch[] touchArr = GarraTec.touches;
+                ICanvas mainCanvas = curCanvas;
                 //多点触控
                 for (int i = 0; i < GarraTec.touchCount; i++)
                 {
@@ -170,7 +170,7 @@ namespace CYBEVIO.VLPaint
                                 //1.创建新画布                               
                                 if (!dicCanvas.TryGetValue(fingerId, out curCanvas))
                                 {
-                                    curCanvas = new VLTerrainCanvas();
+                                    curCanvas = new VLTerrainCanvas { OnPaintOneStep = d => ((VLTerrainCanvas)mainCanvas).OnPaintOneStep?.Invoke(d) };
                                     dicCanvas.Add(fingerId, curCanvas);
                                 }
                                 if (paintType == PaintingType.Paint)
@@ -266,6 +266,7 @@ namespace CYBEVIO.VLPaint
                     }
 
                 }//for
+                curCanvas = mainCanvas;
             }//触摸数量>=两点
         }
         private bool IsPointerOverUI()
