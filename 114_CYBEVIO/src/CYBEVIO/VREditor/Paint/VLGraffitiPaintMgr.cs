@@ -341,10 +341,16 @@ namespace CYBEVIO.VREditor.Paint
             VL_CursorEventMgr.Instance.SetCursor(VL_CursorType.CURSOR_BRUSH);
 
             IsPainting = true;
-            // Each call starts another polling loop; the StopCoroutine in StopPaint gets a new
-            // iterator, so running loops keep polling and only the IsPainting flag gates them.
-            VLCoroutineManager.StartCoroutine(OnHandlerMouseOperate());
+            // Only one polling loop runs at a time; StopPaint stops the stored iterator.
+            if (mouseOperate != null)
+            {
+                VLCoroutineManager.StopCoroutine(mouseOperate);
+            }
+            mouseOperate = OnHandlerMouseOperate();
+            VLCoroutineManager.StartCoroutine(mouseOperate);
         }
+
+        private IEnumerator mouseOperate;
 
 
         /// <summary>
@@ -375,7 +381,11 @@ namespace CYBEVIO.VREditor.Paint
         {
             VL_CursorEventMgr.Instance.SetCursor(VL_CursorType.CURSOR_DEFAULT);
 
-            VLCoroutineManager.StopCoroutine(OnHandlerMouseOperate());
+            if (mouseOperate != null)
+            {
+                VLCoroutineManager.StopCoroutine(mouseOperate);
+                mouseOperate = null;
+            }
             IsPainting = false;
 
             if (brushHandler)
@@ -493,14 +503,15 @@ namespace CYBEVIO.VREditor.Paint
                                 brushHandler.ClearCurPaintObj();
                             }
                         }
+                        curData = null;
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Start snapshot of the current stroke; never reset here, so a later stroke with no new
-        /// snapshot reuses it.
+        /// Start snapshot of the current stroke; reset once its stroke ends, so a later stroke
+        /// with no new snapshot does not reuse it.
         /// </summary>
         VLGraffitiPaintData curData;
 
