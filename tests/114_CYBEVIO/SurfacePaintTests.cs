@@ -110,5 +110,16 @@ namespace Tests.CYBEVIO
             Assert.False(loaded.activeSelf);
             Assert.False(VLSurfacePaintMgr.Instance.Load(Path.Combine(dir, "missing")));
         }
+
+        [Fact]
+        public void BoardsClearedAndInitedAgainInOneFrameLeaveABoardToPaintOn()
+        {
+            // As the painter's Init and Release clear the boards (072 PainterManager) and a painting panel then inits.
+            VLSurfacePaintMgr.Instance.ClearAllBoards();
+            VLSurfacePaintMgr.Instance.Init(canvasGo.GetComponent<Canvas>());
+            VLSurfacePaintMgr.Instance.StartPaint();
+            PlayerLoopHost.RunFrame();
+            Assert.True(VLSurfacePaintMgr.Instance.GetDrawingBoard(0).activeSelf);
+        }
     }
 }

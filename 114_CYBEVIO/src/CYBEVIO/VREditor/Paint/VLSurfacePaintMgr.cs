@@ -63,7 +63,7 @@ namespace CYBEVIO.VREditor.Paint
         }
 
         /// <summary>
-        /// Leaves m_curBoard pointing at a destroyed board.
+        /// Destroys every board and clears m_curBoard.
         /// </summary>
         public void ClearAllBoards()
         {
@@ -72,6 +72,7 @@ namespace CYBEVIO.VREditor.Paint
                 GameObject.Destroy(m_boardList[i].gameObject);
             }
             m_boardList.Clear();
+            m_curBoard = null;
         }
 
         SurfaceBoardData _cacheBoardData;
