@@ -24,7 +24,7 @@ public abstract class ConfigBase
         if (fs == null)
         {
             string filePath = ConfigPath + FileName;
-            fs = new FileStream(filePath, FileMode.Open);
+            fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
         }
 
         if (fs != null)
