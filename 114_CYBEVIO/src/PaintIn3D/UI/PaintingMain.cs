@@ -271,6 +271,10 @@ namespace PaintIn3D.UI
             {
                 VLTerrainPaintingMgr.Instance.SwitchMode(0);
             }
+            else if (curModle == PaintingModle.SurfacePaint)
+            {
+                VLSurfacePaintMgr.Instance.StartPaint();
+            }
             else
             {
                 VLGraffitiPaintMgr.Instance.StartPaint();
