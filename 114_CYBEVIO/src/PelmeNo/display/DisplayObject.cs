@@ -171,7 +171,7 @@ namespace PelmeNo.display
 		public static void swapChildrenAt(this GameObject thiz, int index1, int index2 ) {
 
 			int length = getNumChildren (thiz);
-			if (index1 > -1 && index1 < length && index2 > -1 && index2 < length ) {
+			if (index1 > -1 && index1 < length && index2 > -1 && index2 < length && index1 != index2 ) {
 				int min = index1 < index2 ? index1 : index2 ; 
 				int max = index1 < index2 ? index2 : index1;
                 // Moving the later child to min shifts the earlier one to min + 1, which is then
