@@ -95,6 +95,21 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
 
+        /// <summary>The shortest rotation that turns fromDirection into toDirection.</summary>
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 from = fromDirection.normalized;
+            Vector3 to = toDirection.normalized;
+            float dot = Vector3.Dot(from, to);
+            if (dot < -0.999999f)
+            {
+                // Opposite directions: a half turn about any axis at right angles.
+                return AngleAxis(180f, Vector3.Cross(Math.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up, from));
+            }
+            Vector3 axis = Vector3.Cross(from, to);
+            return Normalized(new Quaternion(axis.x, axis.y, axis.z, 1f + dot));
+        }
+
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
         /// <summary>The rotation whose z axis is forward and whose y axis leans to upwards as far as it can.</summary>

@@ -54,7 +54,7 @@ namespace PelmeNo.display
            
             // Both ends of the line are 0.05 wide.
             graphics.SetWidth( 0.05f, 0.05f );
-            graphics.SetColors( new Color() , new Color() );
+            graphics.SetColors( Color.white , Color.white );
         }
         public void endFill()
         {
@@ -63,13 +63,14 @@ namespace PelmeNo.display
         {
             Vector3 firstPoint = Vector3.zero;
             Vector3 lastPoint = Vector3.zero;
-            // A 0.01 radian step gives about 629 points on the local XZ plane.
+            Quaternion rotation = Quaternion.FromToRotation(Vector3.up, normal);
+            // A 0.01 radian step gives about 629 points on the plane perpendicular to normal.
             for (float i = 0; i < 2*Mathf.PI; i += 0.01f)
             {
                 float x = radius * Mathf.Cos(i);//Abstand vom Mittelpunkt: x-Richtung
                 float z = radius * Mathf.Sin(i);//z-Richung
 
-                lastPoint = new Vector3(x, 0, z);
+                lastPoint = center + rotation * new Vector3(x, 0, z);
                 if (i == 0) {
                     firstPoint = lastPoint;
                 }
