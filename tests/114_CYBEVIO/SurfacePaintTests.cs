@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Reflection;
 using CYBEVIO.VREditor.Paint;
+using Shell.Scripts;
 using UnityEngine;
+using UnityEngine.UI;
 using VLPaint3D.Common;
 using Xunit;
 
@@ -121,5 +123,33 @@ namespace Tests.CYBEVIO
             PlayerLoopHost.RunFrame();
             Assert.True(VLSurfacePaintMgr.Instance.GetDrawingBoard(0).activeSelf);
         }
+
+        [Fact]
+        public void APageAddedBeforeAnotherLeavesThatPageItsBackground()
+        {
+            // The brush panel as its prefab holds it (its slider in the serialized field), over the painter's boards.
+            GameObject panelGo = new GameObject("PanelBrush");
+            panelGo.SetActive(false);
+            DlgPanelBrushControl panel = panelGo.AddComponent<DlgPanelBrushControl>();
+            Slider slider = new GameObject("BgColorSlider").AddComponent<Slider>();
+            slider.transform.SetParent(panelGo.transform);
+            slider.wholeNumbers = true;
+            slider.maxValue = 6;
+            slider.value = 3;
+            typeof(DlgPanelBrushControl).GetField("_bgColorSlider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(panel, slider);
+            panelGo.SetActive(true);
+            PlayerLoopHost.RunFrame();
+
+            panel.AddSurfacePaintPage();
+            slider.value = 6;
+            panel.OnAlphaSliderChanged();
+            panel.PreSurfacePaintPage();
+            panel.AddSurfacePaintPage();
+            panel.NextSurfacePaintPage();
+            Assert.Equal(6f, slider.value);
+            Assert.True(Color.white == VLSurfacePaintMgr.Instance.GetCurrentBoardColor());
+            UnityEngine.Object.Destroy(panelGo);
+        }
+
     }
 }

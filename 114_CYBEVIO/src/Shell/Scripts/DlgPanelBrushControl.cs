@@ -156,7 +156,7 @@ namespace Shell.Scripts
             }
             else
             {
-                for (int i = _pageBgColorDic.Count - 1; i > _curPageIndex; i--)
+                for (int i = _pageBgColorDic.Count - 1; i >= _curPageIndex; i--)
                 {
                     _pageBgColorDic[i + 1] = _pageBgColorDic[i];
                 }
