@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using CYBEVIO.VREditor.Paint;
 using Shell.Scripts;
+using Shell.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using VLPaint3D.Common;
@@ -151,5 +152,26 @@ namespace Tests.CYBEVIO
             UnityEngine.Object.Destroy(panelGo);
         }
 
+        [Fact]
+        public void TheHalfTransparentToggleMakesThePenHalfTransparent()
+        {
+            // The colour setting as its prefab holds it (its toggle in the serialized field), wired to the painter as
+            // the painting panel wires it.
+            GameObject settingGo = new GameObject("SettingColor");
+            settingGo.SetActive(false);
+            DlgSetPaintingColor setting = settingGo.AddComponent<DlgSetPaintingColor>();
+            Toggle toggle = new GameObject("Toggle").AddComponent<Toggle>();
+            toggle.transform.SetParent(settingGo.transform);
+            setting.outlineColorImage = settingGo.AddComponent<Image>();
+            typeof(DlgSetPaintingColor).GetField("toggleAlpha", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(setting, toggle);
+            settingGo.SetActive(true);
+            setting.OnColorChange = VLSurfacePaintMgr.Instance.SetToolColor;
+            setting.EnableTransparentSet(true);
+            VLSurfacePaintMgr.Instance.StartPaint();
+
+            toggle.isOn = true;
+            Assert.Equal(setting.halfTransparentValue, VLSurfacePaintMgr.Instance.GetToolColor().a);
+            UnityEngine.Object.Destroy(settingGo);
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace Shell.UI
         // 透明笔
         private void OnAlphaTogChange(bool isOn)
         {
-            if (isAlphaEnable)
+            if (!isAlphaEnable)
             {
                 return;
             }
