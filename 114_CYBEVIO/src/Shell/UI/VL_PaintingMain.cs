@@ -132,6 +132,10 @@ namespace Shell.UI
             // that message arrives.
             MessageHelper.AddListener("MSG_CHANGE_SURFACEPAINTPAGE", () =>
             {
+                if (this == null)
+                {
+                    return;
+                }
                 OnBtnSurfacePaint();
             });
             OnBtnSurfacePaint();
@@ -833,9 +837,8 @@ namespace Shell.UI
         // 删除标注模型 消息事件
         public void OnDeleteLabelGO()
         {
-            // Looks up a fixed scene path; GameObject.Find returns null if that path is missing,
-            // and the following GetComponent then throws before the null check.
-            VLGraffitiPaintObjectInfo gameObject = GameObject.Find("Object/Cube").GetComponent<VLGraffitiPaintObjectInfo>();
+            // Uses the currently chosen object; nothing happens if none is chosen.
+            VLGraffitiPaintObjectInfo gameObject = m_paintObj;
             if (gameObject == null)
             {
                 return;
