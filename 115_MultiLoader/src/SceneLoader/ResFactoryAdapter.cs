@@ -138,6 +138,7 @@ namespace MultiLoader.SceneLoader
                 if (!string.IsNullOrEmpty(downloadData.Error))
                 {
                     Debug.LogError("GetAssetFile Failed "+guid);
+                    LoadingTexture.Remove(guid);
                     return;
                 }
                 factory.LoadResWithLod(LoaderResType.TextureList, guid, (LODValue)lod, (ResLoaderData resData) => {
