@@ -56,5 +56,30 @@ namespace Tests.MultiLoader
                 Object.DestroyImmediate(root);
             }
         }
+
+        [Fact]
+        public void ASceneWhoseLightmapCountDiffersStillReportsItsTextureUpdate()
+        {
+            string scene = Publish("yard", "LOD0", "{\"SceneRoot\": {\"children\": []}}");
+            string package = Publish("yard-package", "config", "{\"PackageData\": {}, \"SceneData\": {\"SceneGuid\": \"" + scene + "\", "
+                + "\"MatTexDataList\": [], \"LightmapDataList\": [{\"NearLightMap\": {\"ResourceId\": \"" + scene + "\", \"TextureName\": \"near\"}}]}}");
+            LightmapData[] sceneLightmaps = LightmapSettings.lightmaps;
+            LightmapSettings.lightmaps = new LightmapData[0];
+            GameObject root = null;
+            TextureUpdateResult result = null;
+            try
+            {
+                MultisimLoader.MultiSceneLoad(package, LODValue.LOD0, null, data => root = Object.Instantiate((GameObject)data.Get()), done => result = done);
+                ResourceServerFixture.RunFramesUntil(() => result != null);
+
+                Assert.NotNull(result);
+                Assert.False(result.bError, result.errorMsg);
+            }
+            finally
+            {
+                LightmapSettings.lightmaps = sceneLightmaps;
+                Object.DestroyImmediate(root);
+            }
+        }
     }
 }

@@ -320,12 +320,12 @@ namespace MultiLoader.SceneLoader
 
             LightmapData[] curLightmaps = LightmapSettings.lightmaps;
 
-            // When the lightmap count differs, the method returns before the guard decrement, so
-            // completion is never reported for this update.
+            // When the lightmap count differs, no lightmap is updated, and completion is reported
+            // once the material requests have returned.
             if (lightmapCount != curLightmaps.Length)
             {
                 Debug.LogWarning("UpdateMatAndLightTexture lightmap count doesn't match");
-                return;
+                lightmapCount = 0;
             }
 
             for (int i = 0; i < lightmapCount; i++)
@@ -370,6 +370,7 @@ namespace MultiLoader.SceneLoader
                         if (tex == null)
                         {
                             Debug.LogWarning("Load lightmap is null : " + lightmapInfo.FarLgihtMap.ResourceId + "-" + lightmapInfo.FarLgihtMap.TextureName);
+                            return;
                         }
 
                         LightmapData[] updateLightmaps = LightmapSettings.lightmaps;
