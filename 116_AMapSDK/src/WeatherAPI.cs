@@ -24,12 +24,12 @@ public class WeatherApi
             {
                 if (null != callback)
                 {
-                    callback(1, resp.DataAsText);
+                    callback(1, resp != null ? resp.DataAsText : null);
                 }
 
                 if (!string.IsNullOrEmpty(url))
                 {
-                    Debug.Log("## Uni Output ## cls:WeatherApi func:CGetRealtimeWeather info: response " + resp.DataAsText);
+                    Debug.Log("## Uni Output ## cls:WeatherApi func:CGetRealtimeWeather info: response " + (resp != null ? resp.DataAsText : null));
                 }
             });
         
