@@ -76,9 +76,9 @@ namespace AMapSDK
 
                 if (jObj.TryGetValue("windpower", out jToken))
                 {
-                    // windpower must be plain integer text. Anything else makes int.Parse throw,
-                    // which leaves humidity and reporttime unset.
-                    WindPower = int.Parse(jToken.ToString());
+                    // windpower is read only when it is plain integer text; anything else,
+                    // such as a range or bound, leaves WindPower at 0.
+                    int.TryParse(jToken.ToString(), out WindPower);
                     Debug.Log("## Uni Output ## cls:WeatherLiveData func:Parse info: WindPower " + WindPower);
                 }
                     

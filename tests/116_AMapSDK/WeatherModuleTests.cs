@@ -76,5 +76,22 @@ namespace Tests.AMap
             Assert.False(SystemDataHelper.IsTimeReady(minute.AddSeconds(59)));
             Assert.True(SystemDataHelper.IsTimeReady(minute.AddMinutes(1)));
         }
+
+        [Fact]
+        public void ALiveReportWithAWindPowerBoundKeepsItsWeatherAndTime()
+        {
+            try
+            {
+                // The service gives light wind as a bound, "≤3", not as a number.
+                AMapWeatherManager.Instance.CreateAMapWeather(Answer.Replace("\"windpower\":\"3\"", "\"windpower\":\"≤3\""));
+
+                Assert.Equal("Cloudy", AMapWeatherManager.Instance.GetLiveWeather());
+                Assert.Equal(new DateTime(2024, 5, 1, 14, 30, 0), AMapWeatherManager.Instance.GetDateTime());
+            }
+            finally
+            {
+                AMapWeatherManager.Instance.CreateAMapWeather("{}");
+            }
+        }
     }
 }
