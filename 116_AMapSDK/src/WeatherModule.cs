@@ -73,16 +73,16 @@ public class WeatherModule : MonoSingletonBase<WeatherModule>
         SystemDataHelper.Init();         
         this.LoadConfig();
 
-        // AMapData is never null here, so config values always replace the defaults. A missing
-        // file or key therefore leaves these fields null.
+        // AMapData is never null here, so config values replace the defaults. A missing
+        // file or key keeps the default for that field.
         if (null != this.AMapData)
         {
-            this.AMapApiHost = this.AMapData.AMapHost;
-            this.AMapVersion = this.AMapData.AMapVersion;
-            this.AMapWeatherApi = this.AMapData.AMapFunc;
-            this.AMapCityCode = this.AMapData.CityCode;
-            this.AMapExtCode = this.AMapData.ExtCode;
-            this.AMapAppKey = this.AMapData.AppKey;
+            this.AMapApiHost = this.AMapData.AMapHost ?? this.AMapApiHost;
+            this.AMapVersion = this.AMapData.AMapVersion ?? this.AMapVersion;
+            this.AMapWeatherApi = this.AMapData.AMapFunc ?? this.AMapWeatherApi;
+            this.AMapCityCode = this.AMapData.CityCode ?? this.AMapCityCode;
+            this.AMapExtCode = this.AMapData.ExtCode ?? this.AMapExtCode;
+            this.AMapAppKey = this.AMapData.AppKey ?? this.AMapAppKey;
         }
 
 
