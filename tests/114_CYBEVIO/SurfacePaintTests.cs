@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Reflection;
 using CYBEVIO.VREditor.Paint;
+using Shell.Scripts;
+using Shell.UI;
 using UnityEngine;
+using UnityEngine.UI;
 using VLPaint3D.Common;
 using Xunit;
 
@@ -109,6 +112,66 @@ namespace Tests.CYBEVIO
             Assert.True(first.activeSelf);
             Assert.False(loaded.activeSelf);
             Assert.False(VLSurfacePaintMgr.Instance.Load(Path.Combine(dir, "missing")));
+        }
+
+        [Fact]
+        public void BoardsClearedAndInitedAgainInOneFrameLeaveABoardToPaintOn()
+        {
+            // As the painter's Init and Release clear the boards (072 PainterManager) and a painting panel then inits.
+            VLSurfacePaintMgr.Instance.ClearAllBoards();
+            VLSurfacePaintMgr.Instance.Init(canvasGo.GetComponent<Canvas>());
+            VLSurfacePaintMgr.Instance.StartPaint();
+            PlayerLoopHost.RunFrame();
+            Assert.True(VLSurfacePaintMgr.Instance.GetDrawingBoard(0).activeSelf);
+        }
+
+        [Fact]
+        public void APageAddedBeforeAnotherLeavesThatPageItsBackground()
+        {
+            // The brush panel as its prefab holds it (its slider in the serialized field), over the painter's boards.
+            GameObject panelGo = new GameObject("PanelBrush");
+            panelGo.SetActive(false);
+            DlgPanelBrushControl panel = panelGo.AddComponent<DlgPanelBrushControl>();
+            Slider slider = new GameObject("BgColorSlider").AddComponent<Slider>();
+            slider.transform.SetParent(panelGo.transform);
+            slider.wholeNumbers = true;
+            slider.maxValue = 6;
+            slider.value = 3;
+            typeof(DlgPanelBrushControl).GetField("_bgColorSlider", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(panel, slider);
+            panelGo.SetActive(true);
+            PlayerLoopHost.RunFrame();
+
+            panel.AddSurfacePaintPage();
+            slider.value = 6;
+            panel.OnAlphaSliderChanged();
+            panel.PreSurfacePaintPage();
+            panel.AddSurfacePaintPage();
+            panel.NextSurfacePaintPage();
+            Assert.Equal(6f, slider.value);
+            Assert.True(Color.white == VLSurfacePaintMgr.Instance.GetCurrentBoardColor());
+            UnityEngine.Object.Destroy(panelGo);
+        }
+
+        [Fact]
+        public void TheHalfTransparentToggleMakesThePenHalfTransparent()
+        {
+            // The colour setting as its prefab holds it (its toggle in the serialized field), wired to the painter as
+            // the painting panel wires it.
+            GameObject settingGo = new GameObject("SettingColor");
+            settingGo.SetActive(false);
+            DlgSetPaintingColor setting = settingGo.AddComponent<DlgSetPaintingColor>();
+            Toggle toggle = new GameObject("Toggle").AddComponent<Toggle>();
+            toggle.transform.SetParent(settingGo.transform);
+            setting.outlineColorImage = settingGo.AddComponent<Image>();
+            typeof(DlgSetPaintingColor).GetField("toggleAlpha", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(setting, toggle);
+            settingGo.SetActive(true);
+            setting.OnColorChange = VLSurfacePaintMgr.Instance.SetToolColor;
+            setting.EnableTransparentSet(true);
+            VLSurfacePaintMgr.Instance.StartPaint();
+
+            toggle.isOn = true;
+            Assert.Equal(setting.halfTransparentValue, VLSurfacePaintMgr.Instance.GetToolColor().a);
+            UnityEngine.Object.Destroy(settingGo);
         }
     }
 }
