@@ -347,7 +347,6 @@ namespace EltaTix
                     }
                     else
                     {
-                        // 3DPPT-5241 b:【在线版】如何修改3D模型删除按钮的临时文件夹目录位置至其他磁盘目录
                         PublicSettingManager.Instance.PublicSettingModel.temp3DModelDirectory = Path.Combine(ApplicationEnviromentHelper.GetMaxHardDiskFreeSpace(), "NDTemp");
                     }
                     #endregion
