@@ -114,7 +114,7 @@ namespace EltaTix
             {
                 if (!PlatformUtility.IsAndroid)
                 {
-                    WindowsAPI.ShowWindow(MainWindowHandle, 0);
+                    WindowsAPI.ShowWindow(MainWindowHandle, SHOW_WND_CMD.SW_HIDE);
                 }
 
                 
