@@ -537,12 +537,12 @@ namespace EltaTix
 
         void CoverUpdateFile()
         {
-            // Passing 0 to ShowWindow hides the main window so the user does not see it while the
+            // Passing SW_HIDE to ShowWindow hides the main window so the user does not see it while the
             // app shuts down for the update. This is skipped in the editor and on Android, where
             // the Windows handle does not apply.
             if (!Application.isEditor && !PlatformUtility.IsAndroid)
             {
-                WindowsAPI.ShowWindow(MainWindowHandle, 0);
+                WindowsAPI.ShowWindow(MainWindowHandle, SHOW_WND_CMD.SW_HIDE);
             }
 
             // The flag that marks the update as started is written to the config file before
