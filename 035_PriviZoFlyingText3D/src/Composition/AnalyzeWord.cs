@@ -1,297 +1,125 @@
-using System;
-using UnityEngine;
-
 namespace PriviZo.FlyingText3D.Composition
 {
-    internal sealed class AnalyzeAccumulationWord : AnalyzeWord
+    using UnityEngine;
+
+    /// <summary>
+    /// Base for per-word layout. Subclasses decide line breaking and line height, while this class
+    /// holds the shared tab and superscript/subscript width rules.
+    /// </summary>
+    internal abstract class AnalyzeWord : IAnalyzeWord, IAnalyzeWordSize
     {
-        public override bool Analyze(AnalyzeWordData data)
-        {
-            AnalyzeWordSize(data);
-            ProcessWordWidthAndHeight(data);
-            return CalcLineWidthAndHeight(data);
-        }
+        /// <summary>
+        /// 각 문단의 Word를 분석한다
+        /// </summary>
+        /// <param name="data">분석할 데이터</param>
+        public abstract bool Analyze(AnalyzeWordData data);
 
-        public override void AnalyzeWordSize(AnalyzeWordData data)
+        /// <summary>
+        /// Word의 가로 세로 크기를 변경한다.
+        /// </summary>
+        public abstract void AnalyzeWordSize(AnalyzeWordData data);
+
+        /// <summary>
+        /// Line의 높이를 구한다.
+        /// </summary>
+        public abstract float CalcLineHeight(AnalyzeWordData data);
+
+        /// <summary>
+        /// Word의 Width, Height를 구한다.
+        /// </summary>
+        public virtual void ProcessWordWidthAndHeight(AnalyzeWordData data)
         {
-            // A non-character item with no generated character is given a space string as its char
-            // content.
-            if ((data.wordInfo.charType != CharType.Char) &&
-                (data.wordInfo.generateCharacter == Ascii.NULL))
+            if(data.wordInfo.generateCharacter == '\t')
             {
-                data.wordInfo.charInfo.charStr = Ascii.SP;
+                if(data.attribute.tabWidth > 0)
+                {
+                    // The first tab of a hanging-indent paragraph with left padding, at the very
+                    // start of the line, keeps its measured width and does not snap to a tab stop.
+                    if( data.indexInParagraph == 0 && data.paragraph.paragraphExtend.specialFormatType == SpecialFormat.HangingIndent && data.paragraph.paddingLeft > 0 && data.lineWidth == 0 )
+                    {
+                        return;
+                    }
+                    // Tab stops are measured from the line's left edge including its padding.
+                    // Example: tabWidth 40 and lineWidth+padding 50 give dvalue 1.25, so width =
+                    // 40 - 0.25*40 = 30 and the next word starts at 80.
+                    float lineWidth = data.lineWidth + GetLineLeftPadding(data);
+                    var dvalue = lineWidth / data.attribute.tabWidth;
+                    int dinteger = Mathf.FloorToInt(dvalue);
+
+                    // When the line already sits exactly on a stop, the fraction is 0 and the tab
+                    // takes a full tabWidth instead of zero.
+                    data.wordInfo.width = data.attribute.tabWidth - (dvalue - dinteger) * data.attribute.tabWidth;
+                }
+                else
+                {
+                    // A zero or negative tabWidth makes every tab zero width.
+                    data.wordInfo.width = 0;
+                }
             }
-
-            switch (data.wordInfo.charType)
+            else if(data.wordInfo.charType == CharType.Char && data.wordInfo.hasSupSub )
             {
-                case CharType.Char:
-                    break;
-                case CharType.Formula:
-                    new AnalyzeFormulaWordSize().AnalyzeWordSize(data);
-                    // Accumulated layout scales formula and emoji by 1.25, the same factor used
-                    // for characters below.
-                    data.wordInfo.height *= 1.25f;
-                    data.wordInfo.width *= 1.25f;
-                    data.wordInfo.wordLineHeight *= 1.25f;
-                    return;
-                case CharType.Emoji:
-                    new AnalyzeEmojiWordSize().AnalyzeWordSize(data);
-                    data.wordInfo.height *= 1.25f;
-                    data.wordInfo.width *= 1.25f;
-                    data.wordInfo.wordLineHeight *= 1.25f;
-                    return;
-            }
-
-            data.wordInfo.height = data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.rectFont.height * 1.25f * data.lineSpacing;
-            // Width comes from the line height, not the glyph advance, so every character takes a
-            // uniform square-like cell; clamped to zero for negative spacing.
-            data.wordInfo.width = Mathf.Max(0f, data.thisFont.lineHeight * 1.25f * data.wordInfo.scaleFactor + data.wordInfo.characterSpacing);
-            data.wordInfo.wordLineHeight = data.wordInfo.rectFont.height * 1.25f;
-        }
-
-        public override float CalcLineHeight(AnalyzeWordData data)
-        {
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char: break;
-                case CharType.Formula:
-                    // The item height already includes 1.25, so this applies it a second time.
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing * 1.25f;
-                case CharType.Emoji:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing * 1.25f;
-            }
-
-            return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.rectFont.height * data.lineSpacing * 1.25f;
-        }
-    }
-
-    internal class AnalyzeEmojiWordSize : IAnalyzeWordSize
-    {
-        public void AnalyzeWordSize(AnalyzeWordData data)
-        {
-            Rect emojiRect;
-            // If no emoji data is found, size is left unchanged from earlier values.
-            if (EmojiProxy.TryGetEmojiData(data.wordInfo.extendStr, out emojiRect))
-            {
-                var emojiRealSize = EmojiProxy.ParseEmojiRealSize(emojiRect, Text3DSetting.GetEmojiTexture());
-                data.wordInfo.width = emojiRealSize.x;
-                data.wordInfo.wordLineHeight = data.wordInfo.height = emojiRealSize.y;
-                
-                data.wordInfo.rectFont = new Rect(0, 0, emojiRealSize.x, emojiRealSize.y);
-                // The font's horizontal extent is mapped onto the emoji width; a font with
-                // fontXMin and fontXMax both zero would divide by zero.
-                data.wordInfo.rectFont.xMin = (float)(data.thisFont.fontXMin) / (Mathf.Abs(data.thisFont.fontXMin) + data.thisFont.fontXMax) * emojiRealSize.x;
-                data.wordInfo.rectFont.xMax = (float)(data.thisFont.fontXMax) / (Mathf.Abs(data.thisFont.fontXMin) + data.thisFont.fontXMax) * emojiRealSize.x;
-                // Vertical bounds are scaled by the font line height, so the emoji sits on the
-                // text baseline like a glyph.
-                data.wordInfo.rectFont.yMin = (float)(data.thisFont.fontYMin) / data.thisFont.lineHeight * emojiRealSize.y;
-                data.wordInfo.rectFont.yMax = (float)(data.thisFont.fontYMax) / data.thisFont.lineHeight * emojiRealSize.y;
-                data.wordInfo.glyphData.horiYMin = data.thisFont.fontYMin * data.wordInfo.baseScale;
-            }
-        }
-    }
-
-    internal class AnalyzeFormulaWordSize : IAnalyzeWordSize
-    {
-        public void AnalyzeWordSize(AnalyzeWordData data)
-        {
-            Texture2D texture;
-            // If the formula texture is not in the pool, size is left unchanged.
-            if (GetFormulaTexture(data.wordInfo.extendStr, out texture))
-            {
-                data.wordInfo.width = texture.width;
-                data.wordInfo.wordLineHeight = data.wordInfo.height = texture.height;
-                data.wordInfo.rectFont = new Rect(0, 0, texture.width, texture.height);
-                data.wordInfo.rectFont.xMin = (float)(data.thisFont.fontXMin) / (Mathf.Abs(data.thisFont.fontXMin) + data.thisFont.fontXMax) * texture.width;
-                data.wordInfo.rectFont.xMax = (float)(data.thisFont.fontXMax) / (Mathf.Abs(data.thisFont.fontXMin) + data.thisFont.fontXMax) * texture.width;
-                data.wordInfo.rectFont.yMin = (float)(data.thisFont.fontYMin) / data.thisFont.lineHeight * texture.height;
-                data.wordInfo.rectFont.yMax = (float)(data.thisFont.fontYMax) / data.thisFont.lineHeight * texture.height;
-                data.wordInfo.glyphData.horiYMin = data.thisFont.fontYMin * data.wordInfo.baseScale;
+                // Text with superscript or subscript takes 0.618 of its normal width.
+                data.wordInfo.width *= 0.618f;
             }
         }
 
-        private bool GetFormulaTexture(string formula, out Texture2D texture)
+        /// <summary>
+        /// 계산한 라인 폭과 높이를 구한다, 만일 계산했더니 라인 폭을 넘었다면 True를 아니면 False를 구한다
+        /// </summary>
+        protected virtual bool CalcLineWidthAndHeight(AnalyzeWordData data)
         {
-            TexturePool.GetTexture(formula, out texture);
+            // Returns true when the word would overflow. lineWidth only grows when the word fits,
+            // so the caller can move the word to the next line without undoing anything.
+            var isOver = false;
 
-            return texture != null;
-        }
-    }
-
-    internal sealed class AnalyzeHorizontalWord : AnalyzeWord
-    {
-        public override bool Analyze(AnalyzeWordData data)
-        {
-            AnalyzeWordSize(data);
-            ProcessWordWidthAndHeight(data);
-            return CalcLineWidthAndHeight(data);
-        }
-
-        public override void AnalyzeWordSize(AnalyzeWordData data)
-        {
-            if ((data.wordInfo.charType != CharType.Char) &&
-                (data.wordInfo.generateCharacter == Ascii.NULL))
+            if(data.attribute.isInfinityLineWidth)
             {
-                data.wordInfo.charInfo.charStr = Ascii.SP;
-            }
+                if(data.attribute.maxWidth > 0)
+                {
+                    var attributeWidth = data.attribute.maxWidth - (FlyingText.IsVertical(data.attribute.textDirection) ? data.attribute.padding.Vertical : data.attribute.padding.Horizontal) - GetLineLeftPadding(data);
 
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char:
-                    break;
-                case CharType.Formula:
-                    new AnalyzeFormulaWordSize().AnalyzeWordSize(data);
-                    return;
-                case CharType.Emoji:
-                    new AnalyzeEmojiWordSize().AnalyzeWordSize(data);
-                    return;
-            }
-
-            // Horizontal width is glyph advance plus character spacing, never negative.
-            data.wordInfo.width = Mathf.Max(0, data.wordInfo.glyphData.advanceX * data.wordInfo.scaleFactor + data.wordInfo.characterSpacing);
-            data.wordInfo.height = data.fixedLineSpacing ? data.lineSpacing : data.thisFont.lineHeight * data.wordInfo.scaleFactor * data.lineSpacing;
-            data.wordInfo.wordLineHeight = data.thisFont.lineHeight * data.wordInfo.scaleFactor;
-        }
-
-        public override float CalcLineHeight(AnalyzeWordData data)
-        {
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char: break;
-                case CharType.Formula:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing;
-                case CharType.Emoji:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing;
-            }
-
-            return data.fixedLineSpacing ? data.lineSpacing : data.thisFont.lineHeight * data.wordInfo.scaleFactor * data.lineSpacing;
-        }
-    }
-
-    internal sealed class AnalyzeRotateWord : AnalyzeWord
-    {
-        public override bool Analyze(AnalyzeWordData data)
-        {
-            AnalyzeWordSize(data);
-            ProcessWordWidthAndHeight(data);
-            return CalcLineWidthAndHeight(data);
-        }
-
-        public override void AnalyzeWordSize(AnalyzeWordData data)
-        {
-            if ((data.wordInfo.charType != CharType.Char) &&
-                (data.wordInfo.generateCharacter == Ascii.NULL))
-            {
-                data.wordInfo.charInfo.charStr = Ascii.SP;
-            }
-
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char:
-                    break;
-                case CharType.Formula:
-                    new AnalyzeFormulaWordSize().AnalyzeWordSize(data);
-                    return;
-                case CharType.Emoji:
-                    new AnalyzeEmojiWordSize().AnalyzeWordSize(data);
-                    return;
-            }
-
-            data.wordInfo.width = Mathf.Max(0, data.wordInfo.glyphData.advanceX * data.wordInfo.scaleFactor + data.wordInfo.characterSpacing);
-            data.wordInfo.height = data.fixedLineSpacing ? data.lineSpacing : data.thisFont.lineHeight * data.lineSpacing * data.wordInfo.scaleFactor;
-            data.wordInfo.wordLineHeight = data.thisFont.lineHeight * data.wordInfo.scaleFactor;
-        }
-
-        public override float CalcLineHeight(AnalyzeWordData data)
-        {
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char: break;
-                case CharType.Formula:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing;
-                case CharType.Emoji:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing;
-            }
-
-            return data.fixedLineSpacing ? data.lineSpacing : data.thisFont.lineHeight * data.lineSpacing * data.wordInfo.scaleFactor;
-        }
-    }
-
-    internal sealed class AnalyzeVerticalWord : AnalyzeWord
-    {
-        public override bool Analyze(AnalyzeWordData data)
-        {
-            AnalyzeWordSize(data);
-            ProcessWordWidthAndHeight(data);
-            return CalcLineWidthAndHeight(data);
-        }
-
-        public override void AnalyzeWordSize(AnalyzeWordData data)
-        {
-            if ((data.wordInfo.charType != CharType.Char) &&
-                (data.wordInfo.generateCharacter == Ascii.NULL))
-            {
-                data.wordInfo.charInfo.charStr = Ascii.SP;
-            }
-
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char:
-                    break;
-                case CharType.Formula:
-                    new AnalyzeFormulaWordSize().AnalyzeWordSize(data);
-                    return;
-                case CharType.Emoji:
-                    new AnalyzeEmojiWordSize().AnalyzeWordSize(data);
-                    return;
-            }
-
-            data.wordInfo.height = data.fixedLineSpacing ? data.lineSpacing : data.thisFont.lineHeight * data.lineSpacing * data.wordInfo.scaleFactor;
-            data.wordInfo.wordLineHeight = data.thisFont.lineHeight * data.wordInfo.scaleFactor;
-
-            // Characters turned sideways in vertical text advance by their horizontal advance;
-            // upright ones use the vertical advance.
-            if (FlyingText.IsRoateInVertical(data.wordInfo))
-            {
-                data.wordInfo.width = Mathf.Max(0, data.wordInfo.glyphData.advanceX * data.wordInfo.scaleFactor + data.wordInfo.characterSpacing);
+                    float checkWidth = data.wordInfo.width + data.lineWidth;
+                    // Approximately keeps a word that fits within float rounding on this line.
+                    if(checkWidth > attributeWidth && !Mathf.Approximately(checkWidth, attributeWidth))
+                    {
+                        isOver = true;
+                    }
+                }
             }
             else
             {
-                data.wordInfo.width = Mathf.Max(0, data.wordInfo.glyphData.advanceY * data.wordInfo.scaleFactor + data.wordInfo.characterSpacing);
-                // Vertical offset that lines up the glyph's vertical metrics with the horizontal
-                // baseline, scaled by scaleFactor.
-                data.wordInfo.verticalTextMeshOffsetY = (data.thisFont.fontYMin - (data.wordInfo.glyphData.horiBearingY - data.wordInfo.glyphData.height - (data.wordInfo.glyphData.advanceY - data.wordInfo.glyphData.vertBearingY - data.wordInfo.glyphData.height))) * data.wordInfo.scaleFactor;
+                // For fixed width, the limit is lineMaxWidth minus this line's left padding.
+                var lin_width = data.lineMaxWidth - GetLineLeftPadding(data);
+
+                float check = data.wordInfo.width + data.lineWidth;
+                if( check > lin_width && !Mathf.Approximately(check, lin_width))
+                {
+                    isOver = true;
+                }
             }
-            
-            // Horizontal nudge of a quarter of the vertical bearing, used on every glyph in
-            // vertical text.
-            var roateOffsetX = Mathf.Abs(data.wordInfo.glyphData.vertBearingX) * data.wordInfo.scaleFactor * 0.25f;
-            // Glyphs listed in VerticalOffsetGlyph get an extra vertical shift and a horizontal
-            // position measured from the opposite side of the column.
-            if (Array.IndexOf(FlyingText.VerticalOffsetGlyph, data.wordInfo.generateCharacter) >= 0)
+
+            if(!isOver)
             {
-                data.wordInfo.verticalTextMeshOffsetY += ((((data.wordInfo.glyphData).vertBearingY - (((data.wordInfo.glyphData).advanceY - (data.wordInfo.glyphData).height) - (data.wordInfo.glyphData).vertBearingY)) * data.wordInfo.scaleFactor));
-                var glyphOffsetX = data.thisFont.lineHeight * data.wordInfo.scaleFactor * 0.5f + (data.wordInfo.glyphData).vertXMax * data.wordInfo.generateSize;
-                data.wordInfo.textMeshOffsetX = data.thisFont.lineHeight * data.wordInfo.scaleFactor - glyphOffsetX - roateOffsetX;
+                data.lineWidth += data.wordInfo.width;
+            }
+            return isOver;
+        }
+
+
+        /// <summary>
+        /// indexInParagraph 0 is the paragraph's first line, which uses the first-line padding
+        /// (indent and number). Every other line uses otherLinePadding.
+        /// </summary>
+        protected float GetLineLeftPadding(AnalyzeWordData data)
+        {
+            if(data.indexInParagraph == 0)
+            {
+                return data.firstLinePadding;
             }
             else
             {
-                data.wordInfo.textMeshOffsetX = roateOffsetX;
+                return data.otherLinePadding;
             }
-        }
-
-        public override float CalcLineHeight(AnalyzeWordData data)
-        {
-            switch (data.wordInfo.charType)
-            {
-                case CharType.Char: break;
-                case CharType.Formula:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing;
-                case CharType.Emoji:
-                    return data.fixedLineSpacing ? data.lineSpacing : data.wordInfo.height * data.lineSpacing;
-            }
-
-            return data.fixedLineSpacing ? data.lineSpacing : data.thisFont.lineHeight * data.lineSpacing * data.wordInfo.scaleFactor;
         }
     }
 }
