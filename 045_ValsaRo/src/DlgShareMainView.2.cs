@@ -1,8 +1,0 @@
-using UnityEngine;
-
-namespace ValsaRo
-{
-    class DlgShareMainView : DlgBase
-    {
-    }
-}
