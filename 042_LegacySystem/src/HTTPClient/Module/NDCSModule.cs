@@ -162,10 +162,10 @@ namespace HTTPClient.Module
             // rename=false.
             if (url.PathAndQuery.Contains("token="))
             {
-                string url2 = "{0}://{1}{2}?token={3}&policy={4}&date={5}&rename=false";
+                string urlFormat = "{0}://{1}{2}?token={3}&policy={4}&date={5}&rename=false";
                 if (info.token != null)
                 {
-                    url = new Uri(string.Format(url2, new object[] { url.Scheme, url.Host, url.AbsolutePath, info.token, info.policy, info.date }));
+                    url = new Uri(string.Format(urlFormat, new object[] { url.Scheme, url.Host, url.AbsolutePath, info.token, info.policy, info.date }));
                 }
             }
             return url;
@@ -232,10 +232,10 @@ namespace HTTPClient.Module
                     // The transport's total includes the form overhead beyond the file bytes;
                     // subtracting that overhead makes the reported progress range over
                     // 0..fileLength.
-                    long num2 = upload - fileLength;
+                    long overhead = upload - fileLength;
                     if (progress != null)
                     {
-                        progress(req, uploaded - num2, fileLength);
+                        progress(req, uploaded - overhead, fileLength);
                     }
                 };
                 this.smallUpload(csrequest, url, fs, fileName, dstPath, scope, smallInlineCallback, smallInlineprogress, true);
@@ -257,13 +257,13 @@ namespace HTTPClient.Module
                         chunkCopy++;
                     }
                     prevUploaded = uploaded;
-                    long num3 = upload - chunkSize;
+                    long overhead = upload - chunkSize;
                     if (progress != null)
                     {
                         // chunkSize is the byte length of the chunk now in flight, written through
                         // the out parameter; uploaded minus the overhead, plus completed chunks
                         // times separateSize, gives the position in the whole file.
-                        progress(req, (uploaded - num3) + (chunkCopy * separateSize), fileLength);
+                        progress(req, (uploaded - overhead) + (chunkCopy * separateSize), fileLength);
                     }
                 };
                 OnNDRequestFinishedDelegate inlinecallback = null;
@@ -292,8 +292,7 @@ namespace HTTPClient.Module
                     }
                     else
                     {
-                        int num3 = chunk;
-                        chunk = num3 + 1;
+                        chunk++;
                         if (chunk < count)
                         {
                             if (smallTrunkCallback != null)
@@ -484,10 +483,10 @@ namespace HTTPClient.Module
                 OnNDUploadProgressDelegate smallInlineprogress = delegate (NDHttpRequest req, long uploaded, long upload) {
                     if (!csrequest.isAbort)
                     {
-                        long num2 = upload - fileLength;
+                        long overhead = upload - fileLength;
                         if (progress != null)
                         {
-                            progress(req, uploaded - num2, fileLength);
+                            progress(req, uploaded - overhead, fileLength);
                         }
                     }
                 };
@@ -508,10 +507,10 @@ namespace HTTPClient.Module
                             chunkCopy++;
                         }
                         prevUploaded = uploaded;
-                        long num3 = upload - chunkSize;
+                        long overhead = upload - chunkSize;
                         if (progress != null)
                         {
-                            progress(req, (uploaded - num3) + (chunkCopy * separateSize), fileLength);
+                            progress(req, (uploaded - overhead) + (chunkCopy * separateSize), fileLength);
                         }
                     }
                 };
@@ -541,8 +540,7 @@ namespace HTTPClient.Module
                         }
                         else
                         {
-                            int num3 = chunk;
-                            chunk = num3 + 1;
+                            chunk++;
                             if (chunk < count)
                             {
                                 if (smallTrunkCallback != null)
