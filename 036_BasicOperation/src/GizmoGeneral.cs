@@ -106,8 +106,8 @@ namespace BasicOperation
                 for (int i = 0; i < length; ++i)
                 {
                     // Assigning to Vector2 drops the depth.
-                    Vector2 vector2 = Maincamera.WorldToScreenPoint(boundInfo.scaleballLocation[i]);
-                    temp[i] = vector2;
+                    Vector2 screenPoint = Maincamera.WorldToScreenPoint(boundInfo.scaleballLocation[i]);
+                    temp[i] = screenPoint;
                 }
 
                 // scaleballLocation order as read here: 0 upper-left, 1 upper-center, 2
