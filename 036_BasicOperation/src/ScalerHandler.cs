@@ -165,9 +165,9 @@ namespace BasicOperation
             float distance;
             if (_assistPlane.Raycast(ray, out distance))
             {
-                Vector3 vector3 = ray.GetPoint(distance);
+                Vector3 pickPoint = ray.GetPoint(distance);
 
-                Vector3 holdOnTargetDragVector = vector3 - _lastGizmoPickPoint; //拖曳向量(Drag vector)
+                Vector3 holdOnTargetDragVector = pickPoint - _lastGizmoPickPoint; //拖曳向量(Drag vector)
                 // Transform directions are unit length, so this is the signed world distance moved
                 // along the handle's axis. Moving outward from the handle is positive.
                 float axisDragScalar = Vector3.Dot(holdOnTargetDragVector, axisDir); //轴拖曳量(shaft drag amount)
@@ -180,7 +180,7 @@ namespace BasicOperation
                 MoveTargets(_customGizmo.ControlledObjects);
 
                 // Moving the pick point forward makes the next frame add only the new movement.
-                _lastGizmoPickPoint = vector3;
+                _lastGizmoPickPoint = pickPoint;
             }
         }
 
