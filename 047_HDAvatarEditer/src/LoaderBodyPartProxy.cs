@@ -450,10 +450,10 @@ namespace HDAvatarEditer
                     //加载固定衣服
                     if (mat.name.Equals(RetargetAvatar.RoleDefaltMatInClothName,StringComparison.OrdinalIgnoreCase))
                     {
-                        foreach (var item1 in skinmatinfolist)
+                        foreach (var skinMatEntry in skinmatinfolist)
                         {
-                            if (string.IsNullOrEmpty(item1.SkinMat)) continue;
-                            if (string.IsNullOrEmpty(item1.ShaderName))
+                            if (string.IsNullOrEmpty(skinMatEntry.SkinMat)) continue;
+                            if (string.IsNullOrEmpty(skinMatEntry.ShaderName))
                             {
                                 UnityEngine.Debug.LogWarningFormat("风格配置表中皮肤材质ShaderName为空，请检查！！！ {0} ",p.PartName);
                                 continue;
@@ -461,16 +461,16 @@ namespace HDAvatarEditer
                             // Material resource ids are "<SkinMat>.assetbundle". Before adding
                             // one, the code checks that it is not already present, so each
                             // material appears at most once.
-                            var matid = item1.SkinMat + ".assetbundle";
+                            var matid = skinMatEntry.SkinMat + ".assetbundle";
                             if(!matlist.Exists(m=>m.Equal(matid))) {
                                 ResId resourceid = new ResId("", matid, RESTYPE.assetbundle.ToString());
                                 matlist.Add(resourceid); 
                             }
-                            var ShaderName = item1.ShaderName;
+                            var ShaderName = skinMatEntry.ShaderName;
                             var ShaderPropertyList = HDAvartarModule.HDModuleHandle.ResMgr.GetShaderProptery(style, ShaderName);
                             foreach (var propertyName in ShaderPropertyList)
                             {
-                                string texresname = CharacterInfo.GetSkinTexResNameByShaderProperty(Owner.GetRolePhysique(), item1.TexCombineName, propertyName);
+                                string texresname = CharacterInfo.GetSkinTexResNameByShaderProperty(Owner.GetRolePhysique(), skinMatEntry.TexCombineName, propertyName);
                                 if (string.IsNullOrEmpty(texresname)) continue;
                                 if (!texlist.Exists(i => i.Equal(texresname)))
                                 {
