@@ -1674,10 +1674,10 @@ namespace HDAvatarEditer
                     {
                         string[] taglist = File.ReadAllLines(tagFile);
                         List<string> newtaglist = new List<string>();
-                        foreach (var item2 in taglist)
+                        foreach (var tag in taglist)
                         {
-                            if (item2 != null && item2 != "")
-                                newtaglist.Add(item2);
+                            if (tag != null && tag != "")
+                                newtaglist.Add(tag);
                         }
                         resInfo.Tags = newtaglist;
                     }
