@@ -53,8 +53,8 @@ namespace PhotoWallAnimStyle
 				{
 					continue;
 				}
-				object obj2 = t.GetCustomAttributes(typeof(PWAnimStyleAttribute), true)[0];
-				PhotoWallShowType key = ((PWAnimStyleAttribute)obj2).typeExtend;
+				object styleAttribute = t.GetCustomAttributes(typeof(PWAnimStyleAttribute), true)[0];
+				PhotoWallShowType key = ((PWAnimStyleAttribute)styleAttribute).typeExtend;
 				if (!PWAnimStyleDic.ContainsKey(key))
 				{
 					PWAnimStyleDic.Add(key, t);
