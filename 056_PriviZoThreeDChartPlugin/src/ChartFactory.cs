@@ -18,22 +18,20 @@ namespace PriviZo.ThreeDChartPlugin
         {
             if (string.IsNullOrEmpty(buildParam))
                 throw new ArgumentNullException("buildParam");
-            // Casting to UnityEngine.Object uses Unity's overloaded equality, so a destroyed
-            // GameObject compares equal to null and is rejected here as well.
-            if ((UnityEngine.Object)parent == (UnityEngine.Object)null)
+            // Unity's overloaded equality makes a destroyed GameObject compare equal to null,
+            // so it is rejected here as well.
+            if (parent == null)
                 throw new ArgumentNullException("parent");
             var itemDataChart = DataConvertUtility.ConvertJsonStringToInstance<ItemDataChart>(buildParam);
-            ItemChart itemChart = new ItemChart((BaseData)itemDataChart);
-            ((BaseInstance)itemChart).Create(parent, (Action)(() =>
+            ItemChart itemChart = new ItemChart(itemDataChart);
+            itemChart.Create(parent, () =>
             {
-                // The callback is copied to a local and checked only when creation finishes, so a
-                // null callback is allowed and the chart is still created.
-                Action<BaseInstance> action = callback;
-
-                if (action == null)
+                // The callback is checked only when creation finishes, so a null callback is
+                // allowed and the chart is still created.
+                if (callback == null)
                     return;
-                action((BaseInstance)itemChart);
-            }));
+                callback(itemChart);
+            });
         }
     }
 }
