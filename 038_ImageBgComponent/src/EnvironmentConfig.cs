@@ -331,8 +331,8 @@ namespace ImageBgComponent
         private static string GetOSVersion()
         {
             string result = global::System.Environment.OSVersion.VersionString;
-            string text = global::System.Environment.OSVersion.Version.Major + "." + global::System.Environment.OSVersion.Version.Minor;
-            switch (text)
+            string versionNumber = global::System.Environment.OSVersion.Version.Major + "." + global::System.Environment.OSVersion.Version.Minor;
+            switch (versionNumber)
             {
                 case "5.0":
                     result = "Windows2000";
