@@ -20,19 +20,19 @@ namespace ImageBgComponent
         /// </summary>
         public static FILE_TYPE GetFileType(string filePath)
         {
-            string text = filePath?.ToLower();
+            string lowerPath = filePath?.ToLower();
             FILE_TYPE result = FILE_TYPE.FILE_NONE;
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(lowerPath))
             {
-                if (text.Contains("mp3") || text.Contains("m4a"))
+                if (lowerPath.Contains("mp3") || lowerPath.Contains("m4a"))
                 {
                     result = FILE_TYPE.FILE_AUDIO;
                 }
-                else if (text.Contains("png") || text.Contains("jpg") || text.Contains("bmp") || text.Contains("jpeg"))
+                else if (lowerPath.Contains("png") || lowerPath.Contains("jpg") || lowerPath.Contains("bmp") || lowerPath.Contains("jpeg"))
                 {
                     result = FILE_TYPE.FILE_IMAGE;
                 }
-                else if (text.Contains("mp4") || text.Contains("mov"))
+                else if (lowerPath.Contains("mp4") || lowerPath.Contains("mov"))
                 {
                     result = FILE_TYPE.FILE_VIDEO;
                 }
@@ -50,36 +50,36 @@ namespace ImageBgComponent
             {
                 return;
             }
-            DirectoryInfo directoryInfo = new DirectoryInfo(srcDir);
-            DirectoryInfo directoryInfo2 = new DirectoryInfo(destDir);
-            if (!directoryInfo.Exists)
+            DirectoryInfo srcDirectoryInfo = new DirectoryInfo(srcDir);
+            DirectoryInfo destDirectoryInfo = new DirectoryInfo(destDir);
+            if (!srcDirectoryInfo.Exists)
             {
                 return;
             }
-            if (!directoryInfo2.Exists)
+            if (!destDirectoryInfo.Exists)
             {
-                directoryInfo2.Create();
+                destDirectoryInfo.Create();
             }
-            FileInfo[] files = directoryInfo.GetFiles();
+            FileInfo[] files = srcDirectoryInfo.GetFiles();
             if (files != null)
             {
-                string text = string.Empty;
+                string destFile = string.Empty;
                 for (int i = 0; i < files.Length; i++)
                 {
                     // Joined with the platform's path separator.
-                    text = Path.Combine(directoryInfo2.FullName, files[i].Name);
-                    if (!File.Exists(text) && files[i].FullName != text)
+                    destFile = Path.Combine(destDirectoryInfo.FullName, files[i].Name);
+                    if (!File.Exists(destFile) && files[i].FullName != destFile)
                     {
-                        File.Copy(files[i].FullName, text, true);
+                        File.Copy(files[i].FullName, destFile, true);
                     }
                 }
             }
-            DirectoryInfo[] directories = directoryInfo.GetDirectories();
+            DirectoryInfo[] directories = srcDirectoryInfo.GetDirectories();
             if (directories != null)
             {
                 for (int j = 0; j < directories.Length; j++)
                 {
-                    CopyFilesByDir(directories[j].FullName, Path.Combine(directoryInfo2.FullName, directories[j].Name));
+                    CopyFilesByDir(directories[j].FullName, Path.Combine(destDirectoryInfo.FullName, directories[j].Name));
                 }
             }
         }
