@@ -59,18 +59,18 @@ namespace PriviZo.DynamicNumber
                     tinfo.paragraphExtend.justify = Justify.Center;
                     tinfo.isInfinityLineWidth = true;
                     tinfo.text = _data.endValue;
-                    PriviZo.FlyingText3D.Attribute textAttribute = FlyingText.ParseToAttribute(tinfo);
-                    TextDataConversionUtility.Conversion(ref textAttribute);
+                    PriviZo.FlyingText3D.Attribute endAttribute = FlyingText.ParseToAttribute(tinfo);
+                    TextDataConversionUtility.Conversion(ref endAttribute);
 
                     tinfo.text = _data.startValue;
                     tinfo.paragraphInfo = null;
-                    PriviZo.FlyingText3D.Attribute textAttribute2 = FlyingText.ParseToAttribute(tinfo);
-                    TextDataConversionUtility.Conversion(ref textAttribute2);
+                    PriviZo.FlyingText3D.Attribute startAttribute = FlyingText.ParseToAttribute(tinfo);
+                    TextDataConversionUtility.Conversion(ref startAttribute);
 
                     // Width is the larger of start text times start scale and end text times end
                     // scale, e.g. 40×1 against 60×2 gives 120 before padding.
-                    float width = Mathf.Max(textAttribute2.realWidth * _data.startScale, textAttribute.realWidth * _data.endScale)+textAttribute2.padding.Horizontal;
-                    float height = Mathf.Max(textAttribute2.realHeight * _data.startScale, textAttribute.realHeight * _data.endScale) + textAttribute2.padding.Vertical;
+                    float width = Mathf.Max(startAttribute.realWidth * _data.startScale, endAttribute.realWidth * _data.endScale)+startAttribute.padding.Horizontal;
+                    float height = Mathf.Max(startAttribute.realHeight * _data.startScale, endAttribute.realHeight * _data.endScale) + startAttribute.padding.Vertical;
                     // Depth is scaled by the larger of the two scales so it also covers the
                     // largest frame.
                     Vector3 size = new Vector3(width, height, c.size.z * Mathf.Max(_data.startScale, _data.endScale));
