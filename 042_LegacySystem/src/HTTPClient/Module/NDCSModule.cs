@@ -633,28 +633,28 @@ namespace HTTPClient.Module
             // sent now or held for a token.
             if ((this.WaitUploadQueue.Count != 0) && (this.uploadingcount < this.uploadthreadMax))
             {
-                NDCsHttpRequest request2 = this.WaitUploadQueue.Dequeue();
-                if ((request2 != null) && !request2.isAbort)
+                NDCsHttpRequest uploadRequest = this.WaitUploadQueue.Dequeue();
+                if ((uploadRequest != null) && !uploadRequest.isAbort)
                 {
-                    if (!request2.needInitToken())
+                    if (!uploadRequest.needInitToken())
                     {
-                        request2.request.Send();
+                        uploadRequest.request.Send();
                     }
                     else
                     {
-                        this.StartUploadQueue.Add(request2);
+                        this.StartUploadQueue.Add(uploadRequest);
                     }
                     this.uploadingcount++;
                 }
             }
             if ((this.WaitDownloadQueue.Count != 0) && (this.downloadcount < this.downloadthreadMax))
             {
-                NDCsHttpRequest request3 = this.WaitDownloadQueue.Dequeue();
+                NDCsHttpRequest downloadRequest = this.WaitDownloadQueue.Dequeue();
                 // download() returning false puts the request back at the tail of the queue to
                 // retry on a later frame. downloadcount is not changed here.
-                if ((request3 != null) && (!request3.isAbort && !request3.download()))
+                if ((downloadRequest != null) && (!downloadRequest.isAbort && !downloadRequest.download()))
                 {
-                    this.WaitDownloadQueue.Enqueue(request3);
+                    this.WaitDownloadQueue.Enqueue(downloadRequest);
                 }
             }
         }
