@@ -136,9 +136,9 @@ namespace HDAvatarEditer
 
                     foreach (var objitem in objs)
                     {
-                        TexLoaderData data2 = (TexLoaderData)objitem;
+                        TexLoaderData texData = (TexLoaderData)objitem;
                         // Failed textures are left out, so Texlist can be shorter than texguids.
-                        if (data2.bError)
+                        if (texData.bError)
                         {
 
                             continue;
@@ -146,10 +146,10 @@ namespace HDAvatarEditer
 
                         var objres = new TexInfo();
 
-                        objres.LocalName = data2.guid.LocalResName;
+                        objres.LocalName = texData.guid.LocalResName;
 
-                        objres.lodlevel = data2.lod;
-                        objres.tex = data2.loadObject;
+                        objres.lodlevel = texData.lod;
+                        objres.tex = texData.loadObject;
                         result.Texlist.Add(objres);
                     }
                     UnityEngine.Debug.Log("===============================================");
