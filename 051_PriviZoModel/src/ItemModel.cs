@@ -539,9 +539,9 @@ namespace PriviZo.Model
             trans.gameObject.layer = LayerMask.NameToLayer(layername);
             for (int i = 0; i < trans.childCount; i++)
             {
-                Transform trans2 = trans.GetChild(i);
-                trans2.gameObject.layer = LayerMask.NameToLayer(layername);
-                ChangeLayerRecursively(trans2, layername);
+                Transform child = trans.GetChild(i);
+                child.gameObject.layer = LayerMask.NameToLayer(layername);
+                ChangeLayerRecursively(child, layername);
             }
         }
 
