@@ -141,7 +141,7 @@ namespace _3DPPT_IMAGE
 					}
 
 					var channelFormat = DevILLoader.GetFormat();
-					ChannelFormat channelFormat2;
+					ChannelFormat copyFormat;
 					UnityEngine.TextureFormat textureFormat;
 					int bufferSize = 0;
 					// RGB data keeps three bytes per pixel. Every other channel format is
@@ -149,13 +149,13 @@ namespace _3DPPT_IMAGE
 					// 15000 bytes.
 					if (channelFormat == ChannelFormat.RGB)
 					{
-						channelFormat2 = ChannelFormat.RGB;
+						copyFormat = ChannelFormat.RGB;
 						textureFormat = TextureFormat.RGB24;
 						bufferSize = width * height * 3;
 					}
 					else
 					{
-						channelFormat2 = ChannelFormat.RGBA;
+						copyFormat = ChannelFormat.RGBA;
 						textureFormat = TextureFormat.RGBA32;
 						bufferSize = width * height * 4;
 					}
@@ -175,7 +175,7 @@ namespace _3DPPT_IMAGE
 						// The unmanaged buffer is freed in finally, so it is released even if the
 						// copy or upload throws.
 						destPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(bufferSize);
-						DevILLoader.CopyPixels(0, 0, 0, width, height, 1, channelFormat2, ChannelType.UnsignedByte, destPtr);
+						DevILLoader.CopyPixels(0, 0, 0, width, height, 1, copyFormat, ChannelType.UnsignedByte, destPtr);
 						tex.LoadRawTextureData(destPtr, bufferSize);
 					}
 					finally
