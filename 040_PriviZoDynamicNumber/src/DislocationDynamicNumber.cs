@@ -56,12 +56,12 @@ namespace PriviZo.DynamicNumber
             {
                 // Only the last child is measured. This assumes the final child is the full number
                 // text made by CreateNumbers or OnAnimationComplete.
-                var obj = transform.GetChild(transform.childCount - 1);
-                var bCollider = obj.GetComponent<BoxCollider>();
+                var lastChild = transform.GetChild(transform.childCount - 1);
+                var bCollider = lastChild.GetComponent<BoxCollider>();
                 if (bCollider != null)
                 {
                     var size = bCollider.size;
-                    var scale = obj.localScale;
+                    var scale = lastChild.localScale;
                     size.x *= scale.x;
                     size.y *= scale.y;
                     size.z *= scale.z;
