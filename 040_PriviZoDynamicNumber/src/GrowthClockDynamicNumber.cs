@@ -532,16 +532,16 @@ namespace PriviZo.DynamicNumber
                     if (upStr.Length == downStr.Length || kvp.Key > _maxWordNum - _currentShowingTextCount)
                     {
                         //只是不同位数的向前置换
-                        int num = int.Parse(_flipWordTextInfo.text);
+                        int digit = int.Parse(_flipWordTextInfo.text);
                         if (_startVal > _endVal)
                         {
-                            num = (num - 1 + 10) % 10;
+                            digit = (digit - 1 + 10) % 10;
                         }
                         else
                         {
-                            num = (num + 1) % 10;
+                            digit = (digit + 1) % 10;
                         }
-                        _flipWordTextInfo.text = num.ToString();
+                        _flipWordTextInfo.text = digit.ToString();
                     }
                     clockText1 = CreateTextByWordFromPool(_flipWordTextInfo);
                     clockText1.transform.SetParent(clock.transform, false);
