@@ -156,7 +156,7 @@ namespace HDAvatarEditer
             minMovement = Vector3.zero;
             hitInfo = new RaycastHit();
 
-            bool flag = false;
+            bool found = false;
             int firIndex = -1;
             // 循环匹配最小移动量的吸附点(同时存在多个点的情况)
             for (int i = 0; i < attachPoints.Length; i++)
@@ -167,14 +167,14 @@ namespace HDAvatarEditer
                 {
                     firIndex = i;
                     minMovement = hitInfo.point - attachPoints[i].m_position;
-                    flag = true;
+                    found = true;
                     centerPoint.Add(i);
                     break;
                 }
             }
             
             // No grid point hit the cloth, so Init stops and initialized stays false.
-            if (!flag)
+            if (!found)
             {
                 Debug.Log("FindMinMovement fail");
                 return false;
