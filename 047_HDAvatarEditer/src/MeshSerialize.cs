@@ -299,15 +299,15 @@ namespace HDAvatarEditer
         /// <returns>解析byte占用空间的length</returns>
         public static int ReadAnimCurve(byte[] bytes, int index, out AnimationCurve curve)
         {
-            int num = 0;
+            int keyCount = 0;
 
             //读取曲线中keyframe的个数
-            index += ReadInt(bytes, index, out num);
+            index += ReadInt(bytes, index, out keyCount);
 
-            Keyframe[] keyFrames = new Keyframe[num];
+            Keyframe[] keyFrames = new Keyframe[keyCount];
 
             //读取keyframe
-            for (int i = 0; i < num; ++i)
+            for (int i = 0; i < keyCount; ++i)
             {
                 index += ReadKeyframe(bytes, index, out keyFrames[i]);
             }
@@ -316,7 +316,7 @@ namespace HDAvatarEditer
             curve = new AnimationCurve(keyFrames);
 
             //计算个数int所需的空间为sizeof(int)=4
-            int length = sizeof(int) + (sizeof(float) * 4) * num;
+            int length = sizeof(int) + (sizeof(float) * 4) * keyCount;
             return length;
         }
 
