@@ -210,7 +210,7 @@ namespace PriviZo.ExtendFileData
             {
                 lock (dicIcons)
                 {
-                    bool flag = true;
+                    bool needFetch = true;
                     var extension = Path.GetExtension(filePath).ToLower();
                     // A cached entry is reused only when it is non-null; otherwise the icon is
                     // fetched again.
@@ -218,11 +218,11 @@ namespace PriviZo.ExtendFileData
                     {
                         if (dicIcons[extension] != null)
                         {
-                            flag = false;
+                            needFetch = false;
                             texture = dicIcons[extension];
                         }
                     }
-                    if (flag)
+                    if (needFetch)
                     {
                         // Any failure leaves texture null and caches nothing, so the next call for
                         // this extension tries again.
