@@ -525,37 +525,37 @@ namespace SQLiteEditor
         private string Conversion(Type type)
         {
             // Any type not listed below gets the Text column type.
-            string str = "Text";
+            string columnType = "Text";
             if (type == typeof(int))
             {
-                str = "Int";
+                columnType = "Int";
             }
             else if (type == typeof(string))
             {
-                str = "Text";
+                columnType = "Text";
             }
             else if (type == typeof(float))
             {
-                str = "FLOAT";
+                columnType = "FLOAT";
             }
             else if (type == typeof(double))
             {
-                str = "DOUBLE";
+                columnType = "DOUBLE";
             }
             else if (type == typeof(long))
             {
-                str = "BIGINT";
+                columnType = "BIGINT";
             }
             else if (type == typeof(bool))
             {
-                str = "Bool";
+                columnType = "Bool";
             }
             else if (type == typeof(DateTime))
             {
-                str = "DateTime";
+                columnType = "DateTime";
             }
 
-            return str;
+            return columnType;
         }
 
         //关闭数据库连接
