@@ -12,7 +12,7 @@ namespace PhotoWallAnimStyle
 		/// correct.
 		/// </summary>
 		private static volatile PWAnimCommon instance;
-		private static readonly object obj = new object();
+		private static readonly object instanceLock = new object();
 		private PWAnimCommon()
 		{ }
 		public static PWAnimCommon Instance
@@ -21,7 +21,7 @@ namespace PhotoWallAnimStyle
 			{
 				if (instance == null)
 				{
-					lock (obj)
+					lock (instanceLock)
 					{
 						if (instance == null)
 						{
