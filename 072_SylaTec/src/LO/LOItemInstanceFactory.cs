@@ -72,7 +72,7 @@ namespace SylaTec.LO
         /// </summary>
         public int GetSlideItemParseResultCount(LOSlideItemData slideItem)
         {
-            int num = 0;
+            int count = 0;
             if (slideItem is LOSlidePresentationNoteData)
             {
 
@@ -81,7 +81,7 @@ namespace SylaTec.LO
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
                 else
                 {
@@ -92,9 +92,9 @@ namespace SylaTec.LO
                         // so it counts as 2.
                         if (slide.FillInfo.type != FillType.None || slide.LineInfo.fillType != FillType.None)
                         {
-                            num++;
+                            count++;
                         }
-                        num++;
+                        count++;
                     }
                 }
             }
@@ -102,7 +102,7 @@ namespace SylaTec.LO
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
                 else
                 {
@@ -111,7 +111,7 @@ namespace SylaTec.LO
                     {
                         if (slide.IsValid)
                         {
-                            num++;
+                            count++;
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace SylaTec.LO
                 // This has to match the first condition in CreateItemOleObj.
                 if ((Path.GetExtension(FilePath) == ".ppt" || LOParseManager.Instance.LOCoreVersion == "63") && string.IsNullOrEmpty((slideItem as LOSlideOLEObjData).ResPath))
                 {
-                    num++;
+                    count++;
                 }
                 else
                 {
@@ -130,14 +130,14 @@ namespace SylaTec.LO
                     {
                         if (!string.IsNullOrEmpty(slide.ResPath) && File.Exists(slide.ResPath))
                         {
-                            num++;
+                            count++;
                         }
                     }
                     else
                     {
                         if (!string.IsNullOrEmpty(slide.ThumbImagePath) && File.Exists(slide.ThumbImagePath))
                         {
-                            num++;
+                            count++;
                         }
                     }
                 }
@@ -146,7 +146,7 @@ namespace SylaTec.LO
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
             }
             else if (slideItem is LOSlideAudioData)
@@ -166,52 +166,52 @@ namespace SylaTec.LO
                 // missing.
                 if (!string.IsNullOrEmpty(path) && File.Exists(path) || !string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
             }
             else if (slideItem is LOSlideVideoData)
             {
-                num++;
+                count++;
             }
             else if (slideItem is LOSlideTableData)
             {
-                num++;
+                count++;
             }
             else if (slideItem is LOSlideShapeData)
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
                 else
                 {
                     var slide = slideItem as LOSlideShapeData;
                     if (!slide.mathSkip)
                     {
-                        num++;
+                        count++;
                         if (slide.TextInfo != null && !string.IsNullOrEmpty(slide.TextInfo.textContent))
                         {
-                            num++;
+                            count++;
                         }
                     }
                 }
             }
             else if (slideItem is LOSlideChartData)
             {
-                num++;
+                count++;
             }
             else if (slideItem is LOSlideFormulaData)
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
                 else
                 {
                     var slide = slideItem as LOSlideFormulaData;
                     if (!slide.mathSkip)
                     {
-                        num++;
+                        count++;
                     }
                 }
             }
@@ -219,18 +219,18 @@ namespace SylaTec.LO
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
             }
             else if (slideItem is LOSlideActionData)
             {
-                num++;
+                count++;
             }
             else if (slideItem is LOSlideDynamicNumberData)
             {
                 if (!string.IsNullOrEmpty(slideItem.NdE3dStr))
                 {
-                    num++;
+                    count++;
                 }
             }
             else if (slideItem is LOSlideComboData)
@@ -241,11 +241,11 @@ namespace SylaTec.LO
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
-                        num += GetSlideItemParseResultCount(list[i]);
+                        count += GetSlideItemParseResultCount(list[i]);
                     }
                 }
             }
-            return num;
+            return count;
         }
 
         public int PageIndex { get; set; }
@@ -2048,57 +2048,57 @@ namespace SylaTec.LO
         {
             if (textInfo.textParagraphInfoList != null && textInfo.textParagraphInfoList.Count > 0)
             {
-                Dictionary<int, int> dictionary = new Dictionary<int, int>();
-                int num = 0;
-                TextNumberType textNumberType = TextNumberType.None;
+                Dictionary<int, int> levelCounters = new Dictionary<int, int>();
+                int previousListLevel = 0;
+                TextNumberType previousNumberType = TextNumberType.None;
                 for (int i = 0; i < textInfo.textParagraphInfoList.Count; i++)
                 {
                     TextNumberInfo numberingInfo = textInfo.textParagraphInfoList[i].numberingInfo;
                     if (numberingInfo != null && !string.IsNullOrEmpty(numberingInfo.numberType))
                     {
-                        TextNumberType textNumberType2 = TextNumberType.None;
+                        TextNumberType currentNumberType = TextNumberType.None;
                         char symbolChar = '\0';
                         switch (numberingInfo.numberType)
                         {
                             case "ea1JpnChsDbPeriod":
-                                textNumberType2 = TextNumberType.ChineseNumerals;
+                                currentNumberType = TextNumberType.ChineseNumerals;
                                 break;
                             case "Lowercase":
-                                textNumberType2 = TextNumberType.Lowercase;
+                                currentNumberType = TextNumberType.Lowercase;
                                 break;
                             case "Capital":
-                                textNumberType2 = TextNumberType.Capital;
+                                currentNumberType = TextNumberType.Capital;
                                 break;
                             case "RomanNumeral":
-                                textNumberType2 = TextNumberType.RomanNumeral;
+                                currentNumberType = TextNumberType.RomanNumeral;
                                 break;
                             case "CircleNumber":
-                                textNumberType2 = TextNumberType.CircleNumber;
+                                currentNumberType = TextNumberType.CircleNumber;
                                 break;
                             case "LowercaseRightParenthesis":
-                                textNumberType2 = TextNumberType.LowercaseRightParenthesis;
+                                currentNumberType = TextNumberType.LowercaseRightParenthesis;
                                 break;
                             case "NormalNumber":
-                                textNumberType2 = TextNumberType.NormalNumber;
+                                currentNumberType = TextNumberType.NormalNumber;
                                 break;
                             case "ChineseNumerals":
-                                textNumberType2 = TextNumberType.ChineseNumerals;
+                                currentNumberType = TextNumberType.ChineseNumerals;
                                 break;
                             case "ChineseNumeralsNoDot":
-                                textNumberType2 = TextNumberType.ChineseNumerals;
+                                currentNumberType = TextNumberType.ChineseNumerals;
                                 break;
                             case "NormalNumberNoDot":
-                                textNumberType2 = TextNumberType.NormalNumber;
+                                currentNumberType = TextNumberType.NormalNumber;
                                 break;
                             case "ParenthesesNumber":
-                                textNumberType2 = TextNumberType.NormalNumber;
+                                currentNumberType = TextNumberType.NormalNumber;
                                 break;
                             case "CapitalParenthesis":
-                                textNumberType2 = TextNumberType.Capital;
+                                currentNumberType = TextNumberType.Capital;
                                 break;
                             default:
                                 {
-                                    textNumberType2 = TextNumberType.Symbol;
+                                    currentNumberType = TextNumberType.Symbol;
                                     string numberType = numberingInfo.numberType;
                                     if (numberType != null && numberType.Length > 0)
                                     {
@@ -2113,60 +2113,53 @@ namespace SylaTec.LO
                         // continues that level's counter. A deeper paragraph resets every counter
                         // at its level or below to 0 before counting, so it starts again at 1.
                         // Example: levels 0,0,1,1,0,1 of one style are numbered 1,2,1,2,3,1.
-                        if (textNumberType2 != textNumberType)
+                        if (currentNumberType != previousNumberType)
                         {
-                            dictionary.Clear();
+                            levelCounters.Clear();
                             // The map was just cleared, so this check always passes and the new
                             // style starts at 1.
-                            if (!dictionary.ContainsKey(numberingInfo.listLevel))
+                            if (!levelCounters.ContainsKey(numberingInfo.listLevel))
                             {
-                                dictionary.Add(numberingInfo.listLevel, 1);
+                                levelCounters.Add(numberingInfo.listLevel, 1);
                             }
                         }
-                        else if (num >= numberingInfo.listLevel)
+                        else if (previousListLevel >= numberingInfo.listLevel)
                         {
-                            int key;
-                            if (!dictionary.ContainsKey(numberingInfo.listLevel))
+                            if (!levelCounters.ContainsKey(numberingInfo.listLevel))
                             {
-                                dictionary.Add(numberingInfo.listLevel, 1);
+                                levelCounters.Add(numberingInfo.listLevel, 1);
                             }
                             else
                             {
-                                Dictionary<int, int> dictionary2 = dictionary;
-                                key = numberingInfo.listLevel;
-                                int num2 = dictionary2[key];
-                                dictionary2[key] = num2 + 1;
+                                levelCounters[numberingInfo.listLevel]++;
                             }
                         }
                         else
                         {
                             // The keys are copied to a list first because the map is written to
                             // inside the loop.
-                            List<int> list = new List<int>(dictionary.Keys);
-                            for (int j = 0; j < dictionary.Count; j++)
+                            List<int> list = new List<int>(levelCounters.Keys);
+                            for (int j = 0; j < levelCounters.Count; j++)
                             {
                                 if (list[j] >= numberingInfo.listLevel)
                                 {
-                                    dictionary[list[j]] = 0;
+                                    levelCounters[list[j]] = 0;
                                 }
                             }
-                            if (!dictionary.ContainsKey(numberingInfo.listLevel))
+                            if (!levelCounters.ContainsKey(numberingInfo.listLevel))
                             {
-                                dictionary.Add(numberingInfo.listLevel, 1);
+                                levelCounters.Add(numberingInfo.listLevel, 1);
                             }
                             else
                             {
-                                Dictionary<int, int> dictionary3 = dictionary;
-                                int key = numberingInfo.listLevel;
-                                int num2 = dictionary3[key];
-                                dictionary3[key] = num2 + 1;
+                                levelCounters[numberingInfo.listLevel]++;
                             }
                         }
                         TextNumber textNumber = new TextNumber();
-                        textNumber.NumberType = textNumberType2;
+                        textNumber.NumberType = currentNumberType;
                         textNumber.SymbolChar = symbolChar;
                         textNumber.FontName = numberingInfo.fontFamily;
-                        textNumber.Number = dictionary[numberingInfo.listLevel];
+                        textNumber.Number = levelCounters[numberingInfo.listLevel];
                         textNumber.ListLevel = numberingInfo.listLevel;
                         textNumber.MinLabelWidth = numberingInfo.minLabelWidth;
                         if (numberingInfo.color != null)
@@ -2193,10 +2186,10 @@ namespace SylaTec.LO
                         // already set from the rounded paragraph margin. Convert.ToInt32 rounds
                         // half to even, so 2.5 adds 2.
                         paragraphInfo[i].paddingLeft += Convert.ToInt32(numberingInfo.nLeftMargin);
-                        textNumberType = textNumberType2;
+                        previousNumberType = currentNumberType;
                         // Only numbered paragraphs update the remembered style and level, so
                         // unnumbered paragraphs in between do not break a running sequence.
-                        num = numberingInfo.listLevel;
+                        previousListLevel = numberingInfo.listLevel;
                     }
                 }
                 // This runs after every paragraph has its TextNumber, so the helper sees the whole
