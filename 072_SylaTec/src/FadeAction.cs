@@ -94,9 +94,9 @@ public class FadeAction : MonoBehaviour {
                 if (listGraphic != null && listGraphic.Count > 0)
                 {
                     //如果当前物体挂了组件，那么也要更改其他渐变
-                    for (int num = 0; num < listGraphic.Count; num++)
+                    for (int j = 0; j < listGraphic.Count; j++)
                     {
-                        Graphic graphicGraph = listGraphic[num];
+                        Graphic graphicGraph = listGraphic[j];
                         if (graphicGraph != null)
                         {
                             BeginGraphicFade(graphicGraph);
