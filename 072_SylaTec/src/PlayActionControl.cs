@@ -750,7 +750,7 @@ namespace SylaTec
         /// <returns></returns>
         public int GetPlayedCompletedActionNum(PageInstance page)
         {
-            int num = 0;
+            int completedCount = 0;
             if (page != null && FileManager.Instance.CurrentFile != null)
             {
                 if (dicPagePlayActionDatas.ContainsKey(page))
@@ -760,12 +760,12 @@ namespace SylaTec
                     {
                         if (playAction.PlayStatus == PlayActionStatus.PlayOver)
                         {
-                            num++;
+                            completedCount++;
                         }
                     }
                 }
             }
-            return num;
+            return completedCount;
         }
         /// <summary>
         /// 获取幻灯片动作数量
@@ -773,16 +773,16 @@ namespace SylaTec
         /// <returns></returns>
         public int GetPageActionNums(PageInstance page)
         {
-            int num = 0;
+            int actionCount = 0;
             if (page != null && FileManager.Instance.CurrentFile != null)
             {
                 if (dicPagePlayActionDatas.ContainsKey(page))
                 {
                     List<PlayActionData> actionDatas = dicPagePlayActionDatas[page];
-                    num = actionDatas.Count;
+                    actionCount = actionDatas.Count;
                 }
             }
-            return num;
+            return actionCount;
         }
         /// <summary>
         /// 回滚幻灯片所有动作
