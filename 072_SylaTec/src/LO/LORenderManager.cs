@@ -261,7 +261,7 @@ namespace SylaTec.LO
                 {
                     continue;
                 }
-                var flag = false;
+                var hasAddedAction = false;
 
                 for (int j = 0; j < itemList.Count; j++)
                 {
@@ -282,11 +282,11 @@ namespace SylaTec.LO
                         }
 
                         //解决双击播放动画回掉函数被调用两次的问题
-                        if (flag)
+                        if (hasAddedAction)
                         {
                             actionData.startType = ActionStartType.SingleClick;
                         }
-                        flag = true;
+                        hasAddedAction = true;
 
                         ShildPartAction(itemList[j], ref actionData);
 
