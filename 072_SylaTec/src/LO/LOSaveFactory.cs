@@ -97,7 +97,7 @@ namespace SylaTec.LO
         //添加保存任务
         public bool AddSaveTask(FileInstance fileIns, string savePath)
         {
-            bool flag = true;
+            bool isAdded = true;
             lock (_locker)
             {
                 if (!_saveCompletedDic.ContainsKey(fileIns.Data.Id))
@@ -110,7 +110,7 @@ namespace SylaTec.LO
                 {
                     if (_saveCompletedDic[fileIns.Data.Id].ContainsKey(savePath))
                     {
-                        flag = false;
+                        isAdded = false;
                     }
                     else
                     {
@@ -119,7 +119,7 @@ namespace SylaTec.LO
                 }
             }
 
-            return flag;
+            return isAdded;
         }
         /// <summary>
         /// Returns true only when this removal empties the file's entry. A file with other pending
@@ -127,7 +127,7 @@ namespace SylaTec.LO
         /// </summary>
         private bool RemoveSaveTask(string fileId, string savePath)
         {
-            bool flag = false;
+            bool isFileCompleted = false;
 
             lock (_locker)
             {
@@ -142,7 +142,7 @@ namespace SylaTec.LO
                             if (_saveCompletedDic[fileId].Count == 0)
                             {
                                 _saveCompletedDic.Remove(fileId);
-                                flag = true;
+                                isFileCompleted = true;
                             }
                         }
                         else
@@ -161,7 +161,7 @@ namespace SylaTec.LO
                 }
             }
 
-            return flag;
+            return isFileCompleted;
         }
         /// <summary>
         /// Waits 600 real-time seconds after starting. It then reports a timeout with an empty
