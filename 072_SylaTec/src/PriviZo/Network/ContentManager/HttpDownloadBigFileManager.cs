@@ -753,17 +753,17 @@ namespace PriviZo.Network.ContentManager
                 {
                     item.progress[index] = 1;
 
-                    float item1 = 0;
+                    float progressSum = 0;
                     for (int i = 0; i < item.progress.Count; i++)
                     {
-                        item1 += item.progress[i];
+                        progressSum += item.progress[i];
                     }
 
 
                     // Completion is accepted only when every part's progress adds up to the part
                     // count, for example 3 parts each at 1 give 3, and the on-disk sizes match the
                     // recorded counts. TimingTesting also saves the record as a side effect.
-                    if (UnityEngine.Mathf.Approximately(item1, item.progress.Count) && !TimingTesting(item))
+                    if (UnityEngine.Mathf.Approximately(progressSum, item.progress.Count) && !TimingTesting(item))
                     {
                         bool isSuccess = false;
                         try
