@@ -308,13 +308,12 @@ namespace SylaTec.LO
             {
                 if (!_running)
                     return;
-                var paramT = param;
                 // The HTTP path keeps no request dictionary. The original param is captured
                 // directly by the closure.
                 if (res.result)
                 {
                     //成功
-                    if (paramT is SvmRenderPngParam && paramT.item is ItemImageComp)
+                    if (param is SvmRenderPngParam && param.item is ItemImageComp)
                     {
                         if (!string.IsNullOrEmpty(res.outpath) && File.Exists(res.outpath))
                         {
@@ -338,7 +337,7 @@ namespace SylaTec.LO
                 else
                 {
                     LogHelper.LogError(
-                        $"## Uni Error ## Cls:SvmRenderHelper Func:AsyncRequestHttp_PNG PageIndex:{paramT.pageId} Outpath:{res.outpath} Info:Get svm(png) source fail");
+                        $"## Uni Error ## Cls:SvmRenderHelper Func:AsyncRequestHttp_PNG PageIndex:{param.pageId} Outpath:{res.outpath} Info:Get svm(png) source fail");
                 }
             }, param.width * UnitConverter.ImageDpiRatio, param.height * UnitConverter.ImageDpiRatio);
         }
