@@ -246,7 +246,7 @@ namespace PriviZo.Network.ContentManager
         }
       }
 
-      //判断总体进度,比较精度取5位 #60720
+      //判断总体进度,比较精度取5位
       return isCompleted && Mathf.Approximately(recordInfo.totalProgress, 1f);
     }
 
