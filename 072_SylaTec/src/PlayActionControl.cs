@@ -165,11 +165,11 @@ namespace SylaTec
                                 BaseInstance item = FileManager.Instance.GetItem(FileManager.Instance.CurrentFile, pageInstance, dicPagePlayActionDatas[pageInstance][i].Action.itemId);
                                 if (item != null && item.Root != null)
                                 {
-                                    if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == 1)
+                                    if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == ActionGroup.Appear)
                                     {
                                         item.Root.SetActive(false);
                                     }
-                                    else if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == 3)
+                                    else if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == ActionGroup.Quit)
                                     {
                                         item.Root.SetActive(true);
                                     }
@@ -947,11 +947,11 @@ namespace SylaTec
                         item = FileManager.Instance.GetItem(FileManager.Instance.CurrentFile, actionData.itemId);
                         if (item != null && item.Root != null)
                         {
-                            if (actionData.groupId == 1)
+                            if (actionData.groupId == ActionGroup.Appear)
                             {
                                 item.Root.SetActive(false);
                             }
-                            else if (actionData.groupId == 3)
+                            else if (actionData.groupId == ActionGroup.Quit)
                             {
                                 item.Root.SetActive(true);
                             }
