@@ -105,7 +105,7 @@ namespace SylaTec
                         ItemVideo itemVideo = pageItems[i] as ItemVideo;
                         // Video is paused only when groupId is 1. The loop stops at the first item
                         // whose id matches.
-                        if (itemVideo.ItemVideoData.Id == actionData.itemId && actionData.groupId == 1)
+                        if (itemVideo.ItemVideoData.Id == actionData.itemId && actionData.groupId == ActionGroup.Appear)
                         {
                             itemVideo.Pause();
                             break;
@@ -117,7 +117,7 @@ namespace SylaTec
                         ItemAudio itemAudio = pageItems[i] as ItemAudio;
                         if (itemAudio.ItemDataAudio.Id == actionData.itemId)
                         {
-                            if (itemAudio.StartType == AudioStartType.auto && actionData.groupId == 1)
+                            if (itemAudio.StartType == AudioStartType.auto && actionData.groupId == ActionGroup.Appear)
                             {
                                 itemAudio.Pause();
                             }
