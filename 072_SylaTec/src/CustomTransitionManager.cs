@@ -220,7 +220,7 @@ namespace SylaTec
 
             // The Timeline effect (2001) needs the customized scene-transition config. It is
             // loaded only when the current list offers that effect and unloaded otherwise.
-            var transData = CurrTransitionDatas.Find (tran => tran.EffectID == 2001);
+            var transData = CurrTransitionDatas.Find (tran => tran.EffectID == (int)CustomTransitionEffect.Timeline);
             if (transData != null)
             {
                 SceneTransitionCustomizedDataManager.Instance.LoadConfig();
