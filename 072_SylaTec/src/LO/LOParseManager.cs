@@ -322,7 +322,7 @@ namespace SylaTec.LO
                 {
                     // Error code 1810 is the "文件损坏" message in OnGetMessage and raises the
                     // broken-file event before general completion handling.
-                    if (obj.ErrorCode == 1810)
+                    if (obj.ErrorCode == (int)LOParseClient.LO_CMD.SPARSE_ERR_FILE_BROKEN)
                     {
                         OnFileBrokenEvent?.Invoke(this, EventArgs.Empty);
                     }
