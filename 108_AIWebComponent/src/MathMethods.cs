@@ -17,34 +17,33 @@ namespace AIWebComponent
         {
             string str = string.Empty;
             // The counter is added so two calls within one clock tick start from different values.
-            long num = DateTime.Now.Ticks + MathMethods.rep;
+            long ticks = DateTime.Now.Ticks + MathMethods.rep;
             Random random;
             unchecked
             {
-                int current = MathMethods.rep;
-                MathMethods.rep = current + 1;
+                MathMethods.rep++;
                 // The seed mixes the low 32 bits of the tick count with the ticks shifted by the
                 // incremented counter, so calls in the same tick still get different seeds;
                 // unchecked lets the cast wrap.
-                random = new Random((int)(num & 4294967295L) | (int)(num >> MathMethods.rep));
+                random = new Random((int)(ticks & 4294967295L) | (int)(ticks >> MathMethods.rep));
             }
             for (int i = 0; i < codeCount; i++)
             {
                 char c;
-                int num2;
+                int draw;
                 unchecked
                 {
-                    num2 = random.Next();
+                    draw = random.Next();
                 }
                 // An even draw gives a digit 0-9 and an odd draw gives an uppercase letter A-Z, so
                 // each character is about as likely to be a digit as a letter.
-                if (num2 % 2 == 0)
+                if (draw % 2 == 0)
                 {
-                    c = (char)(48 + (ushort)(num2 % 10));
+                    c = (char)(48 + (ushort)(draw % 10));
                 }
                 else
                 {
-                    c = (char)(65 + (ushort)(num2 % 26));
+                    c = (char)(65 + (ushort)(draw % 26));
                 }
                 str += c.ToString();
             }
@@ -52,7 +51,7 @@ namespace AIWebComponent
         }
         public static string HumanReadableFilesize(double size)
         {
-            string[] array = new string[]
+            string[] units = new string[]
             {
                 "B",
                 "KB",
@@ -61,21 +60,20 @@ namespace AIWebComponent
                 "TB",
                 "PB"
             };
-            double num = 1024.0;
-            int num2 = 0;
-            while (size >= num)
+            double unitFactor = 1024.0;
+            int unitIndex = 0;
+            while (size >= unitFactor)
             {
-                size /= num;
-                int current = num2;
-                num2 = current + 1;
+                size /= unitFactor;
+                unitIndex++;
             }
             // Bytes and KB, and any value that rounds to 10 or more, get whole numbers; smaller MB
             // and larger values keep one decimal, e.g. 1536 gives "2KB" and 1572864 gives "1.5MB".
-            if (num2 < 2 || Math.Round(size, 1) >= 10.0)
+            if (unitIndex < 2 || Math.Round(size, 1) >= 10.0)
             {
-                return Math.Round(size) + array[num2];
+                return Math.Round(size) + units[unitIndex];
             }
-            return Math.Round(size, 1) + array[num2];
+            return Math.Round(size, 1) + units[unitIndex];
         }
         public static string CalTimeByType(int sec, MathMethods.TIME_TYPE type = MathMethods.TIME_TYPE.COLON)
         {
@@ -105,14 +103,14 @@ namespace AIWebComponent
         public static byte[] hash_hmac(string key, string host, string url, string nonce, string methodname)
         {
             ASCIIEncoding aSCIIEncoding = new ASCIIEncoding();
-            byte[] bytes = aSCIIEncoding.GetBytes(key);
+            byte[] keyBytes = aSCIIEncoding.GetBytes(key);
             // The signed text is nonce, method, url and host, each followed by a newline, in that
             // order; the server must build the same string.
-            byte[] bytes2 = new ASCIIEncoding().GetBytes(nonce + "\n" + methodname + "\n" + url + "\n" + host + "\n");
+            byte[] textBytes = new ASCIIEncoding().GetBytes(nonce + "\n" + methodname + "\n" + url + "\n" + host + "\n");
             byte[] result;
-            using (HMACSHA256 hMACSHA = new HMACSHA256(bytes))
+            using (HMACSHA256 hMACSHA = new HMACSHA256(keyBytes))
             {
-                result = hMACSHA.ComputeHash(bytes2);
+                result = hMACSHA.ComputeHash(textBytes);
             }
             return result;
         }
@@ -131,14 +129,14 @@ namespace AIWebComponent
             string result = "";
             if (useCount >= 100000000)
             {
-                float num = (float)useCount / 1E+08f;
+                float hundredMillions = (float)useCount / 1E+08f;
                 // 150000000 gives "1.5亿"; 12345 gives "1.2万".
-                return result = Math.Round((double)num, 1) + "亿";
+                return result = Math.Round((double)hundredMillions, 1) + "亿";
             }
             if (useCount >= 10000)
             {
-                float num2 = (float)useCount / 10000f;
-                return result = Math.Round((double)num2, 1) + "万";
+                float tenThousands = (float)useCount / 10000f;
+                return result = Math.Round((double)tenThousands, 1) + "万";
             }
             return result = useCount.ToString();
         }
