@@ -173,23 +173,23 @@ namespace PriviZo.TransitionEffect
         public void Init(GameObject go)
         {
             this._camPathMgr = new CameraPathManager();
-            GameObject gameObject = new GameObject("Effect Camera 00");
+            GameObject camObject00 = new GameObject("Effect Camera 00");
             // The cameras start inactive and are only turned on by path playback.
-            gameObject.SetActive(false);
-            this._effectCamCompl00 = gameObject.AddComponent<Camera>();
+            camObject00.SetActive(false);
+            this._effectCamCompl00 = camObject00.AddComponent<Camera>();
             this._effectCamCompl00.depth = 4f;
             this._effectCamCompl00.farClipPlane = 5000f;
             this._effectCamCompl00.allowHDR = false;
             this._effectCamCompl00.allowMSAA = false;
-            gameObject.transform.SetParent(base.transform);
-            GameObject gameObject1 = new GameObject("Effect Camera 01");
-            gameObject1.SetActive(false);
-            this._effectCamCompl01 = gameObject1.AddComponent<Camera>();
+            camObject00.transform.SetParent(base.transform);
+            GameObject camObject01 = new GameObject("Effect Camera 01");
+            camObject01.SetActive(false);
+            this._effectCamCompl01 = camObject01.AddComponent<Camera>();
             this._effectCamCompl01.depth = this._effectCamCompl00.depth + 1f;
             this._effectCamCompl01.farClipPlane = 5000f;
             this._effectCamCompl01.allowHDR = false;
             this._effectCamCompl01.allowMSAA = false;
-            gameObject1.transform.SetParent(base.transform);
+            camObject01.transform.SetParent(base.transform);
         }
 
         private void SetCamPathEvtTarget(CameraPath camPath, GameObject tGObj)
