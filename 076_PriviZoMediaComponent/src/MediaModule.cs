@@ -90,12 +90,11 @@ namespace PriviZo.MediaComponent
 
 		private float GetScreenRatio(float ratio)
 		{
-			float num = ratio;
-			if (num == 2f)
+			if (ratio == 2f)
 			{
-				num *= 0.6f;
+				ratio *= 0.6f;
 			}
-			return num;
+			return ratio;
 		}
 
 		/// <summary>
@@ -114,16 +113,16 @@ namespace PriviZo.MediaComponent
 				{
 					while (enumerator.MoveNext())
 					{
-						GameObject key = enumerator.Current;
-						ItemManager.Instance.DicItemAudio[key].SetMediaPlrCtrlsVisible(false);
+						GameObject audioObject = enumerator.Current;
+						ItemManager.Instance.DicItemAudio[audioObject].SetMediaPlrCtrlsVisible(false);
 					}
 				}
 				using (Dictionary<GameObject, ItemVideo>.KeyCollection.Enumerator enumerator = ItemManager.Instance.DicItemVideo.Keys.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						GameObject key2 = enumerator.Current;
-						ItemManager.Instance.DicItemVideo[key2].SetMediaPlrCtrlsVisible(false);
+						GameObject videoObject = enumerator.Current;
+						ItemManager.Instance.DicItemVideo[videoObject].SetMediaPlrCtrlsVisible(false);
 					}
 					return;
 				}
@@ -132,10 +131,10 @@ namespace PriviZo.MediaComponent
 			{
 				while (enumerator.MoveNext())
 				{
-					GameObject gameObject = enumerator.Current;
-					if (!objList.Contains(gameObject))
+					GameObject audioObject = enumerator.Current;
+					if (!objList.Contains(audioObject))
 					{
-						ItemManager.Instance.DicItemAudio[gameObject].SetMediaPlrCtrlsVisible(false);
+						ItemManager.Instance.DicItemAudio[audioObject].SetMediaPlrCtrlsVisible(false);
 					}
 				}
 			}
@@ -143,10 +142,10 @@ namespace PriviZo.MediaComponent
 			{
 				while (enumerator.MoveNext())
 				{
-					GameObject gameObject2 = enumerator.Current;
-					if (!objList.Contains(gameObject2))
+					GameObject videoObject = enumerator.Current;
+					if (!objList.Contains(videoObject))
 					{
-						ItemManager.Instance.DicItemVideo[gameObject2].SetMediaPlrCtrlsVisible(false);
+						ItemManager.Instance.DicItemVideo[videoObject].SetMediaPlrCtrlsVisible(false);
 					}
 				}
 			}
