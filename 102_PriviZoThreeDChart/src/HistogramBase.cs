@@ -142,7 +142,6 @@ namespace PriviZo.ThreeDChart
         /// </summary>
         protected void SetControlPositon(float dataColumnHeight, Transform controlTran, Transform dataColumnTran)
         {
-            // FixBug #56480
             if (dataColumnHeight >= 0)
             {
                 controlTran.position = dataColumnTran.TransformPoint(new Vector3(0, (dataColumnHeight + ChartControlHeight(controlTran)) * 0.5f + SingletonBase<ChartConfig>.Instance.chartDataColumnTextSize, 0));
