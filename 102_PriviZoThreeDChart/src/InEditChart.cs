@@ -316,7 +316,7 @@ namespace PriviZo.ThreeDChart
         {
             // Rebuild first, so the panel and the cell selection refer to the new objects.
             _itemChart.UpdateChart(true);
-            GraphAndChart chartControl = _itemChart.Root.GetComponentInChildren<GraphAndChart>(); // Defect#59004
+            GraphAndChart chartControl = _itemChart.Root.GetComponentInChildren<GraphAndChart>();
             chartControl.RefreshEditChartPanel(_itemChart);
             chartControl.SetCurrCellItem(rowIndex + 1, columnIndex + 1);
         }
