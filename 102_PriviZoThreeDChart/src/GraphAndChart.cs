@@ -154,7 +154,6 @@ namespace PriviZo.ThreeDChart
             }
         }
 
-        // Defect #60101
         public void SetCurrCellItem(int rowIndex, int columnIndex, bool selectCell = true)
         {
             // Callers pass table indices with the header row and column included; subtracting one
