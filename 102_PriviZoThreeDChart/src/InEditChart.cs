@@ -192,7 +192,7 @@ namespace PriviZo.ThreeDChart
                 }
                 for (int i = 1; i < currRow.RowItems.Count; i++)
                 {
-                    // TRID:#59166 列表新增加的行，如果复制之后，需要只有在原值的X坐标显示原数值，其它位置显示为0
+                    // 列表新增加的行，如果复制之后，需要只有在原值的X坐标显示原数值，其它位置显示为0
                     if (i != columnIndex + 1)
                     {
                         currRow.RowItems[i].Value = "0";
