@@ -202,9 +202,9 @@ namespace AIAssistant
             }
 
             // 查看当前节点是否包含子节点
-            int num = trans.childCount;
+            int childCount = trans.childCount;
             // Depth-first: a match inside an earlier child wins over a later sibling.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childCount; i++)
             {
                 result = trans.GetChild(i);
                 Transform child = FindChild(result, name);
