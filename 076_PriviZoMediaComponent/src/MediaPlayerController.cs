@@ -763,7 +763,7 @@ namespace PriviZo.MediaComponent
 			//适应场景
 			_mediaplayerview?.UpdataSize();
 
-			if ((int)MediaModule.Instance.CurPPTState == (int)PPT_MODE.PLAY_MODE) {
+			if (MediaModule.Instance.CurPPTState == PPT_MODE.PLAY_MODE) {
 				LeaveEditMode();											//已经进入播放模式下，开放视频的操作控制，
 
 			}
@@ -1226,7 +1226,7 @@ namespace PriviZo.MediaComponent
         {
             // State 0 is compared as an int. Clicks are ignored in any other state, and also
             // during a drag, so dragging the video does not toggle playback.
-            if ((int)MediaModule.Instance.CurPPTState != 0 || dragVideoMark)
+            if (MediaModule.Instance.CurPPTState != PPT_MODE.PLAY_MODE || dragVideoMark)
                 return;
 
             if (_newMediaPlayer.CurrentStates == MediaPlayStates.mpsPlay){
@@ -1243,7 +1243,7 @@ namespace PriviZo.MediaComponent
         {
             // Clicks do nothing in state 0 when the clip is set to auto-play and to stop at the
             // end.
-            if ((int)MediaModule.Instance.CurPPTState == 0 && _mediaCtrlInfo.StartSetting == PLAYING_SETTING.AUTO_PLAY && _endsetting == PLAYING_SETTING.END_STOP)
+            if (MediaModule.Instance.CurPPTState == PPT_MODE.PLAY_MODE && _mediaCtrlInfo.StartSetting == PLAYING_SETTING.AUTO_PLAY && _endsetting == PLAYING_SETTING.END_STOP)
                 return;
 
             _mediaplayerview.IsClickPlayerButton = true;
@@ -1256,7 +1256,7 @@ namespace PriviZo.MediaComponent
 
         private void OnListenPauseBtnClick()
         {
-            if ((int)MediaModule.Instance.CurPPTState == 0 && _mediaCtrlInfo.StartSetting == PLAYING_SETTING.AUTO_PLAY && _endsetting == PLAYING_SETTING.END_STOP)
+            if (MediaModule.Instance.CurPPTState == PPT_MODE.PLAY_MODE && _mediaCtrlInfo.StartSetting == PLAYING_SETTING.AUTO_PLAY && _endsetting == PLAYING_SETTING.END_STOP)
                 return;
 
             _mediaplayerview.IsClickPlayerButton = false;
@@ -1346,7 +1346,7 @@ namespace PriviZo.MediaComponent
 
 				if (key == KeyCode.Escape)
 				{
-					if ((int)MediaModule.Instance.CurPPTState == 0 && _mediaplayerview.isFullScreen)
+					if (MediaModule.Instance.CurPPTState == PPT_MODE.PLAY_MODE && _mediaplayerview.isFullScreen)
 					{
 						_mediaplayerview.SwitchWindow(_mediaplayerview.gameObject);
 					}
@@ -1411,7 +1411,7 @@ namespace PriviZo.MediaComponent
 			{
 				if (eventinfo.objTarget == _mediaplayerview.gameObject || eventinfo.objTarget.transform.parent == _mediaplayerview.gameObject.transform)
 				{
-					if ((int)MediaModule.Instance.CurPPTState == 0 && _isValidVideo)
+					if (MediaModule.Instance.CurPPTState == PPT_MODE.PLAY_MODE && _isValidVideo)
 					{
 						_mediaplayerview.PlayerPanel.SetVisible(true);
 					}
