@@ -71,11 +71,11 @@ namespace PriviZo.ThreeDChart
                     for (int j = 0; j < list.Count; j++)
                     {
                         ChartColor chartColor = list[j];
-                        if (chartColor.colorType == 0)
+                        if ((ChartMaterialType)chartColor.colorType == ChartMaterialType.Color)
                         {
                             _solidColors.Add(MathfHelper.ParseHexstringToColor(chartColor.colorData));
                         }
-                        else if (chartColor.colorType == 1)
+                        else if ((ChartMaterialType)chartColor.colorType == ChartMaterialType.Gradient)
                         {
                             string[] colorArray = chartColor.colorData.Split(',');
                             // Only the second and third parts are used as the two gradient
@@ -88,7 +88,7 @@ namespace PriviZo.ThreeDChart
                                 _gradientColors.Add(gradientColor);
                             }
                         }
-                        else if (chartColor.colorType == 2)
+                        else if ((ChartMaterialType)chartColor.colorType == ChartMaterialType.Texture)
                         {
                             // A repeated colorData key keeps the texture given last.
                             _textureColors[chartColor.colorData] = chartColor.texture2D;
