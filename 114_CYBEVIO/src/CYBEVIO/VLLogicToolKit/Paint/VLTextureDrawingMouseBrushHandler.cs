@@ -416,19 +416,19 @@ namespace CYBEVIO.VLLogicToolKit.Paint
             if (hitDistance > smoothStep)
             {
                 smoothStep = smoothBrush.Size.x / paintObj.CreateWidth * 0.85f;
-                // Example: hitDistance 0.1 and smoothStep 0.02 give num 10, so dabs land at 0.1,
+                // Example: hitDistance 0.1 and smoothStep 0.02 give halfSteps 10, so dabs land at 0.1,
                 // 0.27 ... of the way along the segment.
-                float num = hitDistance / (smoothStep / 2);
+                float halfSteps = hitDistance / (smoothStep / 2);
                 paintObj.GetPainter().Paint(oldHitPos, radBetweenDirection);
                 paintObj.GetPainter().SetBrush(smoothBrush);
-                for (float i = 1; i <= num - 1; i += 1.7f)
+                for (float i = 1; i <= halfSteps - 1; i += 1.7f)
                 {
-                    Vector2 pos = Vector2.Lerp(oldHitPos, newHitPos, i / num);
+                    Vector2 pos = Vector2.Lerp(oldHitPos, newHitPos, i / halfSteps);
                     paintObj.GetPainter().Paint(pos, radBetweenDirection);
                 }
                 // Extra dab one step back from the end, so the gap before the final dab drawn with
                 // the main brush stays covered.
-                Vector2 point = Vector2.Lerp(newHitPos, oldHitPos, 1f / num);
+                Vector2 point = Vector2.Lerp(newHitPos, oldHitPos, 1f / halfSteps);
                 paintObj.GetPainter().Paint(point, radBetweenDirection);
                 paintObj.GetPainter().SetBrush(brush);
                 paintObj.GetPainter().Paint(newHitPos, radBetweenDirection);
@@ -437,10 +437,10 @@ namespace CYBEVIO.VLLogicToolKit.Paint
             {
                 // Short moves use dabs every step in UV; the +1 gives at least one dab at
                 // oldHitPos even when the distance is zero.
-                float num = hitDistance / step + 1;
-                for (int i = 0; i < num; i++)
+                float dabCount = hitDistance / step + 1;
+                for (int i = 0; i < dabCount; i++)
                 {
-                    Vector3 pos = Vector2.Lerp(oldHitPos, newHitPos, (float)i / num);
+                    Vector3 pos = Vector2.Lerp(oldHitPos, newHitPos, (float)i / dabCount);
                     paintObj.GetPainter().Paint(pos, radBetweenDirection);
                 }
             }
@@ -522,25 +522,25 @@ namespace CYBEVIO.VLLogicToolKit.Paint
             if (hitDistance > smoothStep)
             {
                 smoothStep = smoothBrush.Size.x / paintObj.CreateWidth * 0.85f;
-                float num = hitDistance / (smoothStep / 2);
+                float halfSteps = hitDistance / (smoothStep / 2);
                 paintObj.GetPainter().Paint(oldHitPos, radBetweenDirection);
                 paintObj.GetPainter().SetBrush(smoothBrush);
-                for (float i = 1; i <= num - 1; i += 1.7f)
+                for (float i = 1; i <= halfSteps - 1; i += 1.7f)
                 {
-                    Vector2 pos = Vector2.Lerp(oldHitPos, newHitPos, i / num);
+                    Vector2 pos = Vector2.Lerp(oldHitPos, newHitPos, i / halfSteps);
                     paintObj.GetPainter().Paint(pos, radBetweenDirection);
                 }
-                Vector2 point = Vector2.Lerp(newHitPos, oldHitPos, 1f / num);
+                Vector2 point = Vector2.Lerp(newHitPos, oldHitPos, 1f / halfSteps);
                 paintObj.GetPainter().Paint(point, radBetweenDirection);
                 paintObj.GetPainter().SetBrush(brush);
                 paintObj.GetPainter().Paint(newHitPos, radBetweenDirection);
             }
             else
             {
-                float num = hitDistance / step + 1;
-                for (int i = 0; i < num; i++)
+                float dabCount = hitDistance / step + 1;
+                for (int i = 0; i < dabCount; i++)
                 {
-                    Vector3 pos = Vector2.Lerp(oldHitPos, newHitPos, (float)i / num);
+                    Vector3 pos = Vector2.Lerp(oldHitPos, newHitPos, (float)i / dabCount);
                     paintObj.GetPainter().Paint(pos, radBetweenDirection);
                 }
             }
