@@ -46,14 +46,14 @@ namespace EffectBackGround
                 }
                 var effectBackObj = UnityEngine.Object.Instantiate<GameObject>(prefab);
                 effectBackObj.name = "Textback_" + effectBackData.name;
-                var tran1 = effectBackObj.transform;
+                var effectBackTransform = effectBackObj.transform;
                 // false keeps the prefab's local values, which are then reset so the node follows
                 // the root exactly.
-                tran1.SetParent(root.transform, false);
-                tran1.localRotation = Quaternion.identity;
-                tran1.localScale = Vector3.one;
+                effectBackTransform.SetParent(root.transform, false);
+                effectBackTransform.localRotation = Quaternion.identity;
+                effectBackTransform.localScale = Vector3.one;
                 // The node takes the root's tag so it is treated like the text it belongs to.
-                tran1.tag = root.tag;
+                effectBackTransform.tag = root.tag;
                 var effectObject = effectBackObj.GetComponent<EffectObject>();
                 if (effectObject == null)
                 {
@@ -62,7 +62,7 @@ namespace EffectBackGround
                 // Marks the node with its effect type so it can be matched with the background
                 // type later.
                 effectObject.EffectType = effectBackTypeEnum;
-                return tran1;
+                return effectBackTransform;
             }
             return null;
         }
