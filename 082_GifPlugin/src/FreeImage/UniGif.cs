@@ -778,19 +778,19 @@ namespace GifPlugin.FreeImage
                         _pausePlaying.WaitOne();
                     }
 
-                    var i1 = 0;
+                    var frameIndex = 0;
                     // If a frame is not stored yet, the thread waits 10 ms and retries the same
                     // index, so playback stalls until that frame arrives.
-                    while (i1 < _totalCount)
+                    while (frameIndex < _totalCount)
                     {
                         if (_bRenderCompletedFlag)
                         {
                             break;
                         }
 
-                        if (i1 < _gifFrameSet.Count && _gifFrameSet.Count > 0)
+                        if (frameIndex < _gifFrameSet.Count && _gifFrameSet.Count > 0)
                         {
-                            var gifFrame = _gifFrameSet[i1];
+                            var gifFrame = _gifFrameSet[frameIndex];
                             if (gifFrame != null)
                             {
                                 // Each frame waits its delay plus 10 ms before it is read from the
@@ -824,7 +824,7 @@ namespace GifPlugin.FreeImage
                                     }
                                 }
                                 Loom.QueueOnMainThread(act);
-                                i1++;
+                                frameIndex++;
                             }
 
                             total = _gifFrameSet.Count;
