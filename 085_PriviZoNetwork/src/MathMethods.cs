@@ -22,14 +22,14 @@ namespace PriviZo.Network
                 {
                     char ch;
                     random.GetBytes(buffer);
-                    int num = BitConverter.ToInt32(buffer, 0) & 0x7fffffff;
-                    if ((num % 2) == 0)
+                    int draw = BitConverter.ToInt32(buffer, 0) & 0x7fffffff;
+                    if ((draw % 2) == 0)
                     {
-                        ch = (char)(0x30 + ((ushort)(num % 10)));
+                        ch = (char)(0x30 + ((ushort)(draw % 10)));
                     }
                     else
                     {
-                        ch = (char)(0x41 + ((ushort)(num % 0x1a)));
+                        ch = (char)(0x41 + ((ushort)(draw % 0x1a)));
                     }
                     str = str + ch.ToString();
                 }
