@@ -349,16 +349,16 @@ namespace DynamicDepend
 
         private static void CreateDirectory(string path, bool isDirectory = true)
         {
-            string p1 = path;
+            string directoryPath = path;
             if (isDirectory == false)
             {
                 int idx = path.LastIndexOf("/");
                 if (idx < 0) return;
-                p1 = path.Substring(0, (idx + 1));
+                directoryPath = path.Substring(0, (idx + 1));
             }
-            if (Directory.Exists(p1) == false)
+            if (Directory.Exists(directoryPath) == false)
             {
-                Directory.CreateDirectory(p1);
+                Directory.CreateDirectory(directoryPath);
             }
         }
     }
