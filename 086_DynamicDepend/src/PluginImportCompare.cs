@@ -51,16 +51,16 @@ namespace DynamicDepend
             {
                 return;
             }
-            string p1 = path;
+            string directoryPath = path;
             if (isDirectory == false)
             {
                 int idx = path.LastIndexOf("/");
                 if (idx < 0) return;
-                p1 = path.Substring(0, (idx + 1));
+                directoryPath = path.Substring(0, (idx + 1));
             }
-            if (!Directory.Exists(p1))
+            if (!Directory.Exists(directoryPath))
             {
-                Directory.CreateDirectory(p1);
+                Directory.CreateDirectory(directoryPath);
             }
         }
         private void InitOriginDllInfo(string folder)
