@@ -26,20 +26,20 @@ namespace PriviZo.FlyingText3D
 
         public static IntPtr GetMainHwnd()
         {
-            IntPtr zero = IntPtr.Zero;
+            IntPtr hwnd = IntPtr.Zero;
             // Kept as uint so the boxed key equals the one stored by EnumWindowsProc; a boxed int
             // would not match.
             uint currentProcessId = (uint)Process.GetCurrentProcess().Id;
-            object obj2 = processWnd[currentProcessId];
-            if (obj2 != null)
+            object cachedHwnd = processWnd[currentProcessId];
+            if (cachedHwnd != null)
             {
-                zero = (IntPtr)obj2;
+                hwnd = (IntPtr)cachedHwnd;
                 // A cached handle is reused only while it still names a window.
-                if ((zero != IntPtr.Zero) && IsWindow(zero))
+                if ((hwnd != IntPtr.Zero) && IsWindow(hwnd))
                 {
-                    return zero;
+                    return hwnd;
                 }
-                zero = IntPtr.Zero;
+                hwnd = IntPtr.Zero;
             }
             // EnumWindows returns false both on failure and when the callback stops it. The
             // callback clears the last error on a match, so an error of 0 marks a match.
@@ -47,29 +47,29 @@ namespace PriviZo.FlyingText3D
             {
                 if (Marshal.GetLastWin32Error() == 0)
                 {
-                    obj2 = processWnd[currentProcessId];
-                    if (obj2 != null)
+                    cachedHwnd = processWnd[currentProcessId];
+                    if (cachedHwnd != null)
                     {
-                        zero = (IntPtr)obj2;
+                        hwnd = (IntPtr)cachedHwnd;
                     }
                 }
             }
             // IntPtr.Zero when no window was found.
-            return zero;
+            return hwnd;
         }
 
         private static bool EnumWindowsProc(IntPtr hwnd, uint lParam)
         {
-            uint num;
+            uint processId;
             // Only top-level windows count, and the first one owned by this process ends the
             // enumeration.
             if (GetParent(hwnd) == IntPtr.Zero)
             {
-                num = 0;
-                GetWindowThreadProcessId(hwnd, ref num);
-                if (num == lParam)
+                processId = 0;
+                GetWindowThreadProcessId(hwnd, ref processId);
+                if (processId == lParam)
                 {
-                    processWnd[num] = hwnd;
+                    processWnd[processId] = hwnd;
                     SetLastError(0);
                     return false;
                 }
