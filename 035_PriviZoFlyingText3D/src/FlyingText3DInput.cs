@@ -2936,8 +2936,7 @@ namespace PriviZo.FlyingText3D
             if (this.selectionFocusPosition - 2 < 0)
                 return 0;
 
-            string text1 = text;
-            int stringIndex = text1.LastIndexOfAny(m_kSeparators, this.selectionFocusPosition - 2);
+            int stringIndex = text.LastIndexOfAny(m_kSeparators, this.selectionFocusPosition - 2);
             if (stringIndex == -1)
                 stringIndex = 0;
             else
@@ -2951,13 +2950,12 @@ namespace PriviZo.FlyingText3D
             // Position after the next separator found from one right of the caret, or the text
             // end. Example "hello world": caret 0 gives 6. Caret 5 searches from 6, finds none and
             // gives 11.
-            string text1 = text;
-            if (this.selectionFocusPosition + 1 >= text1.Length)
-                return text1.Length;
+            if (this.selectionFocusPosition + 1 >= text.Length)
+                return text.Length;
 
-            int stringIndex = text1.IndexOfAny(m_kSeparators, this.selectionFocusPosition + 1);
+            int stringIndex = text.IndexOfAny(m_kSeparators, this.selectionFocusPosition + 1);
             if (stringIndex == -1)
-                stringIndex = text1.Length;
+                stringIndex = text.Length;
             else
                 stringIndex++;
 
@@ -3428,7 +3426,6 @@ namespace PriviZo.FlyingText3D
             if (!hasSelection || !IsFocus)
                 return;
             m_CaretVisible = false;
-            string text1 = text;
             int anchorIndex = selectionAnchorPosition;
             int focusIndex = selectionFocusPosition;
             if (focusIndex < anchorIndex)
