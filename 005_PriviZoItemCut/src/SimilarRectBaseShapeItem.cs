@@ -37,8 +37,8 @@ namespace PriviZo.ItemCut
 			// The on-screen size comes from the RectTransform of the SVG component. Without it
 			// there is no size to scale to, so the method logs the error and returns before
 			// touching the document.
-			RectTransform component = SvgAssets.SvgComponent.gameObject.GetComponent<RectTransform>();
-			if (component == null)
+			RectTransform rectTransform = SvgAssets.SvgComponent.gameObject.GetComponent<RectTransform>();
+			if (rectTransform == null)
 			{
 				Debug.LogError("Isvg Render is null");
                 return;
@@ -204,25 +204,25 @@ namespace PriviZo.ItemCut
 				if (sVGAssetNew.Document.rootElement.elementList.Count == 9)
 				{
 					SVGElement sVGElement6 = sVGAssetNew.Document.rootElement.elementList[0] as SVGElement;
-					for (int num = 0; num < sVGElement6.elementList.Count; num++)
+					for (int i = 0; i < sVGElement6.elementList.Count; i++)
 					{
-						if (sVGElement6.elementList[num] is SVGPathElement sVGPathElement11)
+						if (sVGElement6.elementList[i] is SVGPathElement sVGPathElement11)
 						{
 							sVGPathElement11.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 							sVGPathElement11.IsClosedShape = false;
 							continue;
 						}
-						SVGElement sVGElement7 = sVGElement6.elementList[num] as SVGElement;
-						for (int num2 = 0; num2 < sVGElement7.elementList.Count; num2++)
+						SVGElement sVGElement7 = sVGElement6.elementList[i] as SVGElement;
+						for (int j = 0; j < sVGElement7.elementList.Count; j++)
 						{
 							SVGPathElement sVGPathElement12;
-							if ((sVGPathElement12 = sVGElement7.elementList[num2] as SVGPathElement) != null)
+							if ((sVGPathElement12 = sVGElement7.elementList[j] as SVGPathElement) != null)
 							{
 								sVGPathElement12.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 								sVGPathElement12.IsClosedShape = false;
 								continue;
 							}
-							SVGElement sVGElement8 = sVGElement7.elementList[num2] as SVGElement;
+							SVGElement sVGElement8 = sVGElement7.elementList[j] as SVGElement;
 							if (sVGElement8?.elementList[0] is SVGPathElement sVGPathElement13)
 							{
 								sVGPathElement13.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
@@ -230,9 +230,9 @@ namespace PriviZo.ItemCut
 							}
 						}
 					}
-					for (int num4 = 1; num4 < sVGAssetNew.Document.rootElement.elementList.Count; num4++)
+					for (int l = 1; l < sVGAssetNew.Document.rootElement.elementList.Count; l++)
 					{
-						if (sVGAssetNew.Document.rootElement.elementList[num4] is SVGPathElement sVGPathElement14)
+						if (sVGAssetNew.Document.rootElement.elementList[l] is SVGPathElement sVGPathElement14)
 						{
 							sVGPathElement14.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 							sVGPathElement14.IsClosedShape = false;
@@ -241,15 +241,15 @@ namespace PriviZo.ItemCut
 				}
 				else if (sVGAssetNew.Document.rootElement.elementList.Count == 2)
 				{
-					for (int num5 = 0; num5 < sVGAssetNew.Document.rootElement.elementList.Count; num5++)
+					for (int m = 0; m < sVGAssetNew.Document.rootElement.elementList.Count; m++)
 					{
-						if (sVGAssetNew.Document.rootElement.elementList[num5] is SVGPathElement sVGPathElement15)
+						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGPathElement sVGPathElement15)
 						{
 							sVGPathElement15.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 							sVGPathElement15.IsClosedShape = false;
 							continue;
 						}
-						if (sVGAssetNew.Document.rootElement.elementList[num5] is SVGElement sVGElement9)
+						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGElement sVGElement9)
 						{
 							if (sVGElement9.elementList[0] is SVGPathElement sVGPathElement16)
 							{
@@ -285,11 +285,11 @@ namespace PriviZo.ItemCut
 					{
 						if (sVGElement10.elementList.Count > 1)
 						{
-							for (int num6 = 0; num6 < sVGElement10.elementList.Count; num6++)
+							for (int n = 0; n < sVGElement10.elementList.Count; n++)
 							{
 								// Each child of the group that is a group itself has its first
 								// element given flat caps.
-								if (sVGElement10.elementList[num6] is SVGElement sVGChild)
+								if (sVGElement10.elementList[n] is SVGElement sVGChild)
 								{
 									if (sVGChild.elementList[0] is SVGPathElement sVGPathElement19)
 									{
@@ -330,16 +330,16 @@ namespace PriviZo.ItemCut
 			case eTransfromType.eTransAxisX:
 				// Flipping on X negates only the x scale. The size is divided by 100, so a 200 x
 				// 50 rect gives a scale of (-2, 0.5).
-				sVGAssetNew.Defaultscare = new Vector2((0f - component.sizeDelta.x) / 100f, component.sizeDelta.y / 100f);
+				sVGAssetNew.Defaultscare = new Vector2((0f - rectTransform.sizeDelta.x) / 100f, rectTransform.sizeDelta.y / 100f);
 				break;
 			case eTransfromType.eTransAxisY:
-				sVGAssetNew.Defaultscare = new Vector2(component.sizeDelta.x / 100f, (0f - component.sizeDelta.y) / 100f);
+				sVGAssetNew.Defaultscare = new Vector2(rectTransform.sizeDelta.x / 100f, (0f - rectTransform.sizeDelta.y) / 100f);
 				break;
 			case eTransfromType.eTransAxisXY:
-				sVGAssetNew.Defaultscare = new Vector2((0f - component.sizeDelta.x) / 100f, (0f - component.sizeDelta.y) / 100f);
+				sVGAssetNew.Defaultscare = new Vector2((0f - rectTransform.sizeDelta.x) / 100f, (0f - rectTransform.sizeDelta.y) / 100f);
 				break;
 			default:
-				sVGAssetNew.Defaultscare = new Vector2(component.sizeDelta.x / 100f, component.sizeDelta.y / 100f);
+				sVGAssetNew.Defaultscare = new Vector2(rectTransform.sizeDelta.x / 100f, rectTransform.sizeDelta.y / 100f);
 				break;
 			}
 			// The flip applies to this refresh only. Resetting it here means the next Fresh call
