@@ -34,7 +34,7 @@ namespace HeadFootPlugin
 
             ItemDataHeadFoot itemDataHeadFoot = DataConvertUtility.ConvertJsonStringToInstance<ItemDataHeadFoot>(buildParam);
             ItemHeadFoot item = new ItemHeadFoot(itemDataHeadFoot);
-            ((BaseInstance)item).Create(parent, () => { callback?.Invoke(item); });
+            item.Create(parent, () => { callback?.Invoke(item); });
         }
     }
 }
