@@ -27,7 +27,7 @@ namespace PriviZo.FormPlugin
 
             var data = DataConvertUtility.ConvertJsonStringToInstance<Form.ItemDataForm>(buildParam);
             var ItemForm = new Form.ItemFormComp(data);
-            ((BaseInstance)ItemForm).Create(parent, () =>
+            ItemForm.Create(parent, () =>
             {
                 // A null callback is allowed; the form is still built and attached under parent.
                 if (callback != null)
