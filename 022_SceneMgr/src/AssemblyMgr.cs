@@ -373,10 +373,9 @@ namespace SceneMgr
 
             AssemblyMgr manager = AssemblyMgr.Instance;
 
-            List<Assembly> list = assembles;
-            List<Type> list2 = new List<Type>();
-            list2.Add(filterType);
-            List<Type> filterTypeLst = manager.Filter(list, list2);
+            List<Type> filterTypes = new List<Type>();
+            filterTypes.Add(filterType);
+            List<Type> filterTypeLst = manager.Filter(assembles, filterTypes);
             if (filterTypeLst == null || filterTypeLst.Count == 0)
             {
                 return null;
