@@ -91,8 +91,7 @@ namespace VirtualBoneSystem
         {
             for (int i = 0; i < keyNames.Length; i++)
             {
-                var n = name;
-                if (n.Equals(keyNames[i], StringComparison.Ordinal))
+                if (name.Equals(keyNames[i], StringComparison.Ordinal))
                 {
                     return true;
                 }
