@@ -437,8 +437,7 @@ namespace VirtualBoneSystem
             skinmesh.transform.position = meshf.transform.position;
             skinmesh.transform.rotation = meshf.transform.rotation;
 
-            SkinnedMeshRenderer skinmeshf = skinmesh.AddComponent<SkinnedMeshRenderer>();
-            var renderer = skinmeshf;
+            SkinnedMeshRenderer renderer = skinmesh.AddComponent<SkinnedMeshRenderer>();
  
             var bone = skinToBind.bones;
             renderer.bones = bone;
@@ -544,8 +543,7 @@ namespace VirtualBoneSystem
             // concatenated bones array.
             var boneDivision = skinToBind.Select(x => x.bones.Length).ToList();
 
-            SkinnedMeshRenderer skinmeshf = skinmesh.AddComponent<SkinnedMeshRenderer>();
-            var renderer = skinmeshf;
+            SkinnedMeshRenderer renderer = skinmesh.AddComponent<SkinnedMeshRenderer>();
 
             var bone = CommonUtility.ConcatEachOther<Transform>(skinToBind.Select(x => x.bones.ToList())).ToArray();
             renderer.bones = bone;
