@@ -63,13 +63,12 @@ namespace CEF
         /// </summary>
         public static void Release(int viewID, bool releasecore)
         {
-            var id = viewID;
             WebView targetView = null;
-            if (attachedViews.TryGetValue(id, out targetView))
+            if (attachedViews.TryGetValue(viewID, out targetView))
             {
                 targetView.Release(releasecore);
                 idleViews.Add(targetView);
-                attachedViews.Remove(id);
+                attachedViews.Remove(viewID);
             }
         }
     }
