@@ -54,38 +54,38 @@ namespace PriviZo.ItemCut
 				// the end of this block.
 				if (sVGAssetNew.Document.rootElement.elementList.Count == 9)
 				{
-					SVGElement sVGElement = sVGAssetNew.Document.rootElement.elementList[0] as SVGElement;
-					for (int i = 0; i < sVGElement.elementList.Count; i++)
+					SVGElement firstGroup = sVGAssetNew.Document.rootElement.elementList[0] as SVGElement;
+					for (int i = 0; i < firstGroup.elementList.Count; i++)
 					{
-						if (sVGElement.elementList[i] is SVGPathElement sVGPathElement)
+						if (firstGroup.elementList[i] is SVGPathElement childPath)
 						{
-							sVGPathElement.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+							childPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
 							// A dash array of {1, 24} with round caps gives short round dots
 							// spaced 24 units apart. The two-child layout below uses a 30-unit gap
 							// instead.
-							sVGPathElement.paintable.dashArray = new float[2] { 1f, 24f };
-							sVGPathElement.IsClosedShape = false;
+							childPath.paintable.dashArray = new float[2] { 1f, 24f };
+							childPath.IsClosedShape = false;
 							continue;
 						}
-						SVGElement sVGElement2 = sVGElement.elementList[i] as SVGElement;
-						for (int j = 0; j < sVGElement2.elementList.Count; j++)
+						SVGElement childGroup = firstGroup.elementList[i] as SVGElement;
+						for (int j = 0; j < childGroup.elementList.Count; j++)
 						{
-							SVGPathElement sVGPathElement2;
-							if ((sVGPathElement2 = sVGElement2.elementList[j] as SVGPathElement) != null)
+							SVGPathElement grandchildPath;
+							if ((grandchildPath = childGroup.elementList[j] as SVGPathElement) != null)
 							{
-								sVGPathElement2.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGPathElement2.paintable.dashArray = new float[2] { 1f, 24f };
-								sVGPathElement2.IsClosedShape = false;
+								grandchildPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								grandchildPath.paintable.dashArray = new float[2] { 1f, 24f };
+								grandchildPath.IsClosedShape = false;
 								continue;
 							}
 							// Any other entry is read as a nested group, and its child 0 is
 							// styled when it is a path.
-							SVGElement sVGElement3 = sVGElement2.elementList[j] as SVGElement;
-							if (sVGElement3?.elementList[0] is SVGPathElement sVGPathElement3)
+							SVGElement grandchildGroup = childGroup.elementList[j] as SVGElement;
+							if (grandchildGroup?.elementList[0] is SVGPathElement nestedPath)
 							{
-								sVGPathElement3.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGPathElement3.paintable.dashArray = new float[2] { 1f, 24f };
-								sVGPathElement3.IsClosedShape = false;
+								nestedPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								nestedPath.paintable.dashArray = new float[2] { 1f, 24f };
+								nestedPath.IsClosedShape = false;
 							}
 						}
 					}
@@ -93,11 +93,11 @@ namespace PriviZo.ItemCut
 					// direct path children are changed here.
 					for (int l = 1; l < sVGAssetNew.Document.rootElement.elementList.Count; l++)
 					{
-						if (sVGAssetNew.Document.rootElement.elementList[l] is SVGPathElement sVGPathElement4)
+						if (sVGAssetNew.Document.rootElement.elementList[l] is SVGPathElement rootPath)
 						{
-							sVGPathElement4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-							sVGPathElement4.paintable.dashArray = new float[2] { 1f, 24f };
-							sVGPathElement4.IsClosedShape = false;
+							rootPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+							rootPath.paintable.dashArray = new float[2] { 1f, 24f };
+							rootPath.IsClosedShape = false;
 						}
 					}
 				}
@@ -105,36 +105,36 @@ namespace PriviZo.ItemCut
 				{
 					for (int m = 0; m < sVGAssetNew.Document.rootElement.elementList.Count; m++)
 					{
-						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGPathElement sVGPathElement5)
+						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGPathElement rootPath)
 						{
-							sVGPathElement5.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-							sVGPathElement5.paintable.dashArray = new float[2] { 1f, 30f };
-							sVGPathElement5.IsClosedShape = false;
+							rootPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+							rootPath.paintable.dashArray = new float[2] { 1f, 30f };
+							rootPath.IsClosedShape = false;
 							continue;
 						}
-						SVGElement sVGElement4 = sVGAssetNew.Document.rootElement.elementList[m] as SVGElement;
+						SVGElement rootGroup = sVGAssetNew.Document.rootElement.elementList[m] as SVGElement;
 						// A group here holds either a path directly or one more group, whose first
 						// child is a rect or a path. Rects have no IsClosedShape, so only their
 						// cap and dash are set.
-						if (sVGElement4.elementList[0] is SVGPathElement sVGPathElement6)
+						if (rootGroup.elementList[0] is SVGPathElement childPath)
 						{
-							sVGPathElement6.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-							sVGPathElement6.paintable.dashArray = new float[2] { 1f, 30f };
-							sVGPathElement6.IsClosedShape = false;
+							childPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+							childPath.paintable.dashArray = new float[2] { 1f, 30f };
+							childPath.IsClosedShape = false;
 						}
 						else
 						{
-							sVGElement4 = sVGElement4.elementList[0] as SVGElement;
-							if (sVGElement4.elementList[0] is SVGRectElement sVGRectElement)
+							rootGroup = rootGroup.elementList[0] as SVGElement;
+							if (rootGroup.elementList[0] is SVGRectElement innerRect)
 							{
-								sVGRectElement.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGRectElement.paintable.dashArray = new float[2] { 1f, 30f };
+								innerRect.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								innerRect.paintable.dashArray = new float[2] { 1f, 30f };
 							}
-							else if (sVGElement4.elementList[0] is SVGPathElement sVGPathElement7)
+							else if (rootGroup.elementList[0] is SVGPathElement innerPath)
 							{
-								sVGPathElement7.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGPathElement7.paintable.dashArray = new float[2] { 1f, 30f };
-								sVGPathElement7.IsClosedShape = false;
+								innerPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								innerPath.paintable.dashArray = new float[2] { 1f, 30f };
+								innerPath.IsClosedShape = false;
 							}
 						}
 					}
@@ -143,57 +143,57 @@ namespace PriviZo.ItemCut
 				{
 					// Fallback for any other child count. Only root child 0 is inspected, whether
 					// it is a path, a group or a polygon.
-					if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPathElement sVGPathElement8)
+					if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPathElement rootPath)
 					{
-						sVGPathElement8.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-						sVGPathElement8.paintable.dashArray = new float[2] { 1f, 24f };
-						sVGPathElement8.IsClosedShape = false;
+						rootPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+						rootPath.paintable.dashArray = new float[2] { 1f, 24f };
+						rootPath.IsClosedShape = false;
 					}
-					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGElement sVGElement5)
+					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGElement rootGroup)
 					{
-						if (sVGElement5.elementList.Count > 1)
+						if (rootGroup.elementList.Count > 1)
 						{
-							for (int n = 0; n < sVGElement5.elementList.Count; n++)
+							for (int n = 0; n < rootGroup.elementList.Count; n++)
 							{
-								// Each child of sVGElement5 is visited in turn and read as a
+								// Each child of rootGroup is visited in turn and read as a
 								// group whose child 0 is styled.
-								SVGElement sVGElement11 = sVGElement5.elementList[n] as SVGElement;
-								if (sVGElement11?.elementList[0] is SVGPathElement sVGPathElement9)
+								SVGElement childGroup = rootGroup.elementList[n] as SVGElement;
+								if (childGroup?.elementList[0] is SVGPathElement childPath)
 								{
-									sVGPathElement9.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-									sVGPathElement9.paintable.dashArray = new float[2] { 1f, 24f };
+									childPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+									childPath.paintable.dashArray = new float[2] { 1f, 24f };
 								}
-								else if (sVGElement11?.elementList[0] is SVGPolygonElement sVGPolygonElement)
+								else if (childGroup?.elementList[0] is SVGPolygonElement childPolygon)
 								{
-									sVGPolygonElement.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-									sVGPolygonElement.paintable.dashArray = new float[2] { 1f, 24f };
+									childPolygon.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+									childPolygon.paintable.dashArray = new float[2] { 1f, 24f };
 								}
 							}
 						}
 						else
 						{
-							sVGElement5 = sVGElement5.elementList[0] as SVGElement;
-							if (sVGElement5.elementList[0] is SVGPathElement sVGPathElement10)
+							rootGroup = rootGroup.elementList[0] as SVGElement;
+							if (rootGroup.elementList[0] is SVGPathElement innerPath)
 							{
-								sVGPathElement10.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGPathElement10.paintable.dashArray = new float[2] { 1f, 24f };
+								innerPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								innerPath.paintable.dashArray = new float[2] { 1f, 24f };
 							}
-							else if (sVGElement5.elementList[0] is SVGPolygonElement sVGPolygonElement2)
+							else if (rootGroup.elementList[0] is SVGPolygonElement innerPolygon)
 							{
-								sVGPolygonElement2.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGPolygonElement2.paintable.dashArray = new float[2] { 1f, 24f };
+								innerPolygon.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								innerPolygon.paintable.dashArray = new float[2] { 1f, 24f };
 							}
-							else if (sVGElement5.elementList[0] is SVGRectElement sVGRectElement2)
+							else if (rootGroup.elementList[0] is SVGRectElement innerRect)
 							{
-								sVGRectElement2.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-								sVGRectElement2.paintable.dashArray = new float[2] { 1f, 24f };
+								innerRect.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+								innerRect.paintable.dashArray = new float[2] { 1f, 24f };
 							}
 						}
 					}
-					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPolygonElement sVGPolygonElement3)
+					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPolygonElement rootPolygon)
 					{
-						sVGPolygonElement3.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
-						sVGPolygonElement3.paintable.dashArray = new float[2] { 1f, 24f };
+						rootPolygon.paintable.strokeLineCap = SVGStrokeLineCapMethod.Round;
+						rootPolygon.paintable.dashArray = new float[2] { 1f, 24f };
 					}
 				}
 			}
@@ -203,39 +203,39 @@ namespace PriviZo.ItemCut
 				// dash array written.
 				if (sVGAssetNew.Document.rootElement.elementList.Count == 9)
 				{
-					SVGElement sVGElement6 = sVGAssetNew.Document.rootElement.elementList[0] as SVGElement;
-					for (int i = 0; i < sVGElement6.elementList.Count; i++)
+					SVGElement firstGroup = sVGAssetNew.Document.rootElement.elementList[0] as SVGElement;
+					for (int i = 0; i < firstGroup.elementList.Count; i++)
 					{
-						if (sVGElement6.elementList[i] is SVGPathElement sVGPathElement11)
+						if (firstGroup.elementList[i] is SVGPathElement childPath)
 						{
-							sVGPathElement11.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-							sVGPathElement11.IsClosedShape = false;
+							childPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+							childPath.IsClosedShape = false;
 							continue;
 						}
-						SVGElement sVGElement7 = sVGElement6.elementList[i] as SVGElement;
-						for (int j = 0; j < sVGElement7.elementList.Count; j++)
+						SVGElement childGroup = firstGroup.elementList[i] as SVGElement;
+						for (int j = 0; j < childGroup.elementList.Count; j++)
 						{
-							SVGPathElement sVGPathElement12;
-							if ((sVGPathElement12 = sVGElement7.elementList[j] as SVGPathElement) != null)
+							SVGPathElement grandchildPath;
+							if ((grandchildPath = childGroup.elementList[j] as SVGPathElement) != null)
 							{
-								sVGPathElement12.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-								sVGPathElement12.IsClosedShape = false;
+								grandchildPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+								grandchildPath.IsClosedShape = false;
 								continue;
 							}
-							SVGElement sVGElement8 = sVGElement7.elementList[j] as SVGElement;
-							if (sVGElement8?.elementList[0] is SVGPathElement sVGPathElement13)
+							SVGElement grandchildGroup = childGroup.elementList[j] as SVGElement;
+							if (grandchildGroup?.elementList[0] is SVGPathElement nestedPath)
 							{
-								sVGPathElement13.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-								sVGPathElement13.IsClosedShape = false;
+								nestedPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+								nestedPath.IsClosedShape = false;
 							}
 						}
 					}
 					for (int l = 1; l < sVGAssetNew.Document.rootElement.elementList.Count; l++)
 					{
-						if (sVGAssetNew.Document.rootElement.elementList[l] is SVGPathElement sVGPathElement14)
+						if (sVGAssetNew.Document.rootElement.elementList[l] is SVGPathElement rootPath)
 						{
-							sVGPathElement14.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-							sVGPathElement14.IsClosedShape = false;
+							rootPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+							rootPath.IsClosedShape = false;
 						}
 					}
 				}
@@ -243,30 +243,30 @@ namespace PriviZo.ItemCut
 				{
 					for (int m = 0; m < sVGAssetNew.Document.rootElement.elementList.Count; m++)
 					{
-						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGPathElement sVGPathElement15)
+						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGPathElement rootPath)
 						{
-							sVGPathElement15.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-							sVGPathElement15.IsClosedShape = false;
+							rootPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+							rootPath.IsClosedShape = false;
 							continue;
 						}
-						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGElement sVGElement9)
+						if (sVGAssetNew.Document.rootElement.elementList[m] is SVGElement rootGroup)
 						{
-							if (sVGElement9.elementList[0] is SVGPathElement sVGPathElement16)
+							if (rootGroup.elementList[0] is SVGPathElement childPath)
 							{
-								sVGPathElement16.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-								sVGPathElement16.IsClosedShape = false;
+								childPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+								childPath.IsClosedShape = false;
 							}
 							else
 							{
-								sVGElement9 = sVGElement9.elementList[0] as SVGElement;
-								if (sVGElement9.elementList[0] is SVGRectElement sVGRectElement3)
+								rootGroup = rootGroup.elementList[0] as SVGElement;
+								if (rootGroup.elementList[0] is SVGRectElement innerRect)
 								{
-									sVGRectElement3.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+									innerRect.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 								}
-								else if (sVGElement9.elementList[0] is SVGPathElement sVGPathElement17)
+								else if (rootGroup.elementList[0] is SVGPathElement innerPath)
 								{
-									sVGPathElement17.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
-									sVGPathElement17.IsClosedShape = false;
+									innerPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+									innerPath.IsClosedShape = false;
 								}
 							}
 						}
@@ -274,54 +274,54 @@ namespace PriviZo.ItemCut
 				}
 				else
 				{
-					if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPathElement sVGPathElement18)
+					if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPathElement rootPath)
 					{
-						sVGPathElement18.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+						rootPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 						// In the fallback layout, a lone root path is marked closed when the line
 						// is solid, while the dashed branch leaves it open.
-						sVGPathElement18.IsClosedShape = true;
+						rootPath.IsClosedShape = true;
 					}
-					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGElement sVGElement10)
+					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGElement rootGroup)
 					{
-						if (sVGElement10.elementList.Count > 1)
+						if (rootGroup.elementList.Count > 1)
 						{
-							for (int n = 0; n < sVGElement10.elementList.Count; n++)
+							for (int n = 0; n < rootGroup.elementList.Count; n++)
 							{
 								// Each child of the group that is a group itself has its first
 								// element given flat caps.
-								if (sVGElement10.elementList[n] is SVGElement sVGChild)
+								if (rootGroup.elementList[n] is SVGElement sVGChild)
 								{
-									if (sVGChild.elementList[0] is SVGPathElement sVGPathElement19)
+									if (sVGChild.elementList[0] is SVGPathElement childPath)
 									{
-										sVGPathElement19.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+										childPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 									}
-									else if (sVGChild.elementList[0] is SVGPolygonElement sVGPolygonElement4)
+									else if (sVGChild.elementList[0] is SVGPolygonElement childPolygon)
 									{
-										sVGPolygonElement4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+										childPolygon.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 									}
-									else if (sVGChild.elementList[0] is SVGRectElement sVGRectElement4)
+									else if (sVGChild.elementList[0] is SVGRectElement childRect)
 									{
-										sVGRectElement4.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+										childRect.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 									}
 								}
 							}
 						}
 						else
 						{
-							sVGElement10 = sVGElement10.elementList[0] as SVGElement;
-							if (sVGElement10.elementList[0] is SVGPathElement sVGPathElement20)
+							rootGroup = rootGroup.elementList[0] as SVGElement;
+							if (rootGroup.elementList[0] is SVGPathElement innerPath)
 							{
-								sVGPathElement20.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+								innerPath.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 							}
-							else if (sVGElement10.elementList[0] is SVGPolygonElement sVGPolygonElement5)
+							else if (rootGroup.elementList[0] is SVGPolygonElement innerPolygon)
 							{
-								sVGPolygonElement5.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+								innerPolygon.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 							}
 						}
 					}
-					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPolygonElement sVGPolygonElement6)
+					else if (sVGAssetNew.Document.rootElement.elementList[0] is SVGPolygonElement rootPolygon)
 					{
-						sVGPolygonElement6.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
+						rootPolygon.paintable.strokeLineCap = SVGStrokeLineCapMethod.Butt;
 					}
 				}
 			}
