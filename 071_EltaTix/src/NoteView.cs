@@ -34,7 +34,7 @@ namespace EltaTix
 				if (!(curScreen == _lastScreen))
 				{
 					RectTransform root = NoteModel.NotePanel.Root;
-					if ((Object)root != (Object)null && root.gameObject.activeSelf)
+					if (root != null && root.gameObject.activeSelf)
 					{
 						// Size is shrunk before position is clamped, because the clamp limits
 						// depend on rect.min and rect.max after resizing.
@@ -103,21 +103,21 @@ namespace EltaTix
 		protected override void OnEnter()
 		{
 			base.OnEnter();
-			Transform transform = base.transform.Find("Panel");
+			Transform panel = base.transform.Find("Panel");
 			// Components are added only if the Panel child has neither FormBounce nor CanvasGroup,
 			// so repeated OnEnter calls do not stack duplicates.
-			if ((Object)transform != (Object)null && (Object)transform.GetComponent<FormBounce>() == (Object)null && (Object)transform.GetComponent<CanvasGroup>() == (Object)null)
+			if (panel != null && panel.GetComponent<FormBounce>() == null && panel.GetComponent<CanvasGroup>() == null)
 			{
-				transform.gameObject.AddComponent<FormBounce>();
-				transform.gameObject.AddComponent<CanvasGroup>();
+				panel.gameObject.AddComponent<FormBounce>();
+				panel.gameObject.AddComponent<CanvasGroup>();
 			}
-			if ((Object)base.transform.GetComponent<FormBounce>() == (Object)null)
+			if (base.transform.GetComponent<FormBounce>() == null)
 			{
 				base.gameObject.AddComponent<FormBounce>();
 			}
 			// Uses the Panel child found above; the remaining lookups use full paths from the
 			// root.
-			_textTitle = transform.Find("WindowUp/TxtTitle").GetComponent<Text>();
+			_textTitle = panel.Find("WindowUp/TxtTitle").GetComponent<Text>();
 			_btnClose = base.transform.Find("Panel/WindowUp/BtnClose").GetComponent<Button>();
 			_btnClose.onClick.RemoveListener(CloseWindow);
 			_btnClose.onClick.AddListener(CloseWindow);
@@ -140,7 +140,7 @@ namespace EltaTix
 		public void ShowCurWindow(string info)
 		{
 			_info = info;
-			if ((Object)_textDelAll != (Object)null && (Object)_textDelCur != (Object)null)
+			if (_textDelAll != null && _textDelCur != null)
 			{
 				_textDelCur.gameObject.SetActive(value: true);
 				_textDelAll.gameObject.SetActive(value: false);
@@ -149,7 +149,7 @@ namespace EltaTix
 		public void ShowAllWindow(string info)
 		{
 			_info = info;
-			if ((Object)_textDelAll != (Object)null && (Object)_textDelCur != (Object)null)
+			if (_textDelAll != null && _textDelCur != null)
 			{
 				_textDelAll.gameObject.SetActive(value: true);
 				_textDelCur.gameObject.SetActive(value: false);
@@ -209,10 +209,10 @@ namespace EltaTix
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			if ((Object)_dependTrans != (Object)null)
+			if (_dependTrans != null)
 			{
 				RectTransform rectTrans = base.gameObject.GetComponent<RectTransform>();
-				if ((Object)rectTrans != (Object)null)
+				if (rectTrans != null)
 				{
 					Vector2 anchoredPosition = rectTrans.anchoredPosition;
 					Vector2 sizeDelta = _dependTrans.sizeDelta;
@@ -223,7 +223,7 @@ namespace EltaTix
 				}
 				else
 				{
-					Debug.LogWarning((object)" ## Uni Output ## cls:NoteMenuListener func:OnEnter info: not set Depend Transform ");
+					Debug.LogWarning(" ## Uni Output ## cls:NoteMenuListener func:OnEnter info: not set Depend Transform ");
 				}
 			}
 			_isAutoClose = true;
@@ -239,17 +239,17 @@ namespace EltaTix
 		{
 			bool shouldClose = false;
 			// A click on nothing closes the menu; a target with no parent leaves it open.
-			if ((Object)eventinfo.objTarget == (Object)null)
+			if (eventinfo.objTarget == null)
 			{
 				shouldClose = true;
 			}
 			else
 			{
 				Transform parent = eventinfo.objTarget.transform.parent;
-				if ((Object)parent != (Object)null)
+				if (parent != null)
 				{
 					// Clicks on an item whose parent holds a NoteTogListener keep the menu open.
-					if ((Object)(parent.GetComponent<NoteTogListener>()) != (Object)null)
+					if (parent.GetComponent<NoteTogListener>() != null)
 					{
 						shouldClose = false;
 					}
