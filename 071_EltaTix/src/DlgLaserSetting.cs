@@ -57,7 +57,7 @@ namespace EltaTix
         }
         private void Instance_OnSwitchTailPage(object sender, System.EventArgs e)
         {
-            UIManager.Instance.Close((DlgBase)this);
+            UIManager.Instance.Close(this);
         }
         /// <summary>
         /// Only entering Playing closes the panel.
@@ -66,7 +66,7 @@ namespace EltaTix
         {
             if (e.CurState == FSMStateEnum.Play)
             {
-                UIManager.Instance.Close((DlgBase)this);
+                UIManager.Instance.Close(this);
             }
         }
         private void Instance_OnLanguageChanged(object sender, System.EventArgs e)
@@ -84,7 +84,7 @@ namespace EltaTix
 
         void OnBtnCloseClick()
         {
-            UIManager.Instance.Close((DlgBase)this);
+            UIManager.Instance.Close(this);
         }
 
         void OnToggleSnowValueChanged(bool isOn)
