@@ -137,7 +137,7 @@ namespace EltaTix
         /// </summary>
         private void Instance_OnSwitchTailPage(object sender, System.EventArgs e)
         {
-            UIManager.Instance.Close((DlgBase)this);
+            UIManager.Instance.Close(this);
         }
 
 
@@ -148,7 +148,7 @@ namespace EltaTix
         {
             if (e.CurState == FSMStateEnum.Play)
             {
-                UIManager.Instance.Close((DlgBase)this);
+                UIManager.Instance.Close(this);
             }
         }
         private void Instance_OnLanguageChanged(object sender, System.EventArgs e)
@@ -318,7 +318,7 @@ namespace EltaTix
 
         void OnBtnCloseClick()
         {
-            UIManager.Instance.Close((DlgBase)this);
+            UIManager.Instance.Close(this);
         }
 
         void OnBtnMagicBrushClick()
