@@ -70,7 +70,7 @@ namespace EltaTix
         }
         private void Instance_OnSwitchTailPage(object sender, System.EventArgs e)
         {
-            UIManager.Instance.Close((DlgBase)this);
+            UIManager.Instance.Close(this);
         }
         /// <summary>
         /// Closes only on entering Playing; other transitions keep the panel open.
@@ -79,7 +79,7 @@ namespace EltaTix
         {
             if (e.CurState == FSMStateEnum.Play)
             {
-                UIManager.Instance.Close((DlgBase)this);
+                UIManager.Instance.Close(this);
             }
         }
         private void Instance_OnLanguageChanged(object sender, System.EventArgs e)
@@ -105,7 +105,7 @@ namespace EltaTix
 
         void OnBtnCloseClick()
         {
-            UIManager.Instance.Close((DlgBase)this);
+            UIManager.Instance.Close(this);
         }
 
         /// <summary>
