@@ -520,7 +520,7 @@ namespace EltaTix
 
         public void RegisterModal()
         {
-            ModalProxy.Instance.RegisterModal((IModal)this);
+            ModalProxy.Instance.RegisterModal(this);
         }
 
         public void UnregisterModal()
