@@ -521,7 +521,7 @@ namespace EltaTix
             {
                 // The statistic key includes the trailing colon, and it must match what the
                 // statistics back end expects.
-                mapDisplayName.Add("DisplayName:", ((object)displayNames[value]).ToString());
+                mapDisplayName.Add("DisplayName:", displayNames[value].ToString());
                 StatisticManager.Instance.StatisticEventMap(StatisticEventImpl.Instance.GetEventId(StatisticEventType.PlayEntrance_ChooseDisplay), mapDisplayName);
             }
         }
