@@ -290,10 +290,10 @@ namespace EltaTix
                 return showWord;
             }
 
-            string str1 = showWord.Substring(0, charIndex);
+            string beforeKeyword = showWord.Substring(0, charIndex);
             string highlight = keyword;
-            string str2 = showWord.Substring(charIndex + keyword.Length);
-            return string.Format("{0}<color=#27ace6>{1}</color>{2}", str1, highlight, str2);
+            string afterKeyword = showWord.Substring(charIndex + keyword.Length);
+            return string.Format("{0}<color=#27ace6>{1}</color>{2}", beforeKeyword, highlight, afterKeyword);
         }
 
         void OnAssoicatePointerDown(string mes)
