@@ -946,16 +946,16 @@ namespace PriviZo.ChapterSelection
             List<string> result = new List<string>();
             if (_currentClickTeachSub != null)
             {
-                string str1 = _currentClickTeachSub.target.title;
-                result.Add(str1);
+                string teachSubTitle = _currentClickTeachSub.target.title;
+                result.Add(teachSubTitle);
                 if (_currentClickPublishing != null)
                 {
-                    string str2 = _currentClickPublishing.target.title;
+                    string publishingTitle = _currentClickPublishing.target.title;
                     if (_currentClickTeach != null)
                     {
-                        str2 = string.Format("{0}->{1}", str2, _currentClickTeach.target.title);
+                        publishingTitle = string.Format("{0}->{1}", publishingTitle, _currentClickTeach.target.title);
                     }
-                    result.Add(str2);
+                    result.Add(publishingTitle);
                 }
             }
             else if (_currentClickPublishing != null)
