@@ -21,8 +21,7 @@ namespace EltaTix
                 // the inner test stops two threads that both saw null from creating two instances.
                 if (PresenterModeApi._instace == null)
                 {
-                    object obj = PresenterModeApi.locker;
-                    lock (obj)
+                    lock (PresenterModeApi.locker)
                     {
                         if (PresenterModeApi._instace == null)
                         {
@@ -98,23 +97,23 @@ namespace EltaTix
             // next to the presenter library can be resolved. This setting stays in effect for the
             // rest of the process.
             PresenterModeApi.SetDllDirectory(dllPath);
-            string text = Path.Combine(dllPath, dllName + ".dll");
-            Debug.Log("  Uni Output  cls:DllManager func:LoadDll info: dll fullPath " + text);
-            if (File.Exists(text))
+            string fullPath = Path.Combine(dllPath, dllName + ".dll");
+            Debug.Log("  Uni Output  cls:DllManager func:LoadDll info: dll fullPath " + fullPath);
+            if (File.Exists(fullPath))
             {
-                libPtr = PresenterModeApi.LoadLibrary(text);
+                libPtr = PresenterModeApi.LoadLibrary(fullPath);
                 if (libPtr != IntPtr.Zero)
                 {
-                    Debug.Log(" Uni Output  cls：DllManager func: LoadDll info: load lib " + text);
+                    Debug.Log(" Uni Output  cls：DllManager func: LoadDll info: load lib " + fullPath);
                 }
                 else
                 {
-                    Debug.Log("LoadLibrary Failed !! " + text);
+                    Debug.Log("LoadLibrary Failed !! " + fullPath);
                 }
             }
             else
             {
-                Debug.Log("LoadDll False:" + dllPath + ":" + dllName + text);
+                Debug.Log("LoadDll False:" + dllPath + ":" + dllName + fullPath);
             }
             return libPtr;
         }
@@ -129,29 +128,29 @@ namespace EltaTix
             {
                 if (this.dllPtr == IntPtr.Zero)
                 {
-                    string text = string.Empty;
-                    string text2 = string.Empty;
-                    string text3 = string.Empty;
+                    string dllDir = string.Empty;
+                    string frameworkDir = string.Empty;
+                    string presenterDir = string.Empty;
                     // The editor and a built player keep the native plugin and the framework
                     // folder in different places relative to Application.dataPath.
                     if (Application.isEditor)
                     {
-                        text = Path.Combine(Application.dataPath, "Plugins/ThirdPlugins/PPTPresenter/x86_64");
-                        text2 = Application.dataPath + "/../Launcher/framework";
+                        dllDir = Path.Combine(Application.dataPath, "Plugins/ThirdPlugins/PPTPresenter/x86_64");
+                        frameworkDir = Application.dataPath + "/../Launcher/framework";
                     }
                     else
                     {
-                        text = Path.Combine(Application.dataPath, "Plugins");
-                        text2 = Application.dataPath + "/../framework";
+                        dllDir = Path.Combine(Application.dataPath, "Plugins");
+                        frameworkDir = Application.dataPath + "/../framework";
                     }
-                    text3 = Application.dataPath + "/../PPTPresenter";
-                    LogHelper.Log("PresenterModeApi Load dllDir:" + text, LogHelper.LogType.Info);
-                    this.dllPtr = this.LoadDll(text, "PPTPresenterMode");
+                    presenterDir = Application.dataPath + "/../PPTPresenter";
+                    LogHelper.Log("PresenterModeApi Load dllDir:" + dllDir, LogHelper.LogType.Info);
+                    this.dllPtr = this.LoadDll(dllDir, "PPTPresenterMode");
                     // The directory setters must run after LoadDll. Each one resolves its export
                     // through dllPtr, so if they ran earlier, or if the load failed, they would
                     // silently do nothing.
-                    this.SetFrameWorkDir(text2);
-                    this.SetPPTPresenterDir(text3);
+                    this.SetFrameWorkDir(frameworkDir);
+                    this.SetPPTPresenterDir(presenterDir);
                 }
             }
             catch (Exception ex)
@@ -254,9 +253,9 @@ namespace EltaTix
             PresenterModeApi.SetPresenterThumbnailDelegate setPresenterThumbnailDelegate = (PresenterModeApi.SetPresenterThumbnailDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "SetPresenterThumbnail", typeof(PresenterModeApi.SetPresenterThumbnailDelegate));
             if (setPresenterThumbnailDelegate != null)
             {
-                byte[] bytes = ToUnicodeZ(strBigThumbnail);
-                byte[] bytes2 = ToUnicodeZ(strSmallThumbnail);
-                return setPresenterThumbnailDelegate(hPresenterWnd, nCurrBigThumbnailSlideIndex, nCurrSlideAnimationIndex, nCurrSlideAnimationCount, bytes, bytes2, bBigIsBlack);
+                byte[] bigThumbnailBytes = ToUnicodeZ(strBigThumbnail);
+                byte[] smallThumbnailBytes = ToUnicodeZ(strSmallThumbnail);
+                return setPresenterThumbnailDelegate(hPresenterWnd, nCurrBigThumbnailSlideIndex, nCurrSlideAnimationIndex, nCurrSlideAnimationCount, bigThumbnailBytes, smallThumbnailBytes, bBigIsBlack);
             }
             return false;
         }
