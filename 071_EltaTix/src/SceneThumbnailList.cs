@@ -135,9 +135,9 @@ namespace EltaTix
             base.DisableItem(item);
         }
 
-        protected override void OnScrollUpdate(Vector2 vector2)
+        protected override void OnScrollUpdate(Vector2 position)
         {
-            base.OnScrollUpdate(vector2);
+            base.OnScrollUpdate(position);
             RefreshButtionInteractable();
         }
         private void RefreshButtionInteractable()
