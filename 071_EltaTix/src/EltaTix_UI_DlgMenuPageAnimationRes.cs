@@ -37,12 +37,12 @@ namespace EltaTix
             // rewrites them.
             if (!animationItem.IsHead)
             {
-                var text1 = this.obj.transform.Find("ChangePageAni").GetComponentInChildren<Text>();
-                text1.text = "更换结尾效果";
-                var text2 = this.obj.transform.Find("ClosePageAni").GetComponentInChildren<Text>();
-                text2.text = "关闭结尾效果  ";
-                var text3 = this.obj.transform.Find("PageAniPreview").GetComponentInChildren<Text>();
-                text3.text = "预览结尾效果  ";
+                var changeText = this.obj.transform.Find("ChangePageAni").GetComponentInChildren<Text>();
+                changeText.text = "更换结尾效果";
+                var closeText = this.obj.transform.Find("ClosePageAni").GetComponentInChildren<Text>();
+                closeText.text = "关闭结尾效果  ";
+                var previewText = this.obj.transform.Find("PageAniPreview").GetComponentInChildren<Text>();
+                previewText.text = "预览结尾效果  ";
                 setType = -1;
             }
             return this.obj;
