@@ -838,7 +838,7 @@ namespace EltaTix
 		
         public List<UTreeData> GetSelectItemData()
         {
-			Dictionary<UTreeData, int> dictionary = new Dictionary<UTreeData, int>(multiselectItemIdList.Count);
+			Dictionary<UTreeData, int> indexByItem = new Dictionary<UTreeData, int>(multiselectItemIdList.Count);
             for (int i = 0; i < multiselectItemIdList.Count; i++)
             {
                 UTreeData item = GetItemData(multiselectItemIdList[i]);
@@ -846,17 +846,17 @@ namespace EltaTix
                 {
                     // Sorts by position in the root list only. Non-root selections get -1 and sort
                     // before the roots.
-                    dictionary[item] = GetTreeItemIndex(item.id);
+                    indexByItem[item] = GetTreeItemIndex(item.id);
                 }
             }
-            List<KeyValuePair<UTreeData, int>> list = new List<KeyValuePair<UTreeData, int>>(dictionary);
-            list.Sort((KeyValuePair<UTreeData, int> x, KeyValuePair<UTreeData, int> y) => x.Value.CompareTo(y.Value));
-            List<UTreeData> list2 = new List<UTreeData>(list.Count);
-            foreach (KeyValuePair<UTreeData, int> item2 in list)
+            List<KeyValuePair<UTreeData, int>> sortedPairs = new List<KeyValuePair<UTreeData, int>>(indexByItem);
+            sortedPairs.Sort((KeyValuePair<UTreeData, int> x, KeyValuePair<UTreeData, int> y) => x.Value.CompareTo(y.Value));
+            List<UTreeData> sortedItems = new List<UTreeData>(sortedPairs.Count);
+            foreach (KeyValuePair<UTreeData, int> pair in sortedPairs)
             {
-                list2.Add(item2.Key);
+                sortedItems.Add(pair.Key);
             }
-            return list2;
+            return sortedItems;
         }
 		
 		public List<UTreeItem> GetSelectItems()
