@@ -89,14 +89,14 @@ namespace EltaTix
             parent.position = Vector3.zero;
             parent.rotation = Quaternion.Euler(Vector3.zero);
             parent.localScale = Vector3.one;
-            Vector3 vector3 = Vector3.zero;
+            Vector3 center = Vector3.zero;
             var renderers = parent.gameObject.GetComponentsInChildren<Renderer>();
             foreach (var meshRenderer in renderers)
             {
-                vector3 += meshRenderer.bounds.center;
+                center += meshRenderer.bounds.center;
             }
-            vector3 /= Mathf.Max(1, renderers.Length);
-            var bounds = new Bounds(vector3, Vector3.zero);
+            center /= Mathf.Max(1, renderers.Length);
+            var bounds = new Bounds(center, Vector3.zero);
             foreach (var meshRenderer in renderers)
             {
                 bounds.Encapsulate(meshRenderer.bounds);
