@@ -220,14 +220,14 @@ namespace EltaTix
                 float width = rect.rect.width;
                 float height = rect.rect.height;
 
-                Vector3 vector3 = Input.mousePosition;
+                Vector3 tipPosition = Input.mousePosition;
                 var pos = tipPanel as RectTransform;
                 // Places the panel 340 units left of the rounded mouse x, and 180 units below the
                 // target's top edge in its local rect space. For example, a mouse x of 900.4 gives
                 // 560.
-                vector3.x = Mathf.RoundToInt(vector3.x) - 340;
-                vector3.y = rect.rect.y + height - 180;
-                pos.anchoredPosition3D = vector3;
+                tipPosition.x = Mathf.RoundToInt(tipPosition.x) - 340;
+                tipPosition.y = rect.rect.y + height - 180;
+                pos.anchoredPosition3D = tipPosition;
 
                 txtTip.text = content;
                 tipPanel?.gameObject.SetActive(true);
