@@ -75,9 +75,9 @@ namespace EltaTix
                 tran.localPosition = Vector3.zero;
                 // Puts the panel just to the right of its parent by moving it along x by the
                 // parent's width.
-                Vector2 vector2 = tran.localPosition;//更改菜单显示的位置为右侧展开
-                vector2.x += (trans as RectTransform).rect.width;
-                SetPosition(vector2);
+                Vector2 position = tran.localPosition;//更改菜单显示的位置为右侧展开
+                position.x += (trans as RectTransform).rect.width;
+                SetPosition(position);
             }
         }
 
