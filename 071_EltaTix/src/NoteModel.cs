@@ -428,13 +428,13 @@ namespace EltaTix
         {
             if (_inputText != null)
             {
-                // "a" and "b" are copies because ParseString rewrites its ref argument; "content"
+                // "newText" and "oldText" are copies because ParseString rewrites its ref argument; "content"
                 // and the live input text keep their tags.
-                string a = content;
+                string newText = content;
                 int pos = _curPos;
-                string b = _inputText.text;
+                string oldText = _inputText.text;
                 int len = 0;
-                List<CmdRichText.TagData> temp = CmdRichText.ParseString(ref b);
+                List<CmdRichText.TagData> temp = CmdRichText.ParseString(ref oldText);
 
                 if (temp != null)
                 {
@@ -460,7 +460,7 @@ namespace EltaTix
 
                 int oldFrontLen = 0;
                 int oldEndLen = 0;
-                List<CmdRichText.TagData> tags = CmdRichText.ParseString(ref a);
+                List<CmdRichText.TagData> tags = CmdRichText.ParseString(ref newText);
 
                 if (tags != null)
                 {
