@@ -502,13 +502,13 @@ namespace EltaTix
         /// </summary>
         private bool ResponseKeyboard()
         {
-            bool a = !DependencyInjection.Container.Resolve<EnterAndExitUI>().mouseHoverUI;
-            if (a)
+            bool respond = !DependencyInjection.Container.Resolve<EnterAndExitUI>().mouseHoverUI;
+            if (respond)
             {
                 Vector2 mousePos = Input.mousePosition;
-                a = mousePos.x >= 0 && mousePos.y >= 0 && mousePos.x <= Screen.width && mousePos.y <= Screen.height;
+                respond = mousePos.x >= 0 && mousePos.y >= 0 && mousePos.x <= Screen.width && mousePos.y <= Screen.height;
             }
-            return a;
+            return respond;
         }
 
         private void Instance_OnParseCompletedEvent(object sender, System.EventArgs e)
