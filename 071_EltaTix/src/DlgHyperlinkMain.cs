@@ -1114,33 +1114,33 @@ namespace EltaTix
         #endregion
         protected override void AutoCloseSelf(MouseManager.ResonseInfo eventinfo)
         {
-            bool flag = false;
+            bool shouldClose = false;
             if(eventinfo.objTarget == null)
             {
-                flag = true;
+                shouldClose = true;
             }
             else
             {
                 // Clicks inside the dialog or on an object named "Blocker" do not close it.
-                flag = !eventinfo.objTarget.transform.IsChildOf(transform);
-                if (flag)
+                shouldClose = !eventinfo.objTarget.transform.IsChildOf(transform);
+                if (shouldClose)
                 {
-                    flag = !eventinfo.objTarget.name.Equals("Blocker");
+                    shouldClose = !eventinfo.objTarget.name.Equals("Blocker");
                 }
             }
             // Clicks on any open dialog of the friend type also keep this dialog open.
-            if (HaveFriendDlgs&&flag)
+            if (HaveFriendDlgs&&shouldClose)
             {
-                flag =closeDlgsWithFriend(eventinfo);
+                shouldClose =closeDlgsWithFriend(eventinfo);
             }
-            if (flag)
+            if (shouldClose)
             {
                 UIManager.Instance.Close(this);
             }
         }
         private bool closeDlgsWithFriend(MouseManager.ResonseInfo eventinfo)
         {
-            bool flag = true;
+            bool shouldClose = true;
             List<Transform> ts = new List<Transform>();
             // Every open dialog of the friend type is gathered, including this one.
             List<DlgBase> tempDlgs = UIManager.Instance.GetExistDlgs(typeof(IDlgsFriend));
@@ -1154,12 +1154,12 @@ namespace EltaTix
                 {
                     if (eventinfo.objTarget != null && eventinfo.objTarget.transform.IsChildOf(ts[i]))
                     {
-                        flag = false;
+                        shouldClose = false;
                         break;
                     }
                 }
             }
-            return flag;
+            return shouldClose;
         }
         private void Instance_OnSnapshotCompeleted(object sender, SnapshotEventArgs e)
         {
