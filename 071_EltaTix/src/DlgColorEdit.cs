@@ -686,8 +686,8 @@ namespace EltaTix
         {
             // A held left mouse button also forces the bounds check, so a cancel is still sent
             // when dragging out while not previewing.
-            bool flag = Input.GetMouseButton(0);
-            if (_isPreviewColor || flag)
+            bool leftButtonHeld = Input.GetMouseButton(0);
+            if (_isPreviewColor || leftButtonHeld)
             {
                 Vector2 mousePos = Input.mousePosition;
                 Vector3[] corners = new Vector3[4];
@@ -759,17 +759,17 @@ namespace EltaTix
         /// </summary>
         bool IsBelongtoTransform(Transform Trs)
         {
-            bool flag = false;
+            bool belongs = false;
             List<RaycastResult> results = Tools.GetPointerOverUIObject();
             for (int i = 0; i < results.Count; i++)
             {
-                flag = results[i].gameObject.transform.IsChildOf(Trs);            
-                if (flag)
+                belongs = results[i].gameObject.transform.IsChildOf(Trs);            
+                if (belongs)
                 {
                     break;
                 }          
             }
-            return flag;
+            return belongs;
         }
 
         /// <summary>
