@@ -123,8 +123,8 @@ namespace EltaTix
                 string key = _allLostFileNameList[i];
                 // Index i must match in both lists; GetAllLogFileList fills them together. Only
                 // the path list is shrunk.
-                int flag = lastDate.CompareTo(_allLostFileNameList[i]);
-                if (flag > 0)
+                int comparison = lastDate.CompareTo(_allLostFileNameList[i]);
+                if (comparison > 0)
                 {
                     File.Delete(_allLogFileList[i]);
                     _allLogFileList.RemoveAt(i);
