@@ -243,12 +243,12 @@ namespace EltaTix
                 }
                 else
                 {
-                    bool b = eventinfo.objTarget.transform.IsChildOf(transform);
-                    if (!b && showingTip != null)
+                    bool isInside = eventinfo.objTarget.transform.IsChildOf(transform);
+                    if (!isInside && showingTip != null)
                     {
-                        b = eventinfo.objTarget.transform.IsChildOf(showingTip.transform);
+                        isInside = eventinfo.objTarget.transform.IsChildOf(showingTip.transform);
                     }
-                    if (!b)
+                    if (!isInside)
                     {
                         CloseShowingTip();
                     }
