@@ -136,24 +136,24 @@ namespace EltaTix
             {
                 if (pickerData.Value != null)
                 {
-                    int num = 0;
+                    int value = 0;
                     switch (pickerData.Key)
                     {
                         case DateType.Hour:
-                            num = _curTime.Hour;
+                            value = _curTime.Hour;
                             break;
                         case DateType.Minute:
-                            num = _curTime.Minute;
+                            value = _curTime.Minute;
                             // Writes back the unchanged minute; this re-clamps the total but does
                             // not change it while it is in range.
-                            _curTime.SetMinute(num);
+                            _curTime.SetMinute(value);
                             break;
                         case DateType.Second:
-                            num = _curTime.Second;
+                            value = _curTime.Second;
                             break;
                     }
 
-                    pickerData.Value.RefreshDateList(num);
+                    pickerData.Value.RefreshDateList(value);
                 }
             }
         }
