@@ -16,10 +16,10 @@ namespace EltaTix
         protected override void OnInitialise()
         {
             base.OnInitialise();
-            Transform text = base.transform.Find("InsertText/BtnInsertText");
-            if (text != null)
+            Transform btnTextTransform = base.transform.Find("InsertText/BtnInsertText");
+            if (btnTextTransform != null)
             {
-                _btnText = text.gameObject.GetComponent<Button>();
+                _btnText = btnTextTransform.gameObject.GetComponent<Button>();
                 if (_btnText != null)
                 {
                     // The button is looked up by a nested path rather than through BindButton, so
