@@ -839,12 +839,12 @@ namespace EltaTix
         /// </summary>
         private void OnInputSettingChanged(string arg0)
         {
-            var num = SETTING_MIN_TIME;
+            var minutes = SETTING_MIN_TIME;
             try
             {
                 if (!string.IsNullOrEmpty(arg0))
                 {
-                    num = Convert.ToInt32(arg0);
+                    minutes = Convert.ToInt32(arg0);
                 }
             }
             catch (FormatException e)
@@ -853,17 +853,17 @@ namespace EltaTix
                 // Setting the text from inside onValueChanged raises this handler again with the
                 // empty string before the outer call goes on.
                 _ifSetting.text = string.Empty;
-                num = 0;
+                minutes = 0;
             }
 
             // Only values from 20 to 120 inclusive are saved, as minutes × 60. For example, 45
             // becomes 2700 seconds. Out-of-range input shows the tip and leaves the previous
             // config value in place.
-            var bResult = IsValid(num);
+            var bResult = IsValid(minutes);
             _tipPanelSetting?.gameObject.SetActive(!bResult);
             if (bResult)
             {
-                DependencyInjection.Container.Resolve<EltaTix.BackupSystem>().AutoBackupConfig.autoBackupTimeInterval = num * 60;
+                DependencyInjection.Container.Resolve<EltaTix.BackupSystem>().AutoBackupConfig.autoBackupTimeInterval = minutes * 60;
             }
         }
 
@@ -964,22 +964,22 @@ namespace EltaTix
         /// </summary>
         private void InitInputSetting()
         {
-            var num = 0;
+            var minutes = 0;
             var text = _ifSetting.text;
             try
             {
                 if (!string.IsNullOrEmpty(text))
                 {
-                    num = Convert.ToInt32(text);
+                    minutes = Convert.ToInt32(text);
                 }
             }
             catch (FormatException e)
             {
                 Console.WriteLine(e);
-                num = 0;
+                minutes = 0;
             }
 
-            var bResult = IsValid(num);
+            var bResult = IsValid(minutes);
             if (!bResult)
             {
                 _ifSetting.text = Convert.ToString(SETTING_MIN_TIME);
