@@ -67,7 +67,7 @@ namespace EltaTix
         private void OnResolutionChanged(object sender, ResolutionArgs e)
         {
             _templateItemsList.Clear();
-            var num = 0;
+            var hiddenCount = 0;
             //倒序，优先排在后面的
             for (var i = _list.Count - 1; i >= 0; i--)
             {
@@ -79,7 +79,7 @@ namespace EltaTix
                 }
                 if (g.state == GameObjectContainer.ObjState.Hide)
                 {
-                    num++;
+                    hiddenCount++;
                     g.gameObject.SetActive(true);
                     g.gameObject.transform.SetParent(_insertTemplateContent.transform);
                     g.gameObject.transform.SetAsFirstSibling();
@@ -87,7 +87,7 @@ namespace EltaTix
                 }
             }
             //3排
-            var line = (int)Math.Ceiling(num / 3.0);
+            var line = (int)Math.Ceiling(hiddenCount / 3.0);
             var size = (_insertTemplateContent.transform as RectTransform).sizeDelta;
             size.y = _defaultHeight* line; 
             (_insertTemplateContent.transform as RectTransform).sizeDelta = size;
