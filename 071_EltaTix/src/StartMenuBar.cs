@@ -145,17 +145,17 @@ namespace EltaTix
             // Cut and copy are enabled only when a page is open and the current clipboard
             // responder reports at least one target. The same check is repeated in every handler
             // that can change the responder.
-            bool flag = false;
+            bool canCutCopy = false;
             if (GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
             {
                 IClipboardResponser responser = ClipboardResponControl.Instance.GetCurrentResponser();
                 if (responser != null)
                 {
                     int count = responser.GetCutCopyTargetCount();
-                    flag = count > 0;
+                    canCutCopy = count > 0;
                 }
             }
-            SetCopyAndCutInteractable(flag);
+            SetCopyAndCutInteractable(canCutCopy);
 
             // 屏幕适配
             HoriAdaptGroup horiAdaptGroup = canvasTran.AddComponent<HoriAdaptGroup>();
@@ -261,17 +261,17 @@ namespace EltaTix
 
         private void StartMenuBar_OnPageSelectChanged(object sender, EventArgs e)
         {
-            bool flag = false;
+            bool canCutCopy = false;
             if (FileManager.Instance.CurrentFile != null && FileManager.Instance.CurrentFile.CurrentPage != null)
             {
                 IClipboardResponser responser = ClipboardResponControl.Instance.GetCurrentResponser();
                 if (responser != null)
                 {
                     int count = responser.GetCutCopyTargetCount();
-                    flag = count > 0;
+                    canCutCopy = count > 0;
                 }
             }
-            SetCopyAndCutInteractable(flag);
+            SetCopyAndCutInteractable(canCutCopy);
         }
 
         private void Instance_OnFileSwitchCompeleted(object sender, GalroRo.FileSwitchEventArgs e)
@@ -307,17 +307,17 @@ namespace EltaTix
             }
             RefreshPastInteractable();
 
-            bool flag = false;
+            bool canCutCopy = false;
             if (GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
             {
                 IClipboardResponser responser = ClipboardResponControl.Instance.GetCurrentResponser();
                 if (responser != null)
                 {
                     int count = responser.GetCutCopyTargetCount();
-                    flag = count > 0;
+                    canCutCopy = count > 0;
                 }
             }
-            SetCopyAndCutInteractable(flag);
+            SetCopyAndCutInteractable(canCutCopy);
         }
 
         private void Instance_OnPageRemoved(object sender, PageRemoveEventArgs e)
@@ -365,17 +365,17 @@ namespace EltaTix
             {
                 RefreshPastInteractable();
 
-                bool flag = false;
+                bool canCutCopy = false;
                 if (GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
                 {
                     IClipboardResponser responser = ClipboardResponControl.Instance.GetCurrentResponser();
                     if (responser != null)
                     {
                         int count = responser.GetCutCopyTargetCount();
-                        flag = count > 0;
+                        canCutCopy = count > 0;
                     }
                 }
-                SetCopyAndCutInteractable(flag);
+                SetCopyAndCutInteractable(canCutCopy);
             }
         }
 
@@ -402,24 +402,24 @@ namespace EltaTix
         {
             if (_btnPaste != null)
             {
-                bool flag = false;
+                bool canPaste = false;
                 if (GalroRo.FileManager.Instance.CurrentFile != null)
                 {
                     if (GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
                     {
-                        flag = !ClipboardManager.Instance.IsClipboardEmpty();
+                        canPaste = !ClipboardManager.Instance.IsClipboardEmpty();
                     }
                     else
                     {
                         if (ClipboardManager.Instance.IsClipboardContain<PageData>())
-                            flag = true;
+                            canPaste = true;
                     }
                 }
                 // The state and visuals are only written when they change, which avoids needless
                 // MultiSelectBehaviour refreshes.
-                if (_btnPaste.interactable != flag)
+                if (_btnPaste.interactable != canPaste)
                 {
-                    _btnPaste.interactable = flag;
+                    _btnPaste.interactable = canPaste;
                     _btnPaste.GetComponent<MultiSelectBehaviour>()?.RefreshSelectionState();
                 }
             }
@@ -447,17 +447,17 @@ namespace EltaTix
 
         private void CheckClipboardResponserState()
         {
-            bool flag = false;
+            bool canCutCopy = false;
             if (GalroRo.FileManager.Instance.CurrentFile != null && GalroRo.FileManager.Instance.CurrentFile.CurrentPage != null)
             {
                 IClipboardResponser responser = ClipboardResponControl.Instance.GetCurrentResponser();
                 if (responser != null)
                 {
                     int count = responser.GetCutCopyTargetCount();
-                    flag = count > 0;
+                    canCutCopy = count > 0;
                 }
             }
-            SetCopyAndCutInteractable(flag);
+            SetCopyAndCutInteractable(canCutCopy);
         }
 
         private void OnSelectedItemsChanged(List<BaseInstance> obj)
@@ -470,24 +470,24 @@ namespace EltaTix
             List<BaseInstance> selectedItems = Autofac.DependencyInjection.Container.Resolve<ItemSelection>().GetSelectedItems();
             // Selection-based enabling works differently from the responder check: there must be
             // selected items and the AI item must not be selected.
-            bool flag = (selectedItems != null && selectedItems.Count > 0) && ! AIManager.Instance.IsSelected;
-            SetCopyAndCutInteractable(flag);
+            bool canCutCopy = (selectedItems != null && selectedItems.Count > 0) && ! AIManager.Instance.IsSelected;
+            SetCopyAndCutInteractable(canCutCopy);
         }
-        private void SetCopyAndCutInteractable(bool flag)
+        private void SetCopyAndCutInteractable(bool interactable)
         {
             if (_btnCut != null)
             {
-                if (_btnCut.interactable != flag)
+                if (_btnCut.interactable != interactable)
                 {
-                    _btnCut.interactable = flag;
+                    _btnCut.interactable = interactable;
                     _btnCut.GetComponent<MultiSelectBehaviour>().RefreshSelectionState();
                 }
             }
             if (_btnCopy != null)
             {
-                if (_btnCopy.interactable != flag)
+                if (_btnCopy.interactable != interactable)
                 {
-                    _btnCopy.interactable = flag;
+                    _btnCopy.interactable = interactable;
                     _btnCopy.GetComponent<MultiSelectBehaviour>().RefreshSelectionState();
                 }
             }
