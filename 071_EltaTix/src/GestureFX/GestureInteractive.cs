@@ -223,15 +223,15 @@ namespace GestureFX
         {
             if (this._canvasTran == null)
             {
-                GameObject gameObject = new GameObject("GestureCanvas", new Type[]
+                GameObject canvasObject = new GameObject("GestureCanvas", new Type[]
                 {
                     typeof(Canvas)
                 });
-                this._canvasTran = gameObject.transform;
-                Canvas component = gameObject.GetComponent<Canvas>();
-                component.renderMode = RenderMode.ScreenSpaceOverlay;
+                this._canvasTran = canvasObject.transform;
+                Canvas canvas = canvasObject.GetComponent<Canvas>();
+                canvas.renderMode = RenderMode.ScreenSpaceOverlay;
                 // Drawn above overlay canvases that have a lower sorting order.
-                component.sortingOrder = 10001;
+                canvas.sortingOrder = 10001;
             }
         }
         private void OnQuickTap(GestureInteractive.TouchInfo touchInfo, Touch touch)
@@ -252,12 +252,12 @@ namespace GestureFX
                 LogHelper.Log("LongTap, fingerid: " + touch.fingerId, LogHelper.LogType.Info);
                 // When the device reports no radius (0), 25 px is used. The effect lands on one of
                 // 8 points on a square of that half-width around the finger.
-                float num = touch.radius + touch.radiusVariance;
-                if (num <= 0f)
+                float halfWidth = touch.radius + touch.radiusVariance;
+                if (halfWidth <= 0f)
                 {
-                    num = 25f;
+                    halfWidth = 25f;
                 }
-                Vector2[] aroundPoint = this.GetAroundPoint(touch.position, num);
+                Vector2[] aroundPoint = this.GetAroundPoint(touch.position, halfWidth);
                 touchInfo.sequenceFrameInfo = this._fxConfig.tapGif[UnityEngine.Random.Range(0, this._fxConfig.tapGif.Length)];
                 this.PlayFX(touchInfo.sequenceFrameInfo, aroundPoint[UnityEngine.Random.Range(0, aroundPoint.Length)]);
                 touchInfo.playFXCount++;
@@ -316,16 +316,16 @@ namespace GestureFX
         /// </summary>
         private void PlaySliderFX(GestureInteractive.TouchInfo touchInfo, Touch touch)
         {
-            float num = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
+            float distance = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
             do
             {
-                num = Mathf.Min(num, 75f);
-                Vector2 vector = touchInfo.lastFXPositon + (touch.position - touchInfo.lastFXPositon).normalized * num;
-                this.PlayFX(touchInfo.sequenceFrameInfo, vector);
-                touchInfo.lastFXPositon = vector;
-                num = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
+                distance = Mathf.Min(distance, 75f);
+                Vector2 fxPosition = touchInfo.lastFXPositon + (touch.position - touchInfo.lastFXPositon).normalized * distance;
+                this.PlayFX(touchInfo.sequenceFrameInfo, fxPosition);
+                touchInfo.lastFXPositon = fxPosition;
+                distance = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
             }
-            while (num >= 60f);
+            while (distance >= 60f);
         }
         /// <summary>
         /// Same as PlaySliderFX, but it stops below 75 px and picks a new random tap sequence for
@@ -333,17 +333,17 @@ namespace GestureFX
         /// </summary>
         private void PlayTapSliderFX(GestureInteractive.TouchInfo touchInfo, Touch touch)
         {
-            float num = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
+            float distance = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
             do
             {
-                num = Mathf.Min(num, 75f);
-                Vector2 vector = touchInfo.lastFXPositon + (touch.position - touchInfo.lastFXPositon).normalized * num;
+                distance = Mathf.Min(distance, 75f);
+                Vector2 fxPosition = touchInfo.lastFXPositon + (touch.position - touchInfo.lastFXPositon).normalized * distance;
                 touchInfo.sequenceFrameInfo = this._fxConfig.tapGif[UnityEngine.Random.Range(0, this._fxConfig.tapGif.Length)];
-                this.PlayFX(touchInfo.sequenceFrameInfo, vector);
-                touchInfo.lastFXPositon = vector;
-                num = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
+                this.PlayFX(touchInfo.sequenceFrameInfo, fxPosition);
+                touchInfo.lastFXPositon = fxPosition;
+                distance = Vector2.Distance(touchInfo.lastFXPositon, touch.position);
             }
-            while (num >= 75f);
+            while (distance >= 75f);
         }
         /// <summary>
         /// Anchored at the lower-left corner. On a ScreenSpaceOverlay canvas, the touch's screen
@@ -351,27 +351,27 @@ namespace GestureFX
         /// </summary>
         private void PlayFX(SequenceFrameInfo sequenceFrameInfo, Vector2 showPosition)
         {
-            GameObject gameObject = DefaultControls.CreateRawImage(default(DefaultControls.Resources));
+            GameObject fxObject = DefaultControls.CreateRawImage(default(DefaultControls.Resources));
             // Relies on the canvas made in OnNewFinger, including on the release path.
-            gameObject.transform.SetParent(this._canvasTran, false);
-            RectTransform rectTransform = gameObject.transform as RectTransform;
+            fxObject.transform.SetParent(this._canvasTran, false);
+            RectTransform rectTransform = fxObject.transform as RectTransform;
             rectTransform.anchorMin = Vector2.zero;
             rectTransform.anchorMax = Vector2.zero;
             rectTransform.position = showPosition;
-            string[] array = new string[sequenceFrameInfo.iconPath.Length];
+            string[] framePaths = new string[sequenceFrameInfo.iconPath.Length];
             // Frames are read from
             // StreamingAssets/ThirdPlugins/GestureInteractive/<folderName>/<iconPath>.
-            string text = Path.Combine(Application.streamingAssetsPath, string.Format("{0}/{1}", "ThirdPlugins/GestureInteractive", sequenceFrameInfo.folderName));
+            string frameFolder = Path.Combine(Application.streamingAssetsPath, string.Format("{0}/{1}", "ThirdPlugins/GestureInteractive", sequenceFrameInfo.folderName));
             for (int i = 0; i < sequenceFrameInfo.iconPath.Length; i++)
             {
-                array[i] = Path.Combine(text, sequenceFrameInfo.iconPath[i]);
+                framePaths[i] = Path.Combine(frameFolder, sequenceFrameInfo.iconPath[i]);
             }
-            SequenceFrameAnimation sequenceFrameAnimation = gameObject.AddComponent<SequenceFrameAnimation>();
-            sequenceFrameAnimation.Init(array);
+            SequenceFrameAnimation sequenceFrameAnimation = fxObject.AddComponent<SequenceFrameAnimation>();
+            sequenceFrameAnimation.Init(framePaths);
             // Cleared first, so OnFXEnd is the only end listener.
             sequenceFrameAnimation.onSequenceEnd.RemoveAllListeners();
             sequenceFrameAnimation.onSequenceEnd.AddListener(new UnityEngine.Events.UnityAction<SequenceFrameAnimation>(this.OnFXEnd));
-            this.showingFX.Add(gameObject);
+            this.showingFX.Add(fxObject);
         }
         /// <summary>
         /// A non-looping animation calls this once when it ends. The object is dropped from
@@ -379,12 +379,12 @@ namespace GestureFX
         /// </summary>
         private void OnFXEnd(SequenceFrameAnimation animation)
         {
-            GameObject gameObject = animation.gameObject;
-            if (this.showingFX.Contains(gameObject))
+            GameObject fxObject = animation.gameObject;
+            if (this.showingFX.Contains(fxObject))
             {
-                this.showingFX.Remove(gameObject);
+                this.showingFX.Remove(fxObject);
             }
-            UnityEngine.Object.Destroy(gameObject);
+            UnityEngine.Object.Destroy(fxObject);
         }
         private Vector2[] GetAroundPoint(Vector2 center, float halfWidth)
         {
