@@ -46,14 +46,14 @@ namespace EltaTix
         protected override void OnEnter()
         {
             base.OnEnter();
-            Transform transform = this.transform.Find("BG");
-            transform.AddComponent<UIMiddleCenterAdapter>();
-            recording = transform.FindComponent<Button>("Bottom/Top/Recording", Recording);
-            restartRecording = transform.FindComponent<Button>("Bottom/Top/RestartRecording", RestartRecording);
-            qualitySetting = transform.FindComponent<Button>("Bottom/QualitySetting", SetQuality);
-            exportMovie = transform.FindComponent<Button>("Bottom/Export", OnExportMovie);
-            quit = transform.FindComponent<Button>("Top/Quit", CloseEvent);
-            dropdown = transform.Find("Bottom/Top/Dropdown").GetComponent<Dropdown>();
+            Transform bg = this.transform.Find("BG");
+            bg.AddComponent<UIMiddleCenterAdapter>();
+            recording = bg.FindComponent<Button>("Bottom/Top/Recording", Recording);
+            restartRecording = bg.FindComponent<Button>("Bottom/Top/RestartRecording", RestartRecording);
+            qualitySetting = bg.FindComponent<Button>("Bottom/QualitySetting", SetQuality);
+            exportMovie = bg.FindComponent<Button>("Bottom/Export", OnExportMovie);
+            quit = bg.FindComponent<Button>("Top/Quit", CloseEvent);
+            dropdown = bg.Find("Bottom/Top/Dropdown").GetComponent<Dropdown>();
             // A cached video from an earlier manual recording preselects the recording mode. This
             // runs before the options and listener are set, so no change event fires for it.
             bool hasVideoFile = System.IO.File.Exists(RecorderUtility.GetCacheVideoFilePath());
@@ -68,29 +68,29 @@ namespace EltaTix
                 new Dropdown.OptionData(MultiLanguageDef.VideoRecord_DlgExportMovie_RecordType_Recording),
             };
             dropdown.onValueChanged.AddListener(OnValueChanged);
-            _applyAll = transform.FindComponent<Toggle>("Bottom/Top/ApplyAll", OnApplyAllValueChanged);
-            _choiceTime = transform.FindComponent<Button>("Bottom/Top/ChoiceTime/Button", OnChoiceTime);
-            _timeData = transform.Find("Bottom/Top/ChoiceTime/TimeData").gameObject;
+            _applyAll = bg.FindComponent<Toggle>("Bottom/Top/ApplyAll", OnApplyAllValueChanged);
+            _choiceTime = bg.FindComponent<Button>("Bottom/Top/ChoiceTime/Button", OnChoiceTime);
+            _timeData = bg.Find("Bottom/Top/ChoiceTime/TimeData").gameObject;
             // The time panel is switched on only while its pickers are found and its anchored
             // position is saved, then hidden again below.
             _timeData.SetActive(true);
             _originTimeDataAnchorPos = _timeData.GetComponent<RectTransform>().anchoredPosition;
-            _choiceTimeConfirm = transform.FindComponent<Button>("Bottom/Top/ChoiceTime/TimeData/Bottom/Confirm", OnChoiceTimeConfirm);
-            transform.FindComponent<Button>("Bottom/Top/ChoiceTime/TimeData/Bottom/Cancel", OnChoiceTimeCancel);
-            TimePicker timePicker = transform.Find("Bottom/Top/ChoiceTime/TimeData/Time/Hour_Picker").AddComponent<TimePicker>();
+            _choiceTimeConfirm = bg.FindComponent<Button>("Bottom/Top/ChoiceTime/TimeData/Bottom/Confirm", OnChoiceTimeConfirm);
+            bg.FindComponent<Button>("Bottom/Top/ChoiceTime/TimeData/Bottom/Cancel", OnChoiceTimeCancel);
+            TimePicker timePicker = bg.Find("Bottom/Top/ChoiceTime/TimeData/Time/Hour_Picker").AddComponent<TimePicker>();
             _timePickerHandler.AddTimePicker(DateType.Hour, timePicker);
-            timePicker = transform.Find("Bottom/Top/ChoiceTime/TimeData/Time/Minute_Picker").AddComponent<TimePicker>();
+            timePicker = bg.Find("Bottom/Top/ChoiceTime/TimeData/Time/Minute_Picker").AddComponent<TimePicker>();
             _timePickerHandler.AddTimePicker(DateType.Minute, timePicker);
-            timePicker = transform.Find("Bottom/Top/ChoiceTime/TimeData/Time/Second_Picker").AddComponent<TimePicker>();
+            timePicker = bg.Find("Bottom/Top/ChoiceTime/TimeData/Time/Second_Picker").AddComponent<TimePicker>();
             _timePickerHandler.AddTimePicker(DateType.Second, timePicker);
             _timeData.SetActive(false);
 
-            _exportMoviePageList = transform.Find("Middle/LeftList/Scroll View").AddComponent<ExportMoviePageList>();
+            _exportMoviePageList = bg.Find("Middle/LeftList/Scroll View").AddComponent<ExportMoviePageList>();
             _exportMoviePageList.OnSelectedChangedAction += OnSelectedChangedAction;
             // The item list and quality text are looked up from the parent, not from BG.
-            _exportMovieItemList = transform.parent.Find("PageItems").AddComponent<ExportMovieItemList>();            
-            _review = transform.Find("Middle/RightPreview").GetComponent<RawImage>();
-            _qualityTips = transform.parent.Find("BG/Bottom/QualitySettingText").GetComponent<Text>();
+            _exportMovieItemList = bg.parent.Find("PageItems").AddComponent<ExportMovieItemList>();            
+            _review = bg.Find("Middle/RightPreview").GetComponent<RawImage>();
+            _qualityTips = bg.parent.Find("BG/Bottom/QualitySettingText").GetComponent<Text>();
             // Leaving play state closes the dialog, and a finished auto-play recording continues
             // straight into the save step; OnExit removes both handlers.
             PPTStateManager.Instance.OnStateTransitionChanged += OnStateTransitionChanged;
