@@ -2341,11 +2341,11 @@ namespace EltaTix
         /// </summary>
         private Transform BindMenuBar<T>(string toggleName, string menuBarName, bool active = true) where T : MenuBarBase
         {
-            Transform transform = this.transform.FindDeepChild(menuBarName);
+            Transform menuBarTransform = this.transform.FindDeepChild(menuBarName);
             T menubar = default(T);
-            if (transform != null)
+            if (menuBarTransform != null)
             {
-                menubar = transform.GetOrAddComponent<T>();
+                menubar = menuBarTransform.GetOrAddComponent<T>();
                 // Menu bars can ask the main window to switch tabs through this event.
                 menubar.onSwitchToMenu += OnSwitchToMenuBar;
             }
@@ -2360,7 +2360,7 @@ namespace EltaTix
                 _menuBarToggle[typeof(T)] = new MenuBarInfo() { menubar = menubar, toggle = toggle };
                 toggle.gameObject.SetActive(active);
             }
-            return transform;
+            return menuBarTransform;
         }
 
         public MenuBarBase OnSwitchToMenuBar(Type menuBarType)
