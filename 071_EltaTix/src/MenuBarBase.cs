@@ -150,7 +150,7 @@ namespace EltaTix
         /// </summary>
         protected GameObject LoadABGameObject(string path)
         {
-            GameObject gameObject = null;
+            GameObject loadedObject = null;
             try
             {
                 string addDirExtension = ScreenResolutionHelper.AddDirExtension;
@@ -163,13 +163,13 @@ namespace EltaTix
                 }
                 // The asset name is the file name without extension; an empty manifest path passes
                 // an empty string rather than a streaming assets path.
-                gameObject = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(
+                loadedObject = ND3DPPTCommon.LoadAssetsByAssetBundle.Instance.LoadAssetAndAutoUnload<GameObject>(
                     path,Path.GetFileNameWithoutExtension(path), false,string.IsNullOrEmpty(manifestPath)?string.Empty:Path.Combine(Application.streamingAssetsPath,manifestPath));
-                if (gameObject != null)
+                if (loadedObject != null)
                 {
                     // Returns a fresh instance owned by the caller; the loaded asset itself is not
                     // handed out.
-                    gameObject = Instantiate(gameObject);
+                    loadedObject = Instantiate(loadedObject);
                 }
             }
             catch (Exception e)
@@ -177,7 +177,7 @@ namespace EltaTix
                 // Any load failure is logged and gives null, so callers must check the result.
                 LogHelper.LogError(e, "");
             }
-            return gameObject;
+            return loadedObject;
         }
 
         #region undo and redo
