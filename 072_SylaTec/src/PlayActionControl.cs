@@ -165,11 +165,11 @@ namespace SylaTec
                                 BaseInstance item = FileManager.Instance.GetItem(FileManager.Instance.CurrentFile, pageInstance, dicPagePlayActionDatas[pageInstance][i].Action.itemId);
                                 if (item != null && item.Root != null)
                                 {
-                                    if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == 1)
+                                    if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == ActionGroup.Appear)
                                     {
                                         item.Root.SetActive(false);
                                     }
-                                    else if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == 3)
+                                    else if (dicPagePlayActionDatas[pageInstance][i].Action.groupId == ActionGroup.Quit)
                                     {
                                         item.Root.SetActive(true);
                                     }
@@ -750,7 +750,7 @@ namespace SylaTec
         /// <returns></returns>
         public int GetPlayedCompletedActionNum(PageInstance page)
         {
-            int num = 0;
+            int completedCount = 0;
             if (page != null && FileManager.Instance.CurrentFile != null)
             {
                 if (dicPagePlayActionDatas.ContainsKey(page))
@@ -760,12 +760,12 @@ namespace SylaTec
                     {
                         if (playAction.PlayStatus == PlayActionStatus.PlayOver)
                         {
-                            num++;
+                            completedCount++;
                         }
                     }
                 }
             }
-            return num;
+            return completedCount;
         }
         /// <summary>
         /// 获取幻灯片动作数量
@@ -773,16 +773,16 @@ namespace SylaTec
         /// <returns></returns>
         public int GetPageActionNums(PageInstance page)
         {
-            int num = 0;
+            int actionCount = 0;
             if (page != null && FileManager.Instance.CurrentFile != null)
             {
                 if (dicPagePlayActionDatas.ContainsKey(page))
                 {
                     List<PlayActionData> actionDatas = dicPagePlayActionDatas[page];
-                    num = actionDatas.Count;
+                    actionCount = actionDatas.Count;
                 }
             }
-            return num;
+            return actionCount;
         }
         /// <summary>
         /// 回滚幻灯片所有动作
@@ -947,11 +947,11 @@ namespace SylaTec
                         item = FileManager.Instance.GetItem(FileManager.Instance.CurrentFile, actionData.itemId);
                         if (item != null && item.Root != null)
                         {
-                            if (actionData.groupId == 1)
+                            if (actionData.groupId == ActionGroup.Appear)
                             {
                                 item.Root.SetActive(false);
                             }
-                            else if (actionData.groupId == 3)
+                            else if (actionData.groupId == ActionGroup.Quit)
                             {
                                 item.Root.SetActive(true);
                             }

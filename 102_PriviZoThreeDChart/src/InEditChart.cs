@@ -192,7 +192,7 @@ namespace PriviZo.ThreeDChart
                 }
                 for (int i = 1; i < currRow.RowItems.Count; i++)
                 {
-                    // TRID:#59166 列表新增加的行，如果复制之后，需要只有在原值的X坐标显示原数值，其它位置显示为0
+                    // 列表新增加的行，如果复制之后，需要只有在原值的X坐标显示原数值，其它位置显示为0
                     if (i != columnIndex + 1)
                     {
                         currRow.RowItems[i].Value = "0";
@@ -316,7 +316,7 @@ namespace PriviZo.ThreeDChart
         {
             // Rebuild first, so the panel and the cell selection refer to the new objects.
             _itemChart.UpdateChart(true);
-            GraphAndChart chartControl = _itemChart.Root.GetComponentInChildren<GraphAndChart>(); // Defect#59004
+            GraphAndChart chartControl = _itemChart.Root.GetComponentInChildren<GraphAndChart>();
             chartControl.RefreshEditChartPanel(_itemChart);
             chartControl.SetCurrCellItem(rowIndex + 1, columnIndex + 1);
         }

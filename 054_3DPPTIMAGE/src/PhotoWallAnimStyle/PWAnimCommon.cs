@@ -12,7 +12,7 @@ namespace PhotoWallAnimStyle
 		/// correct.
 		/// </summary>
 		private static volatile PWAnimCommon instance;
-		private static readonly object obj = new object();
+		private static readonly object instanceLock = new object();
 		private PWAnimCommon()
 		{ }
 		public static PWAnimCommon Instance
@@ -21,7 +21,7 @@ namespace PhotoWallAnimStyle
 			{
 				if (instance == null)
 				{
-					lock (obj)
+					lock (instanceLock)
 					{
 						if (instance == null)
 						{
@@ -53,8 +53,8 @@ namespace PhotoWallAnimStyle
 				{
 					continue;
 				}
-				object obj2 = t.GetCustomAttributes(typeof(PWAnimStyleAttribute), true)[0];
-				PhotoWallShowType key = ((PWAnimStyleAttribute)obj2).typeExtend;
+				object styleAttribute = t.GetCustomAttributes(typeof(PWAnimStyleAttribute), true)[0];
+				PhotoWallShowType key = ((PWAnimStyleAttribute)styleAttribute).typeExtend;
 				if (!PWAnimStyleDic.ContainsKey(key))
 				{
 					PWAnimStyleDic.Add(key, t);
