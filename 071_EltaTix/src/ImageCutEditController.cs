@@ -1815,7 +1815,7 @@ namespace EltaTix
             byte[] byts = System.Convert.FromBase64String(itemImageData.CutImageData);
             using (var stream = new System.IO.MemoryStream(byts))
             {
-                var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new CutSaveDataBinder() };
                 ItemCutSaveData oldCutSaveData = deserializer.Deserialize(stream) as ItemCutSaveData;
                 if (oldCutSaveData != null)
                 {
@@ -2839,6 +2839,20 @@ namespace EltaTix
             return result;
         }
         /// <summary>
+        /// Admits only the types that saved cut data holds (ItemCutSaveData, its vectors and enums); any other throws.
+        /// </summary>
+        internal sealed class CutSaveDataBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly Type[] CutTypes = { typeof(ItemCutSaveData), typeof(CutFloat2), typeof(CutFloat3), typeof(CutShapeBasicType), typeof(ImageCutMode), typeof(CutProportionType), typeof(ItemContentType) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Array.Find(CutTypes, t => t.FullName == typeName);
+                if (type == null) throw new System.Runtime.Serialization.SerializationException("Unexpected type " + typeName + " in cut data.");
+                return type;
+            }
+        }
+        /// <summary>
         /// 清除当前剪裁数据
         /// </summary>
         /// <param name="cutData"></param>
@@ -3006,7 +3020,7 @@ namespace EltaTix
                         byte[] byts = System.Convert.FromBase64String(itemImageData.CutImageData);
                         using (var stream = new System.IO.MemoryStream(byts))
                         {
-                            var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                            var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new CutSaveDataBinder() };
 
                             ItemCutSaveData cutSaveData = deserializer.Deserialize(stream) as ItemCutSaveData;
                             saveCutData = ParseCutData(cutSaveData);
@@ -3092,7 +3106,7 @@ namespace EltaTix
                 byte[] byts = System.Convert.FromBase64String(imageData.CutImageData);
                 using (var stream = new System.IO.MemoryStream(byts))
                 {
-                    var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new CutSaveDataBinder() };
 
                     ItemCutSaveData cutData = deserializer.Deserialize(stream) as ItemCutSaveData;
                     if (cutSaveData.AfaterScaleSize == Vector2.zero && cutSaveData.AfaterDragPosDelta == Vector3.zero)
