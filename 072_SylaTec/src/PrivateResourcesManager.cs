@@ -389,7 +389,8 @@ namespace SylaTec
 
         /// <summary>
         /// The signature header is computed for POST over the same host and url that are then
-        /// requested. The callback always runs, with a null result on failure.
+        /// requested, with the sign-in's scheme (UC_SCHEME of HelperNetUrl.ini, else https). The
+        /// callback always runs, with a null result on failure.
         /// </summary>
         private void RequestHttp(SearchArgs searchArgs, ResourcesSearchPostData postData)
         {
@@ -398,7 +399,7 @@ namespace SylaTec
             string host = _connectionConfig.SearchHost;
             string url = _connectionConfig.SearchUrl;
             string header = LoginModule.Instance.GetLoginSHeader(_loginData, BestHTTP.HTTPMethods.Post, url, host);
-            NDHttpRequest request = new NDHttpRequest(new Uri("http://" + host + url))
+            NDHttpRequest request = new NDHttpRequest(new Uri((global::PriviZo.Network.UrlManager.TryGetSetting("UC_SCHEME", out string scheme) ? scheme : "https://") + host + url))
             {
                 MethodType = HTTPModule.HTTPMethods.Post,
                 RawData = Encoding.UTF8.GetBytes(postData.ToString()),
