@@ -104,7 +104,7 @@ namespace EltaTix
                             var imageCutData = System.Convert.FromBase64String(itemDataImage.CutImageData);
                             using (MemoryStream ms = new MemoryStream(imageCutData))
                             {
-                                BinaryFormatter formatter = new BinaryFormatter();
+                                BinaryFormatter formatter = new BinaryFormatter { Binder = new ImageCutEditController.CutSaveDataBinder() };
                                 var cutSaveData = formatter.Deserialize(ms) as ItemCutSaveData;
                                 cutSaveData.AfaterScaleSize = new CutFloat2(afterScaleSize.x, afterScaleSize.y);
                                 cutSaveData.ImageScalePosDelta = cutSaveData.ImageScalePosDelta + new CutFloat2((afterScaleSize - imageCutEditController.startPreScaleSize).x, (afterScaleSize - imageCutEditController.startPreScaleSize).y);
@@ -139,7 +139,7 @@ namespace EltaTix
                         Vector3 angle = itemComp.transformModel.transform.localEulerAngles;
                         using (MemoryStream ms = new MemoryStream(imageCutData))
                         {
-                            BinaryFormatter formatter = new BinaryFormatter();
+                            BinaryFormatter formatter = new BinaryFormatter { Binder = new ImageCutEditController.CutSaveDataBinder() };
                             var cutSaveData = formatter.Deserialize(ms) as ItemCutSaveData;
                             cutSaveData.ImgoriginLocalRot = new CutFloat3(angle.x, angle.y, angle.z);
                             itemDataImage.CutImageData = DependencyInjection.Container.Resolve<ImageCutEditController>()
