@@ -92,9 +92,8 @@ namespace VirtualBoneSystem
                 {// 見つかっていない
                     newBoneIndextoAssign = AddBonesToBoneArr(currentSkinmesheBone, SkinMeshRenders[vertexindex.skinIndex].bones, ref NewBones);//配列になければ追加して、現在の配列の要素番号を。
                     // The bindpose comes from the source renderer's own mesh at the source index,
-                    // not from the new index. CaculateBindPose skips a matrix that is already in
-                    // the list, so index alignment with NewBones holds only while every new bone
-                    // brings a distinct matrix.
+                    // not from the new index. CaculateBindPose appends it even when an equal matrix
+                    // is already in the list, so bindposes stays index-aligned with NewBones.
                     CaculateBindPose(currentVertexBone, SkinMeshRenders[vertexindex.skinIndex].sharedMesh.bindposes, ref bindposes);//このインデックスに対してバインドポーズ追加
                 }
 
@@ -206,10 +205,7 @@ namespace VirtualBoneSystem
         // 当てた骨からbindposの計算
         public static void CaculateBindPose(int boneindex, Matrix4x4[] bindpose, ref List<Matrix4x4> targetbindpose)
         {
-            if (!targetbindpose.Contains(bindpose[boneindex]))
-            {
-                targetbindpose.Add(bindpose[boneindex]);
-            }
+            targetbindpose.Add(bindpose[boneindex]);
 
         }
         #endregion

@@ -169,6 +169,37 @@ namespace Tests.VirtualBones
         }
 
         [Fact]
+        public void EachBoneOfABoundPartKeepsItsOwnBindposeWhenTwoAreEqual()
+        {
+            var root = new GameObject("Body");
+            var hip = new GameObject("Hip").transform;
+            var knee = new GameObject("Knee").transform;
+            hip.SetParent(root.transform);
+            knee.SetParent(hip);
+            Mesh bodyMesh = Quad(0);
+            var halfEach = new BoneWeight { boneIndex0 = 0, weight0 = 0.5f, boneIndex1 = 1, weight1 = 0.5f };
+            bodyMesh.boneWeights = new[] { halfEach, halfEach, halfEach, halfEach };
+            bodyMesh.bindposes = new[] { Matrix4x4.identity, Matrix4x4.identity };
+            var body = root.AddComponent<SkinnedMeshRenderer>();
+            body.sharedMesh = bodyMesh;
+            body.bones = new[] { hip, knee };
+            var part = new GameObject("Buckle");
+            try
+            {
+                Mesh mesh = Quad(0);
+                AutomaticBindpose.SetVertexBoneWeights(ref mesh, new[] { body }, out List<Transform> bones, part);
+
+                Assert.Equal(2, bones.Count);
+                Assert.Equal(bones.Count, mesh.bindposes.Length);
+            }
+            finally
+            {
+                Object.DestroyImmediate(root);
+                Object.DestroyImmediate(part);
+            }
+        }
+
+        [Fact]
         public void StaticPartBecomesASkinnedCopyInPlace()
         {
             var part = new GameObject("Heel");
