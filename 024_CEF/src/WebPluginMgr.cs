@@ -88,13 +88,13 @@ namespace CEF
                 }
 
 
-                // The flag is set before the core starts. If NdWebCoreKit.Init then returns
-                // false, the flag stays set and later calls return true.
-                _bInitialize = true;
+                // The flag is set only when NdWebCoreKit.Init reports success, so a start that
+                // fails or throws leaves it clear and the next call tries again.
                 _packageDir = packageDir;
                 InternalPluginHelper.Init();
                 KitProcessHandler.DefaultStartPackageNodeServer = defaultStartPackageNode;
                 retValue = NdWebCoreKit.Init(hAppWnd, webkitDir, packageDir, cefKitDir);
+                _bInitialize = retValue;
                 
             }
             catch (Exception)

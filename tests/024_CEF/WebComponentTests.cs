@@ -86,6 +86,26 @@ namespace Tests.CEF
         }
 
         [Fact]
+        public void InitWhoseCoreStartThrowsLeavesThePlugInUninitialized()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir + "/CefWebKit/CoursePlayer");
+            // The kit was destroyed: it is not made again, and the core's start throws.
+            NdWebCoreKit.applicationIsQuitting = true;
+            try
+            {
+                Assert.False(WebPluginMgr.Init(new IntPtr(1), dir + "/CefWebKit/", dir + "/CefWebKit/CoursePlayer", ""));
+                Assert.False(WebPluginMgr.IsInitialize);
+            }
+            finally
+            {
+                NdWebCoreKit.applicationIsQuitting = false;
+                WebPluginMgr.Release();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void WordCardLoadsWhenItsScriptRunsAndEachComponentHearsOnlyItsOwnView()
         {
             using (var scene = new WebScene())
