@@ -178,15 +178,12 @@ namespace HDAvatarEditer
         }
 
         /// <summary>
-        /// Adding only bind poses not already present keeps index alignment with NewBones only
-        /// while no two bones share an identical bind pose.
+        /// Appends the bind pose even when an equal one is already present, so the list stays
+        /// index-aligned with NewBones.
         /// </summary>
         public static void CaculateBindPose(int boneindex, Matrix4x4[] bindpose, ref List<Matrix4x4> targetbindpose)
         {
-            if (!targetbindpose.Contains(bindpose[boneindex]))
-            {
-                targetbindpose.Add(bindpose[boneindex]);
-            }
+            targetbindpose.Add(bindpose[boneindex]);
         }
 
         /// <summary>
