@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Xml;
 
 
@@ -167,80 +168,79 @@ namespace HDAvatarEditer
 
 			(obj as XmlElement).SetAttribute("Object", m_object);
 			(Rt as XmlElement).SetAttribute("Root", m_Root);
-			(rate as XmlElement).SetAttribute("UpdateRate", m_UpdateRate.ToString());
-			(D as XmlElement).SetAttribute("Damping", m_Damping.ToString());
-			// Numbers are written with the current culture's ToString, and DeserializeFromXmlNode
-			// reads them with float.Parse. A file therefore only reads back correctly under the
-			// same decimal-separator setting. A key array that is null throws here.
+			(rate as XmlElement).SetAttribute("UpdateRate", m_UpdateRate.ToString(CultureInfo.InvariantCulture));
+			(D as XmlElement).SetAttribute("Damping", m_Damping.ToString(CultureInfo.InvariantCulture));
+			// Numbers are written and read in the invariant culture, so a file reads back the same
+			// under any decimal-separator setting. A key array that is null throws here.
 			foreach (Keyframe kf in m_DampingDistrib)
 			{
 				XmlNode kfnode = doc.CreateElement("KeyFrame");
-				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString());
-				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString());
+				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString(CultureInfo.InvariantCulture));
 				(kfnode as XmlElement).SetAttribute("TangentMode", kf.tangentMode.ToString());
-				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString());
-				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString());
+				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString(CultureInfo.InvariantCulture));
 				Dd.AppendChild(kfnode);
 			}
 
-			(E as XmlElement).SetAttribute("Elasticity", m_Elasticity.ToString());
+			(E as XmlElement).SetAttribute("Elasticity", m_Elasticity.ToString(CultureInfo.InvariantCulture));
 			foreach (Keyframe kf in m_ElasticityDistrib)
 			{
 				XmlNode kfnode = doc.CreateElement("KeyFrame");
-				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString());
-				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString());
+				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString(CultureInfo.InvariantCulture));
 				(kfnode as XmlElement).SetAttribute("TangentMode", kf.tangentMode.ToString());
-				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString());
-				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString());
+				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString(CultureInfo.InvariantCulture));
 				Ed.AppendChild(kfnode);
 			}
 
-			(S as XmlElement).SetAttribute("Stiffness", m_Stiffness.ToString());
+			(S as XmlElement).SetAttribute("Stiffness", m_Stiffness.ToString(CultureInfo.InvariantCulture));
 			foreach (Keyframe kf in m_StiffnessDistrib)
 			{
 				XmlNode kfnode = doc.CreateElement("KeyFrame");
-				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString());
-				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString());
+				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString(CultureInfo.InvariantCulture));
 				(kfnode as XmlElement).SetAttribute("TangentMode", kf.tangentMode.ToString());
-				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString());
-				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString());
+				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString(CultureInfo.InvariantCulture));
 				Sd.AppendChild(kfnode);
 			}
 
-			(It as XmlElement).SetAttribute("Inert", m_Inert.ToString());
+			(It as XmlElement).SetAttribute("Inert", m_Inert.ToString(CultureInfo.InvariantCulture));
 			foreach (Keyframe kf in m_InertDistrib)
 			{
 				XmlNode kfnode = doc.CreateElement("KeyFrame");
-				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString());
-				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString());
+				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString(CultureInfo.InvariantCulture));
 				(kfnode as XmlElement).SetAttribute("TangentMode", kf.tangentMode.ToString());
-				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString());
-				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString());
+				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString(CultureInfo.InvariantCulture));
 				Id.AppendChild(kfnode);
 			}
 
-			(R as XmlElement).SetAttribute("Radius", m_Radius.ToString());
+			(R as XmlElement).SetAttribute("Radius", m_Radius.ToString(CultureInfo.InvariantCulture));
 			foreach (Keyframe kf in m_RadiusDistrib)
 			{
 				XmlNode kfnode = doc.CreateElement("KeyFrame");
-				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString());
-				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString());
+				(kfnode as XmlElement).SetAttribute("InTangent", kf.inTangent.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("OutTangent", kf.outTangent.ToString(CultureInfo.InvariantCulture));
 				(kfnode as XmlElement).SetAttribute("TangentMode", kf.tangentMode.ToString());
-				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString());
-				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString());
+				(kfnode as XmlElement).SetAttribute("Time", kf.time.ToString(CultureInfo.InvariantCulture));
+				(kfnode as XmlElement).SetAttribute("Value", kf.value.ToString(CultureInfo.InvariantCulture));
 				Rd.AppendChild(kfnode);
 			}
 
-			(EL as XmlElement).SetAttribute("EndLength", m_EndLength.ToString());
-			(EO as XmlElement).SetAttribute("X", m_EndOffset.x.ToString());
-			(EO as XmlElement).SetAttribute("Y", m_EndOffset.y.ToString());
-			(EO as XmlElement).SetAttribute("Z", m_EndOffset.z.ToString());
-			(G as XmlElement).SetAttribute("X", m_Gravity.x.ToString());
-			(G as XmlElement).SetAttribute("Y", m_Gravity.y.ToString());
-			(G as XmlElement).SetAttribute("Z", m_Gravity.z.ToString());
-			(F as XmlElement).SetAttribute("X", m_Force.x.ToString());
-			(F as XmlElement).SetAttribute("Y", m_Force.y.ToString());
-			(F as XmlElement).SetAttribute("Z", m_Force.z.ToString());
+			(EL as XmlElement).SetAttribute("EndLength", m_EndLength.ToString(CultureInfo.InvariantCulture));
+			(EO as XmlElement).SetAttribute("X", m_EndOffset.x.ToString(CultureInfo.InvariantCulture));
+			(EO as XmlElement).SetAttribute("Y", m_EndOffset.y.ToString(CultureInfo.InvariantCulture));
+			(EO as XmlElement).SetAttribute("Z", m_EndOffset.z.ToString(CultureInfo.InvariantCulture));
+			(G as XmlElement).SetAttribute("X", m_Gravity.x.ToString(CultureInfo.InvariantCulture));
+			(G as XmlElement).SetAttribute("Y", m_Gravity.y.ToString(CultureInfo.InvariantCulture));
+			(G as XmlElement).SetAttribute("Z", m_Gravity.z.ToString(CultureInfo.InvariantCulture));
+			(F as XmlElement).SetAttribute("X", m_Force.x.ToString(CultureInfo.InvariantCulture));
+			(F as XmlElement).SetAttribute("Y", m_Force.y.ToString(CultureInfo.InvariantCulture));
+			(F as XmlElement).SetAttribute("Z", m_Force.z.ToString(CultureInfo.InvariantCulture));
 
 			foreach (string col in m_Colliders)
 			{
@@ -275,7 +275,7 @@ namespace HDAvatarEditer
 
 			(DisD as XmlElement).SetAttribute("DistantDisable", m_DistantDisable.ToString());
 			(RefObj as XmlElement).SetAttribute("ReferenceObject", m_ReferenceObject);
-			(Dist as XmlElement).SetAttribute("DistanceToObject", m_DistanceToObject.ToString());
+			(Dist as XmlElement).SetAttribute("DistanceToObject", m_DistanceToObject.ToString(CultureInfo.InvariantCulture));
 			// The child order only affects how the file looks. The reader matches children by
 			// element name, so the order can change without breaking loading.
 			root.AppendChild(obj);
@@ -325,10 +325,10 @@ namespace HDAvatarEditer
 						// float.Parse throws when the attribute is absent, because GetAttribute
 						// then returns an empty string. A malformed element stops loading part
 						// way, and the fields already read keep their new values.
-						m_UpdateRate = float.Parse((child as XmlElement).GetAttribute("UpdateRate"));
+						m_UpdateRate = float.Parse((child as XmlElement).GetAttribute("UpdateRate"), CultureInfo.InvariantCulture);
 						break;
 					case "Damping":
-						m_Damping = float.Parse((child as XmlElement).GetAttribute("Damping"));
+						m_Damping = float.Parse((child as XmlElement).GetAttribute("Damping"), CultureInfo.InvariantCulture);
 						break;
 					case "DampingDistrib":
 						{
@@ -338,11 +338,11 @@ namespace HDAvatarEditer
 							foreach (XmlNode cnode in child.ChildNodes)
 							{
 								Keyframe kf = new Keyframe();
-								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"));
-								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"));
+								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"), CultureInfo.InvariantCulture);
+								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"), CultureInfo.InvariantCulture);
 								kf.tangentMode = int.Parse((cnode as XmlElement).GetAttribute("TangentMode"));
-								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"));
-								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"));
+								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"), CultureInfo.InvariantCulture);
+								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"), CultureInfo.InvariantCulture);
 								kfs.Add(kf);
 							}
 							// The array is replaced, not merged. An empty DampingDistrib element
@@ -355,7 +355,7 @@ namespace HDAvatarEditer
 							break;
 						}
 					case "Elasticity":
-						m_Elasticity = float.Parse((child as XmlElement).GetAttribute("Elasticity"));
+						m_Elasticity = float.Parse((child as XmlElement).GetAttribute("Elasticity"), CultureInfo.InvariantCulture);
 						break;
 					case "ElasticityDistrib":
 						{
@@ -363,11 +363,11 @@ namespace HDAvatarEditer
 							foreach (XmlNode cnode in child.ChildNodes)
 							{
 								Keyframe kf = new Keyframe();
-								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"));
-								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"));
+								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"), CultureInfo.InvariantCulture);
+								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"), CultureInfo.InvariantCulture);
 								kf.tangentMode = int.Parse((cnode as XmlElement).GetAttribute("TangentMode"));
-								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"));
-								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"));
+								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"), CultureInfo.InvariantCulture);
+								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"), CultureInfo.InvariantCulture);
 								kfs.Add(kf);
 							}
 							m_ElasticityDistrib = new Keyframe[kfs.Count];
@@ -378,7 +378,7 @@ namespace HDAvatarEditer
 							break;
 						}
 					case "Stiffness":
-						m_Stiffness = float.Parse((child as XmlElement).GetAttribute("Stiffness"));
+						m_Stiffness = float.Parse((child as XmlElement).GetAttribute("Stiffness"), CultureInfo.InvariantCulture);
 						break;
 					case "StiffnessDistrib":
 						{
@@ -386,11 +386,11 @@ namespace HDAvatarEditer
 							foreach (XmlNode cnode in child.ChildNodes)
 							{
 								Keyframe kf = new Keyframe();
-								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"));
-								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"));
+								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"), CultureInfo.InvariantCulture);
+								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"), CultureInfo.InvariantCulture);
 								kf.tangentMode = int.Parse((cnode as XmlElement).GetAttribute("TangentMode"));
-								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"));
-								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"));
+								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"), CultureInfo.InvariantCulture);
+								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"), CultureInfo.InvariantCulture);
 								kfs.Add(kf);
 							}
 							m_StiffnessDistrib = new Keyframe[kfs.Count];
@@ -401,7 +401,7 @@ namespace HDAvatarEditer
 							break;
 						}
 					case "Inert":
-						m_Inert = float.Parse((child as XmlElement).GetAttribute("Inert"));
+						m_Inert = float.Parse((child as XmlElement).GetAttribute("Inert"), CultureInfo.InvariantCulture);
 						break;
 					case "InertDistrib":
 						{
@@ -409,11 +409,11 @@ namespace HDAvatarEditer
 							foreach (XmlNode cnode in child.ChildNodes)
 							{
 								Keyframe kf = new Keyframe();
-								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"));
-								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"));
+								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"), CultureInfo.InvariantCulture);
+								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"), CultureInfo.InvariantCulture);
 								kf.tangentMode = int.Parse((cnode as XmlElement).GetAttribute("TangentMode"));
-								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"));
-								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"));
+								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"), CultureInfo.InvariantCulture);
+								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"), CultureInfo.InvariantCulture);
 								kfs.Add(kf);
 							}
 							m_InertDistrib = new Keyframe[kfs.Count];
@@ -424,7 +424,7 @@ namespace HDAvatarEditer
 							break;
 						}
 					case "Radius":
-						m_Radius = float.Parse((child as XmlElement).GetAttribute("Radius"));
+						m_Radius = float.Parse((child as XmlElement).GetAttribute("Radius"), CultureInfo.InvariantCulture);
 						break;
 					case "RadiusDistrib":
 						{
@@ -432,11 +432,11 @@ namespace HDAvatarEditer
 							foreach (XmlNode cnode in child.ChildNodes)
 							{
 								Keyframe kf = new Keyframe();
-								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"));
-								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"));
+								kf.inTangent = float.Parse((cnode as XmlElement).GetAttribute("InTangent"), CultureInfo.InvariantCulture);
+								kf.outTangent = float.Parse((cnode as XmlElement).GetAttribute("OutTangent"), CultureInfo.InvariantCulture);
 								kf.tangentMode = int.Parse((cnode as XmlElement).GetAttribute("TangentMode"));
-								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"));
-								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"));
+								kf.time = float.Parse((cnode as XmlElement).GetAttribute("Time"), CultureInfo.InvariantCulture);
+								kf.value = float.Parse((cnode as XmlElement).GetAttribute("Value"), CultureInfo.InvariantCulture);
 								kfs.Add(kf);
 							}
 							m_RadiusDistrib = new Keyframe[kfs.Count];
@@ -447,29 +447,29 @@ namespace HDAvatarEditer
 							break;
 						}
 					case "EndLength":
-						m_EndLength = float.Parse((child as XmlElement).GetAttribute("EndLength"));
+						m_EndLength = float.Parse((child as XmlElement).GetAttribute("EndLength"), CultureInfo.InvariantCulture);
 						break;
 					case "EndOffset":
 						{
-							float x = float.Parse((child as XmlElement).GetAttribute("X"));
-							float y = float.Parse((child as XmlElement).GetAttribute("Y"));
-							float z = float.Parse((child as XmlElement).GetAttribute("Z"));
+							float x = float.Parse((child as XmlElement).GetAttribute("X"), CultureInfo.InvariantCulture);
+							float y = float.Parse((child as XmlElement).GetAttribute("Y"), CultureInfo.InvariantCulture);
+							float z = float.Parse((child as XmlElement).GetAttribute("Z"), CultureInfo.InvariantCulture);
 							m_EndOffset = new Vector3(x, y, z);
 						}
 						break;
 					case "Gravity":
 						{
-							float x = float.Parse((child as XmlElement).GetAttribute("X"));
-							float y = float.Parse((child as XmlElement).GetAttribute("Y"));
-							float z = float.Parse((child as XmlElement).GetAttribute("Z"));
+							float x = float.Parse((child as XmlElement).GetAttribute("X"), CultureInfo.InvariantCulture);
+							float y = float.Parse((child as XmlElement).GetAttribute("Y"), CultureInfo.InvariantCulture);
+							float z = float.Parse((child as XmlElement).GetAttribute("Z"), CultureInfo.InvariantCulture);
 							m_Gravity = new Vector3(x, y, z);
 						}
 						break;
 					case "Force":
 						{
-							float x = float.Parse((child as XmlElement).GetAttribute("X"));
-							float y = float.Parse((child as XmlElement).GetAttribute("Y"));
-							float z = float.Parse((child as XmlElement).GetAttribute("Z"));
+							float x = float.Parse((child as XmlElement).GetAttribute("X"), CultureInfo.InvariantCulture);
+							float y = float.Parse((child as XmlElement).GetAttribute("Y"), CultureInfo.InvariantCulture);
+							float z = float.Parse((child as XmlElement).GetAttribute("Z"), CultureInfo.InvariantCulture);
 							m_Force = new Vector3(x, y, z);
 						}
 						break;
@@ -526,7 +526,7 @@ namespace HDAvatarEditer
 						m_ReferenceObject = (child as XmlElement).GetAttribute("ReferenceObject");
 						break;
 					case "DistanceToObject":
-						m_DistanceToObject = float.Parse((child as XmlElement).GetAttribute("DistanceToObject"));
+						m_DistanceToObject = float.Parse((child as XmlElement).GetAttribute("DistanceToObject"), CultureInfo.InvariantCulture);
 						break;
 				}
 			}

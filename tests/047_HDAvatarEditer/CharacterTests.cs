@@ -169,5 +169,28 @@ namespace Tests.HDAvatarEditer
             var skin = (ModifierDataSkinColor)loaded.Modifierdatalist.Single();
             Assert.Equal(0.25f, skin.modCol.g, 4);
         }
+
+        [Fact]
+        public void ADynamicBoneConfigSavedWithADecimalPointReadsTheSameWhereTheDecimalMarkIsAComma()
+        {
+            var saved = new DynamicBoneConfig { m_Damping = 0.1f, m_DampingDistrib = new Keyframe[0], m_ElasticityDistrib = new Keyframe[0],
+                m_StiffnessDistrib = new Keyframe[0], m_InertDistrib = new Keyframe[0], m_RadiusDistrib = new Keyframe[0] };
+            var doc = new System.Xml.XmlDocument();
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var loaded = new DynamicBoneConfig();
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                saved.SerializeToXmlNode(ref doc, doc);
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                loaded.DeserializeFromXmlNode(doc.DocumentElement);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(0.1f, loaded.m_Damping);
+        }
     }
 }
