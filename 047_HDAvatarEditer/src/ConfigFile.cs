@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 //--------------------------------------------------------------------
@@ -31,9 +32,8 @@ namespace HDAvatarEditer
         {
             // Each field becomes its own element whose value sits in an attribute of the same name
             // (Center uses X/Y/Z). DeserializeFromXmlNode reads exactly these names, so renaming
-            // one side breaks the round trip. Floats are written with ToString() and read with
-            // float.Parse, both in the current culture, so a file reads back only under matching
-            // number formats.
+            // one side breaks the round trip. Floats are written and read in the invariant
+            // culture, so a file reads back the same under any number format.
             XmlNode node = doc.CreateElement("DynamicBoneColliderConfig");
             XmlNode nodeobj = doc.CreateElement("Object");
             XmlNode nodecenter = doc.CreateElement("Center");
@@ -43,11 +43,11 @@ namespace HDAvatarEditer
             XmlNode nodebound = doc.CreateElement("Bound");
 
             (nodeobj as XmlElement).SetAttribute("Object", m_object);
-            (nodecenter as XmlElement).SetAttribute("X", m_Center.x.ToString());
-            (nodecenter as XmlElement).SetAttribute("Y", m_Center.y.ToString());
-            (nodecenter as XmlElement).SetAttribute("Z", m_Center.z.ToString());
-            (noderadius as XmlElement).SetAttribute("Radius", m_Radius.ToString());
-            (nodeheight as XmlElement).SetAttribute("Height", m_Height.ToString());
+            (nodecenter as XmlElement).SetAttribute("X", m_Center.x.ToString(CultureInfo.InvariantCulture));
+            (nodecenter as XmlElement).SetAttribute("Y", m_Center.y.ToString(CultureInfo.InvariantCulture));
+            (nodecenter as XmlElement).SetAttribute("Z", m_Center.z.ToString(CultureInfo.InvariantCulture));
+            (noderadius as XmlElement).SetAttribute("Radius", m_Radius.ToString(CultureInfo.InvariantCulture));
+            (nodeheight as XmlElement).SetAttribute("Height", m_Height.ToString(CultureInfo.InvariantCulture));
             // A value outside X/Y/Z leaves the element without an attribute; reading it back then
             // keeps the current m_Direction.
             switch (m_Direction)
@@ -102,16 +102,16 @@ namespace HDAvatarEditer
                     case "Center":
                         // A missing or non-numeric attribute makes float.Parse throw, after fields
                         // read from earlier children were already assigned.
-                        float centerx = float.Parse((child as XmlElement).GetAttribute("X"));
-                        float centery = float.Parse((child as XmlElement).GetAttribute("Y"));
-                        float centerz = float.Parse((child as XmlElement).GetAttribute("Z"));
+                        float centerx = float.Parse((child as XmlElement).GetAttribute("X"), CultureInfo.InvariantCulture);
+                        float centery = float.Parse((child as XmlElement).GetAttribute("Y"), CultureInfo.InvariantCulture);
+                        float centerz = float.Parse((child as XmlElement).GetAttribute("Z"), CultureInfo.InvariantCulture);
                         m_Center = new Vector3(centerx, centery, centerz);
                         break;
                     case "Radius":
-                        m_Radius = float.Parse((child as XmlElement).GetAttribute("Radius"));
+                        m_Radius = float.Parse((child as XmlElement).GetAttribute("Radius"), CultureInfo.InvariantCulture);
                         break;
                     case "Height":
-                        m_Height = float.Parse((child as XmlElement).GetAttribute("Height"));
+                        m_Height = float.Parse((child as XmlElement).GetAttribute("Height"), CultureInfo.InvariantCulture);
                         break;
                     case "Direction":
                         switch ((child as XmlElement).GetAttribute("Direction"))
