@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Linq;
 using System;
@@ -42,9 +43,9 @@ namespace HDAvatarEditer
         }
 
         /// <summary>
-        /// Writes one PluginInfo element under parentnode. Floats and the bool use
-        /// culture-sensitive ToString, so the text is read back correctly only under the same
-        /// number format that float.Parse uses when loading.
+        /// Writes one PluginInfo element under parentnode. Floats are written in the invariant
+        /// culture, as DeserializeFromXmlNode reads them, so the text reads back the same under
+        /// any number format.
         /// </summary>
         public void SerializeToXmlNode(ref XmlDocument doc, XmlNode parentnode)
         {
@@ -73,21 +74,21 @@ namespace HDAvatarEditer
             node.AppendChild(e4);
 
             XmlElement e7 = doc.CreateElement("Position");
-            e7.SetAttribute("X", Position.x.ToString());
-            e7.SetAttribute("Y", Position.y.ToString());
-            e7.SetAttribute("Z", Position.z.ToString());
+            e7.SetAttribute("X", Position.x.ToString(CultureInfo.InvariantCulture));
+            e7.SetAttribute("Y", Position.y.ToString(CultureInfo.InvariantCulture));
+            e7.SetAttribute("Z", Position.z.ToString(CultureInfo.InvariantCulture));
 
             node.AppendChild(e7);
             XmlElement e8 = doc.CreateElement("Rotation");
-            e8.SetAttribute("X", Rotation.x.ToString());
-            e8.SetAttribute("Y", Rotation.y.ToString());
-            e8.SetAttribute("Z", Rotation.z.ToString());
+            e8.SetAttribute("X", Rotation.x.ToString(CultureInfo.InvariantCulture));
+            e8.SetAttribute("Y", Rotation.y.ToString(CultureInfo.InvariantCulture));
+            e8.SetAttribute("Z", Rotation.z.ToString(CultureInfo.InvariantCulture));
 
             node.AppendChild(e8);
             XmlElement e9 = doc.CreateElement("Scale");
-            e9.SetAttribute("X", Scale.x.ToString());
-            e9.SetAttribute("Y", Scale.y.ToString());
-            e9.SetAttribute("Z", Scale.z.ToString());
+            e9.SetAttribute("X", Scale.x.ToString(CultureInfo.InvariantCulture));
+            e9.SetAttribute("Y", Scale.y.ToString(CultureInfo.InvariantCulture));
+            e9.SetAttribute("Z", Scale.z.ToString(CultureInfo.InvariantCulture));
             node.AppendChild(e9);
             parentnode.AppendChild(node);
 
@@ -129,19 +130,19 @@ namespace HDAvatarEditer
 
             XmlElement pEle = (node.SelectSingleNode("Position") as XmlElement);
 
-            Position.x = float.Parse(pEle.GetAttribute("X"));
-            Position.y = float.Parse(pEle.GetAttribute("Y"));
-            Position.z = float.Parse(pEle.GetAttribute("Z"));
+            Position.x = float.Parse(pEle.GetAttribute("X"), CultureInfo.InvariantCulture);
+            Position.y = float.Parse(pEle.GetAttribute("Y"), CultureInfo.InvariantCulture);
+            Position.z = float.Parse(pEle.GetAttribute("Z"), CultureInfo.InvariantCulture);
 
             XmlElement rEle = (node.SelectSingleNode("Rotation") as XmlElement);
-            Rotation.x = float.Parse(rEle.GetAttribute("X"));
-            Rotation.y = float.Parse(rEle.GetAttribute("Y"));
-            Rotation.z = float.Parse(rEle.GetAttribute("Z"));
+            Rotation.x = float.Parse(rEle.GetAttribute("X"), CultureInfo.InvariantCulture);
+            Rotation.y = float.Parse(rEle.GetAttribute("Y"), CultureInfo.InvariantCulture);
+            Rotation.z = float.Parse(rEle.GetAttribute("Z"), CultureInfo.InvariantCulture);
 
             XmlElement sEle = (node.SelectSingleNode("Scale") as XmlElement);
-            Scale.x = float.Parse(sEle.GetAttribute("X"));
-            Scale.y = float.Parse(sEle.GetAttribute("Y"));
-            Scale.z = float.Parse(sEle.GetAttribute("Z"));
+            Scale.x = float.Parse(sEle.GetAttribute("X"), CultureInfo.InvariantCulture);
+            Scale.y = float.Parse(sEle.GetAttribute("Y"), CultureInfo.InvariantCulture);
+            Scale.z = float.Parse(sEle.GetAttribute("Z"), CultureInfo.InvariantCulture);
 
         }
     }
