@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -178,19 +179,19 @@ namespace HDAvatarEditer
 
             XmlElement Position = doc.CreateElement("Position");
             // Values are local to the parent. Rotation is stored as Euler angles in degrees.
-            Position.SetAttribute("X", ObjectToSave.transform.localPosition.x.ToString());
-            Position.SetAttribute("Y", ObjectToSave.transform.localPosition.y.ToString());
-            Position.SetAttribute("Z", ObjectToSave.transform.localPosition.z.ToString());
+            Position.SetAttribute("X", ObjectToSave.transform.localPosition.x.ToString(CultureInfo.InvariantCulture));
+            Position.SetAttribute("Y", ObjectToSave.transform.localPosition.y.ToString(CultureInfo.InvariantCulture));
+            Position.SetAttribute("Z", ObjectToSave.transform.localPosition.z.ToString(CultureInfo.InvariantCulture));
             PluginInfo.AppendChild(Position);
             XmlElement Rotation = doc.CreateElement("Rotation");
-            Rotation.SetAttribute("X", ObjectToSave.transform.localEulerAngles.x.ToString());
-            Rotation.SetAttribute("Y", ObjectToSave.transform.localEulerAngles.y.ToString());
-            Rotation.SetAttribute("Z", ObjectToSave.transform.localEulerAngles.z.ToString());
+            Rotation.SetAttribute("X", ObjectToSave.transform.localEulerAngles.x.ToString(CultureInfo.InvariantCulture));
+            Rotation.SetAttribute("Y", ObjectToSave.transform.localEulerAngles.y.ToString(CultureInfo.InvariantCulture));
+            Rotation.SetAttribute("Z", ObjectToSave.transform.localEulerAngles.z.ToString(CultureInfo.InvariantCulture));
             PluginInfo.AppendChild(Rotation);
             XmlElement Scale = doc.CreateElement("Scale");
-            Scale.SetAttribute("X", ObjectToSave.transform.localScale.x.ToString());
-            Scale.SetAttribute("Y", ObjectToSave.transform.localScale.y.ToString());
-            Scale.SetAttribute("Z", ObjectToSave.transform.localScale.z.ToString());
+            Scale.SetAttribute("X", ObjectToSave.transform.localScale.x.ToString(CultureInfo.InvariantCulture));
+            Scale.SetAttribute("Y", ObjectToSave.transform.localScale.y.ToString(CultureInfo.InvariantCulture));
+            Scale.SetAttribute("Z", ObjectToSave.transform.localScale.z.ToString(CultureInfo.InvariantCulture));
             PluginInfo.AppendChild(Scale);
             xe2.AppendChild(PluginInfo);
 
