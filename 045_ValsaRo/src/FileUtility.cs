@@ -5,8 +5,8 @@ using UIManager = ValsaRo.BaseUIManager;
 namespace ValsaRo
 {
     /// <summary>
-    /// Remembers the last requested path so that opening the same file again shows its page view
-    /// without parsing it again.
+    /// Remembers the last requested path, unless it failed to open, so that opening the same
+    /// file again shows its page view without parsing it again.
     /// </summary>
     class FileUtility
     {
@@ -39,6 +39,8 @@ namespace ValsaRo
                 string reason = OpenFile.Open(filePath);
                 if (!string.IsNullOrEmpty(reason))
                 {
+                    // A file that did not open is not recorded, so opening it again tries again.
+                    if (FileManager.Instance.GetFile(filePath) == null) SetOpenedPPTPath(string.Empty);
                     LogHelper.Log(reason, LogHelper.LogType.Info);
                 }
             }

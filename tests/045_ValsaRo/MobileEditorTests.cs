@@ -173,5 +173,17 @@ namespace Tests.ValsaRo
             Assert.Contains("不能打开该文档，未知文件", log);
             Assert.DoesNotContain("Open start load", log);
         }
+
+        [Fact]
+        public void AnEntryThatFailedToOpenIsTriedAgainWhenChosenAgain()
+        {
+            string notes = Path.Combine(deck.Folder, "again.txt");
+            File.WriteAllText(notes, "not a deck");
+
+            // Back from the page view to the recent list, and the same entry chosen again.
+            string log = RunMobileEditor("click " + Recent + "\nframes 20\nclick " + Pages + "/TopPanel/BackBtn\nframes 5\nclick " + Recent + "\nframes 20\n", notes);
+
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log, "不能打开该文档，未知文件").Count);
+        }
     }
 }
