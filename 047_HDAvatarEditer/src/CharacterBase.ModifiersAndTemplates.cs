@@ -210,12 +210,18 @@ namespace HDAvatarEditer
                 cinfo = info;
             }
 
-            // This clears every current modifier group, but cinfo is not applied afterward and the
-            // callback is never invoked.
+            // Every current modifier group is cleared, then the role is built again from cinfo: without
+            // recover, the merged parts (the current ones when none are merged) and modifiers replace
+            // this role's own, and the rest of its info stays. The callback gets the build's result.
             foreach (IModifierData Data in CharacterSerializedata.Modifierdatalist) {
                 this.Data.ClearGroupData(Data.Type, Data.Name);
             }
-          
+            if (!isRecover) {
+                if (cinfo.RoleParts.Count > 0) CharacterSerializedata.RoleParts = cinfo.RoleParts;
+                CharacterSerializedata.Modifierdatalist = cinfo.Modifierdatalist;
+                cinfo = CharacterSerializedata;
+            }
+            CreateCharacterRole(cinfo, CharacterLodLevel, IsSupportEdit, (isSuccess, role, errors) => callback?.Invoke(isSuccess));
         }
 
         public void TemplateRecover(ResId id, bool isRecover, Action<bool> callback) {

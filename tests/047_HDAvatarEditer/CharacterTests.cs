@@ -65,6 +65,21 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void ATemplateWithAShoeDressesTheRoleAndCallsBack()
+        {
+            CharacterBase role = Build("Gina", "Body", "Body01.assetbundle");
+            string template = Path.Combine(fixture.Res.Platform.Folder, "ShoeTemplate.xml");
+            File.WriteAllText(template, AvatarFixture.RoleXml("ShoeTemplate", "Shoe", "Shoe01.assetbundle"));
+            bool? result = null;
+            role.TemplateRecover(template, false, ok => result = ok);
+            ResourceServerFixture.RunFramesUntil(() => result != null);
+
+            Assert.True(result);
+            Assert.Equal(new[] { "Body", "Shoe" }, role.CharacterSerializedata.RoleParts.Select(p => p.type).OrderBy(t => t));
+            Assert.Equal(2, role.AvatarRole.ModelsInBody.Count);
+        }
+
+        [Fact]
         public void AShoeLiftRaisesTheSkeletonByItsShareOfTheLiftFile()
         {
             CharacterBase role = Build("Eva", "Body", "Body01.assetbundle");
