@@ -9,8 +9,8 @@ namespace PriviZo.ItemCut
 {
     using GizmoOperateDirection = PriviZo.Form.GizmoOperateDirection;
     /// <summary>
-    /// Works out how far the crop frame (_image) may be stretched or moved while staying inside the
-    /// picture (_cutSvgImg). Results go into _cutBorder in frame-local units.
+    /// Works out how far the crop frame (_cutSvgImg) may be stretched or moved while staying inside
+    /// the picture (_image, the item's Graphic). Results go into _cutBorder in picture-local units.
     /// </summary>
     public class ImageCutMask : MonoBehaviour
     {
@@ -77,6 +77,7 @@ namespace PriviZo.ItemCut
         {
             _cutData = cutData;
             _cutShape = cutShape;
+            _image = cutData.TransModel.GetComponent<Graphic>();
             // The SVG image is looked up only on the first Init. Later calls keep the image found
             // then, even with a different shape.
             if (_cutSvgImg == null)
@@ -244,7 +245,7 @@ namespace PriviZo.ItemCut
         }
 
         /// <summary>
-        /// rectTrans1 is the picture and rectTrans2 the crop frame. GetWorldCorners fills
+        /// rectTrans1 is the crop frame and rectTrans2 the picture. GetWorldCorners fills
         /// bottom-left, top-left, top-right, bottom-right, and every index below relies on that
         /// order.
         /// </summary>
@@ -268,10 +269,10 @@ namespace PriviZo.ItemCut
             Vector2 b3 = RectTransformUtility.WorldToScreenPoint(cam, corners2[2]); //右上
             Vector2 b4 = RectTransformUtility.WorldToScreenPoint(cam, corners2[3]); //右下
 
-            // b3 - b1 runs from the frame's bottom-left to its top-right corner on screen. It
-            // equals width and height only while the frame is not rotated.
+            // b3 - b1 runs from the picture's bottom-left to its top-right corner on screen. It
+            // equals width and height only while the picture is not rotated.
             Vector2 v2FourPoint1 = b3 - b1;
-            // If the frame is already at the minimum size in screen pixels, scaling is blocked.
+            // If the picture is already at the minimum size in screen pixels, scaling is blocked.
             // The max values are left as the last calculation set them.
             if (Mathf.RoundToInt(v2FourPoint1.x) == ImageCutManager.Instance.CutLimitImageSize.x &&
                 Mathf.RoundToInt(v2FourPoint1.y) == ImageCutManager.Instance.CutLimitImageSize.y)
@@ -280,15 +281,14 @@ namespace PriviZo.ItemCut
             }
             else
             {
-                // The frame corners go in as imgPoints and the picture corners as maskPoints. The
-                // overload's parameter names follow that swap.
+                // The picture corners go in as imgPoints and the frame corners as maskPoints.
                 CaculateBorderMaxValue(new Vector2[] { b1, b2, b3, b4 }, new Vector2[] { a1, a2, a3, a4 }, gizmoBallObj, rectTrans2.sizeDelta);
             }
         }
         /// <summary>
         /// All distances are perpendicular distances from a corner to an edge line, so they stay
-        /// correct when the picture is rotated. imgWidth/imgHeight measure the frame and
-        /// maskWidth/maskHeight the picture, all in screen pixels.
+        /// correct when the picture is rotated. imgWidth/imgHeight measure the picture and
+        /// maskWidth/maskHeight the frame, all in screen pixels.
         /// </summary>
         private void CaculateBorderMaxValue(Vector2[] imgPoints, Vector2[] maskPoints, GameObject gizmoBallObj, Vector2 maskSizeDelta)
         {
@@ -467,7 +467,7 @@ namespace PriviZo.ItemCut
                         break;
                 }
             }
-            // Converts screen pixels to frame units through the frame's own pixels-per-unit.
+            // Converts screen pixels to picture units through the picture's own pixels-per-unit.
             // Example: sizeDelta.x 200 shown 400 px wide, resultWidth 500 px, gives 250. The
             // result is then rounded down.
             _cutBorder.widthMaxValue = maskSizeDelta.x * resultWidth / imgWidth;
@@ -494,14 +494,14 @@ namespace PriviZo.ItemCut
             return distance;
         }
         /// <summary>
-        /// For each corner, the anchored position of the picture's parent at which its corner would
-        /// meet the matching frame corner. Example: anchoredPosition (0,0), frame bottom-left
+        /// For each corner, the anchored position of the frame's parent at which its corner would
+        /// meet the matching picture corner. Example: anchoredPosition (0,0), frame bottom-left
         /// (-50,-40), parent bottom-left (-100,-80) gives (50,40).
         /// </summary>
         public void CaculateCutMaskMoveLimit()
         {
             RectTransform maskRectTrans = _image.rectTransform;
-            // The picture's parent is measured here, not the picture itself, because the parent is
+            // The frame's parent is measured here, not the frame itself, because the parent is
             // the one whose anchoredPosition is used.
             RectTransform rectTrans1 = _cutSvgImg.transform.parent.GetComponent<RectTransform>();
 
@@ -518,8 +518,8 @@ namespace PriviZo.ItemCut
             Vector2 b2 = RectTransformUtility.WorldToScreenPoint(Camera.main, corners2[1]); //左上
             Vector2 b3 = RectTransformUtility.WorldToScreenPoint(Camera.main, corners2[2]); //右上
             Vector2 b4 = RectTransformUtility.WorldToScreenPoint(Camera.main, corners2[3]); //右下
-            // Both sets of corners are mapped into the frame's local space, so the corner
-            // differences are in frame units, not screen pixels.
+            // Both sets of corners are mapped into the picture's local space, so the corner
+            // differences are in picture units, not screen pixels.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(maskRectTrans, a1, Camera.main, out a1);
             RectTransformUtility.ScreenPointToLocalPointInRectangle(maskRectTrans, a2, Camera.main, out a2);
             RectTransformUtility.ScreenPointToLocalPointInRectangle(maskRectTrans, a3, Camera.main, out a3);

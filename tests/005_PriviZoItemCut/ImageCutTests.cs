@@ -59,5 +59,39 @@ namespace Tests.ItemCut
                 Object.DestroyImmediate(Shape2DManager.Instance.DragEvent.CurrentRect.gameObject);
             }
         }
+
+        [Fact]
+        public void TheCutFrameMayMoveUntilItsCornersMeetThePictureCorners()
+        {
+            ItemCutModule.Instance.Initialize();
+            GameObject image = MakeImage();
+            try
+            {
+                var data = new ItemImgCutData
+                {
+                    TransModel = image.transform, ItemId = "img2", ContentType = ItemContentType.IMAGE, CutMode = ImageCutMode.Free,
+                    CutShapeId = CutShapeBasicType.rectangle, ImgWidth = 200, ImgHeight = 100, CutSize = new Vector2(120, 80),
+                };
+                Assert.True(ImageCutManager.Instance.BeginCutImage(new ImageCutInstance(data)));
+                ImageCutMask mask = ImageCutManager.Instance.CurentCutInstance.CutShape.Root.GetComponent<ImageCutMask>();
+
+                mask.CaculateCutMaskMoveLimit();
+
+                // The 120x80 frame in the middle of the 200x100 picture: 40 and 10 to spare on each side.
+                Assert.Equal(-40f, mask.CutBorder.moveCriticalValue_Bl.x, 3);
+                Assert.Equal(-10f, mask.CutBorder.moveCriticalValue_Bl.y, 3);
+                Assert.Equal(40f, mask.CutBorder.moveCriticalValue_Tr.x, 3);
+                Assert.Equal(10f, mask.CutBorder.moveCriticalValue_Tr.y, 3);
+                ImageCutManager.Instance.ExitCutting();
+            }
+            finally
+            {
+                ItemCutModule.Instance.Release();
+                EasyGizmoManager.Instance.ClearGizmos();
+                SelectionManager.Instance.ClearSelection();
+                Object.DestroyImmediate(image);
+                Object.DestroyImmediate(Shape2DManager.Instance.DragEvent.CurrentRect.gameObject);
+            }
+        }
     }
 }
