@@ -256,13 +256,13 @@ namespace CanvasPlugin
                     float tmpResRatioCache = tmpResWidthCache / tmpResHeighCache;
                     var tmpScaleHeight = 1.0f;
                     // When the source aspect differs from the reference, the shader is told how
-                    // the height compares with the reference height. The value is cached for
-                    // cursor mapping.
+                    // the height compares with the reference height, else 1. The value is cached
+                    // for cursor mapping.
                     if (tmpResRatioCache != _resRatio)
                     {
                         tmpScaleHeight = tmpResHeighCache / (float)_resHeight;
-                        ViewCanvasMt.SetFloat("_tex2DScaleX", tmpScaleHeight);
                     }
+                    ViewCanvasMt.SetFloat("_tex2DScaleX", tmpScaleHeight);
                     _cacheHeightRatio = tmpScaleHeight;
 
                     // Non-editable mode pushes all parameters every frame, so the field values
