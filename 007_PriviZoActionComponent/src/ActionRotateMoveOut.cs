@@ -36,12 +36,8 @@ namespace PriviZo.ActionComponent {
         private bool canDoRotationAction = true;
         private bool canDoFadeAction = true;
 
-        /// <summary>
-        /// Returns an ActionMoveToLocalPos, not this class, so the cast of Parameter to this Param
-        /// yields whatever that type's Parameter is.
-        /// </summary>
-        public static ActionMoveToLocalPos Create(Vector3 position, float duration) {
-            var action = new ActionMoveToLocalPos();
+        public static ActionRotateMoveOut Create(Vector3 position, float duration) {
+            var action = new ActionRotateMoveOut();
             var parameter = action.Parameter as Param;
             parameter.position = position;
             parameter.duration = duration;

@@ -130,5 +130,16 @@ namespace Tests.ActionComponent
             Assert.False(item.activeSelf);
             Assert.False(ActionModule.Instance.IsActionPlay(item, data));
         }
+
+        [Fact]
+        public void TheRotateMoveOutFactoryMakesARotateMoveOutWithItsOffset()
+        {
+            Type type = typeof(ActionBase).Assembly.GetType("PriviZo.ActionComponent.ActionRotateMoveOut");
+
+            var action = (ActionBase)type.GetMethod("Create").Invoke(null, new object[] { new Vector3(0f, -10f, 0f), 2f });
+
+            Assert.IsType(type, action);
+            Assert.Equal(new Vector3(0f, -10f, 0f), action.Parameter.GetType().GetField("position").GetValue(action.Parameter));
+        }
     }
 }
