@@ -6,8 +6,7 @@ namespace PriviZo.ActionComponent
     using DG.Tweening;
 
     /// <summary>
-    /// Moves by a scaled local offset. Note that Create here returns an ActionMoveToLocalPos and
-    /// not this class.
+    /// Moves by a scaled local offset.
     /// </summary>
     internal class ActionMoveToLocal : ActionBase
     {
@@ -15,9 +14,9 @@ namespace PriviZo.ActionComponent
         private Vector3 targetPosition = Vector3.zero;
         private Tweener tweener = null;
 
-        public static ActionMoveToLocalPos Create(Vector3 position, float duration)
+        public static ActionMoveToLocal Create(Vector3 position, float duration)
         {
-            ActionMoveToLocalPos action = new ActionMoveToLocalPos();
+            ActionMoveToLocal action = new ActionMoveToLocal();
             Param param = action.Parameter as Param;
             param.position = position;
             param.duration = duration;
