@@ -79,7 +79,9 @@ namespace CharacterComponent
                  {
                      if (isSuccess)
                      {
-                         loadFinished(isSuccess, role.gameObject, teslaConfigPath);
+                         // No path: the role is built from its config, not a bundle, so nothing is
+                         // cached and a reload builds it again.
+                         loadFinished(isSuccess, role.gameObject, string.Empty);
                      }
                      else
                      {

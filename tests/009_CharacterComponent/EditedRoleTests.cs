@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using CharacterComponent;
 using Tests.HDAvatarEditer;
 using Tests.Resources;
+using UnityEngine;
 using Xunit;
 using Character = CharacterComponent.Character;
 
@@ -42,6 +45,41 @@ namespace Tests.CharacterComponent
                 // The role's scene (which the component keeps no handle of) is deleted with its node.
                 SceneMgr.SceneManager.Instance.Scenes.Except(scenes).ToList().ForEach(SceneMgr.SceneManager.Instance.DeleteScene);
             }
+        }
+
+        [Fact]
+        public void TheBuiltInPresenterIsBuiltFromItsConfigAgainOnASecondLoad()
+        {
+            // The presenter's bundled config, in a data folder of its own.
+            string data = Path.Combine(fixture.Res.Platform.Folder, "presenter");
+            string config = Path.Combine(data, "StreamingAssets", "ThirdPlugins", "AIAssistant", "Config");
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "tesla.xml"), AvatarFixture.RoleXml("tesla", "Body", "Body01.assetbundle"));
+            var character = new CharacterData { Url = "60b10226-6ad4-4c42-87fd-0476426782b8", CharacterPluginType = CharacterPluginEnum.CHARACTERPLUGIN_2 };
+            string assets = Application.dataPath;
+            var errors = new List<string>();
+            for (int load = 0; load < 2; load++)
+            {
+                Character built = null;
+                string error = null;
+                Application.dataPath = data;
+                try
+                {
+                    CharacterModule.Instance.DownloadCharacter(character, (c, e) => { built = c; error = e; }, null);
+                }
+                finally
+                {
+                    Application.dataPath = assets;
+                }
+                ResourceServerFixture.RunFramesUntil(() => built != null || !string.IsNullOrEmpty(error));
+                errors.Add(error);
+                if (built != null)
+                {
+                    Object.Destroy(built.CharacterObj);
+                }
+            }
+
+            Assert.Equal(new[] { "", "" }, errors);
         }
     }
 }
