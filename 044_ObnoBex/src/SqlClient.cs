@@ -331,25 +331,32 @@ namespace ObnoBex
 
         internal void AddCommand(string command)
         {
-            Commands.Add(command);
-            DoNext();
+            // The queue and the count are shared with the command threads, which call DoNext as they end.
+            lock (Commands)
+            {
+                Commands.Add(command);
+                DoNext();
+            }
         }
 
         internal void DoNext()
         {
-            if (CurrentCount < MaxCount && Commands.Count > 0)
+            lock (Commands)
             {
-                var command = Commands[0];
-                Commands.RemoveAt(0);
-                CurrentCount++;
-                if (command.Contains(";[SQL Spilit]"))
+                if (CurrentCount < MaxCount && Commands.Count > 0)
                 {
-                    command = command.Replace(";[SQL Spilit]", ";");
-                    ExecuteCommandTransactionAsync(command);
-                }
-                else
-                {
-                    ExecuteCommandAsync(command);
+                    var command = Commands[0];
+                    Commands.RemoveAt(0);
+                    Interlocked.Increment(ref CurrentCount);
+                    if (command.Contains(";[SQL Spilit]"))
+                    {
+                        command = command.Replace(";[SQL Spilit]", ";");
+                        ExecuteCommandTransactionAsync(command);
+                    }
+                    else
+                    {
+                        ExecuteCommandAsync(command);
+                    }
                 }
             }
         }
@@ -386,19 +393,19 @@ namespace ObnoBex
             var command = ob as string;
             if (string.IsNullOrEmpty(command))
             {
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
                 return;
             }
             try
             {
                 ExcuteCommand(command);
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
             }
             catch (Exception e)
             {
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 if (e.Message.Contains("The database file is locked"))
                 {
                     AddCommand(command);
@@ -463,19 +470,19 @@ namespace ObnoBex
             var command = ob as string;
             if (string.IsNullOrEmpty(command))
             {
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
                 return;
             }
             try
             {
                 ExcuteCommandTransaction(command);
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 DoNext();
             }
             catch (Exception e)
             {
-                CurrentCount--;
+                Interlocked.Decrement(ref CurrentCount);
                 if (e.Message.Contains("The database file is locked"))
                 {
                     AddCommand(command);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using ObnoBex;
 using Xunit;
 
@@ -40,6 +41,37 @@ namespace Tests.ObnoBex
             Assert.True(rows[0].Done);
             Assert.Equal(21, rows[1].Size);
             Assert.False(rows[1].Done);
+            client.CloseConnection();
+        }
+
+        [Fact]
+        public void EveryQueuedCommandRunsOnceWhileEarlierOnesFinish()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "obnobex-" + Guid.NewGuid().ToString("N")) + "/";
+            Directory.CreateDirectory(dir);
+            SqlClient client = SqlClient.Instance;
+            client.Init(dir, "ResManagerCache");
+            client.CreateTable<CachedFile>().DoCommandSync();
+            for (int i = 0; i < 200; i++)
+            {
+                client.Insert(new CachedFile { Id = i.ToString(), Size = i }).DoCommandAsync();
+                for (int k = 0; k < 4; k++)
+                {
+                    client.CreateTable<CachedFile>().DoCommandAsync();
+                }
+            }
+
+            var rows = client.Select().DoRead<CachedFile>();
+            for (int wait = 0; wait < 100 && rows.Count < 200; wait++)
+            {
+                Thread.Sleep(100);
+                rows = client.Select().DoRead<CachedFile>();
+            }
+            Thread.Sleep(300);
+            rows = client.Select().DoRead<CachedFile>();
+
+            Assert.Equal(200, rows.Count);
+            Assert.Equal(200, new System.Collections.Generic.HashSet<string>(rows.ConvertAll(r => r.Id)).Count);
             client.CloseConnection();
         }
     }
