@@ -135,9 +135,10 @@ namespace BasicOperation
 
                 Vector3 changePos1 = obj.transform.right.normalized * (halfok1);
                 Vector3 changePos = obj.transform.up.normalized * (halfok);
-                // The offset is +up and +right. The other corner getters use +up −right, −up
-                // +right and −up −right, each with the same half extents.
-                posResult = centerPos + changePos + changePos1;
+                // The offset is +up and −right, as Get2DBoundByOpDirection's UpperLeft. The other
+                // corner getters use +up +right, −up −right and −up +right, each with the same half
+                // extents.
+                posResult = centerPos + changePos - changePos1;
                 return posResult;
             }
 
@@ -174,7 +175,7 @@ namespace BasicOperation
 
                 Vector3 changePos1 = obj.transform.right.normalized * (halfok1);
                 Vector3 changePos = obj.transform.up.normalized * (halfok);
-                posResult = centerPos + changePos - changePos1;
+                posResult = centerPos + changePos + changePos1;
                 return posResult;
             }
 
@@ -211,7 +212,7 @@ namespace BasicOperation
 
                 Vector3 changePos1 = obj.transform.right.normalized * (halfok1);
                 Vector3 changePos = obj.transform.up.normalized * (halfok);
-                posResult = centerPos - changePos + changePos1;
+                posResult = centerPos - changePos - changePos1;
                 return posResult;
             }
 
@@ -248,7 +249,7 @@ namespace BasicOperation
 
                 Vector3 changePos1 = obj.transform.right.normalized * (halfok1);
                 Vector3 changePos = obj.transform.up.normalized * (halfok);
-                posResult = centerPos - changePos - changePos1;
+                posResult = centerPos - changePos + changePos1;
                 return posResult;
             }
 

@@ -199,6 +199,21 @@ namespace Tests.BasicOperation
         }
 
         [Fact]
+        public void TheUpperLeftCornerOfABoxIsOnItsLeft()
+        {
+            var box = new GameObject("Box");
+            box.AddComponent<BoxCollider>().size = new Vector3(2, 1, 1);
+            try
+            {
+                Assert.Equal(new Vector3(-1, 0.5f, 0), PositionHelper.GetGObjUpperLeftPos(box));
+            }
+            finally
+            {
+                Object.DestroyImmediate(box);
+            }
+        }
+
+        [Fact]
         public void SmallPolygonsATenthApartDoNotOverlap()
         {
             var triangle = new PolygonData();
