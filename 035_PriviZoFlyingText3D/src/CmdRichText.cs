@@ -109,8 +109,9 @@ namespace PriviZo.FlyingText3D
 
             var _listChar = text.ToCharArray();
 
-            // A deletion wholly past the last character leaves the text unchanged.
-            if (removeRichStartIndex >= _listChar.Length && removeRichEndIndex >= _listChar.Length)
+            // A Backspace before the first character, or a deletion wholly past the last character,
+            // leaves the text unchanged.
+            if (removeRichStartIndex < 0 || (removeRichStartIndex >= _listChar.Length && removeRichEndIndex >= _listChar.Length))
             {
                 text = _tempText;
                 return;
