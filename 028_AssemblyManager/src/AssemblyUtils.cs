@@ -15,16 +15,15 @@ namespace AssemblyManager
         /// <returns></returns>
         public static Dictionary<string, PropertyInfo> GetClassPropertyInfo(Type type, Type containAttriubte = null)
         {
-            // Keys come from every instance member, including methods, fields and constructors.
-            // The value is null for any member that is not a property. Private members of base
-            // classes are not included.
+            // Keys come from the instance properties only. Private members of base classes are
+            // not included.
             Dictionary<string, PropertyInfo> dicPrptery = new Dictionary<string, PropertyInfo>();
 
             MemberInfo[] info = type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             for (int i = 0; i < info.Count(); i++)
             {
-                // Only the first member with a given name is kept, so overloads are collapsed.
-                if (dicPrptery.ContainsKey(info[i].Name))
+                // Only the first property with a given name is kept, so overloaded indexers are collapsed.
+                if (info[i].MemberType != MemberTypes.Property || dicPrptery.ContainsKey(info[i].Name))
                     continue;
                 //指定属性类型
                 if (null != containAttriubte)
@@ -33,14 +32,12 @@ namespace AssemblyManager
                     object[] objs = info[i].GetCustomAttributes(containAttriubte, true);
                     if (objs == null || objs.Length == 0)
                         continue;
-                    // If several properties share the name, such as overloaded indexers,
-                    // GetProperty throws AmbiguousMatchException.
-                    PropertyInfo propertyInfo = type.GetProperty(info[i].Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    PropertyInfo propertyInfo = (PropertyInfo)info[i];
                     dicPrptery.Add(info[i].Name, propertyInfo);
                     continue;
                 }
                 //返回全部属性值
-                PropertyInfo myPropertyInfo = type.GetProperty(info[i].Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                PropertyInfo myPropertyInfo = (PropertyInfo)info[i];
                 dicPrptery.Add(info[i].Name, myPropertyInfo);
             }
             return dicPrptery;

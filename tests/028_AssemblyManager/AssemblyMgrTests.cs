@@ -27,5 +27,19 @@ namespace Tests.AssemblyManager
             Assert.Null(AssemblyMgr.Instance.GetAssignedType("Xunit.NoSuchAttribute"));
             Directory.Delete(plugins, true);
         }
+
+        private class Slide
+        {
+            public string Title { get; set; }
+            public void Show() { }
+        }
+
+        [Fact]
+        public void APropertyLookupListsOnlyTheProperties()
+        {
+            var properties = AssemblyUtils.GetClassPropertyInfo(typeof(Slide));
+
+            Assert.Equal(new[] { "Title" }, properties.Keys.ToArray());
+        }
     }
 }
