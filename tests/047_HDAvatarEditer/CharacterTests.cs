@@ -65,6 +65,21 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void ATemplateWithAShoeDressesTheRoleAndCallsBack()
+        {
+            CharacterBase role = Build("Gina", "Body", "Body01.assetbundle");
+            string template = Path.Combine(fixture.Res.Platform.Folder, "ShoeTemplate.xml");
+            File.WriteAllText(template, AvatarFixture.RoleXml("ShoeTemplate", "Shoe", "Shoe01.assetbundle"));
+            bool? result = null;
+            role.TemplateRecover(template, false, ok => result = ok);
+            ResourceServerFixture.RunFramesUntil(() => result != null);
+
+            Assert.True(result);
+            Assert.Equal(new[] { "Body", "Shoe" }, role.CharacterSerializedata.RoleParts.Select(p => p.type).OrderBy(t => t));
+            Assert.Equal(2, role.AvatarRole.ModelsInBody.Count);
+        }
+
+        [Fact]
         public void AShoeLiftRaisesTheSkeletonByItsShareOfTheLiftFile()
         {
             CharacterBase role = Build("Eva", "Body", "Body01.assetbundle");
@@ -168,6 +183,29 @@ namespace Tests.HDAvatarEditer
 
             var skin = (ModifierDataSkinColor)loaded.Modifierdatalist.Single();
             Assert.Equal(0.25f, skin.modCol.g, 4);
+        }
+
+        [Fact]
+        public void ADynamicBoneConfigSavedWithADecimalPointReadsTheSameWhereTheDecimalMarkIsAComma()
+        {
+            var saved = new DynamicBoneConfig { m_Damping = 0.1f, m_DampingDistrib = new Keyframe[0], m_ElasticityDistrib = new Keyframe[0],
+                m_StiffnessDistrib = new Keyframe[0], m_InertDistrib = new Keyframe[0], m_RadiusDistrib = new Keyframe[0] };
+            var doc = new System.Xml.XmlDocument();
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var loaded = new DynamicBoneConfig();
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                saved.SerializeToXmlNode(ref doc, doc);
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                loaded.DeserializeFromXmlNode(doc.DocumentElement);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(0.1f, loaded.m_Damping);
         }
     }
 }
