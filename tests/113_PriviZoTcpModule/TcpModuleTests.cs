@@ -169,8 +169,9 @@ namespace Tests.TcpModule
 
                     SocketClient.Message message = Assert.Single(client.MessageQueue);
                     Assert.Equal(frame, message.Data.Take(message.Length).ToArray());
+                    // Closed before the room closes the link, so the close does not meet the receive thread's.
+                    client.Dispose();
                 }
-                client.Dispose();
             }
             finally
             {
