@@ -345,8 +345,7 @@ namespace FrameworkCore
                             }
                             else
                             {
-                                // Written as text, so binary content is re-encoded.
-                                File.WriteAllText(destPath, www.text);
+                                File.WriteAllBytes(destPath, www.bytes);
                             }
                             break;
                     }
