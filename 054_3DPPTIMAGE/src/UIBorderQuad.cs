@@ -49,9 +49,7 @@ namespace _3DPPT_IMAGE
             get { return m_BorderWrapper; }
             set
             {
-                // The setter only writes the listener value and redraws; m_BorderWrapper is
-                // changed through SetBorderProperty.
-                _BorderWrapper = value;
+                m_BorderWrapper = value;
                 if (OnBorderWrapper != null)
                 {
                     OnBorderWrapper(Borders, cachedRectTransform.rect, value);

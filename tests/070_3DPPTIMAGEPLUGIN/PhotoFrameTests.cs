@@ -17,7 +17,39 @@ namespace Tests.ImagePlugin
         [Fact]
         public void PictureSavedWithAFrameGetsTheFrameOfTheCatalogueWithItsBorderImage()
         {
-            // The frame catalogue under the plug-in folder: one frame, a quad border drawn with f1.png.
+            WithFramedPicture((plugins, image, quad) =>
+            {
+                Assert.True(image.Root.transform.Find("frame").gameObject.activeSelf);
+                Assert.Equal(0.5f, quad.border.BorderFactor);
+                Assert.Equal("f1", image.GetFrameid());
+                Assert.Equal(Path.Combine(plugins, "PhotoFrame") + "/f1.png", DependencyInjection.Container.Resolve<PhotoFrameManager>().GetThumbUrlByFrameid("f1").Replace('\\', '/').Replace("//", "/"));
+                Assert.Equal(3, quad.border.sprite.texture.width);
+            });
+        }
+
+        [Fact]
+        public void AFrameToldToWrapNoBorderKeepsItsOuterRectOnThePicture()
+        {
+            WithFramedPicture((plugins, image, quad) =>
+            {
+                image.frame.SetBorderWrapper(0f);
+                for (int i = 0; i < 3; i++)
+                {
+                    PlayerLoopHost.RunFrame();
+                }
+
+                Rect outer = quad.GetComponentInChildren<UIBorderQuadRect>().cachedRectTransform.rect;
+                Assert.Equal(quad.border.cachedRectTransform.rect.width, outer.width, 4);
+                Assert.Equal(quad.border.cachedRectTransform.rect.height, outer.height, 4);
+            });
+        }
+
+        /// <summary>
+        /// A picture saved with frame f1 of a catalogue under the plug-in folder (a quad border drawn with f1.png), made
+        /// by the picture factory, checked once the frame's image has loaded (plug-in folder, picture, the frame's quad).
+        /// </summary>
+        private static void WithFramedPicture(Action<string, ItemImageComp, UIBorderQuadMediator> check)
+        {
             string plugins = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(plugins, "PhotoFrame"));
             File.WriteAllText(Path.Combine(plugins, "PhotoFrame/pfconfig.json"),
@@ -36,16 +68,11 @@ namespace Tests.ImagePlugin
                 ItemImageComp image = null;
                 DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemImageComp").Create(DataConvertUtility.ConvertInstanceToJsonString(data), page, made => image = (ItemImageComp)made);
 
-                Transform frame = image.Root.transform.Find("frame");
-                Assert.True(frame.gameObject.activeSelf);
-                var quad = frame.GetComponent<UIBorderQuadMediator>();
-                Assert.Equal(0.5f, quad.border.BorderFactor);
-                Assert.Equal("f1", image.GetFrameid());
-                Assert.Equal(Path.Combine(plugins, "PhotoFrame") + "/f1.png", DependencyInjection.Container.Resolve<PhotoFrameManager>().GetThumbUrlByFrameid("f1").Replace('\\', '/').Replace("//", "/"));
+                var quad = image.Root.transform.Find("frame").GetComponent<UIBorderQuadMediator>();
                 bool loaded = false;
                 image.frame.RegisterResLoadedEvent(() => loaded = true);
                 Tests.Resources.ResourceServerFixture.RunFramesUntil(() => loaded);
-                Assert.Equal(3, quad.border.sprite.texture.width);
+                check(plugins, image, quad);
             }
             finally
             {
