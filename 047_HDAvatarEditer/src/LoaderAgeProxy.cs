@@ -84,6 +84,7 @@ namespace HDAvatarEditer
                         {
                             string error = string.Format("加载{0}失败！====（风格：{1}，精度：{2}）====", guids[0].LocalResName, Owner.CharacterStyle, Owner.CharacterLodLevel);
                             Debug.Log(error);
+                            promise.Resolve(default(ModifierDataAgeLoaded));
                         }
                         else
                         {
@@ -141,8 +142,7 @@ namespace HDAvatarEditer
                     }
                 }
             }
-            List<ResId> re = new List<ResId>();
-            return re;
+            return texguids.ConvertAll(v => new ResId("", v, "assetbundle"));
         }
         private void LoadTexureGroupsAsync(string styleName, string roleType, Action<AgeData[]> callback)
         {
@@ -184,7 +184,7 @@ namespace HDAvatarEditer
                 Dictionary<string, string> texwithropterties = new Dictionary<string, string>();
                 if (part.texes.Count == 0 && part.texesPath.Count != 0)
                 {
-                    List<string> texguids = new List<string>();
+                    List<ResId> texguids = new List<ResId>();
                     foreach (var v in part.texesPath)
                     {
                         if (string.IsNullOrEmpty(v.Value.Value))
@@ -192,7 +192,7 @@ namespace HDAvatarEditer
                             continue;
                         }
                         texwithropterties.Add(v.Value.Value, v.Key);
-                        texguids.Add(v.Value.Value);
+                        texguids.Add(new ResId("", v.Value.Value, "assetbundle"));
                     }
 
                     var promiseloadTex = new Promise<TexDownResult>((tp, data) =>

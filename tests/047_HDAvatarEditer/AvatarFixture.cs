@@ -32,6 +32,11 @@ namespace Tests.HDAvatarEditer
             {
                 names[part + ".assetbundle"] = Put(part + ".assetbundle", package, Encoding.UTF8.GetBytes(Bundle(part)));
             }
+            // A body texture, young and old, for the age test.
+            foreach (string texture in new[] { "BodyYoung", "BodyOld" })
+            {
+                names[texture + ".assetbundle"] = Put(texture + ".assetbundle", package, Encoding.UTF8.GetBytes("{\"" + texture + "\":{\"type\":\"UnityEngine.Texture2D\"}}"));
+            }
             // The shoe's lift: at full lift the spine rises by 0.1.
             var lift = new MemoryStream();
             new System.Xml.Serialization.XmlSerializer(typeof(LiftShoeBoneInfo)).Serialize(lift, new LiftShoeBoneInfo

@@ -117,6 +117,43 @@ namespace Tests.HDAvatarEditer
         }
 
         [Fact]
+        public void AnAgedRoleGetsTheOldTextureItsStyleListsForItsBody()
+        {
+            // The style's age config (as its database gives it): the body's main texture, young and old.
+            DEFORMATIONCONFIG config = HDAvartarModule.HDModuleHandle.ResMgr.GetRoleConfig(AvatarFixture.Style, "Woman");
+            ModelAgeInfo given = config.AllModelAgeConfig;
+            config.AllModelAgeConfig = new ModelAgeInfo
+            {
+                AgeMorphInfo = new List<ModelAgeMorphInfo> { new ModelAgeMorphInfo { BodyPart = "Body", morphName = "", dmapID = "",
+                    texes = new List<KeyValuePair<string, KeyValuePair<Texture2D, Texture2D>>>(),
+                    texesPath = new List<KeyValuePair<string, KeyValuePair<string, string>>> { new KeyValuePair<string, KeyValuePair<string, string>>("_MainTex", new KeyValuePair<string, string>("BodyYoung.assetbundle", "BodyOld.assetbundle")) } } },
+                blendWeights = new List<KeyValuePair<string, float>> { new KeyValuePair<string, float>("_MainTex", 1f) }
+            };
+            try
+            {
+                string xml = Path.Combine(fixture.Res.Platform.Folder, "Iris.xml");
+                File.WriteAllText(xml, AvatarFixture.RoleXml("Iris", "Body", "Body01.assetbundle"));
+                var info = new CharacterInfo();
+                Assert.Null(CharacterInfo.DeserializeCharacterInfo(xml, ref info));
+                info.Modifierdatalist.Add(new ModifierDataRoleConfig { physiqueType = "Woman" });
+                info.Modifierdatalist.Add(new ModifierDataAge { Age = 70f, AgeID = 0 });
+                info.SerializeCharacterData(xml);
+                CharacterBase role = null;
+                bool done = false;
+                CharacterFactory.LoadRole(xml, 0, true, (ok, r, e) => { role = r; done = true; });
+                ResourceServerFixture.RunFramesUntil(() => done);
+
+                AgeTextureGroup texture = role.Data.AgeDatas.Datas.Single().Value.AgeDatas.Single().AgeParts.Single().textureGroups.Single();
+                Assert.Equal("_MainTex", texture.texName);
+                Assert.Equal("BodyOld", texture.modTex.name);
+            }
+            finally
+            {
+                config.AllModelAgeConfig = given;
+            }
+        }
+
+        [Fact]
         public void ABatchOfNetAndLocalIdsIsDownloadedAndItsByteFileFoundInTheCache()
         {
             string bytes = fixture.Put("Extra.bytes", "source_realistic", new byte[] { 1, 2, 3 });
