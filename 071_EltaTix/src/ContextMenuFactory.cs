@@ -364,6 +364,7 @@ namespace EltaTix
 			// The object is created from code without a RectTransform; it only gets one when a
 			// layout component is added.
 			GameObject gameobject = new GameObject();
+			this.obj = gameobject;
 			gameobject.name = "MenuGridContainer";
 			UnityEngine.UI.GridLayoutGroup layout = gameobject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
 			if (layout == null)
