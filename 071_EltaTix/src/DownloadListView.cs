@@ -1127,7 +1127,7 @@ namespace EltaTix
                     {
                         for (int i = 0; i < _downloadedList.Count; i++)
                         {
-                            if (_downloadedList[i].Key == kv.Key)
+                            if (_downloadedList[i].Key.Date == kv.Key.Date)
                             {
                                 found = true;
                                 break;

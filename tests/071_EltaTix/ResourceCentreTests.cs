@@ -6,6 +6,7 @@ using System.Reflection;
 using _3DPPT_IMAGE;
 using EltaTix;
 using EltaTix.ResourcesCenterData;
+using EltaTix.ResourcesCenterData.DataModel;
 using GalroRo;
 using Newtonsoft.Json.Linq;
 using PriviZo.ChapterSelection;
@@ -61,6 +62,47 @@ namespace Tests.EltaTix
                 finally
                 {
                     CloseSearch(search);
+                    if (UIManager.Instance.GetExistDlg<DownloadListView>() != null)
+                    {
+                        StartedProgram.Input("click " + Download, "frames 2");
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void DeletingTheNewestDownloadOfTheDayKeepsTheDaysHeaderOverItsOtherDownloads()
+        {
+            using (var platform = new ResourceServerFixture())
+            using (PointedAt(platform.Server.Url))
+            {
+                // Two pictures downloaded one after the other today, as the preview's download button starts them.
+                string newest = null;
+                foreach (string title in new[] { "plum", "quince" })
+                {
+                    newest = title + Guid.NewGuid().ToString("N").Substring(0, 6);
+                    string id = PublishImage(platform.Folder, newest, out _);
+                    ResourcesCenterDataMgr.Instance.DownloadFile("Image", new ResourceEntity { Identifier = id, Title = newest });
+                    ResourceServerFixture.RunFramesUntil(() => HttpDownloadBigFileManager.Instance.DownloadedList.Any(d => d.identifier == id));
+                }
+                StartedProgram.Input("click " + Download, "frames 2", "click " + Downloaded + "Root/Tab/Downloaded", "frames 2");
+                try
+                {
+                    Transform content = Player.Player.Find(Downloaded + "Root/TabPage/DownloadedPage/DownloadedList/Viewport/Content").transform;
+                    // Today's header, then the day's downloads, newest first.
+                    Transform first = Enumerable.Range(0, content.childCount).Select(content.GetChild).First(c => c.name == "DownloadedItem(Clone)");
+                    Assert.Equal(newest, first.Find("InfoPanel/Title").GetComponent<UnityEngine.UI.Text>().text);
+
+                    StartedProgram.Input("click " + Downloaded + "Root/TabPage/DownloadedPage/DownloadedList/Viewport/Content/DownloadedItem(Clone)/InfoPanel/DeleteBtn", "frames 2",
+                        "click " + Downloaded + "DelLoadedItemTips(Clone)/OkBtn", "frames 2");
+
+                    Assert.DoesNotContain(HttpDownloadBigFileManager.Instance.DownloadedList, d => d.TitleName == newest);
+                    Assert.Equal("DownloadTimeSplit(Clone)", content.GetChild(0).name);
+                    Assert.Equal("今天", content.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
+                    Assert.Equal("DownloadedItem(Clone)", content.GetChild(1).name);
+                }
+                finally
+                {
                     if (UIManager.Instance.GetExistDlg<DownloadListView>() != null)
                     {
                         StartedProgram.Input("click " + Download, "frames 2");
