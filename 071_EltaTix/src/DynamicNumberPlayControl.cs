@@ -292,10 +292,10 @@ namespace EltaTix
                         DependencyInjection.Container.Resolve<ItemSelection>().Select(list);
                     }
                     break;
-                case DynamicNumberPlayOver.ReturnStart: //停留在当前页
+                case DynamicNumberPlayOver.StopEnd: //停留在当前页
 
                     break;
-                case DynamicNumberPlayOver.StopEnd: //回到开始样式
+                case DynamicNumberPlayOver.ReturnStart: //回到开始样式
                     itemDN.ShowStartText();
                     break;
             }

@@ -3,6 +3,7 @@ using System.Linq;
 using Autofac;
 using EltaTix;
 using GalroRo;
+using PriviZo.DynamicNumber;
 using PriviZo.PPTFile;
 using SylaTec;
 using Tests.FrameworkShell;
@@ -66,6 +67,29 @@ namespace Tests.EltaTix
             Assert.Equal(1, PlayActionControl.Instance.GetPlayedCompletedActionNum(deck.GetPage(0)));
             StartedProgram.Input("key Space", "frames 60");
             Shown(deck, 1);
+            StartedProgram.Input("key Escape", "frames 20");
+            Close(deck);
+        }
+
+        [Fact]
+        public void ACountSetToStopAtItsEndKeepsItsLastNumberWhenItEndsInTheShow()
+        {
+            const string Insert = "Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/InsertMenuBar/InsertPanel/";
+            // The counting number of the entry list (1 to 100 in a second), which stops at its end.
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "click Canvas/DlgMain(Clone)/ToggleMenuPanel/InsertToggle",
+                "click " + Insert + "Second/InsertDynamicNumber/BtnInsertDynamicNumber", "frames 3",
+                "click Canvas/DlgDynamicNumber(Clone)/Container/Content/Items/Prefab(Clone)[1]", "frames 3");
+            FileInstance deck = FileManager.Instance.CurrentFile;
+            ItemDynamicNumber number = Assert.IsType<ItemDynamicNumber>(Assert.Single(deck.GetPage(0).ListItems));
+            Assert.Equal(DynamicNumberType.Growth_Normal, number.ItemData.numberData.type);
+            Assert.Equal(DynamicNumberPlayOver.StopEnd, number.ItemData.endPlayDo);
+
+            StartedProgram.Input("key F5", "frames 5");
+            Assert.Equal(PriviZo.DynamicNumber.AnimationState.Play, number.AniState);
+            StartedProgram.Until(() => number.AniState == PriviZo.DynamicNumber.AnimationState.Stop);
+            StartedProgram.Input("frames 5");
+
+            Assert.Equal("100", number.Root.GetComponentInChildren<PriviZo.FlyingText3D.TextObjectInfo>().text);
             StartedProgram.Input("key Escape", "frames 20");
             Close(deck);
         }
