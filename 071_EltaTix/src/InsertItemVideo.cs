@@ -60,7 +60,7 @@ namespace EltaTix
                                 {
                                     AbsolutePath = dicRes[res],
                                     StartSetting = PLAYING_SETTING.CLICK_TO_PLAY,
-                                    MediaMode = MEDIA_MODE.ONLY_AUDIO,
+                                    MediaMode = MEDIA_MODE.STOP_FIRSTFRAME,
                                     LocalPosition = Vector3.zero,
                                     LocalRotation = Vector3.zero,
                                     LocalScale = Vector3.one,                                   

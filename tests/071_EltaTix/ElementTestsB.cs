@@ -120,6 +120,8 @@ namespace Tests.EltaTix
             ItemVideo video = Assert.IsType<ItemVideo>(Assert.Single(Page.ListItems));
             Assert.Equal(File.ReadAllBytes(film), File.ReadAllBytes(video.Data.AbsolutePath));
             Assert.NotNull(video.Root);
+            // A video, shown as one: its picture is not blurred as an audio-only one's is.
+            Assert.False(video.VideoPlayer.MpCtrl.MediaPlayerView.PlayerScreenProxy.BlurEffect);
             SaveDeck();
         }
 
