@@ -56,6 +56,7 @@ namespace EltaTix
 			// Informs ArtificialOperationItem of the addition after the item is already on the
 			// current page.
 			Autofac.DependencyInjection.Container.Resolve<ArtificialOperationItem> ().OnAddItem (FileManager.Instance.CurrentFile, FileManager.Instance.CurrentFile.CurrentPage, itemWordCard);
+			callback?.Invoke(1, itemWordCard);
         }
 	}
 }
