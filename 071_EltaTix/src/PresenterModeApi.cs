@@ -403,9 +403,7 @@ namespace EltaTix
 
         public void MaxPresenterWnd(IntPtr hPresenterWnd)
         {
-            // The export name looked up here is "RestorePresenterWnd", so this resolves the same
-            // native function that RestorePresenterWnd calls.
-            PresenterModeApi.MaxPresenterWndDelegate maxPresenterWndDelegate = (PresenterModeApi.MaxPresenterWndDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "RestorePresenterWnd", typeof(PresenterModeApi.MaxPresenterWndDelegate));
+            PresenterModeApi.MaxPresenterWndDelegate maxPresenterWndDelegate = (PresenterModeApi.MaxPresenterWndDelegate)PresenterModeApi.Instance.CallDllFunc("PPTPresenterMode", "MaxPresenterWnd", typeof(PresenterModeApi.MaxPresenterWndDelegate));
             if (maxPresenterWndDelegate != null)
             {
                 maxPresenterWndDelegate(hPresenterWnd);

@@ -1,7 +1,7 @@
 /* Stands in for the product's PPTPresenterMode.dll, the presenter view's window on the second screen, which 071's
    PresenterModeApi loads with kernel32's LoadLibrary from the player's Plugins folder (the build puts this library
    there as Assets/Plugins/PPTPresenterMode.dll) and calls through GetProcAddress. The window keeps what it is set:
-   its place and size on the screen it is given (this desktop has one screen: the main one), shown, minimised or full
+   its place and size on the screen it is given (this desktop has one screen: the main one), shown, maximised, minimised or full
    screen, the slide count, the current slide's and the next one's pictures, each slide's strip picture, the notes and
    their style, the titles and the buttons' states; closing it ends it. Nothing is drawn. The user is the Player's
    input: a `presenter <button>` line presses the window's previous, next or close button (UserPressesPresenter), and
@@ -14,6 +14,7 @@
 
 #define PRESENTER_WINDOW ((intptr_t)0x10020)
 #define MAX_TEXT 32768
+#define SW_MAXIMIZE 3
 #define SW_MINIMIZE 6
 #define SW_RESTORE 9
 
@@ -197,6 +198,11 @@ void ReAddSlideCount(intptr_t hwnd, int slideCount, int screenWidth, int screenH
 void RestorePresenterWnd(intptr_t hwnd)
 {
     if (is_window(hwnd)) s_window.showCmd = SW_RESTORE;
+}
+
+void MaxPresenterWnd(intptr_t hwnd)
+{
+    if (is_window(hwnd)) s_window.showCmd = SW_MAXIMIZE;
 }
 
 void MinPresenterWnd(intptr_t hwnd)
