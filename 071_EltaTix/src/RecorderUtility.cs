@@ -31,7 +31,6 @@ namespace EltaTix
             // 如果正在录制 先结束上一个录制
             if (_isRecording)
             {
-                _isRecording = false;
                 EndRecorder();
             }
             // The name is local time to the second, so two starts within the same second produce
