@@ -127,7 +127,7 @@ namespace EltaTix
         /// <summary>
         /// Writes one property into the box-level defaults. A value that fails to parse leaves the
         /// property unchanged, except for Align, where Enum.Parse throws on an unknown name, and
-        /// FONT and Color, whose strings are applied as given.
+        /// FONT, Color and OutlineColor, whose strings are applied as given.
         /// </summary>
         private static void SetItemTextRichTag(RichTextTagType tagType, string tagValue, ItemText itemText)
         {
@@ -253,11 +253,7 @@ namespace EltaTix
                     }
                     break;
                 case RichTextTagType.OutlineColor:
-                    float outlineColorValue;
-                    if (float.TryParse(tagValue, out outlineColorValue))
-                    {
-                        itemText.RichInfo.outlineFilling.color = ColorTool.HexToColor(tagValue);
-                    }
+                    itemText.RichInfo.outlineFilling.color = ColorTool.HexToColor(tagValue);
                     break;
                 case RichTextTagType.FillType:
                     int textFilingType;
