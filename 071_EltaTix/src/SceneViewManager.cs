@@ -61,8 +61,8 @@ namespace EltaTix
                     cam.ResetProjectionMatrix();
 
                     // Scales the tangent by screen height over the 16:9 height. On a 16:9 or wider
-                    // screen the ratio is 1, giving 2·atan(1/tan(60°)) ≈ 60° for OriFov 60.
-                    var halfFovTan = (screenHeight / lastScreenHeightRatio) / Mathf.Tan(OriFov * Mathf.PI / 180);
+                    // screen the ratio is 1, giving 2·atan(tan(OriFov / 2)) = OriFov.
+                    var halfFovTan = (screenHeight / lastScreenHeightRatio) * Mathf.Tan(OriFov * 0.5f * Mathf.PI / 180);
 
                     var newFov = 2 * Mathf.Atan(halfFovTan) * 180 / Mathf.PI;
 

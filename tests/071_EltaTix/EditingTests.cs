@@ -179,6 +179,29 @@ namespace Tests.EltaTix
             With(KeyCode.LeftAlt, "M");
         }
 
+        /// <summary>On a 16:9 screen the editor's view keeps the field of view set on its manager (OriFov).</summary>
+        [Fact]
+        public void TheEditViewHasTheFieldOfViewSetForIt()
+        {
+            StartedProgram.Input("frames 30");
+            Camera camera = CameraManager.MainCamera;
+            float before = camera.fieldOfView;
+            SceneViewManager view = SceneViewManager.Instance;
+            try
+            {
+                view.OriFov = 45f;
+                StartedProgram.Input("frames 2");
+                Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+                Assert.Equal(45f, camera.fieldOfView, 3);
+            }
+            finally
+            {
+                Object.Destroy(view.gameObject);
+                StartedProgram.Input("frames 1");
+                camera.fieldOfView = before;
+            }
+        }
+
         private static int NoteSteps()
         {
             return PriviZo.UndoRedo.UndoRedoManager.Instance.GetUndoList().FindAll(op => op is global::EltaTix.UndoRedoOperations.UndoRedoNoteContent).Count;
