@@ -38,6 +38,8 @@ namespace EltaTix
         IEnumerator StartTimer( float time)
         {
             yield return new WaitForSeconds(time);
+            // A callback that starts the timer again sets a new task, which the Stop below leaves running.
+            Task task = _task;
             // A throwing callback is logged so that Stop still runs.
             try
             {
@@ -48,7 +50,10 @@ namespace EltaTix
                 LogHelper.LogError(ex);
             }
             // The timer is one-shot; the task is cleared after firing.
-            Stop();
+            if (_task == task)
+            {
+                Stop();
+            }
         }
 
         /// <summary>

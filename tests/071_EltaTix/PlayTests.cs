@@ -95,6 +95,25 @@ namespace Tests.EltaTix
             Assert.True(new FileInfo(movie).Length > 0);
         }
 
+        /// <summary>The export's timer (TaskTimer) started again from its own callback fires again.</summary>
+        [Fact]
+        public void ATimerStartedAgainFromItsCallbackFiresAgain()
+        {
+            var timer = new TaskTimer();
+            int fired = 0;
+            Action callback = null;
+            callback = () =>
+            {
+                if (++fired == 1)
+                {
+                    timer.Start(0.1f, callback);
+                }
+            };
+            timer.Start(0.1f, callback);
+            StartedProgram.Input("frames 30");
+            Assert.Equal(2, fired);
+        }
+
         [Fact]
         public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetOrTheLevelsChosenThere()
         {
