@@ -321,8 +321,8 @@ namespace EltaTix {
                         boxWidthOrHei = textObjectInfo.height - itemText.Height;
                         itemText.Height = textObjectInfo.height;
                         if (operateDirection == GizmoOperateDirection.UpperCenter ||
-                            operateDirection == GizmoOperateDirection.LowerLeft ||
-                            operateDirection == GizmoOperateDirection.LowerRight) {
+                            operateDirection == GizmoOperateDirection.UpperLeft ||
+                            operateDirection == GizmoOperateDirection.UpperRight) {
                             fix = -1;
                         }
                     }
