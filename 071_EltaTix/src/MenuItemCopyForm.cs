@@ -65,17 +65,17 @@ namespace EltaTix
         {
             base.DoDown();
         }
-        protected override void DoClick()
-        {
-            base.DoClick();
-        }
-        /// <summary>
-        /// The copy runs on pointer enter, not on click. Hovering the entry performs the copy and
-        /// DoClick adds nothing.
-        /// </summary>
         protected override void DoEnter(UnityEngine.GameObject objLeave, UnityEngine.GameObject objEnter)
         {
             base.DoEnter(objLeave, objEnter);
+        }
+        /// <summary>
+        /// The copy runs on click, as the other copy entries do; hovering the entry only
+        /// highlights it.
+        /// </summary>
+        protected override void DoClick()
+        {
+            base.DoClick();
 
             List<BaseInstance> baseInstances = DependencyInjection.Container.Resolve<ItemSelection>().GetSelectedItems();
             if (baseInstances != null)

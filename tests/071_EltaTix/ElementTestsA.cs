@@ -8,6 +8,7 @@ using PriviZo.Form;
 using PriviZo.ShapeComponent;
 using PriviZo.WordCloud;
 using Tests.FrameworkShell;
+using UnityEngine;
 using Xunit;
 
 namespace Tests.EltaTix
@@ -171,6 +172,41 @@ namespace Tests.EltaTix
             var menu = Player.Player.Find("Canvas/DlgContextMenu(Clone)").transform;
             Assert.Equal(8, Enumerable.Range(0, menu.childCount).Count(i => menu.GetChild(i).name == "ContextMenuItemPrefabWithoutChildMenu(Clone)"));
             StartedProgram.Input("key Mouse0", "frames 3");
+            Assert.Null(Player.Player.Find("Canvas/DlgContextMenu(Clone)"));
+        }
+
+        [Fact]
+        public void TheTablesCopyEntryCopiesWhenClickedAndNotWhenThePointerPassesOverIt()
+        {
+            StartedProgram.Input("frames 60", "click " + Main + "OptionPanel/Left/LeftContainer/PageViewList(Clone)/Bottom/BottomContainer/Btn_AddNewPage", "frames 5");
+            StartedProgram.Input("click " + Main + "ToggleMenuPanel/InsertToggle", "click " + Insert + "Top/InsertTable/BtnInsertTable", "frames 3",
+                "click Canvas/DlgFormEdit(Clone)/Container/Content/ItemPrefab(Clone)[12]", "frames 3", "key Mouse1", "frames 3");
+            PriviZo.Clipboard.ClipboardManager.Instance.Clear();
+
+            // The pointer over the table menu's first entry, copy; the entries lie on one another (the menu's view lays
+            // nothing out), so copy is put on top.
+            var copy = (RectTransform)Player.Player.Find("Canvas/DlgContextMenu(Clone)/ContextMenuItemPrefabWithoutChildMenu(Clone)").transform;
+            copy.SetAsLastSibling();
+            Vector2 at = RectTransformUtility.WorldToScreenPoint(null, copy.TransformPoint(copy.rect.center));
+            PlayerLoopHost.SetMousePosition(at.x, at.y);
+            StartedProgram.Input("frames 3");
+            Assert.True(PriviZo.Clipboard.ClipboardManager.Instance.IsClipboardEmpty());
+
+            // A press on it, the table still selected (the scene's selection here takes a press over the UI for one on
+            // the empty scene, and would drop it).
+            global::BasicOperation.SelectionManager.Instance.SelectionEnabled = false;
+            try
+            {
+                PlayerLoopHost.SetMouseButton(0, true);
+                StartedProgram.Input("frames 1");
+                PlayerLoopHost.SetMouseButton(0, false);
+                StartedProgram.Input("frames 3");
+            }
+            finally
+            {
+                global::BasicOperation.SelectionManager.Instance.SelectionEnabled = true;
+            }
+            Assert.False(PriviZo.Clipboard.ClipboardManager.Instance.IsClipboardEmpty());
             Assert.Null(Player.Player.Find("Canvas/DlgContextMenu(Clone)"));
         }
 
