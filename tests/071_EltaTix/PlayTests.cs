@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using EltaTix;
+using EltaTix.PostProcessing;
 using GalroRo;
 using SylaTec;
 using Tests.FrameworkShell;
@@ -168,6 +169,39 @@ namespace Tests.EltaTix
             finally
             {
                 VideoRecorderManager.Instance.Init(AppManager.Instance.RoamingDirctory);
+            }
+        }
+
+        [Fact]
+        public void TheScenesEffectIsOnTheSceneCameraDuringTheShowAndOffAfterIt()
+        {
+            // The effect a scene names, from its bundle (here in a folder of its own), as the scene's load hands it over.
+            string folder = Path.Combine(Path.GetTempPath(), "effect-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "glow.ab"), "{\"PostProcessingStack\": {\"type\": \"UnityEngine.PostProcessing.PostProcessingProfile\"}}");
+            PostProcessingController effects = PostProcessingController.Instance;
+            UnityEngine.Camera scene = effects.SceneCam, main = CameraManager.MainCamera;
+            bool shown = scene.gameObject.activeSelf;
+            int sceneMask = scene.cullingMask, mainMask = main.cullingMask;
+            UnityEngine.CameraClearFlags clear = main.clearFlags;
+            effects.OnLoadPostprocessVal(folder, "glow.ab");
+            try
+            {
+                StartedProgram.Input("frames 60", "key F5", "frames 20");
+                Assert.Equal(FSMStateEnum.Play, PPTStateManager.Instance.CurState);
+                Assert.NotNull(scene.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile);
+                StartedProgram.Input("key Escape", "frames 20");
+                Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+                Assert.Null(scene.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile);
+            }
+            finally
+            {
+                effects.OnLoadPostprocessVal(folder, null);
+                // The cameras as they were: a show with an effect hands the scene's layers to the scene camera and back.
+                scene.gameObject.SetActive(shown);
+                scene.cullingMask = sceneMask;
+                main.cullingMask = mainMask;
+                main.clearFlags = clear;
             }
         }
 

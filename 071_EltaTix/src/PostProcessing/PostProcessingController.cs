@@ -212,15 +212,15 @@ namespace EltaTix.PostProcessing
         {
             if (args != null)
             {
-                // Handlers are inverted on purpose: a transition into Play disapplies the effect
-                // on the scene camera and any other state applies it.
+                // A transition into Play applies the effect on the scene camera and any other
+                // state takes it off.
                 if (args.CurState == FSMStateEnum.Play)
                 {
-                    OnLeavePlayMode(SceneCam);
+                    OnEnterPlayMode(SceneCam);
                 }
                 else
                 {
-                    OnEnterPlayMode(SceneCam);
+                    OnLeavePlayMode(SceneCam);
                 }
             }
         }
