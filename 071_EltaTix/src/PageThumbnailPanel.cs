@@ -941,7 +941,9 @@ namespace EltaTix
 
         private void LeftBtnPointerUpEvent(BaseEventData data)
         {
-            if (_leftButton.interactable)
+            // A press held until the strip reached its start ends on a button that is no longer
+            // interactable, so the release goes by the press, not by the button.
+            if (_leftBtnDown)
             {
                 _leftBtnDown = false;
                 // After a long press the timer is over the limit, so releasing does not also fire
@@ -1008,7 +1010,7 @@ namespace EltaTix
 
         private void RightBtnPointerUpEvent(BaseEventData data)
         {
-            if (_rightButton.interactable)
+            if (_rightBtnDown)
             {
                 _rightBtnDown = false;
                 if (_rightBtnDownTime <= LongDownTime)

@@ -205,6 +205,49 @@ namespace Tests.EltaTix
             }
         }
 
+        [Fact]
+        public void TheThumbnailStripHeldLeftToItsStartStopsScrollingOnceLetGo()
+        {
+            const string Strip = "Canvas/DlgPlayMode(Clone)/ThumbnailPanel/ThumbnailMain";
+            StartedProgram.Input("frames 60");
+            while (FileManager.Instance.CurrentFile.PageCount < 8)
+            {
+                StartedProgram.Input("key LeftControl+M", "frames 5");
+            }
+            StartedProgram.Input("key F5", "frames 20", "click Canvas/DlgPlayMode(Clone)/ThumbnailPanel/Index/UpBtn", "frames 30");
+            UnityEngine.RectTransform pages = Player.Player.Find(Strip).GetComponent<UnityEngine.UI.ScrollRect>().content;
+            UnityEngine.GameObject left = Player.Player.Find(Strip + "/LeftBtn");
+            // The pages laid out from the viewport's left, where the strip's code measures them from (the view sets no layout).
+            UnityEngine.Vector2 pivot = pages.pivot;
+            pages.anchorMin = pages.anchorMax = pages.pivot = new UnityEngine.Vector2(0f, 0.5f);
+            try
+            {
+                // The right button held until the strip has moved on, then the left one until the strip is back at its start.
+                Hold(Player.Player.Find(Strip + "/RightBtn"), () => pages.anchoredPosition.x < -1f);
+                Hold(left, () => !left.GetComponent<UnityEngine.UI.Button>().interactable);
+
+                // The right button held again moves the strip on, and once it is let go the strip stays there.
+                Hold(Player.Player.Find(Strip + "/RightBtn"), () => pages.anchoredPosition.x < -1f);
+                StartedProgram.Input("frames 30");
+                Assert.True(pages.anchoredPosition.x < -1f);
+            }
+            finally
+            {
+                pages.anchorMin = pages.anchorMax = pages.pivot = pivot;
+                StartedProgram.Input("key Escape", "frames 20");
+            }
+        }
+
+        /// <summary>The left button pressed on the button (as the input module does) and held until done, then let go.</summary>
+        private static void Hold(UnityEngine.GameObject button, Func<bool> done)
+        {
+            var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(button, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            StartedProgram.Until(done, 30);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(button, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+            StartedProgram.Input("frames 1");
+        }
+
         /// <summary>The open export dialog's Export to a new file, waited for and its result closed; the file.</summary>
         private static string ExportTo()
         {
