@@ -82,25 +82,23 @@ namespace EltaTix
                             {
                                 // A type is marked seen before the switch, so even a type the
                                 // switch skips (None, plain single line) is not looked at again in
-                                // this box.
+                                // this box. A skipped underline still leaves the character's
+                                // strikethrough to be checked.
                                 if (multiUnderLines.Contains(info.underLineType))
-                                    continue;
+                                    goto CheckStrike;
                                 multiUnderLines.Add(info.underLineType);
                             }
                             else
                             {
                                 if (singleUnderLines.Contains(info.underLineType))
-                                    continue;
+                                    goto CheckStrike;
                                 singleUnderLines.Add(info.underLineType);
                             }
                             string icontent = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("TEXT_TITLE_UNDERLINE") + "-";
                             switch (info.underLineType)
                             {
                                 case UnderLineType.None:
-                                    // continue here leaves the whole character, so its
-                                    // strikethrough is not checked; a character with both
-                                    // underline None and strike set adds no strike row.
-                                    continue;
+                                    goto CheckStrike;
                                 // A plain single underline is supported, so only the heavy variant
                                 // is reported.
                                 case UnderLineType.Solid:
@@ -109,7 +107,7 @@ namespace EltaTix
                                         icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_HeavyLine");
                                     }
                                     else
-                                        continue;
+                                        goto CheckStrike;
                                     break;
                                 case UnderLineType.DoubleSolid:
                                     icontent += MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Underline_DoubleLine");
@@ -166,6 +164,7 @@ namespace EltaTix
                             data.alternative = MultiLanguage.MultiLanguageManager.Instance.GetStringByID("ParseReport_ShowAsSingleLine");
                             data.itemType = UnsupportedItemType.Text;
                         }
+                        CheckStrike:
                         if (info.isStrike)
                         {
                             if (strikeLines.Contains(info.strikeLineType))

@@ -87,6 +87,46 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ADoubleStrikethroughUnderAPlainUnderlineIsListedInTheParseReport()
+        {
+            string path = DocumentTests.Pptx(Dir, "struck", "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p><text:span text:style-name=\"T1\">Struck</text:span></text:p></draw:text-box></draw:frame></draw:page>",
+                "<style:style style:name=\"T1\" style:family=\"text\"><style:text-properties fo:font-family=\"DejaVu Sans\" style:text-underline-style=\"solid\" style:text-underline-width=\"auto\" style:text-underline-color=\"font-color\" style:text-line-through-style=\"solid\" style:text-line-through-type=\"double\"/></style:style>");
+            FileInstance deck = null;
+            try
+            {
+                StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
+                StartedProgram.Until(() => (deck = PPTFileRecord.Instance.GetFile(path)) != null && FileManager.Instance.CurrentFile == deck && !FileOpeningCache.Instance.Contains(path), 300);
+                StartedProgram.Until(() => Player.Player.Find("Canvas/DlgParseReportTip(Clone)") != null, 30);
+                StartedProgram.Input("click Canvas/DlgParseReportTip(Clone)/ViewBtn", "frames 2");
+
+                // The rows of the report's other items (its only view here): a text's double strikethrough among them.
+                UnityEngine.Transform rows = Player.Player.Find(Detail + "ShowPanel/Panel/MorePanel/BG/Scroll View/Viewport/Content").transform;
+                var properties = new List<string>();
+                foreach (UnityEngine.UI.Text text in rows.GetComponentsInChildren<UnityEngine.UI.Text>())
+                {
+                    if (text.name == "Property")
+                    {
+                        properties.Add(text.text);
+                    }
+                }
+                Assert.Contains(global::MultiLanguage.MultiLanguageManager.Instance.GetStringByID("TEXT_TITLE_STRIKELINE") + "-"
+                    + global::MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Strikethrough_Double"), properties);
+            }
+            finally
+            {
+                StartedProgram.Input("click " + Detail + "CancelBtn", "frames 2");
+                if (deck != null && FileManager.Instance.GetFileIndex(deck) >= 0)
+                {
+                    StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
+                }
+                if (FileManager.Instance.FileCount == 0)
+                {
+                    StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnNewFile", "frames 3");
+                }
+            }
+        }
+
+        [Fact]
         public void ADeckWithUnsupportedItemsIsUploadedFromItsParseReportToTheServicesFolder()
         {
             string path = MakePptx("report");
