@@ -43,9 +43,9 @@ namespace EltaTix
         Vector2 panelDefaultSize = new Vector2(284, 330) * (float)ScreenResolutionHelper.ScaleRatio;
 
         /// <summary>
-        /// Order matters: InitItem finds the prefabs, MarkCurrentShape runs before CreateGroups,
-        /// and CreateGroups then needs _lineGroup, which exists only when the config holds a group
-        /// with id 1.
+        /// Order matters: InitItem finds the prefabs, CreateGroups builds the icons (and needs
+        /// _lineGroup, which exists only when the config holds a group with id 1), and
+        /// MarkCurrentShape then marks the current shape's icon among them.
         /// </summary>
         public override GameObject Create()
         {
@@ -54,8 +54,8 @@ namespace EltaTix
             if (obj != null)
             {
                 InitItem();
-                MarkCurrentShape();
                 CreateGroups();
+                MarkCurrentShape();
             }
             else if (obj == null)
             {
