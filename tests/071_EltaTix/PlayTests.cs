@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using EltaTix;
+using EltaTix.PostProcessing;
 using GalroRo;
 using SylaTec;
 using Tests.FrameworkShell;
@@ -95,6 +96,25 @@ namespace Tests.EltaTix
             Assert.True(new FileInfo(movie).Length > 0);
         }
 
+        /// <summary>The export's timer (TaskTimer) started again from its own callback fires again.</summary>
+        [Fact]
+        public void ATimerStartedAgainFromItsCallbackFiresAgain()
+        {
+            var timer = new TaskTimer();
+            int fired = 0;
+            Action callback = null;
+            callback = () =>
+            {
+                if (++fired == 1)
+                {
+                    timer.Start(0.1f, callback);
+                }
+            };
+            timer.Start(0.1f, callback);
+            StartedProgram.Input("frames 30");
+            Assert.Equal(2, fired);
+        }
+
         [Fact]
         public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetOrTheLevelsChosenThere()
         {
@@ -150,6 +170,82 @@ namespace Tests.EltaTix
             {
                 VideoRecorderManager.Instance.Init(AppManager.Instance.RoamingDirctory);
             }
+        }
+
+        [Fact]
+        public void TheScenesEffectIsOnTheSceneCameraDuringTheShowAndOffAfterIt()
+        {
+            // The effect a scene names, from its bundle (here in a folder of its own), as the scene's load hands it over.
+            string folder = Path.Combine(Path.GetTempPath(), "effect-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "glow.ab"), "{\"PostProcessingStack\": {\"type\": \"UnityEngine.PostProcessing.PostProcessingProfile\"}}");
+            PostProcessingController effects = PostProcessingController.Instance;
+            UnityEngine.Camera scene = effects.SceneCam, main = CameraManager.MainCamera;
+            bool shown = scene.gameObject.activeSelf;
+            int sceneMask = scene.cullingMask, mainMask = main.cullingMask;
+            UnityEngine.CameraClearFlags clear = main.clearFlags;
+            effects.OnLoadPostprocessVal(folder, "glow.ab");
+            try
+            {
+                StartedProgram.Input("frames 60", "key F5", "frames 20");
+                Assert.Equal(FSMStateEnum.Play, PPTStateManager.Instance.CurState);
+                Assert.NotNull(scene.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile);
+                StartedProgram.Input("key Escape", "frames 20");
+                Assert.Equal(FSMStateEnum.Edit, PPTStateManager.Instance.CurState);
+                Assert.Null(scene.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile);
+            }
+            finally
+            {
+                effects.OnLoadPostprocessVal(folder, null);
+                // The cameras as they were: a show with an effect hands the scene's layers to the scene camera and back.
+                scene.gameObject.SetActive(shown);
+                scene.cullingMask = sceneMask;
+                main.cullingMask = mainMask;
+                main.clearFlags = clear;
+            }
+        }
+
+        [Fact]
+        public void TheThumbnailStripHeldLeftToItsStartStopsScrollingOnceLetGo()
+        {
+            const string Strip = "Canvas/DlgPlayMode(Clone)/ThumbnailPanel/ThumbnailMain";
+            StartedProgram.Input("frames 60");
+            while (FileManager.Instance.CurrentFile.PageCount < 8)
+            {
+                StartedProgram.Input("key LeftControl+M", "frames 5");
+            }
+            StartedProgram.Input("key F5", "frames 20", "click Canvas/DlgPlayMode(Clone)/ThumbnailPanel/Index/UpBtn", "frames 30");
+            UnityEngine.RectTransform pages = Player.Player.Find(Strip).GetComponent<UnityEngine.UI.ScrollRect>().content;
+            UnityEngine.GameObject left = Player.Player.Find(Strip + "/LeftBtn");
+            // The pages laid out from the viewport's left, where the strip's code measures them from (the view sets no layout).
+            UnityEngine.Vector2 pivot = pages.pivot;
+            pages.anchorMin = pages.anchorMax = pages.pivot = new UnityEngine.Vector2(0f, 0.5f);
+            try
+            {
+                // The right button held until the strip has moved on, then the left one until the strip is back at its start.
+                Hold(Player.Player.Find(Strip + "/RightBtn"), () => pages.anchoredPosition.x < -1f);
+                Hold(left, () => !left.GetComponent<UnityEngine.UI.Button>().interactable);
+
+                // The right button held again moves the strip on, and once it is let go the strip stays there.
+                Hold(Player.Player.Find(Strip + "/RightBtn"), () => pages.anchoredPosition.x < -1f);
+                StartedProgram.Input("frames 30");
+                Assert.True(pages.anchoredPosition.x < -1f);
+            }
+            finally
+            {
+                pages.anchorMin = pages.anchorMax = pages.pivot = pivot;
+                StartedProgram.Input("key Escape", "frames 20");
+            }
+        }
+
+        /// <summary>The left button pressed on the button (as the input module does) and held until done, then let go.</summary>
+        private static void Hold(UnityEngine.GameObject button, Func<bool> done)
+        {
+            var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(button, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            StartedProgram.Until(done, 30);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(button, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+            StartedProgram.Input("frames 1");
         }
 
         /// <summary>The open export dialog's Export to a new file, waited for and its result closed; the file.</summary>
