@@ -53,21 +53,43 @@ namespace Tests.EltaTix
             PriviZo.NetMonitor.NetMonitor monitor = NetMonitorSingleton.Instance;
             monitor.CreateChecker(new HttpClientCheckerFactory(new List<string> { platform.Server.Url + "/v0.1/static/up.txt" }, 0.2f));
             ResourceServerFixture.RunFramesUntil(() => monitor.HasNetwork);
+            string ended = null;
+            try
+            {
+                InParseReport(path, () =>
+                {
+                    StartedProgram.Input("click " + Detail + "UploadBtn", "frames 2");
+                    change();
+                    StartedProgram.Input("click " + Dialog + "OperatePanel/SureBtn");
+                    StartedProgram.Until(() => Player.Player.Find(Dialog + "SuccessPanel").activeSelf || Player.Player.Find(Dialog + "FailedPanel").activeSelf, 60);
+                    string panel = Player.Player.Find(Dialog + "SuccessPanel").activeSelf ? "SuccessPanel" : "FailedPanel";
+                    ended = panel + ": " + Player.Player.Find(Dialog + panel + "/Text").GetComponent<UnityEngine.UI.Text>().text;
+                    // The dialog closes itself 3 s after.
+                    StartedProgram.Until(() => Player.Player.Find("Canvas/DlgUploadPPT(Clone)") == null, 30);
+                });
+                return ended;
+            }
+            finally
+            {
+                // The program's own checker again (its Config/NetMonitor/HttpConfig.json).
+                new global::PriviZo.NetMonitorPlugin.NetMonitorPlugin().Initialize(null);
+            }
+        }
+
+        /// <summary>
+        /// The deck at path imported from the file menu and its parse report's notice viewed, then inReport on the report's
+        /// detail; the report closed and the deck with it after.
+        /// </summary>
+        private static void InParseReport(string path, Action inReport)
+        {
             FileInstance deck = null;
             try
             {
                 StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
                 StartedProgram.Until(() => (deck = PPTFileRecord.Instance.GetFile(path)) != null && FileManager.Instance.CurrentFile == deck && !FileOpeningCache.Instance.Contains(path), 300);
                 StartedProgram.Until(() => Player.Player.Find("Canvas/DlgParseReportTip(Clone)") != null, 30);
-                StartedProgram.Input("click Canvas/DlgParseReportTip(Clone)/ViewBtn", "frames 2", "click " + Detail + "UploadBtn", "frames 2");
-                change();
-                StartedProgram.Input("click " + Dialog + "OperatePanel/SureBtn");
-                StartedProgram.Until(() => Player.Player.Find(Dialog + "SuccessPanel").activeSelf || Player.Player.Find(Dialog + "FailedPanel").activeSelf, 60);
-                string panel = Player.Player.Find(Dialog + "SuccessPanel").activeSelf ? "SuccessPanel" : "FailedPanel";
-                string ended = panel + ": " + Player.Player.Find(Dialog + panel + "/Text").GetComponent<UnityEngine.UI.Text>().text;
-                // The dialog closes itself 3 s after.
-                StartedProgram.Until(() => Player.Player.Find("Canvas/DlgUploadPPT(Clone)") == null, 30);
-                return ended;
+                StartedProgram.Input("click Canvas/DlgParseReportTip(Clone)/ViewBtn", "frames 2");
+                inReport();
             }
             finally
             {
@@ -81,8 +103,6 @@ namespace Tests.EltaTix
                     // The import took the place of the untouched new deck: the next tests find a deck again.
                     StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnNewFile", "frames 3");
                 }
-                // The program's own checker again (its Config/NetMonitor/HttpConfig.json).
-                new global::PriviZo.NetMonitorPlugin.NetMonitorPlugin().Initialize(null);
             }
         }
 
@@ -91,14 +111,8 @@ namespace Tests.EltaTix
         {
             string path = DocumentTests.Pptx(Dir, "struck", "<draw:page draw:master-page-name=\"Default\"><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"10cm\" svg:height=\"2cm\"><draw:text-box><text:p><text:span text:style-name=\"T1\">Struck</text:span></text:p></draw:text-box></draw:frame></draw:page>",
                 "<style:style style:name=\"T1\" style:family=\"text\"><style:text-properties fo:font-family=\"DejaVu Sans\" style:text-underline-style=\"solid\" style:text-underline-width=\"auto\" style:text-underline-color=\"font-color\" style:text-line-through-style=\"solid\" style:text-line-through-type=\"double\"/></style:style>");
-            FileInstance deck = null;
-            try
+            InParseReport(path, () =>
             {
-                StartedProgram.Input("choose " + path, "click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnOpenFile", "frames 3");
-                StartedProgram.Until(() => (deck = PPTFileRecord.Instance.GetFile(path)) != null && FileManager.Instance.CurrentFile == deck && !FileOpeningCache.Instance.Contains(path), 300);
-                StartedProgram.Until(() => Player.Player.Find("Canvas/DlgParseReportTip(Clone)") != null, 30);
-                StartedProgram.Input("click Canvas/DlgParseReportTip(Clone)/ViewBtn", "frames 2");
-
                 // The rows of the report's other items (its only view here): a text's double strikethrough among them.
                 UnityEngine.Transform rows = Player.Player.Find(Detail + "ShowPanel/Panel/MorePanel/BG/Scroll View/Viewport/Content").transform;
                 var properties = new List<string>();
@@ -111,19 +125,7 @@ namespace Tests.EltaTix
                 }
                 Assert.Contains(global::MultiLanguage.MultiLanguageManager.Instance.GetStringByID("TEXT_TITLE_STRIKELINE") + "-"
                     + global::MultiLanguage.MultiLanguageManager.Instance.GetStringByID("Strikethrough_Double"), properties);
-            }
-            finally
-            {
-                StartedProgram.Input("click " + Detail + "CancelBtn", "frames 2");
-                if (deck != null && FileManager.Instance.GetFileIndex(deck) >= 0)
-                {
-                    StartedProgram.Input("click Canvas/DlgMain(Clone)/Titlebar/FilesPanel/FileTabList/FileTab(Clone)[" + FileManager.Instance.GetFileIndex(deck) + "]/Container/BtnCloseFile", "frames 3");
-                }
-                if (FileManager.Instance.FileCount == 0)
-                {
-                    StartedProgram.Input("click Canvas/DlgMain(Clone)/FileBtn", "click Canvas/Dlg3DPPTSetting(Clone)/container/BtnNewFile", "frames 3");
-                }
-            }
+            });
         }
 
         [Fact]
