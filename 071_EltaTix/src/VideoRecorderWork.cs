@@ -34,8 +34,8 @@ namespace EltaTix
                 // that page is null.
                 var previousPage = File.GetPage(PageIndex - 1);
                 var transitionPlayed = PlayTransition(previousPage, page);
-                // isPlaying is set inside a delayed callback, so false here may only mean the
-                // effect has not started yet.
+                // True once the transition is asked for, even when a foreground's fade delays its
+                // start; the recording then starts when the transition completes.
                 if (!transitionPlayed)
                 {
                     DoRecord();
@@ -123,8 +123,8 @@ namespace EltaTix
                                 startTrackInfo.CamPoint.ClippingPlaneFar);
                             TransitionPlayControl.Instance.StartEffect(from.pageData.EffectType, from, to, false);
                         }
-                        isPlaying = true;
                     });
+                    isPlaying = true;
                 }
             }
             return isPlaying;

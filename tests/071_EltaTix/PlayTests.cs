@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Autofac;
 using EltaTix;
 using EltaTix.PostProcessing;
 using GalroRo;
@@ -94,6 +95,35 @@ namespace Tests.EltaTix
             Assert.Equal(new[] { "1920", "1080", "30/1" }, probe.Take(3));
             Assert.InRange(int.Parse(probe[3]), 150, 180);
             Assert.True(new FileInfo(movie).Length > 0);
+        }
+
+        /// <summary>
+        /// The export's second page, after a page with a foreground (whose fade comes before the transition), is shown and
+        /// recorded once the transition to it is over, not at once.
+        /// </summary>
+        [Fact]
+        public void TheRecordingOfAPageAfterAForegroundWaitsForTheTransitionToIt()
+        {
+            StartedProgram.Input("frames 60", "key LeftControl+N", "frames 10", "key LeftControl+M", "frames 10",
+                "click " + PageList + "/Top/Scroll View/Viewport/Content/Item(Clone)[0]", "frames 5");
+            PriviZo.PPTFile.FileInstance file = FileManager.Instance.CurrentFile;
+            var foregrounds = DependencyInjection.Container.Resolve<ForegroundComponent.ForegroundManager>();
+            var data = new ForegroundComponent.ForegroundDecorationData { id = "fade-" + Guid.NewGuid().ToString("N") };
+            var art = new UnityEngine.GameObject("Fade");
+            ForegroundControl.SetPageForegroundDecoration(file.GetPage(0), foregrounds.GetForeground(data, art));
+            var work = new VideoRecorderPagePlayWork { File = file, PageIndex = 1, PlayTime = 1 };
+            try
+            {
+                work.Do();
+                Assert.Equal(0, file.CurrentPageIndex);
+                StartedProgram.Until(() => file.CurrentPageIndex == 1);
+            }
+            finally
+            {
+                work.Stop();
+                DependencyInjection.Container.Resolve<ForegroundControl>().ClearForeground(file.GetPage(0));
+                UnityEngine.Object.Destroy(art);
+            }
         }
 
         /// <summary>The export's timer (TaskTimer) started again from its own callback fires again.</summary>
