@@ -83,9 +83,6 @@ namespace EltaTix
             LogHelper.Log("日志压缩完成，开始上传");
             if (!string.IsNullOrEmpty(zipPath))
             {
-                // Recorded as uploaded before the post finishes, so a failed post is still not
-                // retried later.
-                SerializationRecord();
                 PostLogFile(_logfile.GetZipByte(zipPath));
                 // Deleted right after PostRequest starts; the bytes are already in memory, so the
                 // request does not need the file.
@@ -168,6 +165,9 @@ namespace EltaTix
             }
             else
             {
+                // Recorded as uploaded only once the server took them, so a failed post is
+                // retried with the next upload.
+                SerializationRecord();
                 if (UpLoadSuccessEvent != null)
                 {
                     UpLoadSuccessEvent();

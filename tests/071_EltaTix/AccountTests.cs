@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using EltaTix;
 using EltaTix.ResourcesCenterData;
@@ -118,6 +119,28 @@ namespace Tests.EltaTix
             }
 
             Assert.Equal(MultiLanguageDef.AboutUs_UpLoadLogFail, UploadLogs(address));
+        }
+
+        [Fact]
+        public void ALogWhoseUploadFailedIsSentWithTheNextUpload()
+        {
+            string log = "retry" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".log";
+            File.WriteAllText(Path.Combine(PublicSettingManager.Instance.LogPath, log), "written before the server was reached");
+            string address;
+            using (var gone = new ResourceServerFixture())
+            {
+                address = gone.Server.Url;
+            }
+            Assert.Equal(MultiLanguageDef.AboutUs_UpLoadLogFail, UploadLogs(address));
+
+            using (var platform = new ResourceServerFixture())
+            {
+                Assert.Equal(MultiLanguageDef.AboutUs_UpLoadLogSuccess, UploadLogs(platform.Server.Url));
+                using (ZipArchive zip = ZipFile.OpenRead(Assert.Single(Directory.GetFiles(Path.Combine(platform.Folder, "logs"), "*_userLog.zip"))))
+                {
+                    Assert.Contains(zip.Entries, entry => entry.Name == log);
+                }
+            }
         }
 
         /// <summary>
