@@ -329,7 +329,7 @@ namespace EltaTix
 
             if (uTreeData != null)
             {
-                if (uTreeData.Expand)
+                if (!uTreeData.Expand)
                 {
                     ToggleExpandTreeItem(uTreeData.id);
                 }
@@ -352,7 +352,7 @@ namespace EltaTix
         {
             if (uTreeData != null)
             {
-                if (!uTreeData.Expand)
+                if (uTreeData.Expand)
                 {
                     ToggleExpandTreeItem(uTreeData.id);
                 }

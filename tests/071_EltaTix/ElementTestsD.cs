@@ -133,6 +133,34 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void ANodeOfTheActionWindowsTreeOpensWhenToldToExpandAndClosesWhenToldToShrink()
+        {
+            const string Window = "Canvas/DlgMain(Clone)/OptionPanel/Right/DlgActionWindow(Clone)/";
+            StartedProgram.Input("frames 60", "click Canvas/DlgMain(Clone)/ToggleMenuPanel/ActionToggle", "frames 2");
+            Transform bar = Player.Player.Find("Canvas").GetComponentsInChildren<Transform>()
+                .First(t => t.name.StartsWith("AnimationMenuBar") && t.gameObject.activeInHierarchy);
+            StartedProgram.Input("click " + PathOf(bar) + "/Left/ActionOperationPanel/BtnActionWindow", "frames 5");
+            var tree = Player.Player.Find(Window + "Container/Scroll View").GetComponent<ActionWindowTree>();
+            UTreeItem node = tree.AddItem<ActionWindowTreeItem>(null);
+            tree.AddItem<ActionWindowTreeItem>(node);
+            try
+            {
+                // A node is added open: told to expand it stays open; told to shrink it closes, and opens again.
+                tree.ExpandTreeItem(node.treeData);
+                Assert.True(node.treeData.Expand);
+                tree.ShrinkTreeItem(node.treeData);
+                Assert.False(node.treeData.Expand);
+                tree.ExpandTreeItem(node.treeData);
+                Assert.True(node.treeData.Expand);
+            }
+            finally
+            {
+                tree.RemoveItem(node.treeData);
+                StartedProgram.Input("click " + Window + "Container/Title/BtnCloseForm", "frames 2");
+            }
+        }
+
+        [Fact]
         public void ATextBackgroundIsChosenForANewTextInDlgTextBackground()
         {
             const string Main = "Canvas/DlgMain(Clone)/";
