@@ -512,6 +512,11 @@ namespace EltaTix
                 {
                     for (var i = 0; i < pair.Value.Count; i++)
                     {
+                        if (pair.Value[i] == null)
+                        {
+                            continue;
+                        }
+
                         if (!hasSame)
                         {
                             hasSame = true;
