@@ -69,5 +69,44 @@ namespace Tests.SylaTec
             Assert.Equal(ids, pages.OrderBy(p => p.PageIndex).Select(p => LOParseManager.Instance.ConvertStr2PageData(((LOSlidePageData)p.SlidePageData).NdE3dStr).PageID));
             Directory.Delete(dir, true);
         }
+
+        // A backup of the deck (071's AutoBackup) started while its save is still under way: both report their end.
+        [Fact]
+        public void ASaveAndABackupUnderWayTogetherBothReportTheirEnd()
+        {
+            global::AssemblyManager.AssemblyMgr.Instance.AddAssembly(typeof(FileManager).Assembly);
+            Autofac.DependencyInjection.Init();
+            Assert.NotNull(ND3DPPTCommon.Loom.Current);
+            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            FileManager files = FileManager.Instance;
+            files.Initialize("");
+            LOParseManager.Instance.Initialize(Path.Combine(dir, "Temp"));
+            FileInstance deck = null;
+            files.OnFileCreateCompeleted += (s, e) => deck = e.File;
+            files.Create(true);
+            bool? saved = null, backedUp = null;
+            EventHandler<FileSavedEventArgs> save = (s, e) => saved = e.Result;
+            EventHandler<FileBackupedEventArgs> backup = (s, e) => backedUp = e.Result;
+            files.OnFileSaveCompeleted += save;
+            files.OnFileBackupCompeleted += backup;
+
+            LOParseManager.Instance.SaveStart(deck, Path.Combine(dir, "deck.pptx"));
+            LOParseManager.Instance.SaveStart(deck, Path.Combine(dir, "backup.pptx"), true);
+            DateTime end = DateTime.Now.AddMinutes(1);
+            while ((saved == null || backedUp == null) && DateTime.Now < end)
+            {
+                PlayerLoopHost.RunFrame();
+                Thread.Sleep(5);
+            }
+            files.OnFileSaveCompeleted -= save;
+            files.OnFileBackupCompeleted -= backup;
+            files.CloseFile(deck);
+            UnityEngine.Object.DestroyImmediate(camera);
+            PlayerLoopHost.RunFrame();
+
+            Assert.True(saved);
+            Assert.True(backedUp);
+            Directory.Delete(dir, true);
+        }
     }
 }

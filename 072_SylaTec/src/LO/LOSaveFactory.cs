@@ -122,8 +122,8 @@ namespace SylaTec.LO
             return isAdded;
         }
         /// <summary>
-        /// Returns true only when this removal empties the file's entry. A file with other pending
-        /// paths still returns false, so SaveCompleted reports nothing for it.
+        /// Returns true when this save path was pending and is now removed, even if the file has
+        /// other paths still pending; the file's entry goes with its last path.
         /// </summary>
         private bool RemoveSaveTask(string fileId, string savePath)
         {
@@ -139,10 +139,10 @@ namespace SylaTec.LO
                         if (keyValuePairs.ContainsKey(savePath))
                         {
                             _saveCompletedDic[fileId].Remove(savePath);
+                            isFileCompleted = true;
                             if (_saveCompletedDic[fileId].Count == 0)
                             {
                                 _saveCompletedDic.Remove(fileId);
-                                isFileCompleted = true;
                             }
                         }
                         else
