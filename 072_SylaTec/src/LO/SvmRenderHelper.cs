@@ -137,6 +137,8 @@ namespace SylaTec.LO
         {
             // The same uuid keys both the callback registry and _requestDic.
             var uuid = Guid.NewGuid().ToString();
+            // The request is stored before the native call, so an early callback still finds it.
+            _requestDic[uuid] = param;
             string res = RenderSdkApi.ASyncCreateRenderTaskBySource_PNG(uuid, param.binaryData, (result) =>
             {
                 // The callback is removed first so the registry is cleared even when the result is
@@ -185,9 +187,6 @@ namespace SylaTec.LO
                 }
             }, param.width * UnitConverter.ImageDpiRatio, param.height * UnitConverter.ImageDpiRatio, param.zoom_rate,
                 param.src_obj_type);
-            // The request is stored only after the native call returns. The callback applies the
-            // result only if this entry already exists when it runs.
-            _requestDic[uuid] = param;
         }
 
         static void AsyncRequestWindows_SVG(SvmRenderSvgParam param)
