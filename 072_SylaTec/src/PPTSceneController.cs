@@ -321,9 +321,9 @@ namespace SylaTec
                 }, (itemScene, success) =>
                 {
                     LogHelper.Log(GetType().Name, "CreateScene",realtimeSinceStartup: Time.realtimeSinceStartup - timeSpan, message: $"loaded success:{success} id:{id} name:{itemScene?.ItemSceneData?.Name}");
-                    CameraManager.MainCamera.useOcclusionCulling = true;
                     if (CameraManager.MainCamera != null)
                     {
+                        CameraManager.MainCamera.useOcclusionCulling = true;
                         CameraManager.MainCamera.useOcclusionCulling = _recordUseOcclusionCulling;
                     }
                     if (success) {

@@ -101,6 +101,23 @@ namespace Tests.SylaTec
             }
         }
 
+        // A scene loaded while the scene has no main camera is still reported loaded and kept as the default.
+        [Fact]
+        public void ASceneLoadedWithNoMainCameraIsReportedAndKeptAsTheDefault()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "scenes072_" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Assert.Null(CameraManager.MainCamera);
+                Assert.Equal("hall True", LoadScene(fixture, dir));
+                Assert.Equal("hall", (string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "Config", "PPTSceneConfig.json")))["DefaultScene"]["Folder"]);
+            }
+            finally
+            {
+                PPTSceneController.Instance.Release();
+            }
+        }
+
         // The editor's two states (071's EditState and PlayState hooks) started once.
         public static void StartStates()
         {
