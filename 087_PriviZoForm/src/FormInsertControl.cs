@@ -591,7 +591,7 @@ namespace PriviZo.Form
 		{
 			// Each new row copies the height of cloneRow, the 1-based row read before any
 			// insertion. LimitHeightForStr gets the default cell height so both lists stay
-			// aligned.
+			// aligned. The new rows' cells are blank, as the cells of an inserted column are.
 			itemForm.FormRowCount += containsRowNum;
 			float fatherRowWith = itemForm.itemDataForm.RowHeightList[cloneRow - 1];
 			for (int i = 0; i < containsRowNum; i++)
@@ -625,6 +625,7 @@ namespace PriviZo.Form
 					else if (j >= startRow - 1 && j < startRow + containsRowNum - 1)
 					{
 						CellData cloneData = vconData.FormCellDataList[clonePosRow - 1];
+						vconData.FormCellDataList.Insert(j, new CellData());
 						if (direction == FormInsertDirection.UpSide)
 						{
 							clonePosRow++;

@@ -51,6 +51,40 @@ namespace Tests.FormPlugin
         }
 
         [Fact]
+        public void ARowInsertedAboveTheSecondRowMovesThatRowsColourDownOne()
+        {
+            FormModule.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/Form/form.ab"));
+            DependencyInjection.Build(new[] { typeof(FormFactory).Assembly });
+            var factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemFormComp");
+            var page = new GameObject("Page");
+            try
+            {
+                ItemFormComp table = null;
+                factory.Create(DataConvertUtility.ConvertInstanceToJsonString(new ItemDataForm { Width = FormSetting.FormWidth }), page, made => table = (ItemFormComp)made);
+                FormDisplayManager.Instance.IsPreView = true;
+                FormDisplayManager.Instance.RefreshColumnRow(table, 2, 3);
+                FormDisplayManager.Instance.IsPreView = false;
+                FormDisplayManager.Instance.RegistWidthHeight(table, 2, 3);
+                table.VerticalContentList[0].FormItemList[1].SetCellColor(Color.red);
+
+                // As InsertRow inserts above a selection of the second row.
+#pragma warning disable CS0618
+                FormInsertControl.InsertMoreRow(table, 2, 1, 2, FormInsertDirection.UpSide);
+#pragma warning restore CS0618
+
+                Assert.Equal(4, table.FormRowCount);
+                Assert.Equal(4, table.VerticalContentDataList[0].FormCellDataList.Count);
+                Assert.NotEqual((Color32)Color.red, table.VerticalContentList[0].FormItemList[1].cellData.Filling.color);
+                Assert.Equal((Color32)Color.red, table.VerticalContentList[0].FormItemList[2].cellData.Filling.color);
+            }
+            finally
+            {
+                FormDisplayManager.Instance.IsPreView = false;
+                Object.DestroyImmediate(page);
+            }
+        }
+
+        [Fact]
         public void APointInsideATablesScreenQuadrangleIsFoundInside()
         {
             // The corners of a 111.6 x 42.4 table border far from the screen's origin, as the insert dialog's hit test
