@@ -26,9 +26,11 @@ namespace PriviZo.Form
             // index, and GetGradientAperture needs ascending order.
             gradientColor.aperture.Sort((a, b) => a.position.CompareTo(b.position));
 
-            // The pool matches on angle and stops only. Width, height and angleOffset take no part
-            // in the match.
-            Texture2D texture = GradientTexturePool.Get(gradientColor);
+            // The pool matches on angle, stops and size. The key is a copy whose angle includes
+            // angleOffset, so the angle the texture is painted at is the one matched.
+            GradientColor poolKey = gradientColor.Clone() as GradientColor;
+            poolKey.angle += angleOffset;
+            Texture2D texture = GradientTexturePool.Get(poolKey, width, height);
             if (texture == null)
             {
                 texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
@@ -69,9 +71,9 @@ namespace PriviZo.Form
                 }
                 texture.Compress(true);
                 texture.Apply();
-                // The gradient object itself becomes the key, and matching reads its current
-                // content. Editing it later changes which lookups hit this entry.
-                GradientTexturePool.Add(gradientColor, texture);
+                // The copy becomes the key, so a later edit of the caller's gradient does not
+                // change which lookups hit this entry.
+                GradientTexturePool.Add(poolKey, texture);
             }
             return texture;
         }

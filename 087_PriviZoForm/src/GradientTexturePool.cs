@@ -5,7 +5,8 @@ namespace PriviZo.Form
 {
     /// <summary>
     /// Static cache shared by all forms. Entries are matched by gradient content through
-    /// GradientColor.Equal, not by reference, so every lookup scans the whole pool.
+    /// GradientColor.Equal, not by reference, and by texture size, so every lookup scans the
+    /// whole pool.
     /// </summary>
     internal class GradientTexturePool
     {
@@ -15,16 +16,16 @@ namespace PriviZo.Form
         {
             if (gradientColor != null && texture != null)
             {
-                // The first texture stored for a given gradient content is kept. Later textures
-                // for an equal gradient are dropped.
-                if (!HasGradientTexture(gradientColor))
+                // The first texture stored for a given gradient content and size is kept. Later
+                // textures for an equal gradient of that size are dropped.
+                if (Get(gradientColor, texture.width, texture.height) == null)
                 {
                     _gradientTexturePool[gradientColor] = texture;
                 }
             }
         }
 
-        public static Texture2D Get(GradientColor gradientColor)
+        public static Texture2D Get(GradientColor gradientColor, int width, int height)
         {
             if (gradientColor == null)
             {
@@ -32,7 +33,7 @@ namespace PriviZo.Form
             }
             foreach (var item in _gradientTexturePool)
             {
-                if (item.Key.Equal(gradientColor))
+                if (item.Key.Equal(gradientColor) && item.Value.width == width && item.Value.height == height)
                 {
                     return item.Value;
                 }

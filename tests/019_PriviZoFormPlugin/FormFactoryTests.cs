@@ -85,6 +85,21 @@ namespace Tests.FormPlugin
         }
 
         [Fact]
+        public void AGradientPaintedForASmallSwatchIsPaintedAgainAtACellsSize()
+        {
+            var gradient = new GradientColor { angle = 37f };
+            gradient.aperture.Add(new GradientAperture { color = new Color32(10, 20, 30, 255), position = 0f });
+            gradient.aperture.Add(new GradientAperture { color = new Color32(200, 150, 100, 255), position = 1f });
+
+            // The fill menu's 40 x 40 swatch first, then a cell filled with the same gradient.
+            GradientColorUtility.GetLinearGradientColorTexture(gradient, width: 40, height: 40);
+            Texture2D cellTexture = GradientColorUtility.GetLinearGradientColorTexture(gradient);
+
+            Assert.Equal(256, cellTexture.width);
+            Assert.Equal(256, cellTexture.height);
+        }
+
+        [Fact]
         public void APointInsideATablesScreenQuadrangleIsFoundInside()
         {
             // The corners of a 111.6 x 42.4 table border far from the screen's origin, as the insert dialog's hit test
