@@ -10,9 +10,10 @@ namespace PriviZo.Form
 {
 	/// <summary>
 	/// A row or column divider of a form. Pointer enter arms it. Pointer down then starts a divider
-	/// drag through TableCursorDrag and the form's PartingLineDragControl.
+	/// drag through TableCursorDrag and the form's PartingLineDragControl. The pointer events reach
+	/// it once, through the listener components it adds in Awake.
 	/// </summary>
-	public class MonPartingLine : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
+	public class MonPartingLine : MonoBehaviour
 	{
 		public  Action<GameObject, PartingLineType> onEnterAction;
 		public  Action<GameObject, PartingLineType> onExitAction;

@@ -6,6 +6,7 @@ using PriviZo.Form;
 using PriviZo.FormPlugin;
 using Tests.FlyingText3DPlugin;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests.FormPlugin
@@ -97,6 +98,38 @@ namespace Tests.FormPlugin
 
             Assert.Equal(256, cellTexture.width);
             Assert.Equal(256, cellTexture.height);
+        }
+
+        [Fact]
+        public void ThePointerComingOverATablesDividerIsToldToTheTableOnce()
+        {
+            FormModule.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "ThirdPlugins/Form/form.ab"));
+            DependencyInjection.Build(new[] { typeof(FormFactory).Assembly });
+            var factory = DependencyInjection.Container.ResolveKeyed<IElementFactory>("ItemFormComp");
+            var page = new GameObject("Page");
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            try
+            {
+                ItemFormComp table = null;
+                factory.Create(DataConvertUtility.ConvertInstanceToJsonString(new ItemDataForm { Width = FormSetting.FormWidth }), page, made => table = (ItemFormComp)made);
+                FormDisplayManager.Instance.IsPreView = true;
+                FormDisplayManager.Instance.RefreshColumnRow(table, 2, 2);
+                FormDisplayManager.Instance.IsPreView = false;
+                FormDisplayManager.Instance.RegistWidthHeight(table, 2, 2);
+                int entered = 0;
+                table.onEnterPartingLineAction += (line, type) => entered++;
+
+                // The event system tells the table's left border line that the pointer came over it.
+                ExecuteEvents.Execute(table.LeftPartingLine.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+
+                Assert.Equal(1, entered);
+            }
+            finally
+            {
+                Object.DestroyImmediate(camera);
+                Object.DestroyImmediate(page);
+            }
         }
 
         [Fact]
