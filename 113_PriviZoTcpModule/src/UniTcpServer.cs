@@ -215,7 +215,7 @@ namespace PriviZo.TcpModule
                         {
                             // The callback may run once per package found in the buffer; only
                             // valid packages reach subscribers.
-                            UniTcpPackageManager.Instance.ParsePackage(bytesRead, data.read, (UniTcpPackage p) =>
+                            data.packageManager.ParsePackage(bytesRead, data.read, (UniTcpPackage p) =>
                             {
                                 if (p.isPackageValid)
                                 {

@@ -2,7 +2,8 @@ using System.Net.Sockets;
 namespace PriviZo.TcpModule
 {
     /// <summary>
-    /// Holds a client, its stream and read and write buffers sized to the socket buffer sizes.
+    /// Holds a client, its stream, read and write buffers sized to the socket buffer sizes, and
+    /// its own package manager, which keeps the client's partial package pending.
     /// </summary>
     public class UniTcpStream
     {
@@ -10,6 +11,7 @@ namespace PriviZo.TcpModule
         public NetworkStream netStream;
         public byte[] read;
         public byte[] write;
+        public UniTcpPackageManager packageManager = new UniTcpPackageManager();
 
 
         public UniTcpStream(TcpClient client)

@@ -14,7 +14,7 @@ namespace Tests.TcpModule
     public class TcpModuleTests
     {
         // A package as the phone sends it: size, three orders, the JSON and, after one separator byte, the file bytes.
-        private static void Send(NetworkStream stream, int first, int second, int third, string json, byte[] data = null)
+        private static void Send(Stream stream, int first, int second, int third, string json, byte[] data = null)
         {
             byte[] body = Encoding.UTF8.GetBytes(json);
             byte[] tail = data == null ? new byte[0] : new byte[] { 0 }.Concat(data).ToArray();
@@ -139,6 +139,39 @@ namespace Tests.TcpModule
             finally
             {
                 TcpModuleBehaviour.TcpModuleI.RemoveClientConnectedListener(count);
+                UnityEngine.Object.Destroy(host);
+                PlayerLoopHost.RunFrame();
+            }
+        }
+
+        [Fact]
+        public void APhoneWhosePackageHasComeInPartLeavesAnotherPhonesSignOnWhole()
+        {
+            GameObject host = new GameObject("TcpModule");
+            host.AddComponent<TcpModuleBehaviour>();
+            IPAddress address = Dns.GetHostAddresses(Dns.GetHostName()).First(ip => ip.AddressFamily == AddressFamily.InterNetwork);
+            try
+            {
+                using (TcpClient first = new TcpClient())
+                using (TcpClient second = new TcpClient())
+                {
+                    first.Connect(address, 17777);
+                    second.Connect(address, 17777);
+                    NetworkStream stream = second.GetStream();
+                    stream.ReadTimeout = 10000;
+                    // The first phone's control message, of which only the start has come yet.
+                    MemoryStream control = new MemoryStream();
+                    Send(control, 2, 11, 3, "{\"Action\":\"next\"}");
+                    first.GetStream().Write(control.ToArray(), 0, 20);
+                    System.Threading.Thread.Sleep(300);
+
+                    Send(stream, 1, 1, 1, "{\"DeviceName\":\"phone\"}");
+
+                    Assert.Equal(1, Receive(stream).FirstOrder);
+                }
+            }
+            finally
+            {
                 UnityEngine.Object.Destroy(host);
                 PlayerLoopHost.RunFrame();
             }
