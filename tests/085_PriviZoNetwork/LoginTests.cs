@@ -147,6 +147,22 @@ namespace Tests.PriviZoNetwork
         }
 
         [Fact]
+        public void MobileRegistrationWhoseSessionIsRefusedReportsTheFailure()
+        {
+            LocalPeer uc = UcPeer.Start();
+            uc.Handler = r => UcPeer.Reply(403, "{\"code\":\"UC/REQUEST_TOO_FREQUENT\",\"message\":\"busy\",\"host_id\":\"h1\"}");
+            ErrorData failure = null;
+            MobileRegisterSession session = new MobileRegisterSession(
+                new SmsRegisterRequestData { mobile = "13800000000", password = "pw", mobile_code = "1234", country_code = "+86" }, "");
+            session.onRegisterFailed += error => failure = error;
+
+            session.Register();
+            UcPeer.RunFramesUntil(() => failure != null);
+
+            Assert.Equal("UC/REQUEST_TOO_FREQUENT", failure?.code);
+        }
+
+        [Fact]
         public void BigFileIsDownloadedIntoTheGivenFile()
         {
             using (LocalPeer files = new LocalPeer(false))

@@ -35,6 +35,12 @@ namespace PriviZo.Network.Login
             StartRequest(requestData);
         }
 
+        protected override void GetSessionFailureCallback(ErrorData errorData)
+        {
+            base.GetSessionFailureCallback(errorData);
+            onFailed?.Invoke(errorData);
+        }
+
         private void StartRequest(EmailSendReqPwdCodeDto requestData)
         {
             string host = LoginModule.Instance.GetUCHost();

@@ -40,6 +40,12 @@ namespace PriviZo.Network.Login.Register.Email
             EmailRegister(requestData);
         }
 
+        protected override void GetSessionFailureCallback(ErrorData errorData)
+        {
+            base.GetSessionFailureCallback(errorData);
+            onRegisterFailed?.Invoke(errorData);
+        }
+
         private void EmailRegister(Data.EmailRegisterRequestData requestData)
         {
             string host = LoginModule.Instance.GetUCHost();

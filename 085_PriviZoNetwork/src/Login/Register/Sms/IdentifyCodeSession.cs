@@ -65,5 +65,11 @@ namespace PriviZo.Network.Login.Register.Sms
             _sessionIDData = data;
             GetIdentifyCode();
         }
+
+        protected override void GetSessionFailureCallback(ErrorData errorData)
+        {
+            base.GetSessionFailureCallback(errorData);
+            onIdentifyCodeGetFailed?.Invoke(errorData);
+        }
     }
 }

@@ -34,6 +34,12 @@ namespace PriviZo.Network.Login.Register.Sms
             MobileRegister(requestData);
         }
 
+        protected override void GetSessionFailureCallback(ErrorData errorData)
+        {
+            base.GetSessionFailureCallback(errorData);
+            onRegisterFailed?.Invoke(errorData);
+        }
+
         private void MobileRegister(Data.SmsRegisterRequestData requestData)
         {
             string host, path;

@@ -91,6 +91,12 @@ namespace PriviZo.Network.Login.Register.Sms
             }
         }
 
+        protected override void GetSessionFailureCallback(ErrorData errorData)
+        {
+            base.GetSessionFailureCallback(errorData);
+            onSmsSendFailed?.Invoke(errorData);
+        }
+
         private void SendMsg(Data.SmsesRequestData requestData)
         {
             bool isVSignedRequire = !string.IsNullOrEmpty(_vOrgId);
