@@ -57,6 +57,10 @@ namespace EltaTix
 			{
 				if (newItem.downloadStatus == DownloadStatus.Complete)
 				{
+					// Its download is done: the placeholder stops listening, so later downloads of the
+					// resource no longer reach it.
+					HttpDownloadBigFileManager.Instance.OnProgressChangeEvent.RemoveListener(OnItemProgressChanged);
+					HttpDownloadBigFileManager.Instance.OnObjectStatusChangeEvent.RemoveListener(OnItemStatusChanged);
 					ResSpot resSpot = ResFactorySync.Instance.GetResSpot(_resSpotGuid);
 					ResFactorySync.Instance.ClearResSpot(_resSpotGuid);
 				

@@ -160,6 +160,33 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void APictureInsertedByItsPlaceholderIsNotToldFailedByALaterDownloadOfIt()
+        {
+            StartedProgram.Start();
+            var platform = new ResourceServerFixture();
+            using (PointedAt(platform.Server.Url))
+            {
+                string title = "fig" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                var entity = new ResourceEntity { Identifier = PublishImage(platform.Folder, title, out _), Title = title };
+                // As the resource lists insert a picture that is not downloaded yet.
+                var told = new List<bool>();
+                new InsertPlaceholder { onInsertComplete = told.Add }.FakeInsert("Image", entity);
+                ResourceServerFixture.RunFramesUntil(() => told.Count > 0);
+                Assert.Equal(new[] { true }, told);
+
+                // The picture inserted so once more, when its server has gone.
+                platform.Dispose();
+                bool? again = null;
+                new InsertPlaceholder { onInsertComplete = b => again = b }.FakeInsert("Image", entity);
+                ResourceServerFixture.RunFramesUntil(() => again != null);
+
+                Assert.False(again);
+                Assert.Equal(new[] { true }, told);
+                HttpDownloadBigFileManager.Instance.RemoveDownloadingObject(HttpDownloadBigFileManager.Instance.GetDownloadingInfo(entity.Identifier));
+            }
+        }
+
+        [Fact]
         public void ASearchWithoutTheServerShowsTheNetworkError()
         {
             string address;
