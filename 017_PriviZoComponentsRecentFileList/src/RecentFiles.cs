@@ -57,16 +57,17 @@ namespace PriviZo.Components.RecentFileList
         }
 
         /// <summary>
-        /// Runs once; later calls do nothing, so reloading from disk needs a new instance.
+        /// Runs once; after a load that succeeded later calls do nothing, so reloading from disk
+        /// needs a new instance. A load that threw leaves the list uninitialized, to be loaded again.
         /// </summary>
         public void Load()
         {
             if (_isInitialized) return;
-            _isInitialized = true;
             // Clearing raises FileRemovedEvent for each entry before the saved list is added back.
             _files.RemoveAll();
             List<RecentFile> savedFiles = _persistentStorage.Load(_persistentPath);
             _files.Add(savedFiles);
+            _isInitialized = true;
         }
 
         public void Save()

@@ -47,6 +47,24 @@ namespace Tests.RecentFileList
         }
 
         [Fact]
+        public void AListBusyAtLoadIsNotOverwrittenAndLoadsOnASecondTry()
+        {
+            string listPath = Path.Combine(_dir, "RecentFileList.txt");
+            var first = new RecentFiles(listPath);
+            first.Load();
+            first.Add(new RecentFile("/a.pptx"));
+            var recent = new RecentFiles(listPath);
+            using (File.Open(listPath, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.ThrowsAny<IOException>(() => recent.Load());
+            }
+
+            Assert.Throws<ApplicationException>(() => recent.Add(new RecentFile("/b.pptx")));
+            recent.Load();
+            Assert.Equal(new[] { "/a.pptx" }, recent.AllFiles.Select(f => f.FilePath));
+        }
+
+        [Fact]
         public void RemoveInvalidDropsFilesThatNoLongerExist()
         {
             string existing = Path.Combine(_dir, "kept.pptx");
