@@ -97,6 +97,18 @@ namespace Tests.SceneMgrParts
         }
 
         [Fact]
+        public void ANodeCreatedThroughTheSceneFacadeIsFoundByTheGuidItReturns()
+        {
+            SceneManager.Instance.Clear();
+            SceneManager.Instance.CreateScene(true);
+#pragma warning disable 618
+            string guid = global::Scene.SceneManager.Instance.CreateSceneNode("", "EMPTY", null);
+
+            Assert.Equal(guid, global::Scene.SceneManager.Instance.GetSceneNodeDescriptor(guid).Guid);
+#pragma warning restore 618
+        }
+
+        [Fact]
         public void SavingAPackageWithNoScenesReportsFailure()
         {
             SceneManager.Instance.Clear();

@@ -387,8 +387,8 @@ namespace Scene
                                 Action<float, string> progressUpdated = null,
                                 object data = null)
         {
-            // A new guid is made for every call and is the one given to both callbacks and
-            // returned. Callers use it to match callbacks to this request.
+            // A new guid is made for every call and is the one given to the new node, to both
+            // callbacks and returned. Callers use it to match callbacks to this request.
             string guid = Guid.NewGuid().ToString();
 
             // An unrecognised type string becomes whatever the inner utility returns for it. The
@@ -407,7 +407,7 @@ namespace Scene
                 {
                     progressUpdated(descriptor.Progress, guid);
                 }
-            }, null, data);
+            }, guid, data);
 
             return guid;
         }
