@@ -228,12 +228,13 @@ namespace PriviZo.UndoRedo
                     {
                         listUndo = currentUndoRedoStack.RemoveUndoOperationFromBottom(toRemoveUndoCount);
                     }
-                    // The redo stack is capped against the same limit but trimmed from its top.
-                    // For example, 7 redo entries with maxCount 5 pops the 2 next in line.
+                    // The redo stack is capped against the same limit and trimmed from its bottom.
+                    // For example, 7 redo entries with maxCount 5 drops the 2 farthest from the
+                    // current state, so the next ones in line still redo in order.
                     int toRemoveRedoCount = currentUndoRedoStack.GetRedoCount() - maxCount;
                     if (toRemoveRedoCount > 0)
                     {
-                        listRedo = currentUndoRedoStack.RemoveRedoOperetionFromTop(toRemoveRedoCount);
+                        listRedo = currentUndoRedoStack.RemoveRedoOperationFromBottom(toRemoveRedoCount);
                     }
                 }
                 // Trimmed entries go to listeners and are not Destory()ed here. A null or empty

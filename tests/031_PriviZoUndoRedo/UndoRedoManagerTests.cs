@@ -63,5 +63,26 @@ namespace Tests.UndoRedo
             manager.ClearStackMappingObjectByMappingObject(docA);
             manager.ClearStackMappingObjectByMappingObject(docB);
         }
+
+        [Fact]
+        public void LoweringTheLimitKeepsTheNextRedoInLine()
+        {
+            UndoRedoManager manager = UndoRedoManager.Instance;
+            var log = new List<string>();
+            object doc = new object();
+            manager.SetCurrentUndoRedoStack(doc, new UndoRedoStack());
+            manager.AddOperation(new SetValue(log, "1"));
+            manager.AddOperation(new SetValue(log, "2"));
+            manager.AddOperation(new SetValue(log, "3"));
+            manager.Undo();
+            manager.Undo();
+            manager.Undo();
+
+            manager.SetMaxCount(2);
+            manager.Redo();
+
+            Assert.Equal("redo 1", log[log.Count - 1]);
+            manager.ClearStackMappingObjectByMappingObject(doc);
+        }
     }
 }
