@@ -458,6 +458,14 @@ namespace PriviZo.FlyingText3D
         /// <returns></returns>
         public static string NewRichText(string text, RichTextTagType tagType, string value, ref int selectionAnchorPosition, ref int selectionFocusPosition)
         {
+            if (selectionAnchorPosition > selectionFocusPosition)
+            {
+                int temp = selectionAnchorPosition;
+
+                selectionAnchorPosition = selectionFocusPosition;
+                selectionFocusPosition = temp;
+            }
+
             List<TagData> _listTagData;
             char[] _listChar;
             GetTagData(text, tagType, value, ref selectionAnchorPosition, ref selectionFocusPosition, out _listTagData, out _listChar);
