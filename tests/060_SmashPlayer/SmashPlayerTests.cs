@@ -187,6 +187,27 @@ namespace Tests.SmashPlayer
         }
 
         [Fact]
+        public void AFilmUnloadedWhileItIsStillLoadingStaysClosed()
+        {
+            var player = VideoPlayer();
+            bool ready = false;
+            player.OnMovieReady.AddListener(() => ready = true);
+
+            player.Load(media.Film);
+            // The load's threads end before a frame hands their results over; the player is unloaded first.
+            System.Threading.Thread.Sleep(500);
+            player.GetComponent<SmashPlayController>().UnLoad();
+            for (int i = 0; i < 60; i++)
+            {
+                PlayerLoopHost.RunFrame();
+                System.Threading.Thread.Sleep(5);
+            }
+
+            Assert.False(ready);
+            Assert.False(player.initialized);
+        }
+
+        [Fact]
         public void AFileThatIsNotMediaReportsItsLoadFailure()
         {
             string file = Path.Combine(media.Folder, "noise.mp4");

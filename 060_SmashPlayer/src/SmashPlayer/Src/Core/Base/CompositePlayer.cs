@@ -227,8 +227,9 @@ namespace SmashPlayer.Src.Core.Base
 
         public void Close()
         {
-            // Close is skipped before initialization has finished.
-            if (!Initialized) return;
+            // Close is skipped only when nothing is loaded or loading: children still loading are
+            // closed too, so their loads are cancelled.
+            if (!Initialized && !childrenPlayers.Exists(p => p.playState == PlayState.Initializing)) return;
             playState = PlayState.Stop;
             Initialized = false;
             for (int i = 0; i < childrenPlayers.Count; i++)

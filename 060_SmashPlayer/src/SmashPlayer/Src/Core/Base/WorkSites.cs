@@ -102,10 +102,11 @@ namespace SmashPlayer.Src.Core.Base
 
         /// <summary>
         /// Background tasks stop before buffers and the decoder are reset, so no task writes into
-        /// cleared state.
+        /// cleared state. A load still under way becomes an older one, so its result is ignored.
         /// </summary>
         public virtual void Close()
         {
+            ++initID;
             loadTask.Stop();
             playDecodingTask.Stop();
             seekDecodingTask.Stop();
