@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using AIAssistant;
+using GarreLor;
 using MessageCommandFrame;
 using Tests.Resources;
 using UnityEngine;
 using Xunit;
+using AnimationEndType = CharacterComponent.AnimationEndType;
 
 namespace Tests.AIAssistant
 {
@@ -117,6 +121,50 @@ namespace Tests.AIAssistant
 
             Assert.Equal("Nice to meet you.", spoken);
             Assert.Contains(AIAssistantFixture.Wave.ToString(), played);
+        }
+
+        [Fact]
+        public void ABlendedAnimationThatHasPlayedItsCountReportsItsEndOnlyOnce()
+        {
+            // A character's four clips, kept in the resource cache as the editor keeps its presenters' clips.
+            var slots = new Dictionary<string, string>();
+            foreach (string slot in new[] { "Idle", "Entrance", "Exeunt", "Talk" })
+            {
+                string file = Path.Combine(fixture.Data, "blended-" + slot + ".assetbundle");
+                File.WriteAllText(file, "{\"" + slot + "\":{\"type\":\"UnityEngine.AnimationClip\"}}");
+                Dictionary<string, string> saved = null;
+                ResFactory.Instance.SaveLocalResourceToCache(file, (cached, error) => saved = cached);
+                ResourceServerFixture.RunFramesUntil(() => saved != null);
+                slots.Add(slot, Assert.Single(saved).Key);
+            }
+            string url = "blended-" + Guid.NewGuid().ToString("N");
+            CharacterAnimationData.Instance.DtAnimation.Add(url, slots);
+            var animator = new GameObject("Blended").AddComponent<Animator>();
+            animator.runtimeAnimatorController = new AnimatorOverrideController();
+            try
+            {
+                var blender = new AnimationBlender(animator);
+                bool loaded = false;
+                blender.Initialize(url, () => loaded = true);
+                ResourceServerFixture.RunFramesUntil(() => loaded);
+                var ends = new List<AnimationEndType>();
+
+                blender.Play(slots["Entrance"], 1, ends.Add);
+                // The states the controller then goes through, each seen by the blender's per-frame check: the entrance,
+                // back to idle, later a talk and idle again.
+                foreach (string state in new[] { "Entrance", "Idle", "Talk", "Idle" })
+                {
+                    animator.Play(state);
+                    blender.TrackAnim();
+                }
+
+                Assert.Equal(new List<AnimationEndType> { AnimationEndType.complete }, ends);
+            }
+            finally
+            {
+                CharacterAnimationData.Instance.DtAnimation.Remove(url);
+                UnityEngine.Object.DestroyImmediate(animator.gameObject);
+            }
         }
     }
 }

@@ -283,7 +283,11 @@ namespace AIAssistant
                     }
                     else
                     {
-                        trackCallback(CharacterComponent.AnimationEndType.complete);
+                        // Tracking ends here; it is cleared before the call, so a Play made from the
+                        // callback keeps its own tracking.
+                        Action<CharacterComponent.AnimationEndType> callback = trackCallback;
+                        trackCallback = null;
+                        callback(CharacterComponent.AnimationEndType.complete);
                     }
                 }
             }
