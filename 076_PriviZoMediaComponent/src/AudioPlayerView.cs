@@ -710,17 +710,17 @@ namespace PriviZo.MediaComponent
 
         /// <summary>
         /// If audio is playing when this handler runs, it is paused and marked so that
-        /// OnWinWindowBeginDragHandler resumes it.
+        /// OnWinWindowEndDragHandler resumes it.
         /// </summary>
-        void OnWinWindowEndDragHandler()
+        void OnWinWindowBeginDragHandler()
         {
             _rePlay = currentState == ItemAudio.AudioPlayBackState.playing;
             if(_rePlay)OnBtnPauseClick();
         }
 
-        void OnWinWindowBeginDragHandler()
+        void OnWinWindowEndDragHandler()
         {
-            // Resumes only if OnWinWindowEndDragHandler paused it, then clears the mark so it
+            // Resumes only if OnWinWindowBeginDragHandler paused it, then clears the mark so it
             // cannot resume twice.
             if(_rePlay)OnBtnPlayClick();
             _rePlay = false;
