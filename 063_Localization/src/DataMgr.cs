@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,7 +26,8 @@ namespace Localization
 
         /// <summary>
         /// Additions and removals are queued and applied only after LateUpdate, so the live list
-        /// never changes while it is being iterated.
+        /// never changes while it is being iterated. Removals also come from the finalizer thread,
+        /// so their queue is locked.
         /// </summary>
         private List<DataInfo> m_listData = new List<DataInfo>();
         private List<DataInfo> m_listDataToAdd = new List<DataInfo>();
@@ -39,7 +41,7 @@ namespace Localization
             }
             DataInfo stDataInfo = new DataInfo();
 
-            stDataInfo.objInstance = objData;
+            stDataInfo.objInstance = new WeakReference(objData);
             stDataInfo.strId = objData.GetId();
             Debug.Assert(!string.IsNullOrEmpty(stDataInfo.strId));
 
@@ -55,23 +57,23 @@ namespace Localization
 
             DataInfo stDataInfo = new DataInfo();
 
-            stDataInfo.objInstance = objData;
+            stDataInfo.objInstance = new WeakReference(objData);
             stDataInfo.strId = objData.GetId();
             Debug.Assert(!string.IsNullOrEmpty(stDataInfo.strId));
 
-            m_listDataToDel.Add(stDataInfo);
+            lock (m_listDataToDel) m_listDataToDel.Add(stDataInfo);
         }
 
         public void Update()
         {
             for (int i = 0; i < m_listData.Count; i++)
             {
-                DataBase objData = m_listData[i].objInstance;
+                DataBase objData = m_listData[i].objInstance.Target as DataBase;
                 // A null entry is queued for removal instead of being removed now, which would
                 // shift indices mid-loop.
                 if (objData == null)
                 {
-                    m_listDataToDel.Add(m_listData[i]);
+                    lock (m_listDataToDel) m_listDataToDel.Add(m_listData[i]);
                     continue;
                 }
                 objData.Update();
@@ -82,10 +84,10 @@ namespace Localization
         {
             for (int i = 0; i < m_listData.Count; i++)
             {
-                DataBase objData = m_listData[i].objInstance;
+                DataBase objData = m_listData[i].objInstance.Target as DataBase;
                 if (objData == null)
                 {
-                    m_listDataToDel.Add(m_listData[i]);
+                    lock (m_listDataToDel) m_listDataToDel.Add(m_listData[i]);
                     continue;
                 }
                 objData.FixedUpdate();
@@ -96,10 +98,10 @@ namespace Localization
         {
             for (int i = 0; i < m_listData.Count; i++)
             {
-                DataBase objData = m_listData[i].objInstance;
+                DataBase objData = m_listData[i].objInstance.Target as DataBase;
                 if (objData == null)
                 {
-                    m_listDataToDel.Add(m_listData[i]);
+                    lock (m_listDataToDel) m_listDataToDel.Add(m_listData[i]);
                     continue;
                 }
                 objData.LateUpdate();
@@ -108,7 +110,7 @@ namespace Localization
             // Adds are applied before deletes, so an object added and deleted in the same frame
             // ends up removed.
             ProcessAddData();
-            ProcessDelData();
+            lock (m_listDataToDel) ProcessDelData();
         }
 
         private void ProcessAddData()
@@ -171,7 +173,8 @@ namespace Localization
 
         private class DataInfo
         {
-            public DataBase objInstance;
+            // Held weakly, so a DataBase that game code drops can still be collected and finalized.
+            public WeakReference objInstance;
             public string strId;
 
             /// <summary>

@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Threading;
+using Localization;
 using Localization.Loc;
 using Xunit;
 
@@ -42,6 +45,37 @@ namespace Tests.Localization
             Assert.Equal("ab cd ef", module.GetTermTranslation("Hello", false));
             Assert.Equal("dc ba\nfe", module.GetTermTranslation("Hello", true, 5));
             LocalizationManager.SetLanguageByCode("en");
+        }
+
+        private class Ticked : DataBase
+        {
+            public static int Updates;
+
+            public override void Update()
+            {
+                Updates++;
+            }
+        }
+
+        [Fact]
+        public void ADataObjectThatGameCodeDropsIsFreedAndNoLongerUpdated()
+        {
+            // Made and dropped on another thread, so no reference to it is left on this thread's stack.
+            WeakReference dropped = null;
+            var maker = new Thread(() => dropped = new WeakReference(new Ticked()));
+            maker.Start();
+            maker.Join();
+            DataMgr.GetInstance().LateUpdate();
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            int updates = Ticked.Updates;
+            DataMgr.GetInstance().Update();
+            DataMgr.GetInstance().LateUpdate();
+
+            Assert.False(dropped.IsAlive);
+            Assert.Equal(updates, Ticked.Updates);
         }
     }
 }
