@@ -123,6 +123,8 @@ namespace Tests.EltaTix
                 work.Stop();
                 DependencyInjection.Container.Resolve<ForegroundControl>().ClearForeground(file.GetPage(0));
                 UnityEngine.Object.Destroy(art);
+                // The deck closed again: the editor keeps three at most, and the tests after this one make their own.
+                FileManager.Instance.CloseFile(file);
             }
         }
 
