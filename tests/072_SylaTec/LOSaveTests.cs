@@ -22,18 +22,8 @@ namespace Tests.SylaTec
         [Fact]
         public void ADeckSavedAsPptxIsReadBackPageByPage()
         {
-            global::AssemblyManager.AssemblyMgr.Instance.AddAssembly(typeof(FileManager).Assembly);
-            Autofac.DependencyInjection.Init();
-            // The editor's start (071 AppManager) reads Loom.Current, which makes the main-thread dispatcher.
-            Assert.NotNull(ND3DPPTCommon.Loom.Current);
-            // The editor scene's main camera, which the page pictures are taken through.
-            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            FileInstance deck = NewDeck(out GameObject camera);
             FileManager files = FileManager.Instance;
-            files.Initialize("");
-            LOParseManager.Instance.Initialize(Path.Combine(dir, "Temp"));
-            FileInstance deck = null;
-            files.OnFileCreateCompeleted += (s, e) => deck = e.File;
-            files.Create(true);
             files.CreateBlankPage(deck);
             deck.GetPage(0).NoteContent = "First page notes";
             bool? saved = null;
@@ -41,12 +31,7 @@ namespace Tests.SylaTec
             string path = Path.Combine(dir, "deck.pptx");
 
             LOParseManager.Instance.SaveStart(deck, path);
-            DateTime end = DateTime.Now.AddMinutes(3);
-            while (saved == null && DateTime.Now < end)
-            {
-                PlayerLoopHost.RunFrame();
-                Thread.Sleep(5);
-            }
+            RunFramesUntil(() => saved != null, 3);
             var ids = new[] { deck.GetPage(0).PageID, deck.GetPage(1).PageID };
             files.CloseFile(deck);
             UnityEngine.Object.DestroyImmediate(camera);
@@ -74,16 +59,8 @@ namespace Tests.SylaTec
         [Fact]
         public void ASaveAndABackupUnderWayTogetherBothReportTheirEnd()
         {
-            global::AssemblyManager.AssemblyMgr.Instance.AddAssembly(typeof(FileManager).Assembly);
-            Autofac.DependencyInjection.Init();
-            Assert.NotNull(ND3DPPTCommon.Loom.Current);
-            var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            FileInstance deck = NewDeck(out GameObject camera);
             FileManager files = FileManager.Instance;
-            files.Initialize("");
-            LOParseManager.Instance.Initialize(Path.Combine(dir, "Temp"));
-            FileInstance deck = null;
-            files.OnFileCreateCompeleted += (s, e) => deck = e.File;
-            files.Create(true);
             bool? saved = null, backedUp = null;
             EventHandler<FileSavedEventArgs> save = (s, e) => saved = e.Result;
             EventHandler<FileBackupedEventArgs> backup = (s, e) => backedUp = e.Result;
@@ -92,12 +69,7 @@ namespace Tests.SylaTec
 
             LOParseManager.Instance.SaveStart(deck, Path.Combine(dir, "deck.pptx"));
             LOParseManager.Instance.SaveStart(deck, Path.Combine(dir, "backup.pptx"), true);
-            DateTime end = DateTime.Now.AddMinutes(1);
-            while ((saved == null || backedUp == null) && DateTime.Now < end)
-            {
-                PlayerLoopHost.RunFrame();
-                Thread.Sleep(5);
-            }
+            RunFramesUntil(() => saved != null && backedUp != null, 1);
             files.OnFileSaveCompeleted -= save;
             files.OnFileBackupCompeleted -= backup;
             files.CloseFile(deck);
@@ -107,6 +79,35 @@ namespace Tests.SylaTec
             Assert.True(saved);
             Assert.True(backedUp);
             Directory.Delete(dir, true);
+        }
+
+        /// <summary>The editor's file and LO parse managers as its start makes them, with the scene's main camera; then a new deck.</summary>
+        private FileInstance NewDeck(out GameObject camera)
+        {
+            global::AssemblyManager.AssemblyMgr.Instance.AddAssembly(typeof(FileManager).Assembly);
+            Autofac.DependencyInjection.Init();
+            // The editor's start (071 AppManager) reads Loom.Current, which makes the main-thread dispatcher.
+            Assert.NotNull(ND3DPPTCommon.Loom.Current);
+            // The editor scene's main camera, which the page pictures are taken through.
+            camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            FileManager files = FileManager.Instance;
+            files.Initialize("");
+            LOParseManager.Instance.Initialize(Path.Combine(dir, "Temp"));
+            FileInstance deck = null;
+            files.OnFileCreateCompeleted += (s, e) => deck = e.File;
+            files.Create(true);
+            return deck;
+        }
+
+        /// <summary>Frames until done, for the given minutes at most.</summary>
+        private static void RunFramesUntil(Func<bool> done, int minutes)
+        {
+            DateTime end = DateTime.Now.AddMinutes(minutes);
+            while (!done() && DateTime.Now < end)
+            {
+                PlayerLoopHost.RunFrame();
+                Thread.Sleep(5);
+            }
         }
     }
 }
