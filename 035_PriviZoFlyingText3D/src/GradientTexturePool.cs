@@ -16,9 +16,11 @@ namespace PriviZo.FlyingText3D
             if (gradientColor != null && texture != null)
             {
                 // The first texture stored for an equal gradient is kept; later ones are ignored.
+                // The key is a copy, so a later edit of the caller's gradient does not change
+                // which lookups hit this entry.
                 if (!HasGradientTexture(gradientColor))
                 {
-                    _gradientTexturePool[gradientColor] = texture;
+                    _gradientTexturePool[gradientColor.Clone() as GradientColor] = texture;
                 }
             }
         }
