@@ -68,9 +68,9 @@ namespace PelmeNo
                         {
                             result[key] = value;
                         }
-                        // With a trailing '&' the last key is set to empty; the check uses the raw
-                        // key, even when it was decoded for storage.
-                        if ((i == length - 1) && (queryString[i] == '&'))
+                        // With a trailing '&' the last key, when it has no value, is set to empty;
+                        // the check uses the raw key, even when it was decoded for storage.
+                        if ((i == length - 1) && (queryString[i] == '&') && value == null)
                         {
                             result[key] = string.Empty;
                         }
