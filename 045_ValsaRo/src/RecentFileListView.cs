@@ -162,15 +162,16 @@ namespace ValsaRo
         }
 
         /// <summary>
-        /// Removes the file from the stored pinned and normal lists, then from this group, and
-        /// destroys the group once it is empty.
+        /// Removes the file from the stored pinned list and, unless this is the pinned group, the
+        /// normal list, then from this group, and destroys the group once it is empty.
         /// </summary>
         void RemoveFile(RecentFileItemData file)
         {
             // 如果本地存在固定列表中 先移除
             RecentFileManager.Instance.RemoveFixedFile(file);
             // 再从普通列表中移除
-            RecentFileManager.Instance.RemoveNormalFile(file);
+            if (!_itemData.isFixed)
+                RecentFileManager.Instance.RemoveNormalFile(file);
 
             if (_itemData.RemoveFile(file))
             {

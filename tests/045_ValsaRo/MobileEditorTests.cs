@@ -185,5 +185,16 @@ namespace Tests.ValsaRo
 
             Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(log, "不能打开该文档，未知文件").Count);
         }
+
+        [Fact]
+        public void AFileUnpinnedStaysInTheRecentList()
+        {
+            const string Menu = "click Canvas/DlgFileItemOperate(Clone)/ItemBtnPrefab(Clone)[1]\nframes 5\n";
+
+            // Pinned from its row's menu, then unpinned from the pinned row's, which comes first.
+            string log = RunMobileEditor("click " + Recent + "/MoreBtn\n" + Menu + "click " + Recent + "/MoreBtn\n" + Menu, DeckPath);
+
+            Assert.Contains("\"filePath\":\"" + DeckPath + "\"", log);
+        }
     }
 }
