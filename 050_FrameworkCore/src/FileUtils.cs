@@ -395,16 +395,18 @@ namespace FrameworkCore
                 else
                 {
                     AndroidJavaObject inputStream = assetManager.Call<AndroidJavaObject>("open", assetDir);
-                    // available() is used as the file size, and a single read fills the byte
-                    // array.
+                    // available() sizes the byte array; read is called until the stream ends, as
+                    // one read may return fewer bytes than the file holds.
                     int available = inputStream.Call<int>("available");
 
                     IntPtr mInputStreamClass = AndroidJNI.FindClass("java/io/InputStream");
                     //第三个参数的方法签名  
                     IntPtr method = AndroidJNIHelper.GetMethodID(mInputStreamClass, "read", "([B)I");
                     IntPtr bytes = AndroidJNI.NewByteArray(available);
-                    AndroidJNI.CallIntMethod(inputStream.GetRawObject(), method, new jvalue[] { new jvalue() { l = bytes } });
-                    byte[] result = AndroidJNI.FromByteArray(bytes);
+                    MemoryStream result = new MemoryStream();
+                    int count;
+                    while ((count = AndroidJNI.CallIntMethod(inputStream.GetRawObject(), method, new jvalue[] { new jvalue() { l = bytes } })) > 0)
+                        result.Write(AndroidJNI.FromByteArray(bytes), 0, count);
                     AndroidJNI.DeleteLocalRef(bytes);
 
                     inputStream.Call("close", new object[0]);
@@ -412,7 +414,7 @@ namespace FrameworkCore
 
                     // In the file branch destDir is the target file path, not a folder.
                     BinaryWriter writer = new BinaryWriter(File.Open(destDir, FileMode.Create));
-                    writer.Write(result, 0, result.Length);
+                    writer.Write(result.GetBuffer(), 0, (int)result.Length);
                     writer.Close();
                 }
             }
