@@ -409,8 +409,8 @@ namespace ObnoBex
                 if (e.Message.Contains("The database file is locked"))
                 {
                     AddCommand(command);
-                    DoNext();
                 }
+                DoNext();
             }
             finally
             {
@@ -486,8 +486,8 @@ namespace ObnoBex
                 if (e.Message.Contains("The database file is locked"))
                 {
                     AddCommand(command);
-                    DoNext();
                 }
+                DoNext();
                 throw e;
             }
             finally

@@ -74,5 +74,30 @@ namespace Tests.ObnoBex
             Assert.Equal(200, new System.Collections.Generic.HashSet<string>(rows.ConvertAll(r => r.Id)).Count);
             client.CloseConnection();
         }
+
+        [Fact]
+        public void CommandsQueuedBehindAFailedOneStillRun()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "obnobex-" + Guid.NewGuid().ToString("N")) + "/";
+            Directory.CreateDirectory(dir);
+            SqlClient client = SqlClient.Instance;
+            client.Init(dir, "ResManagerCache");
+            client.CreateTable<CachedFile>().DoCommandSync();
+            // The update sets a column that is not there; the insert waits behind it.
+            var update = client.Update<CachedFile>().SetParamValue("Missing = 1");
+            var insert = client.Insert(new CachedFile { Id = "1", Size = 10 });
+            update.DoCommandAsync();
+            insert.DoCommandAsync();
+
+            var rows = client.Select().DoRead<CachedFile>();
+            for (int wait = 0; wait < 30 && rows.Count < 1; wait++)
+            {
+                Thread.Sleep(100);
+                rows = client.Select().DoRead<CachedFile>();
+            }
+
+            Assert.Single(rows);
+            client.CloseConnection();
+        }
     }
 }
