@@ -19,6 +19,7 @@ namespace EltaTix
         /// <param name="callback"></param>
         public void Start(float time, System.Action callback)
         {
+            Stop();
             // A time of zero or less runs the callback immediately, without creating a task.
             if (time > 0)
             {

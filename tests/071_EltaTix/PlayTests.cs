@@ -147,6 +147,20 @@ namespace Tests.EltaTix
             Assert.Equal(2, fired);
         }
 
+        /// <summary>The export's timer (TaskTimer) started again before it fired waits the new time, not the old.</summary>
+        [Fact]
+        public void ATimerStartedAgainBeforeItFiredWaitsTheNewTime()
+        {
+            var timer = new TaskTimer();
+            bool fired = false;
+            timer.Start(0.2f, () => { });
+            timer.Start(2f, () => fired = true);
+            System.Threading.Thread.Sleep(600);
+            StartedProgram.Input("frames 5");
+            Assert.False(fired);
+            StartedProgram.Until(() => fired);
+        }
+
         [Fact]
         public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetOrTheLevelsChosenThere()
         {
