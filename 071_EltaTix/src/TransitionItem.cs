@@ -76,6 +76,7 @@ namespace EltaTix
             _btnPreview = ori.FindDeepChildComponent<Button>("Main/Icon");
             _btnPreview.onClick.AddListener(OnPreview);
             _selectTran = ori.Find("Main/SelectHov");
+            _applyTipTran = ori.Find("Main/ApplyTip");
         }
 
         private void OnDisable()

@@ -144,6 +144,26 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void DlgTransitionMarksOnlyTheTileOfThePagesTransitionAsApplied()
+        {
+            const string Dialog = "Canvas/DlgTransition(Clone)/Container/";
+            const string Content = Dialog + "MainContainer/TransitionContainer/Left/Scroll View/Viewport/Content";
+            const string Open = "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/StartMenuBar/RightContainer/BtnTransition";
+            StartedProgram.Input(Open, "frames 5", "click " + Content + "/ItemPrefab(Clone)[3]/Main/Icon",
+                "click " + Dialog + "MainContainer/TransitionContainer/Right/Bottom/BtnApplyCurrent", "frames 5", Open, "frames 5");
+            try
+            {
+                MonoBehaviour tile = Assert.Single(Player.Player.Find(Content).GetComponentsInChildren<MonoBehaviour>()
+                    .Where(c => c.GetType().Name == "TransitionItem" && c.transform.Find("Main/ApplyTip").gameObject.activeSelf));
+                Assert.Equal(Page.pageData.EffectType, ((global::SylaTec.TransitionData)tile.GetType().GetProperty("Data").GetValue(tile)).EffectID);
+            }
+            finally
+            {
+                StartedProgram.Input("click " + Dialog + "TitleContainer/Title/BtnClose", "frames 2");
+            }
+        }
+
+        [Fact]
         public void AGifIsInsertedAsAnAnimatedPictureAndSavedWithTheDeck()
         {
             string gif = Path.Combine(_folder, "moving.gif");
