@@ -166,5 +166,36 @@ namespace Tests.AIAssistant
                 UnityEngine.Object.DestroyImmediate(animator.gameObject);
             }
         }
+
+        [Fact]
+        public void ABlendedAnimationPlayedWhileItsClipIsStillLoadingPlaysAndReportsItsEnd()
+        {
+            string url = "loading-" + Guid.NewGuid().ToString("N");
+            string entrance = Guid.NewGuid().ToString();
+            CharacterAnimationData.Instance.DtAnimation.Add(url, new Dictionary<string, string> { { "Entrance", entrance } });
+            var animator = new GameObject("Loading").AddComponent<Animator>();
+            animator.runtimeAnimatorController = new AnimatorOverrideController();
+            try
+            {
+                var blender = new AnimationBlender(animator);
+                // As a presenter starts it, with no wait for its clips.
+                blender.Initialize(url);
+                var ends = new List<AnimationEndType>();
+
+                blender.Play(entrance, 1, ends.Add);
+                foreach (string state in new[] { "Entrance", "Idle" })
+                {
+                    animator.Play(state);
+                    blender.TrackAnim();
+                }
+
+                Assert.Equal(new List<AnimationEndType> { AnimationEndType.complete }, ends);
+            }
+            finally
+            {
+                CharacterAnimationData.Instance.DtAnimation.Remove(url);
+                UnityEngine.Object.DestroyImmediate(animator.gameObject);
+            }
+        }
     }
 }

@@ -146,7 +146,7 @@ namespace AIAssistant
             {
                 controller = animator.runtimeAnimatorController as AnimatorOverrideController;
             }
-            if (controller != null && animationClips.Count > 0 && animationClips[guid] != null)
+            if (controller != null && animationClips.ContainsKey(guid) && animationClips[guid] != null)
             {
                 // Skip while Idle is playing, so the running Idle state keeps its clip.
                 if (animator.GetCurrentAnimatorStateInfo(0).IsName(animationNames[0]))
@@ -203,7 +203,10 @@ namespace AIAssistant
                     AnimatorStateInfo currentAnimatorState = animator.GetCurrentAnimatorStateInfo(0);
                     // A slot name outside the four gives -1, which is then written to "index".
                     int index = animationNames.FindIndex(x => x.Equals(replaceName));
-                    controller[replaceName] = animationClips[guid];
+                    // A clip still loading, or a controller that is no override, leaves the slot's
+                    // clip as it is.
+                    if (controller != null && animationClips.ContainsKey(guid))
+                        controller[replaceName] = animationClips[guid];
                     SetAnimator(index);
 
                     //如果当前动画没有播放完成,则进行强制中断
