@@ -930,7 +930,7 @@ namespace PriviZo.PPTParse
                         string pageNumber = string.Empty;
                         if (textParagraphNode.HasAttribute(page))
                         {
-                            pageNumber = textParagraphNode.AttributeString(page);
+                            pageNumber = ParsePageNdAfldAttrProperties(textParagraphNode);
                         }
                         else
                         {
@@ -960,6 +960,27 @@ namespace PriviZo.PPTParse
                     textParagraphInfo.charAttrSetList.Add(charTextAttr);
                 }
             }
+        }
+
+        /// <summary>
+        /// The field's text (a:t) of the encoded field the paragraph carries: the page number as the
+        /// deck shows it on this page.
+        /// </summary>
+        private string ParsePageNdAfldAttrProperties(NodeElement textParagraphNode)
+        {
+            string ndAFldXmlData = PPTParseUtils.DecodeBase64(textParagraphNode.AttributeString("nd:afld"));
+
+            string pageStr = string.Empty;
+            using (RapidXmlParser tempXmlParser = new RapidXmlParser())
+            {
+                tempXmlParser.Load(ndAFldXmlData);
+                NodeElement xmlNode = tempXmlParser.FirstNode();
+                if (xmlNode.IsValid())
+                {
+                    pageStr = xmlNode.FirstNode("a:t").GetValue();
+                }
+            }
+            return pageStr;
         }
 
         private string ParseTimeNdAfldAttrProperties(NodeElement textSpanNode)
@@ -1498,7 +1519,7 @@ namespace PriviZo.PPTParse
                             string nd_afld = "nd:afld";
                             if (textSpanParentNode.HasAttribute(nd_afld))
                             {
-                                tPageStr = textSpanParentNode.AttributeString(nd_afld);
+                                tPageStr = ParsePageNdAfldAttrProperties(textSpanParentNode);
                             }
                             else
                                 tPageStr = (_pageIndex + 1).ToString();

@@ -122,6 +122,30 @@ namespace Tests.PPTParse
         }
 
         [Fact]
+        public void APageNumberFieldShowsTheNumberItsEncodedFieldHolds()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "pptfield-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            // The page's field as the SDK keeps it: the deck's own field element, base64-encoded.
+            string field = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("<a:fld xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" type=\"slidenum\"><a:rPr lang=\"en-US\"/><a:t>7</a:t></a:fld>"));
+            File.WriteAllText(Path.Combine(dir, "page0.fodp"), "<?xml version=\"1.0\"?><office:document xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\" xmlns:draw=\"urn:oasis:names:tc:opendocument:xmlns:drawing:1.0\" xmlns:svg=\"urn:oasis:names:tc:opendocument:xmlns:svg-compatible:1.0\" xmlns:nd=\"urn:lo3d:nd\">" +
+                "<office:body><office:presentation><draw:page><draw:frame svg:x=\"2cm\" svg:y=\"1cm\" svg:width=\"4cm\" svg:height=\"2cm\"><draw:text-box>" +
+                "<text:p nd:afld=\"" + field + "\"><text:page-number>&lt;number&gt;</text:page-number></text:p></draw:text-box></draw:frame></draw:page></office:presentation></office:body></office:document>");
+            var client = new LOParseClient(dir, dir, null);
+            // As the parser sets its client up for a task.
+            client.Clear();
+            client.CurFileData = new SlideFileData { filePath = Path.Combine(dir, "deck.pptx"), parseFileType = ParseFileType.PPTX, parsePageIndex = -1, pageNum = 1 };
+            var parsed = new ManualResetEvent(false);
+            SlidePageData page = null;
+            client.OnParsePageCompletedEvent += (s, e) => { page = e.SlidePageData; parsed.Set(); };
+
+            client.OnParseMessageListener("{\"msg_serial_number\":1,\"cmd_id\":1997,\"page_index\":\"0\",\"fodp_file\":\"" + Path.Combine(dir, "page0.fodp") + "\"}");
+
+            Assert.True(parsed.WaitOne(TimeSpan.FromSeconds(30)));
+            Assert.Equal("7", Shapes(page)[0].TextInfo.textContent);
+        }
+
+        [Fact]
         public void AMissingFileIsReportedAndNotParsed()
         {
             ImportedDeck deck = ImportedDeck.Instance;
