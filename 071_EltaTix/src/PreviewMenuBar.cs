@@ -273,15 +273,15 @@ namespace EltaTix
                     var selectedPages = Autofac.DependencyInjection.Container.Resolve<PageSelection>().GetSelectedPages;
                     if (selectedPages != null)
                     {
-                        // Recording starts before the current page is appended. Because the same
-                        // list is passed to EndRecord, the two snapshots can differ in membership.
-                        var undoRedoTransition = OnStartChangeTransition(selectedPages);
+                        // The current page is appended before recording starts, so both snapshots
+                        // hold the same pages and undo restores the current page too.
                         if (FileManager.Instance.CurrentFile.CurrentPage != null && !selectedPages.Contains(FileManager.Instance.CurrentFile.CurrentPage))
                         {
                             // This adds to the list returned by PageSelection, which may be its
                             // own selection list.
                             selectedPages.Add(FileManager.Instance.CurrentFile.CurrentPage);
                         }
+                        var undoRedoTransition = OnStartChangeTransition(selectedPages);
                         for (int i = 0; i < selectedPages.Count; i++)
                         {
                             //设置转场效果

@@ -164,6 +164,26 @@ namespace Tests.EltaTix
         }
 
         [Fact]
+        public void AnEffectFromTheSwitchTabOnTheCurrentPageLeftOutOfTheSelectionIsUndoneThere()
+        {
+            const string Pages = "Canvas/DlgMain(Clone)/OptionPanel/Left/LeftContainer/PageViewList(Clone)/Top/Scroll View/Viewport/Content/Item(Clone)";
+            StartedProgram.Input("key LeftControl+M", "frames 10", "click " + Pages + "[0]", "frames 5");
+            // The second page added to the selection and taken out again: the first is selected, the second is current.
+            PlayerLoopHost.SetKey(KeyCode.LeftControl, true);
+            StartedProgram.Input("frames 1", "click " + Pages + "[1]", "frames 2", "click " + Pages + "[1]", "frames 2");
+            PlayerLoopHost.SetKey(KeyCode.LeftControl, false);
+            PageInstance current = Page;
+            int before = current.pageData.EffectType;
+            Assert.Same(FileManager.Instance.CurrentFile.GetPage(1), current);
+
+            StartedProgram.Input("click Canvas/DlgMain(Clone)/ToggleMenuPanel/SwitchToggle", "frames 5",
+                "click Canvas/DlgMain(Clone)/EditPanelMask/EditPanel/SwitchMenuBar/SwitchPanel/SwitchEffectMenuBar(Clone)/SwitchEffectContainer/Top/SwitchListPanel/SwitchContainer/Viewport/Content/ItemPrefab(Clone)[1]/Main/Icon", "frames 5");
+            Assert.NotEqual(before, current.pageData.EffectType);
+            StartedProgram.Input("key LeftControl+Z", "frames 5");
+            Assert.Equal(before, current.pageData.EffectType);
+        }
+
+        [Fact]
         public void AGifIsInsertedAsAnAnimatedPictureAndSavedWithTheDeck()
         {
             string gif = Path.Combine(_folder, "moving.gif");
