@@ -161,6 +161,37 @@ namespace Tests.EltaTix
             StartedProgram.Until(() => fired);
         }
 
+        /// <summary>A touch effect's animation (as GestureInteractive plays one) shows its first frame once the frame is loaded.</summary>
+        [Fact]
+        public void ATouchEffectShowsItsFirstFrameOnceItsFileIsLoaded()
+        {
+            StartedProgram.Input("frames 60");
+            string png = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (var bitmap = new System.Drawing.Bitmap(4, 3))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            // Off Windows, as GestureInteractive's start finds this player, the pool loads the frames asynchronously.
+            var windows = typeof(global::GestureFX.GestureInteractive).GetField("IsWindows", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object kept = windows.GetValue(null);
+            windows.SetValue(null, false);
+            UnityEngine.GameObject fx = UnityEngine.UI.DefaultControls.CreateRawImage(default(UnityEngine.UI.DefaultControls.Resources));
+            try
+            {
+                var animation = fx.AddComponent<global::GestureFX.SequenceFrameAnimation>();
+                animation.FPS = 1f;
+                animation.Init(new[] { png });
+                StartedProgram.Until(() => fx.GetComponent<UnityEngine.UI.RawImage>().texture?.width == 4, 5);
+            }
+            finally
+            {
+                UnityEngine.Object.Destroy(fx);
+                windows.SetValue(null, kept);
+                StartedProgram.Input("frames 1");
+                File.Delete(png);
+            }
+        }
+
         [Fact]
         public void TheQualityDialogListsTheLevelsAndTheExportTakesThePresetOrTheLevelsChosenThere()
         {

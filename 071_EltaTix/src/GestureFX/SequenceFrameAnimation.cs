@@ -59,7 +59,12 @@ namespace GestureFX
 
     private void SetSprite(int idx)
     {
-      this._texture2D.LoadImage(SequenceFrameResourcesPool.GetPoolTexture(this.texturePaths[idx]));
+      // Off Windows the pool loads the files asynchronously: a frame not loaded yet is skipped,
+      // and Update shows the current one once its bytes are there.
+      byte[] bytes = SequenceFrameResourcesPool.GetPoolTexture(this.texturePaths[idx]);
+      if (bytes == null)
+        return;
+      this._texture2D.LoadImage(bytes);
       // Compress(true) uses high quality. Apply uploads the decoded pixels.
       this._texture2D.Compress(true);
       this._texture2D.Apply();
@@ -84,6 +89,8 @@ namespace GestureFX
     {
       if (!this.IsPlaying || this.FrameCount == 0)
         return;
+      if (this.ImageSource.texture == null)
+        this.SetSprite(this.mCurFrame);
       // delayTime counts Update calls, not seconds.
       if (this.delayTime > 0)
       {
